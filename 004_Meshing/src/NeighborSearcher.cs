@@ -1,0 +1,235 @@
+using System;
+using devDept.Meshing;
+
+/// <summary>
+/// Distance-threshold neighbour queries in size-scaled metric space. The default threshold is 1/√2.
+/// </summary>
+internal sealed class NeighborSearcher
+{
+
+  private uint dimension;
+  private double threshold;
+  private double scale;
+  private SegmentMath segmentMath;
+  private dense1D_uint candidates = new dense1D_uint();
+
+  private CandidateList neighbors = new CandidateList();
+
+  public NeighborSearcher(SegmentMath segmentMath)
+  {
+    this.threshold = 0.7071067811865476;
+    this.scale = 1.0;
+    this.candidates.reserve(512U, 1U);
+    this.segmentMath = segmentMath;
+    this.dimension = this.segmentMath.CellCount;
+  }
+
+  public NeighborSearcher(double threshold, double scale, SegmentMath segmentMath)
+  {
+    this.threshold = threshold;
+    this.scale = scale;
+    this.candidates.reserve(512U, 1U);
+    this.segmentMath = segmentMath;
+    this.dimension = this.segmentMath.CellCount;
+  }
+
+  public void SetParameters(double threshold, double scale)
+  {
+    this.threshold = threshold;
+    this.scale = scale;
+  }
+
+  public void CollectNeighbors(
+    double[] center,
+    Complex bounds,
+    ElementSet sizes,
+    ClusterTracker tracker,
+    CandidateList result)
+  {
+    dense2D grid = tracker.bau();
+    double[] point = new double[(int)SegmentMath.SharedCellCount];
+    double distance;
+    double[] lower = new double[(int)SegmentMath.SharedCellCount];
+    double[] upper = new double[(int)SegmentMath.SharedCellCount];
+    Complex vertexBounds = new Complex();
+    uint index = 0;
+    uint kept = 0;
+    uint vertex = 0;
+    result.diq();
+    if (tracker.dih())
+      return;
+    ComputeSearchBox(center, bounds, lower, upper);
+    // Candidates that pass are appended after the existing range. The final resize keeps only the
+    // kept ones.
+    index = kept = result.bcp();
+    for (; index != result.bcr(); ++index)
+    {
+      vertex = result[index].Pair.Item2;
+      sizes.aoq(vertex, vertexBounds);
+      if (!vertexBounds.abv())
+      {
+        VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
+        distance = SegmentMath.ComputeDistance(center, point, (double)bounds, (double)vertexBounds, false);
+        // A point exactly at the threshold counts as a neighbour.
+        if (distance <= this.threshold)
+        {
+          result.dis(new DistanceEntry(new Tuple<double, uint>(distance, vertex)));
+          ++kept;
+        }
+      }
+    }
+    result.diw(kept - result.bcp());
+  }
+
+  public void CollectNeighborDistances(
+    uint vertex,
+    ElementSet sizes,
+    ClusterTracker tracker,
+    dense1D_uint indices,
+    dense1D distances)
+  {
+    dense2D grid = tracker.bau();
+    double[] point = new double[(int)SegmentMath.SharedCellCount];
+    uint column = grid.data_col(vertex);
+    ArrayFactory.arz(point, (double)column);
+    Complex bounds = new Complex();
+    indices.clear();
+    distances.clear();
+    sizes.aoq(vertex, bounds);
+    // The results are sorted by distance, and the query vertex itself is excluded.
+    this.CollectNeighbors(point, bounds, sizes, tracker, this.neighbors);
+    ArrayAlgorithms.SortWithHelper(this.neighbors.bcp(), this.neighbors.bcr(), this.neighbors);
+    for (uint index = this.neighbors.bcp(); index != this.neighbors.bcr(); ++index)
+    {
+      if (this.neighbors[index].Pair.Item2 != vertex)
+      {
+        double distance = this.neighbors[index].Pair.Item1;
+        uint neighbor = this.neighbors[index].Pair.Item2;
+        distances.push_back(distance);
+        indices.push_back(neighbor);
+      }
+    }
+  }
+
+  /// <summary>
+  /// Despite its name, this returns true only if every sized point is farther than the threshold.
+  /// It stops at the first close one. Points whose bounds test abv() as true are skipped.
+  /// </summary>
+  public bool AllWithinThreshold(
+    double[] center,
+    Complex bounds,
+    dense2D grid,
+    ElementSet sizes,
+    dense1D_uint indices)
+  {
+    double[] point = new double[(int)SegmentMath.SharedCellCount];
+    Complex vertexBounds = new Complex();
+    bool within = true;
+    for (uint index = indices.begin(); within && index != indices.end(); ++index)
+    {
+      uint vertex = indices.getAt(index);
+      sizes.aoq(vertex, vertexBounds);
+      if (!vertexBounds.abv())
+      {
+        VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
+        within = SegmentMath.ComputeDistance(center, point, (double)bounds, (double)vertexBounds, false) > this.threshold;
+      }
+    }
+    return within;
+  }
+
+  public bool AllAcceptedBy(
+    double[] center,
+    Complex bounds,
+    dense2D grid,
+    ElementSet sizes,
+    Acceptor acceptor,
+    dense1D_uint indices)
+  {
+    double[] point = new double[(int)this.dimension];
+    Complex vertexBounds = new Complex();
+    uint centerIndex = uint.MaxValue;
+    uint pointIndex = uint.MaxValue;
+    bool accepted = true;
+    for (uint index = indices.begin(); accepted && index != indices.end(); ++index)
+    {
+      uint vertex = indices.getAt(index);
+      sizes.aoq(vertex, vertexBounds);
+      if (!vertexBounds.abv())
+      {
+        VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
+        accepted = acceptor.apk(center, centerIndex, bounds, point, pointIndex, vertexBounds, this.threshold);
+      }
+    }
+    return accepted;
+  }
+
+  public bool TestNeighborhood(
+    double[] center,
+    Complex bounds,
+    ElementSet sizes,
+    CubeSearch search)
+  {
+    dense2D grid = search.GetGrid();
+    double[] lower = new double[(int)sizes.aoo];
+    double[] upper = new double[(int)sizes.aoo];
+    // An empty search structure trivially passes.
+    if (search.IsEmpty())
+      return true;
+    this.ComputeSearchBox(center, bounds, lower, upper);
+    this.candidates.clear();
+    search.CollectRange(lower, upper, this.candidates.begin(), this.candidates);
+    return this.AllWithinThreshold(center, bounds, grid, sizes, this.candidates);
+  }
+
+  public bool TestNeighborhoodOf(uint vertex, ElementSet sizes, CubeSearch search)
+  {
+    double[] point = new double[(int)search.GetGrid().data_col(vertex)];
+    Complex bounds = new Complex();
+    sizes.aoq(vertex, bounds);
+    return this.TestNeighborhood(point, bounds, sizes, search);
+  }
+
+  public bool TestNeighborhoodWith(
+    double[] center,
+    Complex bounds,
+    ElementSet sizes,
+    NearestLocator locator,
+    Acceptor acceptor)
+  {
+    dense2D grid = locator.bko();
+    double[] lower = new double[(int)this.dimension];
+    double[] upper = new double[(int)this.dimension];
+    if (locator.__n2d18663b9c4885cc805dd047())
+      return true;
+    this.ComputeSearchBox(center, bounds, lower, upper);
+    this.candidates.clear();
+    locator.bko(lower, upper, 0U, this.candidates);
+    return this.AllAcceptedBy(center, bounds, grid, sizes, acceptor, this.candidates);
+  }
+
+  /// <summary>
+  /// The box half-width is the largest size extent times scale, applied equally on every axis.
+  /// </summary>
+  private void ComputeSearchBox(double[] center, Complex bounds, double[] lower, double[] upper)
+  {
+    double[] extent = new double[lower.Length];
+    bounds.abu(extent);
+    VectorKernels2.MaximumValueArray(extent);
+    VectorKernels2.ScaleArray(this.scale, extent);
+    VectorKernels.AddAll(center, extent, upper);
+    VectorKernels.Difference(center, extent, lower);
+  }
+
+  internal sealed class DistanceEntry
+  {
+    public Tuple<double, uint> Pair;
+    public DistanceEntry()
+    {
+    }
+    public DistanceEntry(Tuple<double, uint> pair)
+    {
+      Pair = pair;
+    }
+  }
+}

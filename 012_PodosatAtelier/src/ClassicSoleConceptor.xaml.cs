@@ -1,0 +1,535 @@
+using PodosatControls.Podosat7WebService;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using devDept.Eyeshot;
+using P7DataCenter;
+using PodosatControls;
+using PodosatControls.SecondaryControls.Atelier;
+using PodosatControls.Helpers;
+using PodosatControls.SecondaryControls.ProtocolWork;
+using PodosatAtelier.Commun;
+using Podosat3DCore.Core;
+using Brush = System.Drawing.Brush;
+using devDept.Geometry;
+using Entity = devDept.Eyeshot.Entities.Entity;
+using PrideVik.LIB.Classes;
+using Mesh = devDept.Eyeshot.Entities.Mesh;
+
+namespace PodosatAtelier
+{
+    /// <summary>
+    /// Logique d'interaction pour ClassicSoleConceptor.xaml
+    /// </summary>
+    public partial class ClassicSoleConceptor : UserControl, INotifyPropertyChanged, System.Windows.Markup.IComponentConnector
+    {
+        private void Templates_TemplateSelected(object sender)
+        {
+            try
+            {
+                sldSlider.Value = sldSlider.Maximum;
+                sldSlider.Visibility = Visibility.Visible;
+
+                TDHelper.RemoveEntityFromScene(sceneLeft, "template");//remove template
+                TDHelper.RemoveEntityFromScene(sceneRight, "template");
+
+
+
+                //remove corrections applied in the correction side
+                foreach (var correction in CurrentScan.LeftFoot.Corrections)
+                {
+                    // The "scan" entity is kept in the scene; every other correction entity is
+                    // removed before the Corrections lists are cleared, so nothing stays drawn
+                    // without a matching correction.
+                    if (correction.Code != "scan")
+                        sceneLeft.Entities.Remove(correction.EntityObject);
+                }
+                foreach (var correction in CurrentScan.RightFoot.Corrections)
+                {
+                    if (correction.Code != "scan")
+                        sceneRight.Entities.Remove(correction.EntityObject);
+                }
+                CurrentScan.LeftFoot.Corrections.Clear();
+                CurrentScan.RightFoot.Corrections.Clear();
+                // With no sub-template, nothing is loaded, but pieces and thermo pieces are still
+                // cleared and the project saved.
+                if (CurrentProject.Proj_SubTemplateID != null)
+                {
+                    if (Thermo) cmCorrection.ClickableLevel = ucCorrectionMenu.ActivityLevel.Level2;
+                    else cmCorrection.ClickableLevel = ucCorrectionMenu.ActivityLevel.Level1;
+
+                    int? subTemplateID = CurrentProject.Proj_SubTemplateID;
+                    string premierPath = Tools.TreeDRoot + "3DFiles\\Premiers\\";
+                    // The cache folder is created on first use so the downloads and loads below
+                    // have a target.
+                    if (!System.IO.Directory.Exists(premierPath))
+                    {
+                        System.IO.Directory.CreateDirectory(premierPath);
+                    }
+                    // Must run before the paths below are loaded; it only downloads when either
+                    // side file is missing.
+                    DownloadPremiers(premierPath, subTemplateID.Value);
+                    string lfs = premierPath + "G-" + subTemplateID + ".stl";
+                    string rfs = premierPath + "D-" + subTemplateID + ".stl";
+
+                    // The right-side file goes into sceneLeft and the left-side file into
+                    // sceneRight, and each Correction below is built from the mesh of the opposite
+                    // file; the two swaps must stay paired so each foot's correction holds the
+                    // mesh shown in its own scene.
+                    var mesh_right = TDHelper.AddSTLToScene(sceneLeft, rfs, "template", true);
+                    var mesh_left = TDHelper.AddSTLToScene(sceneRight, lfs, "template", true);
+
+
+                    // les entités "scan"
+                    var entity_leftfoot = TDHelper.GetEntityByData(sceneLeft, "scan");
+                    var entity_leftcholesterogram = TDHelper.GetEntityByData(sceneLeft, "template");
+
+                    var entity_rightfoot = TDHelper.GetEntityByData(sceneRight, "scan");
+                    var entity_rightcholesterogram = TDHelper.GetEntityByData(sceneRight, "template");
+
+
+
+                    // Both templates are rescaled from the project's shoe number with 39 passed as
+                    // the reference size. Convert.ToByte throws above 255, and .Value throws when
+                    // Proj_ShoeNumber is null; either is caught below and logged.
+                    TDHelper.RedimensionTemplate(Convert.ToByte(CurrentProject.Proj_ShoeNumber.Value), entity_leftcholesterogram as Mesh, 39);
+                    TDHelper.RedimensionTemplate(Convert.ToByte(CurrentProject.Proj_ShoeNumber.Value), entity_rightcholesterogram as Mesh, 39);
+
+                    if (CurrentProject.Proj_AcquisitionID != null)
+                    {
+                        var acq = PodosatDataProvider.GetAcquisitionByID(CurrentProject.Proj_AcquisitionID);
+                        if (acq.Acq_ScanType == "3D")
+                        {
+                            TDHelper.MatchPosition(sceneLeft, entity_leftfoot, entity_leftcholesterogram);
+                            TDHelper.MatchPosition(sceneRight, entity_rightfoot, entity_rightcholesterogram);
+                        }
+                        else if (acq.Acq_ScanType == "2D")
+                        {
+                            if (acq.Acq_Source == "Podograph")
+                            {
+                                entity_leftfoot.Translate(0, -((Point2D)entity_leftfoot.BoxMin).Y - 20, 0);
+                                // The right foot is shifted by the left foot's BoxMin, so both
+                                // feet move by the same offset. The left BoxMin is read again
+                                // after the left foot has already moved by -Y - 20, so the right
+                                // foot moves by 20 - (-20) from its new value: for an initial left
+                                // BoxMin.Y of 35, the left foot moves by -55 and the right by 0.
+                                entity_rightfoot.Translate(0, -((Point2D)entity_leftfoot.BoxMin).Y - 20, 0);
+                            }
+                            else if (acq.Acq_Source == "Visio")
+                            {
+                                entity_leftfoot.Translate(0, -((Point2D)entity_leftfoot.BoxMin).Y, 0);
+                                // Same pattern for Visio without the 20 offset: the left foot
+                                // moves so its BoxMin.Y becomes 0, then the second read of that
+                                // BoxMin gives 0 and the right foot does not move.
+                                entity_rightfoot.Translate(0, -((Point2D)entity_leftfoot.BoxMin).Y, 0);
+                            }
+                        }
+                    }
+
+
+                    //Supprimer template de la collection des corrections pour sauvegarder le projet
+                    var ltemplate = CurrentScan.LeftFoot.Corrections.FirstOrDefault(ro => ro.Code == "template");
+                    var rtemplate = CurrentScan.RightFoot.Corrections.FirstOrDefault(ro => ro.Code == "template");
+                    if (ltemplate != null)
+                        CurrentScan.LeftFoot.Corrections.Remove(ltemplate);
+                    if (rtemplate != null)
+                        CurrentScan.RightFoot.Corrections.Remove(rtemplate);
+
+                    CurrentProject.WorkshopProject_Piece.Clear();
+                    CurrentScan.LeftFoot.Corrections.Add(new Correction(mesh_right));
+                    CurrentScan.RightFoot.Corrections.Add(new Correction(mesh_left));
+
+
+
+                    SetPositionOfTemplates(true);
+                    CurrentScan.PositionValidated = false;
+                }
+                CurrentProject.WorkshopProject_Piece.Clear();
+                CurrentProject.WorkshopProject_ThermoPieces.Clear();
+                // SaveProject runs here and again in finally, so a successful selection saves
+                // twice and a failed one still saves once.
+                SaveProject(true, true,true);
+
+
+            }
+            catch (Exception ex)
+            {
+                PodosatLogManager.LogManager.ParseError(ex, "LoadTemplates");
+
+
+            }
+            finally
+            {
+
+                // Always runs, even after an exception was logged, so the project is saved in
+                // whatever state the scenes reached.
+                SaveProject(true, true, true);
+            }
+        }
+        private void SetPositionOfTemplates(bool initial)
+        {
+
+            // FirstOrDefault returns null when no template correction exists, and the EntityObject
+            // access below then throws; callers must add the template correction first.
+            var templateL = CurrentScan.LeftFoot.Corrections.FirstOrDefault(ro => ro.Code == "template");
+            var templateR = CurrentScan.RightFoot.Corrections.FirstOrDefault(ro => ro.Code == "template");
+
+            var templateLeft = templateL.EntityObject as Mesh;
+            var templateRight = templateR.EntityObject as Mesh;
+
+            // The first and last vertices are read as the two reference points of each template
+            // mesh.
+            Point3D mbl = templateLeft.Vertices[0];
+            Point3D mfl = templateLeft.Vertices[templateLeft.Vertices.Length - 1];
+
+            Point3D mbr = templateRight.Vertices[0];
+            Point3D mfr = templateRight.Vertices[templateRight.Vertices.Length - 1];
+
+        }
+        private void DownloadPremiers(string premierPath, int subTemplateID)
+        {
+            // Both files are fetched again if either one is missing, so a half-finished cache is
+            // refreshed as a pair.
+            if (!System.IO.File.Exists(premierPath + "G-" + subTemplateID + ".stl")
+                || !System.IO.File.Exists(premierPath + "D-" + subTemplateID + ".stl"))
+            {
+                //download
+                string[] premierPaths = sc.GetSTLURLOfSubTemplate(subTemplateID);
+                string lfp = premierPaths[0];
+                string rfp = premierPaths[1];
+                using (System.Net.WebClient myWebClient = new System.Net.WebClient())
+                {
+                    myWebClient.DownloadFile(lfp, premierPath + "G-" + subTemplateID + ".stl");
+                    myWebClient.DownloadFile(rfp, premierPath + "D-" + subTemplateID + ".stl");
+                }
+            }
+        }
+
+        private void Bs_BaseMaterialSelected(MaterialPresenter sender)
+        {
+            ApplyBaseMatarial(sender.CurrentMaterial.ID);
+            cmCorrection.ClickableLevel = PodosatControls.SecondaryControls.Atelier.ucCorrectionMenu.ActivityLevel.Level2;
+
+
+
+        }
+
+        private void ApplyBaseMatarial(int materialID)
+        {
+
+            // An empty or null result from the download is treated as failure, and no material is
+            // added to the scenes.
+            if (!string.IsNullOrEmpty(FileHelper.DownloadMaterialIfNotExists(materialID)))
+            {
+                TDHelper.AddMaterialToScene(sceneLeft, materialID.ToString(), true);
+                TDHelper.AddMaterialToScene(sceneRight, materialID.ToString(), true);
+
+                // In traced mode the material is registered in both scenes but not applied to the
+                // template meshes.
+                if (!btnTracedMode1.On)
+                {
+                    TDHelper.ApplyMaterial(sceneLeft, "template", materialID.ToString());
+                    TDHelper.ApplyMaterial(sceneRight, "template", materialID.ToString());
+                }
+
+
+            }
+
+        }
+
+        /// <summary>
+        /// Each tab rebuilds grdTabContent, so handlers on the previous child controls are dropped
+        /// along with them.
+        /// </summary>
+        private void ucCorrectionMenu_Activated(object sender)
+        {
+            brdTabContent.Visibility = Visibility.Visible;
+            brdVisualisation.Visibility = Visibility.Collapsed;
+            grdTabContent.Children.Clear();
+            btnThermoModel1.Visibility = Visibility.Collapsed;
+            switch ((sender as ucCorrectionMenu).ActiveTab)
+            {
+                case ucCorrectionMenu.TabName.Accueil:
+                case ucCorrectionMenu.TabName.Outils:
+
+                    grdTabContent.Children.Clear();
+                    brdTabContent.Visibility = Visibility.Collapsed;
+                    brdVisualisation.Visibility = Visibility.Visible;
+                    if (Thermo) btnThermoModel1.Visibility = Visibility.Visible;
+
+                    InitVisualisation(true);
+                    OriantateFeet();
+                    SaveProject(true, true, true);
+
+                    break;
+
+                case ucCorrectionMenu.TabName.Template:
+                    ActivateTemplateTab();
+                    break;
+                case ucCorrectionMenu.TabName.MatBase:
+
+
+                    grdTabContent.Children.Clear();
+
+                    var Bs = new BaseSelector(this);
+                    Bs.VerticalAlignment = VerticalAlignment.Stretch;
+                    Bs.BaseMaterialSelected += Bs_BaseMaterialSelected;
+                    grdTabContent.Children.Add(Bs);
+                    OriantateFeet();
+                    if (Thermo) HideThermoModel();
+                    break;
+                case ucCorrectionMenu.TabName.Elements:
+                    grdTabContent.Children.Clear();
+
+                    var es = new ElementSelector(this);
+                    es.AddPieceClicked += Es_AddPieceClicked;
+                    es.AddHollowingClicked += Es_AddHollowingClicked;
+                    grdTabContent.Children.Add(es);
+                    OriantateFeet();
+                    SaveProject(true, true, true);
+                    if (Thermo) HideThermoModel();
+                    break;
+
+                case ucCorrectionMenu.TabName.Recovery:
+
+                    grdTabContent.Children.Clear();
+
+                    var rs = new RecoverSelector(this);
+                    rs.VerticalAlignment = VerticalAlignment.Stretch;
+                    rs.RecoverMaterialSelected += Rs_RecoverMaterialSelected;
+                    grdTabContent.Children.Add(rs);
+                    OriantateFeet();
+                    if (Thermo) HideThermoModel();
+                    break;
+
+                case ucCorrectionMenu.TabName.Classeur:
+                    if (Thermo) HideThermoModel();
+                    LoadWorkshopProjectTemplates();
+                    break;
+                // Same as the Template tab, but the thermo model border is also hidden.
+                case ucCorrectionMenu.TabName.Formes:
+                    {
+                        ActivateTemplateTab();
+                        brdThermoModel.Visibility = Visibility.Collapsed;
+                        break;
+                    }
+
+                case ucCorrectionMenu.TabName.ModelesThermo:
+                    {
+                        grdTabContent.Children.Clear();
+
+                        var Ms = new ThermoModelSelector(this);
+                        Ms.ThermoModelSelected += Ms_ThermoModelSelected;
+                        grdTabContent.Children.Add(Ms);
+                        LoadThermoModel();
+                    }
+                    break;
+
+            }
+        }
+
+
+
+        private void Ms_ThermoModelSelected(object sender)
+        {
+            cmCorrection.ClickableLevel = PodosatControls.SecondaryControls.Atelier.ucCorrectionMenu.ActivityLevel.Level2;
+            LoadThermoModel();
+        }
+
+        private void ActivateTemplateTab()
+        {
+            brdTabContent.Visibility = Visibility.Visible;
+            brdVisualisation.Visibility = Visibility.Collapsed;
+            grdTabContent.Children.Clear();
+            btnThermoModel1.Visibility = Visibility.Collapsed;
+            // "natural" shows the natural form selector; any other value shows the classic
+            // template list.
+            if (ThermoFormage == "natural")
+            {
+                var fs = new FormSelector(this);
+                fs.FormSelected += Forms_FormSelected;
+                fs.ShoeSizeChanged += Forms_ShoeSizeChanged;
+                grdTabContent.Children.Add(fs);
+                cmCorrection.ActivateFormeMenuItem();
+            }
+            else
+            {
+                var t1 = new ClassicTemplates(this,Thermo);
+                t1.TemplateSelected += Templates_TemplateSelected;
+                t1.ShoeSizeChanged += Templates_ShoeSizeChanged;
+                grdTabContent.Children.Add(t1);
+                if (Thermo) HideThermoModel();
+                cmCorrection.ActivateTemplateMenuItem();
+
+            }
+        }
+
+        private void Forms_ShoeSizeChanged(int shoeSize)
+        {
+            tbShoeSize.Text = shoeSize.ToString();
+        }
+
+        private void Forms_FormSelected(object sender)
+        {
+            var sfVM = sender as SubFormVM;
+            try
+            {
+                string nForm = Tools.TreeDRoot + "3DFiles\\NaturalForms\\";
+                if (!System.IO.Directory.Exists(nForm))
+                {
+                    System.IO.Directory.CreateDirectory(nForm);
+                }
+                var leftFilename = System.IO.Path.GetFileName(sfVM.LeftFileName);
+                var rightFilename = System.IO.Path.GetFileName(sfVM.RightFileName);
+                // Only the left file's presence is checked; when it exists, the right file is
+                // assumed present as well.
+                if (!System.IO.File.Exists(nForm + leftFilename))
+                {
+                    using (System.Net.WebClient myWebClient = new System.Net.WebClient())
+                    {
+                        myWebClient.DownloadFile(sfVM.LeftFileName, nForm + leftFilename);
+                        myWebClient.DownloadFile(sfVM.RightFileName, nForm + rightFilename);
+                    }
+                }
+
+                // All scene entities, including scans and corrections, are removed before the
+                // forms are loaded.
+                sceneLeft.Entities.Clear();
+                sceneRight.Entities.Clear();
+                // As with templates, the left form file is loaded into sceneRight and the right
+                // form file into sceneLeft; swapping one line without the other would place a form
+                // under the wrong foot.
+                TDHelper.AddSTLToScene(sceneRight, nForm + leftFilename, "foot-scan", false);
+                TDHelper.AddSTLToScene(sceneLeft, nForm + rightFilename, "foot-scan", false);
+
+                TDHelper.ApplyMaterial(sceneLeft, "foot-scan", "WoodPattern");
+                TDHelper.ApplyMaterial(sceneRight, "foot-scan", "WoodPattern");
+
+                sceneLeft.ActionMode = actionType.SelectVisibleByPick;
+                sceneRight.ActionMode = actionType.SelectVisibleByPick;
+
+                // Without a stored form ID the menu is limited to Level1; with one, Level2 is
+                // opened.
+                if (!CurrentProject.Proj_FormID.HasValue)
+                {
+                    cmCorrection.ClickableLevel = PodosatControls.SecondaryControls.Atelier.ucCorrectionMenu.ActivityLevel.Level1;
+                }
+                else
+                    cmCorrection.ClickableLevel = PodosatControls.SecondaryControls.Atelier.ucCorrectionMenu.ActivityLevel.Level2;
+
+
+            }
+
+
+            catch (Exception ex)
+            {
+                PodosatLogManager.LogManager.ParseError(ex, "Forms_FormSelected");
+
+            }
+
+        }
+
+        private void Es_AddHollowingClicked(int hollowingID, string hollowingType)
+        {
+            grdPieceConceptor.Children.Clear();
+
+            var sc = new ucHollowingFillingEditor(hollowingID, hollowingType);
+            sc.HollowingSaved += He_HollowingSaved;
+            grdPieceConceptor.Children.Add(sc);
+            brdPiecePopup.Visibility = Visibility.Visible;
+        }
+        private void He_HollowingSaved(ucHollowingFillingEditor sender)
+        {
+            SaveHollowing(sender);
+            grdPieceConceptor.Children.Clear();
+            brdPiecePopup.Visibility = Visibility.Collapsed;
+
+        }
+        private void SaveHollowing(ucHollowingFillingEditor sender)
+        {
+            var hollowing = new WorkhshopProject_HollowingFilling();
+            hollowing.PrHf_MACHollowingID = sender.HollowingID;
+            // The ID is "Hollowing-" plus the first 26 characters of a GUID string; the same ID
+            // names the scene entity, so ApplyMaterial can find it.
+            hollowing.PrHf_ID = "Hollowing-" + System.Guid.NewGuid().ToString().Substring(0, 26);
+            hollowing.PrHf_ProjectID = CurrentProject.Proj_ID;
+            hollowing.PrHf_Price = sender.Price;
+            hollowing.PrHf_Foot = sender.Foot;
+            hollowing.PrHf_Type = sender.HollowingType;
+            hollowing.PrHf_Comment = sender.Comment;
+            hollowing.PrHf_MaterialDescription = sender.MaterialDecription;
+
+            // Material and thickness are stored only for a positive material ID; zero or less
+            // means the hollowing has no material.
+            if (sender.SelectedMaterialID > 0)
+            {
+                hollowing.PrHf_MaterialID = sender.SelectedMaterialID;
+                hollowing.PrHf_Thickness = sender.SelectedThickness;
+                FileHelper.DownloadMaterialIfNotExists(sender.SelectedMaterialID);
+            }
+
+
+
+            // Generation runs before the record is added to the project, so the save below
+            // includes both the entity correction and the record.
+            GenerateHollowing(hollowing.PrHf_ID, sender.SelectedMaterialID, sender.Foot, sender.HollowingType);
+
+            CurrentProject.WorkhshopProject_HollowingFilling.Add(hollowing);
+            SaveProject(true, true, true);
+
+
+
+        }
+
+        private void GenerateHollowing(string hollowingID, int materialID, string foot, string type)
+        {
+            var newHollowing = TDHelper.CreateHollowingEntity(hollowingID);
+
+            if (materialID > 0)
+            {
+                TDHelper.AddMaterialToScene(sceneLeft, materialID.ToString());
+                TDHelper.AddMaterialToScene(sceneRight, materialID.ToString());
+            }
+
+            // Any foot value other than "left" goes to the right scene.
+            if (foot == "left")
+            {
+                sceneLeft.Entities.Add(newHollowing);
+                TDHelper.SetHollowingPositionByType(sceneLeft, newHollowing, type, true);
+                CurrentScan.LeftFoot.Corrections.Add(new Correction(newHollowing as Mesh));
+            }
+            else
+            {
+                sceneRight.Entities.Add(newHollowing);
+                TDHelper.SetHollowingPositionByType(sceneRight, newHollowing, type, false);
+                CurrentScan.RightFoot.Corrections.Add(new Correction(newHollowing as Mesh));
+
+            }
+
+            // The material is applied after the entity is in the scene, since ApplyMaterial looks
+            // the entity up in that scene by its ID.
+            if (materialID > 0)
+            {
+                TDHelper.ApplyMaterial(foot == "left" ? sceneLeft : sceneRight, hollowingID, materialID.ToString());
+            }
+
+        }
+
+        private void LoadWorkshopProjectTemplates()
+        {
+            grdTabContent.Children.Clear();
+            PractitionerModels pm = new PractitionerModels(this);
+            pm.ModelRemoved += Pm_ModelRemoved;
+            pm.ModelApplied += Pm_ModelApplied;
+            pm.OnReadyForImage += pm_OnReadyForImage;
+
+            grdTabContent.Children.Add(pm);
+
+
+
+        }
+    }
+}
