@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+
+namespace P7DataCenter
+{
+    /// <summary>
+    /// The program's data calls. The server is named by the settings ServerAddress, DatabaseUser,
+    /// DatabasePassword and DatabaseName of the program's .config (appSettings); each part adds its calls
+    /// in PodosatDataProvider.&lt;Part&gt;.cs.
+    /// </summary>
+    public static partial class PodosatDataProvider
+    {
+        public static string ServerAddress = Setting("ServerAddress", "127.0.0.1");
+        public static string DatabaseUser = Setting("DatabaseUser", "podosat");
+        public static string DatabasePassword = Setting("DatabasePassword", "podosat");
+        public static string DatabaseName = Setting("DatabaseName", "podosat7");
+
+        public static string MyConnectionString => GetConnectionString();
+
+        private static string Setting(string key, string fallback)
+        {
+            return ConfigurationManager.AppSettings[key] ?? fallback;
+        }
+
+        public static string GetConnectionString()
+        {
+            return "Host=" + ServerAddress + ";Database=" + DatabaseName + ";Username=" + DatabaseUser + ";Password=" + DatabasePassword;
+        }
+
+        /// <summary>Makes the schema of every table where the database has none yet.</summary>
+        public static void EnsureDatabase()
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                dc.Database.EnsureCreated();
+            }
+        }
+
+        /// <summary>The caption's text in the language (FR, EN, DE …); the code itself where there is none.</summary>
+        public static string GetCaptionByFamilyAndCode(string language, string family, string code)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                CustomCaption caption = dc.CustomCaption.FirstOrDefault(ro => ro.Capt_Family == family && ro.Capt_Code == code && ro.Capt_Deleted == null);
+                return CaptionText(caption, language) ?? code;
+            }
+        }
+
+        /// <summary>The same lookup with code and family in the other order, as the older screens call it.</summary>
+        public static string GetCaptionByCodeAndFamily(string language, string code, string family)
+        {
+            return GetCaptionByFamilyAndCode(language, family, code);
+        }
+
+        public static List<CustomCaption> GetCaptionsByFamily(string family)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                return dc.CustomCaption.Where(ro => ro.Capt_Family == family && ro.Capt_Deleted == null).OrderBy(ro => ro.Capt_Order).ToList();
+            }
+        }
+
+        public static List<CustomCaption> GetAllCaptions(string language)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                return dc.CustomCaption.Where(ro => ro.Capt_Deleted == null).ToList();
+            }
+        }
+
+        /// <summary>The text of a caption in a language, by its column Capt_&lt;language&gt;; null where it has none.</summary>
+        public static string CaptionText(CustomCaption caption, string language)
+        {
+            if (caption == null || language == null) return null;
+            var column = typeof(CustomCaption).GetProperty("Capt_" + language.ToUpperInvariant());
+            return column?.GetValue(caption) as string;
+        }
+
+        public static Practitioner GetPractitionerByID(string id)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                return dc.Practitioner.FirstOrDefault(ro => ro.Prac_ID == id);
+            }
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System.Configuration;
+using System.Windows;
+using P7DataCenter;
+using PodosatControls;
+using PodosatLogManager;
+
+namespace Podosat7
+{
+    /// <summary>The start: opens the database, sets the language and the practitioner at work, shows the main window.</summary>
+    public partial class App : Application
+    {
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            try
+            {
+                PodosatDataProvider.EnsureDatabase();
+                Tools.CurrentLanguage = ConfigurationManager.AppSettings["Language"] ?? "FR";
+                string pracID = ConfigurationManager.AppSettings["PractitionerID"] ?? "admin";
+                Tools.CurrentPrat = PodosatDataProvider.GetPractitionerByID(pracID) ?? CreateAdministrator(pracID);
+                Tools.MainWindow = new MainWindow();
+                Tools.MainWindow.Show();
+            }
+            catch (System.Exception ex)
+            {
+                LogManager.ParseError(ex, "Application_Startup");
+                Shutdown();
+            }
+        }
+
+        /// <summary>A new database gets its first user, the administrator.</summary>
+        private static Practitioner CreateAdministrator(string pracID)
+        {
+            Practitioner admin = new Practitioner { Prac_ID = pracID, Prac_FullName = "Administrator", Prac_ProfilID = Tools.AdminProfilID, Prac_Type = "sys-admin", Prac_Language = Tools.CurrentLanguage, Prac_CreatedDate = System.DateTime.Now };
+            using (Podosat7Entities dc = new Podosat7Entities(PodosatDataProvider.MyConnectionString))
+            {
+                dc.Practitioner.Add(admin);
+                dc.SaveChanges();
+            }
+            return admin;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows;
+
+namespace Podosat7
+{
+    /// <summary>The main window: the parts' main controls, one tab each.</summary>
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+            Title = PodosatControls.Tools.ProductName;
+        }
+    }
+}
