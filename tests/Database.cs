@@ -1,3 +1,4 @@
+using System;
 using P7DataCenter;
 
 namespace Tests
@@ -11,6 +12,8 @@ namespace Tests
         {
             if (!created)
             {
+                // PODOSAT_TEST_DB names another test database (one a developer, so that runs don't meet).
+                PodosatDataProvider.DatabaseName = Environment.GetEnvironmentVariable("PODOSAT_TEST_DB") ?? PodosatDataProvider.DatabaseName;
                 PodosatDataProvider.EnsureDatabase();
                 created = true;
             }
