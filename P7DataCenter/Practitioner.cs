@@ -23,5 +23,19 @@ namespace P7DataCenter
         public string Prac_IDNumber { get; set; }
         public bool? Prac_Deleted { get; set; }
         public DateTime? Prac_CreatedDate { get; set; }
+        public string Prac_Title { get; set; }
+        public string Prac_Address1 { get; set; }
+        public string Prac_Address2 { get; set; }
+        public string Prac_PostCode { get; set; }
+        public string Prac_CityID { get; set; }
+        public string Prac_PhoneNumber { get; set; }
+        public string Prac_MobileNumber { get; set; }
+        public string Prac_Fax { get; set; }
+        public string Prac_MailAddress { get; set; }
+        public string Prac_Speciality { get; set; }
+        public string Prac_Status { get; set; }
+        public string Prac_AgendaColor { get; set; }
+        public int? Prac_Podosat6ID { get; set; }
+        public string Prac_CreatedBy { get; set; }
     }
 }

@@ -9,6 +9,7 @@ namespace Podosat7
         {
             InitializeComponent();
             Title = PodosatControls.Tools.ProductName;
+            tabFreeStepSynch.Content = new PodosatSynch.FreeStepSynchroniser(PodosatControls.Tools.CurrentPrat);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace PodosatControls
         public static string PatientsRoot => Path.Combine(DataRoot, "Patients") + Path.DirectorySeparatorChar;
         public static string AppointmentRoot => Path.Combine(DataRoot, "Appointments") + Path.DirectorySeparatorChar;
         public static string BackupRestoreRoot => Path.Combine(DataRoot, "BackupRestore") + Path.DirectorySeparatorChar;
-        public static string FreeStepExePath = System.Configuration.ConfigurationManager.AppSettings["FreeStepExePath"] ?? @"C:\Program Files\FreeStep\FreeStep.exe";
+        public static string FreeStepExePath = System.Configuration.ConfigurationManager.AppSettings["FreeStepPath"] ?? @"C:\Program Files\FreeStep\FreeStep.exe";
 
         /// <summary>
         /// The options of the licence that this installation holds. A licence is granted only by the

@@ -5,7 +5,7 @@ using devDept.Meshing;
 /// Locates points in the locator's triangles and builds sampled paths. pathPoints, pathValues,
 /// pathIndices and pathLengths always grow together, one entry per path point.
 /// </summary>
-internal sealed class Acceptor : cj
+internal sealed class Acceptor : TriangleLocator
 {
     public enum SimplexDimension
 	{
@@ -318,7 +318,7 @@ internal sealed class Acceptor : cj
         double edgeParameter;
         double bestProgress;
         double progress;
-        NearestLocator locator = dgh();
+        NearestLocator locator = Triangulation();
         dense2D_uint neighbors = locator.GetNeighbors();
         MeshEditor.ColorFilter filter = act().dgy();
         tolerance = 1e-12;
@@ -375,8 +375,8 @@ internal sealed class Acceptor : cj
                 face = (face + 1u) % faceCount;
                 if (face != previousFace)
                 {
-                    TetraNodeSet.CollectFaceNodesFrom1D(face, column, (dense1D_uint)triangles, 0u, triangle.agz());
-                    Triangle.ProjectEdgeWithFlags(points, 0u, triangle.agz(), current, end, ref edgeCoordinates, ref edgeParameter, ref crossing, tolerance, true, ref edgeDistance, ref firstHit, ref secondHit, ref thirdHit);
+                    TetraNodeSet.CollectFaceNodesFrom1D(face, column, (dense1D_uint)triangles, 0u, triangle.GetIndices());
+                    Triangle.ProjectEdgeWithFlags(points, 0u, triangle.GetIndices(), current, end, ref edgeCoordinates, ref edgeParameter, ref crossing, tolerance, true, ref edgeDistance, ref firstHit, ref secondHit, ref thirdHit);
                     // The walk counts as reached when the crossing parameter is within tolerance
                     // of 1 and IsOutsideSimplex holds for end.
                     if (edgeParameter < double.MaxValue && edgeParameter > 1 - tolerance && TetraNodeSet.IsOutsideSimplex(points, column, triangles, end, barycentric, tolerance, true))

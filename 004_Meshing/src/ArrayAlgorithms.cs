@@ -1,3 +1,4 @@
+using devDept.Meshing;
 /// <summary>
 /// Range helpers over index and value containers. Ranges are half-open [first, last) on unsigned
 /// indices, so a range with last below first wraps and never ends.

@@ -1,3 +1,4 @@
+using devDept.Meshing;
 /// <summary>
 /// A distance between nodes first and second under the given evaluator. The overloads differ only
 /// in what extra input and output they carry.

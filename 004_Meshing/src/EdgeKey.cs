@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using devDept.Meshing;
 
-internal sealed partial class EdgeKey : fu
+internal sealed partial class EdgeKey : ElementNode
 {
 	/// <summary>
 	/// Fixed sizes of an edge key. NBR_NODES sets NodeCount, VertexCount, EdgeNodeCount and the
@@ -19,7 +19,7 @@ internal sealed partial class EdgeKey : fu
 	/// </summary>
 	public EdgeKey()
 	{
-		this.agy = new uint[2];
+		this.indices = new uint[2];
 	}
 	/// <summary>
 	/// A new array is allocated, so a later SetValueAt or Swap on either key leaves the other
@@ -27,7 +27,7 @@ internal sealed partial class EdgeKey : fu
 	/// </summary>
 	public EdgeKey(EdgeKey other)
 	{
-		this.agy = new uint[]{other.ValueAt(0U), other.ValueAt(1U)};
+		this.indices = new uint[]{other.ValueAt(0U), other.ValueAt(1U)};
 		//  Cloning
 	}
 	/// <summary>
@@ -36,52 +36,52 @@ internal sealed partial class EdgeKey : fu
 	public EdgeKey(uint node)
 	{
 		uint value = node;
-		this.agy = new uint[]{value, value};
+		this.indices = new uint[]{value, value};
 	}
 	public EdgeKey(uint first, uint second)
 	{
 		uint firstNode = first;	uint secondNode = second;
-		this.agy = new uint[]{firstNode, secondNode};
+		this.indices = new uint[]{firstNode, secondNode};
 	}
 	public EdgeKey(uint[] nodes)
 	{
-		this.agy = new uint[0];
+		this.indices = new uint[0];
 	}
 	public EdgeKey(uint offset, dense1D_uint source)
 	{
-		this.agy = ArrayFactory2.ExtractArray(offset, source, Convert.ToUInt32(EdgeKey.EdgeKeyLimits.NBR_NODES));
+		this.indices = ArrayFactory2.ExtractArray(offset, source, Convert.ToUInt32(EdgeKey.EdgeKeyLimits.NBR_NODES));
 	}
-	public override uint NodeCount()
+	public uint NodeCount()
 	{
 		return Convert.ToUInt32(EdgeKey.EdgeKeyLimits.NBR_NODES);
 	}
-	public override uint VertexCount()
+	public uint VertexCount()
 	{
 		return Convert.ToUInt32(EdgeKey.EdgeKeyLimits.NBR_NODES);
 	}
 	public uint First()
 	{
-		return this.agy[0U];
+		return this.indices[0U];
 	}
 	public uint Second()
 	{
-		return this.agy[1U];
+		return this.indices[1U];
 	}
 	/// <summary>
 	/// Only 0 and 1 address a two-node key; any other index throws IndexOutOfRangeException.
 	/// </summary>
 	public uint ValueAt(uint index)
 	{
-		return this.agy[Convert.ToInt32(index)];
+		return this.indices[Convert.ToInt32(index)];
 	}
 	public void SetValueAt(uint index, uint value)
 	{
-		this.agy[Convert.ToInt32(index)] = value;
+		this.indices[Convert.ToInt32(index)] = value;
 	}
 	public void GetPair(ref uint first, ref uint second)
 	{
-		first = this.agy[0U];
-		second = this.agy[1U];
+		first = this.indices[0U];
+		second = this.indices[1U];
 	}
 	/// <summary>
 	/// Returns 0 or 1 for the matching end, or UInt32.MaxValue when the node is on neither end.
@@ -89,37 +89,37 @@ internal sealed partial class EdgeKey : fu
 	/// </summary>
 	public uint IndexOf(uint node)
 	{
-		return EdgeKey.FindSide(node, 0U, this.agy);
+		return EdgeKey.FindSide(node, 0U, this.indices);
 	}
 	public void Swap()
 	{
-		ArrayAlgorithms.SwapUintArrayElements(0U, 1U, this.agy);
+		ArrayAlgorithms.SwapUintArrayElements(0U, 1U, this.indices);
 	}
 	/// <summary>
 	/// Valid only means the two ends differ. The nodes are not checked against any point set.
 	/// </summary>
 	public bool IsValid()
 	{
-		return EdgeKey.HasRange(0U, this.agy);
+		return EdgeKey.HasRange(0U, this.indices);
 	}
 	/// <summary>
 	/// Returns the squared length; SquaredLength sets the row-count rule.
 	/// </summary>
 	public double Distance(dense2D points)
 	{
-		uint first = this.agy[0U];
-		uint second = this.agy[1U];
+		uint first = this.indices[0U];
+		uint second = this.indices[1U];
 		return EdgeKey.SquaredLength(points, first, second);
 	}
 	public double Length(dense2D points)
 	{
-		uint first = this.agy[0U];
-		uint second = this.agy[1U];
+		uint first = this.indices[0U];
+		uint second = this.indices[1U];
 		return EdgeKey.EuclideanLength(points, first, second);
 	}
 	public void FillDistances(dense2D points, double[] result)
 	{
-		EdgeKey.FillSegmentSquares(points, this.agy[0U], this.agy[1U], result);
+		EdgeKey.FillSegmentSquares(points, this.indices[0U], this.indices[1U], result);
 	}
 	/// <summary>
 	/// A two-element result uses the pair kernel and any other length the triple kernel, so the
@@ -129,20 +129,20 @@ internal sealed partial class EdgeKey : fu
 	{
 		if (result.Length == 2)
 		{
-			EdgeKey.FillEdgeDistances(points, 0U, this.agy, result);
+			EdgeKey.FillEdgeDistances(points, 0U, this.indices, result);
 		}
 		else
 		{
-			EdgeKey.FillEdgeLengths(points, 0U, this.agy, result);
+			EdgeKey.FillEdgeLengths(points, 0U, this.indices, result);
 		}
 	}
 	public double ComputeOffset(dense2D points, double[] point)
 	{
-		return EdgeKey.ComputeEdgeOffset(points, 0U, this.agy, point);
+		return EdgeKey.ComputeEdgeOffset(points, 0U, this.indices, point);
 	}
 	public bool Intersects(dense2D points, EdgeKey other, double tolerance, bool absolute)
 	{
-		return EdgeKey.IsEdgeInside(points, 0U, this.agy, other, tolerance, absolute);
+		return EdgeKey.IsEdgeInside(points, 0U, this.indices, other, tolerance, absolute);
 	}
 	/// <summary>
 	/// Returns the value from ProjectOntoEdgeAt and drops the edge parameter it also finds.
@@ -150,7 +150,7 @@ internal sealed partial class EdgeKey : fu
 	public double ComputeAngle(dense2D points, double[] point)
 	{
 		double parameter = 0;
-		return EdgeKey.ProjectOntoEdgeAt(points, 0U, this.agy, point, ref parameter);
+		return EdgeKey.ProjectOntoEdgeAt(points, 0U, this.indices, point, ref parameter);
 	}
 	/// <summary>
 	/// result receives the clamped closest point on this edge; both edge parameters are dropped.
@@ -159,7 +159,7 @@ internal sealed partial class EdgeKey : fu
 	{
 		double firstParameter = 0;
 		double secondParameter = 0;
-		return EdgeKey.ClampedEdgeClosestPoint(points, 0U, this.agy, 0U, other.agy, ref firstParameter, ref secondParameter, result);
+		return EdgeKey.ClampedEdgeClosestPoint(points, 0U, this.indices, 0U, other.indices, ref firstParameter, ref secondParameter, result);
 	}
 	public uint EdgeNodeCount(uint edge)
 	{
@@ -650,7 +650,7 @@ internal sealed partial class EdgeKey : fu
 	{
 		public int Compare(EdgeKey first, EdgeKey second)
 		{
-			return EdgeKey.bpz(first.agy, second.agy);
+			return EdgeKey.bpz(first.indices, second.indices);
 		}
 	}
 	internal sealed class EdgeComparer : IEqualityComparer<EdgeKey>
@@ -680,11 +680,15 @@ internal sealed partial class EdgeKey : fu
 		}
 		public int GetHashCode(EdgeKey key)
 		{
-			return (int)MeshUtils.HashArrayRange(0U, key.agy, (uint)(key.agy.Length)) & Mask;
+			return (int)MeshUtils.HashArrayRange(0U, key.indices, (uint)(key.indices.Length)) & Mask;
 		}
 	}
 	internal sealed partial class NodeOrderComparer : System.Collections.Generic.IComparer<EdgeKey>
 	{
+		public int Compare(EdgeKey first, EdgeKey second)
+		{
+			return EdgeKey.CompareNodes(first.indices, second.indices);
+		}
 	}
 	internal sealed partial class NodeCompareHelper
 	{

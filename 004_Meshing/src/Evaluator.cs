@@ -29,8 +29,8 @@ internal sealed class Evaluator
     public Evaluator(TetrameshMesher mesh, bool useWeights, bool combineWeights, bool validateNeighborhood = true)
     {
         this.mesh = mesh;
-        connectivity = mesh.GetGeometry();
-        metricField = mesh.GetElementSet();
+        connectivity = mesh.GetPoints();
+        metricField = mesh.GetMetrics();
         this.validateNeighborhood = validateNeighborhood;
         neighborSearcher = new NeighborSearcher(0.707, 2d, new SegmentMath(3u));
         this.useWeights = useWeights;
@@ -74,7 +74,7 @@ internal sealed class Evaluator
     {
         uint count = elements.size();
         double improvement;
-        CubeSearch search = mesh.GetCubeSearch();
+        CubeSearch search = mesh.GetIdPool();
         double[] oldPosition;
         Complex oldMetric;
         bool checkSearch = !search.IsEmpty();
@@ -94,7 +94,7 @@ internal sealed class Evaluator
         {
             return 0d;
         }
-        mesh.GetElementNodes(elements, incidence);
+        mesh.BuildElementAdjacency(elements, incidence);
         // Relaxation is forced to 1 without weights or in uniform mode.
         if (!useWeights)
         {
@@ -118,7 +118,7 @@ internal sealed class Evaluator
                 mesh.GetMetric(node, oldMetric);
                 mesh.SetMetric(node, bestMetric);
             }
-            mesh.StoreQualities(elements, weights);
+            mesh.AssignQualities(elements, weights);
             // A failed neighbourhood test restores position and metric, recomputes the qualities
             // and reports 1, so no change is counted.
             if (checkSearch && !neighborSearcher.TestNeighborhoodOf(node, metricField, search))
@@ -238,7 +238,7 @@ internal sealed class Evaluator
         }
         if (relaxation < 1d)
         {
-            mesh.GetEdgeLengthStatistics(edgeList, true, ref edgeMean, ref edgeMin, ref edgeMax);
+            mesh.ComputeMetricStatistics(edgeList, true, ref edgeMean, ref edgeMin, ref edgeMax);
         }
         // The root mean square is taken over the element count.
         rmsDistance = Math.Sqrt(rmsDistance / count);
@@ -317,7 +317,7 @@ internal sealed class Evaluator
             VectorKernels.ScaleRangeAdd(scale, 0u, direction, 0u, trial);
             if (useCombinedWeights)
             {
-                found = mesh.InterpolateMetric(trial, ref hint, trialMetric);
+                found = mesh.TryFindNode(trial, ref hint, trialMetric);
             }
             if (!found & project)
             {
@@ -350,7 +350,7 @@ internal sealed class Evaluator
                 quality = minQuality = VectorKernels2.MaximumValueDense(gradient);
                 if (relaxation < 1d)
                 {
-                    mesh.GetEdgeLengthStatistics(edgeList, true, ref edgeMean, ref edgeMin, ref edgeMax);
+                    mesh.ComputeMetricStatistics(edgeList, true, ref edgeMean, ref edgeMin, ref edgeMax);
                     quality = StepControl.Interpolate(edgeMean, minQuality, relaxation);
                 }
             }
@@ -382,7 +382,7 @@ internal sealed class Evaluator
     {
         nodeIndex.clear();
         ArrayAlgorithms.AppendRangeToVector(nodes.begin(), nodes.end(), nodes, nodeIndex.begin(), nodeIndex);
-        mesh.BuildAdjacency(nodeIndex, count, rowOffsets, columnIndices);
+        mesh.BuildNodeAdjacency(nodeIndex, count, rowOffsets, columnIndices);
         hasSelection = true;
     }
 

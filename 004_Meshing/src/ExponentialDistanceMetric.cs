@@ -1,3 +1,4 @@
+using devDept.Meshing;
 internal sealed class ExponentialDistanceMetric
     : DistanceMetric
 {
@@ -65,8 +66,8 @@ internal sealed class ExponentialDistanceMetric
         Complex secondValue = new Complex();
         double[] difference = new double[(int)cellCount];
         VectorKernels.DifferenceRange(points.data_col(second), points, points.data_col(first), points, 0, difference, cellCount);
-        elements.aoq(first, firstValue);
-        elements.aoq(second, secondValue);
+        elements.ReadAt(first, firstValue);
+        elements.ReadAt(second, secondValue);
         return this.ComputeDivergenceValue(firstValue, secondValue, difference);
     }
 
@@ -76,7 +77,7 @@ internal sealed class ExponentialDistanceMetric
         Complex secondValue = new Complex();
         double[] difference = new double[(int)cellCount];
         VectorKernels.DifferenceRange(points.data_col(second), points, points.data_col(first), points, 0, difference, cellCount);
-        elements.aoq(second, secondValue);
+        elements.ReadAt(second, secondValue);
         return this.ComputeDivergenceValue(firstValue, secondValue, difference);
     }
 
@@ -90,8 +91,8 @@ internal sealed class ExponentialDistanceMetric
         Complex firstValue = new Complex();
         Complex secondValue = new Complex();
         double[] difference = new double[(int)cellCount];
-        elements.aoq(first, firstValue);
-        elements.aoq(second, secondValue);
+        elements.ReadAt(first, firstValue);
+        elements.ReadAt(second, secondValue);
         VectorKernels.DifferenceRange(points.data_col(second), points, points.data_col(first), points, 0, difference,
               cellCount);
         double firstSize, secondSize;

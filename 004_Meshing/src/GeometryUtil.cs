@@ -1,3 +1,4 @@
+using devDept.Meshing;
 using System;
 
 /// <summary>
@@ -15,7 +16,7 @@ internal static class GeometryUtil
         {
             for (; first != last; first++)
             {
-                ConnectivityBuilder.WriteIndicesToArray(0, (uint)edges[first].agz().Length, edges[first].agz(), state);
+                ConnectivityBuilder.WriteIndicesToArray(0, (uint)edges[first].GetIndices().Length, edges[first].GetIndices(), state);
             }
         }
 
@@ -360,7 +361,7 @@ internal static class GeometryUtil
 
         public static void ComputeColumnMeansOf(devDept.Meshing.dense2D points, TetraNodeSet nodes, double[] mean)
         {
-            ComputeColumnMeans(points, 0, nodes.agz(), mean);
+            ComputeColumnMeans(points, 0, nodes.GetIndices(), mean);
         }
 
         /// <summary>
@@ -474,7 +475,7 @@ internal static class GeometryUtil
             while (enumerator.MoveNext())
             {
                 var triangle = enumerator.Current;
-                output.__push_back(triangle.agz(), 1);
+                output.__push_back(triangle.GetIndices(), 1);
             }
 
             return (int)size;
@@ -495,7 +496,7 @@ internal static class GeometryUtil
             while (enumerator.MoveNext())
             {
                 var edge = enumerator.Current;
-                output.__push_back(edge.agz(), 1);
+                output.__push_back(edge.GetIndices(), 1);
             }
 
             return (int)size;
@@ -523,7 +524,7 @@ internal static class GeometryUtil
             while (counter < columnCount)
             {
                 triangle = new Triangle();
-                VectorKernels.copy_n(offset, matrix, 0u, triangle.agz(), Convert.ToUInt32(Triangle.ElementCounts.NBR_BOUNDARIES));
+                VectorKernels.copy_n(offset, matrix, 0u, triangle.GetIndices(), Convert.ToUInt32(Triangle.ElementCounts.NBR_BOUNDARIES));
                 output.Add(triangle);
                 // count rises for every column, even when the set already held an equal element.
                 count++;

@@ -15,6 +15,6 @@ internal sealed class MatrixEvaluator
 	/// </summary>
 	public double Evaluate(dense2D nodes, uint element, dense2D_uint connectivity, uint column, ElementSet elementSet)
 	{
-		return TetraNodeSet.ComputeResult(nodes, element, connectivity, ArrayFactory.CreateColumnVector(nodes.data_col(column), (dense1D)nodes, 3u));
+		return TetraNodeSet.ProjectedDistance(nodes, element, connectivity, ArrayFactory.CreateColumnVector(nodes.data_col(column), (dense1D)nodes, 3u));
 	}
 }

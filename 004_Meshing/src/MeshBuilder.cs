@@ -1,3 +1,4 @@
+using devDept.Meshing;
 using System;
 using System.Collections.Generic;
 
@@ -20,9 +21,9 @@ internal static class MeshBuilder
         // Coordinates are padded to 3 rows so that new nodes can be placed uniformly. On failure
         // they are shrunk back to the caller's original dimension and node count.
         if (!coords.resize(3u, nodeCount, 0.0)) return -199;
-        MeshOps.BuildNodeMap(edges, nodeCount, nodeMap);
-        int result = MeshOps.BuildEdgeElements(edges, nodeMap, segmentCount, option, triangles);
-        if (result == 0) result = MeshOps.PlaceEdgeNodes(nodeMap, weights, segmentCount, 0.0, 0.0, coords);
+        MeshOps.MapVertexIndices(edges, nodeCount, nodeMap);
+        int result = MeshOps.AppendTriangles(edges, nodeMap, segmentCount, option, triangles);
+        if (result == 0) result = MeshOps.AccumulateWeights(nodeMap, weights, segmentCount, 0.0, 0.0, coords);
         // This rolls back any triangles or nodes appended by the failed step. It leaves triangles
         // and coords at their sizes on entry.
         if (result != 0)
@@ -44,9 +45,9 @@ internal static class MeshBuilder
         if (!MeshChecks.IsValidConnectivity(edges, ElementFlags.CM2_EDGE2, nodeCount)) return -2;
         if (!triangles.empty() && triangles.rows() != 3u) return -7;
         if (!coords.resize(3u, nodeCount, 0.0)) return -199;
-        MeshOps.BuildNodeMap(edges, nodeCount, nodeMap);
-        int result = MeshOps.BuildEdgeElements(edges, nodeMap, segmentCount, option, triangles);
-        if (result == 0) result = MeshOps.PlaceEdgeNodes(nodeMap, startWeights, endWeights, segmentCount, 0.0, 0.0, coords);
+        MeshOps.MapVertexIndices(edges, nodeCount, nodeMap);
+        int result = MeshOps.AppendTriangles(edges, nodeMap, segmentCount, option, triangles);
+        if (result == 0) result = MeshOps.AccumulateLoads(nodeMap, startWeights, endWeights, segmentCount, 0.0, 0.0, coords);
         if (result != 0)
         {
             triangles.resize(triangles.rows(), triangleCount);
@@ -91,7 +92,7 @@ internal static class MeshBuilder
         {
             for (uint row = 1u; row < layers; row++)
             {
-                MeshOps.InterpolateGridNode(col, row, columns, layers, nodeCount, ring, coords, dimension);
+                MeshOps.AddElementLoad(col, row, columns, layers, nodeCount, ring, coords, dimension);
             }
         }
         uint column = triangleCount;
@@ -99,10 +100,10 @@ internal static class MeshBuilder
         {
             for (uint row = 0u; row < layers; row++)
             {
-                uint corner1 = MeshOps.GridNodeIndex(col, row, columns, layers, nodeCount, ring);
-                uint corner2 = MeshOps.GridNodeIndex(col + 1u, row, columns, layers, nodeCount, ring);
-                uint corner3 = MeshOps.GridNodeIndex(col + 1u, row + 1u, columns, layers, nodeCount, ring);
-                uint corner4 = MeshOps.GridNodeIndex(col, row + 1u, columns, layers, nodeCount, ring);
+                uint corner1 = MeshOps.BoundaryNodeIndex(col, row, columns, layers, nodeCount, ring);
+                uint corner2 = MeshOps.BoundaryNodeIndex(col + 1u, row, columns, layers, nodeCount, ring);
+                uint corner3 = MeshOps.BoundaryNodeIndex(col + 1u, row + 1u, columns, layers, nodeCount, ring);
+                uint corner4 = MeshOps.BoundaryNodeIndex(col, row + 1u, columns, layers, nodeCount, ring);
                 // Pattern 0 always cuts each cell along the corner2-corner4 diagonal, and pattern
                 // 1 always uses corner1-corner3. Pattern 2 alternates between the two in a
                 // checkerboard by the parity of col+row.
@@ -248,8 +249,8 @@ internal static class MeshBuilder
                 // step new node indices the first time it is met. The comparer makes a side shared
                 // by two elements count once, so neighbours share their edge nodes.
                 key = new EdgeKey();
-                key.SetNode(0u, elements.functorMethod(corner, col));
-                key.SetNode(1u, elements.functorMethod((corner + 1u) % rows, col));
+                key.SetValueAt(0u, elements.functorMethod(corner, col));
+                key.SetValueAt(1u, elements.functorMethod((corner + 1u) % rows, col));
                 if (!edgeMap.ContainsKey(key))
                 {
                     edgeMap[key] = nextIndex;
@@ -287,8 +288,8 @@ internal static class MeshBuilder
         uint value;
         for (uint k = 0u; k < columns; k++)
         {
-            key.SetNode(0u, edges.functorMethod(0u, k));
-            key.SetNode(1u, edges.functorMethod(1u, k));
+            key.SetValueAt(0u, edges.functorMethod(0u, k));
+            key.SetValueAt(1u, edges.functorMethod(1u, k));
             value = edges.functorMethod(2u, k);
             edgeMap[key] = value;
         }
@@ -369,8 +370,8 @@ internal static class MeshBuilder
                     double t = (step + 1.0) / (count + 1.0);
                     if (setSize > node1 && setSize > node2)
                     {
-                        elementSet.GetWeight(node1, weight1);
-                        elementSet.GetWeight(node2, weight2);
+                        elementSet.ReadAt(node1, weight1);
+                        elementSet.ReadAt(node2, weight2);
                         if (weight1.IsSet() && weight2.IsSet())
                         {
                             t = Interpolation.Remap(t, (double)weight1, (double)weight2);
@@ -489,10 +490,10 @@ internal static class MeshBuilder
         // checked here, and remapping happens only if all four weights are set.
         if (setSize > node1 && setSize > node2 && setSize > node3)
         {
-            elementSet.GetWeight(node1, weight1);
-            elementSet.GetWeight(node2, weight2);
-            elementSet.GetWeight(node3, weight3);
-            elementSet.GetWeight(node4, weight4);
+            elementSet.ReadAt(node1, weight1);
+            elementSet.ReadAt(node2, weight2);
+            elementSet.ReadAt(node3, weight3);
+            elementSet.ReadAt(node4, weight4);
             flag = (weight1.IsSet() && weight2.IsSet() && weight3.IsSet() && weight4.IsSet());
         }
         // Interior node indices go after the 4 corners and the 4*edgeNodeCount edge-node rows of
@@ -562,9 +563,9 @@ internal static class MeshBuilder
         uint setSize = elementSet.size();
         if (setSize > node1 && setSize > node2 && setSize > node3)
         {
-            elementSet.GetWeight(node1, weight1);
-            elementSet.GetWeight(node2, weight2);
-            elementSet.GetWeight(node3, weight3);
+            elementSet.ReadAt(node1, weight1);
+            elementSet.ReadAt(node2, weight2);
+            elementSet.ReadAt(node3, weight3);
             flag = (weight1.IsSet() && weight2.IsSet() && weight3.IsSet());
         }
         // Interior node indices go after the 3 corners and the 3*edgeNodeCount edge-node rows of

@@ -149,11 +149,11 @@ internal sealed class MeshCleaner
 				while (faceIndex < faceCount)
 				{
 					face = new Triangle();
-					TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.agz());
+					TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 					// The flood never crosses a marked facet, a face with all three nodes frozen,
 					// or a face that the frozen-edge count sees three times. This keeps the
 					// removal on the outer side of the protected boundary.
-					if (!Model.IsFacetMarked(face) && CountFrozenNodes(face.agz()) != 3 && CountFrozenEdges(face.agz()) != 3)
+					if (!Model.IsFacetMarked(face) && CountFrozenNodes(face.GetIndices()) != 3 && CountFrozenEdges(face.GetIndices()) != 3)
 					{
 						uint neighbor = neighbors.functorMethod(faceIndex, cell);
 						if (neighbor != uint.MaxValue && !visited[(int)neighbor])
@@ -196,7 +196,7 @@ internal sealed class MeshCleaner
 					if (neighbor != uint.MaxValue && inside[(int)neighbor])
 					{
 						face = new Triangle();
-						TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.agz());
+						TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 						if (!Model.IsFacetMarked(face))
 						{
 							Patch.cuf(face, orientation);
@@ -252,7 +252,7 @@ internal sealed class MeshCleaner
 				}
 			}
 		}
-		GeometryUtil.beb(activeFaces, boundary);
+		GeometryUtil.AppendKoSet(activeFaces, boundary);
 		ConnectivityBuilder.aev(boundary, ElementFlags.CM2_FACET3, true, adjacency);
 		for (uint j = 0u; j < boundary.cols(); j++)
 		{
@@ -264,10 +264,10 @@ internal sealed class MeshCleaner
 				if (adjacency.functorMethod(k, j) == missing)
 				{
 					EdgeKey edge = new EdgeKey();
-					Triangle.GatherEdgeNodes(k, column, boundary, 0u, edge.agz());
+					Triangle.GatherEdgeNodes(k, column, boundary, 0u, edge.GetIndices());
 					boundaryEdges.Add(edge);
-					FrozenNodes.Add(edge.bpw(0));
-					FrozenNodes.Add(edge.bpw(1));
+					FrozenNodes.Add(edge.ValueAt(0));
+					FrozenNodes.Add(edge.ValueAt(1));
 				}
 			}
 		}
@@ -326,7 +326,7 @@ internal sealed class MeshCleaner
 			edge = item;
 			// Edges that are frozen, or whose two nodes are both frozen, are left alone so the
 			// protected boundary keeps its shape.
-			if (CountFrozenEdges(edge.agz()) <= 0 && CountFrozenNodes(edge.agz()) != 2)
+			if (CountFrozenEdges(edge.GetIndices()) <= 0 && CountFrozenNodes(edge.GetIndices()) != 2)
 			{
 				SplitFaceRing(edge, inside, insideCells, outsideCells);
 				if (IsInteriorRing(insideCells))
@@ -416,7 +416,7 @@ internal sealed class MeshCleaner
 			for (uint faceIndex = 0u; result && faceIndex < faceCount; faceIndex++)
 			{
 				face = new Triangle();
-				TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.agz());
+				TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 				// The ring fails as soon as one of its cells touches a boundary face that is also
 				// shared with another ring cell, or a boundary face whose use count has dropped to
 				// one or less. Faces that are not boundary faces are not checked.
@@ -452,7 +452,7 @@ internal sealed class MeshCleaner
 			if (neighbors.functorMethod(faceIndex, cell) != missing)
 			{
 				face = new Triangle();
-				TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.agz());
+				TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 				if (faceUseCount.ContainsKey(face))
 				{
 					faceUseCount.TryGetValue(face, out var value);
@@ -487,7 +487,7 @@ internal sealed class MeshCleaner
 					continue;
 				}
 				face = new Triangle();
-				TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.agz());
+				TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 				for (uint edgeIndex = 0u; edgeIndex < edgeCount; edgeIndex++)
 				{
 					edge = new EdgeKey();
@@ -562,7 +562,7 @@ internal sealed class MeshCleaner
 				if (!ArrayAlgorithms.ContainsSortedValue(insideCells.begin(), insideCells.end(), insideCells, neighbor) && ArrayAlgorithms.ContainsSortedValue(outsideCells.begin(), outsideCells.end(), outsideCells, neighbor))
 				{
 					face = new Triangle();
-					TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.agz());
+					TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 					faces.Add(face);
 					if (!Model.IsFacetMarked(face))
 					{
@@ -612,7 +612,7 @@ internal sealed class MeshCleaner
 		for (uint faceIndex = 0u; faceIndex < faceCount; faceIndex++)
 		{
 			face = new Triangle();
-			TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.agz());
+			TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 			if (faceUseCount.ContainsKey(face))
 			{
 				faceUseCount.TryGetValue(face, out var value);
@@ -702,7 +702,7 @@ internal sealed class MeshCleaner
 				if (neighbor != uint.MaxValue && inside[(int)neighbor])
 				{
 					face = new Triangle();
-					TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.agz());
+					TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 					if (!Model.IsFacetMarked(face))
 					{
 						faces.Add(face);
@@ -750,16 +750,16 @@ internal sealed class MeshCleaner
 			// Each edge is stored with its smaller node first, so the same edge seen from two
 			// faces gives the same pair. The sort and the duplicate removal then leave one copy of
 			// each.
-			if (edges[(int)position].bpw(0u) < edges[(int)position].bpw(1u))
+			if (edges[(int)position].ValueAt(0u) < edges[(int)position].ValueAt(1u))
 			{
-				uint first = edges[(int)position].bpw(0u);
-				uint second = edges[(int)position].bpw(1u);
+				uint first = edges[(int)position].ValueAt(0u);
+				uint second = edges[(int)position].ValueAt(1u);
 				pairs.Add(new Tuple<uint, uint>(first, second));
 			}
 			else
 			{
-				uint first = edges[(int)position].bpw(0u);
-				uint second = edges[(int)position].bpw(1u);
+				uint first = edges[(int)position].ValueAt(0u);
+				uint second = edges[(int)position].ValueAt(1u);
 				pairs.Add(new Tuple<uint, uint>(second, first));
 			}
 			step++;

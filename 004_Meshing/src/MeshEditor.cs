@@ -25,7 +25,7 @@ internal class MeshEditor
     public dense2D_uint ScratchMatrixB = new dense2D_uint(); // < \brief Aux. variable to avoid memory allocations each call.
     public dense1D ScratchValues = new dense1D(); // < \brief Aux. variable to avoid memory allocations each call.
 
-    public MeshEditor(SegmentMath segments, MeshConfig config, QualityEvaluator evaluator, ElementSet metrics, MeshRefiner2 refiner, RefinementOptions options, bp.ProgressSink progress)
+    public MeshEditor(SegmentMath segments, MeshConfig config, QualityEvaluator evaluator, ElementSet metrics, MeshRefiner2 refiner, RefinementOptions options, ConvexHullTool.ConvexHullOptions progress)
     {
         Points = new Geometry((uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
         IdPool = new CubeSearch(Points, (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
@@ -184,7 +184,7 @@ internal class MeshEditor
     public uint AddVertex(double[] position, Complex metric)
     {
         uint count = Ancestors.size();
-        uint index = Points.cjz(position);
+        uint index = Points.AppendColumn(position);
         uint invalid = uint.MaxValue;
         if (index != uint.MaxValue)
         {
@@ -226,14 +226,14 @@ internal class MeshEditor
         {
             for (index = 0; index < metrics.size(); index++)
             {
-                metrics.aoq(index, metric);
-                double[] position = ArrayFactory.arz(positions.data_col(index), positions, 3);
+                metrics.ReadAt(index, metric);
+                double[] position = ArrayFactory.CreateColumnVector(positions.data_col(index), positions, 3);
                 this.AddVertex(position, metric);
             }
             metric = metric.dgb(0d);
             for (; index < count; index++)
             {
-                double[] position = ArrayFactory.arz(positions.data_col(index), positions, 3);
+                double[] position = ArrayFactory.CreateColumnVector(positions.data_col(index), positions, 3);
                 this.AddVertex(position, metric);
             }
         }
@@ -261,7 +261,7 @@ internal class MeshEditor
                 if (source < metrics.size())
                 {
                     source = order.getAt(pos);
-                    metrics.aoq(source, metric);
+                    metrics.ReadAt(source, metric);
                 }
                 else
                 {
@@ -316,15 +316,15 @@ internal class MeshEditor
     //
     public uint DuplicateVertex(uint node)
     {
-        double[] position = ArrayFactory.arz(Points.data_col(node), Points, (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
+        double[] position = ArrayFactory.CreateColumnVector(Points.data_col(node), Points, (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
         Complex metric = new Complex();
-        Metrics.aoq(node, metric);
+        Metrics.ReadAt(node, metric);
         return this.AddVertex(position, metric);
     }
 
     public double[] GetVertexCoordinates(uint node)
     {
-        return ArrayFactory.arz(Points.data_col(node), Points, (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
+        return ArrayFactory.CreateColumnVector(Points.data_col(node), Points, (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
     }
 
     public void CopyVertexTo(uint node, double[] target) //!< Copying a node's position.
@@ -339,7 +339,7 @@ internal class MeshEditor
 
     public void SetMetric(uint node, Complex metric) //!< Giving a node's metric.
     {
-        Metrics.aoq(node, metric);
+        Metrics.ReadAt(node, metric);
     }
     
     public void SetMetricValue(uint node, Complex metric) //!< Giving a node's metric.
@@ -560,12 +560,12 @@ internal class MeshEditor
         _ = nodes[start];
         uint count;
         uint[] neighbors;
-        uint[] column = ArrayFactory2.bed(start, nodes);
+        uint[] column = ArrayFactory2.CloneArrayFrom(start, nodes);
         element = Connectivity.AddColumn(column);
         if (element != invalid)
         {
             neighbors = new uint[4];
-            ArrayFactory2.bed(neighbors, invalid);
+            ArrayFactory2.FillArray(neighbors, invalid);
             if (Neighbors.AddColumn(neighbors) == invalid)
             {
                 Connectivity.ReleaseColumn(element);
@@ -621,7 +621,7 @@ internal class MeshEditor
         if (element != invalid)
         {
             neighbors = new uint[4];
-            ArrayFactory2.bed(neighbors, invalid);
+            ArrayFactory2.FillArray(neighbors, invalid);
             if (Neighbors.AddColumn(neighbors) == invalid)
             {
                 Connectivity.ReleaseColumn(element);
@@ -675,7 +675,7 @@ internal class MeshEditor
         if (element != invalid)
         {
             neighbors = new uint[4];
-            ArrayFactory2.bed(neighbors, invalid);
+            ArrayFactory2.FillArray(neighbors, invalid);
             if (Neighbors.AddColumn(neighbors) == invalid)
             {
                 Connectivity.ReleaseColumn(element);
@@ -866,12 +866,12 @@ internal class MeshEditor
 
     public uint FindIncidentElements(dense1D_uint nodes, uint start, dense1D_uint elements)
     {
-        return GeometryUtil.beb(Connectivity, nodes, start, elements);
+        return GeometryUtil.AccumulateColumnRanges(Connectivity, nodes, start, elements);
     }
 
     public uint FindIncidentElementsFiltered(dense1D_uint nodes, uint start, MeshUtils.SelectionState selection)
     {
-        return GeometryUtil.beb(Connectivity, nodes, start, selection);
+        return GeometryUtil.AccumulateColumnEntries(Connectivity, nodes, start, selection);
     }
 
     public uint CollectElementsWhere(MeshUtils.SelectionState selection)
@@ -883,13 +883,13 @@ internal class MeshEditor
     public TetraNodeSet GetElementVertices(uint element)
     {
         TetraNodeSet nodes = new TetraNodeSet();
-        this.CopyElementNodes(element, 0, nodes.agz());
+        this.CopyElementNodes(element, 0, nodes.GetIndices());
         return nodes;
     }
 
     public bool BuildElementAdjacency(dense1D_uint elements, dense2D_uint adjacency)
     {
-        return AdjacencyOps.bvf(Connectivity, elements, adjacency);
+        return AdjacencyOps.AppendColumnsByIndex(Connectivity, elements, adjacency);
     }
 
     public uint FindNeighborIndex(uint element, uint face)
@@ -924,7 +924,7 @@ internal class MeshEditor
 
     public double ComputeColoredQuality() //!< for valid tetras.
     {
-        return GeometryUtil.beb(Points, Connectivity, new ColorFilter(Colors));
+        return GeometryUtil.SumMaskedColumns(Points, Connectivity, new ColorFilter(Colors));
     } // ComputeColoredQuality
 
     public int GetColor(uint element)
@@ -1148,7 +1148,7 @@ internal class MeshEditor
         k = 0;
         while (k < count && minimum >= threshold)
         {
-            double quality = Evaluator.bse(Points, Metrics, new TetraNodeSet(offset, elements));
+            double quality = Evaluator.EvaluateNorm(Points, Metrics, new TetraNodeSet(offset, elements));
             minimum = Math.Min(minimum, quality);
             k++;
             offset += stride;
@@ -1159,12 +1159,12 @@ internal class MeshEditor
     public double EvaluateElement(uint element)
     {
         TetraNodeSet nodes = new TetraNodeSet(Connectivity.data_col(element), Connectivity);
-        return Evaluator.bse(Points, Metrics, nodes);
+        return Evaluator.EvaluateNorm(Points, Metrics, nodes);
     }
 
     public double EvaluateElementNodes(TetraNodeSet nodes)
     {
-        return Evaluator.bse(Points, Metrics, nodes);
+        return Evaluator.EvaluateNorm(Points, Metrics, nodes);
     }
 
     // Fill the dense1D with weighted shape quality for all nodes.
@@ -1179,7 +1179,7 @@ internal class MeshEditor
         uint k = 0;
         while (k < count)
         {
-            double quality = Evaluator.bse(Points, Metrics, new TetraNodeSet(offset, elements));
+            double quality = Evaluator.EvaluateNorm(Points, Metrics, new TetraNodeSet(offset, elements));
             double value = quality;
             qualities.push_back(value);
             if (quality <= threshold)
@@ -1204,7 +1204,7 @@ internal class MeshEditor
         {
             uint element = elements.getAt(pos);
             offset = GetElementOffset(element);
-            double quality = Evaluator.bse(Points, Metrics, new TetraNodeSet(offset, Connectivity));
+            double quality = Evaluator.EvaluateNorm(Points, Metrics, new TetraNodeSet(offset, Connectivity));
             double value = quality;
             qualities.push_back(value);
             if (quality <= threshold)
@@ -1262,7 +1262,7 @@ internal class MeshEditor
             {
                 if (!coloredOnly || IsElementColored(element))
                 {
-                    quality = Evaluator.bse(Points, Metrics, new TetraNodeSet(offset, Connectivity));
+                    quality = Evaluator.EvaluateNorm(Points, Metrics, new TetraNodeSet(offset, Connectivity));
                     double value = quality;
                     ShapeQualities.insert(pos, value);
                     if (quality < minimum)
@@ -1284,7 +1284,7 @@ internal class MeshEditor
     public double UpdateQuality(uint element)
     {
         uint offset = GetElementOffset(element);
-        double quality = Evaluator.bse(Points, Metrics, new TetraNodeSet(offset, Connectivity));
+        double quality = Evaluator.EvaluateNorm(Points, Metrics, new TetraNodeSet(offset, Connectivity));
         double value = quality;
         ShapeQualities.insert(element, value);
         return quality;
@@ -1474,15 +1474,15 @@ internal class MeshEditor
     //
     public bool TryInterpolateEdge(EdgeKey edge, double[] position, Complex metric)
     {
-        uint first = edge.bpw(0);
-        uint second = edge.bpw(1);
-        return Metrics.aoq(Points, first, second, 0.5, position, metric);
+        uint first = edge.ValueAt(0);
+        uint second = edge.ValueAt(1);
+        return Metrics.ComputeCoefficients(Points, first, second, 0.5, position, metric);
     }
 
     public void InterpolateEdge(EdgeKey edge, double[] position)
     {
-        uint first = edge.bpw(0);
-        uint second = edge.bpw(1);
+        uint first = edge.ValueAt(0);
+        uint second = edge.ValueAt(1);
         VectorKernels.ScaledDifferenceRange(0.5, Points.data_col(second), Points, Points.data_col(first), Points, 0, position, (uint)MeshLimits.Dimension);
     }
 
@@ -1553,11 +1553,11 @@ internal class MeshEditor
         {
             return false;
         }
-        AdjacencyOps.bvf(Connectivity, elements, localConnectivity);
+        AdjacencyOps.AppendColumnsByIndex(Connectivity, elements, localConnectivity);
         cavity.clear();
         // Face pairing over the old cavity finds its open faces, which are the faces that must be
         // matched by the new tetras. The buffer is sized for the larger of the two sets.
-        PairingMap.bml(localConnectivity, Math.Max(oldCount, newCount) * faces);
+        PairingMap.TryInsertInMatrix(localConnectivity, Math.Max(oldCount, newCount) * faces);
         PairingMap.bml(oldCount, 0);
         ok = CavityOps.cov(PairingMap, pairs, cursor, 2);
         cavitySize = cavity.size();
@@ -1610,7 +1610,7 @@ internal class MeshEditor
                 last = neighbor;
                 uint value = neighbor;
                 created.push_back(value);
-                localConnectivity.__push_back(GetElementVertices(neighbor).agz(), 1);
+                localConnectivity.__push_back(GetElementVertices(neighbor).GetIndices(), 1);
             }
             // Rebases a global face code onto the neighbour's local column. After the shift, code
             // / 4 is the local column rather than the global element.
@@ -1809,7 +1809,7 @@ internal class MeshEditor
         }
         // Pairs the side faces of the new tetras with each other. Only the faces through the apex
         // are paired here; the base faces are set from faceCodes further down.
-        PairingMap.bml(localConnectivity, faceCount * (nodes - 1));
+        PairingMap.TryInsertInMatrix(localConnectivity, faceCount * (nodes - 1));
         PairingMap.bml(faceCount, 1);
         if (!CavityOps.cov(PairingMap, cavityCursor, pairs, 2))
         {
@@ -1976,8 +1976,8 @@ internal class MeshEditor
 
     public uint ResolveEdgeAncestor(EdgeKey edge)
     {
-        uint first = edge.bpw(0);
-        uint second = edge.bpw(1);
+        uint first = edge.ValueAt(0);
+        uint second = edge.ValueAt(1);
         uint ancestor = Ancestors.getAt(first);
         uint other = Ancestors.getAt(second);
         if (!DebugFlags.beq() || (other != ancestor))
@@ -1990,8 +1990,8 @@ internal class MeshEditor
     /* Finding the tetramesh boundary over a line considering that the line is not parallel to any boundary.*/
     public void CollectEdgeCavity(EdgeKey edge, dense1D_uint elements, dense1D_uint faces, ref bool closed, uint start)
     {
-        uint firstNode = edge.bpw(0);
-        uint secondNode = edge.bpw(1);
+        uint firstNode = edge.ValueAt(0);
+        uint secondNode = edge.ValueAt(1);
         uint first = firstNode;
         uint second = secondNode;
         if (start == uint.MaxValue)
@@ -2080,7 +2080,7 @@ internal class MeshEditor
         offset = Connectivity.data_col(element);
         for (face = 0; face < nodes; face++)
         {
-            TetraNodeSet.CollectFaceNodesAcc(face, offset, Connectivity, 0, local.agz());
+            TetraNodeSet.CollectFaceNodesAcc(face, offset, Connectivity, 0, local.GetIndices());
             orientation = Triangle.TriangleCompare.cpu(facet, local);
             if (orientation == 1)
             {
@@ -2241,8 +2241,8 @@ internal class MeshEditor
 
     public bool TryGetEdgeAncestor(EdgeKey edge, ref uint ancestor) // Return a tetra containing the edge.
     {
-        uint first = edge.bpw(0);
-        uint second = edge.bpw(1);
+        uint first = edge.ValueAt(0);
+        uint second = edge.ValueAt(1);
         ancestor = uint.MaxValue;
         if (first < Ancestors.size() && second < Ancestors.size())
         {
@@ -2397,7 +2397,7 @@ internal class MeshEditor
 
     public double GetEdgeLength(EdgeKey edge)
     {
-        return edge.bpw(Points);
+        return edge.ValueAt(Points);
     }
 
     public double GetEdgeMetric(EdgeKey edge)
@@ -2407,14 +2407,14 @@ internal class MeshEditor
 
     public double GetEdgeValue(EdgeKey edge, bool flag)
     {
-        uint first = edge.bpw(0);
-        uint second = edge.bpw(1);
-        return Metrics.aoq(Points, first, second, flag);
+        uint first = edge.ValueAt(0);
+        uint second = edge.ValueAt(1);
+        return Metrics.ComputeDistance(Points, first, second, flag);
     } // GetEdgeValue
 
     public double GetPairValue(uint first, uint second, bool flag)
     {
-        return Metrics.aoq(Points, first, second, flag);
+        return Metrics.ComputeDistance(Points, first, second, flag);
     }
 
     // Stats for visualization.
@@ -2433,7 +2433,7 @@ internal class MeshEditor
 
     public void ComputeMetricStatistics(dense2D_uint elements, bool flag, ref double minimum, ref double maximum, ref double mean)
     {
-        Metrics.aoq(Points, elements, ref minimum, ref maximum, ref mean, flag);
+        Metrics.ComputeStatistics(Points, elements, ref minimum, ref maximum, ref mean, flag);
     }
 
     //
@@ -2481,11 +2481,11 @@ internal class MeshEditor
                         }
                         if (triangleBoundaries > 3)
                         {
-                            ArrayFactory2.bed(faceNodes.agz(), invalid);
-                            ArrayFactory2.bed(otherFaceNodes.agz(), invalid);
+                            ArrayFactory2.FillArray(faceNodes.GetIndices(), invalid);
+                            ArrayFactory2.FillArray(otherFaceNodes.GetIndices(), invalid);
                         }
-                        TetraNodeSet.CollectFaceNodesAcc(face, offset, Connectivity, 0, faceNodes.agz());
-                        TetraNodeSet.CollectFaceNodesAcc(slot, otherOffset, Connectivity, 0, otherFaceNodes.agz());
+                        TetraNodeSet.CollectFaceNodesAcc(face, offset, Connectivity, 0, faceNodes.GetIndices());
+                        TetraNodeSet.CollectFaceNodesAcc(slot, otherOffset, Connectivity, 0, otherFaceNodes.GetIndices());
                         if (Triangle.TriangleCompare.cpu(faceNodes, otherFaceNodes) != -1)
                         {
                             return false;
@@ -2550,7 +2550,7 @@ internal class MeshEditor
             if (this.TryGetElementOffset(element, ref offset) && filter.ze(element))
             {
                 stored = ShapeQualities.getAt(element);
-                double computed = Evaluator.bse(Points, Metrics, new TetraNodeSet(offset, Connectivity));
+                double computed = Evaluator.EvaluateNorm(Points, Metrics, new TetraNodeSet(offset, Connectivity));
                 valid = stored > 0.000000000001 && System.Math.Abs(computed - stored) < 0.000000000001 * stored;
                 if (!valid)
                 {
@@ -2582,8 +2582,8 @@ internal class MeshEditor
                 {
                     if (Neighbors.getAt(neighborsOffset + face) == invalid)
                     {
-                        ArrayFactory2.bed(faceNodes.agz(), invalid);
-                        TetraNodeSet.CollectFaceNodesAcc(face, offset, Connectivity, 0, faceNodes.agz());
+                        ArrayFactory2.FillArray(faceNodes.GetIndices(), invalid);
+                        TetraNodeSet.CollectFaceNodesAcc(face, offset, Connectivity, 0, faceNodes.GetIndices());
                         //
                         // Checking if the face belongs to the boundary.
                         //

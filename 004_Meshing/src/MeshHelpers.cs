@@ -518,7 +518,7 @@ static class MeshHelpers
             current = next;
             next = nodes.getAt(index + 2);
 
-            ArrayFactory.arz(previousDirection, direction);
+            ArrayFactory.CreateColumnVector(previousDirection, direction);
             previousLength = length;
             VectorKernels.DifferenceRange(coordinates.data_col(next), coordinates, coordinates.data_col(current), coordinates, 0, direction, dimension);
             length = VectorKernels2.NormalizeArray(direction);

@@ -220,7 +220,7 @@ internal sealed class MeshOptimizer
           FilterByContainment(elements);
           CollectSwaps(elements, insertBudget, inserted, false);
         }
-        gain = Evaluation.air(inserted.begin(), inserted.end(), inserted, 1.0);
+        gain = Evaluation.ComputeMaxQuality(inserted.begin(), inserted.end(), inserted, 1.0);
         qualityGain = Math.Max(qualityGain, gain);
         repeat = !inserted.empty();
         // Vertices marked in the previous iteration are released before smoothing, so only those
@@ -270,7 +270,7 @@ internal sealed class MeshOptimizer
       while (moveCount > 0U);
       FilterByContainment(elements);
       CollectSwaps(elements, insertBudget, finalInserted, true);
-      qualityGain = Evaluation.air(finalInserted.begin(), finalInserted.end(), finalInserted, relaxation);
+      qualityGain = Evaluation.ComputeMaxQuality(finalInserted.begin(), finalInserted.end(), finalInserted, relaxation);
     }
     // Restores the state saved at the start; this also runs when the passes were cancelled.
     Checkpoint.bnw();
@@ -406,7 +406,7 @@ internal sealed class MeshOptimizer
     // altering BoundaryMask.
     TrialBoundaryMask = new List<bool>((IEnumerable<bool>) BoundaryMask);
     Neighbors.auj(seeds, TrialBoundaryMask, neighborhood);
-    return Evaluation.air(neighborhood.begin(), neighborhood.end(), neighborhood, relaxation);
+    return Evaluation.ComputeMaxQuality(neighborhood.begin(), neighborhood.end(), neighborhood, relaxation);
   }
 
   private bool AnyOnBoundary(dense1D_uint vertices)
@@ -443,9 +443,9 @@ internal sealed class MeshOptimizer
     double ratio = 1.0;
     bool reconnected = false;
     bool valid = false;
-    nodes.MapFaceNodes(edgeIndex, 0U, edge.agz());
-    uint first = edge.bpw(0U);
-    uint second = edge.bpw(1U);
+    nodes.MapFaceNodes(edgeIndex, 0U, edge.GetIndices());
+    uint first = edge.ValueAt(0U);
+    uint second = edge.ValueAt(1U);
     // Gain starts at acceptFactor, so if neither edit improves it the later check rejects the
     // move.
     gain = acceptFactor;
@@ -468,7 +468,7 @@ internal sealed class MeshOptimizer
     // Folding the metric so that 2 and 0.5 both give 0.5 measures how far the edge is from unit
     // length in either direction.
     ratio = Math.Min(metric, 1.0 / metric);
-    double scaled = Relaxation.app(ratio, quality);
+    double scaled = Relaxation.Blend(ratio, quality);
     double target = Math.Max(acceptFactor * scaled, 1E-12);
     double floor = Math.Max(stepFraction * quality, 1E-12);
     SourceEdges.clear();
@@ -480,7 +480,7 @@ internal sealed class MeshOptimizer
       TryEdgeFlip(edge, FrontierSet, floor, TargetEdges, WorkingSet, ref target);
     // An edge with all nodes marked is forced to split: the reconnect and split thresholds drop to
     // zero and the targets to the minimum.
-    if (checkBoundary && Mesh.AllMarkedInArray(0U, (uint) edge.agz().Length, edge.agz()))
+    if (checkBoundary && Mesh.AllMarkedInArray(0U, (uint) edge.GetIndices().Length, edge.GetIndices()))
     {
       collapseThreshold = reconnectThreshold = 0.0;
       target = floor = 1E-12;
@@ -584,9 +584,9 @@ internal sealed class MeshOptimizer
     // size.
     if (best < bound)
     {
-      uint first = edge.bpw(0U);
-      uint second = edge.bpw(1U);
-      Bounds.aei(first, second, frontier, Relaxation, Costs, ref found, BestEdges, CandidateEdges, Result, ref value);
+      uint first = edge.ValueAt(0U);
+      uint second = edge.ValueAt(1U);
+      Bounds.Mesh(first, second, frontier, Relaxation, Costs, ref found, BestEdges, CandidateEdges, Result, ref value);
     }
     if (found != none && value > best)
     {
@@ -697,9 +697,9 @@ internal sealed class MeshOptimizer
     cavity.clear();
     cavityEdges.clear();
     vertex = none;
-    nodes.MapFaceNodes(edgeIndex, 0U, edge.agz());
-    uint first = edge.bpw(0U);
-    uint second = edge.bpw(1U);
+    nodes.MapFaceNodes(edgeIndex, 0U, edge.GetIndices());
+    uint first = edge.ValueAt(0U);
+    uint second = edge.ValueAt(1U);
     bool moveFirst = !IsOnBoundary(first);
     bool moveSecond = !IsOnBoundary(second);
     // Boundary vertices never move, so an edge with both ends on the boundary cannot be
@@ -709,7 +709,7 @@ internal sealed class MeshOptimizer
     if (moveFirst)
     {
       Mesh.CollectCavityFresh(first, firstCavity, ref firstValid, element);
-      GeometryUtil.beb((dense2D_uint) Mesh.GetConnectivity(), firstCavity, firstRing.begin(), ref firstRing, first);
+      GeometryUtil.RebuildColumnSetsRef((dense2D_uint) Mesh.GetConnectivity(), firstCavity, firstRing.begin(), ref firstRing, first);
       ArrayAlgorithms.SortUintRange(firstRing.begin(), firstRing.end(), firstRing);
       // The ring is sorted and deduplicated so it holds each neighboring vertex once and can be
       // merged in order below.
@@ -733,7 +733,7 @@ internal sealed class MeshOptimizer
     if (moveSecond)
     {
       Mesh.CollectCavityFresh(second, secondCavity, ref secondValid, element);
-      GeometryUtil.beb((dense2D_uint) Mesh.GetConnectivity(), secondCavity, secondRing.begin(), ref secondRing, second);
+      GeometryUtil.RebuildColumnSetsRef((dense2D_uint) Mesh.GetConnectivity(), secondCavity, secondRing.begin(), ref secondRing, second);
       ArrayAlgorithms.SortUintRange(secondRing.begin(), secondRing.end(), secondRing);
       secondRing.resize(ArrayAlgorithms.RemoveAdjacentDuplicates(secondRing.begin(), secondRing.end(), secondRing) - secondRing.begin());
       if (Relaxation.dhd())
@@ -788,7 +788,7 @@ internal sealed class MeshOptimizer
       if (valid)
       {
         double quality = Mesh.GetMinQualityInRange(cavity.begin(), cavity.end(), cavity);
-        scaled = Relaxation.app(Math.Min(firstRatio, secondRatio), quality);
+        scaled = Relaxation.Blend(Math.Min(firstRatio, secondRatio), quality);
       }
       // The merge is taken only if it beats the current gain scaled back to raw value.
       if (valid && Selector.wn(first, second, vertex, mergedRing, floor, cavityEdges, BestEdges, Result, ref value) && value > gain * scaled)
@@ -815,7 +815,7 @@ internal sealed class MeshOptimizer
       floor = Math.Max(stepFraction * firstQuality, 1E-12);
       cavity.push_back(firstCavity, true);
       Mesh.BuildElementAdjacency(cavity, cavityEdges);
-      scaled = Relaxation.app(firstRatio, firstQuality);
+      scaled = Relaxation.Blend(firstRatio, firstQuality);
       // The starting value is the gain to beat, in raw units, so the selector accepts only
       // improvements.
       value = gain * scaled;
@@ -837,7 +837,7 @@ internal sealed class MeshOptimizer
       floor = Math.Max(stepFraction * secondQuality, 1E-12);
       cavity.push_back(secondCavity, true);
       Mesh.BuildElementAdjacency(cavity, cavityEdges);
-      scaled = Relaxation.app(secondRatio, secondQuality);
+      scaled = Relaxation.Blend(secondRatio, secondQuality);
       value = gain * scaled;
       if (Selector.wn(second, secondRing, limit, floor, cavityEdges, BestEdges, Result, ref value, ref vertex))
       {
@@ -880,7 +880,7 @@ internal sealed class MeshOptimizer
         Mesh.GetElementOffsets(element, ref offset, ref neighborOffset);
         for (uint face = 0; face < nodesPerElement; ++face)
         {
-          TetraNodeSet.CollectFaceNodesFrom1D(face, offset, Mesh.Connectivity, 0U, triangle.agz());
+          TetraNodeSet.CollectFaceNodesFrom1D(face, offset, Mesh.Connectivity, 0U, triangle.GetIndices());
           double area = triangle.ComputeEdgeMetric((dense2D) Mesh.GetPoints());
           areas[(int) face] = area;
         }
@@ -897,7 +897,7 @@ internal sealed class MeshOptimizer
             neighbor = Mesh.Neighbors.getAt(neighborOffset + side);
             if (neighbor == none || IsFlagged(neighbor))
               break;
-            TetraNodeSet.CollectFaceNodesFrom1D(side, offset, Mesh.Connectivity, 0U, triangle.agz());
+            TetraNodeSet.CollectFaceNodesFrom1D(side, offset, Mesh.Connectivity, 0U, triangle.GetIndices());
             if (Mesh.IsFacetMarked(triangle))
               break;
             chosen = side;
@@ -911,7 +911,7 @@ internal sealed class MeshOptimizer
           ActiveSet.clear();
           ActiveSet.push_back(element, neighbor);
           double quality = Mesh.GetMinQualityInRange(ActiveSet.begin(), ActiveSet.end(), ActiveSet);
-          double scaled = Relaxation.app(1.0, quality);
+          double scaled = Relaxation.Blend(1.0, quality);
           double floor = Math.Max(stepFraction * quality, 1E-12);
           TargetEdges.clear();
           WorkingSet.clear();
@@ -925,7 +925,7 @@ internal sealed class MeshOptimizer
               edge = new EdgeKey(firstNode, secondNode);
               edgeValue = Mesh.GetEdgeValue(edge, true);
             }
-            double value = Relaxation.app(edgeValue, maxValue);
+            double value = Relaxation.Blend(edgeValue, maxValue);
             SourceEdges.clear();
             Mesh.BuildElementAdjacency(ActiveSet, SourceEdges);
             value *= Costs.aeh(SourceEdges, TargetEdges);
@@ -974,7 +974,7 @@ internal sealed class MeshOptimizer
     tetrahedron.SetNode(2U, triangle.GetNodeAt(0U));
     tetrahedron.SetNode(3U, triangle.GetNodeAt(1U));
     double quality = Mesh.EvaluateElementNodes(tetrahedron);
-    tetrahedra.__push_back(tetrahedron.agz(), 1U);
+    tetrahedra.__push_back(tetrahedron.GetIndices(), 1U);
     values.push_back(quality);
     valid = quality > floor;
     if (valid)
@@ -984,7 +984,7 @@ internal sealed class MeshOptimizer
       tetrahedron.SetNode(2U, triangle.GetNodeAt(1U));
       tetrahedron.SetNode(3U, triangle.GetNodeAt(2U));
       quality = Mesh.EvaluateElementNodes(tetrahedron);
-      tetrahedra.__push_back(tetrahedron.agz(), 1U);
+      tetrahedra.__push_back(tetrahedron.GetIndices(), 1U);
       values.push_back(quality);
       valid = quality > floor;
     }
@@ -995,7 +995,7 @@ internal sealed class MeshOptimizer
       tetrahedron.SetNode(2U, triangle.GetNodeAt(2U));
       tetrahedron.SetNode(3U, triangle.GetNodeAt(0U));
       quality = Mesh.EvaluateElementNodes(tetrahedron);
-      tetrahedra.__push_back(tetrahedron.agz(), 1U);
+      tetrahedra.__push_back(tetrahedron.GetIndices(), 1U);
       values.push_back(quality);
       valid = quality > floor;
     }
@@ -1030,7 +1030,7 @@ internal sealed class MeshOptimizer
       for (uint edgeIndex = 0; edgeIndex < edgeCount; ++edgeIndex)
       {
         edge = new EdgeKey();
-        TetraNodeSet.CopyEdgeNodesFrom2D(edgeIndex, offset, (dense2D_uint) Mesh.Connectivity, 0U, edge.agz());
+        TetraNodeSet.CopyEdgeNodesFrom2D(edgeIndex, offset, (dense2D_uint) Mesh.Connectivity, 0U, edge.GetIndices());
         if (Relaxation.dhd())
           lengths[(int) edgeIndex] = Mesh.GetEdgeValue(edge, false);
         else
@@ -1055,7 +1055,7 @@ internal sealed class MeshOptimizer
       for (uint edgeIndex = 0; edgeIndex < edgeCount; ++edgeIndex)
       {
         edge = new EdgeKey();
-        TetraNodeSet.CopyEdgeNodesFrom2D(edgeIndex, offset, (dense2D_uint) Mesh.Connectivity, 0U, edge.agz());
+        TetraNodeSet.CopyEdgeNodesFrom2D(edgeIndex, offset, (dense2D_uint) Mesh.Connectivity, 0U, edge.GetIndices());
         double length = lengths[(int) edgeIndex];
         if (length > longest && !Mesh.IsEdgeMarked(edge))
         {
@@ -1125,7 +1125,7 @@ internal sealed class MeshOptimizer
         }
         else
         {
-          GeometryUtil.beb((dense2D) Mesh.GetPoints(), nodes, point);
+          GeometryUtil.ComputeColumnMeansOf((dense2D) Mesh.GetPoints(), nodes, point);
           if (Relaxation.dhd())
           {
             if (weights.Length == 3)
@@ -1182,7 +1182,7 @@ internal sealed class MeshOptimizer
         uint neighbor = Mesh.Neighbors.getAt(neighborOffset);
         if (neighbor != uint.MaxValue && (neighbor >= Convert.ToUInt32(NodeFlags.Count) || !NodeFlags[Convert.ToInt32(neighbor)]) && !(Mesh.GetShapeQuality(neighbor) < minQuality))
         {
-          TetraNodeSet.CollectFaceNodesFrom1D(face, offset, Mesh.Connectivity, 0U, triangle.agz());
+          TetraNodeSet.CollectFaceNodesFrom1D(face, offset, Mesh.Connectivity, 0U, triangle.GetIndices());
           if (!Mesh.IsFacetMarked(triangle))
             pairs.Add(new Tuple<uint, uint>(neighbor, uint.MaxValue));
         }

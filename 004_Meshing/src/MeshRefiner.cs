@@ -13,7 +13,7 @@ internal class MeshRefiner : MeshEditor
   public double[] SpanVectorA;
   public double[] SpanVectorB;
   public NearestLocator NodeSet;
-  public lm Region;
+  public MeshWorkspace Region;
   public ConvergenceTracker RandomSource;
   public IterationControl Picker;
   public Geometry ColumnMarks;
@@ -24,7 +24,7 @@ internal class MeshRefiner : MeshEditor
   public Acceptor InitialMesh;
   public Acceptor CurrentMesh;
   public dense1D_uint SelectedNodes = new dense1D_uint();
-  public iw Solver = new iw();
+  public MeshRefiner3 Solver = new MeshRefiner3();
   public List<bool> ExcludedNodes = new List<bool>();
   public dense1D_uint Groups = new dense1D_uint();
   public dense1D_int GroupSizes = new dense1D_int();
@@ -34,7 +34,7 @@ internal class MeshRefiner : MeshEditor
     QualityEvaluator evaluator, ElementSet elements,
     MeshRefiner2 refiner,
     RefinementOptions options,
-    bp.ProgressSink sink) :
+    ConvexHullTool.ConvexHullOptions sink) :
     base(mesh, config, evaluator, elements, refiner, options, sink)
   {
     uint dim = Convert.ToUInt32(TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
@@ -46,8 +46,8 @@ internal class MeshRefiner : MeshEditor
     SpanVectorB = new double[dim];
     NodeSet = new NearestLocator(Points, Connectivity, (dense2D_uint)Neighbors, Ancestors);
 
-    Region = new lm();
-    Solver = new iw();
+    Region = new MeshWorkspace();
+    Solver = new MeshRefiner3();
 
     ExcludedNodes = null;
     RandomSource = new ConvergenceTracker(1);
@@ -77,8 +77,8 @@ internal class MeshRefiner : MeshEditor
     SpanVectorB = new double[dim];
     NodeSet = new NearestLocator(Points, Connectivity, (dense2D_uint)Neighbors, Ancestors);
 
-    Region = new lm();
-    Solver = new iw();
+    Region = new MeshWorkspace();
+    Solver = new MeshRefiner3();
 
     RandomSource = new ConvergenceTracker(1);
     Picker = new IterationControl(new ConvergenceTracker(1), nbr_boundaries);
@@ -176,7 +176,7 @@ internal class MeshRefiner : MeshEditor
     Capacity.bmo();
     this.CollectElementsWhere(MeshUtils.SelectionState.bji(closest, Capacity));
     GeometryUtil.beb(Points, closest.begin(), closest.end(), closest, SpanVectorA, SpanVectorB);
-    NodeSet.bkp(SpanVectorA, SpanVectorB, closest);
+    NodeSet.FindNearest(SpanVectorA, SpanVectorB, closest);
   }
 
   public NearestLocator GetNodeSet()
@@ -276,12 +276,12 @@ internal class MeshRefiner : MeshEditor
 
     // Rebuilds the locator box as a cube of half-width sc12 around the centroid; for e0=(0,0),
     // e1=(4,2) the centroid is (2,1), f0 becomes (4,4) and the box runs from (-2,-3) to (6,5).
-    ArrayFactory.arz(f0, sc12);
+    ArrayFactory.CreateColumnVector(f0, sc12);
     VectorKernels.ScaleSumAll(0.5, e1, e0, centroid);
     VectorKernels.Difference(centroid, f0, e0);
     VectorKernels.AddAll(centroid, f0, e1);
 
-    ProjectedNodes.bkp(e0, e1, s);
+    ProjectedNodes.FindNearest(e0, e1, s);
 
     // The slice mesh is chained to InitialMesh, so IsInitialMesh returns false from here until
     // CurrentMesh is reset.
@@ -350,7 +350,7 @@ Refine(
     // box reaches 7.5 on each side of the centroid, so it exceeds the segment whenever threshold >
     // 1.
     len = alpha * (0.5 * threshold);
-    ArrayFactory.arz(tmp, len);
+    ArrayFactory.CreateColumnVector(tmp, len);
 
     VectorKernels.ScaleSumAll(0.5, e1, e0, centroid);
     VectorKernels.Difference(centroid, tmp, SpanVectorA);
@@ -371,7 +371,7 @@ Refine(
 
     call_cb = cb.ForkWithTime(1, edg.size());
 
-    NodeSet.bko(SpanVectorA, SpanVectorB);
+    NodeSet.FindNearestInRange(SpanVectorA, SpanVectorB);
     IdPool.bko(SpanVectorA, SpanVectorB);
 
     // Reserves room for (1 + beta_k) times the input count; beta_k is truncated to an integer
@@ -529,9 +529,9 @@ SeedAndRefine(
 
     v.clear();
     // Locates p with a 1e-12 tolerance, then retries with its square root (1e-6) before giving up.
-    io = NodeSet.bkp(p, 1e-12, false, Picker);
+    io = NodeSet.FindClosestVertex(p, 1e-12, false, Picker);
     if (io == max)
-      io = NodeSet.bkp(p, Math.Sqrt(1e-12), false, Picker);
+      io = NodeSet.FindClosestVertex(p, Math.Sqrt(1e-12), false, Picker);
     if (io == max)
       return false;
 
@@ -561,7 +561,7 @@ SeedAndRefine(
 
     GrowRegion(pos_, el_, Region, threshold);
 
-    Solver.bhr(Region, Points, Connectivity, Neighbors, Metrics, Evaluator,
+    Solver.RefineMesh(Region, Points, Connectivity, Neighbors, Metrics, Evaluator,
         ActiveMarks, CurrentPass, Capacity, RandomSource, 1e-12);
 
     bool ptag = !Region.bur().empty();
@@ -577,7 +577,7 @@ SeedAndRefine(
     impr_el.clear();
 
     GrowRegion(pos_, el_, Region, threshold);
-    Solver.bhr(Region, Points, Connectivity, Neighbors, Metrics, Evaluator,
+    Solver.RefineMesh(Region, Points, Connectivity, Neighbors, Metrics, Evaluator,
         ActiveMarks, CurrentPass, Capacity, RandomSource, 1e-12);
 
     bool ptag = !Region.bur().empty();
@@ -591,7 +591,7 @@ SeedAndRefine(
     return ptag;
   }
 
-  public void GrowRegion(uint i_, dense1D_uint initial_cands, lm O, double b)
+  public void GrowRegion(uint i_, dense1D_uint initial_cands, MeshWorkspace O, double b)
   {
     uint axi;
     uint s, n;
@@ -599,7 +599,7 @@ SeedAndRefine(
     O.dkr();
     O.bum = i_;
 
-    O.bur(initial_cands.begin(), initial_cands.end(), initial_cands);
+    O.CopyIndices(initial_cands.begin(), initial_cands.end(), initial_cands);
 
     Capacity.bmo();
     Capacity.cjg(initial_cands.begin(), initial_cands.end(), initial_cands);
@@ -623,7 +623,7 @@ SeedAndRefine(
           // most once.
           if (Options.ami(this, s, i_, axi) < 1 + b)
           {
-            O.bur(s);
+            O.AddIndex(s);
 
             uint el = s;
             initial_cands.push_back(el);
@@ -633,7 +633,7 @@ SeedAndRefine(
     } while (!initial_cands.empty());
   }
 
-  public bool TryCommitRegion(lm O, dense1D_uint affelts)
+  public bool TryCommitRegion(MeshWorkspace O, dense1D_uint affelts)
   {
     return this.TryReplaceElementsWith(O.bur(), O.bus(), O.bum, O.dkq(), affelts);
   }
@@ -727,7 +727,7 @@ SeedAndRefine(
         if (el != uint.MaxValue &&
           !Capacity.__n576b578e9f6171841ac63084(el))
         {
-          TetraNodeSet.CollectFaceNodesCasted(el_, ref_mat, Connectivity, 0, ctag.agz());
+          TetraNodeSet.CollectFaceNodesCasted(el_, ref_mat, Connectivity, 0, ctag.GetIndices());
 
           // A marked facet stops the fill, so components are separated by marked facets.
           if (!this.IsFacetMarked(ctag))
@@ -822,7 +822,7 @@ ref int max)
             else
             {
               uint el_status = GetElementOffset(el_);
-              TetraNodeSet.CollectFaceNodesCasted(lim, el_status, Connectivity, 0, fc.agz());
+              TetraNodeSet.CollectFaceNodesCasted(lim, el_status, Connectivity, 0, fc.GetIndices());
 
               icr = -ActiveMarks.dng(fc).Item2;
 
@@ -1101,11 +1101,11 @@ SamplePoints(
     path_width = 0.5 * (path_width + 1);
 
     scale = min_len * (0.5 * path_width) / path_length;
-    ArrayFactory.arz(e0_e1, scale);
+    ArrayFactory.CreateColumnVector(e0_e1, scale);
 
     for (uint elt_idx = 0; elt_idx < nbr_of_nodes; ++elt_idx)
     {
-      v = ArrayFactory.arz(0u, e0_e1);
+      v = ArrayFactory.CreateColumnVector(0u, e0_e1);
 
       k = 0;
 

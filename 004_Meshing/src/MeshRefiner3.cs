@@ -502,7 +502,7 @@ sealed class MeshRefiner3
                     {
                         triangle = new Triangle();
 
-                        TetraNodeSet.CollectFaceNodesAcc(face, column, topology, 0u, triangle.agz());
+                        TetraNodeSet.CollectFaceNodesAcc(face, column, topology, 0u, triangle.GetIndices());
                         if (boundary.cuf(triangle))
                         {
                             otherColumn = neighbours.data_col(neighbour);
@@ -518,7 +518,7 @@ sealed class MeshRefiner3
 
                             VectorKernels.copy_n(
                                 0u,
-                                triangle.agz(),
+                                triangle.GetIndices(),
                                 1u,
                                 nodes,
                                 nodeCount - 1u
@@ -688,7 +688,7 @@ sealed class MeshRefiner3
 
             triangle = new Triangle();
 
-            TetraNodeSet.CollectFaceNodesAcc(face, column, topology, 0u, triangle.agz());
+            TetraNodeSet.CollectFaceNodesAcc(face, column, topology, 0u, triangle.GetIndices());
 
             for (side = 0u; side < 3u; side++)
             {
@@ -1068,7 +1068,7 @@ sealed class MeshRefiner3
                 column,
                 topology,
                 0u,
-                triangle.agz()
+                triangle.GetIndices()
             );
 
             for (side = 0u; side < 3u; side++)

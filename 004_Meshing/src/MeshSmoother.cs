@@ -1,3 +1,4 @@
+using devDept.Meshing;
 internal static class MeshSmoother
 {
 	/// <summary>
@@ -47,7 +48,7 @@ internal static class MeshSmoother
 			marks.insert(node, mark);
 		}
 
-		return engine.Smooth(points, neighborStarts, neighbors, order, marks, iterations, tolerance, evaluator);
+		return engine.FindPath(points, neighborStarts, neighbors, order, marks, iterations, tolerance, evaluator);
 	}
 
 	/// <summary>

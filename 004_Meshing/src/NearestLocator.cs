@@ -1,3 +1,4 @@
+using devDept.Meshing;
 /// <summary>
 /// Finds the mesh element that holds a point. The search starts from a given element or from the
 /// nearest indexed vertex, and can fall back to elements around that vertex. vertexIds maps a

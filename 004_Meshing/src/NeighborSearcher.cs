@@ -65,7 +65,7 @@ internal sealed class NeighborSearcher
     for (; index != result.bcr(); ++index)
     {
       vertex = result[index].Pair.Item2;
-      sizes.aoq(vertex, vertexBounds);
+      sizes.ReadAt(vertex, vertexBounds);
       if (!vertexBounds.abv())
       {
         VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
@@ -91,11 +91,11 @@ internal sealed class NeighborSearcher
     dense2D grid = tracker.bau();
     double[] point = new double[(int)SegmentMath.SharedCellCount];
     uint column = grid.data_col(vertex);
-    ArrayFactory.arz(point, (double)column);
+    ArrayFactory.CreateColumnVector(point, (double)column);
     Complex bounds = new Complex();
     indices.clear();
     distances.clear();
-    sizes.aoq(vertex, bounds);
+    sizes.ReadAt(vertex, bounds);
     // The results are sorted by distance, and the query vertex itself is excluded.
     this.CollectNeighbors(point, bounds, sizes, tracker, this.neighbors);
     ArrayAlgorithms.SortWithHelper(this.neighbors.bcp(), this.neighbors.bcr(), this.neighbors);
@@ -128,7 +128,7 @@ internal sealed class NeighborSearcher
     for (uint index = indices.begin(); within && index != indices.end(); ++index)
     {
       uint vertex = indices.getAt(index);
-      sizes.aoq(vertex, vertexBounds);
+      sizes.ReadAt(vertex, vertexBounds);
       if (!vertexBounds.abv())
       {
         VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
@@ -154,7 +154,7 @@ internal sealed class NeighborSearcher
     for (uint index = indices.begin(); accepted && index != indices.end(); ++index)
     {
       uint vertex = indices.getAt(index);
-      sizes.aoq(vertex, vertexBounds);
+      sizes.ReadAt(vertex, vertexBounds);
       if (!vertexBounds.abv())
       {
         VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
@@ -186,7 +186,7 @@ internal sealed class NeighborSearcher
   {
     double[] point = new double[(int)search.GetGrid().data_col(vertex)];
     Complex bounds = new Complex();
-    sizes.aoq(vertex, bounds);
+    sizes.ReadAt(vertex, bounds);
     return this.TestNeighborhood(point, bounds, sizes, search);
   }
 
@@ -197,14 +197,14 @@ internal sealed class NeighborSearcher
     NearestLocator locator,
     Acceptor acceptor)
   {
-    dense2D grid = locator.bko();
+    dense2D grid = locator.GetPoints();
     double[] lower = new double[(int)this.dimension];
     double[] upper = new double[(int)this.dimension];
     if (locator.__n2d18663b9c4885cc805dd047())
       return true;
     this.ComputeSearchBox(center, bounds, lower, upper);
     this.candidates.clear();
-    locator.bko(lower, upper, 0U, this.candidates);
+    locator.QueryRange(lower, upper, 0U, this.candidates);
     return this.AllAcceptedBy(center, bounds, grid, sizes, acceptor, this.candidates);
   }
 

@@ -46,8 +46,18 @@ internal sealed class RatioDistanceMetric : DistanceMetric
         Complex B = new Complex();
         double[] N = new double[elements.aoo];
         VectorKernels.DifferenceRange(coordinates.data_col(second), coordinates, coordinates.data_col(first), coordinates, 0, N, elements.aoo);
-        elements.aoq(first, A);
-        elements.aoq(second, B);
+        elements.ReadAt(first, A);
+        elements.ReadAt(second, B);
+        return ComputeRatioDefault(A, B, N);
+    }
+
+    // Same as the overload above with the first end's size given, as ExponentialDistanceMetric does.
+    public override double Measure(dense2D coordinates, ElementSet elements, uint first, uint second, Complex A)
+    {
+        Complex B = new Complex();
+        double[] N = new double[elements.aoo];
+        VectorKernels.DifferenceRange(coordinates.data_col(second), coordinates, coordinates.data_col(first), coordinates, 0, N, elements.aoo);
+        elements.ReadAt(second, B);
         return ComputeRatioDefault(A, B, N);
     }
 
@@ -61,8 +71,8 @@ internal sealed class RatioDistanceMetric : DistanceMetric
                        coordinates.data_col(first), coordinates,
                        0,
                        N, DefaultLength);
-        elements.aoq(first, firstValue);
-        elements.aoq(second, secondValue);
+        elements.ReadAt(first, firstValue);
+        elements.ReadAt(second, secondValue);
         double A, B;
         double K = VectorKernels2.NormalizeArray(N);
         A = firstValue.dgf();

@@ -1,3 +1,4 @@
+using devDept.Meshing;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -177,7 +178,7 @@ internal sealed class SurfaceMesher
   {
     double length = edge.bpx((devDept.Meshing.dense2D)this.geometry);
     double scaledTolerance = tolerance * length;
-    uint first = edge.bpw();
+    uint first = edge.ValueAt();
     uint second = edge.bpx();
     List<EdgeKey> crossing = new List<EdgeKey>();
     devDept.Meshing.dense1D_uint auxA = new devDept.Meshing.dense1D_uint();
@@ -257,7 +258,7 @@ internal sealed class SurfaceMesher
     while (index < count)
     {
       EdgeKey item = edges[Convert.ToInt32(index)];
-      double key = item.bpw((devDept.Meshing.dense2D)geometry);
+      double key = item.ValueAt((devDept.Meshing.dense2D)geometry);
       // The stored index is count + index, which points at the appended copy rather than the slot
       // that may already have been overwritten.
       sortKeys.Add(new Tuple<float, uint>((float)(sign * key), count + index));
@@ -484,7 +485,7 @@ internal sealed class SurfaceMesher
             {
               edge = new EdgeKey();
               missingTriangles[k].SetNeighbors(side, edge);
-              uint first = edge.bpw();
+              uint first = edge.ValueAt();
               uint second = edge.bpx();
               if (this.mesher.dec(first) && this.mesher.dec(second) && seen.Add(edge))
               {
@@ -506,8 +507,8 @@ internal sealed class SurfaceMesher
         }
         for (int k = (int)edgeStart; k < missingEdges.Count; k++)
         {
-          uint first = missingEdges[k].bpw(0u);
-          uint second = missingEdges[k].bpw(1u);
+          uint first = missingEdges[k].ValueAt(0u);
+          uint second = missingEdges[k].ValueAt(1u);
           if (this.mesher.dec(first) && this.mesher.dec(second))
           {
             this.CollectCrossedFaces(missingEdges[k], offset * missingEdges[k].bpx((devDept.Meshing.dense2D)this.geometry), buffer, true);
@@ -524,7 +525,7 @@ internal sealed class SurfaceMesher
             uint located = this.mesher.akx.bkp(this.mesher.deb(node), 1e-12, false, this.mesher.alc);
             if (located != uint.MaxValue)
             {
-              element = this.mesher.ded(located);
+              element = this.mesher.GetElementVertices(located);
               for (uint corner = 0u; corner < 4u; corner++)
               {
                 this.mesher.yv(element.GetNode(corner), this.shell, ref flag, uint.MaxValue);
@@ -547,7 +548,7 @@ internal sealed class SurfaceMesher
           {
             uint elementId = collected.getAt(cursor);
             cursor++;
-            TetraNodeSet tetra = this.mesher.ded(elementId);
+            TetraNodeSet tetra = this.mesher.GetElementVertices(elementId);
             Triangle face = new Triangle();
             for (uint side = 0u; side < 4u; side++)
             {
@@ -610,7 +611,7 @@ internal sealed class SurfaceMesher
         uint dim = (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM;
         for (uint column = 0u; column < points.cols(); column++)
         {
-          uint node = this.mesher.yu(ArrayFactory.arz(points.data_col(column), (devDept.Meshing.dense1D)points, dim), new Complex());
+          uint node = this.mesher.AddVertex(ArrayFactory.CreateColumnVector(points.data_col(column), (devDept.Meshing.dense1D)points, dim), new Complex());
           if (node == uint.MaxValue)
           {
             break;
@@ -690,8 +691,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   private int RemeshEdgeShell(EdgeKey edge, Triangle face, double tolerance)
   {
-    uint first = edge.bpw(0u);
-    uint second = edge.bpw(1u);
+    uint first = edge.ValueAt(0u);
+    uint second = edge.ValueAt(1u);
     uint candidate = 0u;
     EdgeKey crossing = new EdgeKey();
     devDept.Meshing.dense1D_uint shellElements = this.shell;
@@ -739,7 +740,7 @@ internal sealed class SurfaceMesher
       }
       if (done)
       {
-        done = this.mesher.yu(shellElements, this.newElements, this.newQualities, created);
+        done = this.mesher.TryReplaceElements(shellElements, this.newElements, this.newQualities, created);
       }
     }
     if (!done)
@@ -754,8 +755,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   private int RemeshEdgeShell(EdgeKey edge, EdgeKey other, double tolerance)
   {
-    uint first = edge.bpw(0u);
-    uint second = edge.bpw(1u);
+    uint first = edge.ValueAt(0u);
+    uint second = edge.ValueAt(1u);
     uint candidate = 0u;
     EdgeKey crossing = new EdgeKey();
     devDept.Meshing.dense1D_uint shellElements = this.shell;
@@ -797,11 +798,11 @@ internal sealed class SurfaceMesher
         uint a = this.scratchEdges[column];
         uint b = this.scratchEdges[column + 1u];
         crossing = new EdgeKey(a, b);
-        done = !other.bpw((devDept.Meshing.dense2D)this.geometry, crossing, tolerance, false);
+        done = !other.ValueAt((devDept.Meshing.dense2D)this.geometry, crossing, tolerance, false);
       }
       if (done)
       {
-        done = this.mesher.yu(shellElements, this.newElements, this.newQualities, created);
+        done = this.mesher.TryReplaceElements(shellElements, this.newElements, this.newQualities, created);
       }
     }
     if (!done)
@@ -900,7 +901,7 @@ internal sealed class SurfaceMesher
       {
         side = new EdgeKey();
         face.SetNeighbors(s, side);
-        if (seen.Add(side) && edge.bpw((devDept.Meshing.dense2D)this.geometry, side, tolerance, false))
+        if (seen.Add(side) && edge.ValueAt((devDept.Meshing.dense2D)this.geometry, side, tolerance, false))
         {
           found.Add(side);
         }
@@ -962,7 +963,7 @@ internal sealed class SurfaceMesher
           previous = ring.back();
           for (uint cursor = ring.begin(); cursor != ring.end(); cursor++)
           {
-            uint first = edge.bpw();
+            uint first = edge.ValueAt();
             uint node = ring.getAt(cursor);
             uint second = edge.bpx();
             stack.Add(new EdgeKey(first, node));
@@ -983,8 +984,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   public bool BuildFaceVertices(uint element, uint local, uint otherElement, uint otherLocal, devDept.Meshing.dense2D_uint output, devDept.Meshing.dense1D qualities)
   {
-    TetraNodeSet tet = this.mesher.ded(element);
-    TetraNodeSet other = this.mesher.ded(otherElement);
+    TetraNodeSet tet = this.mesher.GetElementVertices(element);
+    TetraNodeSet other = this.mesher.GetElementVertices(otherElement);
     uint apex = tet.GetNode(local);
     uint otherApex = other.GetNode(otherLocal);
     TetraNodeSet[] tets = new TetraNodeSet[3];
@@ -1003,13 +1004,13 @@ internal sealed class SurfaceMesher
     {
       return false;
     }
-    tet.ReadFaceLocal(local, 0u, face.agz());
+    tet.ReadFaceLocal(local, 0u, face.GetIndices());
     tets[0] = new TetraNodeSet();
     tets[0].SetNode(0u, apex);
     tets[0].SetNode(1u, otherApex);
     tets[0].SetNode(2u, face.GetNodeAt(0u));
     tets[0].SetNode(3u, face.GetNodeAt(1u));
-    volumes[0] = this.mesher.yu(tets[0]);
+    volumes[0] = this.mesher.EvaluateElementNodes(tets[0]);
     ok = volumes[0] > 1e-12;
     if (ok)
     {
@@ -1018,7 +1019,7 @@ internal sealed class SurfaceMesher
       tets[1].SetNode(1u, otherApex);
       tets[1].SetNode(2u, face.GetNodeAt(1u));
       tets[1].SetNode(3u, face.GetNodeAt(2u));
-      volumes[1] = this.mesher.yu(tets[1]);
+      volumes[1] = this.mesher.EvaluateElementNodes(tets[1]);
       ok = volumes[1] > 1e-12;
     }
     if (ok)
@@ -1028,12 +1029,12 @@ internal sealed class SurfaceMesher
       tets[2].SetNode(1u, otherApex);
       tets[2].SetNode(2u, face.GetNodeAt(2u));
       tets[2].SetNode(3u, face.GetNodeAt(0u));
-      volumes[2] = this.mesher.yu(tets[2]);
+      volumes[2] = this.mesher.EvaluateElementNodes(tets[2]);
       ok = volumes[2] > 1e-12;
     }
     for (uint t = 0u; ok && t < 3u; t++)
     {
-      output.__push_back(tets[(int)t].agz(), 1u);
+      output.__push_back(tets[(int)t].GetIndices(), 1u);
       double volume = volumes[(int)t];
       qualities.push_back(volume);
     }
@@ -1394,7 +1395,7 @@ internal sealed class SurfaceMesher
     {
       this.ComputeSignedDistances(center, normal, below, belowDistances);
       this.SplitByDistance(below, belowDistances, -offset, onPlane);
-      VectorKernels.AppendArray(face.agz(), below);
+      VectorKernels.AppendArray(face.GetIndices(), below);
       // Try to remove nodes close to the plane. The face corners are added first so they are never
       // taken as the removal candidates.
       removed += this.RemoveNodes(below, true, true, false, shellElements, ringAux);
@@ -1403,12 +1404,12 @@ internal sealed class SurfaceMesher
     {
       this.ComputeSignedDistances(center, normal, above, aboveDistances);
       this.SplitByDistance(above, aboveDistances, offset, onPlane);
-      VectorKernels.AppendArray(face.agz(), above);
+      VectorKernels.AppendArray(face.GetIndices(), above);
       removed += this.RemoveNodes(above, true, true, false, shellElements, ringAux);
     }
     if (!onPlane.empty())
     {
-      VectorKernels.AppendArray(face.agz(), onPlane);
+      VectorKernels.AppendArray(face.GetIndices(), onPlane);
       removed += this.RemoveNodes(onPlane, true, true, false, shellElements, ringAux);
     }
     if (removed > 0u)
@@ -1474,7 +1475,7 @@ internal sealed class SurfaceMesher
     for (uint k = 0u; k < edgeCount; k++)
     {
       edge = crossing[Convert.ToInt32(k)];
-      edge.bpw(ref first, ref second);
+      edge.ValueAt(ref first, ref second);
       firstDistance = VectorKernels.DifferenceDotAll(this.mesher.deb(first), center, normal);
       secondDistance = VectorKernels.DifferenceDotAll(this.mesher.deb(second), center, normal);
       // Sorts the edges by how far their nearer endpoint lies from the plane. The index
@@ -1520,7 +1521,7 @@ internal sealed class SurfaceMesher
       {
         break;
       }
-      edge.bpw(ref first, ref second);
+      edge.ValueAt(ref first, ref second);
       firstDistance = VectorKernels.DifferenceDotAll(this.mesher.deb(first), center, normal);
       secondDistance = VectorKernels.DifferenceDotAll(this.mesher.deb(second), center, normal);
       // Splits at the plane on the side with more room, so the piece that remains crossing is the
@@ -1623,10 +1624,10 @@ internal sealed class SurfaceMesher
       uint m = 0u;
       while (m < Convert.ToUInt32(missingEdges.Count))
       {
-        uint first = missingEdges[e].bpw();
+        uint first = missingEdges[e].ValueAt();
         if (!this.mesher.dec(first))
         {
-          missingNodes.push_back(missingEdges[e].bpw());
+          missingNodes.push_back(missingEdges[e].ValueAt());
         }
         uint second = missingEdges[e].bpx();
         if (!this.mesher.dec(second))
@@ -1652,7 +1653,7 @@ internal sealed class SurfaceMesher
     while (k < count)
     {
       Triangle face = new Triangle();
-      VectorKernels.CopyTriple(column, triangles, 0u, face.agz());
+      VectorKernels.CopyTriple(column, triangles, 0u, face.GetIndices());
       if (!this.mesher.yu(face, ref state, ring))
       {
         missing.Add(face);
@@ -1671,7 +1672,7 @@ internal sealed class SurfaceMesher
     while (k < count)
     {
       EdgeKey edge = new EdgeKey();
-      VectorKernels.CopyPair(column, edges, 0u, edge.agz());
+      VectorKernels.CopyPair(column, edges, 0u, edge.GetIndices());
       if (!this.mesher.yv(edge))
       {
         missing.Add(edge);
@@ -1859,7 +1860,7 @@ internal sealed class SurfaceMesher
       {
         for (uint k = 0u; k < 2u; k++)
         {
-          uint node = edge.bpw(k);
+          uint node = edge.ValueAt(k);
           if (this.mesher.yb.cfm(node))
           {
             this.mesher.yb.cfm(edge, true);
@@ -1913,7 +1914,7 @@ internal sealed class SurfaceMesher
       return 1;
     }
     marks.bmo();
-    marks.cjg(0u, (uint)edge.agz().Length, edge.agz());
+    marks.cjg(0u, (uint)edge.GetIndices().Length, edge.GetIndices());
     nearNodes.clear();
     GeometryUtil.beb(0, crossing.Count, crossing, MeshUtils.SelectionState.bji(nearNodes, marks));
     cursorRead = cursorWrite = nearNodes.begin();
@@ -2019,7 +2020,7 @@ internal sealed class SurfaceMesher
       k = 0u;
       while (k < edgeCount)
       {
-        if (edge.bpw((devDept.Meshing.dense2D)this.geometry, crossing[(int)read], tolerance, false))
+        if (edge.ValueAt((devDept.Meshing.dense2D)this.geometry, crossing[(int)read], tolerance, false))
         {
           crossing[(int)write] = crossing[(int)read];
           write++;
@@ -2141,7 +2142,7 @@ internal sealed class SurfaceMesher
     if (!nearNodes.empty())
     {
       marks.bmo();
-      marks.cjg(0u, (uint)face.agz().Length, face.agz());
+      marks.cjg(0u, (uint)face.GetIndices().Length, face.GetIndices());
       nearNodes.resize(MeshUtils.CompactUnmarked(nearNodes.begin(), nearNodes.end(), nearNodes, marks) - nearNodes.begin());
       for (uint k = 0u; k < Convert.ToUInt32(nearNodes.size()); k++)
       {
@@ -2268,7 +2269,7 @@ internal sealed class SurfaceMesher
   /// </summary>
   public uint SplitCrossingEdge(EdgeKey crossingEdge, EdgeKey target, double tolerance, devDept.Meshing.dense1D_uint elements, devDept.Meshing.dense1D_uint ringNodes, devDept.Meshing.dense1D_uint faceCodes, devDept.Meshing.dense1D qualities)
   {
-    uint first = crossingEdge.bpw();
+    uint first = crossingEdge.ValueAt();
     uint second = crossingEdge.bpx();
     double[] midpoint = new double[3];
     bool closed = false;
@@ -2285,7 +2286,7 @@ internal sealed class SurfaceMesher
       return invalid;
     }
     crossingEdge.bpx((devDept.Meshing.dense2D)this.geometry, midpoint);
-    uint node = this.mesher.yu(midpoint, new Complex());
+    uint node = this.mesher.AddVertex(midpoint, new Complex());
     if (node == invalid)
     {
       return invalid;
@@ -2296,7 +2297,7 @@ internal sealed class SurfaceMesher
     for (uint k = 0u; k < count; k++)
     {
       uint element = elements.getAt(k);
-      TetraNodeSet tet = this.mesher.ded(element);
+      TetraNodeSet tet = this.mesher.GetElementVertices(element);
       uint local = tet.IndexOfNode(first);
       // Face codes opposite each endpoint, so the new node's search sees the outer faces.
       uint code = element * nodesPerElement + local;
@@ -2311,7 +2312,7 @@ internal sealed class SurfaceMesher
     ok = this.SearchNodePosition(node, faceCodes, ringNodes, target, tolerance, this.newElements, qualities);
     if (ok)
     {
-      ok = this.mesher.yu(elements, this.newElements, qualities, this.newIds);
+      ok = this.mesher.TryReplaceElements(elements, this.newElements, qualities, this.newIds);
     }
     if (!ok)
     {
@@ -2327,8 +2328,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int InsertNodesAlongEdge(EdgeKey edge, double tolerance, ref uint budget, devDept.Meshing.dense1D_uint newNodes, List<Triangle> faces, devDept.Meshing.dense1D_uint pipe, devDept.Meshing.dense1D_uint chain, devDept.Meshing.dense1D_uint inserted)
   {
-    uint firstNode = edge.bpw();
-    double[] origin = this.mesher.deb(firstNode);
+    uint firstNode = edge.ValueAt();
+    double[] origin = this.mesher.GetVertexCoordinates(firstNode);
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
     uint pass = 0u;
     uint apexNode = 0u;
@@ -2349,7 +2350,7 @@ internal sealed class SurfaceMesher
     uint firstLocal;
     faces.Clear();
     inserted.clear();
-    edge.bpw((devDept.Meshing.dense2D)this.geometry, direction);
+    edge.ValueAt((devDept.Meshing.dense2D)this.geometry, direction);
     double lengthSquared = VectorKernels2.SquaredNormArray(direction);
     // This is 1/|d|^2, not 1/|d|. Dot products times it give a fraction of the edge.
     double invLength = 1.0 / lengthSquared;
@@ -2390,8 +2391,8 @@ internal sealed class SurfaceMesher
       uint firstStart = this.mesher.dei(firstElement);
       uint secondStart = this.mesher.dei(secondElement);
       face = new Triangle();
-      TetraNodeSet.CollectFaceNodesAcc(secondLocal, secondStart, this.mesher.yd, 0u, face.agz());
-      apex = this.mesher.deb(apexNode);
+      TetraNodeSet.CollectFaceNodesAcc(secondLocal, secondStart, this.mesher.yd, 0u, face.GetIndices());
+      apex = this.mesher.GetVertexCoordinates(apexNode);
       VectorKernels.Difference(apex, origin, normalDir);
       double offsetAlong = VectorKernels.DotAll(normalDir, direction) * invLength;
       VectorKernels.ScaleRangeAdd(-offsetAlong, 0u, direction, 0u, normalDir);
@@ -2408,7 +2409,7 @@ internal sealed class SurfaceMesher
         if (s != firstLocal)
         {
           side = new Triangle();
-          TetraNodeSet.CollectFaceNodesAcc(s, firstStart, this.mesher.yd, 0u, side.agz());
+          TetraNodeSet.CollectFaceNodesAcc(s, firstStart, this.mesher.yd, 0u, side.GetIndices());
           ok = side.TryRefineEdge((devDept.Meshing.dense2D)this.geometry, projection, apex, offsetPoint, ref param);
           if (ok && 0.0 <= param && param < limit)
           {
@@ -2448,7 +2449,7 @@ internal sealed class SurfaceMesher
         local = stepCode % nodesPerElement;
         uint stepStart = this.mesher.dei(element);
         side = new Triangle();
-        TetraNodeSet.CollectFaceNodesAcc(local, stepStart, this.mesher.yd, 0u, side.agz());
+        TetraNodeSet.CollectFaceNodesAcc(local, stepStart, this.mesher.yd, 0u, side.GetIndices());
         ok = side.TryProjectEdge((devDept.Meshing.dense2D)this.geometry, edge, offsetPoint, ref param);
         if (!ok)
         {
@@ -2464,7 +2465,7 @@ internal sealed class SurfaceMesher
           double h = normalDir[(int)k];
           offsetPoint[(int)k] = origin[(int)k] + (along * d + fraction * h);
         }
-        uint created = this.mesher.yu(offsetPoint, new Complex());
+        uint created = this.mesher.AddVertex(offsetPoint, new Complex());
         if (created != uint.MaxValue)
         {
           uint added = created;
@@ -2528,7 +2529,7 @@ internal sealed class SurfaceMesher
       ok = this.BuildFanElements(element, local, lastInserted, this.newElements, this.newQualities);
       if (ok)
       {
-        ok = this.mesher.yu(chain, this.newElements, this.newQualities, this.newIds);
+        ok = this.mesher.TryReplaceElements(chain, this.newElements, this.newQualities, this.newIds);
       }
       if (!ok)
       {
@@ -2743,7 +2744,7 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int ExpandCavity(EdgeKey edge, devDept.Meshing.dense1D_uint pipe)
   {
-    uint first = edge.bpw();
+    uint first = edge.ValueAt();
     devDept.Meshing.dense1D_uint ring = this.shell;
     devDept.Meshing.dense1D_uint created = this.newIds;
     devDept.Meshing.dense2D_uint elements = this.scratchElements;
@@ -2776,7 +2777,7 @@ internal sealed class SurfaceMesher
     }
     while (true)
     {
-      VectorKernels.CopyRange(faceNodes.seg(0u), face.agz());
+      VectorKernels.CopyRange(faceNodes.seg(0u), face.GetIndices());
       found = false;
       rangeStart = rangeEnd = invalid;
       for (uint corner = 0u; corner < 3u && !found; corner++)
@@ -2790,7 +2791,7 @@ internal sealed class SurfaceMesher
       }
       for (k = rangeStart; k < rangeEnd; k++)
       {
-        VectorKernels.CopyRange(faceNodes.seg(k), face.agz());
+        VectorKernels.CopyRange(faceNodes.seg(k), face.GetIndices());
         if (!face.HasNode(node))
         {
           break;
@@ -2801,7 +2802,7 @@ internal sealed class SurfaceMesher
         pipe.clear();
         return 1;
       }
-      element = this.mesher.dfn(face, created);
+      element = this.mesher.FindSwapVertex(face, created);
       start = this.mesher.dei(element);
       local = TetraNodeSet.IndexOfValueIn2D(first, start, (devDept.Meshing.dense2D_uint)this.mesher.yd);
       uint newCode = element * nodesPerElement + local;
@@ -2831,7 +2832,7 @@ internal sealed class SurfaceMesher
       for (uint p = rangeStart; p < rangeEnd; p++)
       {
         face = new Triangle(faceNodes.begin() + 3u * p, faceNodes);
-        this.mesher.yu(face, ref element, ref previousElement, created);
+        this.mesher.FindSwapCandidates(face, ref element, ref previousElement, created);
         local = this.mesher.dfg(element, previousElement);
         uint replacement = element * nodesPerElement + local;
         pipe.insert(p, replacement);
@@ -2917,7 +2918,7 @@ internal sealed class SurfaceMesher
       uint local = face.IndexOfNode(node);
       if (local <= 2u)
       {
-        if (sharedEdge.bpw() == invalid)
+        if (sharedEdge.ValueAt() == invalid)
         {
           sharedEdge = face.GetNeighbors(local);
         }
@@ -2928,7 +2929,7 @@ internal sealed class SurfaceMesher
       }
     }
     elements.clear();
-    this.mesher.yu(ring, elements);
+    this.mesher.BuildElementAdjacency(ring, elements);
     return this.moveSelector.wn(node, other, other, unused, 1e-12, elements, built, qualities, ref quality) && this.mesher.yu(ring, built, qualities, created);
   }
 
@@ -2939,7 +2940,7 @@ internal sealed class SurfaceMesher
   public int CheckPipe(EdgeKey edge, devDept.Meshing.dense1D_uint pipe, List<Triangle> faces)
   {
     uint boundaries = (uint)TetraNodeSet.ElementCounts.NBR_BOUNDARIES;
-    uint first = edge.bpw();
+    uint first = edge.ValueAt();
     uint second = edge.bpx();
     uint count = pipe.size();
     Triangle face = new Triangle();
@@ -2957,7 +2958,7 @@ internal sealed class SurfaceMesher
     {
       return -1;
     }
-    int level = this.mesher.dee(element);
+    int level = this.mesher.GetColor(element);
     for (uint k = 0u; k < count; k++)
     {
       uint code = pipe.getAt(k);
@@ -2974,7 +2975,7 @@ internal sealed class SurfaceMesher
         return -9;
       }
       face = new Triangle();
-      TetraNodeSet.CollectFaceNodesCasted(local, start, (devDept.Meshing.dense2D_uint)this.mesher.yd, 0u, face.agz());
+      TetraNodeSet.CollectFaceNodesCasted(local, start, (devDept.Meshing.dense2D_uint)this.mesher.yd, 0u, face.GetIndices());
       if (this.mesher.yu(face))
       {
         faces.Add(face);
@@ -3052,7 +3053,7 @@ internal sealed class SurfaceMesher
         {
           elements.clear();
           candidates.clear();
-          this.mesher.yu(ring, elements);
+          this.mesher.BuildElementAdjacency(ring, elements);
           ArrayAlgorithms.CollectNonMatching(elements.begin(), elements.end(), elements, candidates, node);
           marks.bmo();
           candidates.resize(MeshUtils.CompactUnmarked(candidates.begin(), candidates.end(), candidates, marks) - candidates.begin());
@@ -3120,8 +3121,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   public bool TryMoveNode(uint node, double minShift, double relax, devDept.Meshing.dense1D_uint ring, devDept.Meshing.dense1D_uint faces, devDept.Meshing.dense1D qualities)
   {
-    double[] original = this.mesher.deb(node);
-    double[] target = ArrayFactory.arz(0u, original);
+    double[] original = this.mesher.GetVertexCoordinates(node);
+    double[] target = ArrayFactory.CreateColumnVector(0u, original);
     double shift = 0.0;
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
     bool closed = false;
@@ -3141,10 +3142,10 @@ internal sealed class SurfaceMesher
       return false;
     }
     this.mesher.yv(node, target);
-    bool ok = this.mesher.yu(ring, qualities, Math.Max(1e-12, relax * size));
+    bool ok = this.mesher.EvaluateIndicesThreshold(ring, qualities, Math.Max(1e-12, relax * size));
     if (ok)
     {
-      this.mesher.yu(ring, qualities);
+      this.mesher.AssignQualities(ring, qualities);
       return ok;
     }
     this.mesher.yv(node, original);
@@ -3169,21 +3170,21 @@ internal sealed class SurfaceMesher
     for (uint k = 0u; k < count; k++)
     {
       uint element = ring.getAt(k);
-      tet = this.mesher.ded(element);
+      tet = this.mesher.GetElementVertices(element);
       uint local = tet.IndexOfNode(node);
       face = new Triangle();
       tet.StoreFace(local, face);
       uint code = element * nodesPerElement + local;
       faces.push_back(code);
-      VectorKernels.AppendArray(face.agz(), neighbors);
-      this.newElements.__push_back(tet.agz(), 1u);
+      VectorKernels.AppendArray(face.GetIndices(), neighbors);
+      this.newElements.__push_back(tet.GetIndices(), 1u);
     }
     ArrayAlgorithms.SortUintRange(neighbors.begin(), neighbors.end(), neighbors);
     neighbors.resize(ArrayAlgorithms.RemoveAdjacentDuplicates(neighbors.begin(), neighbors.end(), neighbors) - neighbors.begin());
     bool ok = this.SearchNodePosition(node, faces, neighbors, edge, tolerance, this.newElements, qualities);
     if (ok)
     {
-      this.mesher.yu(ring, qualities);
+      this.mesher.AssignQualities(ring, qualities);
     }
     return ok;
   }
@@ -3194,13 +3195,13 @@ internal sealed class SurfaceMesher
   /// </summary>
   public bool SearchNodePosition(uint node, devDept.Meshing.dense1D_uint faces, devDept.Meshing.dense1D_uint neighbors, EdgeKey edge, double clearance, devDept.Meshing.dense2D_uint elements, devDept.Meshing.dense1D qualities)
   {
-    uint first = edge.bpw();
+    uint first = edge.ValueAt();
     uint second = edge.bpx();
     int maxIterations = 40;
-    double[] original = this.mesher.deb(node);
+    double[] original = this.mesher.GetVertexCoordinates(node);
     double clearanceSquared = clearance * clearance;
-    double[] position = ArrayFactory.arz(0u, original);
-    double[] bestPosition = ArrayFactory.arz(0u, original);
+    double[] position = ArrayFactory.CreateColumnVector(0u, original);
+    double[] bestPosition = ArrayFactory.CreateColumnVector(0u, original);
     double[] closest = new double[3];
     double[] direction = new double[3];
     EdgeKey probe = new EdgeKey(node, uint.MaxValue);
@@ -3217,7 +3218,7 @@ internal sealed class SurfaceMesher
       return false;
     }
     double length = Math.Sqrt(initialShift);
-    ArrayFactory.arz(bestPosition, position);
+    ArrayFactory.CreateColumnVector(bestPosition, position);
     if (!neighbors.empty())
     {
       while ((iterations -= 1u) != 0u)
@@ -3233,8 +3234,8 @@ internal sealed class SurfaceMesher
           uint neighbor = neighbors.getAt(cursor);
           if (first != neighbor && second != neighbor)
           {
-            probe.bpw(1u, neighbor);
-            distance = probe.bpw((devDept.Meshing.dense2D)this.geometry, edge, closest);
+            probe.ValueAt(1u, neighbor);
+            distance = probe.ValueAt((devDept.Meshing.dense2D)this.geometry, edge, closest);
             minimum = Math.Min(minimum, distance);
           }
         }
@@ -3248,7 +3249,7 @@ internal sealed class SurfaceMesher
           uint element = code / nodesPerElement;
           uint local = code % nodesPerElement;
           this.mesher.ded(element).StoreFace(local, face);
-          double height = Triangle.ComputeMinDistance((devDept.Meshing.dense2D)this.geometry, 0u, face.agz(), position);
+          double height = Triangle.ComputeMinDistance((devDept.Meshing.dense2D)this.geometry, 0u, face.GetIndices(), position);
           distance = height * height;
           if (height < 0.0)
           {
@@ -3259,7 +3260,7 @@ internal sealed class SurfaceMesher
         if (minimum > bestDistance)
         {
           bestDistance = minimum;
-          ArrayFactory.arz(bestPosition, position);
+          ArrayFactory.CreateColumnVector(bestPosition, position);
           scale *= 1.5;
         }
         else
@@ -3272,9 +3273,9 @@ internal sealed class SurfaceMesher
         {
           break;
         }
-        ArrayFactory.arz(direction, 0.0);
-        ConnectivityBuilder.aev(direction, -1.0, 1.0, this.convergence);
-        position = ArrayFactory.arz(0u, bestPosition);
+        ArrayFactory.CreateColumnVector(direction, 0.0);
+        ConnectivityBuilder.AddInterpolatedNoise(direction, -1.0, 1.0, this.convergence);
+        position = ArrayFactory.CreateColumnVector(0u, bestPosition);
         VectorKernels.ScaleRangeAdd(scale * length, 0u, direction, 0u, position);
       }
     }
@@ -3320,7 +3321,7 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int BuildPipeElements(EdgeKey edge, devDept.Meshing.dense1D_uint ring, uint apex, devDept.Meshing.dense2D_uint output)
   {
-    uint first = edge.bpw();
+    uint first = edge.ValueAt();
     uint second = edge.bpx();
     uint count = ring.size();
     output.clear();
@@ -3370,7 +3371,7 @@ internal sealed class SurfaceMesher
     uint k = 0u;
     while (k < count)
     {
-      edges[Convert.ToInt32(index)].bpw((devDept.Meshing.dense2D)this.geometry, direction);
+      edges[Convert.ToInt32(index)].ValueAt((devDept.Meshing.dense2D)this.geometry, direction);
       if (VectorKernels.DotAll(direction, normal) < 0.0)
       {
         edges[Convert.ToInt32(index)].dkh();
@@ -3411,13 +3412,13 @@ internal sealed class SurfaceMesher
     uint k = 0u;
     while (k < count)
     {
-      firstNodes.push_back(edges[Convert.ToInt32(index)].bpw());
+      firstNodes.push_back(edges[Convert.ToInt32(index)].ValueAt());
       secondNodes.push_back(edges[Convert.ToInt32(index)].bpx());
       k++;
       index++;
     }
     marks.bmo();
-    marks.cjg(0u, (uint)face.agz().Length, face.agz());
+    marks.cjg(0u, (uint)face.GetIndices().Length, face.GetIndices());
     firstNodes.resize(MeshUtils.CompactUnmarked(firstNodes.begin(), firstNodes.end(), firstNodes, marks) - firstNodes.begin());
     secondNodes.resize(MeshUtils.CompactUnmarked(secondNodes.begin(), secondNodes.end(), secondNodes, marks) - secondNodes.begin());
   }
@@ -3490,8 +3491,8 @@ internal sealed class SurfaceMesher
 
   public bool PushNode(uint node, double[] direction, devDept.Meshing.dense1D_uint ring, devDept.Meshing.dense1D qualities, devDept.Meshing.dense1D_uint faces)
   {
-    double[] original = this.mesher.deb(node);
-    double[] position = ArrayFactory.arz(0u, original);
+    double[] original = this.mesher.GetVertexCoordinates(node);
+    double[] position = ArrayFactory.CreateColumnVector(0u, original);
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
     bool closed = false;
     this.mesher.yv(node, ring, ref closed, uint.MaxValue);
@@ -3513,7 +3514,7 @@ internal sealed class SurfaceMesher
     this.mesher.yv(node, position);
     if (this.mesher.yu(ring, qualities, 1e-12))
     {
-      this.mesher.yu(ring, qualities);
+      this.mesher.AssignQualities(ring, qualities);
       return true;
     }
     this.mesher.yv(node, original);
@@ -3541,7 +3542,7 @@ internal sealed class SurfaceMesher
       endingEdges.Clear();
       foreach (EdgeKey item in seen)
       {
-        uint first = item.bpw();
+        uint first = item.ValueAt();
         uint second = item.bpx();
         if (node == first)
         {
@@ -3556,21 +3557,21 @@ internal sealed class SurfaceMesher
       uint kept = node;
       if (preferUp && this.PushNode(node, normal, ring, qualities, faces))
       {
-        ConnectivityBuilder.aev(startingEdges, seen);
+        ConnectivityBuilder.RemoveListItemsFromSet(startingEdges, seen);
         ConnectivityBuilder.aev(0u, (uint)endingEdges.Count, endingEdges, new ConnectivityBuilder.EdgeCallback(seen));
         kept = node;
         above.push_back(kept);
       }
       else if (this.PushNode(node, reversed, ring, qualities, faces))
       {
-        ConnectivityBuilder.aev(endingEdges, seen);
+        ConnectivityBuilder.RemoveListItemsFromSet(endingEdges, seen);
         ConnectivityBuilder.aev(0u, (uint)startingEdges.Count, startingEdges, new ConnectivityBuilder.EdgeCallback(seen));
         kept = node;
         below.push_back(kept);
       }
       else if (!preferUp && this.PushNode(node, normal, ring, qualities, faces))
       {
-        ConnectivityBuilder.aev(startingEdges, seen);
+        ConnectivityBuilder.RemoveListItemsFromSet(startingEdges, seen);
         ConnectivityBuilder.aev(0u, (uint)endingEdges.Count, endingEdges, new ConnectivityBuilder.EdgeCallback(seen));
         kept = node;
         above.push_back(kept);
@@ -3588,7 +3589,7 @@ internal sealed class SurfaceMesher
     }
     nearNodes.resize(write - nearNodes.begin());
     edges.Clear();
-    ConnectivityBuilder.aev(seen, edges, new TetraNodeSet());
+    ConnectivityBuilder.CopyNodesToList(seen, edges, new TetraNodeSet());
     seen.Clear();
     edges.Sort(0, edges.Count, new EdgeKey.EdgeSorter());
     return count - nearNodes.size();
@@ -3606,7 +3607,7 @@ internal sealed class SurfaceMesher
     {
       return 0u;
     }
-    double[] reversed = ArrayFactory.arz(0u, normal);
+    double[] reversed = ArrayFactory.CreateColumnVector(0u, normal);
     VectorKernels2.NegateArrayRange(reversed);
     for (uint round = 0u; round < rounds & changed; round++)
     {
@@ -3623,8 +3624,8 @@ internal sealed class SurfaceMesher
           uint code = element * nodesPerElement + local;
           faces.push_back(code);
         }
-        double[] position = this.mesher.deb(node);
-        double[] saved = ArrayFactory.arz(0u, position);
+        double[] position = this.mesher.GetVertexCoordinates(node);
+        double[] saved = ArrayFactory.CreateColumnVector(0u, position);
         double distance = VectorKernels.DifferenceDotAll(saved, center, normal);
         double scaled = scale * distance;
         double room;
@@ -3645,7 +3646,7 @@ internal sealed class SurfaceMesher
           this.mesher.yv(node, position);
           if (this.mesher.yu(ring, qualities, 1e-12))
           {
-            this.mesher.yu(ring, qualities);
+            this.mesher.AssignQualities(ring, qualities);
             changed = true;
             moved++;
           }
@@ -3661,10 +3662,10 @@ internal sealed class SurfaceMesher
 
   public uint SplitEdgeAtPlane(EdgeKey edge, double[] normal, double[] point)
   {
-    uint first = edge.bpw();
+    uint first = edge.ValueAt();
     uint second = edge.bpx();
-    double[] start = this.mesher.deb(first);
-    double[] end = this.mesher.deb(second);
+    double[] start = this.mesher.GetVertexCoordinates(first);
+    double[] end = this.mesher.GetVertexCoordinates(second);
     double[] delta = new double[3];
     double t = double.MaxValue;
     uint node = uint.MaxValue;
@@ -3680,7 +3681,7 @@ internal sealed class SurfaceMesher
     {
       VectorKernels2.ScaleArray(t, delta);
       VectorKernels.ScaleCopy(start, delta);
-      node = this.mesher.yu(delta, new Complex());
+      node = this.mesher.AddVertex(delta, new Complex());
     }
     return node;
   }
@@ -3691,7 +3692,7 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int FindPipe(EdgeKey edge, double tolerance, devDept.Meshing.dense1D_uint pipe, devDept.Meshing.dense1D_uint ring)
   {
-    uint first = edge.bpw();
+    uint first = edge.ValueAt();
     uint second = edge.bpx();
     CapacityTracker marks = this.mesher.yl;
     uint code = uint.MaxValue;
@@ -3704,7 +3705,7 @@ internal sealed class SurfaceMesher
     for (uint cursor = ring.begin(); cursor != ring.end(); cursor++)
     {
       uint element = ring.getAt(cursor);
-      tet = this.mesher.ded(element);
+      tet = this.mesher.GetElementVertices(element);
       uint local = tet.IndexOfNode(first);
       tet.StoreFace(local, face);
       if (face.IndexOfNode(second) != uint.MaxValue)
@@ -3739,7 +3740,7 @@ internal sealed class SurfaceMesher
         return -1;
       }
       marks.bmo(neighbor);
-      tet = this.mesher.ded(neighbor);
+      tet = this.mesher.GetElementVertices(neighbor);
       if (tet.IndexOfNode(second) != uint.MaxValue)
       {
         break;
@@ -3769,7 +3770,7 @@ internal sealed class SurfaceMesher
     devDept.Meshing.dense1D_uint stack = new devDept.Meshing.dense1D_uint();
     Triangle face = new Triangle();
     TetraNodeSet tet = new TetraNodeSet();
-    uint first = edge.bpw();
+    uint first = edge.ValueAt();
     uint second = edge.bpx();
     CapacityTracker marks = this.mesher.yl;
     bool closed = false;
@@ -3779,7 +3780,7 @@ internal sealed class SurfaceMesher
     for (uint cursor = ring.begin(); cursor != ring.end(); cursor++)
     {
       uint element = ring.getAt(cursor);
-      tet = this.mesher.ded(element);
+      tet = this.mesher.GetElementVertices(element);
       uint local = tet.IndexOfNode(first);
       tet.StoreFace(local, face);
       if (face.IndexOfNode(second) != uint.MaxValue)
@@ -3821,7 +3822,7 @@ internal sealed class SurfaceMesher
       if (!marks.__n576b578e9f6171841ac63084(neighbor))
       {
         marks.bmo(neighbor);
-        tet = this.mesher.ded(neighbor);
+        tet = this.mesher.GetElementVertices(neighbor);
         uint back = this.mesher.dfg(neighbor, element);
         uint baseCode = neighbor * nodesPerElement;
         for (uint side = 0u; side < nodesPerElement; side++)
@@ -3843,15 +3844,15 @@ internal sealed class SurfaceMesher
 
   public bool TryBuildFaceVertices(uint element, uint local, uint otherElement, uint otherLocal, EdgeKey edge, double tolerance, devDept.Meshing.dense2D_uint output, devDept.Meshing.dense1D qualities)
   {
-    TetraNodeSet tet = this.mesher.ded(element);
-    TetraNodeSet other = this.mesher.ded(otherElement);
+    TetraNodeSet tet = this.mesher.GetElementVertices(element);
+    TetraNodeSet other = this.mesher.GetElementVertices(otherElement);
     uint apex = tet.GetNode(local);
     uint otherApex = other.GetNode(otherLocal);
     double[] closest = new double[3];
     bool ok = true;
     if (edge.bpx(apex) == uint.MaxValue && edge.bpx(otherApex) == uint.MaxValue)
     {
-      ok = edge.bpw((devDept.Meshing.dense2D)this.geometry, new EdgeKey(apex, otherApex), closest) > tolerance * tolerance;
+      ok = edge.ValueAt((devDept.Meshing.dense2D)this.geometry, new EdgeKey(apex, otherApex), closest) > tolerance * tolerance;
     }
     if (ok)
     {
@@ -3862,8 +3863,8 @@ internal sealed class SurfaceMesher
 
   public bool BuildFanElements(uint element, uint skipLocal, uint apex, devDept.Meshing.dense2D_uint output, devDept.Meshing.dense1D qualities)
   {
-    TetraNodeSet tet = this.mesher.ded(element);
-    TetraNodeSet[] tets = BufferPool.aem(3u);
+    TetraNodeSet tet = this.mesher.GetElementVertices(element);
+    TetraNodeSet[] tets = BufferPool.CreateElements(3u);
     double[] volumes = new double[3];
     uint slot = 0u;
     bool ok = true;
@@ -3872,15 +3873,15 @@ internal sealed class SurfaceMesher
       if (local != skipLocal)
       {
         tets[(int)slot].SetNode(0u, apex);
-        tet.RemapFace(local, 1u, tets[(int)slot].agz());
-        volumes[(int)slot] = this.mesher.yu(tets[(int)slot]);
+        tet.RemapFace(local, 1u, tets[(int)slot].GetIndices());
+        volumes[(int)slot] = this.mesher.EvaluateElementNodes(tets[(int)slot]);
         ok = volumes[(int)slot] > 1e-12;
         slot++;
       }
     }
     for (slot = 0u; ok && slot < 3u; slot++)
     {
-      output.__push_back(tets[(int)slot].agz(), 1u);
+      output.__push_back(tets[(int)slot].GetIndices(), 1u);
       double volume = volumes[(int)slot];
       qualities.push_back(volume);
     }
@@ -3889,8 +3890,8 @@ internal sealed class SurfaceMesher
 
   public bool BuildFanElements(uint element, uint skipLocal, uint faceLocal, uint apex, uint otherApex, devDept.Meshing.dense2D_uint output, devDept.Meshing.dense1D qualities)
   {
-    TetraNodeSet tet = this.mesher.ded(element);
-    TetraNodeSet[] tets = BufferPool.aem(5u);
+    TetraNodeSet tet = this.mesher.GetElementVertices(element);
+    TetraNodeSet[] tets = BufferPool.CreateElements(5u);
     double[] volumes = new double[5];
     Triangle face = new Triangle();
     uint slot = 0u;
@@ -3900,27 +3901,27 @@ internal sealed class SurfaceMesher
       if (local != skipLocal && local != faceLocal)
       {
         tets[(int)slot].SetNode(0u, apex);
-        tet.RemapFace(local, 1u, tets[(int)slot].agz());
-        volumes[(int)slot] = this.mesher.yu(tets[(int)slot]);
+        tet.RemapFace(local, 1u, tets[(int)slot].GetIndices());
+        volumes[(int)slot] = this.mesher.EvaluateElementNodes(tets[(int)slot]);
         ok = volumes[(int)slot] > 1e-12;
         slot++;
       }
     }
     face = new Triangle();
-    tet.RemapFace(faceLocal, 0u, face.agz());
+    tet.RemapFace(faceLocal, 0u, face.GetIndices());
     for (uint corner = 0u; ok && corner < 3u; corner++)
     {
       tets[(int)slot].SetNode(0u, apex);
       tets[(int)slot].SetNode(1u, otherApex);
       tets[(int)slot].SetNode(2u, face.GetNodeAt(corner));
       tets[(int)slot].SetNode(3u, face.GetNodeAt((corner + 1u) % 3u));
-      volumes[(int)slot] = this.mesher.yu(tets[(int)slot]);
+      volumes[(int)slot] = this.mesher.EvaluateElementNodes(tets[(int)slot]);
       ok = volumes[(int)slot] > 1e-12;
       slot++;
     }
     for (slot = 0u; ok && slot < 5u; slot++)
     {
-      output.__push_back(tets[(int)slot].agz(), 1u);
+      output.__push_back(tets[(int)slot].GetIndices(), 1u);
       double volume = volumes[(int)slot];
       qualities.push_back(volume);
     }

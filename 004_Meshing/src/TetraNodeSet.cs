@@ -41,13 +41,13 @@ internal sealed class TetraNodeSet : TetraElementBase
     public TetraNodeSet(EdgeKey firstEdge, EdgeKey secondEdge)
     {
         this.nodeIds = new uint[4];
-        VectorKernels.CopyPair(0u, firstEdge.agz(), 0u, this.nodeIds);
-        VectorKernels.CopyPair(0u, secondEdge.agz(), 2u, this.nodeIds);
+        VectorKernels.CopyPair(0u, firstEdge.GetIndices(), 0u, this.nodeIds);
+        VectorKernels.CopyPair(0u, secondEdge.GetIndices(), 2u, this.nodeIds);
     }
 
     public TetraNodeSet(Triangle face, uint apex)
     {
-        VectorKernels.CopyTriple(0u, face.agz(), 0u, this.nodeIds);
+        VectorKernels.CopyTriple(0u, face.GetIndices(), 0u, this.nodeIds);
         this.nodeIds[3] = apex;
     }
 
@@ -68,9 +68,9 @@ internal sealed class TetraNodeSet : TetraElementBase
         VectorKernels.copy_n(offset, source, 0u, this.nodeIds, (uint)this.nodeIds.Length);
     }
 
-    public override uint NodeCapacity() => Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES);
+    public uint NodeCapacity() => Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES);
 
-    public override uint VertexCapacity() => Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES);
+    public uint VertexCapacity() => Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES);
 
     public static uint BoundaryCount() => Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES);
 
@@ -90,7 +90,7 @@ internal sealed class TetraNodeSet : TetraElementBase
 
     public uint MapFaceNodes(uint edge, uint offset, uint[] output) => TetraNodeSet.CopyEdgeNodes(edge, 0u, this.nodeIds, offset, output);
 
-    public void LoadFromEdge(uint edge, EdgeKey target) => TetraNodeSet.CopyEdgeNodes(edge, 0u, this.nodeIds, 0u, target.agz());
+    public void LoadFromEdge(uint edge, EdgeKey target) => TetraNodeSet.CopyEdgeNodes(edge, 0u, this.nodeIds, 0u, target.GetIndices());
 
     public bool ContainsEdge(EdgeKey edge) => TetraNodeSet.IsEdgeInArray(edge, 0u, this.nodeIds);
 
@@ -98,9 +98,9 @@ internal sealed class TetraNodeSet : TetraElementBase
 
     public uint ReadFaceLocal(uint face, uint offset, uint[] output) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, offset, output);
 
-    public void LoadFromFace(uint face, Triangle target) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, 0u, target.agz());
+    public void LoadFromFace(uint face, Triangle target) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, 0u, target.GetIndices());
 
-    public void StoreFace(uint face, Triangle target) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, 0u, target.agz());
+    public void StoreFace(uint face, Triangle target) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, 0u, target.GetIndices());
 
     public double ComputeShapeMeasure(matrix_fixed points) => TetraNodeSet.TetraVolumeFixed(points, 0u, this.nodeIds);
 
@@ -124,7 +124,7 @@ internal sealed class TetraNodeSet : TetraElementBase
         return value == node0 || value == node1 || value == node2 || value == node3;
     }
 
-    public override double EvaluateDense(dense2D points) => TetraNodeSet.MinimumCosine(points, 0u, this.nodeIds);
+    public double EvaluateDense(dense2D points) => TetraNodeSet.MinimumCosine(points, 0u, this.nodeIds);
 
     public double EvaluateFixed(matrix_fixed points) => TetraNodeSet.MinimumCosineFixed(points, 0u, this.nodeIds);
 
@@ -319,22 +319,22 @@ internal sealed class TetraNodeSet : TetraElementBase
 
     public static uint FaceIndexFromEdgeRef2D(EdgeKey edge, uint start, dense2D nodes, dense1D_uint work)
     {
-        uint first = edge.bpw(0u);
-        uint second = edge.bpw(1u);
+        uint first = edge.ValueAt(0u);
+        uint second = edge.ValueAt(1u);
         return TetraNodeSet.FaceIndexFromData2D(first, second, start, nodes, work);
     }
 
     public static uint FaceIndexFromEdgeRefAcc(EdgeKey edge, uint start, SparseColumnMatrix nodes, dense1D_uint work)
     {
-        uint first = edge.bpw(0u);
-        uint second = edge.bpw(1u);
+        uint first = edge.ValueAt(0u);
+        uint second = edge.ValueAt(1u);
         return TetraNodeSet.FaceIndexFromAccessor(first, second, start, nodes, work);
     }
 
     public static uint FaceIndexFromEdgeRefArr(EdgeKey edge, uint start, uint[] nodes)
     {
-        uint first = edge.bpw(0u);
-        uint second = edge.bpw(1u);
+        uint first = edge.ValueAt(0u);
+        uint second = edge.ValueAt(1u);
         return TetraNodeSet.FaceIndexFromArray(first, second, start, nodes);
     }
 
@@ -354,8 +354,8 @@ internal sealed class TetraNodeSet : TetraElementBase
         Tuple<uint, uint> faceRange = new Tuple<uint, uint>(uint.MaxValue, 0u);
         uint count = Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES);
         uint total = VectorKernels2.SumRangeUIntDense(start, nodes, Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES));
-        uint faceSum = VectorKernels2.SumUIntArray(face.agz());
-        VectorKernels2.MinMaxUIntArrayInto(face.agz(), ref faceRange);
+        uint faceSum = VectorKernels2.SumUIntArray(face.GetIndices());
+        VectorKernels2.MinMaxUIntArrayInto(face.GetIndices(), ref faceRange);
         // The sum test is a cheap filter. If the sum, the minimum and the maximum all match, the
         // middle value must match too. For example, nodes {5,7,9,11} and face {5,9,11}: total 32,
         // faceSum 25, and node 7 gives 32-7=25, so index 1 is checked. The uint sums wrap
@@ -844,7 +844,7 @@ internal sealed class TetraNodeSet : TetraElementBase
         uint firstNode = nodes.getAt(start + first);
         uint secondNode = nodes.getAt(start + second);
         uint thirdNode = nodes.getAt(start + third);
-        return TetraElementBase.ahy(points.data_col(apexNode), points.data_col(firstNode), points.data_col(secondNode), points.data_col(thirdNode), points);
+        return TetraElementBase.ComputeDihedralAngle(points.data_col(apexNode), points.data_col(firstNode), points.data_col(secondNode), points.data_col(thirdNode), points);
     }
 
     public static double EdgeLengthSumAlt(dense2D points, uint start, dense2D_uint nodes, uint vertex) => TetraNodeSet.EdgeLengthSum(points, start, nodes, vertex);
@@ -862,7 +862,7 @@ internal sealed class TetraNodeSet : TetraElementBase
         double[] edgeValues = new double[3];
         double[] offset = new double[3];
         double faceMeasure = 0.0;
-        TetraNodeSet.CollectFaceNodesFrom1D(0u, start, (dense1D_uint)nodes, 0u, face.agz());
+        TetraNodeSet.CollectFaceNodesFrom1D(0u, start, (dense1D_uint)nodes, 0u, face.GetIndices());
         face.ComputeEdgeValues(points, ref edgeValues);
         face.ComputeBarycentric(points, ref faceMeasure, center);
         VectorKernels.DifferenceTriple(firstColumn, points, 0u, center, 0u, offset);

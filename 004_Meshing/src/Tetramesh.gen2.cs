@@ -1,3 +1,4 @@
+using devDept.Meshing;
 internal sealed class MeshRefiner2 {
     protected bool UseSizeField;
 
@@ -49,7 +50,7 @@ internal sealed class MeshRefiner2 {
 
     protected System.Collections.Generic.HashSet<uint> FrozenNodes = new System.Collections.Generic.HashSet<uint>();
 
-    protected la Surface;
+    protected CoordinateSolver Surface;
 
     protected ConvergenceTracker Topology = new ConvergenceTracker((uint)1);
 
@@ -59,7 +60,7 @@ internal sealed class MeshRefiner2 {
 
     protected QualityEvaluator MetricSource;
 
-    public MeshRefiner2(TetraNodeSet nodes, la surface, NeighborSearcher searcher, SegmentMath segments, QualityEvaluator evaluator) {
+    public MeshRefiner2(TetraNodeSet nodes, CoordinateSolver surface, NeighborSearcher searcher, SegmentMath segments, QualityEvaluator evaluator) {
         this.UseSizeField = true;
         this.UseSmoothing = true;
         this.NodesLimit = uint.MaxValue;
@@ -70,7 +71,7 @@ internal sealed class MeshRefiner2 {
         this.Reset();
     }
 
-    public MeshRefiner2(devDept.Meshing.Tetramesh.settings_type settings, TetraNodeSet nodes, la surface, NeighborSearcher searcher, SegmentMath segments, QualityEvaluator evaluator) {
+    public MeshRefiner2(devDept.Meshing.Tetramesh.settings_type settings, TetraNodeSet nodes, CoordinateSolver surface, NeighborSearcher searcher, SegmentMath segments, QualityEvaluator evaluator) {
         this.UseSizeField = true;
         this.UseSmoothing = true;
         this.NodesLimit = uint.MaxValue;
@@ -416,7 +417,7 @@ internal sealed class MeshRefiner2 {
                     if (editor.TryGetElementOffset(neighbor, ref neighborOffset)) {
                         flagged = flags[(System.Int32)neighbor];
                         if (!flagged && this.SearchEnabled) {
-                            TetraNodeSet.CollectFaceNodesCasted(side, nodes, editor.Connectivity, 0U, face.agz());
+                            TetraNodeSet.CollectFaceNodesCasted(side, nodes, editor.Connectivity, 0U, face.GetIndices());
                             flagged = editor.IsFacetMarked(face);
                             if (flagged) {
                                 searched = true;
@@ -460,7 +461,7 @@ internal sealed class MeshRefiner2 {
             element = code / boundaryCount;
             side = code % boundaryCount;
             editor.GetElementVertices(element).LoadFromFace(side, face);
-            minimum = VectorKernels2.MinimumValueUIntArray(face.agz());
+            minimum = VectorKernels2.MinimumValueUIntArray(face.GetIndices());
             code = facets.getAt(cursor);
             this.SortedPairs.Add(new System.Tuple<System.UInt32, System.UInt32>(minimum, code));
             cursor++;
@@ -499,8 +500,8 @@ internal sealed class MeshRefiner2 {
             ConnectivityBuilder.aev(frozen.begin(), frozen.end(), frozen, MeshUtils.UniqueIndexFilter.bjf(this.FrozenNodes));
         }
 
-        metrics.aoq(seeds, (System.Double)targetMetric);
-        metrics.aoq(frozen, (System.Double)targetMetric);
+        metrics.SetAll(seeds, (System.Double)targetMetric);
+        metrics.SetAll(frozen, (System.Double)targetMetric);
         this.TempList.clear();
         // TempList has one entry per local vertex, with uint.MaxValue meaning free and 0 meaning
         // fixed.
@@ -523,7 +524,7 @@ internal sealed class MeshRefiner2 {
             }
         }
 
-        System.Int32 status = engine.aoe((devDept.Meshing.dense2D)geometry, faceOffsets, faceIndices, vertices, this.TempList, 0, maxGradation, metrics);
+        System.Int32 status = engine.FindPath((devDept.Meshing.dense2D)geometry, faceOffsets, faceIndices, vertices, this.TempList, 0, maxGradation, metrics);
         this.TempList.clear();
         return status;
     }
@@ -543,19 +544,19 @@ internal sealed class MeshRefiner2 {
         Acceptor acceptor = refiner.GetCurrentMesh();
         System.UInt32 edgeCount = TetraNodeSet.BoundaryTotal();
         edge = new EdgeKey();
-        first = edge.bpw(0);
-        second = edge.bpw(1);
+        first = edge.ValueAt(0);
+        second = edge.ValueAt(1);
         firstMetric = new Complex();
         secondMetric = new Complex();
         length = 0;
         for (index = 0U; index < edgeCount; index++) {
             element.LoadFromEdge(index, edge);
             if (!refiner.IsEdgeMarked(edge) && !sizes.ContainsKey(edge)) {
-                metrics.aoq(first, firstMetric);
-                metrics.aoq(second, secondMetric);
+                metrics.ReadAt(first, firstMetric);
+                metrics.ReadAt(second, secondMetric);
                 System.UInt32 firstColumn = geometry.data_col(first);
                 System.UInt32 secondColumn = geometry.data_col(second);
-                if (acceptor.apk(ArrayFactory.arz(firstColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, firstMetric, ArrayFactory.arz(secondColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, secondMetric, ref length) && length > limit) {
+                if (acceptor.apk(ArrayFactory.CreateColumnVector(firstColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, firstMetric, ArrayFactory.CreateColumnVector(secondColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, secondMetric, ref length) && length > limit) {
                     sizes[edge] = length;
                 }
             }
@@ -624,10 +625,10 @@ internal sealed class MeshRefiner2 {
             // A score of zero or less, or NaN, means the face gives no candidate.
             if (!(this.Surface.brm(face, geometry, currentMetrics, candidates, candidateMetrics, acceptor, this.MetricSource, this.ShapeQualityWeight) <= 0.0)) {
                 for (node = 0U; node < newNodeCount; node++) {
-                    point = ArrayFactory.arz(candidates.data_col(node), candidates, dimension);
+                    point = ArrayFactory.CreateColumnVector(candidates.data_col(node), candidates, dimension);
                     metric = candidateMetrics[(System.Int32)node];
                     located = element;
-                    locator.bkp(point, ref located, 1e-12, false, this.BoundaryMap);
+                    locator.TryRefineVertex(point, ref located, 1e-12, false, this.BoundaryMap);
                     // Reads as: keep only when located is found, its flag is false and its color
                     // matches.
                     if (located == uint.MaxValue || this.NodeFlags[System.Convert.ToInt32(located)] ? false : refiner.GetColor(located) == refiner.GetColor(element)) {
@@ -685,7 +686,7 @@ internal sealed class MeshRefiner2 {
         for (index = 0U; index < pointCount; index++) {
             if (clusters.getAt(index) != sentinel) {
                 VectorKernels.CopyRange2(points.seg(index), point);
-                metrics.aoq(index, metric);
+                metrics.ReadAt(index, metric);
                 searcher.CollectNeighborDistances(index, metrics, tracker, neighbors, distances);
                 found = neighbors.size();
                 position = 0U;
@@ -701,7 +702,7 @@ internal sealed class MeshRefiner2 {
 
                 System.UInt32 available = position;
                 bestScore = 1.0;
-                best = ArrayFactory.arz(0U, point);
+                best = ArrayFactory.CreateColumnVector(0U, point);
                 bestMetric.abu(metric);
                 System.UInt32 unset = sentinel;
                 found = 0U;
@@ -715,7 +716,7 @@ internal sealed class MeshRefiner2 {
 
                     found = size;
                     bestScore = score;
-                    best = ArrayFactory.arz(0U, candidate);
+                    best = ArrayFactory.CreateColumnVector(0U, candidate);
                     bestMetric.abu(candidateMetric);
                 }
 
@@ -723,7 +724,7 @@ internal sealed class MeshRefiner2 {
                 // original point is kept; above 0.85 of it the point and its merged neighbors are
                 // marked with the sentinel so they are not used again.
                 if (bestScore < 0.5 * (found + 1U)) {
-                    best = ArrayFactory.arz(0U, point);
+                    best = ArrayFactory.CreateColumnVector(0U, point);
                     bestMetric.abu(metric);
                 }
                 else if (found > 0 && bestScore > (0.85 * (found + 1U))) {
@@ -738,7 +739,7 @@ internal sealed class MeshRefiner2 {
                     }
                 }
 
-                HouseholderOps.bih(best, merged);
+                HouseholderOps.AppendColumn(best, merged);
                 mergedMetrics.push_back((System.Double)bestMetric);
             }
         }
@@ -780,17 +781,17 @@ internal sealed class MeshRefiner2 {
         accepted = acceptor.apk(centroid, ref element, centroidMetric);
         score = 0.0;
         if (accepted) {
-            accepted = acceptor.apk(centroid, element, centroidMetric, center, unset, centerMetric, ref distance);
+            accepted = acceptor.TryEvaluate(centroid, element, centroidMetric, center, unset, centerMetric, ref distance);
             score = radiusSquared / (radiusSquared + distance * distance);
             accepted &= score > 0.5;
             index = 0U;
             cursor = neighbors.begin();
             while (index < count && accepted) {
                 neighbor = neighbors.getAt(cursor);
-                metrics.aoq(neighbor, neighborMetric);
+                metrics.ReadAt(neighbor, neighborMetric);
                 VectorKernels.CopyRange2(points.seg(neighbor), neighborPoint);
-                acceptor.apk(neighborPoint, ref neighborElement);
-                accepted = acceptor.apk(centroid, element, centroidMetric, neighborPoint, neighborElement, neighborMetric, ref distance);
+                acceptor.UpdateIndex(neighborPoint, ref neighborElement);
+                accepted = acceptor.TryEvaluate(centroid, element, centroidMetric, neighborPoint, neighborElement, neighborMetric, ref distance);
                 quality = radiusSquared / (radiusSquared + distance * distance);
                 accepted &= quality > 0.5;
                 index++;
@@ -832,8 +833,8 @@ internal sealed class MeshRefiner2 {
         edges = new System.Collections.Generic.List<mu>();
         length = 0.0;
         edge = new EdgeKey();
-        first = edge.bpw(0);
-        second = edge.bpw(1);
+        first = edge.ValueAt(0);
+        second = edge.ValueAt(1);
         dimension = System.Convert.ToUInt32(MeshConstants.DIM);
         seeds.clear();
         // At most one point per edge would add nothing, so it returns without seeds.
@@ -863,12 +864,12 @@ internal sealed class MeshRefiner2 {
             length = edges[index].cad;
             first = edges[index].cae;
             second = edges[index].caf;
-            metrics.aoq((devDept.Meshing.dense2D)geometry, first, second, -length, false, 2U, perEdge, edgePoints, edgeMetrics);
+            metrics.ApplyTransform((devDept.Meshing.dense2D)geometry, first, second, -length, false, 2U, perEdge, edgePoints, edgeMetrics);
             if (!refiner.IsInitialMesh()) {
                 for (column = 0U; column < edgePoints.cols(); column++) {
                     point = new System.Double[(System.Int32)dimension];
                     pointColumn = edgePoints.data_col(column);
-                    ArrayFactory.arz(point, (System.Double)pointColumn);
+                    ArrayFactory.CreateColumnVector(point, (System.Double)pointColumn);
                     if (acceptor.apk(point, metric)) {
                         edgeMetrics.aoq(column, (System.Double)metric);
                     }
@@ -915,7 +916,7 @@ internal sealed class MeshRefiner2 {
 
         for (index = kept = 0U; index < pointCount; index++) {
             VectorKernels.CopyRange2(points.seg(index), point);
-            metrics.aoq(index, metric);
+            metrics.ReadAt(index, metric);
             accepted = true;
             if (mode > 0) {
                 accepted = searcher.TestNeighborhoodWith(point, metric, metrics, (NearestLocator)grid, acceptor);
@@ -967,8 +968,8 @@ internal sealed class MeshRefiner2 {
         seeds.clear();
         System.UInt32 invalid = uint.MaxValue;
         for (index = 0U; index < count; index++) {
-            point = ArrayFactory.arz(points.data_col(index), (devDept.Meshing.dense1D)points, dimension);
-            metrics.aoq(index, metric);
+            point = ArrayFactory.CreateColumnVector(points.data_col(index), (devDept.Meshing.dense1D)points, dimension);
+            metrics.ReadAt(index, metric);
             vertex = editor.AddVertex(point, metric);
             if (vertex == invalid) {
                 break;

@@ -21,13 +21,13 @@ internal sealed class TetrameshMesher : MeshRefiner
     // DATA
     public bool RefineAllowed;
     public bool KeepNumbering;
-    public readonly bp.ProgressSink MeshSource = new bp.ProgressSink();
+    public readonly ConvexHullTool.ConvexHullOptions MeshSource = new ConvexHullTool.ConvexHullOptions();
     public Tetramesh.settings_type Settings = new Tetramesh.settings_type();
     protected Logger Status;
 
 
     // CONSTRUCTOR
-    public TetrameshMesher(SegmentMath segments, MeshConfig config, QualityEvaluator evaluator, ElementSet elements, MeshRefiner2 refiner, RefinementOptions options, bp.ProgressSink source)
+    public TetrameshMesher(SegmentMath segments, MeshConfig config, QualityEvaluator evaluator, ElementSet elements, MeshRefiner2 refiner, RefinementOptions options, ConvexHullTool.ConvexHullOptions source)
         : base(segments, config, evaluator, elements, refiner, options, source)
     {
         MeshSource = source;
@@ -271,7 +271,7 @@ internal sealed class TetrameshMesher : MeshRefiner
             if (stepLabels != null) Status.SetStepLabel(stepLabels[1]);
 
 
-            Options.ami(false);
+            Options.SetCheckEnabled(false);
             // The arguments 3.0 and 0.01 are the same kind of parameters that convex hull mode
             // passes as 10.0 and 0.0.
             SeedAndRefine(data.min_box, data.max_box, 3.0, 0.01, Status.ForkWithIteration(1));
@@ -279,7 +279,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
             if (MeshSource.aad())
             {
-                Options.ami(true);
+                Options.SetCheckEnabled(true);
                 // Color 0 is assigned to every element around the polish pass and the unassigned
                 // color is restored after it, so the later coloring steps start from unassigned
                 // elements.
@@ -820,11 +820,11 @@ internal sealed class TetrameshMesher : MeshRefiner
             fk sizer = new fk(4.0);
             dense1D sizes = new dense1D();
             sizer.arf(Points, data, sizes);
-            Metrics.aoq(sizes, Metrics);
+            Metrics.CopyPositiveTo(sizes, Metrics);
         }
 
 
-        Metrics.aoq(data.metrics, Metrics);
+        Metrics.CopyPositiveTo(data.metrics, Metrics);
     }
 
     /// <summary>
@@ -868,13 +868,13 @@ internal sealed class TetrameshMesher : MeshRefiner
         // Keeps the indices 0..n-1 that do not appear in faceIds. For n=5 and faceIds {1,3}, kept
         // becomes {0,2,4}.
         kept.resize(MeshUtils.MergeSortedRuns(kept.begin(), kept.end(), kept, faceIds.begin(), faceIds.end(), faceIds) - kept.begin());
-        AdjacencyOps.bvf(data.connectB, kept, selection.connectB);
+        AdjacencyOps.AppendColumnsByIndex(data.connectB, kept, selection.connectB);
 
         kept.resize(data.connectE.cols());
         ArrayAlgorithms.FillSequentialRange(kept, 0u, kept.size());
 
         kept.resize(MeshUtils.MergeSortedRuns(kept.begin(), kept.end(), kept, edgeIds.begin(), edgeIds.end(), edgeIds) - kept.begin());
-        AdjacencyOps.bvf(data.connectE, kept, selection.connectE);
+        AdjacencyOps.AppendColumnsByIndex(data.connectE, kept, selection.connectE);
         BuildBackgroundMesh(selection);
 
 
@@ -910,8 +910,8 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // adjust current background mesh
-        Metrics.aoq(sizes, Metrics);
-        Metrics.aoq(data.metrics, Metrics);
+        Metrics.CopyPositiveTo(sizes, Metrics);
+        Metrics.CopyPositiveTo(data.metrics, Metrics);
     }
 
     public void RefineNodes(MeshRefiner2 refiner, dense1D_uint frozenNodes)
@@ -1062,7 +1062,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         // the progress-driven smoother is used.
         if (metric.abu())
         {
-            GetMetrics().aoq(nodes, (double)metric);
+            GetMetrics().SetAll(nodes, (double)metric);
             MeshSmoother.SmoothWithDefaultMetric(GetPoints(), GetConnectivity(), ElementFlags.CM2_TETRA4, nodes, false, 0, Settings.max_gradation, GetMetrics());
             return count;
         }
@@ -1134,7 +1134,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         {
             Triangle face = new Triangle(data.connectB.data_col(k), data.connectB);
             if (!TryFindFacetOwner(face, ref owner, owners))
-                ConnectivityBuilder.aev(0u, (UInt32)face.agz().Length, face.agz(), new MeshUtils.SelectionState(seeds, Capacity));
+                ConnectivityBuilder.WriteIndicesToArray(0u, (UInt32)face.GetIndices().Length, face.GetIndices(), new MeshUtils.SelectionState(seeds, Capacity));
         }
 
 
@@ -1382,7 +1382,7 @@ internal sealed class TetrameshMesher : MeshRefiner
             for (UInt32 k = 0u; k < SelectedNodes.size(); k++)
             {
                 UInt32 node = SelectedNodes.getAt(k);
-                edge.bpw(0u, node);
+                edge.ValueAt(0u, node);
                 CollectCavityFresh(node, cavity, ref fresh, UInt32.MaxValue);
                 Capacity.bmo();
                 Capacity.cjg(SelectedNodes.begin(), SelectedNodes.end(), SelectedNodes);
@@ -1399,8 +1399,8 @@ internal sealed class TetrameshMesher : MeshRefiner
                         IsMarked(neighbor);
 
                     UInt32 other = neighbors.getAt(p);
-                    edge.bpw(1u, other);
-                    double measure = edge.bpw((dense2D)Points);
+                    edge.ValueAt(1u, other);
+                    double measure = edge.ValueAt((dense2D)Points);
                     // The measure is stored negated, so ip sorting acts on the longest edges
                     // first.
                     candidates.Add(new Tuple<double, UInt32>(-measure, other));
@@ -1436,11 +1436,11 @@ internal sealed class TetrameshMesher : MeshRefiner
                         for (UInt32 e = 0u; e < created.cols(); e++)
                         {
                             edge = new EdgeKey(created.data_col(e), (dense1D_uint)created);
-                            UInt32 first = edge.bpw(0u);
-                            UInt32 second = edge.bpw(1u);
+                            UInt32 first = edge.ValueAt(0u);
+                            UInt32 second = edge.ValueAt(1u);
                             if (first >= firstNewNode || second >= firstNewNode)
                             {
-                                double measure = edge.bpw((dense2D)Points);
+                                double measure = edge.ValueAt((dense2D)Points);
                                 worst = Math.Max(worst, measure);
                             }
                         }
@@ -1557,7 +1557,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         // BOUNDARY EDGES
         if (!data.unenforced_edge_IDs.empty())
         {
-            GeometryUtil.beb(data.connectE, data.unenforced_edge_IDs, sorted.begin(), sorted, new EdgeKey());
+            GeometryUtil.AccumulateColumnRangesKo(data.connectE, data.unenforced_edge_IDs, sorted.begin(), sorted, new EdgeKey());
             BuildNodeAdjacency(sorted, 0u, offsets, adjacency);
 
 
@@ -1582,7 +1582,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         // BOUNDARY FACES
         if (!data.unenforced_boundary_IDs.empty())
         {
-            GeometryUtil.beb(data.connectB, data.unenforced_boundary_IDs, sorted.begin(), sorted, new Triangle());
+            GeometryUtil.AccumulateColumnRangesPi(data.connectB, data.unenforced_boundary_IDs, sorted.begin(), sorted, new Triangle());
             BuildNodeAdjacency(sorted, 0u, offsets, adjacency);
 
 
@@ -1625,14 +1625,14 @@ internal sealed class TetrameshMesher : MeshRefiner
         // check
         for (UInt32 k = 0u; k < 2u; k++)
         {
-            UInt32 node = edge.bpw(k);
+            UInt32 node = edge.ValueAt(k);
             if (node >= Ancestors.size() || Ancestors.getAt(node) == none)
                 return false;
         }
 
 
         // range of the first node
-        UInt32 firstNode = edge.bpw(0u);
+        UInt32 firstNode = edge.ValueAt(0u);
         slot = sorted.dgo(firstNode);
         if (slot == none) return false;
 
@@ -1641,7 +1641,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // range of the second node
-        UInt32 secondNode = edge.bpw(1u);
+        UInt32 secondNode = edge.ValueAt(1u);
         slot = sorted.dgo(secondNode);
         if (slot == none) return false;
 
@@ -1857,7 +1857,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
     public void ValidateSizes(dense1D sizes, dense1D_uint ids)
     {
-        if (!bp.ProgressSink.aad(sizes, ids))
+        if (!ConvexHullTool.ConvexHullOptions.aad(sizes, ids))
         {
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();

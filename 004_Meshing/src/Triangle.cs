@@ -5,7 +5,7 @@ using static System.Convert;
 using static System.Math;
 
 sealed partial class Triangle
-    : TriangleBase
+    : ElementNode
 {
     #region public const enum
 
@@ -31,23 +31,23 @@ sealed partial class Triangle
     /// All three node indices start at zero. The nodes must be assigned before any geometric query
     /// runs.
     /// </summary>
-    public Triangle() { agy = new uint[ 3 ]; }
+    public Triangle() { indices = new uint[ 3 ]; }
 
     /// <summary>
     /// All three nodes get the same index. HasDistinctNodes reports false for such a triangle until
     /// the nodes are changed.
     /// </summary>
-    public Triangle(uint val) { agy = new uint[ ] { val, val, val }; }
+    public Triangle(uint val) { indices = new uint[ ] { val, val, val }; }
 
-    public Triangle(uint val0, uint val1, uint val2) { agy = new uint[ ] { val0, val1, val2 }; }
+    public Triangle(uint val0, uint val1, uint val2) { indices = new uint[ ] { val0, val1, val2 }; }
 
     /// <summary>
     /// The two edge nodes go to local slots 0 and 1, and the extra node goes to slot 2.
     /// </summary>
     public Triangle(EdgeKey n, uint other) {
-        agy = new uint[ 3 ];
-        VectorKernels.CopyPair(0U, n.agz(), 0U, agy);
-        agy[2] = other;
+        indices = new uint[ 3 ];
+        VectorKernels.CopyPair(0U, n.GetIndices(), 0U, indices);
+        indices[2] = other;
     }
 
     /// <summary>
@@ -55,16 +55,16 @@ sealed partial class Triangle
     /// least three entries.
     /// </summary>
     public Triangle(uint num_row, dense2D_uint other) {
-        agy = new uint[ 3 ];
-        VectorKernels.copy_n(num_row, other, 0U, agy, 3U);
+        indices = new uint[ 3 ];
+        VectorKernels.copy_n(num_row, other, 0U, indices, 3U);
     }
 
     #endregion
     #region invariant
 
-    public override uint GetBoundaryTotal() { return ToUInt32((uint)ElementCounts.NBR_EDGES); }
+    public uint GetBoundaryTotal() { return ToUInt32((uint)ElementCounts.NBR_EDGES); }
 
-    public override uint GetBoundaryCount() { return ToUInt32((uint)ElementCounts.NBR_NODES); }
+    public uint GetBoundaryCount() { return ToUInt32((uint)ElementCounts.NBR_NODES); }
 
     public uint CountBoundaries() { return ToUInt32((uint)ElementCounts.NBR_EDGES); }
 
@@ -87,21 +87,21 @@ sealed partial class Triangle
     /// <summary>
     /// Checks that every node of the other triangle appears among this triangle's nodes, in any
     /// order. Returns the other triangle on success and null on the first node that is not found.
-    /// The loop reads other.agz() up to this triangle's length, so both node arrays must hold three
+    /// The loop reads other.GetIndices() up to this triangle's length, so both node arrays must hold three
     /// entries.
     /// </summary>
     public Triangle ContainsAllNodes(Triangle other) {
         int i, j;
 
-        for ( i = 0; i < agy.Length; i++ ) {
-            for ( j = 0; j < agy.Length; j++ ) {
-                if ( other.agz()[i] == agy[j] ) {
+        for ( i = 0; i < indices.Length; i++ ) {
+            for ( j = 0; j < indices.Length; j++ ) {
+                if ( other.GetIndices()[i] == indices[j] ) {
                     break;
                 }
             }
             // The inner loop ran to the end without a break, so node i of the other triangle is
             // absent here.
-            if ( j == agy.Length ) {/*not found*/
+            if ( j == indices.Length ) {/*not found*/
                 return null;
             }
         }
@@ -109,14 +109,14 @@ sealed partial class Triangle
         return other;
     } /*ContainsAllNodes*/
 
-    public uint GetNodeAt(uint i) { return agy[i]; }
+    public uint GetNodeAt(uint i) { return indices[i]; }
 
     /// <summary>
     /// Returns uint.MaxValue when the node does not belong to this triangle.
     /// </summary>
-    public uint IndexOfNode(uint lindex) { return FindLocalIndex(lindex, 0U, agy); }
+    public uint IndexOfNode(uint lindex) { return FindLocalIndex(lindex, 0U, indices); }
 
-    public bool HasNode(uint nodeIndex) { return ContainsNode(nodeIndex, 0U, agy); }
+    public bool HasNode(uint nodeIndex) { return ContainsNode(nodeIndex, 0U, indices); }
 
     /// <summary>
     /// Returns the two nodes of local edge lindex, which is the edge opposite local node lindex.
@@ -126,7 +126,7 @@ sealed partial class Triangle
     {
         EdgeKey ret_val = new EdgeKey();
 
-        GatherEdgeNodesFromArray(lindex, 0U, agy, 0U, ret_val.agz());
+        GatherEdgeNodesFromArray(lindex, 0U, indices, 0U, ret_val.GetIndices());
         return ret_val;
     }
 
@@ -134,42 +134,42 @@ sealed partial class Triangle
     /// Returns the local index (0 to 2) of the node opposite the given edge. Returns uint.MaxValue
     /// when the edge's nodes are equal or either node is not in this triangle.
     /// </summary>
-    public uint IndexOfOppositeNode(EdgeKey which) { return ComputeOppositeNode(which.bpw(0U), which.bpw(1U), 0U, agy); }
+    public uint IndexOfOppositeNode(EdgeKey which) { return ComputeOppositeNode(which.ValueAt(0U), which.ValueAt(1U), 0U, indices); }
 
     /// <summary>
     /// Writes the nodes of local edge lindex into the given edge key, overwriting its two entries.
     /// </summary>
-    public void SetNeighbors(uint lindex, EdgeKey edge) { GatherEdgeNodesFromArray(lindex, 0U, agy, 0U, edge.agz()); }
+    public void SetNeighbors(uint lindex, EdgeKey edge) { GatherEdgeNodesFromArray(lindex, 0U, indices, 0U, edge.GetIndices()); }
 
     /// <summary>
     /// Exchanging nodes 0 and 2 reverses the orientation, so it flips the sign of the normal and of
     /// the signed area.
     /// </summary>
-    public void SwapFirstAndLast() { ArrayAlgorithms.SwapUintArrayElements(0U, 2U, agy); }
+    public void SwapFirstAndLast() { ArrayAlgorithms.SwapUintArrayElements(0U, 2U, indices); }
 
     /// <summary>
     /// The two swaps move [a,b,c] to [b,c,a]. This is a cyclic shift that keeps the orientation.
     /// </summary>
     public void RotateNodes() {
-        ArrayAlgorithms.SwapUintArrayElements(0U, 1U, agy);
-        ArrayAlgorithms.SwapUintArrayElements(1U, 2U, agy);
+        ArrayAlgorithms.SwapUintArrayElements(0U, 1U, indices);
+        ArrayAlgorithms.SwapUintArrayElements(1U, 2U, indices);
     }
 
     public bool HasDistinctNodes()
     {
-        return HasDistinctEntries(0U, agy);
+        return HasDistinctEntries(0U, indices);
     }
 
     public void ComputeEdgeValues(dense2D coordinates, ref double[ ] area) {
-        ComputeGradient(coordinates, 0U, agy, ref area);
+        ComputeGradient(coordinates, 0U, indices, ref area);
     } /*ComputeEdgeValues*/
 
     public void ComputeEdgeVectors(dense2D coordinates, ref double[ ] area) {
-        ComputeNormalizedGradient(coordinates, 0U, agy, ref area);
+        ComputeNormalizedGradient(coordinates, 0U, indices, ref area);
     } /*ComputeEdgeVectors*/
 
     public void ComputeFixedEdges(matrix_fixed coordinates, ref double[ ] area) {
-        ComputeNormalizedFixedGradient(coordinates, 0U, agy, ref area);
+        ComputeNormalizedFixedGradient(coordinates, 0U, indices, ref area);
     } /*ComputeFixedEdges*/
 
     /// <summary>
@@ -177,7 +177,7 @@ sealed partial class Triangle
     /// The length is the square root of the largest squared edge length, not a squared value.
     /// </summary>
     public void FindClosestNodeDistance(dense2D coordinates, ref uint max_edge_index, ref double max_squared_edge_length) {
-        FindMaxProduct(coordinates, 0U, agy, ref max_edge_index, ref max_squared_edge_length);
+        FindMaxProduct(coordinates, 0U, indices, ref max_edge_index, ref max_squared_edge_length);
         max_squared_edge_length = Sqrt(max_squared_edge_length);
     }
     public double MeasureDistance(dense2D coordinates) {
@@ -187,47 +187,47 @@ sealed partial class Triangle
         return max_squared_edge_length;
     }
     public double ComputeEdgeMetric(dense2D coordinates) {
-        return ComputeTriangleMeasure(coordinates, 0U, agy);
+        return ComputeTriangleMeasure(coordinates, 0U, indices);
     } /*ComputeEdgeMetric*/
 
     public double ComputeEdgeCost(dense2D coordinates) {
-        return ComputeEdgeLengthSum(coordinates, 0U, agy);
+        return ComputeEdgeLengthSum(coordinates, 0U, indices);
     }
 
     public double ComputeEdgeScore(dense2D coordinates) {
-        return ComputeMinAngle(coordinates, 0U, agy);
+        return ComputeMinAngle(coordinates, 0U, indices);
     } /*ComputeEdgeScore*/
 
     /// <summary>
     /// Returns the shape quality from ComputeMaxAngle, not a distance.
     /// </summary>
-    public override double GetDistanceTo(dense2D c) { return ComputeMaxAngle(c, 0U, agy); }
+    public double GetDistanceTo(dense2D c) { return ComputeMaxAngle(c, 0U, indices); }
 
     public bool CheckPointInside(dense2D coordinates, double[ ] xi, double[ ] eta, double tolerance2, bool bounded) {
-        return IsPointInsideTriangle(coordinates, 0U, agy,
+        return IsPointInsideTriangle(coordinates, 0U, indices,
                                 xi, eta,
                                 tolerance2,
                                 bounded);
     } /*CheckPointInside*/
 
     public void ComputeBarycentric(dense2D coordinates, ref double xi, double[ ] eta) {
-        ComputeCircumcenter(coordinates, 0U, agy, ref xi, eta);
+        ComputeCircumcenter(coordinates, 0U, indices, ref xi, eta);
     }
 
     public void ProjectOntoFixed(matrix_fixed coordinates, double[ ] eta) {
-        ComputeFixedSegmentAverage(coordinates, 0U, agy, eta);
+        ComputeFixedSegmentAverage(coordinates, 0U, indices, eta);
     }
 
     public void ProjectOntoMesh(dense2D coordinates, double[ ] eta) {
-        ComputeSegmentAverage(coordinates, 0U, agy, eta);
+        ComputeSegmentAverage(coordinates, 0U, indices, eta);
     }
 
     public bool TryProjectEdge(dense2D coordinates, EdgeKey point, double[ ] xi, ref double tolerance2) {
-        double[ ] p1 = ArrayFactory.arz(coordinates.data_col(point.bpw(0U)), (dense1D)coordinates, 3U);
-        double[ ] p2 = ArrayFactory.arz(coordinates.data_col(point.bpw(1U)), (dense1D)coordinates, 3U);
+        double[ ] p1 = ArrayFactory.CreateColumnVector(coordinates.data_col(point.ValueAt(0U)), (dense1D)coordinates, 3U);
+        double[ ] p2 = ArrayFactory.CreateColumnVector(coordinates.data_col(point.ValueAt(1U)), (dense1D)coordinates, 3U);
         return TryComputeProjection(coordinates,
                                  0U,
-                                 agy,
+                                 indices,
                                  p1, p2,
                                  ref xi,
                                  ref tolerance2);
@@ -236,14 +236,14 @@ sealed partial class Triangle
     public bool TryRefineEdge(dense2D coordinates, double[ ] point, double[ ] line, double[ ] xi_on_line, ref double tolerance) {
         return TryComputeProjection(coordinates,
                                    0U,
-                                   agy,
+                                   indices,
                                    point, line,
                                    ref xi_on_line,
                                    ref tolerance);
     }
 
     public bool TestEdgeCrossing(dense2D coordinates, EdgeKey point, double x, bool bounded) {
-        return IsEdgeInside(coordinates, 0U, agy, point, x, bounded);
+        return IsEdgeInside(coordinates, 0U, indices, point, x, bounded);
     } /*TestEdgeCrossing*/
 
     /// <summary>
@@ -289,7 +289,7 @@ sealed partial class Triangle
     } /*ContainsNode*/
 
     public static uint FindOppositeIndex(EdgeKey which, uint num_index, uint[ ] number) {
-        return ComputeOppositeNode(which.bpw(0U), which.bpw(1U), num_index, number);
+        return ComputeOppositeNode(which.ValueAt(0U), which.ValueAt(1U), num_index, number);
     }
 
     /// <summary>
@@ -739,7 +739,7 @@ sealed partial class Triangle
         // When p0-p1 is the shortest edge, the local frame is moved to p0. u becomes p2 - p0 and v
         // becomes p1 - p0, which keeps the two basis vectors short.
         if ( ww < uu && ww < vv ) {
-            v = ArrayFactory.arz(0U, drv);
+            v = ArrayFactory.CreateColumnVector(0U, drv);
             VectorKernels2.NegateArrayRange(u);
             vv = ww;
             p2 = p0;
@@ -893,7 +893,7 @@ sealed partial class Triangle
         // the first coordinate is corrected by subtracting the second, which gives back the
         // coordinates in the original frame.
         if ( r2 < r0 && r2 < r1 ) {
-            x1 = ArrayFactory.arz(0U, x2);
+            x1 = ArrayFactory.CreateColumnVector(0U, x2);
             r1 = r2;
             reorient = true;
         }
@@ -904,7 +904,7 @@ sealed partial class Triangle
         double invert;
 
         invert = 0D;
-        ArrayFactory.arz(out_drv, invert);
+        ArrayFactory.CreateColumnVector(out_drv, invert);
         // If the point coincides with a node, the exact local coordinates (1,0) or (0,1) are
         // returned and the solve is skipped.
         if ( VectorKernels.EqualsPoint(0U, point, p0, coordinates) ) {
@@ -970,7 +970,7 @@ sealed partial class Triangle
         double r2 = VectorKernels2.SquaredNormArray(x2);
 
         if ( r2 < r0 && r2 < r1 ) {
-            x1 = ArrayFactory.arz(0U, x2);
+            x1 = ArrayFactory.CreateColumnVector(0U, x2);
             r1 = r2;
             reorient = true;
         }
@@ -980,7 +980,7 @@ sealed partial class Triangle
         double invert;
 
         invert = 0D;
-        ArrayFactory.arz(out_drv, invert);
+        ArrayFactory.CreateColumnVector(out_drv, invert);
         if ( VectorKernels.EqualsPoint2(0U, point, p0, coordinates) ) {
             invert = 1D;
             out_drv[0] = invert;
@@ -1326,7 +1326,7 @@ sealed partial class Triangle
         // MaxValue marks the parallel or degenerate case. Then coord aliases node_coord rather
         // than holding a copy.
         if ( tolerance2 != double.MaxValue ) {
-            EdgeKey.bpw(tolerance2, node_coord, on_line, coord);
+            EdgeKey.ValueAt(tolerance2, node_coord, on_line, coord);
         }
         else { coord = node_coord; }
         return tolerance2 != double.MaxValue;
@@ -1374,9 +1374,9 @@ sealed partial class Triangle
                 edge_ambiguous = false,
                 check_edges = false;
 
-        ArrayFactory.arz(xi, 0d);
+        ArrayFactory.CreateColumnVector(xi, 0d);
         distance2 = 0d;
-        coord_on_line = ArrayFactory.arz(0U, start);
+        coord_on_line = ArrayFactory.CreateColumnVector(0U, start);
         inside = on_segment = ambiguous = false;
 
         // A zero-length segment has no direction. The outputs stay reset and xi_on_line is set to
@@ -1422,16 +1422,16 @@ sealed partial class Triangle
             tolerance_on_edge = ComputeWeightedDistance(coordinates, index, number, end);
             if ( distance2 < tolerance_on_edge ) {
                 xi_on_line = 0d;
-                coord_on_line = ArrayFactory.arz((uint)start.Length, start);
+                coord_on_line = ArrayFactory.CreateColumnVector((uint)start.Length, start);
             }
             else {
                 xi_on_line = 1d;
-                coord_on_line = ArrayFactory.arz((uint)end.Length, end);
+                coord_on_line = ArrayFactory.CreateColumnVector((uint)end.Length, end);
                 distance2 = tolerance_on_edge;
             }
         }
         else {
-            EdgeKey.bpw(xi_on_line, start, end, coord_on_line);
+            EdgeKey.ValueAt(xi_on_line, start, end, coord_on_line);
         }
 
         if ( distance2 > distance_tolerance * distance_tolerance ) {
@@ -1472,10 +1472,10 @@ sealed partial class Triangle
                     continue;
                 }
 
-                CopyEdgeNodesFromArray(jndex, index, number, 0U, on_edge.agz());
-                on_edge_start = ArrayFactory.arz(coordinates.data_col(on_edge.bpw(0U)), (dense1D)coordinates, 3U);
-                on_edge_end = ArrayFactory.arz(coordinates.data_col(on_edge.bpw(1U)), (dense1D)coordinates, 3U);
-                EdgeKey.bpw(start, end, on_edge_start, on_edge_end,
+                CopyEdgeNodesFromArray(jndex, index, number, 0U, on_edge.GetIndices());
+                on_edge_start = ArrayFactory.CreateColumnVector(coordinates.data_col(on_edge.ValueAt(0U)), (dense1D)coordinates, 3U);
+                on_edge_end = ArrayFactory.CreateColumnVector(coordinates.data_col(on_edge.ValueAt(1U)), (dense1D)coordinates, 3U);
+                EdgeKey.ValueAt(start, end, on_edge_start, on_edge_end,
                                 ref tolerance_for_node, ref xi_on_edge,
                                 on_edge_coord, tolerance,
                                 relative,
@@ -1536,14 +1536,14 @@ sealed partial class Triangle
     } /*ProjectEdgeWithFlags*/
 
     public static void ProjectEdgeKeyWithFlags(dense2D coordinates, uint index, uint[ ] number, EdgeKey point, ref double[ ] xi, ref double xi_on_line, ref double[ ] coord_on_line, double tolerance, bool bounded, ref double distance2, ref bool qchk, ref bool xchk, ref bool ochk) {
-        double[ ] start = ArrayFactory.arz(coordinates.data_col(point.bpw(0U)), (dense1D)coordinates, 3U);
-        double[ ] end = ArrayFactory.arz(coordinates.data_col(point.bpw(1U)), (dense1D)coordinates, 3U);
+        double[ ] start = ArrayFactory.CreateColumnVector(coordinates.data_col(point.ValueAt(0U)), (dense1D)coordinates, 3U);
+        double[ ] end = ArrayFactory.CreateColumnVector(coordinates.data_col(point.ValueAt(1U)), (dense1D)coordinates, 3U);
 
         // A segment that is already an edge of this triangle is never counted as crossing it.
         if ( FindOppositeIndex(point, index, number) != uint.MaxValue ) {
             qchk = xchk = false;
             xi_on_line = 0d;
-            ArrayFactory.arz(xi, xi_on_line);
+            ArrayFactory.CreateColumnVector(xi, xi_on_line);
             coord_on_line = start;
             return;
         }
@@ -1552,7 +1552,7 @@ sealed partial class Triangle
         // A crossing found at a segment end that is also a node of this triangle is only a shared
         // vertex, so it is cleared.
         if ( qchk && xchk && !ochk ) {
-            if ( FindLocalIndex(point.bpw(0U), index, number) != uint.MaxValue || FindLocalIndex(point.bpw(1U), index, number) != uint.MaxValue ) {
+            if ( FindLocalIndex(point.ValueAt(0U), index, number) != uint.MaxValue || FindLocalIndex(point.ValueAt(1U), index, number) != uint.MaxValue ) {
                 qchk = xchk = false;
             }
         }
@@ -1626,7 +1626,7 @@ sealed partial class Triangle
 
             // The hash covers all node indices in their stored order. Triangles that cpu treats as
             // equal must hash the same, or set lookups will miss them.
-            hcode = MeshUtils.HashArrayRange(0U, x.agy, (uint)x.agy.Length);
+            hcode = MeshUtils.HashArrayRange(0U, x.indices, (uint)x.indices.Length);
             return (int)hcode & BucketMask;
         } /*GetHashCode*/
     } /*TriangleHashComparer*/

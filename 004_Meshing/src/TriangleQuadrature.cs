@@ -41,7 +41,7 @@ internal sealed class TriangleQuadrature
             return;
         }
 
-        TetraNodeSet.CollectFaceNodesFrom1D(element, offset, (devDept.Meshing.dense1D_uint)connectivity, 0, triangle.agz());
+        TetraNodeSet.CollectFaceNodesFrom1D(element, offset, (devDept.Meshing.dense1D_uint)connectivity, 0, triangle.GetIndices());
 
         triangle.ComputeEdgeVectors(points, ref edgeVectors);
 
@@ -52,8 +52,8 @@ internal sealed class TriangleQuadrature
             // visited are 0-1, 1-2 and 2-0.
             secondNode = triangle.GetNodeAt((k + 1) % 3);
 
-            elements.aoq(firstNode, firstValue);
-            elements.aoq(secondNode, secondValue);
+            elements.ReadAt(firstNode, firstValue);
+            elements.ReadAt(secondNode, secondValue);
 
             VectorKernels.DifferenceRange(points.seg(firstNode), points.seg(secondNode), edge);
 

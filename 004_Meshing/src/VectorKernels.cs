@@ -1,3 +1,4 @@
+using devDept.Meshing;
 internal static class VectorKernels
 {
     /// <summary>
@@ -2239,7 +2240,7 @@ internal static class VectorKernels
         double sum = 0.0;
         if (count >= 4)
         {
-            double[] deltas = BufferPool.dgm(4U);
+            double[] deltas = BufferPool.CreateDoubles(4U);
             var blocks = count >> 2;
             count &= 3U;
             for (uint block = 0U; block < blocks; block += 1U)
@@ -2288,7 +2289,7 @@ internal static class VectorKernels
 
     public static double SquaredDistancePair(uint leftIndex, double[] left, uint rightIndex, devDept.Meshing.dense2D.segment_type right)
     {
-        double[] deltas = BufferPool.dgm(2U);
+        double[] deltas = BufferPool.CreateDoubles(2U);
         double deltaX;
         double deltaY;
         double first = left[(int)leftIndex];
@@ -2302,7 +2303,7 @@ internal static class VectorKernels
 
     public static double SquaredDistancePair(uint leftIndex, devDept.Meshing.dense2D.segment_type left, uint rightIndex, double[] right)
     {
-        double[] deltas = BufferPool.dgm(2U);
+        double[] deltas = BufferPool.CreateDoubles(2U);
         double deltaX;
         double deltaY;
         double first = left[leftIndex];
@@ -2316,7 +2317,7 @@ internal static class VectorKernels
 
     public static double SquaredDistancePair(uint leftIndex, double[] left, uint rightIndex, double[] right)
     {
-        double[] deltas = BufferPool.dgm(2U);
+        double[] deltas = BufferPool.CreateDoubles(2U);
         double deltaX;
         double deltaY;
         double first = left[(int)leftIndex];
@@ -2331,7 +2332,7 @@ internal static class VectorKernels
     public static double SquaredDistancePair(uint leftIndex, devDept.Meshing.matrix_fixed left, uint rightIndex, devDept.Meshing.matrix_fixed right)
     {
         uint index = 0U;
-        double[] deltas = BufferPool.dgm(2U);
+        double[] deltas = BufferPool.CreateDoubles(2U);
         double deltaX;
         double deltaY;
         double first = left[index];
@@ -2345,7 +2346,7 @@ internal static class VectorKernels
 
     public static double SquaredDistancePair(uint leftIndex, devDept.Meshing.dense2D.segment_type left, uint rightIndex, devDept.Meshing.dense2D.segment_type right)
     {
-        double[] deltas = BufferPool.dgm(2U);
+        double[] deltas = BufferPool.CreateDoubles(2U);
         double deltaX;
         double deltaY;
         double first = left[leftIndex];
@@ -2432,7 +2433,7 @@ internal static class VectorKernels
         if (count >= 4)
         {
             var blocks = count >> 2;
-            deltas = BufferPool.dgm(4U);
+            deltas = BufferPool.CreateDoubles(4U);
             count &= 3U;
             for (uint block = 0U; block < blocks; block += 1U)
             {
@@ -2482,7 +2483,7 @@ internal static class VectorKernels
         if (count >= 4)
         {
             var blocks = count >> 2;
-            deltas = BufferPool.dgm(4U);
+            deltas = BufferPool.CreateDoubles(4U);
             count &= 3U;
             for (uint block = 0U; block < blocks; block += 1U)
             {
@@ -2533,7 +2534,7 @@ internal static class VectorKernels
         if (count >= 4)
         {
             var blocks = count >> 2;
-            deltas = BufferPool.dgm(4U);
+            deltas = BufferPool.CreateDoubles(4U);
             count &= 3U;
             for (uint block = 0U; block < blocks; block += 1U)
             {
@@ -2582,7 +2583,7 @@ internal static class VectorKernels
         if (count >= 4)
         {
             var blocks = count >> 2;
-            deltas = BufferPool.dgm(4U);
+            deltas = BufferPool.CreateDoubles(4U);
             count &= 3U;
             for (uint block = 0U; block < blocks; block += 1U)
             {
@@ -2630,7 +2631,7 @@ internal static class VectorKernels
         if (count >= 4)
         {
             var blocks = count >> 2;
-            deltas = BufferPool.dgm(4U);
+            deltas = BufferPool.CreateDoubles(4U);
             count &= 3U;
             for (uint block = 0U; block < blocks; block += 1U)
             {

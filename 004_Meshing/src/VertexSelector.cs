@@ -1,3 +1,4 @@
+using devDept.Meshing;
 /// <summary>
 /// Tracks the candidate with the lowest cost minus degree; ties go to the higher degree. Eliminated
 /// vertices get cost uint.MaxValue.

@@ -67,7 +67,7 @@ internal sealed class CoordinateSolver {
             VectorKernels.CopyRange2(geometry.seg(nodeIndex), point);
             VectorKernels.CopyTriple(0, point, positions.data_col(node), positions);
             values.ReadAt(nodeIndex, nodeValues[node]);
-            index = acceptor.acs(nodeIndex);
+            index = acceptor.GetIndexAt(nodeIndex);
             // A failed lookup falls back to indices[0] as the starting hint, and UpdateIndex then
             // locates the point. For the first node that hint is still uint.MaxValue.
             if (index == uint.MaxValue) {

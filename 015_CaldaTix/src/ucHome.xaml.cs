@@ -1,5 +1,4 @@
 using System;
-using Telerik.Windows.Controls.Docking;
 using Timer = System.Timers.Timer;
 using System.Windows;
 using System.Windows.Controls;
@@ -13,7 +12,7 @@ namespace CaldaTix
     {
         Timer tmrRefresh;
 
-        TelderexControls.Telderex7WebService.ServiceClient sc;
+        PodosatControls.Podosat7WebService.ServiceClient sc;
 
         public ucHome()
         {
@@ -28,9 +27,9 @@ namespace CaldaTix
             // UserControl_Loaded.
             tmrRefresh.Start();
 
-            sc = TelderexControls.Tools.GenerateServiceReference();
+            sc = PodosatControls.Tools.GenerateServiceReference();
 
-            var screenRight = TelderexControls.Tools.GetScreenRight(TelderexControls.Tools.ScreenTypes.Home);
+            var screenRight = PodosatControls.Tools.GetScreenRight(PodosatControls.Tools.ScreenTypes.Home);
             // No screen right is treated the same as a right without view access.
             if (screenRight == null || screenRight.Screen_View == false)
             {
@@ -67,59 +66,59 @@ namespace CaldaTix
         {
             try
             {
-                TelderexControls.Helpers.ApplicationHelper.CheckParameters();
+                PodosatControls.Helpers.ApplicationHelper.CheckParameters();
 
                 // The date uses the application culture, e.g. "05 mars 2024"-style day,
                 // abbreviated month, year.
-                tbCurrentDte.Text = DateTime.Now.ToString("dd MMM yyyy", TelderexControls.Tools.GetCulture());
+                tbCurrentDte.Text = DateTime.Now.ToString("dd MMM yyyy", PodosatControls.Tools.GetCulture());
 
-                TelderexControls.MultiLanguageHelper.InitialiseUserInterface(Layoutroot, "Home");
+                PodosatControls.MultiLanguageHelper.InitialiseUserInterface(Layoutroot, "Home");
 
-                tbReminderMod.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", TelderexControls.Tools.ReminderMod);
-                tbAvailability.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbAvailability");
-                tbNotes.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbNotes");
-                tbFollowingAppointment.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbFollowingAppointment");
-                tbRSS.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbRSS");
+                tbReminderMod.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", PodosatControls.Tools.ReminderMod);
+                tbAvailability.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbAvailability");
+                tbNotes.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbNotes");
+                tbFollowingAppointment.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbFollowingAppointment");
+                tbRSS.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbRSS");
 
-                tbNewPatients.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbNewPatients");
-                tbAppointments.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbAppointments");
+                tbNewPatients.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbNewPatients");
+                tbAppointments.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbAppointments");
 
-                tbNewNote.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbNewNote");
-                tbNewPatients.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbNewPatients");
-                tbNewReminder.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbNewReminder");
+                tbNewNote.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbNewNote");
+                tbNewPatients.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbNewPatients");
+                tbNewReminder.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbNewReminder");
 
-                btnDispositionInitiale.Content = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "initial-layout");
+                btnDispositionInitiale.Content = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "initial-layout");
 
-                tbYesterday.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbYesterday");
-                tbYesterdayPatients.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(TelderexControls.Tools.CurrentLanguage, "display", "tbYesterday");
+                tbYesterday.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbYesterday");
+                tbYesterdayPatients.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "display", "tbYesterday");
 
 
 
                 // Each panel is filled only when its licence option is available. A locked panel
                 // stays empty.
-                if (TelderexControls.Tools.OptionAvailable(5))
+                if (PodosatControls.Tools.OptionAvailable(5))
                 {
                     InitReminders();
                 }
 
-                if (TelderexControls.Tools.OptionAvailable(1))
+                if (PodosatControls.Tools.OptionAvailable(1))
                 {
                     InitNotes();
                 }
 
                 // Team availability needs option 31 in addition to the agenda option 3.
-                if (TelderexControls.Tools.OptionAvailable(3)
-                    && TelderexControls.Tools.OptionAvailable(31))
+                if (PodosatControls.Tools.OptionAvailable(3)
+                    && PodosatControls.Tools.OptionAvailable(31))
                 {
                     InitAvalability();
                 }
 
-                if (TelderexControls.Tools.OptionAvailable(3))
+                if (PodosatControls.Tools.OptionAvailable(3))
                 {
                     InitAppointments();
                 }
 
-                if (TelderexControls.Tools.OptionAvailable(3))
+                if (PodosatControls.Tools.OptionAvailable(3))
                 {
                     InitAppointmentCount();
                 }
@@ -127,7 +126,7 @@ namespace CaldaTix
                 // The patient count is shown whatever options are enabled.
                 InitPatientCount();
 
-                if (TelderexControls.Tools.OptionAvailable(2))
+                if (PodosatControls.Tools.OptionAvailable(2))
                 {
                     FillRss();
                 }
@@ -148,7 +147,7 @@ namespace CaldaTix
             {
                 // Any exception stops the remaining steps, including layout loading and panel
                 // hiding. It is only logged.
-                TelderexLogManager.LogManager.ParseError(ex, "HomeLoaded");
+                PodosatLogManager.LogManager.ParseError(ex, "HomeLoaded");
             }
             finally
             {
@@ -156,7 +155,7 @@ namespace CaldaTix
 
                 // This runs in finally, so the date is hidden for an online agenda even when
                 // loading failed.
-                if (TelderexControls.Tools.OnlineAgendaType() != TelderexControls.Tools.OnlineAgenda.None)
+                if (PodosatControls.Tools.OnlineAgendaType() != PodosatControls.Tools.OnlineAgenda.None)
                 {
                     brdDate.Visibility = Visibility.Collapsed;
                 }
@@ -171,23 +170,23 @@ namespace CaldaTix
 
         void HideShowHomeItems()
         {
-            P7DataCenter.Parameter p_Reminder = P7DataCenter.TelderexDataProvider
-                .GetParameterByProfil(TelderexControls.Tools.CurrentPrat.Prac_ProfilID, "home-rappels");
+            P7DataCenter.Parameter p_Reminder = P7DataCenter.PodosatDataProvider
+                .GetParameterByProfil(PodosatControls.Tools.CurrentPrat.Prac_ProfilID, "home-rappels");
 
-            P7DataCenter.Parameter p_Availibility = P7DataCenter.TelderexDataProvider
-                .GetParameterByProfil(TelderexControls.Tools.CurrentPrat.Prac_ProfilID, "home-availbility");
+            P7DataCenter.Parameter p_Availibility = P7DataCenter.PodosatDataProvider
+                .GetParameterByProfil(PodosatControls.Tools.CurrentPrat.Prac_ProfilID, "home-availbility");
 
-            P7DataCenter.Parameter p_Consultation = P7DataCenter.TelderexDataProvider
-                .GetParameterByProfil(TelderexControls.Tools.CurrentPrat.Prac_ProfilID, "home-consultation");
+            P7DataCenter.Parameter p_Consultation = P7DataCenter.PodosatDataProvider
+                .GetParameterByProfil(PodosatControls.Tools.CurrentPrat.Prac_ProfilID, "home-consultation");
 
-            P7DataCenter.Parameter p_Stat = P7DataCenter.TelderexDataProvider
-                .GetParameterByProfil(TelderexControls.Tools.CurrentPrat.Prac_ProfilID, "home-statistics");
+            P7DataCenter.Parameter p_Stat = P7DataCenter.PodosatDataProvider
+                .GetParameterByProfil(PodosatControls.Tools.CurrentPrat.Prac_ProfilID, "home-statistics");
 
-            P7DataCenter.Parameter p_Feed = P7DataCenter.TelderexDataProvider
-                .GetParameterByProfil(TelderexControls.Tools.CurrentPrat.Prac_ProfilID, "home-feed");
+            P7DataCenter.Parameter p_Feed = P7DataCenter.PodosatDataProvider
+                .GetParameterByProfil(PodosatControls.Tools.CurrentPrat.Prac_ProfilID, "home-feed");
 
-            P7DataCenter.Parameter p_Notes = P7DataCenter.TelderexDataProvider
-                .GetParameterByProfil(TelderexControls.Tools.CurrentPrat.Prac_ProfilID, "home-notes");
+            P7DataCenter.Parameter p_Notes = P7DataCenter.PodosatDataProvider
+                .GetParameterByProfil(PodosatControls.Tools.CurrentPrat.Prac_ProfilID, "home-notes");
 
             // A pane is hidden only when its profile parameter exists and reads "false" in any
             // case. A missing parameter, or any other value, leaves the pane as the loaded layout
@@ -225,7 +224,7 @@ namespace CaldaTix
 
         void InitPatientCount()
         {
-            P7DataCenter.CustomClasses.DeltaStatVM pat_stat = P7DataCenter.TelderexDataProvider.GetPatientStat();
+            P7DataCenter.CustomClasses.DeltaStatVM pat_stat = P7DataCenter.PodosatDataProvider.GetPatientStat();
 
             // Pads counts below 10 to two digits: 7 shows as "07", 12 as "12".
             tbTodaysPatients.Text = ((pat_stat.TodaysCount < 10) ? "0" : "") + pat_stat.TodaysCount.ToString();
@@ -247,7 +246,7 @@ namespace CaldaTix
 
         void InitAppointmentCount()
         {
-            P7DataCenter.CustomClasses.DeltaStatVM app_stat = P7DataCenter.TelderexDataProvider.GetAppointmentStat();
+            P7DataCenter.CustomClasses.DeltaStatVM app_stat = P7DataCenter.PodosatDataProvider.GetAppointmentStat();
 
             // Same two-digit padding as the patient count, e.g. 3 becomes "03".
             tbAppointmenCountOfDay.Text = ((app_stat.TodaysCount < 10) ? "0" : "") + app_stat.TodaysCount.ToString();
@@ -273,20 +272,20 @@ namespace CaldaTix
                 // clear, entries would pile up.
                 spFollowingAppointments.Children.Clear();
 
-                if (TelderexControls.Tools.CurrentPrat != null)
+                if (PodosatControls.Tools.CurrentPrat != null)
                 {
                     List<P7DataCenter.CustomClasses.ConsultationVM> consultations_to_follow =
-                        P7DataCenter.TelderexDataProvider.GetConsultationsToFollow(TelderexControls.Tools.CurrentPrat.Prac_ID);
+                        P7DataCenter.PodosatDataProvider.GetConsultationsToFollow(PodosatControls.Tools.CurrentPrat.Prac_ID);
 
                     foreach (P7DataCenter.CustomClasses.ConsultationVM cvm in consultations_to_follow)
                     {
-                        spFollowingAppointments.Children.Add(new TelderexControls.SecondaryControls.Home.FollowingAppointments(cvm));
+                        spFollowingAppointments.Children.Add(new PodosatControls.SecondaryControls.Home.FollowingAppointments(cvm));
                     }
                 }
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "InitAppointments");
+                PodosatLogManager.LogManager.ParseError(ex, "InitAppointments");
             }
         }
 
@@ -297,16 +296,16 @@ namespace CaldaTix
         {
             // With no current practitioner the method returns before clearing, so the previous
             // list stays on screen.
-            if (TelderexControls.Tools.CurrentPrat == null)
+            if (PodosatControls.Tools.CurrentPrat == null)
             {
                 return;
             }
 
             spAvailability.Children.Clear();
 
-            foreach (P7DataCenter.CustomClasses.TeamStatusVM element in P7DataCenter.TelderexDataProvider.GetTeamAvailibility(TelderexControls.Tools.CurrentPrat.Prac_ID, TelderexControls.Tools.CurrentLanguage))
+            foreach (P7DataCenter.CustomClasses.TeamStatusVM element in P7DataCenter.PodosatDataProvider.GetTeamAvailibility(PodosatControls.Tools.CurrentPrat.Prac_ID, PodosatControls.Tools.CurrentLanguage))
             {
-                spAvailability.Children.Add(new TelderexControls.SecondaryControls.Home.Availability(element));
+                spAvailability.Children.Add(new PodosatControls.SecondaryControls.Home.Availability(element));
             }
         }
 
@@ -314,24 +313,24 @@ namespace CaldaTix
         {
             // Nothing is cleared here, so this relies on being called only once, from
             // UserControl_Loaded.
-            foreach (P7DataCenter.Notes n in P7DataCenter.TelderexDataProvider.GetNotesOfPractitioner(TelderexControls.Tools.CurrentPrat.Prac_ID))
+            foreach (P7DataCenter.Notes n in P7DataCenter.PodosatDataProvider.GetNotesOfPractitioner(PodosatControls.Tools.CurrentPrat.Prac_ID))
             {
-                spNotes.Children.Add(new TelderexControls.SecondaryControls.Home.NoteViewEdit(n));
+                spNotes.Children.Add(new PodosatControls.SecondaryControls.Home.NoteViewEdit(n));
             }
         }
 
         private void btnNewReminder_Click(object sender, RoutedEventArgs e)
         {
             // Without the reminder option the user gets the version message instead of the editor.
-            if (!TelderexControls.Tools.OptionAvailable(5))
+            if (!PodosatControls.Tools.OptionAvailable(5))
             {
-                TelderexControls.Tools.ShowVersionMessageBox();
+                PodosatControls.Tools.ShowVersionMessageBox();
                 return;
             }
 
             grdPopup.Visibility = Visibility.Visible;
             // A null id opens the editor for a new reminder.
-            TelderexControls.SecondaryControls.Home.HomeReminderEdit remEdit = new TelderexControls.SecondaryControls.Home.HomeReminderEdit((string)null);
+            PodosatControls.SecondaryControls.Home.HomeReminderEdit remEdit = new PodosatControls.SecondaryControls.Home.HomeReminderEdit((string)null);
             // The reminder list is rebuilt whenever the editor reports a change.
             remEdit.RefreshNeeded += RemEdit_RefreshNeeded;
             brdPopup.Child = remEdit;
@@ -342,10 +341,10 @@ namespace CaldaTix
             spReminderList.Children.Clear();
 
             foreach (P7DataCenter.CustomClasses.ReminderVM item in
-                P7DataCenter.TelderexDataProvider.GetHomeReminders(TelderexControls.Tools.CurrentPrat.Prac_ID,
-                TelderexControls.Tools.ReminderMod))
+                P7DataCenter.PodosatDataProvider.GetHomeReminders(PodosatControls.Tools.CurrentPrat.Prac_ID,
+                PodosatControls.Tools.ReminderMod))
             {
-                TelderexControls.SecondaryControls.Home.ReminderView remView = new TelderexControls.SecondaryControls.Home.ReminderView(item);
+                PodosatControls.SecondaryControls.Home.ReminderView remView = new PodosatControls.SecondaryControls.Home.ReminderView(item);
                 remView.EditClicked += Ri_EditClicked;
 
                 spReminderList.Children.Add(remView);
@@ -357,7 +356,7 @@ namespace CaldaTix
             grdPopup.Visibility = Visibility.Visible;
             // The sender is the ReminderView that raised EditClicked, and its reminder id selects
             // the record to edit.
-            TelderexControls.SecondaryControls.Home.HomeReminderEdit remEdit = new TelderexControls.SecondaryControls.Home.HomeReminderEdit(((sender as TelderexControls.SecondaryControls.Home.ReminderView).CurrentReminder as P7DataCenter.Reminder).Remi_ID);
+            PodosatControls.SecondaryControls.Home.HomeReminderEdit remEdit = new PodosatControls.SecondaryControls.Home.HomeReminderEdit(((sender as PodosatControls.SecondaryControls.Home.ReminderView).CurrentReminder as P7DataCenter.Reminder).Remi_ID);
             remEdit.RefreshNeeded += RemEdit_RefreshNeeded;
             brdPopup.Child = remEdit;
         }
@@ -372,22 +371,22 @@ namespace CaldaTix
 
         private void btnNewNote_Click(object sender, RoutedEventArgs e)
         {
-            if (!TelderexControls.Tools.OptionAvailable(1))
+            if (!PodosatControls.Tools.OptionAvailable(1))
             {
-                TelderexControls.Tools.ShowVersionMessageBox();
+                PodosatControls.Tools.ShowVersionMessageBox();
                 return;
             }
 
             // A null note creates an empty editor. It is inserted at index 0 so it appears at the
             // top of the list.
-            spNotes.Children.Insert(0, new TelderexControls.SecondaryControls.Home.NoteViewEdit((P7DataCenter.Notes)null));
+            spNotes.Children.Insert(0, new PodosatControls.SecondaryControls.Home.NoteViewEdit((P7DataCenter.Notes)null));
         }
 
         private void btnAgenda_Click(object sender, RoutedEventArgs e)
         {
-            if (!TelderexControls.Tools.OptionAvailable(3))
+            if (!PodosatControls.Tools.OptionAvailable(3))
             {
-                TelderexControls.Tools.ShowVersionMessageBox();
+                PodosatControls.Tools.ShowVersionMessageBox();
                 return;
             }
 
@@ -416,7 +415,7 @@ namespace CaldaTix
         {
             // Layouts are stored one file per practitioner in the user's temp folder, named after
             // Prac_ID. btnSave_Click builds the same path, so both places must stay in step.
-            var path = Path.Combine(Path.GetTempPath(), TelderexControls.Tools.CurrentPrat.Prac_ID + ".xml");
+            var path = Path.Combine(Path.GetTempPath(), PodosatControls.Tools.CurrentPrat.Prac_ID + ".xml");
             if (System.IO.File.Exists(path))
             {
                 using (var stream = new FileStream(path, FileMode.Open))
@@ -468,8 +467,8 @@ namespace CaldaTix
             {
                 // Without a current practitioner there is no file name to save under, so nothing
                 // is written.
-                if (TelderexControls.Tools.CurrentPrat == null) { return; }
-                var file_path = System.IO.Path.Combine(Path.GetTempPath(), TelderexControls.Tools.CurrentPrat.Prac_ID + ".xml");
+                if (PodosatControls.Tools.CurrentPrat == null) { return; }
+                var file_path = System.IO.Path.Combine(Path.GetTempPath(), PodosatControls.Tools.CurrentPrat.Prac_ID + ".xml");
                 string content = this.SaveLayoutAsString();
                 var bytes = Encoding.UTF8.GetBytes(content);
                 // FileMode.Create overwrites any earlier layout for the practitioner.
@@ -486,7 +485,7 @@ namespace CaldaTix
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "SaveLayout");
+                PodosatLogManager.LogManager.ParseError(ex, "SaveLayout");
             }
         }
 

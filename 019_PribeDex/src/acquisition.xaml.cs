@@ -1,8 +1,7 @@
-using TelderexLogManager;
+using PodosatLogManager;
 using PribeDex.Helpers;
 using System;
 using System.Configuration;
-using System.Threading;
 using System.Timers;
 using System.Windows;
 namespace PribeDex

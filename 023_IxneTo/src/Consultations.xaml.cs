@@ -1,5 +1,5 @@
-using TelderexControls;
-using TelderexControls.SecondaryControls.Statistics;
+using PodosatControls;
+using PodosatControls.SecondaryControls.Statistics;
 using P7DataCenter;
 using P7DataCenter.CustomClasses;
 using System.Collections.Generic;
@@ -40,14 +40,14 @@ namespace IxneTo
             fillBars();
 
             //Remplissage des checkbox des praticiens
-            List<CustomItem> practitioners = TelderexDataProvider.GetPractitioners(Tools.CurrentPrat.Prac_AgencyID, Tools.CurrentLanguage);
+            List<CustomItem> practitioners = PodosatDataProvider.GetPractitioners(Tools.CurrentPrat.Prac_AgencyID, Tools.CurrentLanguage);
             // The first item returned is the empty entry and is dropped before building the
             // checkboxes; this assumes the list is never empty.
             practitioners.Remove(practitioners[0]); //Remove te empty item
 
             foreach (CustomItem practitioner in practitioners)
             {
-                TelderexCheckBox tmp = new TelderexCheckBox()
+                PodosatCheckBox tmp = new PodosatCheckBox()
                 {
                     Uid = practitioner.Display,
                     Tag = practitioner.Value
@@ -57,12 +57,12 @@ namespace IxneTo
             }
 
             //Remplissage des checkbox des motifs
-            List<CustomItem> motifs = TelderexDataProvider.GetAppoinmentTypes(Tools.CurrentLanguage);
+            List<CustomItem> motifs = PodosatDataProvider.GetAppoinmentTypes(Tools.CurrentLanguage);
             motifs.Remove(motifs[0]); //Remove te empty item
 
             foreach (CustomItem motif in motifs)
             {
-                TelderexCheckBox tmp = new TelderexCheckBox()
+                PodosatCheckBox tmp = new PodosatCheckBox()
                 {
                     Uid = motif.Display,
                     Tag = motif.Value
@@ -74,7 +74,7 @@ namespace IxneTo
 
         private void ChkMotif_Click(object sender)
         {
-            if ((sender as TelderexCheckBox).Checked)
+            if ((sender as PodosatCheckBox).Checked)
             {
                 chkAllMotifs.Checked = false;
             }
@@ -83,7 +83,7 @@ namespace IxneTo
                 // Despite its name, this flag is true when at least one type is still checked; the
                 // "all" box is set only when none remain checked.
                 bool allUncheked = false;
-                foreach (TelderexCheckBox check in spMotifs.Children)
+                foreach (PodosatCheckBox check in spMotifs.Children)
                 {
                     if (check.Checked)
                     {
@@ -103,7 +103,7 @@ namespace IxneTo
 
         private void ChkPrac_Click(object sender)
         {
-            if ((sender as TelderexCheckBox).Checked)
+            if ((sender as PodosatCheckBox).Checked)
             {
                 chkAllPractitioners.Checked = false;
             }
@@ -112,7 +112,7 @@ namespace IxneTo
                 // Same rule as for types: the flag is true when some practitioner is still
                 // checked, and "all" is set only when every practitioner box is cleared.
                 bool allUncheked = false;
-                foreach (TelderexCheckBox check in spPractitioner.Children)
+                foreach (PodosatCheckBox check in spPractitioner.Children)
                 {
                     if (check.Checked)
                     {
@@ -136,14 +136,14 @@ namespace IxneTo
             // box is checked, otherwise every type box is cleared.
             if (chkAllMotifs.Checked == false)
             {
-                foreach (TelderexCheckBox chk in spMotifs.Children)
+                foreach (PodosatCheckBox chk in spMotifs.Children)
                 {
                     chk.Checked = true;
                 }
             }
             else
             {
-                foreach (TelderexCheckBox chk in spMotifs.Children)
+                foreach (PodosatCheckBox chk in spMotifs.Children)
                 {
                     chk.Checked = false;
                 }
@@ -157,14 +157,14 @@ namespace IxneTo
             // was unchecked.
             if (chkAllPractitioners.Checked == false)
             {
-                foreach (TelderexCheckBox chk in spPractitioner.Children)
+                foreach (PodosatCheckBox chk in spPractitioner.Children)
                 {
                     chk.Checked = true;
                 }
             }
             else
             {
-                foreach (TelderexCheckBox chk in spPractitioner.Children)
+                foreach (PodosatCheckBox chk in spPractitioner.Children)
                 {
                     chk.Checked = false;
                 }
@@ -256,7 +256,7 @@ namespace IxneTo
             List<string> pracsChoose = new List<string>();
             if (chkAllPractitioners.Checked == false)
             {
-                foreach (TelderexCheckBox chk in spPractitioner.Children)
+                foreach (PodosatCheckBox chk in spPractitioner.Children)
                 {
                     if (chk.Checked)
                     {
@@ -268,7 +268,7 @@ namespace IxneTo
             List<string> motifsChoose = new List<string>();
             if (chkAllMotifs.Checked == false)
             {
-                foreach (TelderexCheckBox chk in spMotifs.Children)
+                foreach (PodosatCheckBox chk in spMotifs.Children)
                 {
                     if (chk.Checked)
                     {
@@ -280,7 +280,7 @@ namespace IxneTo
             // An empty practitioner or type list is passed both when the matching "all" box is
             // checked and when no individual box is checked; dates may be null when the range is
             // switched off.
-            List<ChartObject> items = TelderexDataProvider.ReturnConsultations(Tools.CurrentLanguage, dtStart.SelectedDate, dtEnd.SelectedDate, pracsChoose, motifsChoose);
+            List<ChartObject> items = PodosatDataProvider.ReturnConsultations(Tools.CurrentLanguage, dtStart.SelectedDate, dtEnd.SelectedDate, pracsChoose, motifsChoose);
             
             rcPyramid.ItemsSource = items;
         }

@@ -1,7 +1,7 @@
 using PelbeTix.Model;
-using TelderexControls;
-using TelderexControls.Helpers;
-using TelderexControls.SecondaryControls.Mail;
+using PodosatControls;
+using PodosatControls.Helpers;
+using PodosatControls.SecondaryControls.Mail;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;

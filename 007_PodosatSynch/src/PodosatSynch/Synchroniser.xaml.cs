@@ -1,6 +1,7 @@
 using P7DataCenter;
 using P7DataCenter.Models;
 using PodosatControls;
+using PodosatControls.Helpers;
 using PodosatLogManager;
 using PodosatSynch.Podosat6DataProvider;
 using System;
@@ -9,7 +10,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.Data;
-using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -32,7 +32,7 @@ namespace PodosatSynch
         private int interrogatoryCount;
         private int contentTablesCount;
         private List<Appointment> AllInsertedAppoitnments;
-        private IniFileReader ifr;
+        private IniFileHelper ifr;
         private string agencyID;
         private string headQuarterId;
         private ObservableCollection<Podosat6Result> podosatDatas;
@@ -105,7 +105,7 @@ namespace PodosatSynch
                 }
                 else
                 {
-                    ifr = new IniFileReader(txtIniFilePath.Text);
+                    ifr = new IniFileHelper(txtIniFilePath.Text);
                     string basePath = ifr.Read("Administratif", "Chemin");
 
                     if (string.IsNullOrEmpty(basePath))
@@ -668,6 +668,7 @@ namespace PodosatSynch
                         {
                             EX_SubPedicurie subPedicurie = new EX_SubPedicurie();
                             subPedicurie.Exsp_ID = Guid.NewGuid().ToString();
+                            subPedicurie.Exsp_ExamID = exPedicurie.Exsp_ID;
                             subPedicurie.Exsp_ImageName = obj2.IMAGENAME;
                             subPedicurie.Exsp_XValue = obj2.XVALUE;
                             subPedicurie.Exsp_YValue = obj2.YVALUE;
@@ -858,9 +859,9 @@ namespace PodosatSynch
                         cr.Card_AdministrationCode = obj.CODEGESTION;
                         cr.Card_AttachedCase = obj.CAISSERATTACHEMENT;
                         cr.Card_BeneficaryQuality = obj.QUALITEBENEFICIAIRE;
-                        if (obj.DATECERTIFICATION.Year > 1900)
+                        if (obj.NAISSANCE.Year > 1900)
                         {
-                            cr.Card_BirthDate = obj.DATECERTIFICATION;
+                            cr.Card_BirthDate = obj.NAISSANCE;
                         }
                         cr.Card_BirthRange = obj.RANGDENAISSANCE;
                         cr.Card_CertifiedNIR = obj.NIRCERTIFIE;

@@ -1,4 +1,4 @@
-using TelderexLogManager;
+using PodosatLogManager;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -6,13 +6,10 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Windows;
 using System.Windows.Media.Imaging;
-using System.Windows.Threading;
 using Vintasoft.WpfTwain;
 using Vintasoft.WpfTwain.ImageEncoders;
 using Microsoft.Win32;
-using Drawing = System.Drawing;
 
 namespace PribeDex.Helpers
 {

@@ -28,7 +28,7 @@ namespace IxneTo.Patients
         public ucByPathology()
         {
             InitializeComponent();
-            MultiLanguageHelper.InitialiseUserInterface(LayoutRoot, "ucByGender");
+            MultiLanguageHelper.InitialiseUserInterface(LayoutRoot, "ucByPathology");
         }
 
         #endregion

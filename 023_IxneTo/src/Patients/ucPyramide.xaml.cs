@@ -1,7 +1,6 @@
 namespace IxneTo.Patients
 {
     using PodosatControls;
-    using PodosatControls.Fonts;
     using PodosatControls.SecondaryControls.Statistics;
     using P7DataCenter;
     using System;

@@ -19,9 +19,9 @@ namespace devDept.Meshing {
             this.points = data;
             this.dimensions = dimensionCount;
             double[] lower = new double[(int)dimensionCount];
-            ArrayFactory.arz(lower, 0d);
+            ArrayFactory.CreateColumnVector(lower, 0d);
             double[] upper = new double[(int)dimensionCount];
-            ArrayFactory.arz(upper, 1d);
+            ArrayFactory.CreateColumnVector(upper, 1d);
             this.origin = new double[(int)dimensionCount];
             this.scale = new double[(int)dimensionCount];
             // The matrix has 2^dimensions rows, so one column has room for every child of a node.
@@ -30,10 +30,10 @@ namespace devDept.Meshing {
             this.SetBounds(lower, upper);
         }
 
-        public override dense2D GetGrid() {
+        public dense2D GetGrid() {
             return this.points;
         }
-        public override void __n19ec0d42853771f5745ffbce() {
+        public void __n19ec0d42853771f5745ffbce() {
             // Columns 0 to 2^dimensions are created here, so the root column has index
             // 2^dimensions. This only holds if AddColumn hands out indices in order from 0 after
             // clear.
@@ -45,11 +45,11 @@ namespace devDept.Meshing {
                 this.bins.AddColumn(emptyColumn);
             }
         }
-        public override void HardReset() {
+        public void HardReset() {
             this.bins.clear_hard();
             this.__n19ec0d42853771f5745ffbce();
         }
-        public override bool TrySetIndex(uint index) {
+        public bool TrySetIndex(uint index) {
             // Finds the tree level that can hold index/(2^d-1) bins, then makes sure a column
             // exists at the offset of that level past the root. Each level has 2^d times the spans
             // of the level above it.
@@ -67,19 +67,19 @@ namespace devDept.Meshing {
             return this.bins.EnsureColumn((1u << Convert.ToInt32(this.dimensions)) + offset);
         }
 
-        public override uint ComputeOriginIndex() {
+        public uint ComputeOriginIndex() {
             double[] lower = new double[(int)this.dimensions];
-            ArrayFactory.arz(lower, 0d);
+            ArrayFactory.CreateColumnVector(lower, 0d);
             double[] upper = new double[(int)this.dimensions];
-            ArrayFactory.arz(upper, 1d);
+            ArrayFactory.CreateColumnVector(upper, 1d);
             return this.SetBounds(lower, upper);
         }
 
-        public override uint SetBounds(double[] lower, double[] upper) {
+        public uint SetBounds(double[] lower, double[] upper) {
             uint k;
-            double[] lo = ArrayFactory.arz(0u, lower); //lower limit
+            double[] lo = ArrayFactory.CreateColumnVector(0u, lower); //lower limit
             double margin;
-            double[] hi = ArrayFactory.arz(0u, upper); //upper limit
+            double[] hi = ArrayFactory.CreateColumnVector(0u, upper); //upper limit
             double[] extent = new double[(int)this.dimensions]; //diff
 
             // Resetting empties the tree. Items placed under the old bounds would land in the
@@ -224,7 +224,7 @@ namespace devDept.Meshing {
             return this.CollectInBox(lower, upper, lowerCell, upperCell, found, result, active);
         }
 
-        public override uint CollectRange(double[] lower, double[] upper, uint found, dense1D_uint result) {
+        public uint CollectRange(double[] lower, double[] upper, uint found, dense1D_uint result) {
             return this.CollectInRange(lower, upper, found, result, new ActiveSet());
         }
 
@@ -374,7 +374,7 @@ namespace devDept.Meshing {
             // A cell at this level spans 2^level units. Its upper corner is inclusive here, so
             // neighbouring cells overlap by one unit and the test stays conservative.
             int s = 1 << (int)level;
-            uint[] cellUpper = ArrayFactory2.bed(0u, cell);
+            uint[] cellUpper = ArrayFactory2.CloneArrayFrom(0u, cell);
             VectorKernels2.AddScalarToUIntArray((uint)s, cellUpper);
             return this.BoxesIntersect(cell, cellUpper, lower, upper);
         }
@@ -397,14 +397,14 @@ namespace devDept.Meshing {
         }
         private bool CellInside(uint level, uint[] cell, uint[] lower, uint[] upper) {
             int s = 1 << (int)level;
-            uint[] cellUpper = ArrayFactory2.bed(0u, cell);
+            uint[] cellUpper = ArrayFactory2.CloneArrayFrom(0u, cell);
             VectorKernels2.AddScalarToUIntArray((uint)s, cellUpper);
             return this.BoxContains(cell, cellUpper, lower, upper);
         }
 
         private bool BoxInsideCell(uint[] lower, uint[] upper, uint level, uint[] cell) {
             int s = 1 << (int)level;
-            uint[] cellUpper = ArrayFactory2.bed(0u, cell);
+            uint[] cellUpper = ArrayFactory2.CloneArrayFrom(0u, cell);
             VectorKernels2.AddScalarToUIntArray((uint)s, cellUpper);
             return this.BoxContains(lower, upper, cell, cellUpper);
         }
@@ -437,7 +437,7 @@ namespace devDept.Meshing {
             node = Convert.ToUInt32(Convert.ToInt32(1u) << Convert.ToInt32(this.dimensions));
             level = this.depth - 1u;
             child = 0u;
-            ArrayFactory2.bed(prefix, 0u);
+            ArrayFactory2.FillArray(prefix, 0u);
             for (uint k = 0u; k < this.dimensions; k++) {
                 differing |= lower[(int)k] ^ upper[(int)k];
             }
@@ -501,7 +501,7 @@ namespace devDept.Meshing {
             uint child = 0u;
             // Each stack entry takes two slots: the level and child packed into one word, and the
             // node id. There are at most 2^d children at each of the depth levels.
-            uint[] stack = BufferPool.dgn(Convert.ToUInt32(2u * this.depth * ((int)(1u) << Convert.ToInt32(this.dimensions))));
+            uint[] stack = BufferPool.CreateUints(Convert.ToUInt32(2u * this.depth * ((int)(1u) << Convert.ToInt32(this.dimensions))));
             top = 0u;
             this.FindCommonNode(lowerCell, upperCell, ref node, ref level, ref child, prefix);
             // The packed word holds level in the high bits and the child slot in the low d bits.
@@ -561,7 +561,7 @@ namespace devDept.Meshing {
             uint top = 0u;
             uint pos = 0u;
             uint mask = ~(uint.MaxValue << (int)this.dimensions);
-            uint[] stack = BufferPool.dgn(2u * this.depth * ((uint)1u << (int)this.dimensions));
+            uint[] stack = BufferPool.CreateUints(2u * this.depth * ((uint)1u << (int)this.dimensions));
             top = 0u;
             stack[(int)top] = (level << (int)this.dimensions) + child;
             top++;
@@ -634,11 +634,11 @@ namespace devDept.Meshing {
             uint itemCount = 0u;
 
             // The seed search box starts as the whole domain.
-            ArrayFactory2.bed(lower, 0u);
-            ArrayFactory2.bed(upper, (uint)((uint)1u << (int)this.depth - 1) - 1u);
+            ArrayFactory2.FillArray(lower, 0u);
+            ArrayFactory2.FillArray(upper, (uint)((uint)1u << (int)this.depth - 1) - 1u);
             node = (uint)(parent = (uint)(1 << (int)this.dimensions));
             level = this.depth - 1u;
-            ArrayFactory2.bed(prefix, 0u);
+            ArrayFactory2.FillArray(prefix, 0u);
 
             //get centre bin
             DescendTracking(cell, ref node, ref level, ref child, prefix, ref parent);
@@ -668,7 +668,7 @@ namespace devDept.Meshing {
             node = (uint)(1u << (int)this.dimensions);
             level = this.depth - 1;
             searchChild = child = 0;
-            ArrayFactory2.bed(prefix, 0u);
+            ArrayFactory2.FillArray(prefix, 0u);
             SearchNearest(point, ref bestDistance, ref nearest, cell, lower, upper, node, level, child, prefix, parent, searchChild, active);
         }
         //insert location at end of bin

@@ -43,7 +43,7 @@ namespace devDept.Meshing
 			{
 				return -5;
 			}
-			GeometryUtil.beb(connectB, 0u, faces, new Triangle());
+			GeometryUtil.CopyColumnsToSet(connectB, 0u, faces, new Triangle());
 			return RefineMeshSides(pos, connectM, neighbors, nodeElements, connectB, faces, nodeSelection, positiveSide, negativeSide);
 		}
 
@@ -71,8 +71,8 @@ namespace devDept.Meshing
 			{
 				return 0;
 			}
-			GeometryUtil.beb(connectB, surfaceNodes, new Triangle());
-			ConnectivityBuilder.aev(nodeSelection, surfaceNodes);
+			GeometryUtil.CollectColumnIndexSet(connectB, surfaceNodes, new Triangle());
+			ConnectivityBuilder.RemoveIndicesFromSet(nodeSelection, surfaceNodes);
 			if (positiveSide)
 			{
 				capacity += System.Convert.ToUInt32(surfaceNodes.Count);
@@ -219,8 +219,8 @@ namespace devDept.Meshing
 				TetraNodeSet.ContainsValueIn(node, column, connectM);
 				for (f = 0u; f < faceCount && start == none; f++)
 				{
-					ArrayFactory2.bed(elementFace.agz(), none);
-					TetraNodeSet.CollectFaceNodesFrom1D(f, column, (dense1D_uint)connectM, 0u, elementFace.agz());
+					ArrayFactory2.FillArray(elementFace.GetIndices(), none);
+					TetraNodeSet.CollectFaceNodesFrom1D(f, column, (dense1D_uint)connectM, 0u, elementFace.GetIndices());
 					if (Triangle.TriangleCompare.cpu(elementFace, face) == 1)
 					{
 						start = element;
@@ -254,8 +254,8 @@ namespace devDept.Meshing
 						neighborColumn = connectM.data_col(neighbor);
 						if (TetraNodeSet.ContainsValueIn(node, neighborColumn, connectM))
 						{
-							ArrayFactory2.bed(elementFace.agz(), none);
-							TetraNodeSet.CollectFaceNodesFrom1D(side, column, (dense1D_uint)connectM, 0u, elementFace.agz());
+							ArrayFactory2.FillArray(elementFace.GetIndices(), none);
+							TetraNodeSet.CollectFaceNodesFrom1D(side, column, (dense1D_uint)connectM, 0u, elementFace.GetIndices());
 							// The flood fill stops at surface triangles, so only elements on the
 							// chosen side of the cut end up in the cavity.
 							if (!faces.Contains(elementFace))
@@ -275,11 +275,11 @@ namespace devDept.Meshing
 		/// </summary>
 		private static void DuplicateNode(dense2D pos, dense2D_uint connect, dense1D_uint cavity, uint node)
 		{
-			double[] position = ArrayFactory.arz(pos.data_col(node), (dense1D)pos, 3u);
+			double[] position = ArrayFactory.CreateColumnVector(pos.data_col(node), (dense1D)pos, 3u);
 			uint newNode = pos.cols();
 			uint column = 0u;
 			uint localIndex = 0u;
-			HouseholderOps.bih(position, pos);
+			HouseholderOps.AppendColumn(position, pos);
 			for (uint k = cavity.begin(); k != cavity.end(); k++)
 			{
 				column = connect.data_col(cavity.getAt(k));
@@ -426,7 +426,7 @@ namespace devDept.Meshing
 				column = connect.data_col(k);
 				for (e = 0u; e < edgeCount; e++)
 				{
-					TetraNodeSet.CopyEdgeNodesFrom2D(e, column, connect, 0u, edge.agz());
+					TetraNodeSet.CopyEdgeNodesFrom2D(e, column, connect, 0u, edge.GetIndices());
 					// Edge e's Ne nodes occupy the rows right after the 4 vertices, in blocks of
 					// Ne per edge.
 					AssignEdgeNodeRange(edge, edgeNodes, Ne, column + vertexCount + e * Ne, connect);
@@ -475,8 +475,8 @@ namespace devDept.Meshing
 				// taken from connectE or connectBT, keep their coordinates.
 				if (node >= firstNewNode)
 				{
-					start = edge.bpw(0u);
-					end = edge.bpw(1u);
+					start = edge.ValueAt(0u);
+					end = edge.ValueAt(1u);
 					VectorKernels.DifferenceRange(pos.seg(end), pos.seg(start), direction);
 					segment = pos.seg(node);
 					k = 0u;
@@ -506,7 +506,7 @@ namespace devDept.Meshing
 			{
 				column = connect.data_col(k);
 				triangle = new Triangle();
-				VectorKernels.copy_n(column, connect, 0u, triangle.agz(), vertexCount);
+				VectorKernels.copy_n(column, connect, 0u, triangle.GetIndices(), vertexCount);
 				// The first face node follows the 3 vertices and Ne nodes on each of the 3 edges.
 				// When that slot lies outside the array, a fixed placeholder value is stored
 				// instead.

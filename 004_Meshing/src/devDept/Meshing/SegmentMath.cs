@@ -141,7 +141,7 @@ internal sealed class SegmentMath : Interpolation {
             outSizes.push_back(size);
 
             VectorKernels.InterpolateRange(t, points.data_col(firstNode), points, points.data_col(secondNode), points, 0U, buffer, CellCount);
-            HouseholderOps.bih(buffer, outPoints);
+            HouseholderOps.AppendColumn(buffer, outPoints);
 
             // Parameters are optional; when empty, outParameters stays empty while points and
             // sizes are still filled.
@@ -184,7 +184,7 @@ internal sealed class SegmentMath : Interpolation {
             outSizes.push_back(size);
 
             VectorKernels.Interpolate(t, start, end, point);
-            HouseholderOps.bih(point, outPoints);
+            HouseholderOps.AppendColumn(point, outPoints);
 
         }
     }

@@ -45,7 +45,7 @@ public class Tetramesh{
 		TetrameshMesher m = new TetrameshMesher(new SegmentMath(3u), new MeshConfig(), new QualityEvaluator(), 
 			                      new ElementSet(new SegmentMath(3u)), 
 			                      new MeshRefiner2(new TetraNodeSet(), 
-			                             new Sizer(), 
+			                             new CoordinateSolver(), 
 			                             new NeighborSearcher(new SegmentMath(3u)), 
 			                             new SegmentMath(3u), 
 			                             new QualityEvaluator()), 
@@ -69,7 +69,7 @@ public class Tetramesh{
 
 		// This refiner receives the same settings object, so changes made to settings after this
 		// point are seen by both.
-		MeshRefiner2 t = new MeshRefiner2(settings, new TetraNodeSet(), new Sizer(), new NeighborSearcher(new SegmentMath(3u)), new SegmentMath(3u), new QualityEvaluator());
+		MeshRefiner2 t = new MeshRefiner2(settings, new TetraNodeSet(), new CoordinateSolver(), new NeighborSearcher(new SegmentMath(3u)), new SegmentMath(3u), new QualityEvaluator());
 		t.SetFlags(false, false);
 
 		m.RunMesh(data, t, upd, progressTexts, log);

@@ -1,0 +1,75 @@
+// Own code written for the missing container type dense2D_uint: a column-major matrix of uint that is
+// also used as the flat dense1D_uint of its entries.
+namespace devDept.Meshing
+{
+    public class dense2D_uint : dense1D_uint
+    {
+        public dense2D_uint() { }
+        public dense2D_uint(uint rows, uint cols) { ResizeMatrix(rows, cols, default(uint)); }
+        public dense2D_uint(uint rows, uint cols, uint fill) { ResizeMatrix(rows, cols, fill); }
+        public dense2D_uint(dense2D_uint source) { CopyStorage(source); }
+
+        public uint rows() => Rows();
+        public uint cols() => Cols();
+        public uint ld() => Rows();
+        public uint cols_capacity() => ColsCapacity();
+        public uint data_col(uint j) => j * Rows();
+        public uint functorMethod(uint i, uint j) => data[i + j * Rows()];
+        public void insertAt(uint i, uint j, uint value) => data[i + j * Rows()] = value;
+        public uint this[uint i, uint j] { get => data[i + j * Rows()]; set => data[i + j * Rows()] = value; }
+        public segment_type seg(uint j) => new segment_type(this, j * Rows(), Rows());
+        public segment_type seg_begin() => seg(0);
+        public segment_type seg_end() => seg(Cols());
+        public uint segments() => Cols();
+        public uint entries() => size();
+        public bool has_contiguous_storage() => true;
+
+        /// <summary>True when both matrices use the same storage.</summary>
+        public bool reserved_overlaps(dense2D_uint other) => ReferenceEquals(data, other.data) && data.Length > 0;
+
+        public bool resize(uint rows, uint cols) => ResizeMatrix(rows, cols, default(uint));
+        public bool resize(uint rows, uint cols, uint fill) => ResizeMatrix(rows, cols, fill);
+        public bool reserve(uint rows, uint cols, uint keep) => ReserveMatrix(rows, cols);
+
+        /// <summary>Appends cols columns taken from values.</summary>
+        public bool __push_back(uint[] values, uint cols) => PushColumns(values, cols);
+
+        public dense1D_uint as_vector() { var v = new dense1D_uint(); v.copy(this); return v; }
+
+        public void shallow_copy(dense2D_uint source) => ShareStorage(source);
+
+        /// <summary>Returns a copy of the block of rowCount rows and colCount columns at (row, col).</summary>
+        public dense2D_uint sub_matrix(uint row, uint rowCount, uint col, uint colCount)
+        {
+            var m = new dense2D_uint(rowCount, colCount);
+            for (uint j = 0; j < colCount; j++)
+                for (uint i = 0; i < rowCount; i++)
+                    m.data[i + j * rowCount] = data[row + i + (col + j) * Rows()];
+            return m;
+        }
+
+        /// <summary>A view of one column: its entries from an offset of the matrix.</summary>
+        public sealed class segment_type
+        {
+            public dense2D_uint matrix;
+            public uint offset;
+            public uint length;
+
+            public segment_type() { }
+            public segment_type(dense2D_uint matrix, uint offset, uint length) { this.matrix = matrix; this.offset = offset; this.length = length; }
+
+            public uint begin() => offset;
+            public uint end() => offset + length;
+            public uint size() => length;
+            public uint this[uint i] { get => matrix.data[offset + i]; set => matrix.data[offset + i] = value; }
+            public uint this[int i] { get => matrix.data[offset + i]; set => matrix.data[offset + i] = value; }
+            public void plusPlus() => offset += length;
+            public void PlusAssign(uint n) => offset += n * length;
+            public bool lessThan(segment_type other) => offset < other.offset;
+            public uint index() => length == 0 ? 0 : offset / length;
+            public uint index_begin() => offset;
+            public uint at_Index(uint i) => this[i];
+            public void insert_at(uint i, uint value) => this[i] = value;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests reach UserMethods.Scan.
+[assembly: InternalsVisibleTo("Tests")]

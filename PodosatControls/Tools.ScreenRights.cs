@@ -1,0 +1,19 @@
+using P7DataCenter;
+
+namespace PodosatControls
+{
+    public static partial class Tools
+    {
+        /// <summary>The screens whose rights a profile sets (stored by name in ProfilScreenConfiguration.Screen_Type).</summary>
+        public enum ScreenTypes
+        {
+            Home
+        }
+
+        /// <summary>The rights of the practitioner's profile on the screen; null where none are set.</summary>
+        public static ProfilScreenConfiguration GetScreenRight(ScreenTypes screen)
+        {
+            return CurrentPrat == null ? null : PodosatDataProvider.GetProfilScreenConfiguration(CurrentPrat.Prac_ProfilID, screen.ToString());
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for TX Text Control's TXTextControl.DocumentTarget: a place of a document that links point to.
+namespace TXTextControl
+{
+    public class DocumentTarget
+    {
+        public string TargetName { get; set; }
+
+        public void ScrollTo()
+        {
+        }
+    }
+}

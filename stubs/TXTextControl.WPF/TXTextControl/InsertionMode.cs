@@ -1,0 +1,9 @@
+// Stand-in for TX Text Control's TXTextControl.InsertionMode.
+namespace TXTextControl
+{
+    public enum InsertionMode
+    {
+        Insert,
+        Overtype
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for TX Text Control's TXTextControl.Table.
+namespace TXTextControl
+{
+    public class Table
+    {
+    }
+}

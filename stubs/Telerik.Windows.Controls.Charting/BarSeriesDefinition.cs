@@ -1,0 +1,7 @@
+// Stand-in for Telerik's BarSeriesDefinition.
+namespace Telerik.Windows.Controls.Charting
+{
+    public class BarSeriesDefinition : SeriesDefinition
+    {
+    }
+}

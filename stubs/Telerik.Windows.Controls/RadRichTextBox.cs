@@ -1,0 +1,117 @@
+// Stand-in for Telerik's RadRichTextBox: a WPF RichTextBox that edits a RadDocument (shown as a FlowDocument).
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using Telerik.Windows.Documents.Model;
+using Telerik.Windows.Documents.UI;
+
+namespace Telerik.Windows.Controls
+{
+    public class RadRichTextBox : RichTextBox
+    {
+        private RadDocument document;
+        private bool edited;
+        private bool showing;
+
+        public RadRichTextBox()
+        {
+            Commands = new RichTextBoxCommands(this);
+            Document = new RadDocument();
+            TextChanged += (s, e) => { if (!showing) edited = true; };
+        }
+
+        /// <summary>The document edited; the user's typing is read back into it.</summary>
+        public new RadDocument Document
+        {
+            get
+            {
+                if (edited)
+                {
+                    edited = false;
+                    document = FlowDocumentConverter.ToRadDocument(base.Document, document);
+                }
+                return document;
+            }
+            set
+            {
+                document = value ?? new RadDocument();
+                edited = false;
+                Refresh();
+            }
+        }
+
+        public RichTextBoxCommands Commands { get; }
+
+        public bool IsSpellCheckingEnabled
+        {
+            get => SpellCheck.IsEnabled;
+            set => SpellCheck.IsEnabled = value;
+        }
+
+        /// <summary>Shows the document again after a change made by code.</summary>
+        public void Refresh()
+        {
+            showing = true;
+            base.Document = FlowDocumentConverter.ToFlowDocument(document);
+            showing = false;
+        }
+
+        private RadDocumentEditor Editor => new RadDocumentEditor(Document);
+
+        public void Insert(string text)
+        {
+            Editor.Insert(text);
+            Refresh();
+        }
+
+        public void InsertInline(Inline inline)
+        {
+            Editor.InsertInline(inline);
+            Refresh();
+        }
+
+        public void InsertImage(Stream stream, string extension)
+        {
+            Editor.InsertImage(stream, extension);
+            Refresh();
+        }
+
+        public void InsertHyperlink(HyperlinkInfo info, string text)
+        {
+            Editor.InsertHyperlink(info, text);
+            Refresh();
+        }
+
+        public void InsertTable(Table table)
+        {
+            Editor.InsertTable(table);
+            Refresh();
+        }
+
+        public void ChangeImageSize(ImageInline image, Size size)
+        {
+            Editor.ChangeImageSize(image, size);
+            Refresh();
+        }
+
+        public void Delete(bool deletePrevious)
+        {
+            Editor.Delete(deletePrevious);
+            Refresh();
+        }
+
+        /// <summary>Prints the document, with its headers and footers, on the printer the user picks.</summary>
+        public void Print(PrintSettings settings)
+        {
+            PrintDialog dialog = new PrintDialog();
+            if (!settings.UseDefaultPrinter && dialog.ShowDialog() != true) return;
+            System.Windows.Documents.FlowDocument flow = FlowDocumentConverter.ToFlowDocument(Document);
+            flow.PageWidth = dialog.PrintableAreaWidth;
+            flow.PageHeight = dialog.PrintableAreaHeight;
+            flow.ColumnWidth = double.PositiveInfinity;
+            var margin = Document.SectionDefaultPageMargin;
+            flow.PagePadding = new Thickness(margin.Left, margin.Top, margin.Right, margin.Bottom);
+            dialog.PrintDocument(((System.Windows.Documents.IDocumentPaginatorSource)flow).DocumentPaginator, settings.DocumentName ?? "");
+        }
+    }
+}
