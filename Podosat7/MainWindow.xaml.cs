@@ -11,5 +11,10 @@ namespace Podosat7
             Title = PodosatControls.Tools.ProductName;
             tabFreeStepSynch.Content = new PodosatSynch.FreeStepSynchroniser(PodosatControls.Tools.CurrentPrat);
         }
+
+        private void ucHome_AgendaClicked(object sender)
+        {
+            if (FindName("tabAgenda") is System.Windows.Controls.TabItem agenda) agenda.IsSelected = true;
+        }
     }
 }

@@ -37,8 +37,8 @@ namespace PodosatControls
         /// <summary>Colours of the appointment types, by the order of the types.</summary>
         public static List<string> StaticColors = new List<string> { "#FF4A90D9", "#FF7ED321", "#FFF5A623", "#FFD0021B", "#FF9013FE", "#FF50E3C2", "#FFB8E986", "#FFF8E71C", "#FF8B572A", "#FF417505", "#FFBD10E0", "#FF4A4A4A" };
 
-        /// <summary>Root of the program's data folders (setting DataRoot of the program's .config).</summary>
-        public static string DataRoot = System.Configuration.ConfigurationManager.AppSettings["DataRoot"] ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Podosat7");
+        /// <summary>Root of the program's data folders (setting DataRoot of the program's .config; empty: the common application data folder).</summary>
+        public static string DataRoot = string.IsNullOrEmpty(System.Configuration.ConfigurationManager.AppSettings["DataRoot"]) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Podosat7") : System.Configuration.ConfigurationManager.AppSettings["DataRoot"];
         public static string PatientsRoot => Path.Combine(DataRoot, "Patients") + Path.DirectorySeparatorChar;
         public static string AppointmentRoot => Path.Combine(DataRoot, "Appointments") + Path.DirectorySeparatorChar;
         public static string BackupRestoreRoot => Path.Combine(DataRoot, "BackupRestore") + Path.DirectorySeparatorChar;

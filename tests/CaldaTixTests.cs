@@ -22,9 +22,16 @@ namespace Tests
             }
         }
 
-        private static Appointment Appointment(string prac, DateTime start, int duration = 30, string patient = null, DateTime? deleted = null)
+        private static Appointment Appointment(string prac, DateTime start, int duration = 30, string patient = null, DateTime? deleted = null, string subject = null)
         {
-            return new Appointment { Appo_ID = NewID(), Appo_PracticionnerID = prac, Appo_StartDate = start, Appo_Duration = duration, Appo_PatientID = patient, Appo_Deleted = deleted };
+            return new Appointment { Appo_ID = NewID(), Appo_PracticionnerID = prac, Appo_StartDate = start, Appo_Duration = duration, Appo_PatientID = patient, Appo_Deleted = deleted, Appo_Subject = subject };
+        }
+
+        /// <summary>Now to the second: the database keeps times to the microsecond.</summary>
+        private static DateTime Now()
+        {
+            DateTime now = DateTime.Now;
+            return now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond));
         }
 
         [Fact]
@@ -60,8 +67,8 @@ namespace Tests
             DateTime now = DateTime.Now, tomorrow = DateTime.Today.AddDays(1);
             DateTime later = now.AddTicks((tomorrow - now).Ticks / 2), sooner = now.AddTicks((tomorrow - now).Ticks / 4);
             Add(new Patient { Pati_ID = patient, Pati_LastName = "Durand", Pati_FirstName = "Anne" },
-                Appointment(prac, later, patient: patient),
-                Appointment(prac, sooner),
+                Appointment(prac, later, patient: patient, subject: "later"),
+                Appointment(prac, sooner, subject: "sooner"),
                 Appointment(prac, now.AddMinutes(-5)),
                 Appointment(prac, tomorrow.AddHours(9)),
                 Appointment(prac, later, deleted: now),
@@ -69,7 +76,7 @@ namespace Tests
 
             var toFollow = PodosatDataProvider.GetConsultationsToFollow(prac);
 
-            Assert.Equal(new[] { sooner, later }, toFollow.Select(ro => ro.StartDate.Value));
+            Assert.Equal(new[] { "sooner", "later" }, toFollow.Select(ro => ro.Subject));
             Assert.Equal("Durand Anne", toFollow[1].PatientFullName);
         }
 
@@ -77,7 +84,7 @@ namespace Tests
         public void TeamAvailabilityTellsWhoIsInAnAppointmentNow()
         {
             string agency = NewID(), me = NewID(), busy = NewID(), free = NewID();
-            DateTime now = DateTime.Now;
+            DateTime now = Now();
             DateTime started = now.AddMinutes(-10) < DateTime.Today ? DateTime.Today : now.AddMinutes(-10);
             Add(new Practitioner { Prac_ID = me, Prac_AgencyID = agency, Prac_LastName = "A" },
                 new Practitioner { Prac_ID = busy, Prac_AgencyID = agency, Prac_LastName = "B" },

@@ -368,7 +368,7 @@ internal static class GeometryUtil
         /// lower is shifted by -extent and upper by +extent in every component. Center (1, 2, 3)
         /// with extent 0.5 gives (0.5, 1.5, 2.5) and (1.5, 2.5, 3.5).
         /// </summary>
-        public static void SolveScaledSystem(ClusterTracker tracker, double[] center, double extent, uint count, devDept.Meshing.dense1D_uint output)
+        public static void SolveScaledSystem(CubeSearch tracker, double[] center, double extent, uint count, devDept.Meshing.dense1D_uint output)
         {
             var lower = ArrayFactory.CreateColumnVector(0u, center);
             var upper = ArrayFactory.CreateColumnVector(0u, center);

@@ -82,7 +82,7 @@ internal class MeshBase : BoundLimits.NodeMarks
     /// unisce i nodi e gli spigoli di un altro insieme
     /// </summary>
     /// <param name="other"></param>
-    public void MergeState(FaceSet other)
+    public void MergeState(FaceCollector other)
     {
         this.MergeFlags(other);
         ConnectivityBuilder.VisitAllNodes(other.edgeSet, new ConnectivityBuilder.NodeSetVisitor(this.edgeSet));
@@ -147,7 +147,7 @@ internal class MeshBase : BoundLimits.NodeMarks
     /// </summary>
     /// <param name="other"></param>
     /// <returns></returns>
-    public uint MergeFlags(FaceSet other)
+    public uint MergeFlags(FaceCollector other)
     {
         int target, removeIndex, source, addIndex;
         uint k;

@@ -26,7 +26,7 @@ internal sealed class MeshCleaner
 
 	public HashSet<uint> FrozenEdges = new HashSet<uint>();
 
-	public FaceSet Patch = new FaceSet(new TetraNodeSet(), true);
+	public FaceCollector Patch = new FaceCollector(new TetraNodeSet(), true);
 
 	public MeshCleaner(TetrameshMesher mesher, Logger log)
 	{

@@ -6,8 +6,8 @@ internal class MeshEditor
     public Geometry Points; // < \brief set of (active) nodes
     public CubeSearch IdPool;
     public readonly TetraNodeSet Workspace = new TetraNodeSet();
-    public FaceSet ActiveMarks = new FaceSet(new TetraNodeSet(), true);
-    public FaceSet InactiveMarks = new FaceSet(new TetraNodeSet(), false);
+    public FaceCollector ActiveMarks = new FaceCollector(new TetraNodeSet(), true);
+    public FaceCollector InactiveMarks = new FaceCollector(new TetraNodeSet(), false);
     public SparseColumnMatrix Connectivity = new SparseColumnMatrix((uint)TetraNodeSet.ElementCounts.NBR_BOUNDARIES); // < \brief Local Connectivity Matrix
     public SparseColumnMatrix Neighbors = new SparseColumnMatrix((uint)TetraNodeSet.ElementCounts.NBR_BOUNDARIES); // < \brief Neighbors.
     public dense1D_uint Ancestors = new dense1D_uint(); //!< \brief Ancestor information.
@@ -82,12 +82,12 @@ internal class MeshEditor
         }
     }
 
-    public FaceSet GetActiveMarks()
+    public FaceCollector GetActiveMarks()
     {
         return ActiveMarks;
     }
 
-    public FaceSet GetInactiveMarks()
+    public FaceCollector GetInactiveMarks()
     {
         return InactiveMarks;
     }

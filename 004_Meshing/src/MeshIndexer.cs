@@ -43,12 +43,12 @@ internal sealed class MeshIndexer
         ResetMeshes();
         if (points.rows() == 2)
         {
-            ClusterTracker planarTracker = new ClusterTracker(points, 2);
+            CubeSearch planarTracker = new CubeSearch(points, 2);
             planarTracker.bau(indices.size());
         }
         else if (points.rows() == 3)
         {
-            ClusterTracker spatialTracker = new ClusterTracker(points, 3);
+            CubeSearch spatialTracker = new CubeSearch(points, 3);
             spatialTracker.bau(indices.size());
         }
         if (result == 0)
@@ -72,12 +72,12 @@ internal sealed class MeshIndexer
         MeshChecks.bwg(sorted, tracker);
         if (planarPoints != null)
         {
-            ClusterTracker planarTracker = new ClusterTracker(planarPoints, 2);
+            CubeSearch planarTracker = new CubeSearch(planarPoints, 2);
             count = planarTracker.bau(sorted.begin(), sorted.end(), sorted);
         }
         else if (spatialPoints != null)
         {
-            ClusterTracker spatialTracker = new ClusterTracker(spatialPoints, 3);
+            CubeSearch spatialTracker = new CubeSearch(spatialPoints, 3);
             count = spatialTracker.bau(sorted.begin(), sorted.end(), sorted);
         }
         return count;
@@ -92,12 +92,12 @@ internal sealed class MeshIndexer
         uint result = uint.MaxValue;
         if (planarPoints != null)
         {
-            ClusterTracker planarTracker = new ClusterTracker(planarPoints, 2);
+            CubeSearch planarTracker = new CubeSearch(planarPoints, 2);
             result = planarTracker.dij(index);
         }
         else if (spatialPoints != null)
         {
-            ClusterTracker spatialTracker = new ClusterTracker(spatialPoints, 3);
+            CubeSearch spatialTracker = new CubeSearch(spatialPoints, 3);
             result = spatialTracker.dij(index);
         }
         return result;

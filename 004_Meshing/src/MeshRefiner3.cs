@@ -45,7 +45,7 @@ sealed class MeshRefiner3
     /// <param name="tracker">      [in,out] The marked elements. </param>
     /// <param name="convergence">  The start index source. </param>
     /// <param name="tolerance">    The quality tolerance. </param>
-    public void RefineMesh(MeshWorkspace workspace, Geometry geometry, SparseColumnMatrix topology, SparseColumnMatrix neighbours, ElementSet elements, QualityEvaluator evaluator, FaceSet boundary, uint layers, CapacityTracker tracker, ConvergenceTracker convergence, double tolerance)
+    public void RefineMesh(MeshWorkspace workspace, Geometry geometry, SparseColumnMatrix topology, SparseColumnMatrix neighbours, ElementSet elements, QualityEvaluator evaluator, FaceCollector boundary, uint layers, CapacityTracker tracker, ConvergenceTracker convergence, double tolerance)
     {
         uint selected;
         bool edgeMode, nodeMode;
@@ -422,7 +422,7 @@ sealed class MeshRefiner3
         return evaluator.EvaluateNorm((dense2D)geometry, elements, nodeSet);
     }
 
-    private static void AddBoundaryFacePairs(MeshWorkspace workspace, Geometry geometry, SparseColumnMatrix topology, SparseColumnMatrix neighbours, ElementSet elements, QualityEvaluator evaluator, FaceSet boundary, CapacityTracker tracker)
+    private static void AddBoundaryFacePairs(MeshWorkspace workspace, Geometry geometry, SparseColumnMatrix topology, SparseColumnMatrix neighbours, ElementSet elements, QualityEvaluator evaluator, FaceCollector boundary, CapacityTracker tracker)
     {
         uint face, faceCount;
         uint[] nodes;
@@ -561,7 +561,7 @@ sealed class MeshRefiner3
 
     }
 
-    private bool FindCollapsibleEdge(MeshWorkspace workspace, SparseColumnMatrix topology, SparseColumnMatrix neighbours, FaceSet boundary, CapacityTracker tracker, ref EdgeKey edge, TetraNodeSet nodeSet)
+    private bool FindCollapsibleEdge(MeshWorkspace workspace, SparseColumnMatrix topology, SparseColumnMatrix neighbours, FaceCollector boundary, CapacityTracker tracker, ref EdgeKey edge, TetraNodeSet nodeSet)
     {
         uint face, corner, column, other;
         uint[] onBoundary;

@@ -43,7 +43,7 @@ internal sealed class NeighborSearcher
     double[] center,
     Complex bounds,
     ElementSet sizes,
-    ClusterTracker tracker,
+    CubeSearch tracker,
     CandidateList result)
   {
     dense2D grid = tracker.bau();
@@ -84,7 +84,7 @@ internal sealed class NeighborSearcher
   public void CollectNeighborDistances(
     uint vertex,
     ElementSet sizes,
-    ClusterTracker tracker,
+    CubeSearch tracker,
     dense1D_uint indices,
     dense1D distances)
   {

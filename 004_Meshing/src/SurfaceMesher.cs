@@ -97,7 +97,7 @@ internal sealed class SurfaceMesher
       // copied down to the write position so no pending entry is lost.
       if (k % 500u == 499u && this.logger.CheckAbort())
       {
-        write = Splicer.biu(read, Convert.ToUInt32(edges.Count), edges, write, edges);
+        write = ListRangeUtils.CopyRange(read, Convert.ToUInt32(edges.Count), edges, write, edges);
         break;
       }
       edge = edges[Convert.ToInt32(read)];
@@ -156,8 +156,8 @@ internal sealed class SurfaceMesher
     // while they stay in the list.
     if (failed.Count > 0)
     {
-      write = Splicer.biu(0u, Convert.ToUInt32(failed.Count), failed, write, edges);
-      Splicer.biu(start, write - Convert.ToUInt32(failed.Count), write, edges);
+      write = ListRangeUtils.CopyRange(0u, Convert.ToUInt32(failed.Count), failed, write, edges);
+      ListRangeUtils.RotateRange(start, write - Convert.ToUInt32(failed.Count), write, edges);
       start += Convert.ToUInt32(failed.Count);
     }
     // The kept entries end at write. Everything past it is dropped.
@@ -638,8 +638,8 @@ internal sealed class SurfaceMesher
       // shuffled and the orientation of triangles is flipped.
       if ((stall & 3u) == 3u)
       {
-        Splicer.biu(Convert.ToInt32(edgeStart), missingEdges.Count, missingEdges, this.convergence);
-        Splicer.biu(Convert.ToInt32(triangleStart), missingTriangles.Count, missingTriangles, this.convergence);
+        ListRangeUtils.PermuteSegment(Convert.ToInt32(edgeStart), missingEdges.Count, missingEdges, this.convergence);
+        ListRangeUtils.PermuteSegment(Convert.ToInt32(triangleStart), missingTriangles.Count, missingTriangles, this.convergence);
         for (int k = (int)triangleStart; k < missingTriangles.Count; k++)
         {
           missingTriangles[k].SwapFirstAndLast();
@@ -1242,7 +1242,7 @@ internal sealed class SurfaceMesher
     {
       if (k % 500u == 499u && this.IsCancelRequested())
       {
-        write = Splicer.biu(read, Convert.ToUInt32(triangles.Count), triangles, write, triangles);
+        write = ListRangeUtils.CopyRange(read, Convert.ToUInt32(triangles.Count), triangles, write, triangles);
         break;
       }
       face = triangles[Convert.ToInt32(read)];
@@ -1309,8 +1309,8 @@ internal sealed class SurfaceMesher
     }
     if (failed.Count > 0)
     {
-      write = Splicer.biu(0u, Convert.ToUInt32(failed.Count), failed, write, triangles);
-      Splicer.biu(start, write - Convert.ToUInt32(failed.Count), write, triangles);
+      write = ListRangeUtils.CopyRange(0u, Convert.ToUInt32(failed.Count), failed, write, triangles);
+      ListRangeUtils.RotateRange(start, write - Convert.ToUInt32(failed.Count), write, triangles);
       start += Convert.ToUInt32(failed.Count);
     }
     for (int r = triangles.Count - 1; r >= write; r--)
@@ -1565,7 +1565,7 @@ internal sealed class SurfaceMesher
           {
             remaining.Add(crossing[u]);
           }
-          Splicer.biu(position, (uint)crossing.Count, crossing, 0u, remaining);
+          ListRangeUtils.CopyRange(position, (uint)crossing.Count, crossing, 0u, remaining);
           if (this.FilterEdgesBy(crossing, face, tightTolerance, edgeCount < 16u).Item1 > 0u)
           {
             position = (uint)ConnectivityBuilder.aev(0, crossing.Count, crossing, 0, remaining.Count, remaining);

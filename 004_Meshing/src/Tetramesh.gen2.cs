@@ -651,7 +651,7 @@ internal sealed class MeshRefiner2 {
         System.Double[] point, best;
         Complex metric, bestMetric;
         System.Double bestScore;
-        ClusterTracker tracker;
+        CubeSearch tracker;
         devDept.Meshing.dense2D merged;
         ElementSet mergedMetrics;
         System.Double score;
@@ -661,7 +661,7 @@ internal sealed class MeshRefiner2 {
         System.Double radiusSquared = radius * radius;
         SegmentMath segments = new SegmentMath(System.Convert.ToUInt32(MeshConstants.DIM));
         NeighborSearcher searcher = new NeighborSearcher(radius, 1.0, segments);
-        tracker = new ClusterTracker(points, System.Convert.ToUInt32(MeshConstants.DIM));
+        tracker = new CubeSearch(points, System.Convert.ToUInt32(MeshConstants.DIM));
         clusters = new devDept.Meshing.dense1D_uint(pointCount);
         neighbors = new devDept.Meshing.dense1D_uint();
         distances = new devDept.Meshing.dense1D();

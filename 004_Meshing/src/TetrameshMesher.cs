@@ -1370,7 +1370,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         EdgeKey edge = new EdgeKey();
         BitArray usedMoves = new BitArray(32);
         om complex = new om();
-        FaceSet faces = new FaceSet(new TetraNodeSet(), true);
+        FaceCollector faces = new FaceCollector(new TetraNodeSet(), true);
         UInt32 move = 0u;
         Boolean fresh = false;
         Boolean changed;

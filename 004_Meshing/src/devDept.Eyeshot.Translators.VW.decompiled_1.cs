@@ -263,7 +263,7 @@ internal static class DenseMeshOperations
 		devDept.Meshing.dense1D_uint uniqueSources;
 		devDept.Meshing.dense1D_uint uniqueTargets;
 		dimension = (uint)buffer.Length;
-		ClusterTracker tracker = new ClusterTracker(points, dimension);
+		CubeSearch tracker = new CubeSearch(points, dimension);
 		ConvergenceTracker convergence = new ConvergenceTracker(1u);
 		uniqueSources = new devDept.Meshing.dense1D_uint();
 		uniqueTargets = new devDept.Meshing.dense1D_uint();
@@ -322,7 +322,7 @@ internal static class DenseMeshOperations
 		else
 		{
 			double radiusSquared = radius * radius;
-			ClusterTracker tracker = new ClusterTracker(points, dimension);
+			CubeSearch tracker = new CubeSearch(points, dimension);
 			List<Tuple<double, uint, uint>> candidates = new List<Tuple<double, uint, uint>>();
 			double distance = 0.0;
 			devDept.Meshing.dense1D_uint representatives = new devDept.Meshing.dense1D_uint(columnCount);

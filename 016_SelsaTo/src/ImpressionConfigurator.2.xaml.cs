@@ -1,14 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
 using P7DataCenter;
-using TelderexControls;
-using TelderexControls.SecondaryControls.Impressions;
-using TelderexLogManager;
+using PodosatControls;
+using PodosatControls.SecondaryControls.Impressions;
+using PodosatLogManager;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using System.Printing;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -49,7 +48,7 @@ namespace SelsaTo
         {
             try
             {
-                tbExaminations.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Examen").ToUpper();
+                tbExaminations.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Examen").ToUpper();
 
                 // Paths are built by plain concatenation, so Tools.PatientsRoot must end with a
                 // path separator; otherwise the patient ID is glued onto the last folder name.
@@ -76,7 +75,7 @@ namespace SelsaTo
                 // headers are created in code and appended to spImages, between the image
                 // presenters.
                 TextBlock sectionTbl = GetSectionTextBlock();
-                sectionTbl.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Visio").ToUpper();
+                sectionTbl.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Visio").ToUpper();
                 // Left indent is fixed at 47. Top, right and bottom come from the header's own
                 // default margin.
                 sectionTbl.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
@@ -101,7 +100,7 @@ namespace SelsaTo
 
 
                 TextBlock sectionTbl2 = GetSectionTextBlock();
-                sectionTbl2.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "TelderexTouch").ToUpper();
+                sectionTbl2.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "TelderexTouch").ToUpper();
                 // Every later header copies top/right/bottom from sectionTbl, the first created
                 // header, not from itself. All headers therefore share one spacing.
                 sectionTbl2.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
@@ -136,7 +135,7 @@ namespace SelsaTo
 
 
                 TextBlock sectionTbl3 = GetSectionTextBlock();
-                sectionTbl3.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "SixmaXL").ToUpper();
+                sectionTbl3.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "SixmaXL").ToUpper();
                 sectionTbl3.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
                 spImages.Children.Add(sectionTbl3);
 
@@ -158,7 +157,7 @@ namespace SelsaTo
                 }
 
                 TextBlock sectionTbl4 = GetSectionTextBlock();
-                sectionTbl4.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Sigma").ToUpper();
+                sectionTbl4.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Sigma").ToUpper();
                 sectionTbl4.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
                 spImages.Children.Add(sectionTbl4);
 
@@ -178,7 +177,7 @@ namespace SelsaTo
                 }
 
                 TextBlock sectionTbl5 = GetSectionTextBlock();
-                sectionTbl5.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Others").ToUpper();
+                sectionTbl5.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Others").ToUpper();
                 sectionTbl5.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
                 spImages.Children.Add(sectionTbl5);
 
@@ -191,7 +190,7 @@ namespace SelsaTo
 
 
                 TextBlock sectionTbl6 = GetSectionTextBlock();
-                sectionTbl6.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "FreeStep").ToUpper();
+                sectionTbl6.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "FreeStep").ToUpper();
                 sectionTbl6.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
                 spImages.Children.Add(sectionTbl6);
 

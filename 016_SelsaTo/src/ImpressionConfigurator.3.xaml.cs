@@ -1,7 +1,7 @@
 using P7DataCenter;
 using P7DataCenter.CustomClasses;
-using TelderexControls;
-using TelderexControls.SecondaryControls.Impressions;
+using PodosatControls;
+using PodosatControls.SecondaryControls.Impressions;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -51,10 +51,10 @@ namespace SelsaTo
         {
             try
             {
-                foreach (CaptionVM item in TelderexDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "OtherDynamicFields"))
+                foreach (CaptionVM item in PodosatDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "OtherDynamicFields"))
                 {
                     ImpressionFieldPresenter ifp = new ImpressionFieldPresenter();
-                    ifp.Display = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
+                    ifp.Display = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
                     ifp.Tag = item;
                     ifp.Click += IfpCaption_Click;
                     // Insert(0) puts each item at the top of the panel, so this family ends up in
@@ -63,10 +63,10 @@ namespace SelsaTo
                     spFields.Children.Insert(0, ifp);
                 }
 
-                tbInterrogatorySection.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Interrogatory");
+                tbInterrogatorySection.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Interrogatory");
 
                 // Only questionnaire fields for the current practitioner's agency are listed.
-                foreach (InterrogatoryHeader item in TelderexDataProvider.GetInterrogatoryFields(Tools.CurrentPrat.Prac_AgencyID))
+                foreach (InterrogatoryHeader item in PodosatDataProvider.GetInterrogatoryFields(Tools.CurrentPrat.Prac_AgencyID))
                 {
                     ImpressionFieldPresenter ifp = new ImpressionFieldPresenter();
                     ifp.Display = item.Inhe_Text;
@@ -80,50 +80,50 @@ namespace SelsaTo
                 TextBlock tbPatientSection = GetSectionTextBlock();
                 // ToUpper uses the current culture, so header casing follows the thread's culture
                 // rules.
-                tbPatientSection.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Patient").ToUpper();
+                tbPatientSection.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Patient").ToUpper();
                 spFields.Children.Add(tbPatientSection);
-                foreach (CaptionVM item in TelderexDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "DC_Patient"))
+                foreach (CaptionVM item in PodosatDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "DC_Patient"))
                 {
                     ImpressionFieldPresenter ifp = new ImpressionFieldPresenter();
-                    ifp.Display = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
+                    ifp.Display = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
                     ifp.Tag = item;
                     ifp.Click += IfpCaption_Click;
                     spFields.Children.Add(ifp);
                 }
 
                 TextBlock tbPractitionertSection = GetSectionTextBlock();
-                tbPractitionertSection.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Practitioner").ToUpper();
+                tbPractitionertSection.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Practitioner").ToUpper();
                 spFields.Children.Add(tbPractitionertSection);
-                foreach (CaptionVM item in TelderexDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "DC_Practitioner1"))
+                foreach (CaptionVM item in PodosatDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "DC_Practitioner1"))
                 {
                     ImpressionFieldPresenter ifp = new ImpressionFieldPresenter();
-                    ifp.Display = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
+                    ifp.Display = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
                     ifp.Tag = item;
                     ifp.Click += IfpCaption_Click;
                     spFields.Children.Add(ifp);
                 }
 
                 TextBlock tbSenderSection = GetSectionTextBlock();
-                tbSenderSection.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Sender").ToUpper();
+                tbSenderSection.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Sender").ToUpper();
                 spFields.Children.Add(tbSenderSection);
                 // The sender section lists the DC_Practitioner2 family, while the practitioner
                 // section above uses DC_Practitioner1.
-                foreach (CaptionVM item in TelderexDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "DC_Practitioner2"))
+                foreach (CaptionVM item in PodosatDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "DC_Practitioner2"))
                 {
                     ImpressionFieldPresenter ifp = new ImpressionFieldPresenter();
-                    ifp.Display = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
+                    ifp.Display = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
                     ifp.Tag = item;
                     ifp.Click += IfpCaption_Click;
                     spFields.Children.Add(ifp);
                 }
 
                 TextBlock tbPrescriptorSection = GetSectionTextBlock();
-                tbPrescriptorSection.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Prescriptor").ToUpper();
+                tbPrescriptorSection.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "entity", "Prescriptor").ToUpper();
                 spFields.Children.Add(tbPrescriptorSection);
-                foreach (CaptionVM item in TelderexDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "DC_Prescriptor1"))
+                foreach (CaptionVM item in PodosatDataProvider.GetCaptionsByFamily(Tools.CurrentLanguage, "DC_Prescriptor1"))
                 {
                     ImpressionFieldPresenter ifp = new ImpressionFieldPresenter();
-                    ifp.Display = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
+                    ifp.Display = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, item.Family, item.Code);
                     ifp.Tag = item;
                     ifp.Click += IfpCaption_Click;
                     spFields.Children.Add(ifp);
@@ -131,7 +131,7 @@ namespace SelsaTo
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "LoadDynamicFieldsImpressions", false);
+                PodosatLogManager.LogManager.ParseError(ex, "LoadDynamicFieldsImpressions", false);
             }
         }
 
@@ -153,7 +153,7 @@ namespace SelsaTo
                 // parameter is the caption code, so the saved template merges the same way
                 // whatever language it was designed in. A caption "Name" with code X gives the
                 // text "[Name]" and MERGEFIELD X.
-                ApplicationField af = new ApplicationField(ApplicationFieldFormat.MSWord, @"MERGEFIELD", "[" + TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, temp.Family, temp.Code) + "]", new string[] { temp.Code });
+                ApplicationField af = new ApplicationField(ApplicationFieldFormat.MSWord, @"MERGEFIELD", "[" + PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, temp.Family, temp.Code) + "]", new string[] { temp.Code });
                 // TX Text Control then offers an input position on each side of the field edge, so
                 // text typed next to the field can land outside it rather than inside.
                 af.DoubledInputPosition = true;
@@ -165,7 +165,7 @@ namespace SelsaTo
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "AddCaptionBookmark", false);
+                PodosatLogManager.LogManager.ParseError(ex, "AddCaptionBookmark", false);
             }
         }
 
@@ -203,7 +203,7 @@ namespace SelsaTo
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "AddInterrogatoryBookmark", false);
+                PodosatLogManager.LogManager.ParseError(ex, "AddInterrogatoryBookmark", false);
             }
         }
 
@@ -214,7 +214,7 @@ namespace SelsaTo
                 Microsoft.Win32.SaveFileDialog sfd = new Microsoft.Win32.SaveFileDialog();
                 sfd.InitialDirectory = Tools.WordTemplatesRoot;
                 // The filter string is "description|pattern", so only .docx files are offered.
-                sfd.Filter = TelderexDataProvider.GetCaptionByCodeAndFamily(Tools.CurrentLanguage, "MsWord", "captions") + "|*.docx";
+                sfd.Filter = PodosatDataProvider.GetCaptionByCodeAndFamily(Tools.CurrentLanguage, "MsWord", "captions") + "|*.docx";
                 if (sfd.ShowDialog() == true)
                 {
                     // The document is written as Office Open XML whatever extension the user
@@ -224,7 +224,7 @@ namespace SelsaTo
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "SaveTemplate", false);
+                PodosatLogManager.LogManager.ParseError(ex, "SaveTemplate", false);
             }
         }
 
@@ -242,7 +242,7 @@ namespace SelsaTo
                 // This lookup takes the code before the family, the reverse order of
                 // GetCaptionByFamilyAndCode used elsewhere. The family is always "BookMark" and
                 // the parameter is the raw code.
-                ApplicationField af = new ApplicationField(ApplicationFieldFormat.MSWord, @"MERGEFIELD", "[" + TelderexDataProvider.GetCaptionByCodeAndFamily(Tools.CurrentLanguage, bookMarkCode, "BookMark") + "]", new string[] { bookMarkCode });
+                ApplicationField af = new ApplicationField(ApplicationFieldFormat.MSWord, @"MERGEFIELD", "[" + PodosatDataProvider.GetCaptionByCodeAndFamily(Tools.CurrentLanguage, bookMarkCode, "BookMark") + "]", new string[] { bookMarkCode });
                 af.DoubledInputPosition = true;
                 af.Deleteable = true;
                 af.Name = "NM";
@@ -250,7 +250,7 @@ namespace SelsaTo
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "AddCaptionBookmark", false);
+                PodosatLogManager.LogManager.ParseError(ex, "AddCaptionBookmark", false);
             }
         }
 

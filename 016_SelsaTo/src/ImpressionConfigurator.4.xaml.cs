@@ -1,18 +1,13 @@
-using P7.Core.Database;
-using P7DataCenter.Classes;
-using TelderexControls;
-using TelderexControls.SecondaryControls.Impressions;
+using PodosatControls;
+using PodosatControls.SecondaryControls.Impressions;
 using SelsaTo.Core;
-using SelsaTo.Core.DataOperations;
-using SelsaTo.Core.TextInput;
-using TelderexLogManager;
+using PodosatLogManager;
 using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
 using TXTextControl;
-using TXTextControl.DocumentServer.PDF;
 using Path = System.IO.Path;
 
 namespace SelsaTo

@@ -11,7 +11,6 @@ using PodosatControls;
 using PodosatControls.SecondaryControls.Impressions;
 using PodosatLogManager;
 using P7DataCenter;
-using System.Printing;
 
 namespace SelsaTo
 {

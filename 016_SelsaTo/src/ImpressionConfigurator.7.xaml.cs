@@ -1,16 +1,5 @@
-using Microsoft.Win32;
-using P7DataCenter;
-using TelderexControls;
-using SelsaTo.Core;
-using SelsaTo.Dialogs;
-using System.IO.Packaging;
-using System.Windows;
 using System.Windows.Controls;
 using TXTextControl;
-using TXTextControl.DocumentServer;
-using TXTextControl.DocumentServer.PDF;
-using TXTextControl.Windows.Print;
-using TXTextControl.WPF;
 
 namespace SelsaTo
 {

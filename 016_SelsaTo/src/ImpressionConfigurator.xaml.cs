@@ -6,10 +6,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using P7DataCenter;
-using TelderexControls;
+using PodosatControls;
 using SelsaTo.Core;
 using SelsaTo.Dialogs;
-using TelderexLogManager;
+using PodosatLogManager;
 using TXTextControl.WPF;
 
 namespace SelsaTo
@@ -241,17 +241,17 @@ namespace SelsaTo
                 // The appointment is loaded before the patient because the patient ID is read from
                 // it. Both are kept in static Tools properties, so they replace any previously
                 // selected appointment and patient.
-                TelderexControls.Tools.ImpressionSelectedAppointment = TelderexDataProvider.GetVAppointmentByID(this.appointmentID);
-                TelderexControls.Tools.ImpressionSelectedPatient = TelderexDataProvider.GetVPatientByID(TelderexControls.Tools.ImpressionSelectedAppointment.Appo_PatientID, Tools.CurrentLanguage);
+                PodosatControls.Tools.ImpressionSelectedAppointment = PodosatDataProvider.GetVAppointmentByID(this.appointmentID);
+                PodosatControls.Tools.ImpressionSelectedPatient = PodosatDataProvider.GetVPatientByID(PodosatControls.Tools.ImpressionSelectedAppointment.Appo_PatientID, Tools.CurrentLanguage);
 
                 // Worked example: with patient ID 42 this is PatientsRoot + "42\Courriers\".
                 // PatientsRoot is expected to end with a separator, since none is added here.
-                this.mailRawRoot = TelderexControls.Tools.PatientsRoot + TelderexControls.Tools.ImpressionSelectedPatient.Pati_ID + "\\Courriers\\";
+                this.mailRawRoot = PodosatControls.Tools.PatientsRoot + PodosatControls.Tools.ImpressionSelectedPatient.Pati_ID + "\\Courriers\\";
 
                 // This is the per-appointment subfolder. Appointment 17 of patient 42 gives
                 // PatientsRoot + "42\Courriers\17\".
-                this.mailRoot = TelderexControls.Tools.PatientsRoot + TelderexControls.Tools.ImpressionSelectedPatient.Pati_ID + "\\Courriers\\"
-                    + TelderexControls.Tools.ImpressionSelectedAppointment.Appo_ID + "\\";
+                this.mailRoot = PodosatControls.Tools.PatientsRoot + PodosatControls.Tools.ImpressionSelectedPatient.Pati_ID + "\\Courriers\\"
+                    + PodosatControls.Tools.ImpressionSelectedAppointment.Appo_ID + "\\";
 
                 // The patient's mail folder is created before the appointment folder inside it.
                 // Both folders exist once the constructor gets past this point.

@@ -1,7 +1,6 @@
 using P7DataCenter;
-using P7DataCenter.CustomClasses;
 using P7DataCenter.Models;
-using TelderexControls;
+using PodosatControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +49,7 @@ namespace SelsaTo
       {
         AppointmentID = (grdAppointments.SelectedItem as ImpressionConsultationVM).AppointmentID;
         btnModels.IsEnabled = true;
-        var vAppointment = TelderexDataProvider.GetVAppointmentByID(AppointmentID);
+        var vAppointment = PodosatDataProvider.GetVAppointmentByID(AppointmentID);
 
         tbPatientFullName.Text = vAppointment.Pati_FullName;
         // Day/month/year and 24-hour time follow the reason, separated by " - ".
@@ -71,7 +70,7 @@ namespace SelsaTo
 
     public void LoadAppointments(DateTime date)
     {
-      consultations = TelderexDataProvider.GetConsultationsFrom(date);
+      consultations = PodosatDataProvider.GetConsultationsFrom(date);
       // The current search text is reapplied, so the filter survives a change of period.
       grdAppointments.ItemsSource = consultations.Where(ro => ro.SearchColumn.ToLower().Contains(txtSearch.Text.ToLower()));
     }

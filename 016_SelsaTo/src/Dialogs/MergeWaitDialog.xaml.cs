@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Interop;
-using TXTextControl.DocumentServer;
 
 namespace SelsaTo.Dialogs
 {

@@ -41,7 +41,7 @@ internal class FaceCollector : MeshBase {
 		base.Reset();
 		ClearFaces();
 	}
-	public void AddFrom(FaceSet source) {
+	public void AddFrom(FaceCollector source) {
 		cfn(source);
 		foreach (Triangle face in source.cub) {
 			if (primaryFaces.Add(face)) {

@@ -486,7 +486,7 @@ public class Tetramesh{
 		/// count, the speed test and both messages come from this instance.
 		/// </summary>
 		public void __print_info(data_type info, StreamWriter strm){
-			InfoWriter.WriteTitle(strm, ResourceStrings.Get(1472305602), ResourceStrings.Get(1472305639), 40);
+			ReportWriter.WriteSection(strm, ResourceStrings.Get(1472305602), ResourceStrings.Get(1472305639), 40);
 
 			strm.Write(ResourceStrings.Get(1472305653) + info.hard_nodes_out.ToString() + ResourceStrings.Get(1472305692) + info.hard_nodes_in.ToString() + ResourceStrings.Get(1472305687));
 			strm.Write(ResourceStrings.Get(1472305707) + info.hard_edges_out.ToString() + ResourceStrings.Get(1472305692) + info.hard_edges_in.ToString() + ResourceStrings.Get(1472305687));
@@ -534,7 +534,7 @@ public class Tetramesh{
 		}
 
 		public void print_info(StreamWriter strm){ 
-			ReportWriter.PrintReport(this, strm); 
+			MeshReport.WriteReport(this, strm); 
 			// When an error is set, the histograms are skipped; an empty histogram is never
 			// printed.
 			if (error_raised()){ return;}
@@ -561,37 +561,37 @@ public class Tetramesh{
 			strm.Write(ResourceStrings.Get(1472306429));
 			strm.Write(ResourceStrings.Get(1472306436) + dt.ToString(ResourceStrings.Get(1472306455)) + ResourceStrings.Get(1472301108) + dt.Date.ToString(ResourceStrings.Get(1472306473)) + ResourceStrings.Get(1472301108) + dt.Year.ToString() + ResourceStrings.Get(1472300953));
 			strm.Write(ResourceStrings.Get(1472306464) + dt.ToString(ResourceStrings.Get(1472306483)) + ResourceStrings.Get(1472301108) + dt.ToString(ResourceStrings.Get(1472306455)) + ResourceStrings.Get(1472301108) + dt.ToString(ResourceStrings.Get(1472306473)) + ResourceStrings.Get(1472301108) + dt.ToString(ResourceStrings.Get(1472306501)) + ResourceStrings.Get(1472301108) + dt.Year.ToString() + ResourceStrings.Get(1472300953));
-			strm.Write(ReportWriter.Banner + ResourceStrings.Get(1472300953));
+			strm.Write(MeshReport.Prefix + ResourceStrings.Get(1472300953));
 			// The report is written into the file header ahead of the data sections.
 			__print_info(this, strm);
 
 			// positions
 			strm.Write(ResourceStrings.Get(1472306522));
 			strm.Write(ResourceStrings.Get(1472306537));
-			MeshWriter.WriteMatrix(strm, pos, ResourceStrings.Get(1472306557));
+			MatrixFileIO.WriteDense2DFormatted(strm, pos, ResourceStrings.Get(1472306557));
 			strm.Write(ResourceStrings.Get(1472306551));	
-			MeshWriter.WriteMatrix(strm, connectB, ResourceStrings.Get(1472306566));
+			MatrixFileIO.WriteDense2DUintFormatted(strm, connectB, ResourceStrings.Get(1472306566));
 			strm.Write(ResourceStrings.Get(1472306583));	
-			MeshWriter.WriteMatrix(strm, connectE, ResourceStrings.Get(1472306598));
+			MatrixFileIO.WriteDense2DUintFormatted(strm, connectE, ResourceStrings.Get(1472306598));
 
 
 			strm.Write(ResourceStrings.Get(1472306615));
 			// Twenty values per line for index lists and six per line for metrics; load reads each
 			// section by its label line, not by position.
-			ListWriter.WriteUintVector(strm, isolated_nodes, ResourceStrings.Get(1472306652), 20u);
+			VectorTextIO.WriteUintVector(strm, isolated_nodes, ResourceStrings.Get(1472306652), 20u);
 						
 
 			strm.Write(ResourceStrings.Get(1472306667));
-			MeshWriter.WriteMatrix(strm, background_mesh, ResourceStrings.Get(1472306675));
+			MatrixFileIO.WriteDense2DUintFormatted(strm, background_mesh, ResourceStrings.Get(1472306675));
 
 			strm.Write(ResourceStrings.Get(1472306713));
-			ListWriter.WriteDoubleVector(strm, metrics, ResourceStrings.Get(1472306729), 6u);
+			VectorTextIO.WriteDoubleVector(strm, metrics, ResourceStrings.Get(1472306729), 6u);
 
 			//elements
 			strm.Write(ResourceStrings.Get(1472306751));
-			MeshWriter.WriteMatrix(strm, connectM, ResourceStrings.Get(1472306766));
+			MatrixFileIO.WriteDense2DUintFormatted(strm, connectM, ResourceStrings.Get(1472306766));
 			strm.Write(ResourceStrings.Get(1472306783));
-			ListWriter.WriteIntVector(strm, colors, ResourceStrings.Get(1472306796), 20u);
+			VectorTextIO.WriteIntVector(strm, colors, ResourceStrings.Get(1472306796), 20u);
 	
 			strm.Close();
 		}
@@ -622,36 +622,36 @@ public class Tetramesh{
 				// Lines that match no label are skipped, so unknown sections and blank lines do
 				// not stop the load.
 				if (strng == ResourceStrings.Get(1472306557)){
-					rtn_code = MeshWriter.ReadDoubleMatrix(file, pos);  
+					rtn_code = MatrixFileIO.ReadDense2D(file, pos);  
 					p_read = rtn_code >= 0;
 					continue;
 				}
 				if (strng == ResourceStrings.Get(1472306566)){
-					rtn_code = MeshWriter.ReadIndexMatrix(file, connectB);
+					rtn_code = MatrixFileIO.ReadDense2DUint(file, connectB);
 					continue;
 				}
 				if (strng == ResourceStrings.Get(1472306598)){
-					rtn_code = MeshWriter.ReadIndexMatrix( file, connectE);
+					rtn_code = MatrixFileIO.ReadDense2DUint( file, connectE);
 					continue;
 				}
 				if (strng == ResourceStrings.Get(1472306652)){
-					rtn_code = ListWriter.ReadUintVector(file, isolated_nodes);
+					rtn_code = VectorTextIO.ReadUintVector(file, isolated_nodes);
 					continue;
 				}
 				if (strng == ResourceStrings.Get(1472306675)){
-					rtn_code = MeshWriter.ReadIndexMatrix(file, background_mesh);
+					rtn_code = MatrixFileIO.ReadDense2DUint(file, background_mesh);
 					continue;
 				}
 				if (strng == ResourceStrings.Get(1472306729)){
-					rtn_code = ListWriter.ReadDoubleVectorWithLabel(file, metrics, strng);
+					rtn_code = VectorTextIO.ReadDoubleVectorWithLabel(file, metrics, strng);
 					continue;
 				}
 				if (strng == ResourceStrings.Get(1472306766)){
-					rtn_code = MeshWriter.ReadIndexMatrix(file, connectM);
+					rtn_code = MatrixFileIO.ReadDense2DUint(file, connectM);
 					continue;
 				}
 				if (strng == ResourceStrings.Get(1472306796)){
-					rtn_code = ListWriter.ReadIntVectorWithLabel(file, colors, strng); // No check
+					rtn_code = VectorTextIO.ReadIntVectorWithLabel(file, colors, strng); // No check
 					continue;
 				}
 			}while (rtn_code >= 0 && !file.EndOfStream); // just exit when rtn_code is < 0 or the end of file is reached.
