@@ -316,5 +316,257 @@ namespace P7DataCenter
         }
 
         #endregion
+
+        #region Exams
+
+        public static EX_Marche GetMarcheExamByID(string examID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_Marche.FirstOrDefault(ro => ro.Exma_ID == examID);
+        }
+
+        public static EX_Shoe GetShoeExamByID(string examID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_Shoe.FirstOrDefault(ro => ro.Exsh_ID == examID);
+        }
+
+        public static EX_Body GetBodyExamByID(string examID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_Body.FirstOrDefault(ro => ro.Exbo_ID == examID);
+        }
+
+        public static EX_PlumbLine GetPlumbLineExamByID(string examID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_PlumbLine.FirstOrDefault(ro => ro.Expl_ID == examID);
+        }
+
+        public static EXPodoscopic GetPodoscopyExamByID(string examID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EXPodoscopic.FirstOrDefault(ro => ro.Expo_ID == examID);
+        }
+
+        public static EX_Pedicurie GetPedicurieExamByID(string examID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_Pedicurie.FirstOrDefault(ro => ro.Exsp_ID == examID);
+        }
+
+        /// <summary>The ID of the appointment's latest walking exam, or null.</summary>
+        public static string GetLastWalkingExam(string appointmentID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_Marche.Where(ro => ro.Exma_AppointmentID == appointmentID).OrderByDescending(ro => ro.CreatedDate).Select(ro => ro.Exma_ID).FirstOrDefault();
+        }
+
+        public static string GetLastShoeExam(string appointmentID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_Shoe.Where(ro => ro.Exsh_AppointmentID == appointmentID).OrderByDescending(ro => ro.Exsh_CreatedDate).Select(ro => ro.Exsh_ID).FirstOrDefault();
+        }
+
+        public static string GetLastBodyExam(string appointmentID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_Body.Where(ro => ro.Exbo_AppointmentID == appointmentID).OrderByDescending(ro => ro.Exbo_CreatedDate).Select(ro => ro.Exbo_ID).FirstOrDefault();
+        }
+
+        public static string GetLastPlumbLineExam(string appointmentID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_PlumbLine.Where(ro => ro.Expl_AppointmentID == appointmentID).OrderByDescending(ro => ro.Expl_CreatedDate).Select(ro => ro.Expl_ID).FirstOrDefault();
+        }
+
+        public static string GetLastPodoscopyExam(string appointmentID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EXPodoscopic.Where(ro => ro.Expo_AppointmentID == appointmentID).OrderByDescending(ro => ro.Expo_CreatedDate).Select(ro => ro.Expo_ID).FirstOrDefault();
+        }
+
+        public static string GetLastPedicurieExam(string appointmentID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString)) return dc.EX_Pedicurie.Where(ro => ro.Exsp_AppointmentID == appointmentID).OrderByDescending(ro => ro.Exsp_CreatedDate).Select(ro => ro.Exsp_ID).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The exam of a legend's kind (the legend's code names it: walking-, shoe-, back-/frontal-, plumb-line-,
+        /// podoscopic-, pedicure-…): the exam of the ID, else the appointment's latest of that kind; null if none.
+        /// </summary>
+        private static object FindExam(string legendCode, string examID, string appointmentID)
+        {
+            string code = (legendCode ?? "").ToLowerInvariant();
+            string id = !string.IsNullOrEmpty(examID) ? examID : null;
+            if (code.Contains("walking")) return GetMarcheExamByID(id ?? GetLastWalkingExam(appointmentID));
+            if (code.Contains("shoe")) return GetShoeExamByID(id ?? GetLastShoeExam(appointmentID));
+            if (code.Contains("back") || code.Contains("frontal") || code.Contains("body")) return GetBodyExamByID(id ?? GetLastBodyExam(appointmentID));
+            if (code.Contains("plumb")) return GetPlumbLineExamByID(id ?? GetLastPlumbLineExam(appointmentID));
+            if (code.Contains("podoscop")) return GetPodoscopyExamByID(id ?? GetLastPodoscopyExam(appointmentID));
+            if (code.Contains("pedi")) return GetPedicurieExamByID(id ?? GetLastPedicurieExam(appointmentID));
+            return null;
+        }
+
+        #endregion
+
+        #region Report content
+
+        private static readonly Regex ReportField = new Regex(@"\[_([A-Za-z]+)\.([A-Za-z0-9_]+)_\]");
+
+        /// <summary>
+        /// Fills the fields of a template's HTML: each [_Entity.Property_] (Patient, Appointment, Practitioner) gets
+        /// the value of the appointment's patient, the appointment or the practitioner, as HTML text. Other marks
+        /// ([__legend__], barcodes, [Orthesis_Plantaire]) and unknown fields are left as they are.
+        /// </summary>
+        public static string ParseContent(string content, string appointmentID, string practitionerID, string language)
+        {
+            if (string.IsNullOrEmpty(content)) return string.Empty;
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                Appointment appointment = dc.Appointment.FirstOrDefault(ro => ro.Appo_ID == appointmentID);
+                Dictionary<string, object> sources = new Dictionary<string, object>
+                {
+                    { "Appointment", appointment },
+                    { "Patient", appointment == null ? null : dc.Patient.FirstOrDefault(ro => ro.Pati_ID == appointment.Appo_PatientID) },
+                    { "Practitioner", dc.Practitioner.FirstOrDefault(ro => ro.Prac_ID == practitionerID) }
+                };
+                return ReportField.Replace(content, m =>
+                {
+                    if (!sources.TryGetValue(m.Groups[1].Value, out object source)) return m.Value;
+                    PropertyInfo property = (source?.GetType() ?? typeof(object)).GetProperty(m.Groups[2].Value);
+                    if (source == null) return string.Empty;
+                    return property == null ? m.Value : System.Net.WebUtility.HtmlEncode(FormatValue(property.GetValue(source)));
+                });
+            }
+        }
+
+        private static string FormatValue(object value)
+        {
+            if (value == null) return string.Empty;
+            if (value is DateTime date) return date.TimeOfDay == TimeSpan.Zero ? date.ToString("dd/MM/yyyy") : date.ToString("dd/MM/yyyy HH:mm");
+            return Convert.ToString(value, CultureInfo.CurrentCulture);
+        }
+
+        private static List<ReportItemVM> CaptionItems(string family, string language, Func<CustomCaption, bool> filter = null)
+        {
+            return GetCaptionsByFamily(family).Where(ro => filter == null || filter(ro))
+                .Select(ro => new ReportItemVM(ro.Capt_Code, ro.Capt_Code, CaptionText(ro, language) ?? ro.Capt_Code) { Tag = ro.Capt_Code, Level = 1 }).ToList();
+        }
+
+        /// <summary>The legends of exam schemas whose code ends with the suffix (e.g. "-exam", "-pedi"), from the captions of family "report-legends".</summary>
+        public static List<ReportItemVM> GetReportFieldTree(string suffix, string language)
+        {
+            return CaptionItems("report-legends", language, ro => ro.Capt_Code != null && ro.Capt_Code.EndsWith(suffix));
+        }
+
+        /// <summary>The schema pictures (or first photos) of the exams, from the captions of family "exam-schemas" ("exam-photos"), code = the picture's file name.</summary>
+        public static List<ReportItemVM> GetReportFieldTreeForExamSchemas(string language, bool photo)
+        {
+            List<ReportItemVM> items = CaptionItems(photo ? "exam-photos" : "exam-schemas", language);
+            foreach (ReportItemVM item in items) item.ImagePath = "\\Examinations\\" + item.Code;
+            return items;
+        }
+
+        /// <summary>The pictures of the acquisitions, from the captions of family "satellite-images", code = the picture's path under Satellites (e.g. "Podograph\left.jpg").</summary>
+        public static List<ReportItemVM> GetReportFieldTreeForSatelliters(string language)
+        {
+            List<ReportItemVM> items = CaptionItems("satellite-images", language);
+            foreach (ReportItemVM item in items)
+            {
+                item.ImagePath = "\\Satellites\\" + item.Code;
+                item.TableName = "WorkshopAcquisitions";
+            }
+            return items;
+        }
+
+        /// <summary>The protocoled examinations (Exam1 … Exam7), from the captions of family "protocoled-exams".</summary>
+        public static List<ReportItemVM> GetReportFieldTreeForProtocoledExam(string language)
+        {
+            return CaptionItems("protocoled-exams", language);
+        }
+
+        /// <summary>
+        /// The legend of a schema: for each caption of the legend's family (its code a property of the exam) whose
+        /// value is set, a "caption" item and a "content" item with the value. A protocoled examination's legend
+        /// (code ExamN) is its caption and its score.
+        /// </summary>
+        public static List<ReportItemVM> ReturnExamLegend(string legendCode, string examID, string language, string appointmentID)
+        {
+            return Legend(legendCode, language, appointmentID, new[] { examID });
+        }
+
+        /// <summary>The legend of two exams compared: each content item holds both values, "first / second".</summary>
+        public static List<ReportItemVM> ReturnExamLegendCompare(string legendCode, string exam1ID, string exam2ID, string language, string appointmentID)
+        {
+            return Legend(legendCode, language, appointmentID, new[] { exam1ID, exam2ID });
+        }
+
+        private static List<ReportItemVM> Legend(string legendCode, string language, string appointmentID, string[] examIDs)
+        {
+            List<ReportItemVM> legend = new List<ReportItemVM>();
+            if (legendCode != null && legendCode.StartsWith("Exam"))
+            {
+                using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+                {
+                    ProtocoledExamResult result = dc.ProtocoledExamResult.Where(ro => ro.Prer_AppointmentID == appointmentID && ro.Prer_ExamCode == legendCode).OrderByDescending(ro => ro.Prer_CreatedDate).FirstOrDefault();
+                    if (result != null)
+                    {
+                        legend.Add(new ReportItemVM(legendCode, legendCode, GetCaptionByFamilyAndCode(language, "protocoled-exams", legendCode)) { Type = "caption" });
+                        legend.Add(new ReportItemVM(legendCode, legendCode, result.Prer_Score) { Type = "content" });
+                    }
+                }
+                return legend;
+            }
+            object[] exams = examIDs.Select(id => FindExam(legendCode, id, appointmentID)).ToArray();
+            if (exams.All(e => e == null)) return legend;
+            string family = legendCode.EndsWith("-compare") ? legendCode.Substring(0, legendCode.Length - "-compare".Length) : legendCode;
+            foreach (CustomCaption caption in GetCaptionsByFamily(family))
+            {
+                string[] values = exams.Select(e => e?.GetType().GetProperty(caption.Capt_Code ?? "") is PropertyInfo p ? FormatValue(p.GetValue(e)) : "").ToArray();
+                if (values.All(string.IsNullOrEmpty)) continue;
+                legend.Add(new ReportItemVM(caption.Capt_Code, caption.Capt_Code, CaptionText(caption, language) ?? caption.Capt_Code) { Type = "caption" });
+                legend.Add(new ReportItemVM(caption.Capt_Code, caption.Capt_Code, string.Join(" / ", values)) { Type = "content" });
+            }
+            return legend;
+        }
+
+        /// <summary>
+        /// The folder, under the appointment's Podograph or Scans folder, of its latest acquisition of the picture's
+        /// source (Podograph, Visio, scan3D for CAPRON3D); "" where there is none.
+        /// </summary>
+        public static string GetSatteliteImageRoot(string imagePath, string appointmentID)
+        {
+            string source = imagePath.Contains("Podograph") ? "Podograph" : imagePath.Contains("Visio") ? "Visio" : imagePath.Contains("scan3D") ? "CAPRON3D" : null;
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                WorkshopAcquisitions acquisition = dc.WorkshopAcquisitions.Where(ro => ro.Acq_AppointmentID == appointmentID && ro.Acq_Source == source).OrderByDescending(ro => ro.Acq_Date).FirstOrDefault();
+                if (acquisition?.Acq_ObjectPath == null) return string.Empty;
+                string folder = acquisition.Acq_ObjectPath.TrimEnd('\\', '/');
+                return folder.Substring(folder.LastIndexOfAny(new[] { '\\', '/' }) + 1);
+            }
+        }
+
+        #endregion
+
+        #region Workshop
+
+        public static WorkshopProject GetWorkshopProjectByID(string projectID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                return dc.WorkshopProject.Include(ro => ro.WorkshopProject_ThermoPieces).Include(ro => ro.WorkshopProject_Piece).FirstOrDefault(ro => ro.Proj_ID == projectID);
+            }
+        }
+
+        /// <summary>The project with its pieces: the project of the ID, else the appointment's latest project.</summary>
+        public static WorkshopProject GetInsoleProjectByIDForReporting(string projectID, string appointmentID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                IQueryable<WorkshopProject> projects = dc.WorkshopProject.Include(ro => ro.WorkshopProject_ThermoPieces).Include(ro => ro.WorkshopProject_Piece);
+                return !string.IsNullOrEmpty(projectID) ? projects.FirstOrDefault(ro => ro.Proj_ID == projectID)
+                    : projects.Where(ro => ro.Proj_AppointmentID == appointmentID && ro.Proj_Deleted == null).OrderByDescending(ro => ro.Proj_Date).FirstOrDefault();
+            }
+        }
+
+        public static Templates GetTemplate(int? templateID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                return dc.Templates.FirstOrDefault(ro => ro.Temp_ID == templateID);
+            }
+        }
+
+        #endregion
     }
 }

@@ -21,6 +21,9 @@ namespace PodosatControls
 
         public bool Checked { get => (bool)GetValue(CheckedProperty); set => SetValue(CheckedProperty, value); }
 
+        /// <summary>A disabled box is greyed and takes no click.</summary>
+        public bool Disabled { get => !IsEnabled; set => IsEnabled = !value; }
+
         public PodosatCheckBox()
         {
             FrameworkElementFactory panel = new FrameworkElementFactory(typeof(StackPanel));

@@ -7,7 +7,14 @@ namespace PodosatControls
         /// <summary>The screens whose rights a profile sets (stored by name in ProfilScreenConfiguration.Screen_Type).</summary>
         public enum ScreenTypes
         {
-            Home
+            Home,
+            Patient,
+            ProtocoledExaminations,
+            Examinations,
+            Receipt,
+            Prescription,
+            Orthèse,
+            Acquisition
         }
 
         /// <summary>The rights of the practitioner's profile on the screen; null where none are set.</summary>

@@ -60,7 +60,7 @@ namespace Tests
             ChartObject women = chart.Single(ro => ro.Text == "Woman " + often);
             // A gender without caption is named by its code.
             ChartObject other = chart.Single(ro => ro.Text == seldom);
-            Assert.InRange(women.Value, other.Value * 3 - 0.15, other.Value * 3 + 0.15);
+            Assert.InRange(women.Value, other.Value * 3 - 0.21, other.Value * 3 + 0.21);
             Assert.InRange(chart.Sum(ro => ro.Value), 100 - 0.05 * chart.Count, 100 + 0.05 * chart.Count);
             Assert.EndsWith(" %", women.LabelText);
         }

@@ -6,7 +6,7 @@ namespace devDept.Meshing
 {
     public abstract class DenseArray<T>
     {
-        protected T[] data = new T[0];
+        protected T[] items = new T[0];
         protected uint count;
         protected uint nrows;
 
@@ -14,32 +14,34 @@ namespace devDept.Meshing
 
         protected DenseArray(uint n, T fill)
         {
-            data = new T[n];
+            items = new T[n];
             count = n;
             nrows = n;
-            for (uint i = 0; i < n; i++) data[i] = fill;
+            for (uint i = 0; i < n; i++) items[i] = fill;
         }
 
+        /// <summary>Offset of the first entry; positions handed out by begin, data_col and seg count from it.</summary>
+        public uint data() => 0;
         public uint size() => count;
         public bool empty() => count == 0;
         public uint begin() => 0;
         public uint end() => count;
-        public T getAt(uint i) => data[i];
-        public T getAt(int i) => data[i];
-        public void insert(uint i, T value) => data[i] = value;
-        public void insert(int i, T value) => data[i] = value;
-        public T this[int i] { get => data[i]; set => data[i] = value; }
-        public T this[uint i] { get => data[i]; set => data[i] = value; }
-        public T back() => data[count - 1];
-        public T front() => data[0];
-        public uint capacity() => (uint)data.Length;
-        public void sort(uint first, uint last) => Array.Sort(data, (int)first, (int)(last - first));
-        public T[] ToArray() { var a = new T[count]; Array.Copy(data, a, count); return a; }
+        public T getAt(uint i) => items[i];
+        public T getAt(int i) => items[i];
+        public void insert(uint i, T value) => items[i] = value;
+        public void insert(int i, T value) => items[i] = value;
+        public T this[int i] { get => items[i]; set => items[i] = value; }
+        public T this[uint i] { get => items[i]; set => items[i] = value; }
+        public T back() => items[count - 1];
+        public T front() => items[0];
+        public uint capacity() => (uint)items.Length;
+        public void sort(uint first, uint last) => Array.Sort(items, (int)first, (int)(last - first));
+        public T[] ToArray() { var a = new T[count]; Array.Copy(items, a, count); return a; }
 
         protected bool Grow(uint capacity)
         {
-            if (capacity <= data.Length) return true;
-            try { Array.Resize(ref data, (int)Math.Max(capacity, 2 * (long)data.Length)); }
+            if (capacity <= items.Length) return true;
+            try { Array.Resize(ref items, (int)Math.Max(capacity, 2 * (long)items.Length)); }
             catch (OutOfMemoryException) { return false; }
             return true;
         }
@@ -51,7 +53,7 @@ namespace devDept.Meshing
         public bool resize(uint n, T fill)
         {
             if (!Grow(n)) return false;
-            for (uint i = count; i < n; i++) data[i] = fill;
+            for (uint i = count; i < n; i++) items[i] = fill;
             count = n;
             nrows = n;
             return true;
@@ -60,7 +62,7 @@ namespace devDept.Meshing
         public virtual bool push_back(T value)
         {
             if (!Grow(count + 1)) return false;
-            data[count++] = value;
+            items[count++] = value;
             nrows = count;
             return true;
         }
@@ -69,16 +71,16 @@ namespace devDept.Meshing
 
         public virtual void clear() { count = 0; nrows = 0; }
 
-        public virtual void clear_hard() { data = new T[0]; count = 0; nrows = 0; }
+        public virtual void clear_hard() { items = new T[0]; count = 0; nrows = 0; }
 
         /// <summary>Sets every element to the value.</summary>
-        public void CopyFrom(T value) { for (uint i = 0; i < count; i++) data[i] = value; }
+        public void CopyFrom(T value) { for (uint i = 0; i < count; i++) items[i] = value; }
 
         protected bool CopyStorage(DenseArray<T> source)
         {
             if (ReferenceEquals(source, this)) return true;
             if (!Grow(source.count)) return false;
-            Array.Copy(source.data, data, source.count);
+            Array.Copy(source.items, items, source.count);
             count = source.count;
             nrows = source.nrows;
             return true;
@@ -86,14 +88,14 @@ namespace devDept.Meshing
 
         protected void ShareStorage(DenseArray<T> source)
         {
-            data = source.data;
+            items = source.items;
             count = source.count;
             nrows = source.nrows;
         }
 
         protected void Swap(DenseArray<T> other)
         {
-            var d = data; data = other.data; other.data = d;
+            var d = items; items = other.items; other.items = d;
             var c = count; count = other.count; other.count = c;
             var r = nrows; nrows = other.nrows; other.nrows = r;
         }
@@ -101,7 +103,7 @@ namespace devDept.Meshing
         // Column-major matrix helpers for the 2D containers; a 1D array has one column.
         protected uint Rows() => nrows;
         protected uint Cols() => nrows == 0 ? 0 : count / nrows;
-        protected uint ColsCapacity() => nrows == 0 ? 0 : (uint)data.Length / nrows;
+        protected uint ColsCapacity() => nrows == 0 ? 0 : (uint)items.Length / nrows;
 
         protected bool ResizeMatrix(uint rows, uint cols, T fill)
         {
@@ -111,17 +113,17 @@ namespace devDept.Meshing
             if (rows == oldRows || oldCols == 0)
             {
                 if (!Grow((uint)total)) return false;
-                for (uint i = count; i < total; i++) data[i] = fill;
+                for (uint i = count; i < total; i++) items[i] = fill;
             }
             else
             {
                 T[] fresh;
-                try { fresh = new T[Math.Max(total, data.Length)]; }
+                try { fresh = new T[Math.Max(total, items.Length)]; }
                 catch (OutOfMemoryException) { return false; }
                 for (uint j = 0; j < cols; j++)
                     for (uint i = 0; i < rows; i++)
-                        fresh[i + j * rows] = i < oldRows && j < oldCols ? data[i + j * oldRows] : fill;
-                data = fresh;
+                        fresh[i + j * rows] = i < oldRows && j < oldCols ? items[i + j * oldRows] : fill;
+                items = fresh;
             }
             nrows = rows;
             count = (uint)total;
@@ -138,7 +140,7 @@ namespace devDept.Meshing
         {
             uint n = nrows * cols;
             if (!Grow(count + n)) return false;
-            Array.Copy(values, 0, data, count, n);
+            Array.Copy(values, 0, items, count, n);
             count += n;
             return true;
         }

@@ -1,3 +1,4 @@
+using devDept.Meshing;
 internal static class ListRangeUtils {
     /// <summary>
     /// Copies [first, last) to destination from destIndex and returns the index after the last one

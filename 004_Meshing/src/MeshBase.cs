@@ -58,7 +58,7 @@ internal class MeshBase : BoundLimits.NodeMarks
         }
         if (!connectivity.empty())
         {
-            edgeBound = QualityCalc.MaxEntry(connectivity);
+            edgeBound = VectorKernels2.MinimumValueUIntSegment(connectivity);
         }
         uint nodeBound = Math.Max(isolatedBound, edgeBound);
         // Setting Capacity only reserves space; Count is unchanged, and FlagNode grows the list as
@@ -268,7 +268,7 @@ internal class MeshBase : BoundLimits.NodeMarks
             result = new Tuple<EdgeKey, bool>(edge, this.edgeSet.Add(edge));
             if (result.Item2)
             {
-                this.edgeHasher.EntryCount++;
+                this.edgeHasher.Count++;
                 // After each new insertion the comparer may ask for a rehash. Re-adding every
                 // element recomputes its hash through the comparer's updated state.
                 if (this.edgeHasher.NeedsRehash())
@@ -285,9 +285,9 @@ internal class MeshBase : BoundLimits.NodeMarks
             }
             // An edge goes into faceSet only if it was already in edgeSet and the comparer's
             // LastEdge has a first endpoint equal to this edge's second endpoint.
-            if (closeFaces && !result.Item2 && (this.edgeHasher.LastEdge.ValueAt(0u) == edge.ValueAt(1u)) && this.faceSet.Add(edge))
+            if (closeFaces && !result.Item2 && (this.edgeHasher.LastKey.ValueAt(0u) == edge.ValueAt(1u)) && this.faceSet.Add(edge))
             {
-                this.faceHasher.EntryCount++;
+                this.faceHasher.Count++;
                 if (this.faceHasher.NeedsRehash())
                 {
                     HashSet<EdgeKey> copy = new HashSet<EdgeKey>(this.faceSet);

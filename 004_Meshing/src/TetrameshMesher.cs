@@ -96,7 +96,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // logger for error shipment
-        Status = new Logger(Settings, tracker, data.error_code, data.warning_code, data.Message1, data.Message2, progress);
+        Status = new Logger(Settings, tracker, data.error_code, data.warning_code, data.msg1, data.msg2, progress);
 
 
         switch (Settings.basic_mode)
@@ -118,8 +118,8 @@ internal sealed class TetrameshMesher : MeshRefiner
         // error shipment
         data.error_code = Status.GetErrorState();
         data.warning_code = Status.GetWarningState();
-        data.Message1 = Status.ErrorMessage;
-        data.Message2 = Status.WarningMessage;
+        data.msg1 = Status.ErrorMessage;
+        data.msg2 = Status.WarningMessage;
 
 
         // leave logger
@@ -158,7 +158,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // logger for error shipment
-        Status = new Logger(Settings, tracker, data.error_code, data.warning_code, data.Message1, data.Message2, progress);
+        Status = new Logger(Settings, tracker, data.error_code, data.warning_code, data.msg1, data.msg2, progress);
 
 
         // mode

@@ -1,3 +1,4 @@
+using devDept.Meshing;
 using System.Collections.Generic;
 using System;
 

@@ -15,7 +15,7 @@ namespace devDept.Meshing
         public dense1D sub_vector(uint start, uint count)
         {
             var v = new dense1D(count);
-            System.Array.Copy(data, start, v.data, 0, count);
+            System.Array.Copy(items, start, v.items, 0, count);
             return v;
         }
     }

@@ -14,7 +14,7 @@ namespace devDept.Meshing
         /// <summary>Sorts the entries first..last-1 by the keys that they index.</summary>
         public void sort(uint first, uint last, dense1D keys)
         {
-            System.Array.Sort(data, (int)first, (int)(last - first),
+            System.Array.Sort(items, (int)first, (int)(last - first),
                 System.Collections.Generic.Comparer<uint>.Create((a, b) => keys.getAt(a).CompareTo(keys.getAt(b))));
         }
 
@@ -22,7 +22,7 @@ namespace devDept.Meshing
         public dense1D_uint sub_vector(uint start, uint count)
         {
             var v = new dense1D_uint(count);
-            System.Array.Copy(data, start, v.data, 0, count);
+            System.Array.Copy(items, start, v.items, 0, count);
             return v;
         }
     }

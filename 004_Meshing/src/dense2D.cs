@@ -14,9 +14,9 @@ namespace devDept.Meshing
         public uint ld() => Rows();
         public uint cols_capacity() => ColsCapacity();
         public uint data_col(uint j) => j * Rows();
-        public double functorMethod(uint i, uint j) => data[i + j * Rows()];
-        public void insertAt(uint i, uint j, double value) => data[i + j * Rows()] = value;
-        public double this[uint i, uint j] { get => data[i + j * Rows()]; set => data[i + j * Rows()] = value; }
+        public double functorMethod(uint i, uint j) => items[i + j * Rows()];
+        public void insertAt(uint i, uint j, double value) => items[i + j * Rows()] = value;
+        public double this[uint i, uint j] { get => items[i + j * Rows()]; set => items[i + j * Rows()] = value; }
         public segment_type seg(uint j) => new segment_type(this, j * Rows(), Rows());
         public segment_type seg_begin() => seg(0);
         public segment_type seg_end() => seg(Cols());
@@ -41,7 +41,7 @@ namespace devDept.Meshing
             var m = new dense2D(rowCount, colCount);
             for (uint j = 0; j < colCount; j++)
                 for (uint i = 0; i < rowCount; i++)
-                    m.data[i + j * rowCount] = data[row + i + (col + j) * Rows()];
+                    m.items[i + j * rowCount] = items[row + i + (col + j) * Rows()];
             return m;
         }
 
@@ -58,8 +58,8 @@ namespace devDept.Meshing
             public uint begin() => offset;
             public uint end() => offset + length;
             public uint size() => length;
-            public double this[uint i] { get => matrix.data[offset + i]; set => matrix.data[offset + i] = value; }
-            public double this[int i] { get => matrix.data[offset + i]; set => matrix.data[offset + i] = value; }
+            public double this[uint i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
+            public double this[int i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
             public void plusPlus() => offset += length;
             public void PlusAssign(uint n) => offset += n * length;
             public bool lessThan(segment_type other) => offset < other.offset;

@@ -14,9 +14,9 @@ namespace devDept.Meshing
         public uint ld() => Rows();
         public uint cols_capacity() => ColsCapacity();
         public uint data_col(uint j) => j * Rows();
-        public uint functorMethod(uint i, uint j) => data[i + j * Rows()];
-        public void insertAt(uint i, uint j, uint value) => data[i + j * Rows()] = value;
-        public uint this[uint i, uint j] { get => data[i + j * Rows()]; set => data[i + j * Rows()] = value; }
+        public uint functorMethod(uint i, uint j) => items[i + j * Rows()];
+        public void insertAt(uint i, uint j, uint value) => items[i + j * Rows()] = value;
+        public uint this[uint i, uint j] { get => items[i + j * Rows()]; set => items[i + j * Rows()] = value; }
         public segment_type seg(uint j) => new segment_type(this, j * Rows(), Rows());
         public segment_type seg_begin() => seg(0);
         public segment_type seg_end() => seg(Cols());
@@ -25,7 +25,7 @@ namespace devDept.Meshing
         public bool has_contiguous_storage() => true;
 
         /// <summary>True when both matrices use the same storage.</summary>
-        public bool reserved_overlaps(dense2D_uint other) => ReferenceEquals(data, other.data) && data.Length > 0;
+        public bool reserved_overlaps(dense2D_uint other) => ReferenceEquals(items, other.items) && items.Length > 0;
 
         public bool resize(uint rows, uint cols) => ResizeMatrix(rows, cols, default(uint));
         public bool resize(uint rows, uint cols, uint fill) => ResizeMatrix(rows, cols, fill);
@@ -44,7 +44,7 @@ namespace devDept.Meshing
             var m = new dense2D_uint(rowCount, colCount);
             for (uint j = 0; j < colCount; j++)
                 for (uint i = 0; i < rowCount; i++)
-                    m.data[i + j * rowCount] = data[row + i + (col + j) * Rows()];
+                    m.items[i + j * rowCount] = items[row + i + (col + j) * Rows()];
             return m;
         }
 
@@ -61,8 +61,8 @@ namespace devDept.Meshing
             public uint begin() => offset;
             public uint end() => offset + length;
             public uint size() => length;
-            public uint this[uint i] { get => matrix.data[offset + i]; set => matrix.data[offset + i] = value; }
-            public uint this[int i] { get => matrix.data[offset + i]; set => matrix.data[offset + i] = value; }
+            public uint this[uint i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
+            public uint this[int i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
             public void plusPlus() => offset += length;
             public void PlusAssign(uint n) => offset += n * length;
             public bool lessThan(segment_type other) => offset < other.offset;

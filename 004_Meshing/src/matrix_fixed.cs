@@ -7,7 +7,7 @@ namespace devDept.Meshing
         public matrix_fixed(uint rows, uint cols) : base(rows, cols) { }
         public matrix_fixed(double fill, uint rows, uint cols) : base(rows, cols, fill) { }
 
-        public double[] dat => data;
+        public double[] dat => items;
 
         public new segment_type seg(uint j) => new segment_type(this, j * rows(), rows());
 
@@ -24,8 +24,8 @@ namespace devDept.Meshing
             public uint begin() => offset;
             public uint end() => offset + length;
             public uint size() => length;
-            public double this[uint i] { get => matrix.data[offset + i]; set => matrix.data[offset + i] = value; }
-            public double this[int i] { get => matrix.data[offset + i]; set => matrix.data[offset + i] = value; }
+            public double this[uint i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
+            public double this[int i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
             public void plusPlus() => offset += length;
             public double at_Index(uint i) => this[i];
             public void insert_at(uint i, double value) => this[i] = value;

@@ -90,18 +90,18 @@ internal static class MeshReport
     if (sta.error_code != 0)
     {
       int t1 = (int)sta.error_code;
-      Console.Write(ResourceStrings.Lookup(1472306183) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.Message1 + ResourceStrings.Lookup(1472306197));
-      Console.Write(sta.Message2 + ResourceStrings.Lookup(1472300953));
-      fp.Write(ResourceStrings.Lookup(1472306183) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.Message1 + ResourceStrings.Lookup(1472306197));
-      fp.Write(sta.Message2 + ResourceStrings.Lookup(1472300953));
+      Console.Write(ResourceStrings.Lookup(1472306183) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.msg1 + ResourceStrings.Lookup(1472306197));
+      Console.Write(sta.msg2 + ResourceStrings.Lookup(1472300953));
+      fp.Write(ResourceStrings.Lookup(1472306183) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.msg1 + ResourceStrings.Lookup(1472306197));
+      fp.Write(sta.msg2 + ResourceStrings.Lookup(1472300953));
     }
     else if (sta.warning_code != 0)
     {
       int t1 = (int)sta.warning_code;
-      Console.Write(ResourceStrings.Lookup(1472306223) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.Message1 + ResourceStrings.Lookup(1472306197));
-      Console.Write(sta.Message2 + ResourceStrings.Lookup(1472300953));
-      fp.Write(ResourceStrings.Lookup(1472306223) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.Message1 + ResourceStrings.Lookup(1472306197));
-      fp.Write(sta.Message2 + ResourceStrings.Lookup(1472300953));
+      Console.Write(ResourceStrings.Lookup(1472306223) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.msg1 + ResourceStrings.Lookup(1472306197));
+      Console.Write(sta.msg2 + ResourceStrings.Lookup(1472300953));
+      fp.Write(ResourceStrings.Lookup(1472306223) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.msg1 + ResourceStrings.Lookup(1472306197));
+      fp.Write(sta.msg2 + ResourceStrings.Lookup(1472300953));
     }
     return;
   }
@@ -137,14 +137,14 @@ internal static class MeshReport
     if (sta.error_code != 0)
     {
       int t1 = (int)sta.error_code;
-      Console.Write(ResourceStrings.Lookup(1472306183) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.Message1 + ResourceStrings.Lookup(1472306197));
-      Console.Write(sta.Message2 + ResourceStrings.Lookup(1472300953));
+      Console.Write(ResourceStrings.Lookup(1472306183) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.msg1 + ResourceStrings.Lookup(1472306197));
+      Console.Write(sta.msg2 + ResourceStrings.Lookup(1472300953));
     }
     else if (sta.warning_code != 0)
     {
       int t1 = (int)sta.warning_code;
-      Console.Write(ResourceStrings.Lookup(1472306223) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.Message1 + ResourceStrings.Lookup(1472306197));
-      Console.Write(sta.Message2 + ResourceStrings.Lookup(1472300953));
+      Console.Write(ResourceStrings.Lookup(1472306223) + t1.ToString() + ResourceStrings.Lookup(1472305692) + sta.msg1 + ResourceStrings.Lookup(1472306197));
+      Console.Write(sta.msg2 + ResourceStrings.Lookup(1472300953));
     }
     return;
   }

@@ -4,5 +4,16 @@ namespace PodosatControls.Podosat7WebService
 {
     public class ServiceClient
     {
+        /// <summary>The thermoformed model of the ID; none, as the service is not reached.</summary>
+        public OrthesisModelVM GetModelForPositif3DByID(int modelID)
+        {
+            return null;
+        }
+
+        /// <summary>The material of the ID; none, as the service is not reached.</summary>
+        public MaterialResult GetMaterialByID(int materialID)
+        {
+            return null;
+        }
     }
 }

@@ -18,7 +18,7 @@ internal class FaceCollector : MeshBase {
 		primaryFaces=new HashSet<Triangle>(primaryComparer);
 		secondaryFaces=new HashSet<Triangle>(secondaryComparer);
 	}
-	public override void LoadMeshData(Tetramesh.data_type data, bool flag = true) {
+	public override void LoadFromTetramesh(Tetramesh.data_type data, bool flag = true) {
 		AddTetrahedra(data.isolated_nodes, data.connectE, data.connectB, flag);
 	}
 	public void AddTetrahedra(devDept.Meshing.dense1D_uint isolatedNodes, 
@@ -28,27 +28,27 @@ internal class FaceCollector : MeshBase {
 		Reset();
 		// Reserves room for the elements plus half again the face count before any faces are
 		// added.
-		cfh.bqe((int)(elements.cols() + faces.cols() * 1.5));
-		primaryComparer.cpt((int)(faces.cols()));
+		edgeHasher.Reserve((int)(elements.cols() + faces.cols() * 1.5));
+		primaryComparer.Reserve((int)(faces.cols()));
 		// The sets are rebuilt after cpt resizes the comparer so hashing uses the new table size.
 		primaryFaces=new HashSet<Triangle>(primaryComparer);
 		secondaryFaces=new HashSet<Triangle>(secondaryComparer);
 
-		cfn(isolatedNodes, elements, flag);
+		LoadFromDenseIndices(isolatedNodes, elements, flag);
 		AddFaces(faces, flag);
 	}
-	public override void Reset() {
-		base.Reset();
+	public override void ResetState() {
+		base.ResetState();
 		ClearFaces();
 	}
 	public void AddFrom(FaceCollector source) {
-		cfn(source);
-		foreach (Triangle face in source.cub) {
+		MergeState(source);
+		foreach (Triangle face in source.primaryFaces) {
 			if (primaryFaces.Add(face)) {
 				primaryComparer.Count++;
 				// When cpt reports growth, every face is reinserted because existing hash
 				// positions were computed under the old size.
-				if (primaryComparer.cpt()) {
+				if (primaryComparer.NeedsRehash()) {
 					HashSet<Triangle> copy = new HashSet<Triangle>(primaryFaces);
 					primaryFaces.Clear();
 					foreach (Triangle item in copy) {
@@ -57,10 +57,10 @@ internal class FaceCollector : MeshBase {
 				}
 			}
 		}
-		foreach (Triangle face in source.cud) {
+		foreach (Triangle face in source.secondaryFaces) {
 			if (secondaryFaces.Add(face)) {
 				secondaryComparer.Count++;
-				if (secondaryComparer.cpt()) {
+				if (secondaryComparer.NeedsRehash()) {
 					HashSet<Triangle> copy = new HashSet<Triangle>(secondaryFaces);
 					secondaryFaces.Clear();
 					foreach (Triangle item in copy) {
@@ -77,9 +77,9 @@ internal class FaceCollector : MeshBase {
 		return (System.Convert.ToUInt32(primaryFaces.Count + secondaryFaces.Count));
 	}
 	public bool ContainsFace(Triangle face) {
-		if (cfl) {
+		if (validateNodes) {
 			for (uint count = face.CountBoundaries(), k = 0U; k < count; k++) {
-				if (!cfm(face.GetNodeAt(k))) {
+				if (!IsNodeFlagged(face.GetNodeAt(k))) {
 					return false;
 				}
 			}
@@ -89,9 +89,9 @@ internal class FaceCollector : MeshBase {
 	public bool AddFace(Triangle face, bool flag) {
 		uint before = TotalCount();
 		System.Tuple<Triangle, bool> result;
-		if (cfl) {
+		if (validateNodes) {
 			for (uint count = Triangle.GetBoundaryCountUShort(), k = 0U; k < count; k++) {
-				cfm (face.GetNeighbors(k), false);
+				AddEdge(face.GetNeighbors(k), false);
 			}
 		}
 		// Faces with repeated nodes are rejected before they can reach either set.
@@ -101,7 +101,7 @@ internal class FaceCollector : MeshBase {
 		result = new System.Tuple<Triangle, bool>(face, primaryFaces.Add(face));
 		if (result.Item2) {
 			primaryComparer.Count++;
-			if (primaryComparer.cpt ()) {
+			if (primaryComparer.NeedsRehash()) {
 				HashSet<Triangle> copy = new HashSet<Triangle> (primaryFaces);
 				primaryFaces.Clear();
 				foreach (Triangle item in copy) {
@@ -113,7 +113,7 @@ internal class FaceCollector : MeshBase {
 		// with the comparer's last item gives -1.
 		if (flag && !result.Item2 && (Triangle.TriangleCompare.cpu(primaryComparer.LastItem, face) == -1) && secondaryFaces.Add (face)) {
 			secondaryComparer.Count++;
-			if (secondaryComparer.cpt ()) {
+			if (secondaryComparer.NeedsRehash()) {
 				HashSet<Triangle> copy = new HashSet<Triangle> (secondaryFaces);
 				secondaryFaces.Clear();
 				foreach (Triangle item in copy) {
@@ -148,7 +148,7 @@ internal class FaceCollector : MeshBase {
 	public uint AddElements(System.Collections.Generic.List<EdgeKey> edges, bool flag) {
 		uint added = 0U;
 		for(int n = 0; n != edges.Count; n++) {
-			if (cfm (edges[n], flag)) {
+			if (AddEdge(edges[n], flag)) {
 				added++;
 			}
 		}
@@ -176,12 +176,12 @@ internal class FaceCollector : MeshBase {
 		}
 		return result;
 	}
-	public override void WriteHardFacesIn(Tetramesh.data_type data) {
-		base.WriteHardFacesIn(data);
+	public override void SaveInputCounts(Tetramesh.data_type data) {
+		base.SaveInputCounts(data);
 		data.hard_faces_in = System.Convert.ToUInt32(primaryFaces.Count);
 	}
-	public override void WriteHardFacesOut(Tetramesh.data_type data) {
-		base.WriteHardFacesOut(data);
+	public override void SaveOutputCounts(Tetramesh.data_type data) {
+		base.SaveOutputCounts(data);
 		data.hard_faces_out = System.Convert.ToUInt32(primaryFaces.Count);
 	}
 	public HashSet<Triangle> PrimaryFaceSet() {
@@ -190,7 +190,7 @@ internal class FaceCollector : MeshBase {
 	public HashSet<Triangle> SecondaryFaceSet() {
 		return secondaryFaces;
 	}
-	public override uint AddFaceBlock(devDept.Meshing.dense2D_uint faces, bool flag = true) {
+	public override uint AddEdgesFromMatrix(devDept.Meshing.dense2D_uint faces, bool flag = true) {
 		return AddFaces(faces, flag);
 	}
 }

@@ -1,0 +1,9 @@
+// Stand-in for a data contract of the program's web service: a thermoformed orthosis model.
+namespace PodosatControls.Podosat7WebService
+{
+    public class OrthesisModelVM
+    {
+        public int Model_ID { get; set; }
+        public string Model_Name { get; set; }
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Linq;
+using P7DataCenter;
+using PodosatControls;
+using SelsaTo.Core;
+using Xunit;
+
+namespace Tests
+{
+    public class SelsaToTests
+    {
+        /// <summary>A patient with two appointments of type "Bilan" (one today, one 10 days ago) and a deleted one today.</summary>
+        private static (string patientID, string today, string older, string deleted) AddPatientWithAppointments(string lastName)
+        {
+            string patientID = Guid.NewGuid().ToString(), typeID = Guid.NewGuid().ToString();
+            string today = Guid.NewGuid().ToString(), older = Guid.NewGuid().ToString(), deleted = Guid.NewGuid().ToString();
+            using (Podosat7Entities dc = Database.Open())
+            {
+                dc.Patient.Add(new Patient { Pati_ID = patientID, Pati_FirstName = "Jeanne", Pati_LastName = lastName, Pati_FullName = lastName + " Jeanne", Pati_BirthDate = new DateTime(1970, 3, 4) });
+                dc.AppointmentType.Add(new AppointmentType { Apty_ID = typeID, Apty_Label = "Bilan" });
+                dc.Appointment.Add(new Appointment { Appo_ID = today, Appo_PatientID = patientID, Appo_TypeID = typeID, Appo_StartDate = DateTime.Today.AddHours(10) });
+                dc.Appointment.Add(new Appointment { Appo_ID = older, Appo_PatientID = patientID, Appo_TypeID = typeID, Appo_StartDate = DateTime.Today.AddDays(-10).AddHours(9) });
+                dc.Appointment.Add(new Appointment { Appo_ID = deleted, Appo_PatientID = patientID, Appo_TypeID = typeID, Appo_StartDate = DateTime.Today.AddHours(11), Appo_Deleted = DateTime.Now });
+                dc.SaveChanges();
+            }
+            return (patientID, today, older, deleted);
+        }
+
+        [Fact]
+        public void ConsultationsAreListedFromTheDateLatestFirstAndSearchedByPatientOrReason()
+        {
+            string lastName = "Dupont" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var ids = AddPatientWithAppointments(lastName);
+
+            var fromToday = PodosatDataProvider.GetConsultationsFrom(DateTime.Today).Where(ro => ro.PatientID == ids.patientID).ToList();
+            Assert.Equal(new[] { ids.today }, fromToday.Select(ro => ro.AppointmentID));
+            Assert.Equal("Bilan - " + string.Format("{0:dd/MM/yyyy} 10:00", DateTime.Today), fromToday[0].Consultation);
+            Assert.Equal(lastName + " Jeanne", fromToday[0].Patient);
+
+            var fromLastMonth = PodosatDataProvider.GetConsultationsFrom(DateTime.Today.AddDays(-30)).Where(ro => ro.PatientID == ids.patientID).ToList();
+            Assert.Equal(new[] { ids.today, ids.older }, fromLastMonth.Select(ro => ro.AppointmentID));
+
+            // ImpressonMain's search: the lowered search text within the lowered search column, patient or reason.
+            Assert.All(fromLastMonth, ro => Assert.Contains(lastName.ToUpper().ToLower(), ro.SearchColumn.ToLower()));
+            Assert.All(fromLastMonth, ro => Assert.Contains("bilan", ro.SearchColumn.ToLower()));
+        }
+
+        [Fact]
+        public void AppointmentAndPatientAreReadForTheConfigurator()
+        {
+            var ids = AddPatientWithAppointments("Martin");
+
+            VAppointment appointment = PodosatDataProvider.GetVAppointmentByID(ids.older);
+            Assert.Equal(ids.patientID, appointment.Appo_PatientID);
+            Assert.Equal("Martin Jeanne", appointment.Pati_FullName);
+            Assert.Equal("Bilan", appointment.Appo_Motif);
+            Assert.Equal(DateTime.Today.AddDays(-10).AddHours(9), appointment.Appo_StartDate);
+
+            VPatient patient = PodosatDataProvider.GetVPatientByID(appointment.Appo_PatientID, "FR");
+            Assert.Equal(ids.patientID, patient.Pati_ID);
+            Assert.Equal("Jeanne", patient.Pati_FirstName);
+
+            Assert.Null(PodosatDataProvider.GetVAppointmentByID(Guid.NewGuid().ToString()));
+            Assert.Null(PodosatDataProvider.GetVPatientByID(Guid.NewGuid().ToString(), "FR"));
+        }
+
+        [Fact]
+        public void FieldCaptionsOfAFamilyComeInOrderWithTheirTextInTheLanguage()
+        {
+            string family = "DC_Test" + Guid.NewGuid().ToString("N");
+            using (Podosat7Entities dc = Database.Open())
+            {
+                dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = family, Capt_Code = "PatientLastName", Capt_Order = 2, Capt_FR = "Nom", Capt_EN = "Last name" });
+                dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = family, Capt_Code = "PatientFirstName", Capt_Order = 1, Capt_FR = "Prénom" });
+                dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = family, Capt_Code = "Old", Capt_Order = 3, Capt_FR = "Ancien", Capt_Deleted = DateTime.Now });
+                dc.SaveChanges();
+            }
+
+            var captions = PodosatDataProvider.GetCaptionsByFamily("EN", family);
+            Assert.Equal(new[] { "PatientFirstName", "PatientLastName" }, captions.Select(ro => ro.Code));
+            Assert.All(captions, ro => Assert.Equal(family, ro.Family));
+            // No English text: the code stands.
+            Assert.Equal(new[] { "PatientFirstName", "Last name" }, captions.Select(ro => ro.Display));
+        }
+
+        [Fact]
+        public void ResourcesReadTheirCaptionInTheLanguageAtWork()
+        {
+            string title = "Fusion " + Guid.NewGuid().ToString("N");
+            using (Podosat7Entities dc = Database.Open())
+            {
+                dc.CustomCaption.RemoveRange(dc.CustomCaption.Where(ro => ro.Capt_Family == "captions" && ro.Capt_Code == "MERGE_WAIT_DLG_TITLE"));
+                dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = "captions", Capt_Code = "MERGE_WAIT_DLG_TITLE", Capt_FR = title, Capt_EN = "Merging" });
+                dc.SaveChanges();
+            }
+
+            string language = Tools.CurrentLanguage;
+            try
+            {
+                Tools.CurrentLanguage = "FR";
+                Assert.Equal(title, Resources.MERGE_WAIT_DLG_TITLE);
+                Tools.CurrentLanguage = "EN";
+                Assert.Equal("Merging", Resources.MERGE_WAIT_DLG_TITLE);
+                // The code is looked up in its own family: a patient field has none here, its code stands.
+                Assert.Equal("PatientLastName", Resources.PatientLastName);
+                // Some properties look up another code than their name.
+                Assert.Equal("tbInterrogatory", Resources.Interrogation);
+            }
+            finally
+            {
+                Tools.CurrentLanguage = language;
+            }
+        }
+
+        [Fact]
+        public void InterrogatoryFieldsAreThoseOfTheAgencyInTheirOrder()
+        {
+            string agency = Guid.NewGuid().ToString(), other = Guid.NewGuid().ToString();
+            using (Podosat7Entities dc = Database.Open())
+            {
+                dc.InterrogatoryHeader.Add(new InterrogatoryHeader { Inhe_ID = Guid.NewGuid().ToString(), Inhe_AgencyID = agency, Inhe_Text = "Douleurs", Inhe_Order = 2 });
+                dc.InterrogatoryHeader.Add(new InterrogatoryHeader { Inhe_ID = Guid.NewGuid().ToString(), Inhe_AgencyID = agency, Inhe_Text = "Antécédents", Inhe_Order = 1 });
+                dc.InterrogatoryHeader.Add(new InterrogatoryHeader { Inhe_ID = Guid.NewGuid().ToString(), Inhe_AgencyID = agency, Inhe_Text = "Supprimé", Inhe_Order = 0, Inhe_Deleted = DateTime.Now });
+                dc.InterrogatoryHeader.Add(new InterrogatoryHeader { Inhe_ID = Guid.NewGuid().ToString(), Inhe_AgencyID = other, Inhe_Text = "Ailleurs", Inhe_Order = 0 });
+                dc.SaveChanges();
+            }
+
+            Assert.Equal(new[] { "Antécédents", "Douleurs" }, PodosatDataProvider.GetInterrogatoryFields(agency).Select(ro => ro.Inhe_Text));
+        }
+
+        [Fact]
+        public void MergeFieldsTakeTheColumnsOfPatientAppointmentAndPractitioners()
+        {
+            VPatient patient = new VPatient { Pati_FirstName = "Jeanne", Pati_LastName = "Martin", Pati_BirthDate = new DateTime(1970, 3, 4), Pati_Height = 1.68m };
+            VAppointment appointment = new VAppointment { Appo_StartDate = new DateTime(2024, 5, 6, 14, 30, 0) };
+            Practitioner atWork = new Practitioner { Prac_FirstName = "Paul", Prac_LastName = "Durand" };
+
+            var values = MergeFieldValues.Build(patient, appointment, atWork, null);
+
+            Assert.Equal("Jeanne", values["PatientFirstName"]);
+            Assert.Equal("Martin", values["PatientLastName"]);
+            Assert.Equal("04/03/1970", values["PatientBirthDate"]);
+            Assert.Equal("06/05/2024", values["PatientRDVDate"]);
+            Assert.Equal("Durand", values["PractLastName"]);
+            Assert.Equal(1.68m.ToString(), values["PatientHeight"]);
+            // An empty column, and an appointment without a practitioner, give empty fields.
+            Assert.Equal("", values["PatientAddress"]);
+            Assert.Equal("", values["PractOfRDVLastName"]);
+            Assert.False(values.ContainsKey("INTER_1"));
+        }
+    }
+}
