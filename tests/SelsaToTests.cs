@@ -41,7 +41,7 @@ namespace Tests
             Assert.Equal(new[] { ids.today, ids.older }, fromLastMonth.Select(ro => ro.AppointmentID));
 
             // ImpressonMain's search: the lowered search text within the lowered search column, patient or reason.
-            Assert.All(fromLastMonth, ro => Assert.Contains(lastName.ToUpper().ToLower(), ro.SearchColumn.ToLower()));
+            Assert.All(fromLastMonth, ro => Assert.Contains(lastName.ToLower(), ro.SearchColumn.ToLower()));
             Assert.All(fromLastMonth, ro => Assert.Contains("bilan", ro.SearchColumn.ToLower()));
         }
 

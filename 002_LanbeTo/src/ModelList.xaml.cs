@@ -1,8 +1,8 @@
 using P7DataCenter;
-using TelderexControls;
-using TelderexControls.SecondaryControls;
-using TelderexControls.SecondaryControls.CadelioReportControls;
-using TelderexLogManager;
+using PodosatControls;
+using PodosatControls.SecondaryControls;
+using PodosatControls.SecondaryControls.CadelioReportControls;
+using PodosatLogManager;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -32,7 +32,7 @@ namespace LanbeTo
 
             if (result == MessageBoxResult.Yes)
             {
-                TelderexDataProvider.DeleteReportTemplate(activeButton.ReportID);
+                PodosatDataProvider.DeleteReportTemplate(activeButton.ReportID);
 
                 // LoadTemplates rebuilds both panels and resets the buttons to the
                 // nothing-selected state.
@@ -44,7 +44,7 @@ namespace LanbeTo
         {
             // Do you want to clone the currently selected model?
 
-            string message = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "do-you-want-to-clone");
+            string message = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "do-you-want-to-clone");
 
 
             MessageBoxResult result = LogManager.TorravexMessageBox(message, "Cadélio", true);
@@ -53,13 +53,13 @@ namespace LanbeTo
             {
                 // An empty or null ID counts as a failed clone and falls through to the
                 // unexpected-error message.
-                string newModelID = TelderexDataProvider.CloneReportTemplate(activeButton.ReportID);
+                string newModelID = PodosatDataProvider.CloneReportTemplate(activeButton.ReportID);
 
                 if (!string.IsNullOrEmpty(newModelID))
                 {
                     // The editor is added before this list is removed, because after
                     // Children.Remove(this) the Parent property is null.
-                    CadelioReportTemplates newModel = TelderexDataProvider.GetReportTemplateByID(newModelID);
+                    ZalsatiaReportTemplates newModel = PodosatDataProvider.GetReportTemplateByID(newModelID);
 
                     (this.Parent as Panel).Children.Add(new TemplateEdit(newModel));
                     (this.Parent as Panel).Children.Remove(this);
@@ -82,7 +82,7 @@ namespace LanbeTo
             {
                 if (button.Active)
                 {
-                    CadelioReportTemplates model = TelderexDataProvider.GetReportTemplateByID(button.ReportID);
+                    ZalsatiaReportTemplates model = PodosatDataProvider.GetReportTemplateByID(button.ReportID);
                     (this.Parent as Panel).Children.Add(new TemplateEdit(model));
                     (this.Parent as Panel).Children.Remove(this);
 
@@ -94,7 +94,7 @@ namespace LanbeTo
             {
                 if (button.Active)
                 {
-                    CadelioReportTemplates model = TelderexDataProvider.GetReportTemplateByID(button.ReportID);
+                    ZalsatiaReportTemplates model = PodosatDataProvider.GetReportTemplateByID(button.ReportID);
 
                     (this.Parent as Panel).Children.Add(new TemplateEdit(model));
                     (this.Parent as Panel).Children.Remove(this);
@@ -131,7 +131,7 @@ namespace LanbeTo
 
         private void LoadTemplates()
         {
-            List<P7DataCenter.Models.ReportTemplateVM> templates = P7DataCenter.TelderexDataProvider.GetAvailableReportTemplates(Tools.CurrentLanguage);
+            List<P7DataCenter.Models.ReportTemplateVM> templates = P7DataCenter.PodosatDataProvider.GetAvailableReportTemplates(Tools.CurrentLanguage);
 
 
             wpSystemReports.Children.Clear();
@@ -150,7 +150,7 @@ namespace LanbeTo
                 {
                     // The caption comes from the same "Template_Name" family that fills
                     // cmbLinkToModul. A null ModulCode leaves the label empty.
-                    modul = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "Template_Name", crv.ModulCode);
+                    modul = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "Template_Name", crv.ModulCode);
                 }
 
                 // A null IsDefaultTemplate counts as false, so that template goes to the custom
@@ -231,7 +231,7 @@ namespace LanbeTo
             string reportid = (activeButton).ReportID;
             string modulCode = cmbLinkToModul.SelectedValue.ToString();
 
-            TelderexDataProvider.UpdateReportAssociatedModule(reportid, modulCode);
+            PodosatDataProvider.UpdateReportAssociatedModule(reportid, modulCode);
 
             LoadTemplates();
         }

@@ -12,7 +12,6 @@ using System.Windows.Media;
 using PodosatLogManager;
 using LanbeTo.ReportZones;
 using Telerik.Windows.Controls.RichTextBoxUI;
-using Telerik.Windows.Controls.Input;
 using Telerik.Windows.Documents.FormatProviders.Html;
 using LanbeTo.ZoneTypes;
 
@@ -44,12 +43,12 @@ namespace LanbeTo
             }
         }
 
-        public CadelioReportTemplates CurrentTemplate { get; set; }
+        public ZalsatiaReportTemplates CurrentTemplate { get; set; }
 
         /// <summary>
         /// A null template means a new one. Loading is then skipped and the editor opens empty.
         /// </summary>
-        public TemplateEdit(CadelioReportTemplates currentTemplate)
+        public TemplateEdit(ZalsatiaReportTemplates currentTemplate)
         {
             InitializeComponent();
 
@@ -135,7 +134,7 @@ namespace LanbeTo
                 if (tr.Row_ColumnCount == 1)
                 {
                     var mb = AddSimpleBlock();
-                    foreach (var col in tr.CadelioRowContent.OrderBy(ro => ro.Cont_ColumIndex))
+                    foreach (var col in tr.ZalsatiaRowContent.OrderBy(ro => ro.Cont_ColumIndex))
                     {
                         // Each Add* content method writes into ActiveContent and ContentAdded
                         // resets it to null, so it is set again for every column before the
@@ -151,7 +150,7 @@ namespace LanbeTo
                 {
                     var db = AddDoubleBlock();
 
-                    foreach (var col in tr.CadelioRowContent.OrderBy(ro => ro.Cont_ColumIndex))
+                    foreach (var col in tr.ZalsatiaRowContent.OrderBy(ro => ro.Cont_ColumIndex))
                     {
                         // ActivePosition has to be set before ActiveGrid is read so the grid
                         // returned is the one for this column index.
@@ -167,7 +166,7 @@ namespace LanbeTo
                     // as a three-column block.
                     var tb = AddTripleBlock();
 
-                    foreach (var col in tr.CadelioRowContent.OrderBy(ro => ro.Cont_ColumIndex))
+                    foreach (var col in tr.ZalsatiaRowContent.OrderBy(ro => ro.Cont_ColumIndex))
                     {
                         tb.ActivePosition = col.Cont_ColumIndex;
                         ActiveContent = tb.ActiveGrid;
@@ -184,7 +183,7 @@ namespace LanbeTo
         /// An unknown Cont_Type leaves the column empty. This is only called for columns that are
         /// not free zones.
         /// </summary>
-        private void AddExistingContent(CadelioRowContent col)
+        private void AddExistingContent(ZalsatiaRowContent col)
         {
             if (col.Cont_Type == "text")
             {
@@ -286,8 +285,8 @@ namespace LanbeTo
         private void SetReportContent()
         {
             var provider = new HtmlFormatProvider();
-            var trows = new List<CadelioTemplateRows>();
-            CadelioTemplateRows tr;
+            var trows = new List<ZalsatiaTemplateRows>();
+            ZalsatiaTemplateRows tr;
             // The saved row order follows the order of the children on screen, so dragging a block
             // changes its position in the report. The header and footer presenters are not blocks
             // and produce no rows. They are saved only as flags on the template.
@@ -296,14 +295,14 @@ namespace LanbeTo
                 if (content is SimpleBlock)
                 {
                     var bvm = GetBlockContent((content as SimpleBlock).UserControl1);
-                    tr = new CadelioTemplateRows();
+                    tr = new ZalsatiaTemplateRows();
                     tr.Row_ColumnCount = 1;
                     tr.Row_TemplateID = CurrentTemplate.Temp_ID;
                     // Every save creates new IDs for every row and content record.
                     tr.Row_ID = Guid.NewGuid().ToString();
                     // An empty column, where GetBlockContent returns null, is saved as an empty
                     // "text" free zone. On reload it is skipped and comes back empty.
-                    tr.CadelioRowContent.Add(new CadelioRowContent()
+                    tr.ZalsatiaRowContent.Add(new ZalsatiaRowContent()
                     {
                         Cont_ColumIndex = 0,
                         Cont_Content = bvm != null ? bvm.Content : "",
@@ -318,11 +317,11 @@ namespace LanbeTo
                 {
                     var bvm = GetBlockContent((content as DoubleBlock).UserControl1);
                     var bvm2 = GetBlockContent((content as DoubleBlock).UserControl2);
-                    tr = new CadelioTemplateRows();
+                    tr = new ZalsatiaTemplateRows();
                     tr.Row_TemplateID = CurrentTemplate.Temp_ID;
                     tr.Row_ColumnCount = 2;
                     tr.Row_ID = Guid.NewGuid().ToString();
-                    tr.CadelioRowContent.Add(new CadelioRowContent()
+                    tr.ZalsatiaRowContent.Add(new ZalsatiaRowContent()
                     {
                         Cont_ColumIndex = 0,
                         Cont_Content = bvm != null ? bvm.Content : "",
@@ -331,7 +330,7 @@ namespace LanbeTo
                         Cont_Type = bvm != null ? bvm.Type  : "text",
                         Cont_IsFreeZone = bvm != null ? bvm.IsFreeZone : true
                     });
-                    tr.CadelioRowContent.Add(new CadelioRowContent()
+                    tr.ZalsatiaRowContent.Add(new ZalsatiaRowContent()
                     {
                         Cont_ColumIndex = 1,
                         Cont_Content = bvm2 != null ? bvm2.Content : "",
@@ -347,11 +346,11 @@ namespace LanbeTo
                     var bvm1 = GetBlockContent((content as TripleBlock).UserControl1);
                     var bvm2 = GetBlockContent((content as TripleBlock).UserControl2);
                     var bvm3 = GetBlockContent((content as TripleBlock).UserControl3);
-                    tr = new CadelioTemplateRows();
+                    tr = new ZalsatiaTemplateRows();
                     tr.Row_ColumnCount = 3;
                     tr.Row_TemplateID = CurrentTemplate.Temp_ID;
                     tr.Row_ID = Guid.NewGuid().ToString();
-                    tr.CadelioRowContent.Add(new CadelioRowContent()
+                    tr.ZalsatiaRowContent.Add(new ZalsatiaRowContent()
                     {
                         Cont_ColumIndex = 0,
                         Cont_Content = bvm1 != null ? bvm1.Content : "",
@@ -360,7 +359,7 @@ namespace LanbeTo
                         Cont_Type = bvm1 != null ? bvm1.Type : "text",
                         Cont_IsFreeZone = bvm1 != null ? bvm1.IsFreeZone : true
                     });
-                    tr.CadelioRowContent.Add(new CadelioRowContent()
+                    tr.ZalsatiaRowContent.Add(new ZalsatiaRowContent()
                     {
                         Cont_ColumIndex = 1,
                         Cont_Content = bvm2 != null ? bvm2.Content : "",
@@ -369,7 +368,7 @@ namespace LanbeTo
                         Cont_Type = bvm2 != null ? bvm2.Type : "text",
                         Cont_IsFreeZone = bvm2 != null ? bvm2.IsFreeZone : true
                     });
-                    tr.CadelioRowContent.Add(new CadelioRowContent()
+                    tr.ZalsatiaRowContent.Add(new ZalsatiaRowContent()
                     {
                         Cont_ColumIndex = 2,
                         Cont_Content = bvm3 != null ? bvm3.Content : "",
@@ -404,9 +403,9 @@ namespace LanbeTo
 
             if(uc!=null)
             {
-                if(uc is CadelioRichTextBox)
+                if(uc is ZalsatiaRichTextBox)
                 {
-                    result = new BlockContentVM("text", (uc as CadelioRichTextBox).DocumentContent);
+                    result = new BlockContentVM("text", (uc as ZalsatiaRichTextBox).DocumentContent);
                 }
                 else if(uc is ExamPhotos)
                 {
@@ -677,7 +676,7 @@ namespace LanbeTo
             // EmptyContentClicked or by the loader.
             ActiveContent.Children.Clear();
 
-            var te = new CadelioRichTextBox(false);
+            var te = new ZalsatiaRichTextBox(false);
             te.ReadOnly = false;
             te.Margin = new Thickness(0, 0, 0, 0);
             te.VerticalAlignment = VerticalAlignment.Top;

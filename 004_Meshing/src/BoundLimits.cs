@@ -23,6 +23,12 @@ internal sealed class BoundLimits
         public NodeMarks()
         {
         }
+
+        /// <summary>A plain set of marks holds no edges; MeshBase keeps the real edge set.</summary>
+        public virtual bool ContainsEdge(EdgeKey edge)
+        {
+            return false;
+        }
     }
 
     public BoundLimits()
@@ -125,7 +131,7 @@ internal sealed class BoundLimits
 
                     // Marked edges are only counted. Unmarked ones lower edgeQuality, and only
                     // when control.IsBelowOne().
-                    if (marks.rn(edgeKey))
+                    if (marks.ContainsEdge(edgeKey))
                     {
                         marked++;
                     }
@@ -275,7 +281,7 @@ internal sealed class BoundLimits
 
                     var edgeKey = new EdgeKey(edgeStart, edgeEnd);
 
-                    if (marks.rn(edgeKey))
+                    if (marks.ContainsEdge(edgeKey))
                     {
                         marked++;
                     }

@@ -371,7 +371,7 @@ internal static partial class ConnectivityBuilder
 			{
 				while (((++i) != iMax))
 				{
-					if (EdgeKey.NodeOrderComparer.bqf(visited.ElementAt(i), visited.ElementAt(max)))
+					if (EdgeKey.NodeOrderComparer.IsLess(visited.ElementAt(i), visited.ElementAt(max)))
 					{
 						max = i;
 					}

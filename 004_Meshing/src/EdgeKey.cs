@@ -646,11 +646,24 @@ internal sealed partial class EdgeKey : ElementNode
 		double[] end = ArrayFactory.CreateColumnVector(points.data_col(nodes[Convert.ToInt32((offset + 1U))]), (dense1D)(points), 3U);
 		return EdgeKey.ProjectOntoEdge(start, end, point, ref parameter);
 	}
+	/// <summary>Orders node lists lexicographically: -1, 0 or 1.</summary>
+	public static int CompareNodes(uint[] first, uint[] second)
+	{
+		int count = Math.Min(first.Length, second.Length);
+		for (int k = 0; k < count; k++)
+		{
+			if (first[k] != second[k])
+			{
+				return first[k] < second[k] ? -1 : 1;
+			}
+		}
+		return first.Length.CompareTo(second.Length);
+	}
 	internal sealed class NodeComparer : System.Collections.Generic.IComparer<EdgeKey>
 	{
 		public int Compare(EdgeKey first, EdgeKey second)
 		{
-			return EdgeKey.bpz(first.indices, second.indices);
+			return EdgeKey.CompareNodes(first.indices, second.indices);
 		}
 	}
 	internal sealed class EdgeComparer : IEqualityComparer<EdgeKey>
@@ -670,7 +683,7 @@ internal sealed partial class EdgeKey : ElementNode
 		}
 		public bool Equals(EdgeKey first, EdgeKey second)
 		{
-			if (EdgeKey.NodeCompareHelper.bqg(first, second) != 0)
+			if (EdgeKey.NodeCompareHelper.Compare(first, second) != 0)
 			{
 				LastKey = first;
 				return true;
@@ -682,6 +695,30 @@ internal sealed partial class EdgeKey : ElementNode
 		{
 			return (int)MeshUtils.HashArrayRange(0U, key.indices, (uint)(key.indices.Length)) & Mask;
 		}
+		/// <summary>
+		/// Sizes the table for the given number of keys; the set built next starts empty, so the
+		/// count starts again at 0.
+		/// </summary>
+		public void Reserve(int capacity)
+		{
+			this.Mask = MeshUtils.RoundUpCapacity(capacity);
+			this.Capacity = Mask + 1;
+			this.Count = 0;
+		}
+		/// <summary>
+		/// Doubles the table once Count outgrows it; true tells the caller to re-add its keys so
+		/// they are hashed under the new mask.
+		/// </summary>
+		public bool NeedsRehash()
+		{
+			if (Count <= Capacity)
+			{
+				return false;
+			}
+			this.Mask = MeshUtils.RoundUpCapacity(2 * Capacity);
+			this.Capacity = Mask + 1;
+			return true;
+		}
 	}
 	internal sealed partial class NodeOrderComparer : System.Collections.Generic.IComparer<EdgeKey>
 	{
@@ -689,11 +726,38 @@ internal sealed partial class EdgeKey : ElementNode
 		{
 			return EdgeKey.CompareNodes(first.indices, second.indices);
 		}
+		public static bool IsLess(EdgeKey first, EdgeKey second)
+		{
+			return EdgeKey.CompareNodes(first.indices, second.indices) < 0;
+		}
 	}
 	internal sealed partial class NodeCompareHelper
 	{
+		/// <summary>
+		/// 1 when both keys hold the same two nodes in the same order, -1 when in the opposite
+		/// order, 0 when the nodes differ.
+		/// </summary>
+		public static int Compare(ElementNode first, ElementNode second)
+		{
+			uint[] a = first.GetIndices();
+			uint[] b = second.GetIndices();
+			if (a[0] == b[0] && a[1] == b[1])
+			{
+				return 1;
+			}
+			if (a[0] == b[1] && a[1] == b[0])
+			{
+				return -1;
+			}
+			return 0;
+		}
 	}
 	internal sealed class KeyHelper
 	{
+		/// <summary>True when both keys hold the same nodes in the same order.</summary>
+		public static bool IsOrdered(EdgeKey first, EdgeKey second)
+		{
+			return NodeCompareHelper.Compare(first, second) == 1;
+		}
 	}
 }

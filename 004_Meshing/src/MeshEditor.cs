@@ -2081,7 +2081,7 @@ internal class MeshEditor
         for (face = 0; face < nodes; face++)
         {
             TetraNodeSet.CollectFaceNodesAcc(face, offset, Connectivity, 0, local.GetIndices());
-            orientation = Triangle.TriangleCompare.cpu(facet, local);
+            orientation = Triangle.TriangleCompare.Compare(facet, local);
             if (orientation == 1)
             {
                 // This reads the second candidate, so a facet with two owners is assumed; a
@@ -2486,7 +2486,7 @@ internal class MeshEditor
                         }
                         TetraNodeSet.CollectFaceNodesAcc(face, offset, Connectivity, 0, faceNodes.GetIndices());
                         TetraNodeSet.CollectFaceNodesAcc(slot, otherOffset, Connectivity, 0, otherFaceNodes.GetIndices());
-                        if (Triangle.TriangleCompare.cpu(faceNodes, otherFaceNodes) != -1)
+                        if (Triangle.TriangleCompare.Compare(faceNodes, otherFaceNodes) != -1)
                         {
                             return false;
                         }

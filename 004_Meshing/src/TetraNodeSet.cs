@@ -14,7 +14,7 @@ internal sealed class TetraNodeSet : TetraElementBase
 
     public TetraNodeSet()
     {
-        this.nodeIds = new uint[4];
+        this.indices = new uint[4];
     }
 
     /// <summary>
@@ -23,7 +23,7 @@ internal sealed class TetraNodeSet : TetraElementBase
     public TetraNodeSet(uint node)
     {
         uint value = node;
-        this.nodeIds = new uint[] { value, value, value, value };
+        this.indices = new uint[] { value, value, value, value };
     }
 
     public TetraNodeSet(uint first, uint second, uint third, uint fourth)
@@ -32,7 +32,7 @@ internal sealed class TetraNodeSet : TetraElementBase
         uint node1 = second;
         uint node2 = third;
         uint node3 = fourth;
-        this.nodeIds = new uint[] { node0, node1, node2, node3 };
+        this.indices = new uint[] { node0, node1, node2, node3 };
     }
 
     /// <summary>
@@ -40,32 +40,33 @@ internal sealed class TetraNodeSet : TetraElementBase
     /// </summary>
     public TetraNodeSet(EdgeKey firstEdge, EdgeKey secondEdge)
     {
-        this.nodeIds = new uint[4];
-        VectorKernels.CopyPair(0u, firstEdge.GetIndices(), 0u, this.nodeIds);
-        VectorKernels.CopyPair(0u, secondEdge.GetIndices(), 2u, this.nodeIds);
+        this.indices = new uint[4];
+        VectorKernels.CopyPair(0u, firstEdge.GetIndices(), 0u, this.indices);
+        VectorKernels.CopyPair(0u, secondEdge.GetIndices(), 2u, this.indices);
     }
 
     public TetraNodeSet(Triangle face, uint apex)
     {
-        VectorKernels.CopyTriple(0u, face.GetIndices(), 0u, this.nodeIds);
-        this.nodeIds[3] = apex;
+        this.indices = new uint[4];
+        VectorKernels.CopyTriple(0u, face.GetIndices(), 0u, this.indices);
+        this.indices[3] = apex;
     }
 
     public TetraNodeSet(uint offset, dense1D_uint source)
     {
-        this.nodeIds = ArrayFactory2.bed(offset, source, 4u);
+        this.indices = ArrayFactory2.bed(offset, source, 4u);
     }
 
     public TetraNodeSet(uint offset, dense2D_uint source)
     {
-        this.nodeIds = new uint[4];
-        VectorKernels.copy_n(offset, source, 0u, this.nodeIds, (uint)this.nodeIds.Length);
+        this.indices = new uint[4];
+        VectorKernels.copy_n(offset, source, 0u, this.indices, (uint)this.indices.Length);
     }
 
     public TetraNodeSet(uint offset, uint[] source)
     {
-        this.nodeIds = new uint[source.Length];
-        VectorKernels.copy_n(offset, source, 0u, this.nodeIds, (uint)this.nodeIds.Length);
+        this.indices = new uint[source.Length];
+        VectorKernels.copy_n(offset, source, 0u, this.indices, (uint)this.indices.Length);
     }
 
     public uint NodeCapacity() => Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES);
@@ -78,33 +79,33 @@ internal sealed class TetraNodeSet : TetraElementBase
 
     public static uint BoundarySlots() => Convert.ToUInt32(ElementCounts.NBR_BOUNDARIES);
 
-    public uint GetNode(uint index) => this.nodeIds[index];
+    public uint GetNode(uint index) => this.indices[index];
 
     public void SetNode(uint index, uint node)
     {
         uint value = node;
-        this.nodeIds[index] = value;
+        this.indices[index] = value;
     }
 
-    public uint IndexOfNode(uint node) => TetraNodeSet.IndexOfValue(node, 0u, this.nodeIds);
+    public uint IndexOfNode(uint node) => TetraNodeSet.IndexOfValue(node, 0u, this.indices);
 
-    public uint MapFaceNodes(uint edge, uint offset, uint[] output) => TetraNodeSet.CopyEdgeNodes(edge, 0u, this.nodeIds, offset, output);
+    public uint MapFaceNodes(uint edge, uint offset, uint[] output) => TetraNodeSet.CopyEdgeNodes(edge, 0u, this.indices, offset, output);
 
-    public void LoadFromEdge(uint edge, EdgeKey target) => TetraNodeSet.CopyEdgeNodes(edge, 0u, this.nodeIds, 0u, target.GetIndices());
+    public void LoadFromEdge(uint edge, EdgeKey target) => TetraNodeSet.CopyEdgeNodes(edge, 0u, this.indices, 0u, target.GetIndices());
 
-    public bool ContainsEdge(EdgeKey edge) => TetraNodeSet.IsEdgeInArray(edge, 0u, this.nodeIds);
+    public bool ContainsEdge(EdgeKey edge) => TetraNodeSet.IsEdgeInArray(edge, 0u, this.indices);
 
-    public uint RemapFace(uint face, uint offset, uint[] output) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, offset, output);
+    public uint RemapFace(uint face, uint offset, uint[] output) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.indices, offset, output);
 
-    public uint ReadFaceLocal(uint face, uint offset, uint[] output) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, offset, output);
+    public uint ReadFaceLocal(uint face, uint offset, uint[] output) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.indices, offset, output);
 
-    public void LoadFromFace(uint face, Triangle target) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, 0u, target.GetIndices());
+    public void LoadFromFace(uint face, Triangle target) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.indices, 0u, target.GetIndices());
 
-    public void StoreFace(uint face, Triangle target) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.nodeIds, 0u, target.GetIndices());
+    public void StoreFace(uint face, Triangle target) => TetraNodeSet.CollectFaceNodesArr(face, 0u, this.indices, 0u, target.GetIndices());
 
-    public double ComputeShapeMeasure(matrix_fixed points) => TetraNodeSet.TetraVolumeFixed(points, 0u, this.nodeIds);
+    public double ComputeShapeMeasure(matrix_fixed points) => TetraNodeSet.TetraVolumeFixed(points, 0u, this.indices);
 
-    public bool ContainsNode(uint node) => TetraNodeSet.ContainsAnyNode(node, 0u, this.nodeIds);
+    public bool ContainsNode(uint node) => TetraNodeSet.ContainsAnyNode(node, 0u, this.indices);
 
     public static bool ContainsValueIn(uint value, uint start, dense2D_uint nodes)
     {
@@ -124,9 +125,9 @@ internal sealed class TetraNodeSet : TetraElementBase
         return value == node0 || value == node1 || value == node2 || value == node3;
     }
 
-    public double EvaluateDense(dense2D points) => TetraNodeSet.MinimumCosine(points, 0u, this.nodeIds);
+    public double EvaluateDense(dense2D points) => TetraNodeSet.MinimumCosine(points, 0u, this.indices);
 
-    public double EvaluateFixed(matrix_fixed points) => TetraNodeSet.MinimumCosineFixed(points, 0u, this.nodeIds);
+    public double EvaluateFixed(matrix_fixed points) => TetraNodeSet.MinimumCosineFixed(points, 0u, this.indices);
 
     public double UnitMeasure(dense2D points) => 1.0;
 

@@ -1611,7 +1611,7 @@ sealed partial class Triangle
         }
 
         public bool Equals(Triangle x, Triangle y) {
-            if ( TriangleCompare.cpu(x, y) != 0 ) {
+            if ( TriangleCompare.Compare(x, y) != 0 ) {
                 LastItem = x;
                 return true;
             }
@@ -1629,10 +1629,50 @@ sealed partial class Triangle
             hcode = MeshUtils.HashArrayRange(0U, x.indices, (uint)x.indices.Length);
             return (int)hcode & BucketMask;
         } /*GetHashCode*/
+
+        /// <summary>
+        /// Sizes the table for the given number of faces; the set built next starts empty, so the
+        /// count starts again at 0.
+        /// </summary>
+        public void Reserve(int s) {
+            BucketMask = MeshUtils.RoundUpCapacity(s);
+            Capacity = BucketMask + 1;
+            Count = 0;
+        }
+
+        /// <summary>
+        /// Doubles the table once Count outgrows it; true tells the caller to re-add its faces so
+        /// they are hashed under the new mask.
+        /// </summary>
+        public bool NeedsRehash() {
+            if (Count <= Capacity) {
+                return false;
+            }
+            BucketMask = MeshUtils.RoundUpCapacity(2 * Capacity);
+            Capacity = BucketMask + 1;
+            return true;
+        }
     } /*TriangleHashComparer*/
 
     internal sealed partial class TriangleCompare
     {
+        /// <summary>
+        /// 1 when both faces hold the same three nodes in the same cyclic order, -1 when in the
+        /// opposite order, 0 when the nodes differ.
+        /// </summary>
+        public static int Compare(ElementNode first, ElementNode second) {
+            uint[] a = first.GetIndices();
+            uint[] b = second.GetIndices();
+            for (int shift = 0; shift < 3; shift++) {
+                if (a[0] == b[shift] && a[1] == b[(shift + 1) % 3] && a[2] == b[(shift + 2) % 3]) {
+                    return 1;
+                }
+                if (a[0] == b[shift] && a[1] == b[(shift + 2) % 3] && a[2] == b[(shift + 1) % 3]) {
+                    return -1;
+                }
+            }
+            return 0;
+        }
     } /*TriangleCompare*/
 
     #endregion

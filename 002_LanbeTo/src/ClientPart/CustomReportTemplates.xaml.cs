@@ -1,8 +1,6 @@
 using P7DataCenter;
 using P7DataCenter.Models;
-using P7DataCenter.Reporting;
 using PodosatControls;
-using PodosatControls.Resources.Helper;
 using PodosatLogManager;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,9 +2,9 @@ using LanbeTo.Classes;
 using LanbeTo.UserInterface;
 using P7DataCenter;
 using P7DataCenter.Models;
-using TelderexControls.Helpers;
-using TelderexControls.SecondaryControls.Mail;
-using static TelderexControls.Tools;
+using PodosatControls.Helpers;
+using PodosatControls.SecondaryControls.Mail;
+using static PodosatControls.Tools;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -153,11 +153,11 @@ namespace LanbeTo.ClientPart
         {
             try
             {
-                List<ZalsatiaReportTemplates> templatesInCategory = TelderexDataProvider.GetSelectedDefaultTemplates(selectedLightReports);
+                List<ZalsatiaReportTemplates> templatesInCategory = PodosatDataProvider.GetSelectedDefaultTemplates(selectedLightReports);
                 // Queue items are looked up by their code plus "-compare", and Distinct stops two
                 // queue items with the same code from fetching that template twice.
-                List<ZalsatiaReportTemplates> queueTemplates = TelderexDataProvider.GetSelectedDefaultTemplates(selectedQueueReports.Select(ro => ro.Code + "-compare").Distinct().ToList());
-                List<ZalsatiaReportTemplates> customTemplates = TelderexDataProvider.GetSelectedCustomTemplates(selectedCustomReports);
+                List<ZalsatiaReportTemplates> queueTemplates = PodosatDataProvider.GetSelectedDefaultTemplates(selectedQueueReports.Select(ro => ro.Code + "-compare").Distinct().ToList());
+                List<ZalsatiaReportTemplates> customTemplates = PodosatDataProvider.GetSelectedCustomTemplates(selectedCustomReports);
 
                 // Custom templates are merged in here so that header and footer detection below
                 // covers light and custom templates together. The custom loop also searches this
@@ -266,7 +266,7 @@ namespace LanbeTo.ClientPart
             {
                 // Any failure is logged and swallowed. The document keeps whatever was rendered up
                 // to that point and the screen stays usable.
-                TelderexLogManager.LogManager.ParseError(innerException, "FillReportContent", false);
+                PodosatLogManager.LogManager.ParseError(innerException, "FillReportContent", false);
             }
         }
 
@@ -540,9 +540,9 @@ namespace LanbeTo.ClientPart
             HtmlFormatProvider formatProvider = new HtmlFormatProvider();
 
             // Montage des entetes
-            ZalsatiaReportTemplateStaticContent headerLeftContent = TelderexDataProvider.GetStaticReportContentByType("header-left", CurrentPrat.Prac_ID);
-            ZalsatiaReportTemplateStaticContent headerCenterContent = TelderexDataProvider.GetStaticReportContentByType("header-center", CurrentPrat.Prac_ID);
-            ZalsatiaReportTemplateStaticContent headerRightContent = TelderexDataProvider.GetStaticReportContentByType("header-right", CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent headerLeftContent = PodosatDataProvider.GetStaticReportContentByType("header-left", CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent headerCenterContent = PodosatDataProvider.GetStaticReportContentByType("header-center", CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent headerRightContent = PodosatDataProvider.GetStaticReportContentByType("header-right", CurrentPrat.Prac_ID);
             bool isHeaderLeftEmpty = true, isHeaderCenterEmpty = true, isHeaderRightEmpty = true;
 
             Section section = new Section();
@@ -638,7 +638,7 @@ namespace LanbeTo.ClientPart
                 }
             }
 
-            var headerEntireLineContent = TelderexDataProvider.GetStaticReportContentByType("header-entire-line", CurrentPrat.Prac_ID);
+            var headerEntireLineContent = PodosatDataProvider.GetStaticReportContentByType("header-entire-line", CurrentPrat.Prac_ID);
             if (headerEntireLineContent != null)
             {
                 if (!formatProvider.Import(headerEntireLineContent.Stco_Content).IsEmpty)
@@ -692,16 +692,16 @@ namespace LanbeTo.ClientPart
             RadDocumentEditor editor = new RadDocumentEditor(doc);
 
             // Montage des pieds de page
-            ZalsatiaReportTemplateStaticContent footerLeftContent = TelderexDataProvider.GetStaticReportContentByType("footer-left", CurrentPrat.Prac_ID);
-            ZalsatiaReportTemplateStaticContent footerCenterContent = TelderexDataProvider.GetStaticReportContentByType("footer-center", CurrentPrat.Prac_ID);
-            ZalsatiaReportTemplateStaticContent footerRightContent = TelderexDataProvider.GetStaticReportContentByType("footer-right", CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent footerLeftContent = PodosatDataProvider.GetStaticReportContentByType("footer-left", CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent footerCenterContent = PodosatDataProvider.GetStaticReportContentByType("footer-center", CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent footerRightContent = PodosatDataProvider.GetStaticReportContentByType("footer-right", CurrentPrat.Prac_ID);
             bool isFooterLeftEmpty = true, isFooterCenterEmpty = true, isFooterRightEmpty = true;
 
             // Montage de peid de page
             Section section = new Section();
             doc.Sections.Add(section);
 
-            var footerEntireLineContent = TelderexDataProvider.GetStaticReportContentByType("footer-entire-line", CurrentPrat.Prac_ID);
+            var footerEntireLineContent = PodosatDataProvider.GetStaticReportContentByType("footer-entire-line", CurrentPrat.Prac_ID);
 
             // Unlike the header, the table here is built before the null checks. It is still added
             // to the section only if at least one cell has real content.
@@ -884,7 +884,7 @@ namespace LanbeTo.ClientPart
                 dialog.Title = CurrentPatient.FullName + "-" + string.Format(DateTimeFormat, CurrentAppointment.Appo_StartDate);
                 // The default folder is the appointment's Documents folder, created if it is
                 // missing, so the dialog can open in it.
-                dialog.InitialDirectory = Path.Combine(TelderexControls.Tools.AppointmentRoot, CurrentAppointment.Appo_ID, "Documents");
+                dialog.InitialDirectory = Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentAppointment.Appo_ID, "Documents");
 
                 if (!Directory.Exists(dialog.InitialDirectory))
                     Directory.CreateDirectory(dialog.InitialDirectory);

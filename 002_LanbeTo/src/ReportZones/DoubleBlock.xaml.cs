@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using TelderexControls;
+using PodosatControls;
 
 namespace LanbeTo.ReportZones
 {

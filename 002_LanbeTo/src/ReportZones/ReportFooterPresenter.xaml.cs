@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using P7DataCenter;
-using TelderexControls;
+using PodosatControls;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Documents.FormatProviders.Html;
 
@@ -32,19 +32,19 @@ namespace LanbeTo.ReportZones
         {
             // Runs on every Loaded, so the stored texts are fetched again each time the footer is
             // re-added to the visual tree.
-            CadelioReportTemplateStaticContent contentLeft = TelderexDataProvider.GetStaticReportContentByType("footer-left", Tools.CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent contentLeft = PodosatDataProvider.GetStaticReportContentByType("footer-left", Tools.CurrentPrat.Prac_ID);
             if (contentLeft != null)
             {
                 rtbLeft.Document = provider.Import(contentLeft.Stco_Content);
             }
 
-            CadelioReportTemplateStaticContent contentCenter = TelderexDataProvider.GetStaticReportContentByType("footer-center", Tools.CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent contentCenter = PodosatDataProvider.GetStaticReportContentByType("footer-center", Tools.CurrentPrat.Prac_ID);
             if (contentCenter != null)
             {
                 rtbCenter.Document = provider.Import(contentCenter.Stco_Content);
             }
 
-            CadelioReportTemplateStaticContent contentRight = TelderexDataProvider.GetStaticReportContentByType("footer-right", Tools.CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent contentRight = PodosatDataProvider.GetStaticReportContentByType("footer-right", Tools.CurrentPrat.Prac_ID);
             if (contentRight != null)
             {
                 rtbRight.Document = provider.Import(contentRight.Stco_Content);
@@ -52,7 +52,7 @@ namespace LanbeTo.ReportZones
 
             // The full-width line is hidden when it has no stored content, while a missing left,
             // center or right text just leaves that box empty.
-            CadelioReportTemplateStaticContent contentBottom = TelderexDataProvider.GetStaticReportContentByType("footer-entire-line", Tools.CurrentPrat.Prac_ID);
+            ZalsatiaReportTemplateStaticContent contentBottom = PodosatDataProvider.GetStaticReportContentByType("footer-entire-line", Tools.CurrentPrat.Prac_ID);
             if (contentBottom != null)
             {
                 rtbBottom.Document = provider.Import(contentBottom.Stco_Content);

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using TelderexControls;
+using PodosatControls;
 
 namespace LanbeTo.ReportZones
 {

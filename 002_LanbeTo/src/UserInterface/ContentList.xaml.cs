@@ -1,5 +1,5 @@
 using P7DataCenter;
-using TelderexControls;
+using PodosatControls;
 using P7DataCenter.Models;
 
 using System;
@@ -81,27 +81,27 @@ namespace LanbeTo.UserInterface
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "InactivateEmptyReportParts", false);
+                PodosatLogManager.LogManager.ParseError(ex, "InactivateEmptyReportParts", false);
             }
         }
 
         private void InactivateOrthesis()
         {
-            var orths = TelderexDataProvider.GetFilledOrthesis(Tools.CurrentAppointment.Appo_ID);
+            var orths = PodosatDataProvider.GetFilledOrthesis(Tools.CurrentAppointment.Appo_ID);
             if (orths.Count == 0)
                 rbOrthesis.Disabled = true;
         }
 
         private void InactivateRecette()
         {
-            var orths = TelderexDataProvider.GetFilledRecettes(Tools.CurrentAppointment.Appo_ID);
+            var orths = PodosatDataProvider.GetFilledRecettes(Tools.CurrentAppointment.Appo_ID);
             if (orths.Count == 0)
                 rbRecette.Disabled = true;
         }
 
         private void InactivateAcquisitions()
         {
-            var acqs = TelderexDataProvider.GetFilledAcquisitions(Tools.CurrentAppointment.Appo_ID);
+            var acqs = PodosatDataProvider.GetFilledAcquisitions(Tools.CurrentAppointment.Appo_ID);
 
             // Codes are matched exactly and case-sensitively against the stored Code values. A
             // record with any other code leaves its checkbox disabled.
@@ -131,7 +131,7 @@ namespace LanbeTo.UserInterface
 
         private void InactivateExams()
         {
-            var exams = TelderexDataProvider.GetFilledExams(Tools.CurrentAppointment.Appo_ID);
+            var exams = PodosatDataProvider.GetFilledExams(Tools.CurrentAppointment.Appo_ID);
 
             if (!exams.Any(ro => ro.Code == "walking"))
             {
@@ -178,7 +178,7 @@ namespace LanbeTo.UserInterface
 
         private void InactivateProtocoledExams()
         {
-            var pes = TelderexDataProvider.GetFilledProtocoledExams(Tools.CurrentAppointment.Appo_ID);
+            var pes = PodosatDataProvider.GetFilledProtocoledExams(Tools.CurrentAppointment.Appo_ID);
 
             if (!pes.Any(ro => ro.Code == "Exam1"))
             {
@@ -244,7 +244,7 @@ namespace LanbeTo.UserInterface
         {
             // The header text is a caption looked up for the current language, followed by the
             // appointment start date formatted with Tools.DateFormat.
-            tbConsultationOf.Text = P7DataCenter.TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "texts", "consultation-of") + " " +
+            tbConsultationOf.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "texts", "consultation-of") + " " +
                 String.Format(Tools.DateFormat, Tools.CurrentAppointment.Appo_StartDate);
 
             // Rights are applied on Loaded, after the disable pass in the constructor. A part can
@@ -313,13 +313,13 @@ namespace LanbeTo.UserInterface
         /// </summary>
         private void Item_Clicked(object sender)
         {
-            if ((sender as TelderexCheckBox).Checked)
+            if ((sender as PodosatCheckBox).Checked)
             {
-                SelectedItems.Add((sender as TelderexCheckBox).Tag.ToString());
+                SelectedItems.Add((sender as PodosatCheckBox).Tag.ToString());
             }
             else
             {
-                SelectedItems.Remove((sender as TelderexCheckBox).Tag.ToString());
+                SelectedItems.Remove((sender as PodosatCheckBox).Tag.ToString());
             }
             // Parent boxes are resynchronised after the list changes and before listeners are
             // notified, so subscribers see consistent parent states.
@@ -370,9 +370,9 @@ namespace LanbeTo.UserInterface
             SelectedItems.Clear();
             if (rbConsultation.Checked)
             {
-                // The cast assumes every child of spConsultationItems is a TelderexCheckBox. Any
+                // The cast assumes every child of spConsultationItems is a PodosatCheckBox. Any
                 // other element type added to that panel would throw here.
-                foreach (TelderexCheckBox item in spConsultationItems.Children)
+                foreach (PodosatCheckBox item in spConsultationItems.Children)
                 {
                     // Group boxes carry no Tag, so they are checked but add no key. Only enabled,
                     // tagged items contribute to the selection.
@@ -390,7 +390,7 @@ namespace LanbeTo.UserInterface
             }
             else
             {
-                foreach (TelderexCheckBox item in spConsultationItems.Children)
+                foreach (PodosatCheckBox item in spConsultationItems.Children)
                 {
                     item.Checked = false;
                 }

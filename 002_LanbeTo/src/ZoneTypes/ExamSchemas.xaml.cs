@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using LanbeTo.Classes;
 using P7DataCenter.Models;
 using LanbeTo.Controls;
-using TelderexControls;
+using PodosatControls;
 using Telerik.Windows.Documents.FormatProviders.Html;
 using Telerik.Windows.Documents.Model;
 

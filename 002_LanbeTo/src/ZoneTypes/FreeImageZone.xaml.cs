@@ -1,7 +1,7 @@
 using LanbeTo.Classes;
 using Microsoft.Win32;
 using P7DataCenter.Models;
-using TelderexControls;
+using PodosatControls;
 using System;
 using System.Linq;
 using System.Windows;
@@ -11,7 +11,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Telerik.Windows.Documents;
 using Telerik.Windows.Documents.FormatProviders.Html;
-using Telerik.Windows.Documents.FormatProviders.Xaml;
 using Telerik.Windows.Documents.Model;
 
 namespace LanbeTo.ZoneTypes

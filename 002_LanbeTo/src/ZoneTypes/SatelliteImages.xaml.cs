@@ -1,13 +1,11 @@
 using LanbeTo.Classes;
 using LanbeTo.Controls;
 using P7DataCenter;
-using P7DataCenter.Classes;
 using P7DataCenter.Models;
-using TelderexControls;
+using PodosatControls;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Telerik.Windows.Documents.FormatProviders.Html;
-using Telerik.Windows.Documents.FormatProviders.Xaml;
 
 namespace LanbeTo.ZoneTypes
 {
@@ -111,7 +109,7 @@ namespace LanbeTo.ZoneTypes
             radRichTextBox.Document = new Telerik.Windows.Documents.Model.RadDocument();
             // ImagePath is appended straight to the templates root, so it must carry any separator
             // it needs.
-            string path = TelderexControls.Tools.WordTemplatesRoot + item.ImagePath;
+            string path = PodosatControls.Tools.WordTemplatesRoot + item.ImagePath;
             if (Utilities.AddImageInlineToRichTextbox(radRichTextBox, ActualWidth, ActualHeight, path, item.TableName))
             {
                 grdLegendToConfigure.Visibility = System.Windows.Visibility.Hidden;

@@ -1,5 +1,5 @@
 using LanbeTo.Classes;
-using TelderexControls.SecondaryControls.ZalsatiaReportControls;
+using PodosatControls.SecondaryControls.ZalsatiaReportControls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;

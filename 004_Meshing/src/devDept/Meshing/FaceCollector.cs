@@ -25,7 +25,7 @@ internal class FaceCollector : MeshBase {
 			devDept.Meshing.dense2D_uint elements, 
 			devDept.Meshing.dense2D_uint faces, 
 			bool flag) {
-		Reset();
+		ResetState();
 		// Reserves room for the elements plus half again the face count before any faces are
 		// added.
 		edgeHasher.Reserve((int)(elements.cols() + faces.cols() * 1.5));
@@ -111,7 +111,7 @@ internal class FaceCollector : MeshBase {
 		}
 		// A face already in primary goes to secondary only when flag is set and its comparison
 		// with the comparer's last item gives -1.
-		if (flag && !result.Item2 && (Triangle.TriangleCompare.cpu(primaryComparer.LastItem, face) == -1) && secondaryFaces.Add (face)) {
+		if (flag && !result.Item2 && (Triangle.TriangleCompare.Compare(primaryComparer.LastItem, face) == -1) && secondaryFaces.Add (face)) {
 			secondaryComparer.Count++;
 			if (secondaryComparer.NeedsRehash()) {
 				HashSet<Triangle> copy = new HashSet<Triangle> (secondaryFaces);
@@ -172,7 +172,7 @@ internal class FaceCollector : MeshBase {
 		// The comparison result is filled in only when the face is in primary and has no adjacent
 		// face in secondary; otherwise Item2 stays 0.
 		if (result.Item1 && (face.FindAdjacentInSet(secondaryFaces) == null)) {
-			result = new System.Tuple<bool, int>(result.Item1, Triangle.TriangleCompare.cpu(face, found));
+			result = new System.Tuple<bool, int>(result.Item1, Triangle.TriangleCompare.Compare(face, found));
 		}
 		return result;
 	}

@@ -221,7 +221,7 @@ namespace devDept.Meshing
 				{
 					ArrayFactory2.FillArray(elementFace.GetIndices(), none);
 					TetraNodeSet.CollectFaceNodesFrom1D(f, column, (dense1D_uint)connectM, 0u, elementFace.GetIndices());
-					if (Triangle.TriangleCompare.cpu(elementFace, face) == 1)
+					if (Triangle.TriangleCompare.Compare(elementFace, face) == 1)
 					{
 						start = element;
 					}
@@ -440,7 +440,7 @@ namespace devDept.Meshing
 			// An edge missing from the map yields 0, which is then written as the node index.
 			edgeNodes.TryGetValue(edge, out firstNode);
 			ArrayAlgorithms.FillDense2DRange(position, position + count, connect, firstNode);
-			if (count > 1u && EdgeKey.kt.bqg(edge, edge) == -1)
+			if (count > 1u && EdgeKey.NodeCompareHelper.Compare(edge, edge) == -1)
 			{
 				ArrayAlgorithms.ReverseRangeChecked(connect.begin(), connect.begin() + count, connect);
 			}

@@ -1,0 +1,9 @@
+namespace P7DataCenter.Models
+{
+    /// <summary>An acquisition of a patient as the scan lists show it: its record and the folder that holds its files.</summary>
+    public class AcquisitionVM
+    {
+        public string ID { get; set; }
+        public string ObjectPath { get; set; }
+    }
+}
