@@ -52,14 +52,14 @@ namespace PodosatControls
             return PodosatDataProvider.CaptionText(caption, language) ?? caption.Capt_Code;
         }
 
-        /// <summary>Fills a combo box with the captions of a family (value: the code) and selects selectedValue.</summary>
+        /// <summary>Fills a combo box with the captions of a family (CaptionVM items, value: the code) and selects selectedValue.</summary>
         public static void FillCombobox(ComboBox combobox, string family, string selectedValue, bool addBlank = false, bool alphabetical = false)
         {
-            List<CustomItem> items = PodosatDataProvider.GetCaptionsByFamily(family).Select(ro => new CustomItem { Display = GetCaptionCurrentDisplay(ro, Tools.CurrentLanguage), Value = ro.Capt_Code }).ToList();
+            List<CaptionVM> items = PodosatDataProvider.GetCaptionsByFamily(family).Select(ro => new CaptionVM { Family = family, Display = GetCaptionCurrentDisplay(ro, Tools.CurrentLanguage), Code = ro.Capt_Code }).ToList();
             if (alphabetical) items = items.OrderBy(ro => ro.Display).ToList();
-            if (addBlank) items.Insert(0, new CustomItem { Display = "", Value = "" });
+            if (addBlank) items.Insert(0, new CaptionVM { Family = family, Display = "", Code = "" });
             combobox.DisplayMemberPath = "Display";
-            combobox.SelectedValuePath = "Value";
+            combobox.SelectedValuePath = "Code";
             combobox.ItemsSource = items;
             combobox.SelectedValue = selectedValue;
         }

@@ -2,14 +2,12 @@ using P7DataCenter;
 using PodosatControls;
 using PodosatLogManager;
 using System;
-using System.CodeDom.Compiler;
 using System.Drawing;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Cadelio_PodographScanner.Controls;
-using System.Configuration;
 using PribeDex;
 using PribeDex.Helpers;
 
