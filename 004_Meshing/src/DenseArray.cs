@@ -1,5 +1,8 @@
 // Own code written for the missing container types: storage shared by dense1D, dense1D_uint,
-// dense1D_int and, through them, the column-major dense2D and dense2D_uint.
+// dense1D_int and, through them, the column-major dense2D and dense2D_uint. A container is either
+// the owner of its storage or a view (sub_vector, sub_matrix, shallow_copy) that reads and writes
+// the same storage from a start offset; every position it hands out (begin, data_col, seg) counts
+// from its own first entry.
 using System;
 
 namespace devDept.Meshing
@@ -7,6 +10,7 @@ namespace devDept.Meshing
     public abstract class DenseArray<T>
     {
         protected T[] items = new T[0];
+        protected uint start;
         protected uint count;
         protected uint nrows;
 
@@ -26,22 +30,23 @@ namespace devDept.Meshing
         public bool empty() => count == 0;
         public uint begin() => 0;
         public uint end() => count;
-        public T getAt(uint i) => items[i];
-        public T getAt(int i) => items[i];
-        public void insert(uint i, T value) => items[i] = value;
-        public void insert(int i, T value) => items[i] = value;
-        public T this[int i] { get => items[i]; set => items[i] = value; }
-        public T this[uint i] { get => items[i]; set => items[i] = value; }
-        public T back() => items[count - 1];
-        public T front() => items[0];
-        public uint capacity() => (uint)items.Length;
-        public void sort(uint first, uint last) => Array.Sort(items, (int)first, (int)(last - first));
-        public T[] ToArray() { var a = new T[count]; Array.Copy(items, a, count); return a; }
+        public uint cbegin() => 0;
+        public T getAt(uint i) => items[start + i];
+        public T getAt(int i) => items[start + i];
+        public void insert(uint i, T value) => items[start + i] = value;
+        public void insert(int i, T value) => items[start + i] = value;
+        public T this[int i] { get => items[start + i]; set => items[start + i] = value; }
+        public T this[uint i] { get => items[start + i]; set => items[start + i] = value; }
+        public T back() => items[start + count - 1];
+        public T front() => items[start];
+        public uint capacity() => (uint)items.Length - start;
+        public void sort(uint first, uint last) => Array.Sort(items, (int)(start + first), (int)(last - first));
+        public T[] ToArray() { var a = new T[count]; Array.Copy(items, start, a, 0, count); return a; }
 
         protected bool Grow(uint capacity)
         {
-            if (capacity <= items.Length) return true;
-            try { Array.Resize(ref items, (int)Math.Max(capacity, 2 * (long)items.Length)); }
+            if (start + capacity <= items.Length) return true;
+            try { Array.Resize(ref items, (int)Math.Max(start + capacity, 2 * (long)items.Length)); }
             catch (OutOfMemoryException) { return false; }
             return true;
         }
@@ -53,7 +58,7 @@ namespace devDept.Meshing
         public bool resize(uint n, T fill)
         {
             if (!Grow(n)) return false;
-            for (uint i = count; i < n; i++) items[i] = fill;
+            for (uint i = count; i < n; i++) items[start + i] = fill;
             count = n;
             nrows = n;
             return true;
@@ -62,25 +67,31 @@ namespace devDept.Meshing
         public virtual bool push_back(T value)
         {
             if (!Grow(count + 1)) return false;
-            items[count++] = value;
+            items[start + count++] = value;
             nrows = count;
             return true;
         }
 
         public void pop_back() { if (count > 0) { count--; nrows = count; } }
 
+        public void pop_back(uint n) { count = n < count ? count - n : 0; nrows = count; }
+
         public virtual void clear() { count = 0; nrows = 0; }
 
-        public virtual void clear_hard() { items = new T[0]; count = 0; nrows = 0; }
+        public virtual void clear_hard() { items = new T[0]; start = 0; count = 0; nrows = 0; }
 
         /// <summary>Sets every element to the value.</summary>
-        public void CopyFrom(T value) { for (uint i = 0; i < count; i++) items[i] = value; }
+        public void CopyFrom(T value) { for (uint i = 0; i < count; i++) items[start + i] = value; }
 
         protected bool CopyStorage(DenseArray<T> source)
         {
             if (ReferenceEquals(source, this)) return true;
-            if (!Grow(source.count)) return false;
-            Array.Copy(source.items, items, source.count);
+            T[] fresh;
+            try { fresh = new T[Math.Max(source.count, (uint)items.Length)]; }
+            catch (OutOfMemoryException) { return false; }
+            Array.Copy(source.items, source.start, fresh, 0, source.count);
+            items = fresh;
+            start = 0;
             count = source.count;
             nrows = source.nrows;
             return true;
@@ -89,13 +100,24 @@ namespace devDept.Meshing
         protected void ShareStorage(DenseArray<T> source)
         {
             items = source.items;
+            start = source.start;
             count = source.count;
             nrows = source.nrows;
+        }
+
+        /// <summary>Makes view a window of count entries of this storage from position first.</summary>
+        protected void MakeView(DenseArray<T> view, uint first, uint n, uint rows)
+        {
+            view.items = items;
+            view.start = start + first;
+            view.count = n;
+            view.nrows = rows;
         }
 
         protected void Swap(DenseArray<T> other)
         {
             var d = items; items = other.items; other.items = d;
+            var s = start; start = other.start; other.start = s;
             var c = count; count = other.count; other.count = c;
             var r = nrows; nrows = other.nrows; other.nrows = r;
         }
@@ -103,7 +125,7 @@ namespace devDept.Meshing
         // Column-major matrix helpers for the 2D containers; a 1D array has one column.
         protected uint Rows() => nrows;
         protected uint Cols() => nrows == 0 ? 0 : count / nrows;
-        protected uint ColsCapacity() => nrows == 0 ? 0 : (uint)items.Length / nrows;
+        protected uint ColsCapacity() => nrows == 0 ? 0 : ((uint)items.Length - start) / nrows;
 
         protected bool ResizeMatrix(uint rows, uint cols, T fill)
         {
@@ -113,17 +135,18 @@ namespace devDept.Meshing
             if (rows == oldRows || oldCols == 0)
             {
                 if (!Grow((uint)total)) return false;
-                for (uint i = count; i < total; i++) items[i] = fill;
+                for (uint i = count; i < total; i++) items[start + i] = fill;
             }
             else
             {
                 T[] fresh;
-                try { fresh = new T[Math.Max(total, items.Length)]; }
+                try { fresh = new T[Math.Max(total, items.Length - start)]; }
                 catch (OutOfMemoryException) { return false; }
                 for (uint j = 0; j < cols; j++)
                     for (uint i = 0; i < rows; i++)
-                        fresh[i + j * rows] = i < oldRows && j < oldCols ? items[i + j * oldRows] : fill;
+                        fresh[i + j * rows] = i < oldRows && j < oldCols ? items[start + i + j * oldRows] : fill;
                 items = fresh;
+                start = 0;
             }
             nrows = rows;
             count = (uint)total;
@@ -136,13 +159,20 @@ namespace devDept.Meshing
             return Grow(nrows * cols);
         }
 
-        protected bool PushColumns(T[] values, uint cols)
+        protected bool PushColumns(T[] values, uint first, uint cols)
         {
             uint n = nrows * cols;
             if (!Grow(count + n)) return false;
-            Array.Copy(values, 0, items, count, n);
+            Array.Copy(values, first, items, start + count, n);
             count += n;
             return true;
+        }
+
+        protected bool PushColumns(DenseArray<T> source)
+        {
+            if (count == 0) nrows = source.nrows;
+            if (source.nrows != nrows) return false;
+            return PushColumns(source.items, source.start, source.Cols());
         }
     }
 }

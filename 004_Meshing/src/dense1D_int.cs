@@ -11,11 +11,11 @@ namespace devDept.Meshing
         public bool copy(dense1D_int source) => CopyStorage(source);
         public void CopyFrom(dense1D_int source) => CopyStorage(source);
 
-        /// <summary>Returns a new vector holding count elements from start on.</summary>
-        public dense1D_int sub_vector(uint start, uint count)
+        /// <summary>Returns a view of count entries from position first on; it shares this storage.</summary>
+        public dense1D_int sub_vector(uint first, uint n)
         {
-            var v = new dense1D_int(count);
-            System.Array.Copy(items, start, v.items, 0, count);
+            var v = new dense1D_int();
+            MakeView(v, first, n, n);
             return v;
         }
     }

@@ -14,15 +14,15 @@ namespace devDept.Meshing
         /// <summary>Sorts the entries first..last-1 by the keys that they index.</summary>
         public void sort(uint first, uint last, dense1D keys)
         {
-            System.Array.Sort(items, (int)first, (int)(last - first),
+            System.Array.Sort(items, (int)(start + first), (int)(last - first),
                 System.Collections.Generic.Comparer<uint>.Create((a, b) => keys.getAt(a).CompareTo(keys.getAt(b))));
         }
 
-        /// <summary>Returns a new vector holding count elements from start on.</summary>
-        public dense1D_uint sub_vector(uint start, uint count)
+        /// <summary>Returns a view of count entries from position first on; it shares this storage.</summary>
+        public dense1D_uint sub_vector(uint first, uint n)
         {
-            var v = new dense1D_uint(count);
-            System.Array.Copy(items, start, v.items, 0, count);
+            var v = new dense1D_uint();
+            MakeView(v, first, n, n);
             return v;
         }
     }

@@ -14,9 +14,9 @@ namespace devDept.Meshing
         public uint ld() => Rows();
         public uint cols_capacity() => ColsCapacity();
         public uint data_col(uint j) => j * Rows();
-        public double functorMethod(uint i, uint j) => items[i + j * Rows()];
-        public void insertAt(uint i, uint j, double value) => items[i + j * Rows()] = value;
-        public double this[uint i, uint j] { get => items[i + j * Rows()]; set => items[i + j * Rows()] = value; }
+        public double functorMethod(uint i, uint j) => items[start + i + j * Rows()];
+        public void insertAt(uint i, uint j, double value) => items[start + i + j * Rows()] = value;
+        public double this[uint i, uint j] { get => items[start + i + j * Rows()]; set => items[start + i + j * Rows()] = value; }
         public segment_type seg(uint j) => new segment_type(this, j * Rows(), Rows());
         public segment_type seg_begin() => seg(0);
         public segment_type seg_end() => seg(Cols());
@@ -29,19 +29,31 @@ namespace devDept.Meshing
         public bool reserve(uint rows, uint cols, uint keep) => ReserveMatrix(rows, cols);
 
         /// <summary>Appends cols columns taken from values.</summary>
-        public bool __push_back(double[] values, uint cols) => PushColumns(values, cols);
+        public bool __push_back(double[] values, uint cols) => PushColumns(values, 0, cols);
+
+        /// <summary>Appends the columns of source, which must have as many rows.</summary>
+        public bool push_back(dense2D source) => PushColumns(source);
 
         public dense1D as_vector() { var v = new dense1D(); v.copy(this); return v; }
 
         public void shallow_copy(dense2D source) => ShareStorage(source);
 
-        /// <summary>Returns a copy of the block of rowCount rows and colCount columns at (row, col).</summary>
-        public dense2D sub_matrix(uint row, uint rowCount, uint col, uint colCount)
+        /// <summary>
+        /// Returns the block of rowCount rows and colCount columns at (row, col): a view that shares
+        /// this storage when it spans whole columns, otherwise a copy.
+        /// </summary>
+        public dense2D sub_matrix(uint row, uint col, uint rowCount, uint colCount)
         {
-            var m = new dense2D(rowCount, colCount);
+            var m = new dense2D();
+            if (row == 0 && rowCount == Rows())
+            {
+                MakeView(m, col * Rows(), rowCount * colCount, rowCount);
+                return m;
+            }
+            m.resize(rowCount, colCount);
             for (uint j = 0; j < colCount; j++)
                 for (uint i = 0; i < rowCount; i++)
-                    m.items[i + j * rowCount] = items[row + i + (col + j) * Rows()];
+                    m.items[i + j * rowCount] = items[start + row + i + (col + j) * Rows()];
             return m;
         }
 
@@ -58,8 +70,8 @@ namespace devDept.Meshing
             public uint begin() => offset;
             public uint end() => offset + length;
             public uint size() => length;
-            public double this[uint i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
-            public double this[int i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
+            public double this[uint i] { get => matrix.items[matrix.start + offset + i]; set => matrix.items[matrix.start + offset + i] = value; }
+            public double this[int i] { get => matrix.items[matrix.start + offset + i]; set => matrix.items[matrix.start + offset + i] = value; }
             public void plusPlus() => offset += length;
             public void PlusAssign(uint n) => offset += n * length;
             public bool lessThan(segment_type other) => offset < other.offset;

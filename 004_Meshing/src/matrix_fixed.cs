@@ -24,8 +24,8 @@ namespace devDept.Meshing
             public uint begin() => offset;
             public uint end() => offset + length;
             public uint size() => length;
-            public double this[uint i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
-            public double this[int i] { get => matrix.items[offset + i]; set => matrix.items[offset + i] = value; }
+            public double this[uint i] { get => matrix.items[matrix.start + offset + i]; set => matrix.items[matrix.start + offset + i] = value; }
+            public double this[int i] { get => matrix.items[matrix.start + offset + i]; set => matrix.items[matrix.start + offset + i] = value; }
             public void plusPlus() => offset += length;
             public double at_Index(uint i) => this[i];
             public void insert_at(uint i, double value) => this[i] = value;

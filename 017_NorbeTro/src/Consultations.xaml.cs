@@ -1,9 +1,9 @@
 using P7DataCenter;
 using P7DataCenter.CustomClasses;
 using P7DataCenter.Filters;
-using TelderexControls;
-using TelderexControls.Helpers;
-using TelderexLogManager;
+using PodosatControls;
+using PodosatControls.Helpers;
+using PodosatLogManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,12 +55,12 @@ namespace NorbeTro
             switch (Tools.OnlineAgendaType())
             {
                 case Tools.OnlineAgenda.ClikOdoc:
-                    tbAgendaOnline.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "clikodoc-activated");
+                    tbAgendaOnline.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "clikodoc-activated");
                     spButtons.Visibility = Visibility.Collapsed;
                     hideButtons = true;
                     break;
                 case Tools.OnlineAgenda.Doctolib:
-                    tbAgendaOnline.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "doctolib-activated");
+                    tbAgendaOnline.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "doctolib-activated");
                     spButtons.Visibility = Visibility.Collapsed;
                     hideButtons = true;
                     break;
@@ -90,8 +90,8 @@ namespace NorbeTro
                 ClearScreen();
                 if (grdAppointments.SelectedItem != null)
                 {
-                    CurrentAppointment = TelderexDataProvider.GetAppointmentByID((grdAppointments.SelectedItem as AppointmentVM).Appo_ID);
-                    Tools.CurrentAppointment = TelderexDataProvider.GetVAppointmentByID(CurrentAppointment.Appo_ID);
+                    CurrentAppointment = PodosatDataProvider.GetAppointmentByID((grdAppointments.SelectedItem as AppointmentVM).Appo_ID);
+                    Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(CurrentAppointment.Appo_ID);
                     dtAppointmentDate.SelectedDate = CurrentAppointment.Appo_StartDate;
                     rtiTime.SelectedValue = CurrentAppointment.Appo_StartDate;
                     txtComment.Text = CurrentAppointment.Appo_Subject;
@@ -166,9 +166,9 @@ namespace NorbeTro
             {
                 MultiLanguageHelper.FillCombobox(cmbSalle, "Appo_Room", "none", true, false);
                 MultiLanguageHelper.FillCombobox(cmbStatus, "Appo_Status", "new", true, false);
-                cmbPractitioner.ItemsSource = TelderexDataProvider.GetPractitioners(Tools.CurrentPrat.Prac_AgencyID, Tools.CurrentLanguage);
+                cmbPractitioner.ItemsSource = PodosatDataProvider.GetPractitioners(Tools.CurrentPrat.Prac_AgencyID, Tools.CurrentLanguage);
                 cmbPractitioner.SelectedValue = Tools.CurrentPrat.Prac_ID;
-                cmbMotif.ItemsSource = TelderexDataProvider.GetAppoinmentTypes(Tools.CurrentLanguage);
+                cmbMotif.ItemsSource = PodosatDataProvider.GetAppoinmentTypes(Tools.CurrentLanguage);
                 cmbMotif.SelectedIndex = 0;
                 // Only a user of type "practitioner" is preselected here by intent; the earlier
                 // assignment already selects the current user whenever they are in the list.
@@ -190,7 +190,7 @@ namespace NorbeTro
                     PatientId = patientID,
                     Language = Tools.CurrentLanguage
                 };
-                grdAppointments.ItemsSource = TelderexDataProvider.GetAppointments(filter);
+                grdAppointments.ItemsSource = PodosatDataProvider.GetAppointments(filter);
             }
             catch (Exception ex)
             {
@@ -212,7 +212,7 @@ namespace NorbeTro
             {
                 // The consultation lock is checked only for an existing appointment; a new one has
                 // no ID yet and cannot be locked.
-                var lockedby = TelderexDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
+                var lockedby = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
                 if (!string.IsNullOrEmpty(lockedby))
                 {
                     LogManager.TorravexMessageBox(lockedby, Tools.ProductName, false);
@@ -267,14 +267,14 @@ namespace NorbeTro
                     else
                         CurrentAppointment.Appo_Status = null;
 
-                    var success = TelderexDataProvider.SaveAppointment(CurrentAppointment, Tools.CurrentLanguage);
+                    var success = PodosatDataProvider.SaveAppointment(CurrentAppointment, Tools.CurrentLanguage);
                     if (success == "success")
                     {
                         // The saved record is read back by ID so the screen and the shared
                         // Tools.CurrentAppointment both reflect what the data provider stored, not
                         // the edited in-memory object.
-                        CurrentAppointment = TelderexDataProvider.GetAppointmentByID(CurrentAppointment.Appo_ID);
-                        Tools.CurrentAppointment = TelderexDataProvider.GetVAppointmentByID(CurrentAppointment.Appo_ID);
+                        CurrentAppointment = PodosatDataProvider.GetAppointmentByID(CurrentAppointment.Appo_ID);
+                        Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(CurrentAppointment.Appo_ID);
                         return success;
                     }
                     else
@@ -289,7 +289,7 @@ namespace NorbeTro
                 else
                 {
                     dtAppointmentDate.BorderBrush = brdTime.BorderBrush = cmbMotif.BorderBrush = cmbPractitioner.BorderBrush = Tools.BorderActiveBrush;
-                    return TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "message", "empty-fields");
+                    return PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "message", "empty-fields");
                 }
             }
             catch (Exception ex)
@@ -305,7 +305,7 @@ namespace NorbeTro
         {
             if (CurrentAppointment != null)
             {
-                var lockedby = TelderexDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
+                var lockedby = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
                 if (!string.IsNullOrEmpty(lockedby))
                 {
                     LogManager.TorravexMessageBox(lockedby, Tools.ProductName, false);
@@ -331,7 +331,7 @@ namespace NorbeTro
 
         private void imgClone_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            var appointment = TelderexDataProvider.GetAppointmentByID((sender as Image).Tag.ToString());
+            var appointment = PodosatDataProvider.GetAppointmentByID((sender as Image).Tag.ToString());
             // Clearing the selection first runs SelectionChanged, which resets the form and sets
             // CurrentAppointment to null, so the copied values below are saved as a new
             // appointment. The duration keeps the reset default of 15.
@@ -357,10 +357,10 @@ namespace NorbeTro
                 // The appointment is loaded first only to find its patient; Tools.CurrentPatient
                 // is then replaced and the appointment is loaded again before navigating. A null
                 // foot size maps to 0.
-                Tools.CurrentAppointment = TelderexDataProvider.GetVAppointmentByID(appoID);
-                var patient = TelderexDataProvider.GetPatientByID(Tools.CurrentAppointment.Appo_PatientID);
+                Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(appoID);
+                var patient = PodosatDataProvider.GetPatientByID(Tools.CurrentAppointment.Appo_PatientID);
                 Tools.CurrentPatient = new PatientVM(patient.Pati_Gender, patient.Pati_FootSize != null ? Convert.ToInt32(patient.Pati_FootSize) : 0) { Pati_FirstName = patient.Pati_FirstName, Pati_LastName = patient.Pati_LastName, Pati_BirthDate = patient.Pati_BirthDate, Pati_ID = patient.Pati_ID };
-                Tools.CurrentAppointment = TelderexDataProvider.GetVAppointmentByID(appoID);
+                Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(appoID);
                 (Tools.MainWindow as PatientsMain).Navigate("consultation");
             }
             catch (Exception ex)
@@ -373,7 +373,7 @@ namespace NorbeTro
         {
             if (CurrentAppointment != null)
             {
-                var lockedby = TelderexDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
+                var lockedby = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
                 if (!string.IsNullOrEmpty(lockedby))
                 {
                     LogManager.TorravexMessageBox(lockedby, Tools.ProductName, false);
@@ -385,7 +385,7 @@ namespace NorbeTro
             {
                 // When nothing is selected, CurrentAppointment may be null and is still passed to
                 // DeleteAppointment.
-                TelderexDataProvider.DeleteAppointment(CurrentAppointment, Tools.CurrentPrat.Prac_Language);
+                PodosatDataProvider.DeleteAppointment(CurrentAppointment, Tools.CurrentPrat.Prac_Language);
                 LoadAppointments(Tools.CurrentPatient.Pati_ID);
                 ClearScreen();
                 grdAppointments.SelectedIndex = -1;
@@ -399,10 +399,10 @@ namespace NorbeTro
                 if (grdAppointments.SelectedItem != null)
                 {
                     string appoID = (grdAppointments.SelectedItem as AppointmentVM).Appo_ID;
-                    Tools.CurrentAppointment = TelderexDataProvider.GetVAppointmentByID(appoID);
-                    var patient = TelderexDataProvider.GetPatientByID(Tools.CurrentAppointment.Appo_PatientID);
+                    Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(appoID);
+                    var patient = PodosatDataProvider.GetPatientByID(Tools.CurrentAppointment.Appo_PatientID);
                     Tools.CurrentPatient = new PatientVM(patient.Pati_Gender, patient.Pati_FootSize != null ? Convert.ToInt32(patient.Pati_FootSize) : 0) { Pati_FirstName = patient.Pati_FirstName, Pati_LastName = patient.Pati_LastName, Pati_BirthDate = patient.Pati_BirthDate, Pati_ID = patient.Pati_ID };
-                    Tools.CurrentAppointment = TelderexDataProvider.GetVAppointmentByID(appoID);
+                    Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(appoID);
                     (Tools.MainWindow as PatientsMain).Navigate("consultation");
                 }
             }

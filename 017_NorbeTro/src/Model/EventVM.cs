@@ -1,5 +1,4 @@
 using P7DataCenter;
-using P7DataCenter.Model;
 
 using PelbeTix.Model;
 using PelbeTix;

@@ -1,6 +1,6 @@
 using P7DataCenter;
 using P7DataCenter.CustomClasses;
-using TelderexControls;
+using PodosatControls;
 using System;
 using System.Timers;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
-using TelderexLogManager;
+using PodosatLogManager;
 
 namespace NorbeTro.PatientTab
 {
@@ -26,13 +26,13 @@ namespace NorbeTro.PatientTab
         public GeneralInformations()
         {
             InitializeComponent();
-            CurrentPatient = TelderexDataProvider.GetPatientByID(Tools.CurrentPatient.Pati_ID);
+            CurrentPatient = PodosatDataProvider.GetPatientByID(Tools.CurrentPatient.Pati_ID);
             tmrSearch.Elapsed += TmrSearch_Elapsed;
         }
 
         private void imgNewPathologie_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            TelderexControls.SecondaryControls.Patient.PathologieCombobox cmb = new TelderexControls.SecondaryControls.Patient.PathologieCombobox(false);
+            PodosatControls.SecondaryControls.Patient.PathologieCombobox cmb = new PodosatControls.SecondaryControls.Patient.PathologieCombobox(false);
             cmb.SelectionChanged += CmbPath_SelectionChanged;
             cmb.Removed += CmbPath_Removed;
             wpPathologies.Children.Insert(wpPathologies.Children.Count - 1, cmb);
@@ -40,7 +40,7 @@ namespace NorbeTro.PatientTab
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            if(!string.IsNullOrEmpty(TelderexDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage)))
+            if(!string.IsNullOrEmpty(PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage)))
             {
                 MakeReadonly();
             }
@@ -51,7 +51,7 @@ namespace NorbeTro.PatientTab
             MultiLanguageHelper.FillCombobox(cmbTitle, "Pati_Title", "", true, false);
             MultiLanguageHelper.FillCombobox(cmbCountry, "Country", Tools.CurrentPrat.Prac_Country, true, false);
 
-            List<CustomItem> lstGensInited = TelderexDataProvider.GetPractitioners(Tools.CurrentPrat.Prac_AgencyID, Tools.CurrentLanguage);
+            List<CustomItem> lstGensInited = PodosatDataProvider.GetPractitioners(Tools.CurrentPrat.Prac_AgencyID, Tools.CurrentLanguage);
 
             cmbLinkedPractitioner.ItemsSource = lstGensInited;
             cmbLinkedPractitioner.SelectedIndex = 0;
@@ -115,7 +115,7 @@ namespace NorbeTro.PatientTab
 
         private void LoadProfilRights()
         {
-            List<ProfilFieldConfiguration> rights = TelderexDataProvider.GetProfilRights(Tools.CurrentPrat.Prac_ProfilID);
+            List<ProfilFieldConfiguration> rights = PodosatDataProvider.GetProfilRights(Tools.CurrentPrat.Prac_ProfilID);
 
             foreach(object item in grdBasicInfos.Children)
             {
@@ -247,12 +247,12 @@ namespace NorbeTro.PatientTab
             txtInsuranceLastName.Text = CurrentPatient.Pati_LastNameIfDiff;
             txtSecurityNumber.Text = CurrentPatient.Pati_SecurityNumber;
 
-            List<Pathology> pathologies = TelderexDataProvider.GetPathologiesOfPatient(CurrentPatient.Pati_ID);
+            List<Pathology> pathologies = PodosatDataProvider.GetPathologiesOfPatient(CurrentPatient.Pati_ID);
             if (pathologies.Count > 0)
             {
                 foreach (Pathology item in pathologies)
                 {
-                    TelderexControls.SecondaryControls.Patient.PathologieCombobox cmb = new TelderexControls.SecondaryControls.Patient.PathologieCombobox(false);
+                    PodosatControls.SecondaryControls.Patient.PathologieCombobox cmb = new PodosatControls.SecondaryControls.Patient.PathologieCombobox(false);
                     cmb.Path_ID = item.Path_ID;
                     cmb.Removed += CmbPath_Removed;
                     cmb.SelectionChanged += CmbPath_SelectionChanged;
@@ -261,7 +261,7 @@ namespace NorbeTro.PatientTab
             }
             else
             {
-                TelderexControls.SecondaryControls.Patient.PathologieCombobox cmb = new TelderexControls.SecondaryControls.Patient.PathologieCombobox(true);
+                PodosatControls.SecondaryControls.Patient.PathologieCombobox cmb = new PodosatControls.SecondaryControls.Patient.PathologieCombobox(true);
                 cmb.SelectionChanged += CmbPath_SelectionChanged;
                 cmb.Removed += CmbPath_Removed;
                 wpPathologies.Children.Insert(0, cmb);
@@ -278,12 +278,12 @@ namespace NorbeTro.PatientTab
             List<string> lstPathologiesID = new List<string>();
             foreach (Object cmb in wpPathologies.Children)
             {
-                if (cmb is TelderexControls.SecondaryControls.Patient.PathologieCombobox && !string.IsNullOrEmpty((cmb as TelderexControls.SecondaryControls.Patient.PathologieCombobox).Path_ID))
+                if (cmb is PodosatControls.SecondaryControls.Patient.PathologieCombobox && !string.IsNullOrEmpty((cmb as PodosatControls.SecondaryControls.Patient.PathologieCombobox).Path_ID))
                 {
-                    lstPathologiesID.Add((cmb as TelderexControls.SecondaryControls.Patient.PathologieCombobox).Path_ID);
+                    lstPathologiesID.Add((cmb as PodosatControls.SecondaryControls.Patient.PathologieCombobox).Path_ID);
                 }
             }
-            TelderexDataProvider.AssociatePathologies(Tools.CurrentPatient.Pati_ID, lstPathologiesID);
+            PodosatDataProvider.AssociatePathologies(Tools.CurrentPatient.Pati_ID, lstPathologiesID);
         }
 
         private void CmbPath_Removed(object sender)
@@ -299,7 +299,7 @@ namespace NorbeTro.PatientTab
         private void UpdatePatient()
         {
 
-            Patient patient = TelderexDataProvider.GetPatientByID(Tools.CurrentPatient.Pati_ID);
+            Patient patient = PodosatDataProvider.GetPatientByID(Tools.CurrentPatient.Pati_ID);
             patient.Pati_UpdatedBy = Tools.CurrentPrat.Prac_ID;
             patient.Pati_UpdatedDate = DateTime.Now;
             patient.Pati_SentToFreeStep = null;
@@ -358,7 +358,7 @@ namespace NorbeTro.PatientTab
             }
             
             patient.Pati_MailAddress = txtMail.Text;
-            TelderexDataProvider.SavePatient(patient, Tools.CurrentLanguage);
+            PodosatDataProvider.SavePatient(patient, Tools.CurrentLanguage);
         }
 
 
@@ -372,7 +372,7 @@ namespace NorbeTro.PatientTab
 
                 if (txtPostCode.Text.Length > 2)
                 {
-                    List<CustomItem> cityList = TelderexDataProvider.GetCitiesByPostcode(txtPostCode.Text);
+                    List<CustomItem> cityList = PodosatDataProvider.GetCitiesByPostcode(txtPostCode.Text);
                     cmbCity.ItemsSource = cityList;
                     cmbCity.IsDropDownOpen = true;
                 }
@@ -399,11 +399,11 @@ namespace NorbeTro.PatientTab
                 List<CustomItem> cityList;
                 if (searchFromPostCode == true)
                 {
-                    cityList = TelderexDataProvider.GetCitiesByPostcode(txtPostCode.Text);
+                    cityList = PodosatDataProvider.GetCitiesByPostcode(txtPostCode.Text);
                 }
                 else
                 {
-                    cityList = TelderexDataProvider.GetCitiesByName(cmbCity.Text);
+                    cityList = PodosatDataProvider.GetCitiesByName(cmbCity.Text);
                 }
                 
                 cmbCity.ItemsSource = null;

@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using PodosatControls.SecondaryControls.Examinations;
+using MenuItem = PodosatControls.SecondaryControls.Examinations.MenuItem;
 
 namespace PodosatControls.SecondaryControls.Patient
 {
