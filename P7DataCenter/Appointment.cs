@@ -20,5 +20,8 @@ namespace P7DataCenter
         public string Appo_Status { get; set; }
         public string Appo_TypeID { get; set; }
         public int? Appo_Podosat6ID { get; set; }
+        public string Appo_UpdatedBy { get; set; }
+        public DateTime? Appo_UpdatedDate { get; set; }
+        public string Appo_Room { get; set; }
     }
 }

@@ -13,5 +13,6 @@ namespace P7DataCenter
         public int? Inch_Podosat6ID { get; set; }
         public string Inch_CreatedBy { get; set; }
         public DateTime? Inch_CreatedDate { get; set; }
+        public int? Inch_Order { get; set; }
     }
 }

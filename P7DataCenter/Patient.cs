@@ -40,5 +40,23 @@ namespace P7DataCenter
         public string Pati_RemindNote { get; set; }
         public string Pati_HeadQuarterID { get; set; }
         public int? Pati_Podosat6ID { get; set; }
+        public string Pati_BirthName { get; set; }
+        public string Pati_BirthPlace { get; set; }
+        public string Pati_CountryCode { get; set; }
+        public string Pati_OfficeNumber { get; set; }
+        public string Pati_Status { get; set; }
+        public string Pati_Reason { get; set; }
+        public string Pati_Remark { get; set; }
+        public string Pati_Various1 { get; set; }
+        public string Pati_Various2 { get; set; }
+        public string Pati_Various3 { get; set; }
+        public string Pati_Various4 { get; set; }
+        public string Pati_IMC { get; set; }
+        public string Pati_FamilialCadre { get; set; }
+        public string Pati_LifeLine { get; set; }
+        public DateTime? Pati_SentToFreeStep { get; set; }
+        public DateTime? Pati_SentToSigmaRS { get; set; }
+        public string Pati_ValidatedBy { get; set; }
+        public DateTime? Pati_ValidatedDate { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace P7DataCenter
         public string Papr_ID { get; set; }
         public string Papr_PatientID { get; set; }
         public string Papr_PrescriberID { get; set; }
+        public string Papr_TypeCode { get; set; }
+        public bool? Papr_MainDoctor { get; set; }
     }
 }

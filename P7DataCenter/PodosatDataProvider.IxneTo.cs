@@ -27,7 +27,7 @@ namespace P7DataCenter
         {
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {
-                List<CustomItem> items = dc.AppointmentType.OrderBy(ro => ro.Apty_Label).Select(ro => new CustomItem { Display = ro.Apty_Label, Value = ro.Apty_ID }).ToList();
+                List<CustomItem> items = dc.AppointmentType.OrderBy(ro => ro.Apty_Label).Select(ro => new CustomItem { Display = ro.Apty_Label, Value = ro.Apty_ID, Tag = ro.Apty_Duration.ToString() }).ToList();
                 items.Insert(0, new CustomItem { Display = "", Value = "" });
                 return items;
             }

@@ -56,7 +56,7 @@ namespace P7DataCenter
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {
                 Patient patient = dc.Patient.FirstOrDefault(ro => ro.Pati_ID == patientID);
-                return patient == null ? null : CopyColumns(patient, new VPatient());
+                return patient == null ? null : FillPatientView(CopyColumns(patient, new VPatient()), language);
             }
         }
 

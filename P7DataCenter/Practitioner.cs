@@ -37,5 +37,8 @@ namespace P7DataCenter
         public string Prac_AgendaColor { get; set; }
         public int? Prac_Podosat6ID { get; set; }
         public string Prac_CreatedBy { get; set; }
+        public string Prac_UpdatedBy { get; set; }
+        public DateTime? Prac_UpdatedDate { get; set; }
+        public string Prac_Gender { get; set; }
     }
 }

@@ -25,5 +25,12 @@ namespace P7DataCenter
         public int? Pres_Podosat6ID { get; set; }
         public string Pres_CreatedBy { get; set; }
         public DateTime? Pres_CreatedDate { get; set; }
+        public string Pres_AgencyID { get; set; }
+        public string Pres_ADELI { get; set; }
+        public string Pres_RPPS { get; set; }
+        public string Pres_CountryID { get; set; }
+        public bool? Pres_Deleted { get; set; }
+        public string Pres_UpdatedBy { get; set; }
+        public DateTime? Pres_UpdatedDate { get; set; }
     }
 }

@@ -14,7 +14,9 @@ namespace PodosatControls
             Receipt,
             Prescription,
             Orthèse,
-            Acquisition
+            Acquisition,
+            Screen,
+            Apointments
         }
 
         /// <summary>The rights of the practitioner's profile on the screen; null where none are set.</summary>

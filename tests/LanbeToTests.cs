@@ -78,8 +78,10 @@ namespace Tests
             Database.Open().Dispose();
             ZalsatiaReportTemplates template = PodosatDataProvider.InsertOrUpdateReportTemplate("FR", "", "Modèle", false, "", false, false);
             PodosatDataProvider.InsertReportRows(new List<ZalsatiaTemplateRows> { Row(1, "old") }, template.Temp_ID);
-            ZalsatiaTemplateRows twice = Row(1, "new");
-            Assert.NotEqual("success", PodosatDataProvider.InsertReportRows(new List<ZalsatiaTemplateRows> { twice, twice }, template.Temp_ID));
+            // Two rows under one ID: nothing is saved.
+            ZalsatiaTemplateRows first = Row(1, "new"), second = Row(1, "new");
+            second.Row_ID = first.Row_ID;
+            Assert.NotEqual("success", PodosatDataProvider.InsertReportRows(new List<ZalsatiaTemplateRows> { first, second }, template.Temp_ID));
             Assert.Equal("old", PodosatDataProvider.GetTemplateRows(template.Temp_ID).Single().ZalsatiaRowContent.Single().Cont_Content);
             Assert.Null(PodosatDataProvider.GetReportTemplateByID(template.Temp_ID).Temp_ModulCode);
         }

@@ -111,8 +111,8 @@ internal sealed class Evaluator
         {
             oldPosition = new double[3];
             oldMetric = new Complex(0d);
-            mesh.GetPosition(node, oldPosition);
-            mesh.SetPosition(node, bestPosition);
+            mesh.CopyVertexTo(node, oldPosition);
+            mesh.WriteVertex(node, bestPosition);
             if (useWeights)
             {
                 mesh.GetMetric(node, oldMetric);
@@ -123,12 +123,12 @@ internal sealed class Evaluator
             // and reports 1, so no change is counted.
             if (checkSearch && !neighborSearcher.TestNeighborhoodOf(node, metricField, search))
             {
-                mesh.SetPosition(node, oldPosition);
+                mesh.WriteVertex(node, oldPosition);
                 if (useWeights)
                 {
                     mesh.SetMetric(node, oldMetric);
                 }
-                mesh.UpdateQualities(elements.begin(), elements.end(), elements);
+                mesh.UpdateQualityRange(elements.begin(), elements.end(), elements);
                 improvement = 1d;
             }
         }
@@ -187,7 +187,7 @@ internal sealed class Evaluator
         minQuality = 1d;
         boundaryNodes.clear();
         edgeList.clear();
-        mesh.GetPosition(node, position);
+        mesh.CopyVertexTo(node, position);
         mesh.GetMetric(node, metric);
         mesh.Selection.Reset();
         weightSum = 0d;
@@ -196,7 +196,7 @@ internal sealed class Evaluator
             element = elements.getAt(index);
             column = incidence.data_col(index);
             localIndex = TetraNodeSet.IndexOfValueIn2D(node, column, incidence);
-            quality = mesh.GetQuality(element);
+            quality = mesh.GetShapeQuality(element);
             minQuality = Math.Min(minQuality, quality);
             if (isUniform)
             {
@@ -224,7 +224,7 @@ internal sealed class Evaluator
         for (neighborIndex = 0u; neighborIndex < boundaryNodes.size(); neighborIndex++)
         {
             neighbor = boundaryNodes.getAt(neighborIndex);
-            mesh.GetPosition(neighbor, neighborPosition);
+            mesh.CopyVertexTo(neighbor, neighborPosition);
             mesh.GetMetric(neighbor, neighborMetric);
             edgeList.__push_back(new uint[] { node, neighbor }, 1u);
             distance = VectorKernels.SquaredDistance(position, neighborPosition);
@@ -338,14 +338,14 @@ internal sealed class Evaluator
             {
                 trialMetric.CopyFrom(metric);
             }
-            mesh.SetPosition(node, trial);
+            mesh.WriteVertex(node, trial);
             if (useWeights)
             {
                 mesh.SetMetric(node, trialMetric);
             }
             // A failed quality evaluation scores 0.
             quality = 0d;
-            if (mesh.ComputeQualities(incidence, gradient, 1e-12))
+            if (mesh.EvaluateColumnsThreshold(incidence, gradient, 1e-12))
             {
                 quality = minQuality = VectorKernels2.MaximumValueDense(gradient);
                 if (relaxation < 1d)
@@ -365,7 +365,7 @@ internal sealed class Evaluator
             }
             // The original position and metric are restored on every iteration; only the caller
             // commits a move.
-            mesh.SetPosition(node, position);
+            mesh.WriteVertex(node, position);
             if (useWeights)
             {
                 mesh.SetMetric(node, metric);
@@ -403,7 +403,7 @@ internal sealed class Evaluator
         if (!hasSelection)
         {
             bool found = false;
-            mesh.CollectElementsAround(node, elements, ref found, uint.MaxValue);
+            mesh.CollectCavityFresh(node, elements, ref found, uint.MaxValue);
             if (!found)
             {
                 elements.clear();

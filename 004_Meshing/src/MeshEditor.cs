@@ -342,6 +342,11 @@ internal class MeshEditor
         Metrics.ReadAt(node, metric);
     }
     
+    public void GetMetric(uint node, Complex metric) //!< Reading a node's metric.
+    {
+        Metrics.ReadAt(node, metric);
+    }
+
     public void SetMetricValue(uint node, Complex metric) //!< Giving a node's metric.
     {
         Metrics.aoq(node, (double)metric);

@@ -194,11 +194,11 @@ internal sealed class SurfaceMesher
       return 0;
     }
     // An endpoint that is no longer a live node can never be recovered, hence the hard code -10.
-    if (!this.mesher.dec(first) || !this.mesher.dec(second))
+    if (!this.mesher.IsVertexActive(first) || !this.mesher.IsVertexActive(second))
     {
       return -10;
     }
-    if (this.mesher.yv(edge))
+    if (this.mesher.HasEdgeAncestor(edge))
     {
       return 2;
     }
@@ -487,7 +487,7 @@ internal sealed class SurfaceMesher
               missingTriangles[k].SetNeighbors(side, edge);
               uint first = edge.ValueAt();
               uint second = edge.bpx();
-              if (this.mesher.dec(first) && this.mesher.dec(second) && seen.Add(edge))
+              if (this.mesher.IsVertexActive(first) && this.mesher.IsVertexActive(second) && seen.Add(edge))
               {
                 this.CollectCrossedFaces(edge, offset * edge.bpx((devDept.Meshing.dense2D)this.geometry), buffer, true);
                 // Face codes are element*4+local. Dividing by 4 turns them into element ids.
@@ -501,7 +501,7 @@ internal sealed class SurfaceMesher
             this.CollectCrossingEdges(missingTriangles[k], offset * missingTriangles[k].MeasureDistance((devDept.Meshing.dense2D)this.geometry), crossing);
             foreach (EdgeKey item in crossing)
             {
-              this.mesher.yu(item, collected, new devDept.Meshing.dense1D_uint(), ref flag, uint.MaxValue);
+              this.mesher.CollectEdgeCavity(item, collected, new devDept.Meshing.dense1D_uint(), ref flag, uint.MaxValue);
             }
           }
         }
@@ -509,7 +509,7 @@ internal sealed class SurfaceMesher
         {
           uint first = missingEdges[k].ValueAt(0u);
           uint second = missingEdges[k].ValueAt(1u);
-          if (this.mesher.dec(first) && this.mesher.dec(second))
+          if (this.mesher.IsVertexActive(first) && this.mesher.IsVertexActive(second))
           {
             this.CollectCrossedFaces(missingEdges[k], offset * missingEdges[k].bpx((devDept.Meshing.dense2D)this.geometry), buffer, true);
             VectorKernels2.DivideAllUIntDenseByScalar(nodesPerElement, buffer);
@@ -520,15 +520,15 @@ internal sealed class SurfaceMesher
         {
           TetraNodeSet element = new TetraNodeSet();
           uint node = missingNodes.getAt(index);
-          if (!this.mesher.dec(node))
+          if (!this.mesher.IsVertexActive(node))
           {
-            uint located = this.mesher.akx.bkp(this.mesher.deb(node), 1e-12, false, this.mesher.alc);
+            uint located = this.mesher.akx.bkp(this.mesher.GetVertexCoordinates(node), 1e-12, false, this.mesher.alc);
             if (located != uint.MaxValue)
             {
               element = this.mesher.GetElementVertices(located);
               for (uint corner = 0u; corner < 4u; corner++)
               {
-                this.mesher.yv(element.GetNode(corner), this.shell, ref flag, uint.MaxValue);
+                this.mesher.CollectCavityFresh(element.GetNode(corner), this.shell, ref flag, uint.MaxValue);
                 collected.push_back(this.shell, true);
               }
             }
@@ -552,14 +552,14 @@ internal sealed class SurfaceMesher
             Triangle face = new Triangle();
             for (uint side = 0u; side < 4u; side++)
             {
-              uint neighbor = this.mesher.ddy(elementId, side);
+              uint neighbor = this.mesher.FindNeighborIndex(elementId, side);
               if (neighbor == uint.MaxValue || marks.__n576b578e9f6171841ac63084(neighbor))
               {
                 continue;
               }
               face = new Triangle();
               tetra.StoreFace(side, face);
-              if (!this.mesher.yu(face))
+              if (!this.mesher.IsFacetMarked(face))
               {
                 marks.bmo(neighbor);
                 uint added = neighbor;
@@ -571,7 +571,7 @@ internal sealed class SurfaceMesher
         }
         neighbors.auj(collected);
         marks.bmo();
-        marks.cjg(this.mesher.alm().begin(), this.mesher.alm().end(), this.mesher.alm());
+        marks.cjg(this.mesher.GetSelectedNodes().begin(), this.mesher.GetSelectedNodes().end(), this.mesher.GetSelectedNodes());
         selected.clear();
         this.mesher.yu(collected, collected.begin(), MeshUtils.SelectionState.bji(selected, marks));
         this.CompactNodes(selected);
@@ -702,7 +702,7 @@ internal sealed class SurfaceMesher
     BitArray tried = new BitArray(32);
     bool done = false;
     bool closed = false;
-    this.mesher.yv(edge, shellElements, ring, ref closed, uint.MaxValue);
+    this.mesher.CollectEdgeCavityFresh(edge, shellElements, ring, ref closed, uint.MaxValue);
     if (shellElements.empty())
     {
       return 1;
@@ -711,7 +711,7 @@ internal sealed class SurfaceMesher
     {
       return -1;
     }
-    if (!this.mesher.dev(shellElements.begin(), shellElements.end(), shellElements))
+    if (!this.mesher.SameColorRange(shellElements.begin(), shellElements.end(), shellElements))
     {
       return -1;
     }
@@ -765,7 +765,7 @@ internal sealed class SurfaceMesher
     BitArray tried = new BitArray(32);
     bool done = false;
     bool closed = false;
-    this.mesher.yv(edge, shellElements, ring, ref closed, uint.MaxValue);
+    this.mesher.CollectEdgeCavityFresh(edge, shellElements, ring, ref closed, uint.MaxValue);
     if (shellElements.empty())
     {
       return 1;
@@ -774,7 +774,7 @@ internal sealed class SurfaceMesher
     {
       return -1;
     }
-    if (!this.mesher.dev(shellElements.begin(), shellElements.end(), shellElements))
+    if (!this.mesher.SameColorRange(shellElements.begin(), shellElements.end(), shellElements))
     {
       return -1;
     }
@@ -896,7 +896,7 @@ internal sealed class SurfaceMesher
       uint code = faces.getAt(k);
       uint element = code / nodesPerElement;
       uint local = code % nodesPerElement;
-      this.mesher.ded(element).StoreFace(local, face);
+      this.mesher.GetElementVertices(element).StoreFace(local, face);
       for (uint s = 0u; s < 3u; s++)
       {
         side = new EdgeKey();
@@ -931,7 +931,7 @@ internal sealed class SurfaceMesher
       edge = new EdgeKey();
       face.SetNeighbors(k, edge);
       ring.clear();
-      this.mesher.yu(edge, aux, ring, ref closed, uint.MaxValue);
+      this.mesher.CollectEdgeCavity(edge, aux, ring, ref closed, uint.MaxValue);
       previous = ring.back();
       for (uint cursor = ring.begin(); cursor != ring.end(); cursor++)
       {
@@ -957,7 +957,7 @@ internal sealed class SurfaceMesher
       {
         found.Add(edge);
         ring.clear();
-        this.mesher.yu(edge, aux, ring, ref closed, uint.MaxValue);
+        this.mesher.CollectEdgeCavity(edge, aux, ring, ref closed, uint.MaxValue);
         if (closed)
         {
           previous = ring.back();
@@ -996,8 +996,8 @@ internal sealed class SurfaceMesher
     {
       if (k != local)
       {
-        uint neighbor = this.mesher.ddy(element, k);
-        ok = neighbor == uint.MaxValue || !(this.mesher.dfg(otherElement, neighbor) < 4u);
+        uint neighbor = this.mesher.FindNeighborIndex(element, k);
+        ok = neighbor == uint.MaxValue || !(this.mesher.FindNeighborSlot(otherElement, neighbor) < 4u);
       }
     }
     if (!ok)
@@ -1064,9 +1064,9 @@ internal sealed class SurfaceMesher
       uint code = faces.getAt(k);
       uint element = code / nodesPerElement;
       uint local = code % nodesPerElement;
-      this.mesher.ded(element).StoreFace(local, face);
+      this.mesher.GetElementVertices(element).StoreFace(local, face);
       face.ComputeEdgeValues((devDept.Meshing.dense2D)this.geometry, ref normal);
-      double numerator = VectorKernels.DifferenceDotAll(this.mesher.deb(face.GetNodeAt(0u)), point, normal);
+      double numerator = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(face.GetNodeAt(0u)), point, normal);
       double denominator = VectorKernels.DotAll(direction, normal);
       double ratio = double.MaxValue;
       if (denominator != 0.0)
@@ -1097,7 +1097,7 @@ internal sealed class SurfaceMesher
     for (; read != end; read++)
     {
       uint node = nodes.getAt(read);
-      if (this.mesher.dec(node) && this.IsNodeValid(node))
+      if (this.mesher.IsVertexActive(node) && this.IsNodeValid(node))
       {
         uint kept = node;
         nodes.insert(write, kept);
@@ -1114,7 +1114,7 @@ internal sealed class SurfaceMesher
   public bool IsNodeValid(uint node)
   {
     uint value = node;
-    return !this.IsLocked(node) && !this.mesher.dex(node) && ArrayAlgorithms.FindFirstIndex(this.mesher.aku, Convert.ToInt32(this.mesher.aku.begin()), Convert.ToInt32(this.mesher.aku.end()), value) == this.mesher.aku.end();
+    return !this.IsLocked(node) && !this.mesher.IsMarked(node) && ArrayAlgorithms.FindFirstIndex(this.mesher.aku, Convert.ToInt32(this.mesher.aku.begin()), Convert.ToInt32(this.mesher.aku.end()), value) == this.mesher.aku.end();
   }
 
   private bool IsLocked(uint node)
@@ -1144,7 +1144,7 @@ internal sealed class SurfaceMesher
     uint kept;
     for (k = kept = 0u; k != count; k++)
     {
-      if (this.mesher.yu(edges[(int)k]))
+      if (this.mesher.IsEdgeMarked(edges[(int)k]))
       {
         marked.Insert((int)position, edges[(int)k]);
         position++;
@@ -1202,7 +1202,7 @@ internal sealed class SurfaceMesher
     }
     if (!this.FindFace(face, ref exists))
     {
-      if (!this.mesher.dec(face.GetNodeAt(0u)) || !this.mesher.dec(face.GetNodeAt(1u)) || !this.mesher.dec(face.GetNodeAt(2u)))
+      if (!this.mesher.IsVertexActive(face.GetNodeAt(0u)) || !this.mesher.IsVertexActive(face.GetNodeAt(1u)) || !this.mesher.IsVertexActive(face.GetNodeAt(2u)))
       {
         return -10;
       }
@@ -1476,8 +1476,8 @@ internal sealed class SurfaceMesher
     {
       edge = crossing[Convert.ToInt32(k)];
       edge.ValueAt(ref first, ref second);
-      firstDistance = VectorKernels.DifferenceDotAll(this.mesher.deb(first), center, normal);
-      secondDistance = VectorKernels.DifferenceDotAll(this.mesher.deb(second), center, normal);
+      firstDistance = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(first), center, normal);
+      secondDistance = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(second), center, normal);
       // Sorts the edges by how far their nearer endpoint lies from the plane. The index
       // edgeCount+k refers to the appended copy, as in SortEdgesByKey.
       this.sortKeys.Add(new Tuple<float, uint>((float)Math.Min(firstDistance, -secondDistance), edgeCount + k));
@@ -1516,14 +1516,14 @@ internal sealed class SurfaceMesher
     {
       edgeCount = Convert.ToUInt32(crossing.Count);
       edge = crossing[(int)position];
-      this.mesher.yv(edge, shellElements, ringAux, ref closed, uint.MaxValue);
-      if (!closed || !this.mesher.dev(shellElements.begin(), shellElements.end(), shellElements) || this.HasFixedNode(shellElements))
+      this.mesher.CollectEdgeCavityFresh(edge, shellElements, ringAux, ref closed, uint.MaxValue);
+      if (!closed || !this.mesher.SameColorRange(shellElements.begin(), shellElements.end(), shellElements) || this.HasFixedNode(shellElements))
       {
         break;
       }
       edge.ValueAt(ref first, ref second);
-      firstDistance = VectorKernels.DifferenceDotAll(this.mesher.deb(first), center, normal);
-      secondDistance = VectorKernels.DifferenceDotAll(this.mesher.deb(second), center, normal);
+      firstDistance = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(first), center, normal);
+      secondDistance = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(second), center, normal);
       // Splits at the plane on the side with more room, so the piece that remains crossing is the
       // shorter one.
       bool fromAbove = secondDistance - maxAbove > minBelow - firstDistance;
@@ -1541,7 +1541,7 @@ internal sealed class SurfaceMesher
         break;
       }
       this.BuildPipeElements(edge, ringAux, splitNode, this.newElements);
-      if (this.mesher.yu(this.newElements, this.newQualities, 1e-12) && this.mesher.yu(shellElements, this.newElements, this.newQualities, this.newIds))
+      if (this.mesher.EvaluateColumnsThreshold(this.newElements, this.newQualities, 1e-12) && this.mesher.TryReplaceElements(shellElements, this.newElements, this.newQualities, this.newIds))
       {
         uint added = splitNode;
         newNodes.push_back(added);
@@ -1583,7 +1583,7 @@ internal sealed class SurfaceMesher
       this.FilterEdgesBy(crossing, face, tightTolerance, false);
     }
     // Success requires that no crossing edge remains and that the face now exists.
-    if (crossing.Count != 0 || !this.mesher.yu(face, ref surfaceState, shellElements))
+    if (crossing.Count != 0 || !this.mesher.TryFindFacetOwner(face, ref surfaceState, shellElements))
     {
       return 0;
     }
@@ -1611,7 +1611,7 @@ internal sealed class SurfaceMesher
         for (uint corner = 0u; corner < 3u; corner++)
         {
           uint node = Convert.ToUInt32(missingTriangles[t].GetNodeAt(corner));
-          if (!this.mesher.dec(node))
+          if (!this.mesher.IsVertexActive(node))
           {
             uint added = node;
             missingNodes.push_back(added);
@@ -1625,12 +1625,12 @@ internal sealed class SurfaceMesher
       while (m < Convert.ToUInt32(missingEdges.Count))
       {
         uint first = missingEdges[e].ValueAt();
-        if (!this.mesher.dec(first))
+        if (!this.mesher.IsVertexActive(first))
         {
           missingNodes.push_back(missingEdges[e].ValueAt());
         }
         uint second = missingEdges[e].bpx();
-        if (!this.mesher.dec(second))
+        if (!this.mesher.IsVertexActive(second))
         {
           missingNodes.push_back(second);
         }
@@ -1654,7 +1654,7 @@ internal sealed class SurfaceMesher
     {
       Triangle face = new Triangle();
       VectorKernels.CopyTriple(column, triangles, 0u, face.GetIndices());
-      if (!this.mesher.yu(face, ref state, ring))
+      if (!this.mesher.TryFindFacetOwner(face, ref state, ring))
       {
         missing.Add(face);
       }
@@ -1673,7 +1673,7 @@ internal sealed class SurfaceMesher
     {
       EdgeKey edge = new EdgeKey();
       VectorKernels.CopyPair(column, edges, 0u, edge.GetIndices());
-      if (!this.mesher.yv(edge))
+      if (!this.mesher.HasEdgeAncestor(edge))
       {
         missing.Add(edge);
       }
@@ -1687,7 +1687,7 @@ internal sealed class SurfaceMesher
     for (uint k = nodes.begin(); k != nodes.end(); k++)
     {
       uint node = nodes.getAt(k);
-      if (!this.mesher.dec(node))
+      if (!this.mesher.IsVertexActive(node))
       {
         missing.push_back(node);
       }
@@ -1714,7 +1714,7 @@ internal sealed class SurfaceMesher
     uint read;
     uint write;
     uint savedState = this.mesher.akt;
-    NearestLocator locator = this.mesher.dgr();
+    NearestLocator locator = this.mesher.GetNodeSet();
     IndexComparer comparer = new IndexComparer(origins);
     devDept.Meshing.dense1D_uint queue = new devDept.Meshing.dense1D_uint();
     devDept.Meshing.dense1D_uint ring = new devDept.Meshing.dense1D_uint();
@@ -1732,7 +1732,7 @@ internal sealed class SurfaceMesher
       node = nodes.getAt(read);
       read++;
       // Only nodes with a known origin that are not yet in the mesh are kept.
-      if (origins.getAt(node) < invalid && !this.mesher.dec(node))
+      if (origins.getAt(node) < invalid && !this.mesher.IsVertexActive(node))
       {
         uint kept = node;
         nodes.insert(write, kept);
@@ -1747,13 +1747,13 @@ internal sealed class SurfaceMesher
     for (k = 0u; k < nodes.size(); k++)
     {
       node = nodes.getAt(k);
-      candidate = locator.bkp(this.mesher.deb(node), (ActiveSet)new ConnectivityBuilder.NodeCallback(comparer, node));
+      candidate = locator.bkp(this.mesher.GetVertexCoordinates(node), (ActiveSet)new ConnectivityBuilder.NodeCallback(comparer, node));
       if (candidate != invalid)
       {
         uint queued = candidate;
         queue.push_back(queued);
       }
-      nearest = locator.bkq(this.mesher.deb(node));
+      nearest = locator.bkq(this.mesher.GetVertexCoordinates(node));
       if (nearest != invalid && nearest != candidate && nearest != node)
       {
         uint queued = nearest;
@@ -1768,9 +1768,9 @@ internal sealed class SurfaceMesher
       {
         candidate = queue.getAt(read);
         read++;
-        if (this.mesher.dec(candidate))
+        if (this.mesher.IsVertexActive(candidate))
         {
-          this.mesher.yv(candidate, ring, ref closed, uint.MaxValue);
+          this.mesher.CollectCavityFresh(candidate, ring, ref closed, uint.MaxValue);
           if (closed && this.moveSelector.wn(candidate, ring, uint.MaxValue, 1e-12, aux))
           {
             uint removedNode = candidate;
@@ -1805,7 +1805,7 @@ internal sealed class SurfaceMesher
     {
       node = nodes.getAt(read);
       read++;
-      if (origins[node] < invalid && !this.mesher.dec(node))
+      if (origins[node] < invalid && !this.mesher.IsVertexActive(node))
       {
         uint origin = origins.getAt(node);
         ordered.Add(new Tuple<double, uint>((double)origin, node));
@@ -1837,8 +1837,8 @@ internal sealed class SurfaceMesher
       node = nodes.getAt(read);
       read++;
       this.mesher.yb.cfp(node);
-      candidate = locator.bkq(this.mesher.deb(node));
-      if (candidate != invalid && this.mesher.dex(candidate))
+      candidate = locator.bkq(this.mesher.GetVertexCoordinates(node));
+      if (candidate != invalid && this.mesher.IsMarked(candidate))
       {
         this.mesher.yb.cfp(candidate);
       }
@@ -1925,7 +1925,7 @@ internal sealed class SurfaceMesher
       node = nearNodes.getAt(cursorRead);
       // Compares squared distance with squared tolerance. A fixed node is only blocking if it
       // projects inside the segment and is essentially on it.
-      if (!(edge.dkk((devDept.Meshing.dense2D)this.geometry, this.mesher.deb(node)) > tolerance * tolerance))
+      if (!(edge.dkk((devDept.Meshing.dense2D)this.geometry, this.mesher.GetVertexCoordinates(node)) > tolerance * tolerance))
       {
         if (this.IsNodeValid(node))
         {
@@ -1935,7 +1935,7 @@ internal sealed class SurfaceMesher
         }
         else
         {
-          double projection = edge.dkj((devDept.Meshing.dense2D)this.geometry, this.mesher.deb(node));
+          double projection = edge.dkj((devDept.Meshing.dense2D)this.geometry, this.mesher.GetVertexCoordinates(node));
           distance = new Triangle(edge, node).GetDistanceTo((devDept.Meshing.dense2D)this.geometry);
           if (projection >= 0.0 && projection <= 1.0 && distance < 1e-12)
           {
@@ -1958,7 +1958,7 @@ internal sealed class SurfaceMesher
     while (k < edgeCount)
     {
       candidate = crossing[Convert.ToInt32(read)];
-      if (!this.mesher.yu(candidate))
+      if (!this.mesher.IsEdgeMarked(candidate))
       {
         crossing[Convert.ToInt32(write)] = candidate;
         write++;
@@ -2120,7 +2120,7 @@ internal sealed class SurfaceMesher
     }
     if (crossing.Count == 0)
     {
-      if (this.mesher.yu(face, ref state, newNodes))
+      if (this.mesher.TryFindFacetOwner(face, ref state, newNodes))
       {
         return 1;
       }
@@ -2147,7 +2147,7 @@ internal sealed class SurfaceMesher
       for (uint k = 0u; k < Convert.ToUInt32(nearNodes.size()); k++)
       {
         uint node = nearNodes.getAt(k);
-        if (!this.IsNodeValid(node) && face.CheckPointInside((devDept.Meshing.dense2D)this.geometry, this.mesher.deb(node), barycentric, 0.0, true))
+        if (!this.IsNodeValid(node) && face.CheckPointInside((devDept.Meshing.dense2D)this.geometry, this.mesher.GetVertexCoordinates(node), barycentric, 0.0, true))
         {
           uint candidate = node;
           if (Math.Abs(new TetraNodeSet(face, candidate).EvaluateDense((devDept.Meshing.dense2D)this.geometry)) < 1e-12)
@@ -2169,7 +2169,7 @@ internal sealed class SurfaceMesher
     {
       uint node = above.getAt(k);
       double distance = aboveDistances.getAt(k);
-      if (distance < minAbove && this.mesher.dex(node))
+      if (distance < minAbove && this.mesher.IsMarked(node))
       {
         minAbove = distance;
       }
@@ -2178,7 +2178,7 @@ internal sealed class SurfaceMesher
     {
       uint node = below.getAt(k);
       double distance = belowDistances.getAt(k);
-      if (distance > maxBelow && this.mesher.dex(node))
+      if (distance > maxBelow && this.mesher.IsMarked(node))
       {
         maxBelow = distance;
       }
@@ -2250,7 +2250,7 @@ internal sealed class SurfaceMesher
     }
     if (crossing.Count == 0)
     {
-      if (this.mesher.yu(face, ref state, newNodes))
+      if (this.mesher.TryFindFacetOwner(face, ref state, newNodes))
       {
         return 2;
       }
@@ -2279,8 +2279,8 @@ internal sealed class SurfaceMesher
     {
       return invalid;
     }
-    this.mesher.yv(crossingEdge, elements, ringNodes, ref closed, uint.MaxValue);
-    bool ok = this.mesher.dev(elements.begin(), elements.end(), elements) && !this.HasFixedNode(elements);
+    this.mesher.CollectEdgeCavityFresh(crossingEdge, elements, ringNodes, ref closed, uint.MaxValue);
+    bool ok = this.mesher.SameColorRange(elements.begin(), elements.end(), elements) && !this.HasFixedNode(elements);
     if (!ok)
     {
       return invalid;
@@ -2388,8 +2388,8 @@ internal sealed class SurfaceMesher
       uint secondCode = pipe.getAt(1u);
       uint secondElement = secondCode / nodesPerElement;
       uint secondLocal = secondCode % nodesPerElement;
-      uint firstStart = this.mesher.dei(firstElement);
-      uint secondStart = this.mesher.dei(secondElement);
+      uint firstStart = this.mesher.GetElementOffset(firstElement);
+      uint secondStart = this.mesher.GetElementOffset(secondElement);
       face = new Triangle();
       TetraNodeSet.CollectFaceNodesAcc(secondLocal, secondStart, this.mesher.yd, 0u, face.GetIndices());
       apex = this.mesher.GetVertexCoordinates(apexNode);
@@ -2447,7 +2447,7 @@ internal sealed class SurfaceMesher
         uint stepCode = pipe.getAt(step);
         element = stepCode / nodesPerElement;
         local = stepCode % nodesPerElement;
-        uint stepStart = this.mesher.dei(element);
+        uint stepStart = this.mesher.GetElementOffset(element);
         side = new Triangle();
         TetraNodeSet.CollectFaceNodesAcc(local, stepStart, this.mesher.yd, 0u, side.GetIndices());
         ok = side.TryProjectEdge((devDept.Meshing.dense2D)this.geometry, edge, offsetPoint, ref param);
@@ -2497,7 +2497,7 @@ internal sealed class SurfaceMesher
         uint nextCode = pipe.getAt(step + 1u);
         element = nextCode / nodesPerElement;
         local = nextCode % nodesPerElement;
-        uint backLocal = this.mesher.dfg(element, firstElement);
+        uint backLocal = this.mesher.FindNeighborSlot(element, firstElement);
         uint nextElement = element;
         chain.push_back(nextElement);
         // Odd and even steps pass the local faces in swapped order so the fan orientation
@@ -2521,8 +2521,8 @@ internal sealed class SurfaceMesher
       {
         break;
       }
-      element = this.mesher.ddy(firstElement, firstLocal);
-      local = this.mesher.dfg(element, firstElement);
+      element = this.mesher.FindNeighborIndex(firstElement, firstLocal);
+      local = this.mesher.FindNeighborSlot(element, firstElement);
       uint lastElement = element;
       chain.push_back(lastElement);
       uint lastInserted = inserted.back();
@@ -2568,14 +2568,14 @@ internal sealed class SurfaceMesher
     }
     uint firstElement = pipe.front() / nodesPerElement;
     uint element = pipe.getAt(1u) / nodesPerElement;
-    uint local = this.mesher.dfg(element, firstElement);
-    uint start = this.mesher.dei(element);
+    uint local = this.mesher.FindNeighborSlot(element, firstElement);
+    uint start = this.mesher.GetElementOffset(element);
     uint node = this.mesher.yd.getAt(start + local);
     apex = node;
     for (k = 3u; k < count; k++)
     {
       element = pipe.getAt(k) / nodesPerElement;
-      start = this.mesher.dei(element);
+      start = this.mesher.GetElementOffset(element);
       if (TetraNodeSet.IndexOfValueIn2D(apex, start, (devDept.Meshing.dense2D_uint)this.mesher.yd) == invalid)
       {
         break;
@@ -2648,8 +2648,8 @@ internal sealed class SurfaceMesher
       uint code = pipe.getAt(cursor);
       uint element = code / nodesPerElement;
       uint local = code % nodesPerElement;
-      uint neighbor = this.mesher.ddy(element, local);
-      uint back = this.mesher.dfg(neighbor, element);
+      uint neighbor = this.mesher.FindNeighborIndex(element, local);
+      uint back = this.mesher.FindNeighborSlot(neighbor, element);
       uint reversedCode = neighbor * nodesPerElement + back;
       pipe.insert(cursor, reversedCode);
       k++;
@@ -2671,17 +2671,17 @@ internal sealed class SurfaceMesher
       uint code = pipe.getAt(cursor);
       uint element = code / boundaries;
       uint local = code % boundaries;
-      uint neighbor = this.mesher.ddy(element, local);
-      uint back = this.mesher.dfg(neighbor, element);
-      uint start = this.mesher.dei(element);
-      uint neighborStart = this.mesher.dei(neighbor);
+      uint neighbor = this.mesher.FindNeighborIndex(element, local);
+      uint back = this.mesher.FindNeighborSlot(neighbor, element);
+      uint start = this.mesher.GetElementOffset(element);
+      uint neighborStart = this.mesher.GetElementOffset(neighbor);
       if (cursor != pipe.begin() && cursor + 1u != pipe.end())
       {
         uint nextLocal = pipe.getAt(cursor + 1u) % boundaries;
         uint nextNode = this.mesher.yd.getAt(neighborStart + nextLocal);
         uint previousCode = pipe.getAt(cursor - 1u);
         uint previousElement = previousCode / boundaries;
-        uint previousLocal = this.mesher.dfg(element, previousElement);
+        uint previousLocal = this.mesher.FindNeighborSlot(element, previousElement);
         uint previousNode = this.mesher.yd.getAt(start + previousLocal);
         if (nextNode != previousNode)
         {
@@ -2705,22 +2705,22 @@ internal sealed class SurfaceMesher
         uint nextCode = pipe.getAt(cursor + 1u);
         element = neighbor;
         local = nextCode % boundaries;
-        neighbor = this.mesher.ddy(element, local);
+        neighbor = this.mesher.FindNeighborIndex(element, local);
         uint value = neighbor;
         ArrayAlgorithms.FindFirstIndex(this.shell, Convert.ToInt32(this.shell.begin()), Convert.ToInt32(this.shell.end()), value);
-        back = this.mesher.dfg(neighbor, element);
+        back = this.mesher.FindNeighborSlot(neighbor, element);
       }
-      if (!this.mesher.yu(this.shell, this.newElements, this.newQualities, this.newIds))
+      if (!this.mesher.TryReplaceElements(this.shell, this.newElements, this.newQualities, this.newIds))
       {
         cursor++;
         continue;
       }
       if (cursor + 1u < pipe.end())
       {
-        element = this.mesher.ddy(neighbor, back);
+        element = this.mesher.FindNeighborIndex(neighbor, back);
         uint value = element;
         ArrayAlgorithms.FindFirstIndex(this.newIds, Convert.ToInt32(this.newIds.begin()), Convert.ToInt32(this.newIds.end()), value);
-        local = this.mesher.dfg(element, neighbor);
+        local = this.mesher.FindNeighborSlot(element, neighbor);
         uint newCode = element * boundaries + local;
         pipe.insert(cursor + 1u, newCode);
       }
@@ -2772,7 +2772,7 @@ internal sealed class SurfaceMesher
       uint code = pipe.getAt(k);
       element = code / nodesPerElement;
       local = code % nodesPerElement;
-      start = this.mesher.dei(element);
+      start = this.mesher.GetElementOffset(element);
       column = TetraNodeSet.CollectFaceNodesCopy(local, start, (devDept.Meshing.dense2D_uint)this.mesher.yd, column, faceNodes);
     }
     while (true)
@@ -2803,7 +2803,7 @@ internal sealed class SurfaceMesher
         return 1;
       }
       element = this.mesher.FindSwapVertex(face, created);
-      start = this.mesher.dei(element);
+      start = this.mesher.GetElementOffset(element);
       local = TetraNodeSet.IndexOfValueIn2D(first, start, (devDept.Meshing.dense2D_uint)this.mesher.yd);
       uint newCode = element * nodesPerElement + local;
       pipe.insert(k, newCode);
@@ -2818,10 +2818,10 @@ internal sealed class SurfaceMesher
       uint code = pipe.getAt(k);
       element = code / nodesPerElement;
       local = code % nodesPerElement;
-      start = this.mesher.dei(element);
+      start = this.mesher.GetElementOffset(element);
       uint otherNode = this.mesher.yd.getAt(start + local);
       previousElement = pipe.getAt(k - 1u) / nodesPerElement;
-      uint cornerIndex = this.mesher.dfg(element, previousElement);
+      uint cornerIndex = this.mesher.FindNeighborSlot(element, previousElement);
       node = this.mesher.yd.getAt(start + cornerIndex);
       found = this.TryRemoveNodeFromPipe(node, otherNode, pipe, ref rangeStart, ref rangeEnd, true, ring, elements, built, qualities, created);
       if (!found)
@@ -2833,7 +2833,7 @@ internal sealed class SurfaceMesher
       {
         face = new Triangle(faceNodes.begin() + 3u * p, faceNodes);
         this.mesher.FindSwapCandidates(face, ref element, ref previousElement, created);
-        local = this.mesher.dfg(element, previousElement);
+        local = this.mesher.FindNeighborSlot(element, previousElement);
         uint replacement = element * nodesPerElement + local;
         pipe.insert(p, replacement);
       }
@@ -2878,7 +2878,7 @@ internal sealed class SurfaceMesher
     {
       return false;
     }
-    this.mesher.yv(node, ring, ref closed, uint.MaxValue);
+    this.mesher.CollectCavityFresh(node, ring, ref closed, uint.MaxValue);
     if (!closed)
     {
       return false;
@@ -2914,7 +2914,7 @@ internal sealed class SurfaceMesher
       {
         continue;
       }
-      this.mesher.ded(element).StoreFace(faceLocal, face);
+      this.mesher.GetElementVertices(element).StoreFace(faceLocal, face);
       uint local = face.IndexOfNode(node);
       if (local <= 2u)
       {
@@ -2930,7 +2930,7 @@ internal sealed class SurfaceMesher
     }
     elements.clear();
     this.mesher.BuildElementAdjacency(ring, elements);
-    return this.moveSelector.wn(node, other, other, unused, 1e-12, elements, built, qualities, ref quality) && this.mesher.yu(ring, built, qualities, created);
+    return this.moveSelector.wn(node, other, other, unused, 1e-12, elements, built, qualities, ref quality) && this.mesher.TryReplaceElements(ring, built, qualities, created);
   }
 
   /// <summary>
@@ -2953,7 +2953,7 @@ internal sealed class SurfaceMesher
     uint element = firstCode / boundaries;
     uint next = element;
     uint local = firstCode % boundaries;
-    uint start = this.mesher.dei(element);
+    uint start = this.mesher.GetElementOffset(element);
     if (this.mesher.yd.getAt(start + local) != first)
     {
       return -1;
@@ -2968,25 +2968,25 @@ internal sealed class SurfaceMesher
       {
         return -2;
       }
-      next = this.mesher.ddy(element, local);
-      start = this.mesher.dei(element);
-      if (this.mesher.dee(element) != level || this.IsFixed(element))
+      next = this.mesher.FindNeighborIndex(element, local);
+      start = this.mesher.GetElementOffset(element);
+      if (this.mesher.GetColor(element) != level || this.IsFixed(element))
       {
         return -9;
       }
       face = new Triangle();
       TetraNodeSet.CollectFaceNodesCasted(local, start, (devDept.Meshing.dense2D_uint)this.mesher.yd, 0u, face.GetIndices());
-      if (this.mesher.yu(face))
+      if (this.mesher.IsFacetMarked(face))
       {
         faces.Add(face);
       }
     }
-    uint back = this.mesher.dfg(next, element);
-    if (this.mesher.dee(next) != level || this.IsFixed(next))
+    uint back = this.mesher.FindNeighborSlot(next, element);
+    if (this.mesher.GetColor(next) != level || this.IsFixed(next))
     {
       return -9;
     }
-    uint nextStart = this.mesher.dei(next);
+    uint nextStart = this.mesher.GetElementOffset(next);
     if (this.mesher.yd.getAt(nextStart + back) != second)
     {
       return -3;
@@ -3036,7 +3036,7 @@ internal sealed class SurfaceMesher
       for (read = write = nodes.begin(), end = nodes.end(); read != end; read++)
       {
         uint node = nodes.getAt(read);
-        if (!this.mesher.dec(node))
+        if (!this.mesher.IsVertexActive(node))
         {
           continue;
         }
@@ -3047,7 +3047,7 @@ internal sealed class SurfaceMesher
           write++;
           continue;
         }
-        this.mesher.yv(node, ring, ref closed, uint.MaxValue);
+        this.mesher.CollectCavityFresh(node, ring, ref closed, uint.MaxValue);
         bool removed = ring.empty();
         if (!removed && ring.size() <= maxBall)
         {
@@ -3066,14 +3066,14 @@ internal sealed class SurfaceMesher
           if (!thorough)
           {
             // The tolerance is a tenth of the local size once that size exceeds 1e-10.
-            tolerance = this.mesher.del(ring.begin(), ring.end(), ring);
+            tolerance = this.mesher.GetMinQualityInRange(ring.begin(), ring.end(), ring);
             if (tolerance > 1e-10)
             {
               tolerance = 0.1 * tolerance;
             }
           }
           quality = 1e-12;
-          removed = this.moveSelector.wn(node, candidates, maxIterations, tolerance, elements, built, qualities, ref quality, ref moves) && this.mesher.yu(ring, built, qualities, created);
+          removed = this.moveSelector.wn(node, candidates, maxIterations, tolerance, elements, built, qualities, ref quality, ref moves) && this.mesher.TryReplaceElements(ring, built, qualities, created);
         }
         if (removed)
         {
@@ -3107,7 +3107,7 @@ internal sealed class SurfaceMesher
     for (uint k = nodes.begin(); k != end; k++)
     {
       uint node = nodes.getAt(k);
-      if (this.mesher.dec(node) && this.IsNodeValid(node) && this.TryMoveNode(node, 0.0, 1.000000000001, ring, faces, qualities))
+      if (this.mesher.IsVertexActive(node) && this.IsNodeValid(node) && this.TryMoveNode(node, 0.0, 1.000000000001, ring, faces, qualities))
       {
         moved++;
       }
@@ -3126,13 +3126,13 @@ internal sealed class SurfaceMesher
     double shift = 0.0;
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
     bool closed = false;
-    this.mesher.yv(node, ring, ref closed, uint.MaxValue);
-    double size = this.mesher.del(ring.begin(), ring.end(), ring);
+    this.mesher.CollectCavityFresh(node, ring, ref closed, uint.MaxValue);
+    double size = this.mesher.GetMinQualityInRange(ring.begin(), ring.end(), ring);
     faces.clear();
     for (uint k = 0u; k < ring.size(); k++)
     {
       uint element = ring.getAt(k);
-      uint local = this.mesher.ded(element).IndexOfNode(node);
+      uint local = this.mesher.GetElementVertices(element).IndexOfNode(node);
       uint code = element * nodesPerElement + local;
       faces.push_back(code);
     }
@@ -3141,14 +3141,14 @@ internal sealed class SurfaceMesher
     {
       return false;
     }
-    this.mesher.yv(node, target);
+    this.mesher.WriteVertex(node, target);
     bool ok = this.mesher.EvaluateIndicesThreshold(ring, qualities, Math.Max(1e-12, relax * size));
     if (ok)
     {
       this.mesher.AssignQualities(ring, qualities);
       return ok;
     }
-    this.mesher.yv(node, original);
+    this.mesher.WriteVertex(node, original);
     return ok;
   }
 
@@ -3158,8 +3158,8 @@ internal sealed class SurfaceMesher
     Triangle face = new Triangle();
     bool closed = false;
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
-    this.mesher.yv(node, ring, ref closed, uint.MaxValue);
-    if (!this.mesher.dev(ring.begin(), ring.end(), ring) || this.HasFixedNode(ring))
+    this.mesher.CollectCavityFresh(node, ring, ref closed, uint.MaxValue);
+    if (!this.mesher.SameColorRange(ring.begin(), ring.end(), ring) || this.HasFixedNode(ring))
     {
       return false;
     }
@@ -3223,7 +3223,7 @@ internal sealed class SurfaceMesher
     {
       while ((iterations -= 1u) != 0u)
       {
-        this.mesher.yv(node, position);
+        this.mesher.WriteVertex(node, position);
         double minimum = double.MaxValue;
         for (uint cursor = neighbors.begin(); cursor != neighbors.end(); cursor++)
         {
@@ -3248,7 +3248,7 @@ internal sealed class SurfaceMesher
           uint code = faces.getAt(cursor);
           uint element = code / nodesPerElement;
           uint local = code % nodesPerElement;
-          this.mesher.ded(element).StoreFace(local, face);
+          this.mesher.GetElementVertices(element).StoreFace(local, face);
           double height = Triangle.ComputeMinDistance((devDept.Meshing.dense2D)this.geometry, 0u, face.GetIndices(), position);
           distance = height * height;
           if (height < 0.0)
@@ -3286,12 +3286,12 @@ internal sealed class SurfaceMesher
     bool ok = bestDistance > clearanceSquared;
     if (ok)
     {
-      this.mesher.yv(node, bestPosition);
-      ok = this.mesher.yu(elements, qualities, 1e-12);
+      this.mesher.WriteVertex(node, bestPosition);
+      ok = this.mesher.EvaluateColumnsThreshold(elements, qualities, 1e-12);
     }
     if (!ok)
     {
-      this.mesher.yv(node, original);
+      this.mesher.WriteVertex(node, original);
     }
     return ok;
   }
@@ -3309,7 +3309,7 @@ internal sealed class SurfaceMesher
       uint code = faces.getAt(k);
       uint element = code / nodesPerElement;
       uint local = code % nodesPerElement;
-      this.mesher.ded(element).StoreFace(local, face);
+      this.mesher.GetElementVertices(element).StoreFace(local, face);
       list.Add(face);
     }
     smoothing.atc((devDept.Meshing.dense2D)this.geometry, list, ref position, ref shift);
@@ -3391,7 +3391,7 @@ internal sealed class SurfaceMesher
     while (k < count)
     {
       uint node = nodes.getAt(cursor);
-      distances.insert(index, VectorKernels.DifferenceDotAll(this.mesher.deb(node), center, normal));
+      distances.insert(index, VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(node), center, normal));
       index++;
       k++;
       cursor++;
@@ -3495,12 +3495,12 @@ internal sealed class SurfaceMesher
     double[] position = ArrayFactory.CreateColumnVector(0u, original);
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
     bool closed = false;
-    this.mesher.yv(node, ring, ref closed, uint.MaxValue);
+    this.mesher.CollectCavityFresh(node, ring, ref closed, uint.MaxValue);
     faces.clear();
     for (uint k = 0u; k < Convert.ToUInt32(ring.size()); k++)
     {
       uint element = ring.getAt(k);
-      uint local = this.mesher.ded(element).IndexOfNode(node);
+      uint local = this.mesher.GetElementVertices(element).IndexOfNode(node);
       uint code = element * nodesPerElement + local;
       faces.push_back(code);
     }
@@ -3511,13 +3511,13 @@ internal sealed class SurfaceMesher
     }
     // Moves only half the free distance so the node does not land on a face.
     VectorKernels.ScaleRangeAdd(0.5 * ratio, 0u, direction, 0u, position);
-    this.mesher.yv(node, position);
-    if (this.mesher.yu(ring, qualities, 1e-12))
+    this.mesher.WriteVertex(node, position);
+    if (this.mesher.EvaluateIndicesThreshold(ring, qualities, 1e-12))
     {
       this.mesher.AssignQualities(ring, qualities);
       return true;
     }
-    this.mesher.yv(node, original);
+    this.mesher.WriteVertex(node, original);
     return false;
   }
 
@@ -3615,12 +3615,12 @@ internal sealed class SurfaceMesher
       for (uint k = 0u; k < count; k++)
       {
         uint node = nodes.getAt(k);
-        this.mesher.yv(node, ring, ref closed, uint.MaxValue);
+        this.mesher.CollectCavityFresh(node, ring, ref closed, uint.MaxValue);
         faces.clear();
         for (uint e = 0u; e < Convert.ToUInt32(ring.size()); e++)
         {
           uint element = ring.getAt(e);
-          uint local = this.mesher.ded(element).IndexOfNode(node);
+          uint local = this.mesher.GetElementVertices(element).IndexOfNode(node);
           uint code = element * nodesPerElement + local;
           faces.push_back(code);
         }
@@ -3643,8 +3643,8 @@ internal sealed class SurfaceMesher
         if (shift != 0.0)
         {
           VectorKernels.ScaleRangeAdd(shift, 0u, normal, 0u, position);
-          this.mesher.yv(node, position);
-          if (this.mesher.yu(ring, qualities, 1e-12))
+          this.mesher.WriteVertex(node, position);
+          if (this.mesher.EvaluateIndicesThreshold(ring, qualities, 1e-12))
           {
             this.mesher.AssignQualities(ring, qualities);
             changed = true;
@@ -3652,7 +3652,7 @@ internal sealed class SurfaceMesher
           }
           else
           {
-            this.mesher.yv(node, saved);
+            this.mesher.WriteVertex(node, saved);
           }
         }
       }
@@ -3701,7 +3701,7 @@ internal sealed class SurfaceMesher
     bool closed = false;
     uint boundaries = (uint)TetraNodeSet.ElementCounts.NBR_BOUNDARIES;
     pipe.clear();
-    this.mesher.yv(first, ring, ref closed, uint.MaxValue);
+    this.mesher.CollectCavityFresh(first, ring, ref closed, uint.MaxValue);
     for (uint cursor = ring.begin(); cursor != ring.end(); cursor++)
     {
       uint element = ring.getAt(cursor);
@@ -3728,7 +3728,7 @@ internal sealed class SurfaceMesher
     {
       uint element = code / boundaries;
       uint local = code % boundaries;
-      uint neighbor = this.mesher.ddy(element, local);
+      uint neighbor = this.mesher.FindNeighborIndex(element, local);
       if (neighbor == uint.MaxValue)
       {
         return -1;
@@ -3745,7 +3745,7 @@ internal sealed class SurfaceMesher
       {
         break;
       }
-      uint back = this.mesher.dfg(neighbor, element);
+      uint back = this.mesher.FindNeighborSlot(neighbor, element);
       code = uint.MaxValue;
       for (uint side = 0u; side < boundaries; side++)
       {
@@ -3776,7 +3776,7 @@ internal sealed class SurfaceMesher
     bool closed = false;
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
     faces.clear();
-    this.mesher.yv(first, ring, ref closed, uint.MaxValue);
+    this.mesher.CollectCavityFresh(first, ring, ref closed, uint.MaxValue);
     for (uint cursor = ring.begin(); cursor != ring.end(); cursor++)
     {
       uint element = ring.getAt(cursor);
@@ -3804,15 +3804,15 @@ internal sealed class SurfaceMesher
       stack.pop_back();
       uint element = code / nodesPerElement;
       uint local = code % nodesPerElement;
-      uint neighbor = this.mesher.ddy(element, local);
+      uint neighbor = this.mesher.FindNeighborIndex(element, local);
       if (neighbor == uint.MaxValue)
       {
         continue;
       }
       if (skipExisting)
       {
-        this.mesher.ded(element).StoreFace(local, face);
-        if (this.mesher.yu(face))
+        this.mesher.GetElementVertices(element).StoreFace(local, face);
+        if (this.mesher.IsFacetMarked(face))
         {
           continue;
         }
@@ -3823,7 +3823,7 @@ internal sealed class SurfaceMesher
       {
         marks.bmo(neighbor);
         tet = this.mesher.GetElementVertices(neighbor);
-        uint back = this.mesher.dfg(neighbor, element);
+        uint back = this.mesher.FindNeighborSlot(neighbor, element);
         uint baseCode = neighbor * nodesPerElement;
         for (uint side = 0u; side < nodesPerElement; side++)
         {
@@ -3936,12 +3936,12 @@ internal sealed class SurfaceMesher
     uint cursor;
     bool closed = false;
     exists = false;
-    if (!this.mesher.dec(first) || !this.mesher.dec(second) || !this.mesher.dec(third))
+    if (!this.mesher.IsVertexActive(first) || !this.mesher.IsVertexActive(second) || !this.mesher.IsVertexActive(third))
     {
       return false;
     }
-    this.mesher.yv(first, this.shell, ref closed, uint.MaxValue);
-    this.mesher.yv(second, this.newIds, ref closed, uint.MaxValue);
+    this.mesher.CollectCavityFresh(first, this.shell, ref closed, uint.MaxValue);
+    this.mesher.CollectCavityFresh(second, this.newIds, ref closed, uint.MaxValue);
     ArrayAlgorithms.SortUintRange(this.shell.begin(), this.shell.end(), this.shell);
     ArrayAlgorithms.SortUintRange(this.newIds.begin(), this.newIds.end(), this.newIds);
     uint intersectionEnd = MeshUtils.IntersectSortedRuns(this.shell.begin(), this.shell.end(), this.shell, this.newIds.begin(), this.newIds.end(), this.newIds);
@@ -3952,7 +3952,7 @@ internal sealed class SurfaceMesher
     for (cursor = this.shell.begin(); cursor < this.shell.end(); cursor++)
     {
       uint element = this.shell.getAt(cursor);
-      uint start = this.mesher.dei(element);
+      uint start = this.mesher.GetElementOffset(element);
       uint node = third;
       if (ArrayAlgorithms.FindFirstIndex2D((devDept.Meshing.dense2D_uint)this.mesher.yd, Convert.ToInt32(start), Convert.ToInt32(start + 4u), node) < start + 4u)
       {
@@ -3972,7 +3972,7 @@ internal sealed class SurfaceMesher
     for (cursor = this.newIds.begin(); cursor < intersectionEnd; cursor++)
     {
       uint element = this.newIds.getAt(cursor);
-      uint start = this.mesher.dei(element);
+      uint start = this.mesher.GetElementOffset(element);
       uint node = third;
       if (ArrayAlgorithms.FindFirstIndex2D((devDept.Meshing.dense2D_uint)this.mesher.yd, (int)start, (int)start + 4, node) < start + 4u)
       {

@@ -51,7 +51,7 @@ internal sealed class TrialRunner {
             // face column has the same height.
             faceNodes.resize(boundaryCount, faceNodes.cols(), fill);
             collected.push_back(faceNodes);
-            ok = mesher.yu(faceNodes, qualities, limit);
+            ok = mesher.EvaluateColumnsThreshold(faceNodes, qualities, limit);
             collectedQualities.push_back(qualities, true);
         }
         maxValue = System.Convert.ToDouble(VectorKernels2.MaximumValueDense(collectedQualities));

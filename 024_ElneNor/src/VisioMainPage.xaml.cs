@@ -4,10 +4,10 @@ using ChooseFont;
 using P7DataCenter;
 using P7DataCenter.Models;
 using VelvenoImagePrinter;
-using TelderexControls;
-using TelderexControls.Helpers;
-using TelderexControls.SecondaryControls.Visio;
-using TelderexLogManager;
+using PodosatControls;
+using PodosatControls.Helpers;
+using PodosatControls.SecondaryControls.Visio;
+using PodosatLogManager;
 using PribeDex;
 using PribeDex.Helpers;
 using ElneNor.Helpers;
@@ -113,7 +113,7 @@ namespace ElneNor
         private void LoadScans()
         {
             List<VisioImagePresenter> visios = new List<VisioImagePresenter>();
-            List<AcquisitionVM> Acquisitions = TelderexDataProvider.GetWorkShopAcquisitionsBySource(Tools.CurrentPatient.Pati_ID, Tools.CurrentLanguage, "Visio");
+            List<AcquisitionVM> Acquisitions = PodosatDataProvider.GetWorkShopAcquisitionsBySource(Tools.CurrentPatient.Pati_ID, Tools.CurrentLanguage, "Visio");
             List<string> lstAcPath = new List<string>();
             foreach (AcquisitionVM item in Acquisitions)
             {
@@ -186,7 +186,7 @@ namespace ElneNor
         /// </summary>
         private void Vp_Deleted(VisioVM sender)
         {
-            TelderexDataProvider.DeleteWorkshopAcquisition(sender.ID);
+            PodosatDataProvider.DeleteWorkshopAcquisition(sender.ID);
             ucDrawLeft.Visibility = Visibility.Hidden;
             ucDrawRight.Visibility = Visibility.Hidden;
             CurrentVisioItem = null;
@@ -270,7 +270,7 @@ namespace ElneNor
 
             ChooseFont.FontDialog fd = new ChooseFont.FontDialog();
             fd.Background = System.Windows.SystemColors.ControlBrush;
-            fd.Title = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "selectfont");
+            fd.Title = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "selectfont");
             fd.FaceSize = tmpfd.FaceSize;
             fd.Typeface = tmpfd.Typeface;
             if (fd.ShowDialog() != true)
@@ -316,7 +316,7 @@ namespace ElneNor
                 if (!Directory.Exists(rootPath))
                     Directory.CreateDirectory(rootPath);
                 // LoadScans uses noTitle, so the list must not be loaded before this runs.
-                noTitle = TelderexDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "display", "without-title");
+                noTitle = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "display", "without-title");
                 // With no foot selected this hides Print. The preview source stays null, and
                 // AdaptImage ignores a null image.
                 GeneratePreview();
@@ -405,7 +405,7 @@ namespace ElneNor
                 }
                 VisioHelper.CropImage(RightTifPath, false);
                 CurrentVisioItem = new VisioVM(Guid.NewGuid().ToString());
-                CurrentVisioItem.PatientID = TelderexControls.Tools.CurrentPatient.Pati_ID;
+                CurrentVisioItem.PatientID = PodosatControls.Tools.CurrentPatient.Pati_ID;
                 CurrentVisioItem.RootPath = newPathAbs;
                 CurrentVisioItem.Date = currentDateTime;
                 // These boxes were cleared and made read-only when the acquisition started, so a
@@ -418,7 +418,7 @@ namespace ElneNor
                 // LoadScans matches folders against the file name part of Acq_ObjectPath. Acq_ID
                 // matches the item ID, so later deletes and title updates hit this record. The
                 // title is written later by Visio_KeyUp.
-                TelderexDataProvider.InsertWorkshopAcquisition(new WorkshopAcquisitions() { Acq_Date = DateTime.Now, Acq_ID = CurrentVisioItem.ID, Acq_ObjectPath = newPathAbs, Acq_PatientID = Tools.CurrentPatient.Pati_ID, Acq_AppointmentID = Tools.CurrentAppointment.Appo_ID, Acq_ScanType = "2D", Acq_Source = "Visio", Acq_Title = "" });
+                PodosatDataProvider.InsertWorkshopAcquisition(new WorkshopAcquisitions() { Acq_Date = DateTime.Now, Acq_ID = CurrentVisioItem.ID, Acq_ObjectPath = newPathAbs, Acq_PatientID = Tools.CurrentPatient.Pati_ID, Acq_AppointmentID = Tools.CurrentAppointment.Appo_ID, Acq_ScanType = "2D", Acq_Source = "Visio", Acq_Title = "" });
                 LoadScans();
 
                 // The list is reloaded first, so child 0 is the scan just saved.
@@ -438,7 +438,7 @@ namespace ElneNor
             {
                 UpdateCurrentVisio();
                 if ((sender as TextBox).Tag != null && (sender as TextBox).Tag.ToString() == "title")
-                    TelderexDataProvider.UpdateWorkshopAcquisition(CurrentVisioItem.ID, visio_title.Text);
+                    PodosatDataProvider.UpdateWorkshopAcquisition(CurrentVisioItem.ID, visio_title.Text);
             }
         }
 
@@ -601,7 +601,7 @@ namespace ElneNor
                 }
             }
             if (CurrentVisioItem != null)
-                return TelderexControls.Helpers.GDIHelper.GenerateImageToPrint(pathleft, pathRight, string.Format("{0:dd/MM/yyyy HH:mm}", CurrentVisioItem.Date), Tools.CurrentPatient.FullName);
+                return PodosatControls.Helpers.GDIHelper.GenerateImageToPrint(pathleft, pathRight, string.Format("{0:dd/MM/yyyy HH:mm}", CurrentVisioItem.Date), Tools.CurrentPatient.FullName);
             return null;
         }
         private void GeneratePreview()

@@ -5,5 +5,9 @@ namespace P7DataCenter.CustomClasses
     {
         public string Display { get; set; }
         public string Value { get; set; }
+        /// <summary>A further value of the item (a city's post code, a reason's duration …).</summary>
+        public string Tag { get; set; }
+        /// <summary>The text and the further value together (a city's name and post code, for the open list).</summary>
+        public string CombinedValue => string.IsNullOrEmpty(Tag) ? Display : Display + " (" + Tag + ")";
     }
 }

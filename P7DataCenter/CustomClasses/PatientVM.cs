@@ -18,5 +18,8 @@ namespace P7DataCenter.CustomClasses
         public string Pati_LastName { get; set; }
         public DateTime? Pati_BirthDate { get; set; }
         public string FullName => Pati_FirstName + " " + Pati_LastName;
+        /// <summary>The text of a search list: the name and the birth date.</summary>
+        public string Display => FullName + " " + BirthDateString;
+        public string BirthDateString => Pati_BirthDate?.ToString("dd/MM/yyyy") ?? "";
     }
 }

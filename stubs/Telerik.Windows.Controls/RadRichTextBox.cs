@@ -12,6 +12,7 @@ namespace Telerik.Windows.Controls
         private RadDocument document;
         private bool edited;
         private bool showing;
+        private bool refreshPending;
 
         public RadRichTextBox()
         {
@@ -28,15 +29,13 @@ namespace Telerik.Windows.Controls
                 if (edited)
                 {
                     edited = false;
-                    document = FlowDocumentConverter.ToRadDocument(base.Document, document);
+                    Show(FlowDocumentConverter.ToRadDocument(base.Document, document), false);
                 }
                 return document;
             }
             set
             {
-                document = value ?? new RadDocument();
-                edited = false;
-                Refresh();
+                Show(value ?? new RadDocument(), true);
             }
         }
 
@@ -46,6 +45,23 @@ namespace Telerik.Windows.Controls
         {
             get => SpellCheck.IsEnabled;
             set => SpellCheck.IsEnabled = value;
+        }
+
+        private void Show(RadDocument shown, bool refresh)
+        {
+            if (document != null) document.Changed -= Document_Changed;
+            document = shown;
+            document.Changed += Document_Changed;
+            edited = false;
+            if (refresh) Refresh();
+        }
+
+        /// <summary>A change made by code to the document's tree is shown once the code that makes it is done.</summary>
+        private void Document_Changed(object sender, System.EventArgs e)
+        {
+            if (refreshPending) return;
+            refreshPending = true;
+            Dispatcher.BeginInvoke(new System.Action(() => { refreshPending = false; Refresh(); }), System.Windows.Threading.DispatcherPriority.Background);
         }
 
         /// <summary>Shows the document again after a change made by code.</summary>

@@ -31,6 +31,12 @@ namespace Telerik.Windows.Documents.Model
             }
         }
 
+        /// <summary>Tells the document that holds the element that its tree changed.</summary>
+        internal void NotifyChanged()
+        {
+            Document?.OnChanged();
+        }
+
         /// <summary>Every element of the type under this one, in document order, as a list that may be changed while read.</summary>
         public IEnumerable<T> EnumerateChildrenOfType<T>() where T : DocumentElement
         {

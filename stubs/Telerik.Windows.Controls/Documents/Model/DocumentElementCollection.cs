@@ -17,12 +17,14 @@ namespace Telerik.Windows.Documents.Model
             item.Parent?.Children.Remove(item);
             item.Parent = owner;
             base.InsertItem(index, item);
+            owner.NotifyChanged();
         }
 
         protected override void RemoveItem(int index)
         {
             this[index].Parent = null;
             base.RemoveItem(index);
+            owner.NotifyChanged();
         }
 
         protected override void SetItem(int index, DocumentElement item)
@@ -30,12 +32,14 @@ namespace Telerik.Windows.Documents.Model
             this[index].Parent = null;
             item.Parent = owner;
             base.SetItem(index, item);
+            owner.NotifyChanged();
         }
 
         protected override void ClearItems()
         {
             foreach (DocumentElement item in this) item.Parent = null;
             base.ClearItems();
+            owner.NotifyChanged();
         }
     }
 }

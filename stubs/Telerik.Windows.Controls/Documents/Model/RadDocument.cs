@@ -10,6 +10,14 @@ namespace Telerik.Windows.Documents.Model
         private DocumentPosition caretPosition;
         private DocumentSelection selection;
 
+        /// <summary>Raised when an element is added to the document's tree or taken from it.</summary>
+        public event System.EventHandler Changed;
+
+        internal void OnChanged()
+        {
+            Changed?.Invoke(this, System.EventArgs.Empty);
+        }
+
         public DocumentElementCollection<Section> Sections => new DocumentElementCollection<Section>(this);
         public Padding SectionDefaultPageMargin { get; set; } = new Padding(96);
         public DocumentLayoutMode LayoutMode { get; set; } = DocumentLayoutMode.Paged;

@@ -1,0 +1,146 @@
+// Stand-in for devDept.Geometry.Transformation: an affine transformation of space as a 4x4 matrix
+// (row-major, points as columns).
+using System;
+
+namespace devDept.Geometry
+{
+    [Serializable]
+    public class Transformation
+    {
+        public double[,] Matrix = new double[4, 4];
+
+        public Transformation() { Identity(); }
+
+        public Transformation(double[,] matrix) { Matrix = (double[,])matrix.Clone(); }
+
+        public void Identity()
+        {
+            Matrix = new double[4, 4];
+            for (int i = 0; i < 4; i++) Matrix[i, i] = 1;
+        }
+
+        public double this[int row, int col]
+        {
+            get => Matrix[row, col];
+            set => Matrix[row, col] = value;
+        }
+
+        public Point3D Apply(Point3D p) => this * p;
+
+        public Vector3D Apply(Vector3D v) => new Vector3D(
+            Matrix[0, 0] * v.X + Matrix[0, 1] * v.Y + Matrix[0, 2] * v.Z,
+            Matrix[1, 0] * v.X + Matrix[1, 1] * v.Y + Matrix[1, 2] * v.Z,
+            Matrix[2, 0] * v.X + Matrix[2, 1] * v.Y + Matrix[2, 2] * v.Z);
+
+        public static Point3D operator *(Transformation t, Point3D p)
+        {
+            double[,] m = t.Matrix;
+            double w = m[3, 0] * p.X + m[3, 1] * p.Y + m[3, 2] * p.Z + m[3, 3];
+            if (w == 0) w = 1;
+            return new Point3D(
+                (m[0, 0] * p.X + m[0, 1] * p.Y + m[0, 2] * p.Z + m[0, 3]) / w,
+                (m[1, 0] * p.X + m[1, 1] * p.Y + m[1, 2] * p.Z + m[1, 3]) / w,
+                (m[2, 0] * p.X + m[2, 1] * p.Y + m[2, 2] * p.Z + m[2, 3]) / w);
+        }
+
+        /// <summary>a * b: b first, then a.</summary>
+        public static Transformation operator *(Transformation a, Transformation b)
+        {
+            Transformation r = new Transformation();
+            for (int i = 0; i < 4; i++)
+                for (int j = 0; j < 4; j++)
+                {
+                    double s = 0;
+                    for (int k = 0; k < 4; k++) s += a.Matrix[i, k] * b.Matrix[k, j];
+                    r.Matrix[i, j] = s;
+                }
+            return r;
+        }
+
+        /// <summary>Inverts this transformation in place (Gauss-Jordan).</summary>
+        public void Invert()
+        {
+            double[,] a = (double[,])Matrix.Clone();
+            double[,] inv = new double[4, 4];
+            for (int i = 0; i < 4; i++) inv[i, i] = 1;
+            for (int c = 0; c < 4; c++)
+            {
+                int pivot = c;
+                for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[pivot, c])) pivot = r;
+                if (Math.Abs(a[pivot, c]) < 1e-15) throw new InvalidOperationException("The transformation can't be inverted.");
+                for (int k = 0; k < 4; k++)
+                {
+                    double t = a[c, k]; a[c, k] = a[pivot, k]; a[pivot, k] = t;
+                    t = inv[c, k]; inv[c, k] = inv[pivot, k]; inv[pivot, k] = t;
+                }
+                double d = a[c, c];
+                for (int k = 0; k < 4; k++) { a[c, k] /= d; inv[c, k] /= d; }
+                for (int r = 0; r < 4; r++)
+                {
+                    if (r == c) continue;
+                    double f = a[r, c];
+                    if (f == 0) continue;
+                    for (int k = 0; k < 4; k++) { a[r, k] -= f * a[c, k]; inv[r, k] -= f * inv[c, k]; }
+                }
+            }
+            Matrix = inv;
+        }
+
+        public Transformation Clone() => new Transformation(Matrix);
+    }
+
+    [Serializable]
+    public class Translation : Transformation
+    {
+        public Translation(double dx, double dy, double dz = 0)
+        {
+            Matrix[0, 3] = dx; Matrix[1, 3] = dy; Matrix[2, 3] = dz;
+        }
+
+        public Translation(Vector3D v) : this(v.X, v.Y, v.Z) { }
+    }
+
+    [Serializable]
+    public class Rotation : Transformation
+    {
+        /// <summary>A rotation of angle radians about the axis through the origin.</summary>
+        public Rotation(double angle, Vector3D axis) : this(angle, axis, Point3D.Origin) { }
+
+        /// <summary>A rotation of angle radians about the axis through center (right-hand rule).</summary>
+        public Rotation(double angle, Vector3D axis, Point3D center)
+        {
+            Vector3D u = (Vector3D)axis.Clone();
+            u.Normalize();
+            double c = Math.Cos(angle), s = Math.Sin(angle), t = 1 - c;
+            double x = u.X, y = u.Y, z = u.Z;
+            double[,] r =
+            {
+                { t * x * x + c, t * x * y - s * z, t * x * z + s * y },
+                { t * x * y + s * z, t * y * y + c, t * y * z - s * x },
+                { t * x * z - s * y, t * y * z + s * x, t * z * z + c },
+            };
+            for (int i = 0; i < 3; i++)
+            {
+                for (int j = 0; j < 3; j++) Matrix[i, j] = r[i, j];
+                Matrix[i, 3] = center[i] - (r[i, 0] * center.X + r[i, 1] * center.Y + r[i, 2] * center.Z);
+            }
+        }
+
+        /// <summary>The rotation that the quaternion stands for, about center.</summary>
+        public Rotation(Quaternion q, Point3D center) : this(q.Angle, q.Axis, center) { }
+    }
+
+    [Serializable]
+    public class Scaling : Transformation
+    {
+        public Scaling(double s) : this(Point3D.Origin, s, s, s) { }
+        public Scaling(double sx, double sy, double sz) : this(Point3D.Origin, sx, sy, sz) { }
+        public Scaling(Point3D center, double s) : this(center, s, s, s) { }
+
+        public Scaling(Point3D center, double sx, double sy, double sz)
+        {
+            Matrix[0, 0] = sx; Matrix[1, 1] = sy; Matrix[2, 2] = sz;
+            Matrix[0, 3] = center.X * (1 - sx); Matrix[1, 3] = center.Y * (1 - sy); Matrix[2, 3] = center.Z * (1 - sz);
+        }
+    }
+}
