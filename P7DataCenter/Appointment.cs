@@ -23,5 +23,12 @@ namespace P7DataCenter
         public string Appo_UpdatedBy { get; set; }
         public DateTime? Appo_UpdatedDate { get; set; }
         public string Appo_Room { get; set; }
+        // Who made, changed and validated the appointment's protocoled examinations and its acts (the validation bar).
+        public string Appo_ProtocoledExamICreatedBy { get; set; }
+        public string Appo_ProtocoledExamUpdatedBy { get; set; }
+        public string Appo_ProtocoloedExamValidatedBy { get; set; }
+        public string Appo_ActeDetailCreatedBy { get; set; }
+        public string Appo_ActeDetailUpdatedBy { get; set; }
+        public string Appo_ActeDetailValidatedBy { get; set; }
     }
 }

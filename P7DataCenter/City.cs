@@ -9,5 +9,6 @@ namespace P7DataCenter
         public string City_ID { get; set; }
         public string City_Name { get; set; }
         public string City_PostCode { get; set; }
+        public string City_Country { get; set; }
     }
 }

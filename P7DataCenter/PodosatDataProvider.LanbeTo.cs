@@ -544,7 +544,7 @@ namespace P7DataCenter
         {
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {
-                return dc.WorkshopProject.Include(ro => ro.WorkshopProject_ThermoPieces).Include(ro => ro.WorkshopProject_Piece).FirstOrDefault(ro => ro.Proj_ID == projectID);
+                return dc.WorkshopProject.Include(ro => ro.WorkshopProject_ThermoPieces).Include(ro => ro.WorkshopProject_Piece).Include(ro => ro.WorkhshopProject_HollowingFilling).FirstOrDefault(ro => ro.Proj_ID == projectID);
             }
         }
 

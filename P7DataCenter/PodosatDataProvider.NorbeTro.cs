@@ -291,6 +291,66 @@ namespace P7DataCenter
             }
         }
 
+
+        public static List<Pathology> GetAllPathologies()
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                return dc.Pathology.OrderBy(ro => ro.Path_Name).ToList();
+            }
+        }
+
+        public static List<Prescriber> GetAllPrescribers()
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                return dc.Prescriber.OrderBy(ro => ro.Pres_FullName).ToList();
+            }
+        }
+
+        public static void InsertCity(City city)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                dc.City.Add(city);
+                dc.SaveChanges();
+            }
+        }
+
+        /// <summary>The patient's household: the other patients, not deleted, of the same address and post code; none where the address is empty.</summary>
+        public static List<Patient> GetHouseholdOfPatient(string patientID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                Patient patient = dc.Patient.FirstOrDefault(ro => ro.Pati_ID == patientID);
+                if (patient == null || string.IsNullOrWhiteSpace(patient.Pati_Address)) return new List<Patient>();
+                return dc.Patient.Where(ro => ro.Pati_ID != patientID && ro.Pati_Deleted == null && ro.Pati_Address == patient.Pati_Address && ro.Pati_PostCode == patient.Pati_PostCode)
+                    .OrderBy(ro => ro.Pati_FullName).ToList();
+            }
+        }
+
+        /// <summary>The answer given at the appointment under the interview's heading; null where none is.</summary>
+        public static Interrogatory GetInterrogatoryAnswer(string appointmentID, string headerID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                return dc.Interrogatory.FirstOrDefault(ro => ro.Inter_AppointmentID == appointmentID && ro.Inter_HeaderID == headerID);
+            }
+        }
+
+        /// <summary>Stores the answer given at the appointment under the heading (a new row, or the text of the one there).</summary>
+        public static void SaveInterrogatoryAnswer(string appointmentID, string headerID, string comment, string practitionerID)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                Interrogatory answer = dc.Interrogatory.FirstOrDefault(ro => ro.Inter_AppointmentID == appointmentID && ro.Inter_HeaderID == headerID);
+                if (answer == null)
+                    dc.Interrogatory.Add(new Interrogatory { Inter_ID = Guid.NewGuid().ToString(), Inter_AppointmentID = appointmentID, Inter_HeaderID = headerID, Inter_Comment = comment, Inter_CreatedBy = practitionerID, Inter_CreatedDate = DateTime.Now });
+                else
+                    answer.Inter_Comment = comment;
+                dc.SaveChanges();
+            }
+        }
         #endregion
     }
 }

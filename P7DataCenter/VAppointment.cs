@@ -11,5 +11,12 @@ namespace P7DataCenter
         public string Appo_PracticionnerID { get; set; }
         public string Appo_Motif { get; set; }
         public string Pati_FullName { get; set; }
+        // Who made, changed and validated the appointment's protocoled examinations and its acts (the validation bar).
+        public string Appo_ProtocoledExamICreatedBy { get; set; }
+        public string Appo_ProtocoledExamUpdatedBy { get; set; }
+        public string Appo_ProtocoloedExamValidatedBy { get; set; }
+        public string Appo_ActeDetailCreatedBy { get; set; }
+        public string Appo_ActeDetailUpdatedBy { get; set; }
+        public string Appo_ActeDetailValidatedBy { get; set; }
     }
 }

@@ -14,6 +14,17 @@ namespace P7DataCenter
         public string Thpi_PieceDisplay { get; set; }
         public string Thpi_MaterialRef { get; set; }
         public string Thpi_MaterialName { get; set; }
-        public double? Thpi_Thickness { get; set; }
+        public decimal? Thpi_Thickness { get; set; }
+        public string Thpi_Comment { get; set; }
+        public int? Thpi_MaterialCompatibilityID { get; set; }
+        public decimal? Thpi_MaterialLength { get; set; }
+        public decimal? Thpi_MaterialWidth { get; set; }
+        public string Thpi_PairID { get; set; }
+        public int? Thpi_PieceID { get; set; }
+        public string Thpi_PieceType { get; set; }
+        public decimal? Thpi_Price { get; set; }
+        public decimal? Thpi_Surface { get; set; }
+        public string Thpi_UniqueID { get; set; }
+        public int? ThMp_CompositionID { get; set; }
     }
 }

@@ -40,7 +40,8 @@ namespace PodosatControls
         /// <summary>Root of the program's data folders (setting DataRoot of the program's .config; empty: the common application data folder).</summary>
         public static string DataRoot = string.IsNullOrEmpty(System.Configuration.ConfigurationManager.AppSettings["DataRoot"]) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Podosat7") : System.Configuration.ConfigurationManager.AppSettings["DataRoot"];
         public static string PatientsRoot => Path.Combine(DataRoot, "Patients") + Path.DirectorySeparatorChar;
-        public static string AppointmentRoot => Path.Combine(DataRoot, "Appointments") + Path.DirectorySeparatorChar;
+        /// <summary>The appointments' folder of the patient at work: PatientsRoot\&lt;Pati_ID&gt;\Appointments\.</summary>
+        public static string AppointmentRoot => Path.Combine(PatientsRoot, CurrentPatient?.Pati_ID ?? "", "Appointments") + Path.DirectorySeparatorChar;
         public static string BackupRestoreRoot => Path.Combine(DataRoot, "BackupRestore") + Path.DirectorySeparatorChar;
         public static string FreeStepExePath = System.Configuration.ConfigurationManager.AppSettings["FreeStepPath"] ?? @"C:\Program Files\FreeStep\FreeStep.exe";
 

@@ -48,15 +48,15 @@ internal sealed class BoundLimits
     public static uint LayerCount(uint count) => qu.cxh(count);
 
     /// <summary>
-    /// Starts with no skipped candidates and no marked edges. The cast throws InvalidCastException
-    /// when cost is not an om. The 32-bit set limits candidate indices to below 32.
+    /// Starts with no skipped candidates and no marked edges. The 32-bit set limits candidate
+    /// indices to below 32.
     /// </summary>
     public void Mesh(uint firstNode, uint secondNode, dense1D_uint shell, StepControl control, CostModel cost, ref uint bestIndex, dense2D_uint elements, dense2D_uint edges, dense1D qualities, ref double bestQuality)
     {
         var skipped = new BitArray(32);
         var marks = new NodeMarks();
 
-        MeshCore(firstNode, secondNode, shell, control, (om)cost, skipped, marks, ref bestIndex, elements, edges, qualities, ref bestQuality);
+        MeshCore(firstNode, secondNode, shell, control, cost, skipped, marks, ref bestIndex, elements, edges, qualities, ref bestQuality);
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ internal sealed class BoundLimits
     /// nothing passed. Candidates that fail the floor are marked in skipped, so a later call with
     /// the same set passes over them.
     /// </summary>
-    public void MeshCore(uint firstNode, uint secondNode, dense1D_uint shell, StepControl control, om model, BitArray skipped, NodeMarks marks, ref uint bestIndex, dense2D_uint elements, dense2D_uint edges, dense1D qualities, ref double bestQuality)
+    public void MeshCore(uint firstNode, uint secondNode, dense1D_uint shell, StepControl control, CostModel model, BitArray skipped, NodeMarks marks, ref uint bestIndex, dense2D_uint elements, dense2D_uint edges, dense1D qualities, ref double bestQuality)
     {
         // Captured here because bestQuality is reset below.
         double threshold = bestQuality, edgeQuality, elementQuality, value;
@@ -223,7 +223,7 @@ internal sealed class BoundLimits
     }
     
     /// <summary>
-    /// Same search as MeshCore, but scores with cost directly instead of casting it to om.
+    /// Same search as MeshCore, but scores with cost directly instead of casting it to CostModel.
     /// </summary>
     public void MeshGeneric<T>(uint firstNode, uint secondNode, dense1D_uint shell, StepControl control, CostModel cost, BitArray skipped, NodeMarks marks, ref uint bestIndex, dense2D_uint elements, dense2D_uint edges, dense1D qualities, ref double bestQuality)
         where T : new()

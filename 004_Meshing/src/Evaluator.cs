@@ -189,7 +189,7 @@ internal sealed class Evaluator
         edgeList.clear();
         mesh.CopyVertexTo(node, position);
         mesh.GetMetric(node, metric);
-        mesh.Selection.Reset();
+        mesh.Capacity.Reset();
         weightSum = 0d;
         for (index = 0u; index < count; index++)
         {
@@ -213,7 +213,7 @@ internal sealed class Evaluator
             // third element on.
             if (hasSelection || index > 1u)
             {
-                TetraNodeSet.EmitFaceNodes(localIndex, column, incidence, MeshUtils.SelectionState.Create(boundaryNodes, mesh.Selection));
+                TetraNodeSet.EmitFaceNodes(localIndex, column, incidence, MeshUtils.SelectionState.Create(boundaryNodes, mesh.Capacity));
             }
         }
         minDistance = double.MaxValue;

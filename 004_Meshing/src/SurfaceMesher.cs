@@ -30,7 +30,7 @@ internal sealed class SurfaceMesher
 
   public uint maxNodes;
 
-  private Workspace workspace = null;
+  private CostModel workspace = null;
 
   private StepControl stepControl = null;
 
@@ -61,12 +61,12 @@ internal sealed class SurfaceMesher
   {
     this.mesher = owner;
     this.logger = log;
-    this.geometry = owner.yc;
-    this.connectivity = owner.yd;
+    this.geometry = owner.Points;
+    this.connectivity = owner.Connectivity;
     this.maxNodes = nodeLimit;
     this.fixedElements = null;
     this.lockedNodes = null;
-    this.workspace = new Workspace();
+    this.workspace = new CostModel();
     this.stepControl = new StepControl(owner, 1d, false);
     this.moveSelector = new MoveSelector(owner, this.stepControl, this.workspace);
   }
@@ -139,10 +139,10 @@ internal sealed class SurfaceMesher
         // Hard failures lock the pipe elements, the blocking entities and the edge itself in the
         // mesher's tracking set, so later passes do not undo the work around them.
         failed.Add(edge);
-        this.mesher.yb.cfm(pipe);
-        this.mesher.yb.cuf(blockingEdges, true);
-        this.mesher.yb.cuf(blockingFaces, true);
-        this.mesher.yb.cfm(edge, true);
+        this.mesher.ActiveMarks.cfm(pipe);
+        this.mesher.ActiveMarks.cuf(blockingEdges, true);
+        this.mesher.ActiveMarks.cuf(blockingFaces, true);
+        this.mesher.ActiveMarks.cfm(edge, true);
       }
       // Helper nodes are only removed once the outcome is final (success or hard failure). For
       // soft failures they stay so the next pass can build on them.
@@ -314,9 +314,9 @@ internal sealed class SurfaceMesher
     bool perturb = false;
     bool idle = false;
     // The mesher state is switched to 2 for the duration of the run and restored on exit.
-    uint savedState = this.mesher.akt;
+    uint savedState = this.mesher.CurrentPass;
     newNodes.clear();
-    this.mesher.yb.cfm();
+    this.mesher.ActiveMarks.cfm();
     this.CollectMissing(triangles, edges, nodes, true, missingTriangles, missingEdges, missingNodes);
     if (missingTriangles.Count == 0 && missingEdges.Count == 0 && missingNodes.empty())
     {
@@ -328,7 +328,7 @@ internal sealed class SurfaceMesher
     optimizer.SetStep(1.0);
     optimizer.SetFixedMask(this.fixedElements);
     this.convergence.blo(1u);
-    this.mesher.akt = 2u;
+    this.mesher.CurrentPass = 2u;
     bestMissingNodes = missingNodes.size();
     // Origins map each node to the first input entity that refers to it. Reinsertion of missing
     // nodes depends on this map.
@@ -372,8 +372,8 @@ internal sealed class SurfaceMesher
             }
           }
           edgeStart = (triangleStart = 0u);
-          this.mesher.yb.dmd();
-          this.mesher.yb.dne();
+          this.mesher.ActiveMarks.dmd();
+          this.mesher.ActiveMarks.dne();
         }
       }
       prevEdgeCount = Convert.ToUInt32(missingEdges.Count);
@@ -451,7 +451,7 @@ internal sealed class SurfaceMesher
       if (perturb)
       {
         double offset = 1e-12 * perturbations;
-        CapacityTracker marks = this.mesher.yl;
+        CapacityTracker marks = this.mesher.Capacity;
         List<EdgeKey> crossing = new List<EdgeKey>();
         HashSet<EdgeKey> seen = new HashSet<EdgeKey>(new EdgeKey.EdgeComparer(8));
         EdgeKey edge = new EdgeKey();
@@ -522,7 +522,7 @@ internal sealed class SurfaceMesher
           uint node = missingNodes.getAt(index);
           if (!this.mesher.IsVertexActive(node))
           {
-            uint located = this.mesher.akx.bkp(this.mesher.GetVertexCoordinates(node), 1e-12, false, this.mesher.alc);
+            uint located = this.mesher.NodeSet.bkp(this.mesher.GetVertexCoordinates(node), 1e-12, false, this.mesher.Picker);
             if (located != uint.MaxValue)
             {
               element = this.mesher.GetElementVertices(located);
@@ -680,7 +680,7 @@ internal sealed class SurfaceMesher
       this.mesher.yx(renumbering);
       MeshUtils.GatherIndicesInPlace(newNodes, renumbering);
     }
-    this.mesher.akt = savedState;
+    this.mesher.CurrentPass = savedState;
     this.logger.SetClockStep(2u);
   }
 
@@ -718,7 +718,7 @@ internal sealed class SurfaceMesher
     while (!done)
     {
       double quality = 1e-12;
-      this.boundLimits.aei(first, second, ring, this.stepControl, this.workspace, tried, (BoundLimits.LocatorContext)this.mesher.ya, ref candidate, this.newElements, this.scratchEdges, this.newQualities, ref quality);
+      this.boundLimits.aei(first, second, ring, this.stepControl, this.workspace, tried, (BoundLimits.NodeMarks)this.mesher.ActiveMarks, ref candidate, this.newElements, this.scratchEdges, this.newQualities, ref quality);
       if (candidate == uint.MaxValue)
       {
         break;
@@ -781,7 +781,7 @@ internal sealed class SurfaceMesher
     while (!done)
     {
       double quality = 1e-12;
-      this.boundLimits.aei(first, second, ring, this.stepControl, this.workspace, tried, (BoundLimits.LocatorContext)this.mesher.ya, ref candidate, this.newElements, this.scratchEdges, this.newQualities, ref quality);
+      this.boundLimits.aei(first, second, ring, this.stepControl, this.workspace, tried, (BoundLimits.NodeMarks)this.mesher.ActiveMarks, ref candidate, this.newElements, this.scratchEdges, this.newQualities, ref quality);
       if (candidate == uint.MaxValue)
       {
         break;
@@ -1114,7 +1114,7 @@ internal sealed class SurfaceMesher
   public bool IsNodeValid(uint node)
   {
     uint value = node;
-    return !this.IsLocked(node) && !this.mesher.IsMarked(node) && ArrayAlgorithms.FindFirstIndex(this.mesher.aku, Convert.ToInt32(this.mesher.aku.begin()), Convert.ToInt32(this.mesher.aku.end()), value) == this.mesher.aku.end();
+    return !this.IsLocked(node) && !this.mesher.IsMarked(node) && ArrayAlgorithms.FindFirstIndex(this.mesher.SelectedNodes, Convert.ToInt32(this.mesher.SelectedNodes.begin()), Convert.ToInt32(this.mesher.SelectedNodes.end()), value) == this.mesher.SelectedNodes.end();
   }
 
   private bool IsLocked(uint node)
@@ -1297,9 +1297,9 @@ internal sealed class SurfaceMesher
       else
       {
         failed.Add(face);
-        this.mesher.yb.cfm(pipe);
-        this.mesher.yb.cuf(blockingEdges, true);
-        this.mesher.yb.cuf(face, true);
+        this.mesher.ActiveMarks.cfm(pipe);
+        this.mesher.ActiveMarks.cuf(blockingEdges, true);
+        this.mesher.ActiveMarks.cuf(face, true);
       }
       if (status >= 1 || status <= -9)
       {
@@ -1638,8 +1638,8 @@ internal sealed class SurfaceMesher
         e++;
       }
     }
-    this.mesher.yl.bmo();
-    missingNodes.resize(MeshUtils.CompactUnmarked(missingNodes.begin(), missingNodes.size(), missingNodes, this.mesher.yl) - missingNodes.begin());
+    this.mesher.Capacity.bmo();
+    missingNodes.resize(MeshUtils.CompactUnmarked(missingNodes.begin(), missingNodes.size(), missingNodes, this.mesher.Capacity) - missingNodes.begin());
   }
 
   public void CollectMissingTriangles(devDept.Meshing.dense2D_uint triangles, List<Triangle> missing)
@@ -1713,7 +1713,7 @@ internal sealed class SurfaceMesher
     uint k;
     uint read;
     uint write;
-    uint savedState = this.mesher.akt;
+    uint savedState = this.mesher.CurrentPass;
     NearestLocator locator = this.mesher.GetNodeSet();
     IndexComparer comparer = new IndexComparer(origins);
     devDept.Meshing.dense1D_uint queue = new devDept.Meshing.dense1D_uint();
@@ -1798,7 +1798,7 @@ internal sealed class SurfaceMesher
       queue.resize(write - queue.begin());
     }
     // The state is set to 0 during insertion and restored at the end.
-    this.mesher.akt = 0u;
+    this.mesher.CurrentPass = 0u;
     ordered.Capacity = (int)nodes.size();
     read = nodes.begin();
     for (k = 0u; k < nodes.size(); k++)
@@ -1830,20 +1830,20 @@ internal sealed class SurfaceMesher
     }
     // Nodes that fail to insert, and their nearest existing node, are recorded in the tracking
     // set.
-    this.mesher.yb.cfo();
+    this.mesher.ActiveMarks.cfo();
     read = nodes.begin();
     for (k = 0u; k < nodes.size(); k++)
     {
       node = nodes.getAt(read);
       read++;
-      this.mesher.yb.cfp(node);
+      this.mesher.ActiveMarks.cfp(node);
       candidate = locator.bkq(this.mesher.GetVertexCoordinates(node));
       if (candidate != invalid && this.mesher.IsMarked(candidate))
       {
-        this.mesher.yb.cfp(candidate);
+        this.mesher.ActiveMarks.cfp(candidate);
       }
     }
-    this.mesher.akt = savedState;
+    this.mesher.CurrentPass = savedState;
     return inserted;
   }
 
@@ -1854,22 +1854,22 @@ internal sealed class SurfaceMesher
   {
     HashSet<EdgeKey> edges = this.mesher.ddg().dmc();
     HashSet<Triangle> faces = this.mesher.ddg().cuf();
-    if (this.mesher.yb.cfn() > 0u)
+    if (this.mesher.ActiveMarks.cfn() > 0u)
     {
       foreach (EdgeKey edge in edges)
       {
         for (uint k = 0u; k < 2u; k++)
         {
           uint node = edge.ValueAt(k);
-          if (this.mesher.yb.cfm(node))
+          if (this.mesher.ActiveMarks.cfm(node))
           {
-            this.mesher.yb.cfm(edge, true);
+            this.mesher.ActiveMarks.cfm(edge, true);
             break;
           }
         }
       }
     }
-    if (this.mesher.yb.dmc().Count != 0)
+    if (this.mesher.ActiveMarks.dmc().Count != 0)
     {
       foreach (Triangle face in faces)
       {
@@ -1877,9 +1877,9 @@ internal sealed class SurfaceMesher
         {
           EdgeKey side = new EdgeKey();
           face.SetNeighbors(s, side);
-          if (this.mesher.yb.rn(side))
+          if (this.mesher.ActiveMarks.rn(side))
           {
-            this.mesher.yb.cuf(face, true);
+            this.mesher.ActiveMarks.cuf(face, true);
             break;
           }
         }
@@ -1903,7 +1903,7 @@ internal sealed class SurfaceMesher
     uint edgeCount;
     uint k;
     double distance;
-    CapacityTracker marks = this.mesher.yl;
+    CapacityTracker marks = this.mesher.Capacity;
     Tuple<uint, bool> filtered = new Tuple<uint, bool>(0u, false);
     EdgeKey candidate = new EdgeKey();
     bool moved = false;
@@ -2097,7 +2097,7 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int ClearTriangleNeighborhood(Triangle face, List<EdgeKey> crossing, double tolerance, devDept.Meshing.dense1D_uint blocking)
   {
-    CapacityTracker marks = this.mesher.yl;
+    CapacityTracker marks = this.mesher.Capacity;
     devDept.Meshing.dense1D_uint above = new devDept.Meshing.dense1D_uint();
     devDept.Meshing.dense1D_uint below = new devDept.Meshing.dense1D_uint();
     devDept.Meshing.dense1D_uint nearNodes = new devDept.Meshing.dense1D_uint();
@@ -2391,7 +2391,7 @@ internal sealed class SurfaceMesher
       uint firstStart = this.mesher.GetElementOffset(firstElement);
       uint secondStart = this.mesher.GetElementOffset(secondElement);
       face = new Triangle();
-      TetraNodeSet.CollectFaceNodesAcc(secondLocal, secondStart, this.mesher.yd, 0u, face.GetIndices());
+      TetraNodeSet.CollectFaceNodesAcc(secondLocal, secondStart, this.mesher.Connectivity, 0u, face.GetIndices());
       apex = this.mesher.GetVertexCoordinates(apexNode);
       VectorKernels.Difference(apex, origin, normalDir);
       double offsetAlong = VectorKernels.DotAll(normalDir, direction) * invLength;
@@ -2409,7 +2409,7 @@ internal sealed class SurfaceMesher
         if (s != firstLocal)
         {
           side = new Triangle();
-          TetraNodeSet.CollectFaceNodesAcc(s, firstStart, this.mesher.yd, 0u, side.GetIndices());
+          TetraNodeSet.CollectFaceNodesAcc(s, firstStart, this.mesher.Connectivity, 0u, side.GetIndices());
           ok = side.TryRefineEdge((devDept.Meshing.dense2D)this.geometry, projection, apex, offsetPoint, ref param);
           if (ok && 0.0 <= param && param < limit)
           {
@@ -2449,7 +2449,7 @@ internal sealed class SurfaceMesher
         local = stepCode % nodesPerElement;
         uint stepStart = this.mesher.GetElementOffset(element);
         side = new Triangle();
-        TetraNodeSet.CollectFaceNodesAcc(local, stepStart, this.mesher.yd, 0u, side.GetIndices());
+        TetraNodeSet.CollectFaceNodesAcc(local, stepStart, this.mesher.Connectivity, 0u, side.GetIndices());
         ok = side.TryProjectEdge((devDept.Meshing.dense2D)this.geometry, edge, offsetPoint, ref param);
         if (!ok)
         {
@@ -2570,13 +2570,13 @@ internal sealed class SurfaceMesher
     uint element = pipe.getAt(1u) / nodesPerElement;
     uint local = this.mesher.FindNeighborSlot(element, firstElement);
     uint start = this.mesher.GetElementOffset(element);
-    uint node = this.mesher.yd.getAt(start + local);
+    uint node = this.mesher.Connectivity.getAt(start + local);
     apex = node;
     for (k = 3u; k < count; k++)
     {
       element = pipe.getAt(k) / nodesPerElement;
       start = this.mesher.GetElementOffset(element);
-      if (TetraNodeSet.IndexOfValueIn2D(apex, start, (devDept.Meshing.dense2D_uint)this.mesher.yd) == invalid)
+      if (TetraNodeSet.IndexOfValueIn2D(apex, start, (devDept.Meshing.dense2D_uint)this.mesher.Connectivity) == invalid)
       {
         break;
       }
@@ -2678,11 +2678,11 @@ internal sealed class SurfaceMesher
       if (cursor != pipe.begin() && cursor + 1u != pipe.end())
       {
         uint nextLocal = pipe.getAt(cursor + 1u) % boundaries;
-        uint nextNode = this.mesher.yd.getAt(neighborStart + nextLocal);
+        uint nextNode = this.mesher.Connectivity.getAt(neighborStart + nextLocal);
         uint previousCode = pipe.getAt(cursor - 1u);
         uint previousElement = previousCode / boundaries;
         uint previousLocal = this.mesher.FindNeighborSlot(element, previousElement);
-        uint previousNode = this.mesher.yd.getAt(start + previousLocal);
+        uint previousNode = this.mesher.Connectivity.getAt(start + previousLocal);
         if (nextNode != previousNode)
         {
           cursor++;
@@ -2773,7 +2773,7 @@ internal sealed class SurfaceMesher
       element = code / nodesPerElement;
       local = code % nodesPerElement;
       start = this.mesher.GetElementOffset(element);
-      column = TetraNodeSet.CollectFaceNodesCopy(local, start, (devDept.Meshing.dense2D_uint)this.mesher.yd, column, faceNodes);
+      column = TetraNodeSet.CollectFaceNodesCopy(local, start, (devDept.Meshing.dense2D_uint)this.mesher.Connectivity, column, faceNodes);
     }
     while (true)
     {
@@ -2804,7 +2804,7 @@ internal sealed class SurfaceMesher
       }
       element = this.mesher.FindSwapVertex(face, created);
       start = this.mesher.GetElementOffset(element);
-      local = TetraNodeSet.IndexOfValueIn2D(first, start, (devDept.Meshing.dense2D_uint)this.mesher.yd);
+      local = TetraNodeSet.IndexOfValueIn2D(first, start, (devDept.Meshing.dense2D_uint)this.mesher.Connectivity);
       uint newCode = element * nodesPerElement + local;
       pipe.insert(k, newCode);
       ArrayAlgorithms.RotateBlocks(faceNodes.begin(), faceNodes.begin() + 3u * k, faceNodes.end(), (devDept.Meshing.dense1D_uint)faceNodes);
@@ -2819,10 +2819,10 @@ internal sealed class SurfaceMesher
       element = code / nodesPerElement;
       local = code % nodesPerElement;
       start = this.mesher.GetElementOffset(element);
-      uint otherNode = this.mesher.yd.getAt(start + local);
+      uint otherNode = this.mesher.Connectivity.getAt(start + local);
       previousElement = pipe.getAt(k - 1u) / nodesPerElement;
       uint cornerIndex = this.mesher.FindNeighborSlot(element, previousElement);
-      node = this.mesher.yd.getAt(start + cornerIndex);
+      node = this.mesher.Connectivity.getAt(start + cornerIndex);
       found = this.TryRemoveNodeFromPipe(node, otherNode, pipe, ref rangeStart, ref rangeEnd, true, ring, elements, built, qualities, created);
       if (!found)
       {
@@ -2867,7 +2867,7 @@ internal sealed class SurfaceMesher
   {
     devDept.Meshing.dense1D_uint unused = new devDept.Meshing.dense1D_uint();
     uint count = pipe.size();
-    CapacityTracker marks = this.mesher.yl;
+    CapacityTracker marks = this.mesher.Capacity;
     Triangle face = new Triangle();
     uint invalid = uint.MaxValue;
     EdgeKey sharedEdge = new EdgeKey(invalid);
@@ -2954,7 +2954,7 @@ internal sealed class SurfaceMesher
     uint next = element;
     uint local = firstCode % boundaries;
     uint start = this.mesher.GetElementOffset(element);
-    if (this.mesher.yd.getAt(start + local) != first)
+    if (this.mesher.Connectivity.getAt(start + local) != first)
     {
       return -1;
     }
@@ -2975,7 +2975,7 @@ internal sealed class SurfaceMesher
         return -9;
       }
       face = new Triangle();
-      TetraNodeSet.CollectFaceNodesCasted(local, start, (devDept.Meshing.dense2D_uint)this.mesher.yd, 0u, face.GetIndices());
+      TetraNodeSet.CollectFaceNodesCasted(local, start, (devDept.Meshing.dense2D_uint)this.mesher.Connectivity, 0u, face.GetIndices());
       if (this.mesher.IsFacetMarked(face))
       {
         faces.Add(face);
@@ -2987,7 +2987,7 @@ internal sealed class SurfaceMesher
       return -9;
     }
     uint nextStart = this.mesher.GetElementOffset(next);
-    if (this.mesher.yd.getAt(nextStart + back) != second)
+    if (this.mesher.Connectivity.getAt(nextStart + back) != second)
     {
       return -3;
     }
@@ -3006,7 +3006,7 @@ internal sealed class SurfaceMesher
   {
     uint maxIterations = (uint)(thorough ? 12 : 4);
     uint maxBall = uint.MaxValue;
-    CapacityTracker marks = this.mesher.yl;
+    CapacityTracker marks = this.mesher.Capacity;
     devDept.Meshing.dense1D_uint candidates = aux;
     devDept.Meshing.dense1D_uint created = aux;
     devDept.Meshing.dense2D_uint elements = this.scratchElements;
@@ -3402,7 +3402,7 @@ internal sealed class SurfaceMesher
   {
     uint count = (uint)edges.Count;
     uint index = 0u;
-    CapacityTracker marks = this.mesher.yl;
+    CapacityTracker marks = this.mesher.Capacity;
     firstNodes.clear();
     secondNodes.clear();
     if (edges.Count == 0)
@@ -3694,7 +3694,7 @@ internal sealed class SurfaceMesher
   {
     uint first = edge.ValueAt();
     uint second = edge.bpx();
-    CapacityTracker marks = this.mesher.yl;
+    CapacityTracker marks = this.mesher.Capacity;
     uint code = uint.MaxValue;
     TetraNodeSet tet = new TetraNodeSet();
     Triangle face = new Triangle();
@@ -3772,7 +3772,7 @@ internal sealed class SurfaceMesher
     TetraNodeSet tet = new TetraNodeSet();
     uint first = edge.ValueAt();
     uint second = edge.bpx();
-    CapacityTracker marks = this.mesher.yl;
+    CapacityTracker marks = this.mesher.Capacity;
     bool closed = false;
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
     faces.clear();
@@ -3954,7 +3954,7 @@ internal sealed class SurfaceMesher
       uint element = this.shell.getAt(cursor);
       uint start = this.mesher.GetElementOffset(element);
       uint node = third;
-      if (ArrayAlgorithms.FindFirstIndex2D((devDept.Meshing.dense2D_uint)this.mesher.yd, Convert.ToInt32(start), Convert.ToInt32(start + 4u), node) < start + 4u)
+      if (ArrayAlgorithms.FindFirstIndex2D((devDept.Meshing.dense2D_uint)this.mesher.Connectivity, Convert.ToInt32(start), Convert.ToInt32(start + 4u), node) < start + 4u)
       {
         break;
       }
@@ -3974,7 +3974,7 @@ internal sealed class SurfaceMesher
       uint element = this.newIds.getAt(cursor);
       uint start = this.mesher.GetElementOffset(element);
       uint node = third;
-      if (ArrayAlgorithms.FindFirstIndex2D((devDept.Meshing.dense2D_uint)this.mesher.yd, (int)start, (int)start + 4, node) < start + 4u)
+      if (ArrayAlgorithms.FindFirstIndex2D((devDept.Meshing.dense2D_uint)this.mesher.Connectivity, (int)start, (int)start + 4, node) < start + 4u)
       {
         break;
       }

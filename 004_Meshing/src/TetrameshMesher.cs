@@ -1369,7 +1369,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         List<Tuple<double, UInt32>> candidates = new List<Tuple<double, UInt32>>();
         EdgeKey edge = new EdgeKey();
         BitArray usedMoves = new BitArray(32);
-        om complex = new om();
+        CostModel complex = new CostModel();
         FaceCollector faces = new FaceCollector(new TetraNodeSet(), true);
         UInt32 move = 0u;
         Boolean fresh = false;

@@ -5,5 +5,7 @@ namespace P7DataCenter.Models
     {
         public string ID { get; set; }
         public string ObjectPath { get; set; }
+        public string ScanSource { get; set; }
+        public System.DateTime? Date { get; set; }
     }
 }

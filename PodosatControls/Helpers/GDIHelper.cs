@@ -9,6 +9,18 @@ namespace PodosatControls.Helpers
     /// <summary>Image work with GDI+ (System.Drawing) for the screens that print or show images.</summary>
     public static class GDIHelper
     {
+        /// <summary>The image of the file, read at once so that the file stays free to be replaced.</summary>
+        public static BitmapImage ImageSourceFromPath(string path)
+        {
+            BitmapImage image = new BitmapImage();
+            image.BeginInit();
+            image.UriSource = new Uri(path);
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+            image.EndInit();
+            return image;
+        }
+
         /// <summary>
         /// The page to print of a scan: the left and right images side by side (either path may be empty)
         /// under a line with the date and the patient's name, on white. It is saved as ReadyToPrint.jpg

@@ -15,5 +15,10 @@ namespace PodosatControls.Podosat7WebService
         {
             return null;
         }
+
+        /// <summary>Records a licence activation of the account on the machine; nothing is sent, as the service is not reached.</summary>
+        public void TraceActivation(string accountNumber, int offset, string information, string machineName)
+        {
+        }
     }
 }
