@@ -30,5 +30,10 @@ namespace P7DataCenter
         public int? Expo_Podosat6ID { get; set; }
         public string Expo_CreatedBy { get; set; }
         public DateTime? Expo_CreatedDate { get; set; }
+        public string Ex_Title { get; set; }
+        public string Expo_UpdatedBy { get; set; }
+        public DateTime? Expo_UpdatedDate { get; set; }
+        public string ValidatedBy { get; set; }
+        public DateTime? ValidationDate { get; set; }
     }
 }

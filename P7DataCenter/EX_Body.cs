@@ -63,5 +63,15 @@ namespace P7DataCenter
         public int? Exbo_Podosat6ID { get; set; }
         public string Exbo_CreatedBy { get; set; }
         public DateTime? Exbo_CreatedDate { get; set; }
+        public string Ex_Title { get; set; }
+        public string Ex_BackTitle { get; set; }
+        public string Exbo_txtIneqFront { get; set; }
+        public string Exbo_EpineiliaqFace { get; set; }
+        public string Exbo_UpdatedBy { get; set; }
+        public DateTime? Exbo_UpdatedDate { get; set; }
+        public string Exbo_BackExamValidatedBy { get; set; }
+        public DateTime? Exbo_BackExamValidatedDate { get; set; }
+        public string Exbo_FrontalExamValidatedBy { get; set; }
+        public DateTime? Exbo_FrontalExamValidationtDate { get; set; }
     }
 }

@@ -30,5 +30,10 @@ namespace P7DataCenter
         public int? Podosat6ID { get; set; }
         public string CreatedBy { get; set; }
         public DateTime? CreatedDate { get; set; }
+        public string Ex_Title { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime? UpdatedDate { get; set; }
+        public string ValidatedBy { get; set; }
+        public DateTime? ValidationDate { get; set; }
     }
 }

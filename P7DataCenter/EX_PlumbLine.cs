@@ -34,5 +34,10 @@ namespace P7DataCenter
         public int? Expl_Podosat6ID { get; set; }
         public string Expl_CreatedBy { get; set; }
         public DateTime? Expl_CreatedDate { get; set; }
+        public string Ex_Title { get; set; }
+        public string Expl_UpdatedBy { get; set; }
+        public DateTime? Expl_UpdatedDate { get; set; }
+        public string Expl_ValidatedBy { get; set; }
+        public DateTime? Expl_ValidatedDate { get; set; }
     }
 }

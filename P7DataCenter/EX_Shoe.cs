@@ -24,5 +24,14 @@ namespace P7DataCenter
         public int? Exsh_Podosat6ID { get; set; }
         public string Exsh_CreatedBy { get; set; }
         public DateTime? Exsh_CreatedDate { get; set; }
+        public string Brand { get; set; }
+        public string Model { get; set; }
+        public string InsoleType { get; set; }
+        public string ShoeType { get; set; }
+        public string Ex_Title { get; set; }
+        public string Exsh_UpdatedBy { get; set; }
+        public DateTime? Exsh_UpdatedDate { get; set; }
+        public string ValidatedBy { get; set; }
+        public DateTime? ValidationDate { get; set; }
     }
 }

@@ -87,12 +87,12 @@ namespace P7DataCenter
             }
         }
 
-        /// <summary>The workshop client account of the installation; null where none was activated.</summary>
+        /// <summary>The workshop client account of this installation; null until one is activated.</summary>
         public static PodosatVersions GetWorkShopClient()
         {
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {
-                return dc.PodosatVersions.FirstOrDefault();
+                return dc.PodosatVersions.FirstOrDefault(ro => ro.Vers_AccountNumber != null);
             }
         }
 
@@ -160,6 +160,23 @@ namespace P7DataCenter
             }
         }
 
+        /// <summary>Sets the caption's text in the language; an empty code adds a caption to the family, at its end.</summary>
+        public static void SaveCaptionText(string family, string code, string language, string text)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                CustomCaption caption = string.IsNullOrEmpty(code) ? null : dc.CustomCaption.FirstOrDefault(ro => ro.Capt_Family == family && ro.Capt_Code == code && ro.Capt_Deleted == null);
+                if (caption == null)
+                {
+                    short order = (short)(dc.CustomCaption.Where(ro => ro.Capt_Family == family).Max(ro => ro.Capt_Order) ?? 0);
+                    caption = new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = family, Capt_Code = string.IsNullOrEmpty(code) ? Guid.NewGuid().ToString().Substring(0, 10) : code, Capt_Order = (short)(order + 1) };
+                    dc.CustomCaption.Add(caption);
+                }
+                typeof(CustomCaption).GetProperty("Capt_" + language.ToUpperInvariant()).SetValue(caption, text);
+                dc.SaveChanges();
+            }
+        }
+
         #endregion
 
         #region Personalisation
@@ -180,7 +197,40 @@ namespace P7DataCenter
             }
         }
 
-        /// <summary>The anamnesis headers that are not deleted, in their order.</summary>
+        /// <summary>Adds the brand, or stores it over the row of the same ID.</summary>
+        public static void SaveShoeBrand(Ex_ShoeBrands brand)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                if (dc.Ex_ShoeBrands.Any(ro => ro.Brand_ID == brand.Brand_ID)) dc.Ex_ShoeBrands.Update(brand);
+                else dc.Ex_ShoeBrands.Add(brand);
+                dc.SaveChanges();
+            }
+        }
+
+        public static void SaveShoeModel(Ex_ShoeModels model)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                if (dc.Ex_ShoeModels.Any(ro => ro.Model_ID == model.Model_ID)) dc.Ex_ShoeModels.Update(model);
+                else dc.Ex_ShoeModels.Add(model);
+                dc.SaveChanges();
+            }
+        }
+
+        /// <summary>Adds the appointment type, or sets the label and duration of the type of the same ID.</summary>
+        public static void SaveAppointmentType(AppointmentType type)
+        {
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                AppointmentType stored = dc.AppointmentType.FirstOrDefault(ro => ro.Apty_ID == type.Apty_ID);
+                if (stored == null) dc.AppointmentType.Add(type);
+                else { stored.Apty_Label = type.Apty_Label; stored.Apty_Duration = type.Apty_Duration; }
+                dc.SaveChanges();
+            }
+        }
+
+                /// <summary>The anamnesis headers that are not deleted, in their order.</summary>
         public static List<InterrogatoryHeader> GetAllInterrogatoryHeadersForPersonnalisation()
         {
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))

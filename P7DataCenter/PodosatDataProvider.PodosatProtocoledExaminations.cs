@@ -26,6 +26,7 @@ namespace P7DataCenter
             {
                 HeaderID = ro.Preh_ID,
                 Code = ro.Preh_Code,
+                ReportCode = ro.Preh_ReportCode,
                 Display = GetCaptionByFamilyAndCode(language, "protocoled-exams", ro.Preh_Code),
                 CalculatedScore = GetCalculatedScoreOfEPHeader(ro.Preh_ID, appointmentID),
                 AnswerCoef = GetResponseCoef(ro.Preh_ID, appointmentID)

@@ -11,6 +11,12 @@ namespace P7DataCenter
         public string Appo_PracticionnerID { get; set; }
         public string Appo_Motif { get; set; }
         public string Pati_FullName { get; set; }
+        // The agenda's columns (GetAppointmentList).
+        public int? Appo_Duration { get; set; }
+        public string Appo_Subject { get; set; }
+        public string Appo_Status { get; set; }
+        public string Appo_TypeID { get; set; }
+        public string Appo_Room { get; set; }
         // Who made, changed and validated the appointment's protocoled examinations and its acts (the validation bar).
         public string Appo_ProtocoledExamICreatedBy { get; set; }
         public string Appo_ProtocoledExamUpdatedBy { get; set; }

@@ -27,13 +27,17 @@ namespace Podosat7
             }
         }
 
-        /// <summary>A new database gets its first user, the administrator.</summary>
+        /// <summary>A new database gets its first user, the administrator, whose profile has every right on every screen.</summary>
         private static Practitioner CreateAdministrator(string pracID)
         {
             Practitioner admin = new Practitioner { Prac_ID = pracID, Prac_FullName = "Administrator", Prac_ProfilID = Tools.AdminProfilID, Prac_Type = "sys-admin", Prac_Language = Tools.CurrentLanguage, Prac_CreatedDate = System.DateTime.Now };
             using (Podosat7Entities dc = new Podosat7Entities(PodosatDataProvider.MyConnectionString))
             {
                 dc.Practitioner.Add(admin);
+                foreach (Tools.ScreenTypes screen in System.Enum.GetValues(typeof(Tools.ScreenTypes)))
+                {
+                    dc.ProfilScreenConfiguration.Add(new ProfilScreenConfiguration { Screen_ID = System.Guid.NewGuid().ToString(), Screen_ProfilID = Tools.AdminProfilID, Screen_Type = screen.ToString(), Screen_View = true, Screen_Edit = true, Screen_Create = true, Screen_Delete = true });
+                }
                 dc.SaveChanges();
             }
             return admin;

@@ -2,19 +2,25 @@ using System.Windows;
 
 namespace Podosat7
 {
-    /// <summary>The main window: the parts' main controls, one tab each.</summary>
-    public partial class MainWindow : Window
+    /// <summary>The main window: the parts' main controls, one tab each; as the patients' main window (PatientsMain) it holds the patients screen.</summary>
+    public partial class MainWindow : NorbeTro.PatientsMain
     {
         public MainWindow()
         {
             InitializeComponent();
             Title = PodosatControls.Tools.ProductName;
+            tabPatients.Content = PatientsScreen;
             tabFreeStepSynch.Content = new PodosatSynch.FreeStepSynchroniser(PodosatControls.Tools.CurrentPrat);
         }
 
         private void ucHome_AgendaClicked(object sender)
         {
             if (FindName("tabAgenda") is System.Windows.Controls.TabItem agenda) agenda.IsSelected = true;
+        }
+
+        private void ucAgenda_HomeClicked(object sender)
+        {
+            tabModules.SelectedIndex = 0;
         }
     }
 }

@@ -17,9 +17,17 @@ namespace PodosatControls
 
         public event ClickHandler Click;
 
-        public static readonly DependencyProperty CheckedProperty = DependencyProperty.Register("Checked", typeof(bool), typeof(PodosatCheckBox), new PropertyMetadata(false));
+        public static readonly DependencyProperty CheckedProperty = DependencyProperty.Register("Checked", typeof(bool), typeof(PodosatCheckBox), new PropertyMetadata(false, (d, e) => ((PodosatCheckBox)d).isChecked = (bool)e.NewValue));
 
-        public bool Checked { get => (bool)GetValue(CheckedProperty); set => SetValue(CheckedProperty, value); }
+        // A copy of Checked that a background worker may read (an export reads its choices so).
+        private volatile bool isChecked;
+
+        public bool Checked { get => CheckAccess() ? (bool)GetValue(CheckedProperty) : isChecked; set => SetValue(CheckedProperty, value); }
+
+        /// <summary>The value that the box stands for.</summary>
+        public string Code { get; set; }
+
+        public bool IsChecked => Checked;
 
         /// <summary>A disabled box is greyed and takes no click.</summary>
         public bool Disabled { get => !IsEnabled; set => IsEnabled = !value; }
@@ -39,6 +47,12 @@ namespace PodosatControls
             panel.AppendChild(mark);
             panel.AppendChild(label);
             Template = new ControlTemplate(typeof(PodosatCheckBox)) { VisualTree = panel };
+        }
+
+        public PodosatCheckBox(string code, string display) : this()
+        {
+            Code = code;
+            Content = display;
         }
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)

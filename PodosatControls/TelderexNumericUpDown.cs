@@ -10,8 +10,9 @@ namespace PodosatControls
         private readonly TextBox txtValue = new TextBox { MinWidth = 40, VerticalContentAlignment = VerticalAlignment.Center };
         private double? value;
 
-        public double Minimum { get; set; } = 0;
-        public double Maximum { get; set; } = double.MaxValue;
+        // Whole-number bounds: the takings screen sets them from rounded amounts and compares them with decimal amounts.
+        public int Minimum { get; set; } = 0;
+        public int Maximum { get; set; } = int.MaxValue;
 
         public double? Value
         {

@@ -8,6 +8,8 @@ namespace PodosatControls
         /// <summary>The practitioners' folders (signature, logo, letterhead), one per practitioner ID.</summary>
         public static string PractitionerRoot => Path.Combine(DataRoot, "Practitioners") + Path.DirectorySeparatorChar;
 
+        public static string FillRequiredFieldsMessage = "Veuillez remplir les champs obligatoires.";
+
         /// <summary>The features that the licence server reported installed at the last licence update.</summary>
         public static List<string> InstalledFeatures { get; private set; } = new List<string>();
 

@@ -16,7 +16,17 @@ namespace PodosatControls
             Orthèse,
             Acquisition,
             Screen,
-            Apointments
+            Apointments,
+            OrthesisList,
+            Ecran_Classique_6_0,
+            // licence options of the acquisition sources
+            ScanUsol,
+            ScanIplug,
+            ScanFreeStep,
+            ScanIOS,
+            ScanSigma,
+            ScanPodograph,
+            ScanVisio
         }
 
         /// <summary>The rights of the practitioner's profile on the screen; null where none are set.</summary>

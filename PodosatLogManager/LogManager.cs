@@ -41,7 +41,7 @@ namespace PodosatLogManager
         }
 
         /// <summary>A message to the user; with yesNo, a question answered Yes or No.</summary>
-        public static MessageBoxResult TorravexMessageBox(string text, string caption, bool yesNo = false)
+        public static MessageBoxResult TorravexMessageBox(this string text, string caption, bool yesNo = false)
         {
             return MessageBox.Show(text, caption, yesNo ? MessageBoxButton.YesNo : MessageBoxButton.OK, yesNo ? MessageBoxImage.Question : MessageBoxImage.Information);
         }

@@ -1,13 +1,11 @@
 using PrideVik.LIB.Classes;
-using PrideVik.LIB.Learning;
 using devDept.Geometry;
 using devDept.Graphics;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
-using TelderexControls;
-using TelderexLogManager;
-using Telerik.Windows.Data;
+using PodosatControls;
+using PodosatLogManager;
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -21,20 +19,13 @@ using System.Net;
 using System.Net.Sockets;
 using Telerik.Windows.Controls;
 using System.Media;
-using Monik.Common;
-using Monik.Client;
 using Path = System.IO.Path;
 using Point = System.Windows.Point;
-using PrideVik.LIB.Integration;
-using PrideVik.LIB.Learning.Dto;
 using System.Diagnostics.Eventing.Reader;
 using System.Windows.Media.Media3D;
 using Point3D = devDept.Geometry.Point3D;
 
-using static PrideVik.LIB.Classes.MaillageOperations;
-using static PrideVik.LIB.Classes.Constants;
 using Geo = System.Windows.Media.Media3D;
-using devDept.Graphics.HLRendering;
 using System.Data;
 using System.Xml.Linq;
 

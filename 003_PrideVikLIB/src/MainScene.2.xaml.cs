@@ -1,7 +1,6 @@
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using Podosat3DCore.Sources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -22,7 +22,6 @@ namespace PrideVik.LIB
 	using PrideVik.LIB.Classes;
 	using Telerik.Windows.Controls;
 	using PrideVik.LIB.Controls;
-	using PrideVik.LIB.Properties;
 	using PrideVik.LIB.Classes.CADCore;
 	using System.Windows.Media.Animation;
 

@@ -12,7 +12,6 @@ using System.IO;
 using System.Resources;
 using System.Windows.Forms;
 using PrideVik.LIB.Classes;
-using Podosat3DCore.Classes;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
 using devDept.Eyeshot;

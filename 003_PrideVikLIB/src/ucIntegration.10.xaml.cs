@@ -1,6 +1,5 @@
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
-using devDept.Serialization;
 using devDept.Geometry;
 using Microsoft.Win32;
 using P7DataCenter;

@@ -16,7 +16,6 @@ using System.Windows.Input;
 using Telerik.Windows.Controls;
 using PodosatControls;
 using P7DataCenter;
-using P7DataCenter.PodosatData;
 using PrideVik.LIB.Classes;
 using PodosatControls.Podosat7WebService;
 using MoreLinq;
@@ -27,10 +26,6 @@ using PodosatLogManager;
 using Point = System.Windows.Point;
 using PrideVik.LIB.Controls;
 using System.Windows.Documents;
-using static MoreLinq.Extensions.UnfoldExtension;
-using devDept.Serialization;
-using devDept.Graphics.Serialization;
-using PrideVik.LIB.Events;
 using System.Windows.Controls.Primitives;
 
 namespace PrideVik.LIB

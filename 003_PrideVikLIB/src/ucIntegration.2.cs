@@ -1,13 +1,11 @@
 using PrideVik.LIB.Classes;
 using PrideVik.LIB.Controls;
-using PrideVik.Mesure.Classes;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using IxMilia.Stl;
 using Newtonsoft.Json;
 using P7DataCenter;
-using P7DataCenter.Processes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -26,9 +24,7 @@ using SourcePanel = System.Windows.Controls.Panel;
 using PodosatControls;
 using W = System.Windows;
 using WF = System.Windows.Forms;
-using LanbeTo;
 using System.Drawing.Drawing2D;
-using PodosatControls.ColorPicker;
 using MoreLinq;
 
 namespace PrideVik.LIB

@@ -1,50 +1,24 @@
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 
-using PrideVik.LIB.DataProviders;
 using System;
 using Telerik.Windows.Controls;
 using System.Windows.Forms;
-using _com.devDept.Eyeshot;
-using PrideVik.LIB.ExportToPdf;
 using System.IO;
 using System.Windows.Controls;
-using System.Threading.Tasks.Dataflow;
 using devDept;
-using devDept.Eyeshot.Control;
-using PrideVik.LIB.GeometryRecognizer;
 using System.Windows;
 using PrideVik.LIB.Classes;
-using PrideVik.LIB.DataProviders.Entities;
 using Newtonsoft.Json;
-using IXVETIA.P7.DATACENTER;
-using Podosat.ListEnumsControls;
-using PoDoSat.SQLiteDataCenter;
-using devDept.Eyeshot.Rendering;
 using System.ComponentModel;
-using gl = devDept.Graphics.OpenGL;
-using centralTelerikCaller;
-using PoDoSat;
-using System.ServiceModel.Channels;
-using PrideVik.LIB.Worker;
-using LanbeTo;
 using System.Drawing;
 using System.Diagnostics.Eventing.Reader;
 using System.Security.Cryptography;
-using PrideVik.LIB.Devices;
 using Podosat3DCore;
 using System.Xml.Linq;
 using System.Drawing.Printing;
 using System.Printing;
 using System.Drawing.Text;
-using PrideVik.LIB.ScannerHardware;
-using PrideVik.LIB.Printers;
-using PrideVik.LIB.Printer;
-using LaserMeasurement;
-using OrderTracking.ViewModels;
-using OrderTracking.Model;
-using OrderTracking.Services.Api;
-using OrderTracking.Models;
 
 
 namespace PrideVik.LIB
@@ -55,7 +29,6 @@ namespace PrideVik.LIB
     public partial class ucIntegration : System.Windows.Controls.UserControl, INotifyPropertyChanged
     {
 
-        public PrideVik.LIB.Classes.ScanResult CurrentScan { get; set; }
 
         private string scanMode;
         private string tempFolder;

@@ -1,5 +1,4 @@
 using PrideVik.LIB.Classes;
-using PrideVik.LIB.PresetClasses;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -18,8 +17,6 @@ using System.Drawing;
 using System.Linq;
 using System.Xml.Linq;
 using PrideVik.LIB.Controls;
-using PrideVik.LIB.PresetClasses.GraphModels;
-using PrideVik.LIB.API;
 using System.ComponentModel;
 using System.Windows.Resources;
 using System.Data.SQLite;

@@ -65,7 +65,7 @@ internal sealed class Acceptor : TriangleLocator
 	public bool UpdateIndex(double[] point, ref uint element)
 	{
         // uint.MaxValue means no element was found.
-        dgh().TryRefineVertex(point, ref element, 1e-12, false, iterationControl);
+        Triangulation().TryRefineVertex(point, ref element, 1e-12, false, iterationControl);
 		return element != uint.MaxValue;
 	}
 	public double ComputeValue(double[] start, double[] end)
@@ -148,7 +148,7 @@ internal sealed class Acceptor : TriangleLocator
     }
 	private bool IsNear(double[] point, uint element)
 	{
-        return dgh().IsWithinDistance(point, element, 1e-12);
+        return Triangulation().IsWithinDistance(point, element, 1e-12);
 	}
     private bool TryConnect(double[] start, double[] end, double limit)
 	{
@@ -368,7 +368,7 @@ internal sealed class Acceptor : TriangleLocator
         {
             column = triangles.data_col(element);
             crossed = false;
-            face = (startFace = iterationControl.ciq());
+            face = (startFace = iterationControl.NextFace());
             do
             {
                 // Faces are tried starting after ciq(). The face just entered through is skipped.

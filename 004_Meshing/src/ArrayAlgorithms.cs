@@ -939,7 +939,7 @@ internal static class ArrayAlgorithms
 
     public static void SortWithHelper(uint first, uint last, CandidateList candidates)
     {
-        candidates.diy(first, last);
+        candidates.SortByDistance(first, last);
     }
 
 

@@ -39,13 +39,13 @@ internal sealed class BoundLimits
     public uint MaxShellCount() => Convert.ToUInt32(ShellLimits.MAX_SHELL);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static uint CountNodes(uint count) => qu.cxe(count);
+    public static uint CountNodes(uint count) => ShellTriangulations.CountTriangulations(count);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static uint EdgeStride(uint count) => 2 * qu.cxf(count);
+    public static uint EdgeStride(uint count) => 2 * ShellTriangulations.TriangleCount(count);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public uint NodeStride(uint count) => 2 * qu.cxg(count);
+    public uint NodeStride(uint count) => 2 * ShellTriangulations.NodeCount(count);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static uint LayerCount(uint count) => qu.cxh(count);
+    public static uint LayerCount(uint count) => ShellTriangulations.InnerEdgeCount(count);
 
     /// <summary>
     /// Starts with no skipped candidates and no marked edges. The 32-bit set limits candidate
@@ -178,7 +178,7 @@ internal sealed class BoundLimits
                     if (valid)
                     {
                         value = control.Blend(edgeQuality, elementQuality);
-                        value *= model.__n9d27ab81cb0d1a23e6acd866(candidateElements);
+                        value *= model.Score(candidateElements);
 
                         // A candidate wins by beating bestQuality by more than 1e-12, or by having
                         // a positive score with more marked edges. Ties within 1e-12 keep the
@@ -323,7 +323,7 @@ internal sealed class BoundLimits
                     if (valid)
                     {
                         value = control.Blend(edgeQuality, elementQuality);
-                        value *= cost.__n9d27ab81cb0d1a23e6acd866(candidateElements);
+                        value *= cost.Score(candidateElements);
 
                         if (value > (bestQuality + 1e-12)
                             || ((value > 1e-12)
@@ -363,7 +363,7 @@ internal sealed class BoundLimits
 
     /// <summary>
     /// Fills elements with two tetrahedra per face and edges with the new edges, mapping local
-    /// indices through shell. Returns false, with both matrices cleared, when qu.cxe fails.
+    /// indices through shell. Returns false, with both matrices cleared, when GetTriangulation fails.
     /// </summary>
     public bool BuildElementNodes(uint firstNode, uint secondNode, dense1D_uint shell, uint index, ref uint innerCount, ref uint outerCount, ref uint edgeCount, dense2D_uint elements, dense2D_uint edges)
     {
@@ -382,7 +382,7 @@ internal sealed class BoundLimits
         elements.clear();
         edges.clear();
 
-        if (qu.cxe(shellSize,
+        if (ShellTriangulations.GetTriangulation(shellSize,
                    index,
                    ref tableau,
                    ref nombre,
@@ -410,7 +410,7 @@ internal sealed class BoundLimits
             // A face ends at ELFE_NBR_NODES nodes or at the first uint.MaxValue entry, and node is
             // then the face's node count. Each node goes into this column and into the next one, a
             // stride ahead.
-            for (; node < Convert.ToInt32(qu.qv.ELFE_NBR_NODES); node++)
+            for (; node < Convert.ToInt32(ShellTriangulations.FaceSize.ELFE_NBR_NODES); node++)
             {
                 local = Convert.ToUInt32(tableau[nombre + node]);
 
@@ -423,7 +423,7 @@ internal sealed class BoundLimits
                 elements[position + node + stride] = shell.getAt(start + local);
             }
 
-            var isTriangle = ((Convert.ToInt32(qu.qv.ELFE_NBR_NODES) == 3) || (node == 3));
+            var isTriangle = ((Convert.ToInt32(ShellTriangulations.FaceSize.ELFE_NBR_NODES) == 3) || (node == 3));
 
             // The apex takes the slot after the last face node: firstNode in the first column,
             // secondNode in the second.
@@ -455,13 +455,13 @@ internal sealed class BoundLimits
 
             position += stride;
             // Advances by the full face width even when the face ended early.
-            nombre += Convert.ToInt32(qu.qv.ELFE_NBR_NODES);
+            nombre += Convert.ToInt32(ShellTriangulations.FaceSize.ELFE_NBR_NODES);
         }
 
         var edgePosition = edges.data();
 
         // tableauAretes is read sequentially, two local indices per edge, starting from where
-        // qu.cxe left numelems.
+        // GetTriangulation left numelems.
         for (uint k = 0; k < edgeCount; k++)
         {
             for (node = 0; node < 2; node++)

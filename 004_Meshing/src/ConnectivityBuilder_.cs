@@ -41,7 +41,7 @@ internal static partial class ConnectivityBuilder
 		if (i > 0)
 			q /= i;
 
-		ave.dgb(q);
+		ave.Set(q);
 		return q > 0;
 	}
 
@@ -103,7 +103,7 @@ internal static partial class ConnectivityBuilder
 		elements.ReadAt(p1v, pb__);
 		elements.ReadAt(p2v, pc__);
 
-		return Complex.abu(memRep, pa__, pb__, pc__, quality);
+		return Complex.Blend(memRep, pa__, pb__, pc__, quality);
 	}
 
 	public static bool EvaluateTetraElement(double[] memRep, uint p0v, uint p1v, uint p2v, uint p3v, Complex quality, ElementSet elements)
@@ -118,7 +118,7 @@ internal static partial class ConnectivityBuilder
 		elements.ReadAt(p2v, pc__);
 		elements.ReadAt(p3v, pd__);
 
-		return Complex.abv(memRep, pa__, pb__, pc__, pd__, quality);
+		return Complex.Reduce(memRep, pa__, pb__, pc__, pd__, quality);
 	}
 
 	/// <summary>
@@ -315,7 +315,7 @@ internal static partial class ConnectivityBuilder
 				for (; itr != end; ++itr)
 				{
 					uint d = temp.getAt(itr);
-					if (fq.__n576b578e9f6171841ac63084(d))
+					if (fq.IsMarked(d))
 					{
 						temp.insert(j, temp.getAt(itr));
 						++j;
@@ -333,7 +333,7 @@ internal static partial class ConnectivityBuilder
 			for (; itr != end; ++itr)
 			{
 				uint d = temp.getAt(itr);
-				if (!fq.__n576b578e9f6171841ac63084(d))
+				if (!fq.IsMarked(d))
 				{
 					break;
 				}
@@ -472,13 +472,13 @@ internal static partial class ConnectivityBuilder
 
 		// Mixed formats are first narrowed by row count. Pyramids and wedges pass these checks but
 		// end in the default branch with -3.
-		if (mesh.rows() != ak.vj(Convert.ToUInt32(format)))
+		if (mesh.rows() != ElementShapes.NodeCount(Convert.ToUInt32(format)))
 			return -1;
 
 		if (data.cols() != numElements)
 			return -2;
 
-		if (data.rows() != ak.vk(Convert.ToUInt32(format)))
+		if (data.rows() != ElementShapes.BoundaryCount(Convert.ToUInt32(format)))
 			return -2;
 
 		if (!MeshChecks.bwg(data, numElements))
@@ -488,7 +488,7 @@ internal static partial class ConnectivityBuilder
 		// is returned.
 		if (!dense.empty())
 		{
-			if (dense.rows() != ak.vl(Convert.ToUInt32(format)))
+			if (dense.rows() != ElementShapes.BoundaryNodeCount(Convert.ToUInt32(format)))
 				return -4;
 		}
 

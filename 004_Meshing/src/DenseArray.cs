@@ -35,6 +35,7 @@ namespace devDept.Meshing
         public T getAt(int i) => items[start + i];
         public void insert(uint i, T value) => items[start + i] = value;
         public void insert(int i, T value) => items[start + i] = value;
+        public void SetAt(uint i, T value) => items[start + i] = value;
         public T this[int i] { get => items[start + i]; set => items[start + i] = value; }
         public T this[uint i] { get => items[start + i]; set => items[start + i] = value; }
         public T back() => items[start + count - 1];

@@ -52,7 +52,7 @@ internal sealed class ElementSet : dense1D
 	{
 		double current;
 		current = this[index];
-		value.dgb(current);
+		value.Set(current);
 	}
     public void SetAt(uint index, double value)
 	{
@@ -150,7 +150,7 @@ internal sealed class ElementSet : dense1D
         double[] firstColumn = points.data_col(first);
         double[] secondColumn = points.data_col(second);
 		bool ok = kernel.ComputeWithSplit(ArrayFactory.CreateColumnVector(firstColumn, (dense1D)points, tolerance), ArrayFactory.CreateColumnVector(secondColumn, (dense1D)points, tolerance), (double)firstValue, (double)secondValue, ratio, output, ref split);
-		result.dgb(split);
+		result.Set(split);
 		return ok;
 	}
 	public bool TryBlend(double[] weights, uint first, uint second, uint third, uint fourth, Complex result)
@@ -163,7 +163,7 @@ internal sealed class ElementSet : dense1D
 		ReadAt(second, secondValue);
 		ReadAt(third, thirdValue);
 		ReadAt(fourth, fourthValue);
-		return Complex.abu(weights, firstValue, secondValue, thirdValue, fourthValue, result);
+		return Complex.Blend(weights, firstValue, secondValue, thirdValue, fourthValue, result);
 	}
     public bool TryReduce(double[] weights, uint first, uint second, uint third, uint fourth, Complex result)
 	{
@@ -175,7 +175,7 @@ internal sealed class ElementSet : dense1D
 		ReadAt(second, secondValue);
 		ReadAt(third, thirdValue);
 		ReadAt(fourth, fourthValue);
-		return Complex.abv(weights, firstValue, secondValue, thirdValue, fourthValue, result);
+		return Complex.Reduce(weights, firstValue, secondValue, thirdValue, fourthValue, result);
 	}
     /// <summary>
     /// An empty set returns at once, skipping the final Initialize.

@@ -97,8 +97,8 @@ internal sealed class ExponentialDistanceMetric
               cellCount);
         double firstSize, secondSize;
         double length = VectorKernels2.NormalizeArray(difference);
-        firstSize = firstValue.dgf();
-        secondSize = secondValue.dgf();
+        firstSize = firstValue.Size();
+        secondSize = secondValue.Size();
         if (secondSize > firstSize)
         {
             direction = 1;

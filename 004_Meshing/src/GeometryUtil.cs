@@ -375,7 +375,7 @@ internal static class GeometryUtil
             var offset = extent;
             VectorKernels2.AddScalarToArray(-offset, lower);
             VectorKernels2.AddScalarToArray(offset, upper);
-            tracker.bau(lower, upper, count, output);
+            tracker.CollectRange(lower, upper, count, output);
         }
 
         /// <summary>

@@ -117,7 +117,7 @@ internal sealed class MeshCleaner
 		LogMessage(2u, ResourceStrings.cdl(1472300897) + boundaryEdges.Count + ResourceStrings.cdl(1472300953));
 		LogMessage(2u, ResourceStrings.cdl(1472300945) + FrozenNodes.Count + ResourceStrings.cdl(1472300953));
 		LogMessage(2u, ResourceStrings.cdl(1472301001) + FrozenEdges.Count + ResourceStrings.cdl(1472300953));
-		LogMessage(2u, ResourceStrings.cdl(1472301025) + (facets.cols() - Model.GetActiveMarks().cuf().Count) + ResourceStrings.cdl(1472300953));
+		LogMessage(2u, ResourceStrings.cdl(1472301025) + (facets.cols() - Model.GetActiveMarks().GetPrimaryFaces().Count) + ResourceStrings.cdl(1472300953));
 		HashSet<uint> frozenCells = new HashSet<uint>();
 		FillFrozen(frozenCells);
 		for (uint index = 0u; index < Convert.ToUInt32(seeds.size()); index++)
@@ -199,7 +199,7 @@ internal sealed class MeshCleaner
 						TetraNodeSet.CollectFaceNodesAcc(faceIndex, column, Grid, 0u, face.GetIndices());
 						if (!Model.IsFacetMarked(face))
 						{
-							Patch.cuf(face, orientation);
+							Patch.AddFace(face, orientation);
 						}
 					}
 				}
@@ -228,10 +228,10 @@ internal sealed class MeshCleaner
 			face = new Triangle(facets.data_col(column), facets);
 			if (!Model.TryFindFacetOwner(face, ref owner, owners))
 			{
-				Model.GetActiveMarks().dnf(face);
+				Model.GetActiveMarks().RemoveFace(face);
 			}
 		}
-		HashSet<Triangle> activeFaces = Model.GetActiveMarks().cuf();
+		HashSet<Triangle> activeFaces = Model.GetActiveMarks().GetPrimaryFaces();
 		HashSet<Triangle>.Enumerator enumerator = activeFaces.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
@@ -242,7 +242,7 @@ internal sealed class MeshCleaner
 			faceComparer.Count++;
 			// When the comparer asks for it, the dictionary is rebuilt from a copy so every key is
 			// hashed again. The entries and their counts stay the same.
-			if (faceComparer.cpt())
+			if (faceComparer.NeedsRehash())
 			{
 				Dictionary<Triangle, uint> dictionary = new Dictionary<Triangle, uint>(faceUseCount);
 				faceUseCount.Clear();
@@ -272,12 +272,12 @@ internal sealed class MeshCleaner
 			}
 		}
 		boundary.clear();
-		GeometryUtil.beb(Model.GetInactiveMarks().cuf(), boundary);
-		GeometryUtil.beb(boundary, MeshUtils.UniqueIndexFilter.bjf(FrozenEdges), new Triangle());
+		GeometryUtil.beb(Model.GetInactiveMarks().GetPrimaryFaces(), boundary);
+		GeometryUtil.beb(boundary, new MeshUtils.UniqueIndexFilter(FrozenEdges), new Triangle());
 		boundary.clear();
-		GeometryUtil.beb(Model.GetInactiveMarks().dmc(), boundary);
-		GeometryUtil.beb(boundary, MeshUtils.UniqueIndexFilter.bjf(FrozenEdges), new EdgeKey());
-		Model.GetInactiveMarks().cfn(MeshUtils.UniqueIndexFilter.bjf(FrozenEdges));
+		GeometryUtil.beb(Model.GetInactiveMarks().GetEdgeSet(), boundary);
+		GeometryUtil.beb(boundary, new MeshUtils.UniqueIndexFilter(FrozenEdges), new EdgeKey());
+		Model.GetInactiveMarks().VisitFlaggedNodes(new MeshUtils.UniqueIndexFilter(FrozenEdges));
 	}
 
 	public void ClearCaches()
@@ -286,7 +286,7 @@ internal sealed class MeshCleaner
 		boundaryEdges.Clear();
 		FrozenNodes.Clear();
 		FrozenEdges.Clear();
-		Patch.cfm();
+		Patch.ResetState();
 	}
 
 	/// <summary>
@@ -302,13 +302,13 @@ internal sealed class MeshCleaner
 		while (enumerator.MoveNext())
 		{
 			Model.CollectCavityFresh(Convert.ToUInt32(enumerator.Current), cavity, ref flag, uint.MaxValue);
-			ConnectivityBuilder.aev(cavity.begin(), cavity.end(), cavity, MeshUtils.UniqueIndexFilter.bjf(cells));
+			ConnectivityBuilder.aev(cavity.begin(), cavity.end(), cavity, new MeshUtils.UniqueIndexFilter(cells));
 		}
 		enumerator = FrozenEdges.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			Model.CollectCavityFresh(Convert.ToUInt32(enumerator.Current), cavity, ref flag, uint.MaxValue);
-			ConnectivityBuilder.aev(cavity.begin(), cavity.end(), cavity, MeshUtils.UniqueIndexFilter.bjf(cells));
+			ConnectivityBuilder.aev(cavity.begin(), cavity.end(), cavity, new MeshUtils.UniqueIndexFilter(cells));
 		}
 	}
 
@@ -640,8 +640,8 @@ internal sealed class MeshCleaner
 
 	public void ApplyPatch()
 	{
-		Model.GetActiveMarks().cuf(Patch);
-		Patch.cfm();
+		Model.GetActiveMarks().AddFrom(Patch);
+		Patch.ResetState();
 	}
 
 	public void SplitFaceRing(EdgeKey edge, List<bool> inside, dense1D_uint insideCells, dense1D_uint outsideCells)

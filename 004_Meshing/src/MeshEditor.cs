@@ -119,8 +119,8 @@ internal class MeshEditor
 
     public void ResetMesh() // < Clear all auxiliar structures.
     {
-        ActiveMarks.cfm();
-        InactiveMarks.cfm();
+        ActiveMarks.ResetState();
+        InactiveMarks.ResetState();
         
         ClearStorage();
         IdPool.HardReset();
@@ -138,7 +138,7 @@ internal class MeshEditor
 
     public void ClearStorage() // < Clear all tetramesh structures.
     {
-        Capacity.cjg();
+        Capacity.Clear();
         
         TouchedFlags.clear_hard();
         ShapeQualities.clear_hard();
@@ -160,13 +160,13 @@ internal class MeshEditor
                 Colors.reserve(elements, 1) &&
                 ShapeQualities.reserve(elements, 1) &&
                 TouchedFlags.reserve(elements, 1) &&
-                Capacity.cjg(Math.Max(nodes, elements));
+                Capacity.Reserve(Math.Max(nodes, elements));
     }
 
     public void MarkDataType(devDept.Meshing.Tetramesh.data_type data, bool flag)
     {
-        ActiveMarks.cfm(data, flag);
-        ActiveMarks.cfm(data);
+        ActiveMarks.LoadFromTetramesh(data, flag);
+        ActiveMarks.SaveInputCounts(data);
     }
 
     // tetramesh stats.
@@ -202,10 +202,10 @@ internal class MeshEditor
                 Points.dmm(index);
                 index = invalid;
             }
-            else if (Capacity.dmh() <= index)
+            else if (Capacity.Size() <= index)
             {
                 // Grows the capacity tracker so that it always covers every node index.
-                Capacity.cjh(index + 1 - Capacity.dmh());
+                Capacity.Extend(index + 1 - Capacity.Size());
             }
         }
         return index;
@@ -230,7 +230,7 @@ internal class MeshEditor
                 double[] position = ArrayFactory.CreateColumnVector(positions.data_col(index), positions, 3);
                 this.AddVertex(position, metric);
             }
-            metric = metric.dgb(0d);
+            metric = metric.Set(0d);
             for (; index < count; index++)
             {
                 double[] position = ArrayFactory.CreateColumnVector(positions.data_col(index), positions, 3);
@@ -601,9 +601,9 @@ internal class MeshEditor
                     Neighbors.ReleaseColumn(element);
                     element = invalid;
                 }
-                else if (Capacity.dmh() <= element)
+                else if (Capacity.Size() <= element)
                 {
-                    Capacity.cjh(element + 1 - Capacity.dmh());
+                    Capacity.Extend(element + 1 - Capacity.Size());
                 }
             }
         }
@@ -655,9 +655,9 @@ internal class MeshEditor
                     Neighbors.ReleaseColumn(element);
                     element = invalid;
                 }
-                else if (Capacity.dmh() <= element)
+                else if (Capacity.Size() <= element)
                 {
-                    Capacity.cjh(element + 1 - Capacity.dmh());
+                    Capacity.Extend(element + 1 - Capacity.Size());
                 }
             }
         }
@@ -709,9 +709,9 @@ internal class MeshEditor
                     Neighbors.ReleaseColumn(element);
                     element = invalid;
                 }
-                else if (Capacity.dmh() <= element)
+                else if (Capacity.Size() <= element)
                 {
-                    Capacity.cjh(element + 1 - Capacity.dmh());
+                    Capacity.Extend(element + 1 - Capacity.Size());
                 }
             }
         }
@@ -744,7 +744,7 @@ internal class MeshEditor
                 Neighbors.EnsureColumn(reserve) &&
                 Colors.reserve(reserve, 1) &&
                 ShapeQualities.reserve(reserve, 1) &&
-                Capacity.cjg(reserve) &&
+                Capacity.Reserve(reserve) &&
                 TouchedFlags.reserve(reserve, 1);
         }
         if (ok)
@@ -1040,22 +1040,22 @@ internal class MeshEditor
     //
     public bool IsMarked(uint node)
     {
-        return ActiveMarks.cfm(node);
+        return ActiveMarks.IsNodeFlagged(node);
     }
 
     public bool IsFacetMarked(Triangle facet)
     {
-        return ActiveMarks.cuf(facet);
+        return ActiveMarks.ContainsFace(facet);
     }
 
     public bool IsEdgeMarked(EdgeKey edge)
     {
-        return ActiveMarks.rn(edge);
+        return ActiveMarks.ContainsEdge(edge);
     }
 
     public uint CountMarkedVertices(dense2D_uint nodes, bool flag)
     {
-        return ActiveMarks.cfp(nodes, flag);
+        return ActiveMarks.AddFaces(nodes, flag);
     }
 
     public uint CountMarkedInRange(uint first, dense2D_uint nodes, uint last)
@@ -1324,7 +1324,7 @@ internal class MeshEditor
         while (element < count)
         {
             quality = ShapeQualities.getAt(pos);
-            if (filter.ze(element) && quality != double.MinValue)
+            if (filter.IsIndexAllowed(element) && quality != double.MinValue)
             {
                 if (quality < bounds.Item1)
                 {
@@ -1382,7 +1382,7 @@ internal class MeshEditor
     public bool ExportWithStatistics(devDept.Meshing.Tetramesh.data_type data, uint firstNode)
     {
         bool ok = this.ExportMeshData(data, firstNode);
-        ActiveMarks.cfp(data);
+        ActiveMarks.SaveOutputCounts(data);
         // Nodes whose ancestor is uint.MaxValue are not counted as live.
         data.nods = data.pos.cols() - ArrayAlgorithms.CountMatchingValues(data.ancestors.begin(), data.ancestors.end(), data.ancestors, 4294967295.0);
         data.total_nods = data.pos.cols();
@@ -1899,8 +1899,8 @@ internal class MeshEditor
     public int FillMarkIndices(dense2D_uint marks) //!< Returns the number of modified tetrahedra.
     {
         marks.clear();
-        GeometryUtil.beb(GetActiveMarks().cug(), marks);
-        GeometryUtil.beb(GetActiveMarks().cuh(), marks);
+        GeometryUtil.beb(GetActiveMarks().PrimaryFaceSet(), marks);
+        GeometryUtil.beb(GetActiveMarks().SecondaryFaceSet(), marks);
         return 1;
     } // FillMarkIndices
 

@@ -146,7 +146,7 @@ internal sealed class MeshOptimizer
     {
       // The smoothing weights and state are saved before they are changed and restored once the
       // passes finish.
-      Checkpoint.bnw(Mesh);
+      Checkpoint.Save(Mesh);
       ConfigureSmoothing(true, relaxation);
     }
     for (uint pass = firstPass; pass <= lastPass; ++pass)
@@ -273,7 +273,7 @@ internal sealed class MeshOptimizer
       qualityGain = Evaluation.ComputeMaxQuality(finalInserted.begin(), finalInserted.end(), finalInserted, relaxation);
     }
     // Restores the state saved at the start; this also runs when the passes were cancelled.
-    Checkpoint.bnw();
+    Checkpoint.Restore();
     Monitor.SetClockStep(1U);
   }
 
@@ -449,7 +449,7 @@ internal sealed class MeshOptimizer
     // Gain starts at acceptFactor, so if neither edit improves it the later check rejects the
     // move.
     gain = acceptFactor;
-    flipLimit = Math.Min(flipLimit, Bounds.aei());
+    flipLimit = Math.Min(flipLimit, Bounds.MaxShellCount());
     Mesh.CollectEdgeCavityFresh(edge, ActiveSet, FrontierSet, ref valid, element);
     ActiveSet.front();
     if (!valid)
@@ -474,7 +474,7 @@ internal sealed class MeshOptimizer
     SourceEdges.clear();
     TargetEdges.clear();
     Mesh.BuildElementAdjacency(ActiveSet, SourceEdges);
-    Costs.aeh(SourceEdges);
+    Costs.SetSource(SourceEdges);
     // Flips are tried only for small edge rings; the limit is also capped by Bounds.
     if ((long) ActiveSet.size() <= (long) flipLimit)
       TryEdgeFlip(edge, FrontierSet, floor, TargetEdges, WorkingSet, ref target);
@@ -508,19 +508,19 @@ internal sealed class MeshOptimizer
       }
       accepted = Mesh.TryReplaceElements(ActiveSet, TargetEdges, WorkingSet, PendingSet);
       if (accepted)
-        Costs.__nf08e77364104821f8dbef045(SourceEdges, TargetEdges);
+        Costs.Commit(SourceEdges, TargetEdges);
     }
     // A split vertex not in use after replacement is removed so it does not count against the
     // budget.
     if (collapsedVertex != none && !Mesh.IsVertexActive(collapsedVertex))
     {
-      Costs.aeh(collapsedVertex);
+      Costs.RemoveVertex(collapsedVertex);
       Mesh.DropNode(collapsedVertex);
       collapsedVertex = none;
     }
     if (reconnectVertex != none && !Mesh.IsVertexActive(reconnectVertex))
     {
-      Costs.aeh(reconnectVertex);
+      Costs.RemoveVertex(reconnectVertex);
       Mesh.DropNode(reconnectVertex);
       reconnectVertex = none;
     }
@@ -536,13 +536,13 @@ internal sealed class MeshOptimizer
     // Edge endpoints removed by the edit give their budget unit back.
     if (!Mesh.IsVertexActive(first))
     {
-      Costs.aeh(first);
+      Costs.RemoveVertex(first);
       if (budget != uint.MaxValue)
         ++budget;
     }
     if (!Mesh.IsVertexActive(second))
     {
-      Costs.aeh(second);
+      Costs.RemoveVertex(second);
       if (budget != uint.MaxValue)
         ++budget;
     }
@@ -575,7 +575,7 @@ internal sealed class MeshOptimizer
     dense1D values,
     ref double best)
   {
-    uint count = Bounds.dgl(frontier.size());
+    uint count = Bounds.CountNodes(frontier.size());
     double bound = ComputeBound(count);
     uint none = uint.MaxValue;
     uint found = none;
@@ -624,25 +624,25 @@ internal sealed class MeshOptimizer
     else
     {
       Mesh.InterpolateEdge(edge, point);
-      normal.dgb(0.0);
+      normal.Set(0.0);
     }
     if (!valid)
       return false;
     if (projectNormals && Mesh.TryFind(point, projected))
-      normal.abu(projected);
+      normal.CopyFrom(projected);
     vertex = Mesh.AddVertex(point, normal);
     if (vertex == none)
       return false;
     // If no valid fill is found around the new vertex it is dropped at once, so failed trials
     // leave no vertex behind.
-    if (!Trials.brt(edge, vertex, floor, sources, BestEdges, Result, ref value))
+    if (!Trials.TryCollect(edge, vertex, floor, sources, BestEdges, Result, ref value))
     {
       Mesh.DropNode(vertex);
       vertex = none;
       return false;
     }
-    Costs.aqc(vertex);
-    value *= Costs.__n9d27ab81cb0d1a23e6acd866(BestEdges);
+    Costs.AddVertex(vertex);
+    value *= Costs.Score(BestEdges);
     if (value > best)
     {
       best = value;
@@ -655,7 +655,7 @@ internal sealed class MeshOptimizer
     }
     // A fill that does not beat the best is undone: the vertex's cost entry and the vertex itself
     // are removed.
-    Costs.aeh(vertex);
+    Costs.RemoveVertex(vertex);
     Mesh.DropNode(vertex);
     vertex = none;
     return false;
@@ -775,16 +775,16 @@ internal sealed class MeshOptimizer
       else
       {
         Mesh.InterpolateEdge(edge, point);
-        normal.dgb(0.0);
+        normal.Set(0.0);
       }
       if (valid && projectNormals && Mesh.TryFind(point, projected))
-        normal.abu(projected);
+        normal.CopyFrom(projected);
       if (valid)
         vertex = Mesh.AddVertex(point, normal);
       if (vertex == uint.MaxValue)
         valid = false;
       else
-        Costs.aqc(vertex);
+        Costs.AddVertex(vertex);
       if (valid)
       {
         double quality = Mesh.GetMinQualityInRange(cavity.begin(), cavity.end(), cavity);
@@ -803,7 +803,7 @@ internal sealed class MeshOptimizer
       }
       if (vertex != none)
       {
-        Costs.aeh(vertex);
+        Costs.RemoveVertex(vertex);
         Mesh.DropNode(vertex);
         vertex = none;
       }
@@ -928,11 +928,11 @@ internal sealed class MeshOptimizer
             double value = Relaxation.Blend(edgeValue, maxValue);
             SourceEdges.clear();
             Mesh.BuildElementAdjacency(ActiveSet, SourceEdges);
-            value *= Costs.aeh(SourceEdges, TargetEdges);
+            value *= Costs.Score(SourceEdges, TargetEdges);
             // A result is committed only when it reaches threshold times the old scaled quality.
             if (!(value < threshold * scaled) && Mesh.TryReplaceElements(ActiveSet, TargetEdges, WorkingSet, PendingSet))
             {
-              Costs.__nf08e77364104821f8dbef045(SourceEdges, TargetEdges);
+              Costs.Commit(SourceEdges, TargetEdges);
               best = Math.Max(best, value / scaled);
               ++count;
             }
@@ -1119,7 +1119,7 @@ internal sealed class MeshOptimizer
           else
           {
             Mesh.InterpolateEdge(edge, point);
-            normal.dgb(0.0);
+            normal.Set(0.0);
           }
           Mesh.CollectEdgeCavityList(edge, ActiveSet, ref cavityValid, element);
         }
@@ -1139,7 +1139,7 @@ internal sealed class MeshOptimizer
         if (valid && !AnyNodeFlagged(ActiveSet))
         {
           if (projectNormals && Mesh.TryFind(point, projected))
-            normal.abu(projected);
+            normal.CopyFrom(projected);
           uint vertex = Mesh.AddVertex(point, normal);
           // AddVertex failing ends the whole batch, not just this pair.
           if (vertex == none)
@@ -1150,8 +1150,8 @@ internal sealed class MeshOptimizer
             inserted.push_back(vertex);
             TargetEdges.clear();
             Mesh.BuildElementAdjacency(ActiveSet, TargetEdges);
-            Costs.aqc(vertex);
-            Costs.__nf08e77364104821f8dbef045(SourceEdges, TargetEdges);
+            Costs.AddVertex(vertex);
+            Costs.Commit(SourceEdges, TargetEdges);
           }
           else
             Mesh.DropNode(vertex);
@@ -1200,19 +1200,19 @@ internal sealed class MeshOptimizer
     {
       // Smoothing uses a cooling factor, a penalty range of 1 to 2.5 times the relaxation, and
       // reduced weights; disabling restores neutral values.
-      Schedule.aeg(0.9, 4U);
-      Penalty.byv(relaxation, 2.5 * relaxation);
-      Weights.cwv(0.4);
+      Schedule.Set(0.9, 4U);
+      Penalty.SetRange(relaxation, 2.5 * relaxation);
+      Weights.SetWeight(0.4);
     }
     else
     {
-      Schedule.aeg(1.0, 0U);
-      Penalty.byv(0.0, 0.0);
-      Weights.cwv(1.0);
+      Schedule.Set(1.0, 0U);
+      Penalty.SetRange(0.0, 0.0);
+      Weights.SetWeight(1.0);
     }
   }
 
-  public double ComputeBound(uint count) => Schedule.dgk(count) * (Penalty.aeh() * Weights.cwv());
+  public double ComputeBound(uint count) => Schedule.FactorFor(count) * (Penalty.Factor() * Weights.GetWeight());
 
   public void FilterByQuality(double threshold, dense1D_uint elements)
   {
@@ -1317,7 +1317,7 @@ internal sealed class MeshOptimizer
         }
       }
     }
-    Mesh.GetActiveMarks().cfn(BoundaryMask);
+    Mesh.GetActiveMarks().CopyFlagsInto(BoundaryMask);
   }
 
   public void MarkBoundary(dense1D_uint vertices)

@@ -114,7 +114,7 @@ internal class MeshRefiner : MeshEditor
     NodeSet.bkr();
     Region.dks();
     RandomSource.blo(1);
-    Picker.ciq(RandomSource);
+    Picker.Reset(RandomSource);
     ColumnMarks.clear_hard();
     BoundaryCounts.clear_hard();
     BoundaryIndex.clear_hard();
@@ -173,7 +173,7 @@ internal class MeshRefiner : MeshEditor
     dense1D_uint closest = new dense1D_uint();
     closest.reserve(Connectivity.cols() * (uint)TetraNodeSet.ToleranceFactor(), 1);
 
-    Capacity.bmo();
+    Capacity.Reset();
     this.CollectElementsWhere(MeshUtils.SelectionState.bji(closest, Capacity));
     GeometryUtil.beb(Points, closest.begin(), closest.end(), closest, SpanVectorA, SpanVectorB);
     NodeSet.FindNearest(SpanVectorA, SpanVectorB, closest);
@@ -372,7 +372,7 @@ Refine(
     call_cb = cb.ForkWithTime(1, edg.size());
 
     NodeSet.FindNearestInRange(SpanVectorA, SpanVectorB);
-    IdPool.bko(SpanVectorA, SpanVectorB);
+    IdPool.SetBounds(SpanVectorA, SpanVectorB);
 
     // Reserves room for (1 + beta_k) times the input count; beta_k is truncated to an integer
     // inside the factor, so beta_k = 0.5 reserves the same as beta_k = 0.
@@ -411,7 +411,7 @@ Refine(
 
     // Nodes that still could not be inserted are marked inactive rather than dropped.
     if (!list_border_node.empty())
-      InactiveMarks.cfm(list_border_node);
+      InactiveMarks.FlagNodes(list_border_node);
 
     Region.dks();
     // Restores the pass counter saved on entry, because this method changes it while it runs.
@@ -430,8 +430,8 @@ SeedAndRefine(
 
   {
     dense1D_uint edg = new dense1D_uint();
-    edg.reserve(ActiveMarks.cfn(), 1);
-    ActiveMarks.cfn(edg);
+    edg.reserve(ActiveMarks.GetHardCount(), 1);
+    ActiveMarks.CollectFlaggedNodes(edg);
     GeometryUtil.beb(Points, edg.begin(), edg.end(), edg, e0, e1);
     Refine(edg, e0, e1, threshold, beta_k, cb);
   }
@@ -601,8 +601,8 @@ SeedAndRefine(
 
     O.CopyIndices(initial_cands.begin(), initial_cands.end(), initial_cands);
 
-    Capacity.bmo();
-    Capacity.cjg(initial_cands.begin(), initial_cands.end(), initial_cands);
+    Capacity.Reset();
+    Capacity.MarkRange(initial_cands.begin(), initial_cands.end(), initial_cands);
 
     do
     {
@@ -614,9 +614,9 @@ SeedAndRefine(
         s = Neighbors.functorMethod(n, axi);
         if (s != uint.MaxValue &&
            !IsExcluded(s) &&
-           !Capacity.__n576b578e9f6171841ac63084(s))
+           !Capacity.IsMarked(s))
         {
-          Capacity.bmo(s);
+          Capacity.Mark(s);
 
           // A neighbour joins the cavity only when the options' criterion is below 1 + b; every
           // visited neighbour is marked in Capacity, whether accepted or not, so it is examined at
@@ -680,13 +680,13 @@ SeedAndRefine(
 
     ScratchIndexA.clear();
 
-    Capacity.bmo();
+    Capacity.Reset();
 
     // Inactive elements are pre-marked as visited so the flood fill never enters them.
     for (; i < nb_el; ++i)
     {
       if (!IsElementActive(i))
-        Capacity.bmo(i);
+        Capacity.Mark(i);
     }
 
     // The first component starts at the ancestor element of the first selected node, so
@@ -703,7 +703,7 @@ SeedAndRefine(
         i = fn - Colors.begin();
         // Once a component is finished, scans forward from the last seed for the next unvisited
         // element and opens a new colour n0.
-        for (; i < nb_el && Capacity.__n576b578e9f6171841ac63084(i); ++i)
+        for (; i < nb_el && Capacity.IsMarked(i); ++i)
         { }
         if (i >= nb_el)
           break;
@@ -720,12 +720,12 @@ SeedAndRefine(
       uint ref_mat = GetElementOffset(element_pos);
 
       Colors.insert(element_pos, n0);
-      Capacity.bmo(element_pos);
+      Capacity.Mark(element_pos);
       for (el_ = 0; el_ < fbnd; ++el_)
       {
         uint el = FindNeighborIndex(element_pos, el_);
         if (el != uint.MaxValue &&
-          !Capacity.__n576b578e9f6171841ac63084(el))
+          !Capacity.IsMarked(el))
         {
           TetraNodeSet.CollectFaceNodesCasted(el_, ref_mat, Connectivity, 0, ctag.GetIndices());
 
@@ -778,15 +778,15 @@ ref int max)
     uint alternate = 0;
     max = 0;
 
-    Capacity.bmo();
+    Capacity.Reset();
     while (marked_elements[stack].Count > 0)
     {
       el_ = marked_elements[stack].Peek();
       marked_elements[stack].Dequeue();
 
-      if (!Capacity.__n576b578e9f6171841ac63084(el_))
+      if (!Capacity.IsMarked(el_))
       {
-        Capacity.bmo(el_);
+        Capacity.Mark(el_);
 
         int el_tag = Colors.getAt(el_);
         int new_tag = -1;
@@ -813,7 +813,7 @@ ref int max)
           uint target;
 
           if (el != uint.MaxValue &&
-            !Capacity.__n576b578e9f6171841ac63084(el))
+            !Capacity.IsMarked(el))
           {
             if (Colors[el] == el_tag)
             {
@@ -824,7 +824,7 @@ ref int max)
               uint el_status = GetElementOffset(el_);
               TetraNodeSet.CollectFaceNodesCasted(lim, el_status, Connectivity, 0, fc.GetIndices());
 
-              icr = -ActiveMarks.dng(fc).Item2;
+              icr = -ActiveMarks.FindFace(fc).Item2;
 
               if (nsets == MeshEditor.GetUnassignedColor())
               {

@@ -66,7 +66,7 @@ sealed class MeshRefiner3
         }
 
 
-        tracker.bmo();
+        tracker.Reset();
 
         // This must precede CollectBoundaryFaces, which classifies faces by whether the neighbour
         // passes the tracker check.
@@ -76,7 +76,7 @@ sealed class MeshRefiner3
         // values stay parallel.
         ComputeFaceQualities(workspace, geometry, topology, elements, evaluator);
 
-        if (layers > 0u && boundary.cug().Count != 0)
+        if (layers > 0u && boundary.PrimaryFaceSet().Count != 0)
         {
             AddBoundaryFacePairs(workspace, geometry, topology, neighbours, elements, evaluator, boundary, tracker);
         }
@@ -122,7 +122,7 @@ sealed class MeshRefiner3
             {
                 if (selected != uint.MaxValue)
                 {
-                    tracker.dmi(selected);
+                    tracker.Unmark(selected);
                     UpdateActiveSet(workspace, geometry, topology, neighbours, elements, evaluator, tracker);
                 }
                 else
@@ -173,7 +173,7 @@ sealed class MeshRefiner3
                     // owning element.
                     uint element = Convert.ToUInt32(ranks.getAt(rank) / nodeCount);
 
-                    tracker.dmi(element);
+                    tracker.Unmark(element);
 
                     removed = true;
                 }
@@ -206,9 +206,9 @@ sealed class MeshRefiner3
 
             // write never passes read, so overwriting slot write leaves unread entries intact. A
             // value is kept only while the tracker check is false for it.
-            if (!tracker.__n576b578e9f6171841ac63084(value))
+            if (!tracker.IsMarked(value))
             {
-                tracker.bmo(value);
+                tracker.Mark(value);
                 indices.insert(write, value);
                 write++;
             }
@@ -239,7 +239,7 @@ sealed class MeshRefiner3
         while (rank < rankEnd)
         {
             element = ranks.getAt(rank) / nodeCount;
-            if (tracker.__n576b578e9f6171841ac63084(element))
+            if (tracker.IsMarked(element))
             {
                 ranks.insert(write, ranks.getAt(rank));
                 write++;
@@ -261,7 +261,7 @@ sealed class MeshRefiner3
         while (rank < rankEnd)
         {
             element = scratch.getAt(rank) / nodeCount;
-            if (tracker.__n576b578e9f6171841ac63084(element))
+            if (tracker.IsMarked(element))
             {
                 scratch.insert(write, scratch.getAt(rank));
                 write++;
@@ -276,7 +276,7 @@ sealed class MeshRefiner3
         {
             current = indices.getAt(index);
             element = current;
-            if (tracker.__n576b578e9f6171841ac63084(element))
+            if (tracker.IsMarked(element))
             {
                 indices.insert(indexWrite, current);
                 indexWrite++;
@@ -290,7 +290,7 @@ sealed class MeshRefiner3
                 while (local < nodeCount)
                 {
                     neighbour = neighbours.getAt(column);
-                    if (neighbour != uint.MaxValue && tracker.__n576b578e9f6171841ac63084(neighbour))
+                    if (neighbour != uint.MaxValue && tracker.IsMarked(neighbour))
                     {
                         neighbourColumn = neighbours.data_col(neighbour);
                         uint position = (uint)ArrayAlgorithms.FindFirstIndex2D((dense2D_uint)neighbours, Convert.ToInt32(neighbourColumn), Convert.ToInt32(neighbourColumn) + Convert.ToInt32(MeshConstants.NBR_NODES), current) - neighbourColumn;
@@ -351,7 +351,7 @@ sealed class MeshRefiner3
             {
                 neighbour = neighbours.getAt(column);
 
-                if (neighbour == uint.MaxValue || !tracker.__n576b578e9f6171841ac63084(neighbour))
+                if (neighbour == uint.MaxValue || !tracker.IsMarked(neighbour))
                 {
                     uint face = faceBase + local;
 
@@ -474,7 +474,7 @@ sealed class MeshRefiner3
             {
                 uint node = topology.getAt(column + corner);
 
-                if (boundary.cfm(node))
+                if (boundary.IsNodeFlagged(node))
                 {
                     onBoundary[corner] = 1u;
                 }
@@ -498,12 +498,12 @@ sealed class MeshRefiner3
                     // neighbour <= element handles each shared face once, from the higher-numbered
                     // side, and also rejects the uint.MaxValue no-neighbour entry. The count test
                     // requires the three corners other than corner face to be on the boundary.
-                    if (neighbour <= element && boundaryCount - flag == nodeCount - 1u && tracker.__n576b578e9f6171841ac63084(neighbour))
+                    if (neighbour <= element && boundaryCount - flag == nodeCount - 1u && tracker.IsMarked(neighbour))
                     {
                         triangle = new Triangle();
 
                         TetraNodeSet.CollectFaceNodesAcc(face, column, topology, 0u, triangle.GetIndices());
-                        if (boundary.cuf(triangle))
+                        if (boundary.ContainsFace(triangle))
                         {
                             otherColumn = neighbours.data_col(neighbour);
                             first = element;
@@ -612,7 +612,7 @@ sealed class MeshRefiner3
             {
                 uint node = topology.getAt(column + corner);
 
-                if (boundary.cfm(node))
+                if (boundary.IsNodeFlagged(node))
                 {
                     onBoundary[corner] = 1u;
                     boundaryCount++;
@@ -637,7 +637,7 @@ sealed class MeshRefiner3
                     // and its neighbour passes the tracker check. Each pair of candidate faces
                     // gives one edge, kept only if both ends are boundary nodes and boundary.rn
                     // accepts it.
-                    if (boundaryCount - flag >= 2u && tracker.__n576b578e9f6171841ac63084(neighbour))
+                    if (boundaryCount - flag >= 2u && tracker.IsMarked(neighbour))
                     {
                         candidates[face] = 1u;
 
@@ -661,7 +661,7 @@ sealed class MeshRefiner3
 
                                     edge = new EdgeKey(firstNode, secondNode);
 
-                                    if (boundary.rn(edge))
+                                    if (boundary.ContainsEdge(edge))
                                     {
                                         edgeSet.Add(edge);
                                     }
@@ -757,7 +757,7 @@ sealed class MeshRefiner3
 
         // From here the tracker takes node marks through CountUnmarkedNodes, and the corner checks
         // below test nodes, not elements.
-        tracker.bmo();
+        tracker.Reset();
 
         unmarked = CountUnmarkedNodes(ranks, topology, tracker);
 
@@ -779,7 +779,7 @@ sealed class MeshRefiner3
                     node = topology.getAt(column);
                     // The candidate ends up as the last corner failing the tracker check in the
                     // first element that has one; the break stops at that element.
-                    if (!tracker.__n576b578e9f6171841ac63084(node))
+                    if (!tracker.IsMarked(node))
                     {
                         candidate = node;
                     }
@@ -814,9 +814,9 @@ sealed class MeshRefiner3
 
         // Every path past the size checks ends with bmo() and cjg over the element indices, after
         // the tracker has held node marks.
-        tracker.bmo();
+        tracker.Reset();
 
-        tracker.cjg(indices.begin(), indices.end(), 0u, indices);
+        tracker.MarkRange(indices.begin(), indices.end(), 0u, indices);
 
         return candidate;
     }
@@ -999,9 +999,9 @@ sealed class MeshRefiner3
             {
                 node = topology.getAt(column);
 
-                if (local != opposite && !tracker.__n576b578e9f6171841ac63084(node))
+                if (local != opposite && !tracker.IsMarked(node))
                 {
-                    tracker.bmo(node);
+                    tracker.Mark(node);
                     count++;
                 }
 

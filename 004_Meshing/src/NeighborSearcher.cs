@@ -46,7 +46,7 @@ internal sealed class NeighborSearcher
     CubeSearch tracker,
     CandidateList result)
   {
-    dense2D grid = tracker.bau();
+    dense2D grid = tracker.GetGrid();
     double[] point = new double[(int)SegmentMath.SharedCellCount];
     double distance;
     double[] lower = new double[(int)SegmentMath.SharedCellCount];
@@ -55,30 +55,30 @@ internal sealed class NeighborSearcher
     uint index = 0;
     uint kept = 0;
     uint vertex = 0;
-    result.diq();
-    if (tracker.dih())
+    result.clear();
+    if (tracker.IsEmpty())
       return;
     ComputeSearchBox(center, bounds, lower, upper);
     // Candidates that pass are appended after the existing range. The final resize keeps only the
     // kept ones.
-    index = kept = result.bcp();
-    for (; index != result.bcr(); ++index)
+    index = kept = result.begin();
+    for (; index != result.end(); ++index)
     {
       vertex = result[index].Pair.Item2;
       sizes.ReadAt(vertex, vertexBounds);
-      if (!vertexBounds.abv())
+      if (!vertexBounds.IsInfinite())
       {
         VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
         distance = SegmentMath.ComputeDistance(center, point, (double)bounds, (double)vertexBounds, false);
         // A point exactly at the threshold counts as a neighbour.
         if (distance <= this.threshold)
         {
-          result.dis(new DistanceEntry(new Tuple<double, uint>(distance, vertex)));
+          result.push_back(new DistanceEntry(new Tuple<double, uint>(distance, vertex)));
           ++kept;
         }
       }
     }
-    result.diw(kept - result.bcp());
+    result.resize(kept - result.begin());
   }
 
   public void CollectNeighborDistances(
@@ -88,7 +88,7 @@ internal sealed class NeighborSearcher
     dense1D_uint indices,
     dense1D distances)
   {
-    dense2D grid = tracker.bau();
+    dense2D grid = tracker.GetGrid();
     double[] point = new double[(int)SegmentMath.SharedCellCount];
     uint column = grid.data_col(vertex);
     ArrayFactory.CreateColumnVector(point, (double)column);
@@ -98,8 +98,8 @@ internal sealed class NeighborSearcher
     sizes.ReadAt(vertex, bounds);
     // The results are sorted by distance, and the query vertex itself is excluded.
     this.CollectNeighbors(point, bounds, sizes, tracker, this.neighbors);
-    ArrayAlgorithms.SortWithHelper(this.neighbors.bcp(), this.neighbors.bcr(), this.neighbors);
-    for (uint index = this.neighbors.bcp(); index != this.neighbors.bcr(); ++index)
+    ArrayAlgorithms.SortWithHelper(this.neighbors.begin(), this.neighbors.end(), this.neighbors);
+    for (uint index = this.neighbors.begin(); index != this.neighbors.end(); ++index)
     {
       if (this.neighbors[index].Pair.Item2 != vertex)
       {
@@ -129,7 +129,7 @@ internal sealed class NeighborSearcher
     {
       uint vertex = indices.getAt(index);
       sizes.ReadAt(vertex, vertexBounds);
-      if (!vertexBounds.abv())
+      if (!vertexBounds.IsInfinite())
       {
         VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
         within = SegmentMath.ComputeDistance(center, point, (double)bounds, (double)vertexBounds, false) > this.threshold;
@@ -155,7 +155,7 @@ internal sealed class NeighborSearcher
     {
       uint vertex = indices.getAt(index);
       sizes.ReadAt(vertex, vertexBounds);
-      if (!vertexBounds.abv())
+      if (!vertexBounds.IsInfinite())
       {
         VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
         accepted = acceptor.apk(center, centerIndex, bounds, point, pointIndex, vertexBounds, this.threshold);
@@ -214,7 +214,7 @@ internal sealed class NeighborSearcher
   private void ComputeSearchBox(double[] center, Complex bounds, double[] lower, double[] upper)
   {
     double[] extent = new double[lower.Length];
-    bounds.abu(extent);
+    bounds.FillExtent(extent);
     VectorKernels2.MaximumValueArray(extent);
     VectorKernels2.ScaleArray(this.scale, extent);
     VectorKernels.AddAll(center, extent, upper);

@@ -75,8 +75,8 @@ internal sealed class RatioDistanceMetric : DistanceMetric
         elements.ReadAt(second, secondValue);
         double A, B;
         double K = VectorKernels2.NormalizeArray(N);
-        A = firstValue.dgf();
-        B = secondValue.dgf();
+        A = firstValue.Size();
+        B = secondValue.Size();
         direction = B > A ? 1 : -1;
         result = ComputeSafeRatio(A, B, K, threshold);
     }
@@ -120,7 +120,7 @@ internal sealed class ArcWeightEstimator
         dense1D sizes;
         uint elementCount = mesher.Connectivity.cols();
         uint coloredCount = mesher.CountColoredElements();
-        bool useSizeField = (growth > 0 && growth < double.MaxValue && sizeField.abu());
+        bool useSizeField = (growth > 0 && growth < double.MaxValue && sizeField.IsSet());
         uint column;
         MeshConfig config = new MeshConfig();
         sizes = new dense1D();

@@ -232,20 +232,20 @@ internal sealed class SmoothingEngine
 		{
 			values.ReadAt(source, sourceValue);
 			values.ReadAt(target, targetValue);
-			accepted = Complex.abu(step, sourceValue, targetValue, result);
+			accepted = Complex.Blend(step, sourceValue, targetValue, result);
 			if (accepted)
 			{
 				if (sign == 1)
 				{
-					accepted = Complex.abv(sourceValue, result, result);
+					accepted = Complex.Reduce(sourceValue, result, result);
 				}
 				if (sign == -1)
 				{
-					accepted = Complex.abu(sourceValue, result, result);
+					accepted = Complex.Blend(sourceValue, result, result);
 				}
 				if (accepted)
 				{
-					accepted = Complex.dgg((double)sourceValue, (double)result) > 1.0000000000010;
+					accepted = Complex.MaxRatio((double)sourceValue, (double)result) > 1.0000000000010;
 				}
 				if (accepted)
 				{

@@ -2,24 +2,24 @@ using devDept.Meshing;
 using System;
 internal sealed class StepControl
 {
-	private mj primary;
-	private hj secondary;
+	private ElementQualityMeasure primary;
+	private EdgeValueMeasure secondary;
 	private double weight;
 	public StepControl(TetrameshMesher mesher, double initialWeight, bool flag)
 	{
-		primary = new mj(mesher);
-		secondary = new hj(mesher, flag);
+		primary = new ElementQualityMeasure(mesher);
+		secondary = new EdgeValueMeasure(mesher, flag);
 		weight = initialWeight;
 	}
     public void SetWeight(double value)
 	{
 		weight = value;
     }
-    public mj GetPrimary()
+    public ElementQualityMeasure GetPrimary()
 	{
 		return primary;
     }
-    public hj GetSecondary()
+    public EdgeValueMeasure GetSecondary()
 	{
 		return secondary;
     }
@@ -44,11 +44,11 @@ internal sealed class StepControl
     }
     public double GetPrimaryValue(TetraNodeSet nodes)
 	{
-		return primary.byk(nodes);
+		return primary.Evaluate(nodes);
     }
     public double GetSecondaryValue(EdgeKey edge, bool flag)
 	{
-		return secondary.bay(edge, flag);
+		return secondary.Evaluate(edge, flag);
     }
     public double Blend(double from, double to)
 	{

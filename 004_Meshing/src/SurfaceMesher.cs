@@ -139,10 +139,10 @@ internal sealed class SurfaceMesher
         // Hard failures lock the pipe elements, the blocking entities and the edge itself in the
         // mesher's tracking set, so later passes do not undo the work around them.
         failed.Add(edge);
-        this.mesher.ActiveMarks.cfm(pipe);
-        this.mesher.ActiveMarks.cuf(blockingEdges, true);
-        this.mesher.ActiveMarks.cuf(blockingFaces, true);
-        this.mesher.ActiveMarks.cfm(edge, true);
+        this.mesher.ActiveMarks.FlagNodes(pipe);
+        this.mesher.ActiveMarks.AddElements(blockingEdges, true);
+        this.mesher.ActiveMarks.AddElements(blockingFaces, true);
+        this.mesher.ActiveMarks.AddEdge(edge, true);
       }
       // Helper nodes are only removed once the outcome is final (success or hard failure). For
       // soft failures they stay so the next pass can build on them.
@@ -316,7 +316,7 @@ internal sealed class SurfaceMesher
     // The mesher state is switched to 2 for the duration of the run and restored on exit.
     uint savedState = this.mesher.CurrentPass;
     newNodes.clear();
-    this.mesher.ActiveMarks.cfm();
+    this.mesher.ActiveMarks.ResetState();
     this.CollectMissing(triangles, edges, nodes, true, missingTriangles, missingEdges, missingNodes);
     if (missingTriangles.Count == 0 && missingEdges.Count == 0 && missingNodes.empty())
     {
@@ -372,8 +372,8 @@ internal sealed class SurfaceMesher
             }
           }
           edgeStart = (triangleStart = 0u);
-          this.mesher.ActiveMarks.dmd();
-          this.mesher.ActiveMarks.dne();
+          this.mesher.ActiveMarks.ClearSets();
+          this.mesher.ActiveMarks.ClearFaces();
         }
       }
       prevEdgeCount = Convert.ToUInt32(missingEdges.Count);
@@ -535,7 +535,7 @@ internal sealed class SurfaceMesher
           }
         }
         // Clears the marks and then drops duplicate element ids.
-        marks.bmo();
+        marks.Reset();
         collected.resize(MeshUtils.CompactUnmarked(collected.begin(), collected.end(), collected, marks) - collected.begin());
         uint cursor = 0u;
         uint end = collected.size();
@@ -553,7 +553,7 @@ internal sealed class SurfaceMesher
             for (uint side = 0u; side < 4u; side++)
             {
               uint neighbor = this.mesher.FindNeighborIndex(elementId, side);
-              if (neighbor == uint.MaxValue || marks.__n576b578e9f6171841ac63084(neighbor))
+              if (neighbor == uint.MaxValue || marks.IsMarked(neighbor))
               {
                 continue;
               }
@@ -561,7 +561,7 @@ internal sealed class SurfaceMesher
               tetra.StoreFace(side, face);
               if (!this.mesher.IsFacetMarked(face))
               {
-                marks.bmo(neighbor);
+                marks.Mark(neighbor);
                 uint added = neighbor;
                 collected.push_back(added);
               }
@@ -570,8 +570,8 @@ internal sealed class SurfaceMesher
           end = collected.size();
         }
         neighbors.auj(collected);
-        marks.bmo();
-        marks.cjg(this.mesher.GetSelectedNodes().begin(), this.mesher.GetSelectedNodes().end(), this.mesher.GetSelectedNodes());
+        marks.Reset();
+        marks.MarkRange(this.mesher.GetSelectedNodes().begin(), this.mesher.GetSelectedNodes().end(), this.mesher.GetSelectedNodes());
         selected.clear();
         this.mesher.yu(collected, collected.begin(), MeshUtils.SelectionState.bji(selected, marks));
         this.CompactNodes(selected);
@@ -718,7 +718,7 @@ internal sealed class SurfaceMesher
     while (!done)
     {
       double quality = 1e-12;
-      this.boundLimits.aei(first, second, ring, this.stepControl, this.workspace, tried, (BoundLimits.NodeMarks)this.mesher.ActiveMarks, ref candidate, this.newElements, this.scratchEdges, this.newQualities, ref quality);
+      this.boundLimits.MeshCore(first, second, ring, this.stepControl, this.workspace, tried, (BoundLimits.NodeMarks)this.mesher.ActiveMarks, ref candidate, this.newElements, this.scratchEdges, this.newQualities, ref quality);
       if (candidate == uint.MaxValue)
       {
         break;
@@ -781,7 +781,7 @@ internal sealed class SurfaceMesher
     while (!done)
     {
       double quality = 1e-12;
-      this.boundLimits.aei(first, second, ring, this.stepControl, this.workspace, tried, (BoundLimits.NodeMarks)this.mesher.ActiveMarks, ref candidate, this.newElements, this.scratchEdges, this.newQualities, ref quality);
+      this.boundLimits.MeshCore(first, second, ring, this.stepControl, this.workspace, tried, (BoundLimits.NodeMarks)this.mesher.ActiveMarks, ref candidate, this.newElements, this.scratchEdges, this.newQualities, ref quality);
       if (candidate == uint.MaxValue)
       {
         break;
@@ -1297,9 +1297,9 @@ internal sealed class SurfaceMesher
       else
       {
         failed.Add(face);
-        this.mesher.ActiveMarks.cfm(pipe);
-        this.mesher.ActiveMarks.cuf(blockingEdges, true);
-        this.mesher.ActiveMarks.cuf(face, true);
+        this.mesher.ActiveMarks.FlagNodes(pipe);
+        this.mesher.ActiveMarks.AddElements(blockingEdges, true);
+        this.mesher.ActiveMarks.AddFace(face, true);
       }
       if (status >= 1 || status <= -9)
       {
@@ -1568,7 +1568,7 @@ internal sealed class SurfaceMesher
           ListRangeUtils.CopyRange(position, (uint)crossing.Count, crossing, 0u, remaining);
           if (this.FilterEdgesBy(crossing, face, tightTolerance, edgeCount < 16u).Item1 > 0u)
           {
-            position = (uint)ConnectivityBuilder.aev(0, crossing.Count, crossing, 0, remaining.Count, remaining);
+            position = (uint)ConnectivityBuilder.FindFirstCommonNode(0, crossing.Count, crossing, 0, remaining.Count, remaining);
           }
         }
       }
@@ -1638,7 +1638,7 @@ internal sealed class SurfaceMesher
         e++;
       }
     }
-    this.mesher.Capacity.bmo();
+    this.mesher.Capacity.Reset();
     missingNodes.resize(MeshUtils.CompactUnmarked(missingNodes.begin(), missingNodes.size(), missingNodes, this.mesher.Capacity) - missingNodes.begin());
   }
 
@@ -1830,17 +1830,17 @@ internal sealed class SurfaceMesher
     }
     // Nodes that fail to insert, and their nearest existing node, are recorded in the tracking
     // set.
-    this.mesher.ActiveMarks.cfo();
+    this.mesher.ActiveMarks.ClearFlags();
     read = nodes.begin();
     for (k = 0u; k < nodes.size(); k++)
     {
       node = nodes.getAt(read);
       read++;
-      this.mesher.ActiveMarks.cfp(node);
+      this.mesher.ActiveMarks.FlagNode(node);
       candidate = locator.bkq(this.mesher.GetVertexCoordinates(node));
       if (candidate != invalid && this.mesher.IsMarked(candidate))
       {
-        this.mesher.ActiveMarks.cfp(candidate);
+        this.mesher.ActiveMarks.FlagNode(candidate);
       }
     }
     this.mesher.CurrentPass = savedState;
@@ -1854,22 +1854,22 @@ internal sealed class SurfaceMesher
   {
     HashSet<EdgeKey> edges = this.mesher.ddg().dmc();
     HashSet<Triangle> faces = this.mesher.ddg().cuf();
-    if (this.mesher.ActiveMarks.cfn() > 0u)
+    if (this.mesher.ActiveMarks.GetHardCount() > 0u)
     {
       foreach (EdgeKey edge in edges)
       {
         for (uint k = 0u; k < 2u; k++)
         {
           uint node = edge.ValueAt(k);
-          if (this.mesher.ActiveMarks.cfm(node))
+          if (this.mesher.ActiveMarks.IsNodeFlagged(node))
           {
-            this.mesher.ActiveMarks.cfm(edge, true);
+            this.mesher.ActiveMarks.AddEdge(edge, true);
             break;
           }
         }
       }
     }
-    if (this.mesher.ActiveMarks.dmc().Count != 0)
+    if (this.mesher.ActiveMarks.GetEdgeSet().Count != 0)
     {
       foreach (Triangle face in faces)
       {
@@ -1877,9 +1877,9 @@ internal sealed class SurfaceMesher
         {
           EdgeKey side = new EdgeKey();
           face.SetNeighbors(s, side);
-          if (this.mesher.ActiveMarks.rn(side))
+          if (this.mesher.ActiveMarks.ContainsEdge(side))
           {
-            this.mesher.ActiveMarks.cuf(face, true);
+            this.mesher.ActiveMarks.AddFace(face, true);
             break;
           }
         }
@@ -1913,8 +1913,8 @@ internal sealed class SurfaceMesher
     {
       return 1;
     }
-    marks.bmo();
-    marks.cjg(0u, (uint)edge.GetIndices().Length, edge.GetIndices());
+    marks.Reset();
+    marks.MarkRange(0u, (uint)edge.GetIndices().Length, edge.GetIndices());
     nearNodes.clear();
     GeometryUtil.beb(0, crossing.Count, crossing, MeshUtils.SelectionState.bji(nearNodes, marks));
     cursorRead = cursorWrite = nearNodes.begin();
@@ -2141,8 +2141,8 @@ internal sealed class SurfaceMesher
     this.SplitByDistance(above, aboveDistances, offset, nearNodes);
     if (!nearNodes.empty())
     {
-      marks.bmo();
-      marks.cjg(0u, (uint)face.GetIndices().Length, face.GetIndices());
+      marks.Reset();
+      marks.MarkRange(0u, (uint)face.GetIndices().Length, face.GetIndices());
       nearNodes.resize(MeshUtils.CompactUnmarked(nearNodes.begin(), nearNodes.end(), nearNodes, marks) - nearNodes.begin());
       for (uint k = 0u; k < Convert.ToUInt32(nearNodes.size()); k++)
       {
@@ -2883,8 +2883,8 @@ internal sealed class SurfaceMesher
     {
       return false;
     }
-    marks.bmo();
-    marks.cjg(ring.begin(), ring.end(), ring);
+    marks.Reset();
+    marks.MarkRange(ring.begin(), ring.end(), ring);
     rangeStart = 0u;
     rangeEnd = 0u;
     for (uint k = 0u; k < count; k++)
@@ -2892,7 +2892,7 @@ internal sealed class SurfaceMesher
       uint code = pipe.getAt(k);
       uint element = code / nodesPerElement;
       uint faceLocal = code % nodesPerElement;
-      if (!marks.__n576b578e9f6171841ac63084(element))
+      if (!marks.IsMarked(element))
       {
         continue;
       }
@@ -3055,12 +3055,12 @@ internal sealed class SurfaceMesher
           candidates.clear();
           this.mesher.BuildElementAdjacency(ring, elements);
           ArrayAlgorithms.CollectNonMatching(elements.begin(), elements.end(), elements, candidates, node);
-          marks.bmo();
+          marks.Reset();
           candidates.resize(MeshUtils.CompactUnmarked(candidates.begin(), candidates.end(), candidates, marks) - candidates.begin());
           if (restrictToSet)
           {
-            marks.bmo();
-            marks.cjg(nodes.begin(), nodes.end(), nodes);
+            marks.Reset();
+            marks.MarkRange(nodes.begin(), nodes.end(), nodes);
             candidates.resize(ConnectivityBuilder.aev(candidates.begin(), candidates.end(), candidates, marks) - candidates.begin());
           }
           if (!thorough)
@@ -3417,8 +3417,8 @@ internal sealed class SurfaceMesher
       k++;
       index++;
     }
-    marks.bmo();
-    marks.cjg(0u, (uint)face.GetIndices().Length, face.GetIndices());
+    marks.Reset();
+    marks.MarkRange(0u, (uint)face.GetIndices().Length, face.GetIndices());
     firstNodes.resize(MeshUtils.CompactUnmarked(firstNodes.begin(), firstNodes.end(), firstNodes, marks) - firstNodes.begin());
     secondNodes.resize(MeshUtils.CompactUnmarked(secondNodes.begin(), secondNodes.end(), secondNodes, marks) - secondNodes.begin());
   }
@@ -3722,8 +3722,8 @@ internal sealed class SurfaceMesher
     {
       return -1;
     }
-    marks.bmo();
-    marks.bmo(code / boundaries);
+    marks.Reset();
+    marks.Mark(code / boundaries);
     while (code != uint.MaxValue)
     {
       uint element = code / boundaries;
@@ -3735,11 +3735,11 @@ internal sealed class SurfaceMesher
       }
       uint added = code;
       pipe.push_back(added);
-      if (marks.__n576b578e9f6171841ac63084(neighbor))
+      if (marks.IsMarked(neighbor))
       {
         return -1;
       }
-      marks.bmo(neighbor);
+      marks.Mark(neighbor);
       tet = this.mesher.GetElementVertices(neighbor);
       if (tet.IndexOfNode(second) != uint.MaxValue)
       {
@@ -3796,8 +3796,8 @@ internal sealed class SurfaceMesher
     {
       return -1;
     }
-    marks.bmo();
-    marks.cjg(ring.begin(), ring.end(), ring);
+    marks.Reset();
+    marks.MarkRange(ring.begin(), ring.end(), ring);
     while (!stack.empty())
     {
       uint code = stack.back();
@@ -3819,9 +3819,9 @@ internal sealed class SurfaceMesher
       }
       uint added = code;
       faces.push_back(added);
-      if (!marks.__n576b578e9f6171841ac63084(neighbor))
+      if (!marks.IsMarked(neighbor))
       {
-        marks.bmo(neighbor);
+        marks.Mark(neighbor);
         tet = this.mesher.GetElementVertices(neighbor);
         uint back = this.mesher.FindNeighborSlot(neighbor, element);
         uint baseCode = neighbor * nodesPerElement;

@@ -54,7 +54,7 @@ internal sealed class TetraNodeSet : TetraElementBase
 
     public TetraNodeSet(uint offset, dense1D_uint source)
     {
-        this.indices = ArrayFactory2.bed(offset, source, 4u);
+        this.indices = ArrayFactory2.ExtractArray(offset, source, 4u);
     }
 
     public TetraNodeSet(uint offset, dense2D_uint source)

@@ -89,7 +89,7 @@ internal sealed class MeshRefiner2 {
         this.MaxGradation = settings.max_gradation;
         // When the target metric test on abu fails, gradation control is turned off by lifting the
         // limit to double.MaxValue, which also keeps EvaluateCandidates from running.
-        if (!this.TargetMetric.abu()) {
+        if (!this.TargetMetric.IsSet()) {
             this.MaxGradation = double.MaxValue;
         }
 
@@ -103,7 +103,7 @@ internal sealed class MeshRefiner2 {
         this.LengthUpperBound = 1.4142135623730951;
         this.QualityThreshold = 0.7071067811865476;
         this.ShapeQualityWeight = 0.6;
-        this.TargetMetric.abu(0.0);
+        this.TargetMetric.Set(0.0);
         this.MaxGradation = double.MaxValue;
         // CallCount of zero makes the next CollectNewNodes reserve buffers and restart the touched
         // stamps, so Reset forces a fresh first pass.
@@ -124,7 +124,7 @@ internal sealed class MeshRefiner2 {
         this.SizeMap.Clear();
         this.FrozenNodes.Clear();
         this.Topology.blo((uint)1);
-        this.BoundaryMap.ciq(this.Topology);
+        this.BoundaryMap.Reset(this.Topology);
     }
 
     public void SetFlags(bool useSizeField, bool useSmoothing) {
@@ -134,7 +134,7 @@ internal sealed class MeshRefiner2 {
 
     public void SetFrozenNodes(devDept.Meshing.dense1D_uint nodes) {
         this.FrozenNodes.Clear();
-        ConnectivityBuilder.aev(nodes.begin(), nodes.end(), nodes, MeshUtils.UniqueIndexFilter.bjf(this.FrozenNodes));
+        ConnectivityBuilder.aev(nodes.begin(), nodes.end(), nodes, new MeshUtils.UniqueIndexFilter(this.FrozenNodes));
     }
 
     public void SetNodesLimit(uint limit) {
@@ -300,7 +300,7 @@ internal sealed class MeshRefiner2 {
 
         // Gradation smoothing runs only when there are faces and seeds, a finite MaxGradation and
         // a target metric that passes abu.
-        if (!facets.empty() && !seeds.empty() && this.MaxGradation < double.MaxValue && this.TargetMetric.abu()) {
+        if (!facets.empty() && !seeds.empty() && this.MaxGradation < double.MaxValue && this.TargetMetric.IsSet()) {
             status = this.EvaluateCandidates(refiner, this.FaceOffsets, this.FaceIndices, this.NeighborOffsets, this.NeighborIndices, seeds, this.TargetMetric, this.MaxGradation);
             if (refiner.GetMetrics().aoq()) {
                 if (this.FrozenNodes.Count != 0) {
@@ -497,7 +497,7 @@ internal sealed class MeshRefiner2 {
             }
 
             this.FrozenNodes.Clear();
-            ConnectivityBuilder.aev(frozen.begin(), frozen.end(), frozen, MeshUtils.UniqueIndexFilter.bjf(this.FrozenNodes));
+            ConnectivityBuilder.aev(frozen.begin(), frozen.end(), frozen, new MeshUtils.UniqueIndexFilter(this.FrozenNodes));
         }
 
         metrics.SetAll(seeds, (System.Double)targetMetric);
@@ -680,8 +680,8 @@ internal sealed class MeshRefiner2 {
         distances.reserve(64U, 1U);
         ArrayAlgorithms.FillSequentialRange(clusters, 0U, clusters.size());
         MeshChecks.bwg(clusters, this.Topology);
-        tracker.bau(clusters.size());
-        found = tracker.bau(clusters.begin(), clusters.end(), clusters);
+        tracker.TrySetIndex(clusters.size());
+        found = tracker.CountInRange(clusters.begin(), clusters.end(), clusters);
         sentinel = uint.MaxValue;
         for (index = 0U; index < pointCount; index++) {
             if (clusters.getAt(index) != sentinel) {
@@ -703,7 +703,7 @@ internal sealed class MeshRefiner2 {
                 System.UInt32 available = position;
                 bestScore = 1.0;
                 best = ArrayFactory.CreateColumnVector(0U, point);
-                bestMetric.abu(metric);
+                bestMetric.CopyFrom(metric);
                 System.UInt32 unset = sentinel;
                 found = 0U;
                 // Grows the star one neighbor at a time, nearest first, and stops at the first
@@ -717,7 +717,7 @@ internal sealed class MeshRefiner2 {
                     found = size;
                     bestScore = score;
                     best = ArrayFactory.CreateColumnVector(0U, candidate);
-                    bestMetric.abu(candidateMetric);
+                    bestMetric.CopyFrom(candidateMetric);
                 }
 
                 // The score adds up to size + 1 terms, each at most 1. Below half of that the
@@ -725,7 +725,7 @@ internal sealed class MeshRefiner2 {
                 // marked with the sentinel so they are not used again.
                 if (bestScore < 0.5 * (found + 1U)) {
                     best = ArrayFactory.CreateColumnVector(0U, point);
-                    bestMetric.abu(metric);
+                    bestMetric.CopyFrom(metric);
                 }
                 else if (found > 0 && bestScore > (0.85 * (found + 1U))) {
                     clusters.insert(index, sentinel);

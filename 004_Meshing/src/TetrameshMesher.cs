@@ -224,7 +224,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // A background sizing mesh is built only when refinement, optimization, the progress-sink
         // check or the histogram will need it.
-        Boolean needsBackground = (Settings.refine_flag || (Settings.optim_level > 0u) || MeshSource.aad() || Settings.compute_Qh_flag);
+        Boolean needsBackground = (Settings.refine_flag || (Settings.optim_level > 0u) || MeshSource.IsActive() || Settings.compute_Qh_flag);
         if (selfFeeding)
         {
             // connectM is cleared first when it shares storage with the background mesh, so that
@@ -277,7 +277,7 @@ internal sealed class TetrameshMesher : MeshRefiner
             SeedAndRefine(data.min_box, data.max_box, 3.0, 0.01, Status.ForkWithIteration(1));
 
 
-            if (MeshSource.aad())
+            if (MeshSource.IsActive())
             {
                 Options.SetCheckEnabled(true);
                 // Color 0 is assigned to every element around the polish pass and the unassigned
@@ -314,7 +314,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         // In non-strict mode, when no subdomain was found or some faces failed, the boundary is
         // smoothed once and the subdomains are assigned again.
         if (!Settings.strict_constraints_flag)
-            if (data.subdomains == 0u || InactiveMarks.cuf().Count != 0)
+            if (data.subdomains == 0u || InactiveMarks.GetPrimaryFaces().Count != 0)
             {
                 reenforced = true;
                 SmoothBoundary(data);
@@ -340,7 +340,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         if (needsBackground & data.volume > 0.0)
         {
-            Boolean sourceActive = MeshSource.aad();
+            Boolean sourceActive = MeshSource.IsActive();
             // Background sizing is rebuilt from only the enforced faces and edges, so that
             // discarded ones do not drive the local sizes.
             if (data.unenforced_boundary_IDs.size() + data.unenforced_edge_IDs.size() > 0u) PruneUnenforced(data);
@@ -388,7 +388,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
             // The argument is the count of input nodes not marked hard, reserved as extra node
             // room.
-            OptimizeMesh(nodeCount - ActiveMarks.cfn());
+            OptimizeMesh(nodeCount - ActiveMarks.GetHardCount());
             // CurrentPass is 1 when there are no input edges and 2 otherwise.
             CurrentPass = System.Convert.ToUInt32(data.connectE.empty() ? 1 : 2);
             RefineNodes(refiner, steinerNodes);
@@ -572,7 +572,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                 FillMarkIndices(data.connectB);
 
 
-            ActiveMarks.cfm(data);
+            ActiveMarks.SaveInputCounts(data);
         }
 
 
@@ -964,7 +964,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
     public void OptimizeMesh(UInt32 extraNodes)
     {
-        UInt32 hardNodes = ActiveMarks.cfn();
+        UInt32 hardNodes = ActiveMarks.GetHardCount();
         UInt32 freeElements = GetUsedElementCount() - CountColoredElements();
         Complex metric = new Complex(Settings.target_metric);
         UInt32 estimate = 0u;
@@ -979,7 +979,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // The estimate is inflated by 20%; for example, 1000 estimated elements become 1200.
         estimate = (UInt32)(1.2 * estimate); // better to allocate a little bit more
-        UInt32 needed = (UInt32)ConnectivityBuilder.aev(estimate * TetraNodeSet.ToleranceFactor() + 0.5 * hardNodes);
+        UInt32 needed = (UInt32)ConnectivityBuilder.RoundToNearest(estimate * TetraNodeSet.ToleranceFactor() + 0.5 * hardNodes);
         // The reservation is capped at nodes_limit, and the element estimate is scaled down to
         // match the cap.
         if (needed > Settings.nodes_limit)
@@ -993,7 +993,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // second run without gradation limit
-        if (!reserved && Settings.max_gradation < Double.MaxValue && metric.abu())
+        if (!reserved && Settings.max_gradation < Double.MaxValue && metric.IsSet())
         {
             ApplyGradation(Double.MaxValue, metric, ref estimate);
             estimate = (UInt32)(1.2 * estimate);
@@ -1060,7 +1060,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         UInt32 count = nodes.size();
         // A uniform target metric is assigned directly and then smoothed by gradation. Otherwise
         // the progress-driven smoother is used.
-        if (metric.abu())
+        if (metric.IsSet())
         {
             GetMetrics().SetAll(nodes, (double)metric);
             MeshSmoother.SmoothWithDefaultMetric(GetPoints(), GetConnectivity(), ElementFlags.CM2_TETRA4, nodes, false, 0, Settings.max_gradation, GetMetrics());
@@ -1129,7 +1129,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // collect nodes of faces without owner
-        Capacity.bmo();
+        Capacity.Reset();
         for (UInt32 k = 0u; k < data.connectB.cols(); k++)
         {
             Triangle face = new Triangle(data.connectB.data_col(k), data.connectB);
@@ -1153,7 +1153,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                 CollectCavityFresh(seed, cavity, ref fresh, UInt32.MaxValue);
                 ArrayAlgorithms.AppendRangeToDense1D(cavity.begin(), cavity.end(), cavity, cavityNodes.begin(), cavityNodes);
             }
-            Capacity.bmo();
+            Capacity.Reset();
             // Removes repeated nodes gathered from overlapping cavities, so each node is moved
             // once per pass.
             cavityNodes.resize(MeshUtils.CompactUnmarked(cavityNodes.begin(), cavityNodes.end(), cavityNodes, Capacity) - cavityNodes.begin());
@@ -1200,12 +1200,12 @@ internal sealed class TetrameshMesher : MeshRefiner
 
                     // unmatchedFaces counts faces that touch no colored element and are not
                     // pathological. When it is 0, the warnings use a different set of messages.
-                    if (touched.empty() && !InactiveMarks.cuf(face))
+                    if (touched.empty() && !InactiveMarks.ContainsFace(face))
                         unmatchedFaces++;
                 }
 
 
-                if (InactiveMarks.cuf(face))
+                if (InactiveMarks.ContainsFace(face))
                     data.pathological_boundary_IDs.push_back(k);
             }
         }
@@ -1221,11 +1221,11 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // NODES
-        UInt32 nodeCount = GetActiveMarks().dmb();
+        UInt32 nodeCount = GetActiveMarks().GetActiveNodeCount();
         for (UInt32 k = 0u; k < nodeCount; k++)
         {
             UInt32 ancestor = Ancestors.getAt(k);
-            if (GetActiveMarks().cfm(k) && !IsElementColored(ancestor))
+            if (GetActiveMarks().IsNodeFlagged(k) && !IsElementColored(ancestor))
                 data.unenforced_node_IDs.push_back(k);
         }
 
@@ -1233,7 +1233,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         // WARNINGS
         if (Settings.strict_constraints_flag)
         {
-            if (InactiveMarks.cfn() > 0u)
+            if (InactiveMarks.GetHardCount() > 0u)
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
@@ -1241,7 +1241,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                 String filename_and_Line_number = ResourceStrings.cdl(1472300017) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
                 Status.SetError(Tetramesh.data_type.error_type.CM2_NODE_ERROR, ResourceStrings.cdl(1472300081), filename_and_Line_number);
             }
-            if (InactiveMarks.dmc().Count != 0)
+            if (InactiveMarks.GetEdgeSet().Count != 0)
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
@@ -1249,7 +1249,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                 String filename_and_Line_number = ResourceStrings.cdl(1472300096) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
                 Status.SetError(Tetramesh.data_type.error_type.CM2_EDGE_ERROR, ResourceStrings.cdl(1472300180), filename_and_Line_number);
             }
-            if (InactiveMarks.cuf().Count != 0)
+            if (InactiveMarks.GetPrimaryFaces().Count != 0)
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
@@ -1258,7 +1258,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                 Status.SetError(Tetramesh.data_type.error_type.CM2_FACE_ERROR, ResourceStrings.cdl(1472300283), filename_and_Line_number);
             }
         }
-        if (InactiveMarks.cfn() > 0u)
+        if (InactiveMarks.GetHardCount() > 0u)
         {
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
@@ -1266,7 +1266,7 @@ internal sealed class TetrameshMesher : MeshRefiner
             String filename_and_Line_number = ResourceStrings.cdl(1472300017) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
             Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODE_DISCARDED, ResourceStrings.cdl(1472300298), filename_and_Line_number);
         }
-        if (InactiveMarks.dmc().Count != 0)
+        if (InactiveMarks.GetEdgeSet().Count != 0)
         {
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
@@ -1274,7 +1274,7 @@ internal sealed class TetrameshMesher : MeshRefiner
             String filename_and_Line_number = ResourceStrings.cdl(1472300096) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
             Status.SetWarning(Tetramesh.data_type.warning_type.CM2_EDGE_DISCARDED, ResourceStrings.cdl(1472300311), filename_and_Line_number);
         }
-        if (InactiveMarks.cuf().Count != 0)
+        if (InactiveMarks.GetPrimaryFaces().Count != 0)
         {
             Status.SetWarning(Tetramesh.data_type.warning_type.CM2_FACE_DISCARDED, ResourceStrings.cdl(1472300320), ResourceStrings.cdl(1472300365));
         }
@@ -1384,8 +1384,8 @@ internal sealed class TetrameshMesher : MeshRefiner
                 UInt32 node = SelectedNodes.getAt(k);
                 edge.ValueAt(0u, node);
                 CollectCavityFresh(node, cavity, ref fresh, UInt32.MaxValue);
-                Capacity.bmo();
-                Capacity.cjg(SelectedNodes.begin(), SelectedNodes.end(), SelectedNodes);
+                Capacity.Reset();
+                Capacity.MarkRange(SelectedNodes.begin(), SelectedNodes.end(), SelectedNodes);
                 neighbors.clear();
                 FindIncidentElementsFiltered(cavity, neighbors.begin(), MeshUtils.SelectionState.bji(neighbors, Capacity));
 
@@ -1423,7 +1423,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                         // Starting each attempt with the bound at 1e-12 rejects moves that would
                         // give near-zero quality.
                         double bound = 1.0e-12;
-                        limits.aei(node, target, neighbors, step, complex, usedMoves, (BoundLimits.cs)faces, ref move, destroyed, created, qualities, ref bound);
+                        limits.MeshCore(node, target, neighbors, step, complex, usedMoves, (BoundLimits.NodeMarks)faces, ref move, destroyed, created, qualities, ref bound);
 
 
                         // CHECK
@@ -1568,7 +1568,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                 edge = new EdgeKey(data.connectE.data_col(id), (dense1D_uint)data.connectE);
                 if (!TryInsertEdge(edge, sorted, offsets, adjacency))
                 {
-                    ActiveMarks.cfm(edge);
+                    ActiveMarks.RemoveEdge(edge);
                     // Entries are copied forward in place, as a read/write compaction, and the
                     // list is then truncated to write.
                     data.unenforced_edge_IDs.insert(write, data.unenforced_edge_IDs.getAt(read));
@@ -1593,12 +1593,12 @@ internal sealed class TetrameshMesher : MeshRefiner
                 face = new Triangle(data.connectB.data_col(id), data.connectB);
                 if (!TryInsertFace(face, sorted, offsets, adjacency))
                 {
-                    ActiveMarks.dnf(face);
+                    ActiveMarks.RemoveFace(face);
                     for (UInt32 b = 0u; b < boundaries; b++)
                     {
                         edge = face.GetNeighbors(b);
                         if (!TryInsertEdge(edge, sorted, offsets, adjacency))
-                            ActiveMarks.cfm(edge);
+                            ActiveMarks.RemoveEdge(edge);
                     }
 
                     data.unenforced_boundary_IDs.insert(write, data.unenforced_boundary_IDs.getAt(read));
@@ -1610,9 +1610,9 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // I/O FEEDBACK
-        data.hard_nodes_out = ActiveMarks.cfn() - data.unenforced_node_IDs.size();
-        data.hard_edges_out = ActiveMarks.cfq();
-        data.hard_faces_out = ActiveMarks.dnd();
+        data.hard_nodes_out = ActiveMarks.GetHardCount() - data.unenforced_node_IDs.size();
+        data.hard_edges_out = ActiveMarks.GetEntryCount();
+        data.hard_faces_out = ActiveMarks.TotalCount();
     }
     // true: edge still exists in the mesh
     public Boolean TryInsertEdge(EdgeKey edge, GrowableVector sorted, dense1D_uint offsets, dense1D_uint adjacency)
@@ -1857,7 +1857,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
     public void ValidateSizes(dense1D sizes, dense1D_uint ids)
     {
-        if (!ConvexHullTool.ConvexHullOptions.aad(sizes, ids))
+        if (!ConvexHullTool.ConvexHullOptions.Reorder(sizes, ids))
         {
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
@@ -1901,6 +1901,6 @@ internal sealed class TetrameshMesher : MeshRefiner
             weights.insert(System.Convert.ToUInt32(MeshStage.INIT), 0.1);
             weights.insert(System.Convert.ToUInt32(MeshStage.FRONT), 0.9);
         }
-        tracker.adb(weights);
+        tracker.SetStageWeights(weights);
     }
 }

@@ -60,12 +60,12 @@ internal sealed class TriangleQuadrature
             double edgeLength = VectorKernels2.NormalizeArray(edge);
             // Each edge adds its length times the sum of the center and both end magnitudes. With
             // length 2 and magnitudes 1, 1 and 1 it adds 6.
-            weightedSum += edgeLength * (centerValue.abw() + firstValue.abw() + secondValue.abw());
+            weightedSum += edgeLength * (centerValue.Size() + firstValue.Size() + secondValue.Size());
             // The interpolated sum is only needed when blend is below 1, because at 1 or above the
             // weight is the length-weighted sum alone.
             if (blend < 1.0)
             {
-                interpolatedSum += Interpolation.cew(firstValue.dge(), centerValue.dge());
+                interpolatedSum += Interpolation.cew(firstValue.Size(), centerValue.Size());
             }
         }
 

@@ -965,7 +965,7 @@ internal static class VectorKernels
     {
         for (uint step = 0U; step < count; step += 1U)
         {
-            target.bnk(targetIndex, source.bnk(sourceIndex));
+            target.insert(targetIndex, source.getAt(sourceIndex));
             sourceIndex += 1U;
             targetIndex += 1U;
         }
@@ -975,7 +975,7 @@ internal static class VectorKernels
     {
         for (uint step = 0U; step < count; step += 1U)
         {
-            target.bzs(targetIndex, source.bzs(sourceIndex));
+            target.insert(targetIndex, source.getAt(sourceIndex));
             sourceIndex += 1U;
             targetIndex += 1U;
         }
@@ -985,7 +985,7 @@ internal static class VectorKernels
     {
         for (uint step = 0U; step < count; step += 1U)
         {
-            target.bco(targetIndex, source.bco(sourceIndex));
+            target.insert(targetIndex, source.getAt(sourceIndex));
             sourceIndex += 1U;
             targetIndex += 1U;
         }
@@ -2816,24 +2816,24 @@ internal static class VectorKernels
     /// </summary>
     public static bool AppendVector(ResizableBuffer source, ResizableBuffer target)
     {
-        uint sourceCount = source.bnq();
-        uint targetCount = target.bnq();
-        uint sourceStart = source.bnl();
+        uint sourceCount = source.size();
+        uint targetCount = target.size();
+        uint sourceStart = source.begin();
         bool ok = true;
         if (sourceCount == 0U)
         {
             return true;
         }
 
-        if (sourceCount + targetCount > target.bnr())
+        if (sourceCount + targetCount > target.capacity())
         {
-            ok = target.bnk(targetCount + System.Math.Max(sourceCount, targetCount), 1U);
+            ok = target.reserve(targetCount + System.Math.Max(sourceCount, targetCount), 1U);
         }
 
-        ok &= target.dkd(sourceCount + targetCount);
+        ok &= target.resize(sourceCount + targetCount);
         if (ok)
         {
-            uint targetStart = target.bnl() + targetCount;
+            uint targetStart = target.begin() + targetCount;
             copy_n(sourceStart, source, targetStart, target, sourceCount);
         }
 
@@ -2842,24 +2842,24 @@ internal static class VectorKernels
 
     public static bool AppendVector(CandidateList source, CandidateList target)
     {
-        uint sourceCount = source.bcu();
-        uint targetCount = target.bcu();
-        uint sourceStart = source.bcp();
+        uint sourceCount = source.size();
+        uint targetCount = target.size();
+        uint sourceStart = source.begin();
         bool ok = true;
         if (sourceCount == 0U)
         {
             return true;
         }
 
-        if (sourceCount + targetCount > target.bcv())
+        if (sourceCount + targetCount > target.capacity())
         {
-            ok = target.bco(targetCount + System.Math.Max(sourceCount, targetCount), 1U);
+            ok = target.reserve(targetCount + System.Math.Max(sourceCount, targetCount), 1U);
         }
 
-        ok &= target.diw(sourceCount + targetCount);
+        ok &= target.resize(sourceCount + targetCount);
         if (ok)
         {
-            uint targetStart = target.bcp() + targetCount;
+            uint targetStart = target.begin() + targetCount;
             copy_n(sourceStart, source, targetStart, target, sourceCount);
         }
 
@@ -2868,24 +2868,24 @@ internal static class VectorKernels
 
     public static bool AppendVector(IndexBuffer source, IndexBuffer target)
     {
-        uint sourceCount = source.bzy();
-        uint targetCount = target.bzy();
-        uint sourceStart = source.bzt();
+        uint sourceCount = source.size();
+        uint targetCount = target.size();
+        uint sourceStart = source.begin();
         bool ok = true;
         if (sourceCount == 0U)
         {
             return true;
         }
 
-        if (sourceCount + targetCount > target.bzz())
+        if (sourceCount + targetCount > target.capacity())
         {
-            ok = target.bzs(targetCount + System.Math.Max(sourceCount, targetCount), 1U);
+            ok = target.reserve(targetCount + System.Math.Max(sourceCount, targetCount), 1U);
         }
 
-        ok &= target.dlm(sourceCount + targetCount);
+        ok &= target.resize(sourceCount + targetCount);
         if (ok)
         {
-            uint targetStart = target.bzt() + targetCount;
+            uint targetStart = target.begin() + targetCount;
             copy_n(sourceStart, source, targetStart, target, sourceCount);
         }
 

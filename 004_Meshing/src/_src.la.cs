@@ -143,8 +143,8 @@ internal sealed class CoordinateSolver {
             nodeValue = nodeValues[col];
             VectorKernels.DifferenceRange(positions.seg(col), centroid, edge);
             length = VectorKernels2.NormalizeArray(edge);
-            sizeSum = sizeSum + nodeValue.abw() * length;
-            valueSum = valueSum + nodeValue.dgf();
+            sizeSum = sizeSum + nodeValue.Size() * length;
+            valueSum = valueSum + nodeValue.Size();
         }
         // sizeSum is the value-weighted distance from each base node to the centroid, scaled by
         // sqrt(3).

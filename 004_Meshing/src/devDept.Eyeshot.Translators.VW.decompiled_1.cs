@@ -180,7 +180,7 @@ internal static class DenseMeshOperations
 		{
 			return result;
 		}
-		if (!AdjacencyOps.bvf(matrix, indices, matrix))
+		if (!AdjacencyOps.AppendColumnsByIndex(matrix, indices, matrix))
 		{
 			return -199;
 		}
@@ -331,7 +331,7 @@ internal static class DenseMeshOperations
 			uint next;
 			// The search structure is filled in the order produced from the sorted permutation
 			// rather than column order.
-			tracker.bau(unique.size());
+			tracker.TrySetIndex(unique.size());
 			mapping.clear();
 			mapping.reserve(columnCount, 1u);
 			mapping.resize(unique.size());
@@ -342,7 +342,7 @@ internal static class DenseMeshOperations
 			{
 				uint order = mapping.getAt(orderIt);
 				second = unique.getAt(order);
-				tracker.bav(second);
+				tracker.Add(second);
 				orderIt++;
 			}
 			mapping.clear();
@@ -728,7 +728,7 @@ internal static class DenseMeshOperations
 			columnIndex++;
 			groupOffset += leading;
 		}
-		if (!AdjacencyOps.bvf(groups, keptColumns, selected))
+		if (!AdjacencyOps.AppendColumnsByIndex(groups, keptColumns, selected))
 		{
 			return -199;
 		}
@@ -1065,9 +1065,9 @@ internal static class MeshUtils
 		uint write = first;
 		for (uint read = first; read < last; read++)
 		{
-			if (!seen.__n576b578e9f6171841ac63084(values.getAt(read)))
+			if (!seen.IsMarked(values.getAt(read)))
 			{
-				seen.bmo(values.getAt(read));
+				seen.Mark(values.getAt(read));
 				if (write < read)
 				{
 					values.insert(write, values.getAt(read));
@@ -1169,7 +1169,7 @@ internal static class MeshUtils
 	{
 		for (; first < last; first++)
 		{
-			if (filter.ze(source.getAt(first)))
+			if (filter.IsIndexAllowed(source.getAt(first)))
 			{
 				output.push_back(source.getAt(first));
 				count++;

@@ -239,7 +239,7 @@ namespace SelsaLia
                 // CurrentAppointment must be non-null here. Any exception is caught and logged
                 // below, and the container is left empty.
                 string AppFolder = Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, "Scans");
-                PodologyVPatient CurrentScanPatient = PodosatDataProvider.GetVPatientByID(PatientID, Tools.CurrentLanguage);
+                VPatient CurrentScanPatient = PodosatDataProvider.GetVPatientByID(PatientID, Tools.CurrentLanguage);
                 if (!System.IO.Directory.Exists(AppFolder))
                 {
                     System.IO.Directory.CreateDirectory(AppFolder);
@@ -611,7 +611,7 @@ namespace SelsaLia
 
         private void ApplyRights()
         {
-            ProfilScreenConfiguration screenRight = Tools.GetScreenRight(ScreenTypes.Acquisitions);
+            ProfilScreenConfiguration screenRight = Tools.GetScreenRight(ScreenTypes.Acquisition);
             // A missing screen right counts as no rights, which hides both the delete column and
             // the source tiles.
             if (screenRight == null || screenRight.Screen_Delete == false)

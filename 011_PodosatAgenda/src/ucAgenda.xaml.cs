@@ -34,6 +34,10 @@ namespace PodosatAgenda {
         /// </summary>
         private List<VAppointment> appointmentList;
 
+        public ucAgenda() {
+            InitializeComponent();
+        }
+
         private void CmbPractitioner_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             LoadAppointments(false);
         }
@@ -45,6 +49,7 @@ namespace PodosatAgenda {
 
         private CultureInfo currentCulture;
         private List<string> motifIDs;
+        private bool filtersLoaded;
 
 
         /// <summary>
@@ -89,6 +94,19 @@ namespace PodosatAgenda {
         private void UserControl_Loaded(object sender, RoutedEventArgs e) {
             MultiLanguageHelper.InitialiseUserInterface(Layoutroot, "PatientEdit");
             tbCurrentDte.Text = DateTime.Now.ToString("MMM yyyy", currentCulture);
+            // The rights, motifs and filter lists are read once; the filters reload only once both
+            // lists hold their blank first item.
+            if (!filtersLoaded) {
+                filtersLoaded = true;
+                right = Tools.GetScreenRight(Tools.ScreenTypes.Apointments);
+                LoadMotifs();
+                cmbByPractitioner.DisplayMemberPath = "Display";
+                cmbByPractitioner.ItemsSource = PodosatDataProvider.GetPractitioners(Tools.CurrentPrat?.Prac_AgencyID, Tools.CurrentLanguage);
+                cmbByPractitioner.SelectedIndex = 0;
+                MultiLanguageHelper.FillCombobox(cmbByRoom, "Appo_Room", "", true);
+                cmbByPractitioner.SelectionChanged += CmbPractitioner_SelectionChanged;
+                cmbByRoom.SelectionChanged += CmbRoom_SelectionChanged;
+            }
             LoadAppointments(true);
         }
 

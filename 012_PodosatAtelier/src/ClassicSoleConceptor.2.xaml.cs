@@ -1,5 +1,4 @@
 using PrideVik.LIB.Classes;
-using PrideVik.LIB.Classes.Legacy;
 using devDept.Eyeshot.Entities;
 using P7DataCenter;
 using Podosat3DCore.Core;

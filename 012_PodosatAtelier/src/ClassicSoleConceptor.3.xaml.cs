@@ -5,7 +5,6 @@ using PodosatAtelier.Commun;
 using Podosat3DCore.Core;
 using PodosatControls;
 using PodosatControls.Helpers;
-using PodosatControls.Localization;
 using PodosatControls.Podosat7WebService;
 using PodosatControls.SecondaryControls.Atelier;
 using PodosatLogManager;

@@ -2,29 +2,21 @@ using Podosat3DCore.Core;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Cadelio_Production;
-using Podosat3DCore.Classes;
 using P7DataCenter;
 using PodosatControls;
 using PodosatControls.SecondaryControls.Validation;
 using System.Windows.Media.Animation;
-using PrideVik3DImport;
 using PrideVik.LIB.Classes;
 using PrideVik.LIB;
 using devDept.Eyeshot.Entities;
 using PodosatControls.SecondaryControls.Atelier;
-using static PodosatControls.SecondaryControls.CustomSplitButton;
 using devDept.Geometry;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Translators;
-using P7DataCenter.WebServicesInteraction;
 using PodosatControls.SecondaryControls;
-using PrideVik;
 using Telerik.Windows.Controls;
 using PodosatControls.Podosat7WebService;
 using System.Windows.Controls.Primitives;
-using PODOSAT_Atelier.POD.Classes;
-using PODOSAT_Atelier.POD.Windows;
 
 namespace PodosatAtelier
 {

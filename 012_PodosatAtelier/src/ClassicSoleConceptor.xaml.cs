@@ -10,7 +10,6 @@ using P7DataCenter;
 using PodosatControls;
 using PodosatControls.SecondaryControls.Atelier;
 using PodosatControls.Helpers;
-using PodosatControls.SecondaryControls.ProtocolWork;
 using PodosatAtelier.Commun;
 using Podosat3DCore.Core;
 using Brush = System.Drawing.Brush;
@@ -18,6 +17,8 @@ using devDept.Geometry;
 using Entity = devDept.Eyeshot.Entities.Entity;
 using PrideVik.LIB.Classes;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
+using System.Windows.Media.Animation;
+using EvvaVel.Commun;
 
 namespace PodosatAtelier
 {
@@ -531,5 +532,251 @@ namespace PodosatAtelier
 
 
         }
+            #region Project, scan and scenes
+
+        public event ClosedEventHandler Closed;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private readonly ServiceClient sc = Tools.GenerateServiceReference();
+        private readonly PodosatAtelier.Core.PathToImageConverter converter = new PodosatAtelier.Core.PathToImageConverter();
+        private readonly ModelManipulation modelManipulator;
+        private readonly Storyboard sbThermoSaved = new Storyboard();
+        private readonly UIElement _dummyDragSource = new UIElement();
+        private UIElement _realDragSource;
+        private bool _isDown;
+        private bool _isDragging;
+        private Point _startPoint;
+        private bool mustSaveProject;
+        private Point3D moveFrom;
+        private Visibility priceVisibility = Tools.HidePrices ? Visibility.Collapsed : Visibility.Visible;
+        private Visibility barringVisibility = Tools.HidePrices ? Visibility.Visible : Visibility.Collapsed;
+
+        public WorkshopProject CurrentProject { get; set; }
+
+        /// <summary>The project's scan record (ScanObject.cprn of its folder): the corrections of each foot.</summary>
+        public ScanResult CurrentScan { get; set; }
+
+        /// <summary>Whether the project is a thermoformed orthosis.</summary>
+        public bool Thermo { get; set; }
+
+        /// <summary>The thermoforming of the project: "natural" (natural forms) or else a model.</summary>
+        public string ThermoFormage { get; set; }
+
+        public TDTools.AcquistionType ScanType { get; set; }
+
+        public MainControl ParentControl { get; set; }
+
+        /// <summary>The project's folder, ending with the separator.</summary>
+        public string ProjectRoot { get; set; }
+
+        public Visibility PriceVisibility
+        {
+            get => priceVisibility;
+            set { priceVisibility = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(PriceVisibility))); }
+        }
+
+        public Visibility BarringVisibility
+        {
+            get => barringVisibility;
+            set { barringVisibility = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(BarringVisibility))); }
+        }
+
+        /// <summary>
+        /// Opens the project (a new one when projectID is empty: a draft of the glued classic or natural thermoformed
+        /// type, on the acquisition if one is given), its scan record and its scenes.
+        /// </summary>
+        public ClassicSoleConceptor(string patientID, string projectID, string acquisitionID, bool torravexProduction, MainControl parentControl, bool thermo, string thermoFormage)
+        {
+            InitializeComponent();
+            ParentControl = parentControl;
+            Thermo = thermo;
+            ThermoFormage = thermoFormage;
+            DataContext = this;
+            DoubleAnimation blink = new DoubleAnimation(1, 0.3, new Duration(TimeSpan.FromSeconds(0.5))) { AutoReverse = true };
+            Storyboard.SetTarget(blink, grdProgress);
+            Storyboard.SetTargetProperty(blink, new PropertyPath(OpacityProperty));
+            sbThermoSaved.Children.Add(blink);
+            if (string.IsNullOrEmpty(projectID))
+            {
+                CurrentProject = new WorkshopProject
+                {
+                    Proj_ID = Guid.NewGuid().ToString(),
+                    Proj_AcquisitionID = acquisitionID,
+                    Proj_AppointmentID = Tools.CurrentAppointment.Appo_ID,
+                    Proj_PatientID = patientID,
+                    Proj_Date = DateTime.Now,
+                    Proj_CreatedDate = DateTime.Now,
+                    Proj_CreatedBy = Tools.CurrentPrat.Prac_ID,
+                    Proj_PractitionerID = Tools.CurrentPrat.Prac_ID,
+                    Proj_ClientAccountNumber = Tools.CurrentWorkshopClient?.Vers_AccountNumber,
+                    Proj_Status = "draft",
+                    Proj_ShoeNumber = Convert.ToByte(Tools.CurrentPatient.ShoeSize),
+                    Proj_Type = thermo ? "THERMO-NATURAL" : "CLASSIQUE-GLUED",
+                    Proj_ManifacturingType = torravexProduction ? "TORRAVEX" : "INTERN",
+                    Proj_ThermoFormingType = thermoFormage,
+                    Proj_LeftTemplateOrder = 0,
+                    Proj_RightTemplateOrder = 0
+                };
+                PodosatDataProvider.InsertWorkshopProject(CurrentProject);
+            }
+            else
+                CurrentProject = PodosatDataProvider.GetWorkshopProjectByID(projectID);
+            ParentControl.LastEditedProjectID = CurrentProject.Proj_ID;
+            ProjectRoot = System.IO.Path.Combine(Tools.PatientsRoot, CurrentProject.Proj_PatientID, "Appointments", CurrentProject.Proj_AppointmentID, "InsoleProjects", CurrentProject.Proj_ID) + System.IO.Path.DirectorySeparatorChar;
+            System.IO.Directory.CreateDirectory(ProjectRoot);
+            WorkshopAcquisitions acquisition = CurrentProject.Proj_AcquisitionID == null ? null : PodosatDataProvider.GetAcquisitionByID(CurrentProject.Proj_AcquisitionID);
+            ScanType = acquisition?.Acq_ScanType == "3D" ? TDTools.AcquistionType.TreeD : acquisition?.Acq_ScanType == "2D" ? TDTools.AcquistionType.TwoD : TDTools.AcquistionType.None;
+            modelManipulator = new PodosatAtelier.Core.ModelManipulator(ScanType);
+            CurrentScan = OpenScanRecord(acquisition);
+            if (System.IO.File.Exists(ProjectRoot + "Left.eye"))
+            {
+                sceneLeft.OpenFile(ProjectRoot + "Left.eye");
+                sceneRight.OpenFile(ProjectRoot + "Right.eye");
+            }
+            else if (acquisition != null)
+                LoadScan();
+            LinkCorrections(CurrentScan.LeftFoot, sceneLeft);
+            LinkCorrections(CurrentScan.RightFoot, sceneRight);
+            tbShoeSize.Text = CurrentProject.Proj_ShoeNumber?.ToString();
+            cmCorrection.ClickableLevel = CurrentProject.Proj_SubTemplateID != null || CurrentProject.Proj_FormID != null ? ucCorrectionMenu.ActivityLevel.Level2 : ucCorrectionMenu.ActivityLevel.Level1;
+            Loaded += (s, e) =>
+            {
+                MultiLanguageHelper.InitialiseUserInterface(Layoutroot, "ClassicSoleConceptor");
+                if (cmCorrection.ClickableLevel == ucCorrectionMenu.ActivityLevel.Level1)
+                    ActivateTemplateTab();
+                else
+                    InitVisualisation(false);
+            };
+        }
+
+        /// <summary>The project's ScanObject.cprn, else that of its 3D scan, else an empty record.</summary>
+        private ScanResult OpenScanRecord(WorkshopAcquisitions acquisition)
+        {
+            string record = ProjectRoot + "ScanObject.cprn";
+            if (!System.IO.File.Exists(record) && acquisition?.Acq_ScanType == "3D")
+                record = System.IO.Path.Combine(TDHelper.GetScanPathFor3D(acquisition.Acq_ObjectPath.TrimEnd('\\', '/'), acquisition.Acq_AppointmentID), "ScanObject.cprn");
+            ScanResult scan = null;
+            if (System.IO.File.Exists(record))
+                using (System.IO.FileStream stream = System.IO.File.OpenRead(record))
+                    scan = (ScanResult)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(stream);
+            scan = scan ?? new ScanResult { ProjectNo = CurrentProject.Proj_ID, RootPath = ProjectRoot };
+            scan.LeftFoot = scan.LeftFoot ?? new FootScan();
+            scan.RightFoot = scan.RightFoot ?? new FootScan();
+            scan.LeftFoot.Corrections = scan.LeftFoot.Corrections ?? new List<Correction>();
+            scan.RightFoot.Corrections = scan.RightFoot.Corrections ?? new List<Correction>();
+            return scan;
+        }
+
+        /// <summary>Gives the corrections (whose meshes are not serialised) the entities of the scene that bear their code.</summary>
+        private static void LinkCorrections(FootScan foot, CustomModel scene)
+        {
+            foreach (Correction correction in foot.Corrections)
+                correction.EntityObject = TDHelper.GetEntityByData(scene, correction.Code) as Mesh ?? correction.EntityObject;
+        }
+
+        /// <summary>Puts the acquisition in the scenes as their "scan": the feet's meshes of a 3D scan, the feet's images else.</summary>
+        private void LoadScan()
+        {
+            WorkshopAcquisitions acquisition = PodosatDataProvider.GetAcquisitionByID(CurrentProject.Proj_AcquisitionID);
+            if (acquisition == null) return;
+            TDHelper.RemoveEntityFromScene(sceneLeft, "scan");
+            TDHelper.RemoveEntityFromScene(sceneRight, "scan");
+            if (acquisition.Acq_ScanType == "3D")
+            {
+                if (System.IO.File.Exists(CurrentScan.LeftFoot.StlPath)) TDHelper.AddSTLToScene(sceneLeft, CurrentScan.LeftFoot.StlPath, "scan");
+                if (System.IO.File.Exists(CurrentScan.RightFoot.StlPath)) TDHelper.AddSTLToScene(sceneRight, CurrentScan.RightFoot.StlPath, "scan");
+                return;
+            }
+            string folder = System.IO.Path.GetFileName(acquisition.Acq_ObjectPath.TrimEnd('\\', '/'));
+            string images = System.IO.Path.Combine(Tools.AppointmentRoot, acquisition.Acq_AppointmentID, acquisition.Acq_Source == "Visio" ? "VisioScans" : acquisition.Acq_Source, folder);
+            string extension = acquisition.Acq_Source == "Visio" ? ".png" : ".jpg";
+            if (System.IO.File.Exists(System.IO.Path.Combine(images, "left" + extension))) TDHelper.AddImageToScene(sceneLeft, System.IO.Path.Combine(images, "left" + extension), "scan");
+            if (System.IO.File.Exists(System.IO.Path.Combine(images, "right" + extension))) TDHelper.AddImageToScene(sceneRight, System.IO.Path.Combine(images, "right" + extension), "scan");
+        }
+
+        /// <summary>
+        /// Saves the project with its pieces; withLocation also saves the scenes (the place of the pieces), saveScan
+        /// the scan record. Thicknesses and materials are the project's own values and are saved with it.
+        /// </summary>
+        public void SaveProject(bool saveScan, bool withLocation, bool withThicknessAndMat)
+        {
+            CurrentProject.Proj_UpdatedBy = Tools.CurrentPrat?.Prac_ID;
+            PodosatDataProvider.SaveWorkshopProject(CurrentProject);
+            if (withLocation)
+            {
+                sceneLeft.SaveFile(ProjectRoot + "Left.eye");
+                sceneRight.SaveFile(ProjectRoot + "Right.eye");
+            }
+            if (saveScan)
+                using (System.IO.FileStream stream = new System.IO.FileStream(ProjectRoot + "ScanObject.cprn", System.IO.FileMode.Create))
+                    new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, CurrentScan);
+        }
+
+        /// <summary>Sets the project's thermoformed model (and its name) and saves.</summary>
+        public void SetModelID(int modelID)
+        {
+            CurrentProject.Proj_ModelID = modelID;
+            CurrentProject.Proj_ModelName = sc.GetModelForPositif3DByID(modelID)?.Model_Name;
+            SaveProject(false, true, true);
+        }
+
+        /// <summary>Shows the project's thermoformed model.</summary>
+        private void LoadThermoModel()
+        {
+            OrthesisModelVM model = CurrentProject.Proj_ModelID.HasValue ? sc.GetModelForPositif3DByID(CurrentProject.Proj_ModelID.Value) : null;
+            imgThermoModel.Source = model == null ? null : (System.Windows.Media.ImageSource)converter.Convert(Tools.OrthesisModelsPath + model.Model_Ref + ".jpg", typeof(System.Windows.Media.Imaging.BitmapImage), null, System.Globalization.CultureInfo.InvariantCulture);
+            brdThermoModel.Visibility = Visibility.Visible;
+        }
+
+        private void HideThermoModel()
+        {
+            brdThermoModel.Visibility = Visibility.Collapsed;
+        }
+
+        private void ShowHideFeet()
+        {
+            TDHelper.ShowHideEntity3D("scan", sceneLeft, btnFeetPrint1.On);
+            TDHelper.ShowHideEntity3D("scan", sceneRight, btnFeetPrint1.On);
+        }
+
+        /// <summary>The traced mode draws the pieces as outlines; off, the template takes its material again.</summary>
+        private void ShowHideTracedMode()
+        {
+            if (btnTracedMode1.On)
+            {
+                TDHelper.TracedMode(sceneLeft);
+                TDHelper.TracedMode(sceneRight);
+            }
+            else if (CurrentProject.Proj_TemplateMaterialID.HasValue)
+            {
+                TDHelper.MaterialMode(sceneLeft, "template", CurrentProject.Proj_TemplateMaterialID.ToString());
+                TDHelper.MaterialMode(sceneRight, "template", CurrentProject.Proj_TemplateMaterialID.ToString());
+            }
+        }
+
+        private void ShowHideGrid()
+        {
+            sceneLeft.ActiveViewport.Grid.Visible = sceneRight.ActiveViewport.Grid.Visible = btnGrids1.On;
+            sceneLeft.Invalidate();
+            sceneRight.Invalidate();
+        }
+
+        private void btnFeetPrint1_Click(object sender) => ShowHideFeet();
+
+        private void btnTracedMode1_Click(object sender) => ShowHideTracedMode();
+
+        private void btnGrids1_Click(object sender) => ShowHideGrid();
+
+        private void btnThermoModel1_Click(object sender, RoutedEventArgs e) => LoadThermoModel();
+
+        /// <summary>Saves the project and closes the designer.</summary>
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            SaveProject(true, true, true);
+            Closed?.Invoke(this);
+        }
+
+        #endregion
     }
 }

@@ -271,7 +271,7 @@ namespace NorbeTro
                 // Events and documents are recreated for every patient so nothing from the
                 // previous patient is kept.
                 grdEvents.Children.Clear();
-                grdEvents.Children.Add(new PatientEvents(true));
+                grdEvents.Children.Add(new PatientTab.PatientEvents(true));
 
                 grdDocuments.Children.Clear();
                 grdDocuments.Children.Add(new PatientDocuments(true));
@@ -316,8 +316,8 @@ namespace NorbeTro
                 // Whole years of age. The year difference is one too many when the birthday has
                 // not yet come this year. Example: born 15/06/2000 on 01/03/2024 gives 24;
                 // 15/06/2000 is later than 01/03/2000, so the age becomes 23.
-                int age = DateTime.Now.Year - CurrentPatient.Pati_BirthDate.Year;
-                if (CurrentPatient.Pati_BirthDate.Date > DateTime.Today.AddYears(-age))
+                int age = DateTime.Now.Year - CurrentPatient.Pati_BirthDate.Value.Year;
+                if (CurrentPatient.Pati_BirthDate.Value.Date > DateTime.Today.AddYears(-age))
                     age--;
                 // Shown as dd/MM/yyyy followed by the age and the localized "years old" caption.
                 _Pati_BirthDate.Text = string.Format("{0:dd/MM/yyyy}",

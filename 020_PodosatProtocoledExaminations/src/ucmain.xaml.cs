@@ -1,11 +1,10 @@
 using P7DataCenter;
 using P7DataCenter.Models;
-using P7DataCenter.SoconUpload;
 using PodosatControls;
 using PodosatControls.Helpers;
 using PodosatControls.SecondaryControls.ProtocoloedExaminations;
 using PodosatControls.SecondaryControls.Validation;
-using PodosatControls.Tools;
+using static PodosatControls.Tools;
 using PodosatLogManager;
 using System;
 using System.Collections.Generic;
@@ -29,7 +28,7 @@ namespace PodosatProtocoledExaminations
         /// Read once when the control is constructed. A change to the rights afterwards is not seen
         /// by this instance.
         /// </summary>
-        private ProfilScreenConfiguration right = Tools.GetScreenRight(ScreenTypes.ExamenProtocole);
+        private ProfilScreenConfiguration right = Tools.GetScreenRight(ScreenTypes.ProtocoledExaminations);
         private List<double> headerWidths = new List<double>();
 
         public ucMain()

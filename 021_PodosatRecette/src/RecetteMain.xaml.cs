@@ -24,7 +24,7 @@ namespace PodosatRecette
         public P7DataCenter.Payments CurrentPayment { get; set; }
         public P7DataCenter.Reminder CurrentReminder { get; set; }
         private double totalPayment = 0;
-        private ProfilScreenConfiguration right = Tools.GetScreenRight(Tools.ScreenTypes.Recette);
+        private ProfilScreenConfiguration right = Tools.GetScreenRight(Tools.ScreenTypes.Receipt);
         /// <summary>
         /// Evaluated once, when the control is constructed, and never re-read by the code here. A
         /// non-empty value holds the message shown to this user and blocks every edit handler. It
@@ -121,7 +121,7 @@ namespace PodosatRecette
         {
             if (Tools.CurrentAppointment.Appo_ActeDetailCreatedBy != null)
             {
-                Practitioners creatorAD = PodosatDataProvider.GetPractitionerByID(Tools.CurrentAppointment.Appo_ActeDetailCreatedBy);
+                Practitioner creatorAD = PodosatDataProvider.GetPractitionerByID(Tools.CurrentAppointment.Appo_ActeDetailCreatedBy);
                 // The validator appears only when an admin opens acte details created by a
                 // non-admin.
                 if ((creatorAD.Prac_ProfilID != Tools.AdminProfilID) && (Tools.CurrentPrat.Prac_ProfilID == Tools.AdminProfilID))

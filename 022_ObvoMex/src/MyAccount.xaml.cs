@@ -9,7 +9,6 @@ using System.Windows.Media.Imaging;
 using System.IO;
 
 using PodosatLogManager;
-using ZalsatiaUtilities;
 using PodosatControls;
 using PodosatControls.Helpers;
 using LanbeTo;
@@ -35,7 +34,7 @@ namespace ObvoMex
         public delegate void CancelledEventHandler(object sender);
         public event CancelledEventHandler Cancelled;
 
-        public Practitioner CurrentPractitioner { get; set; }
+        public P7DataCenter.Practitioner CurrentPractitioner { get; set; }
 
         public MyAccount()
         {
@@ -240,7 +239,7 @@ namespace ObvoMex
             {
                 if (CurrentPractitioner == null)
                     {
-                    CurrentPractitioner = new Practitioner();
+                    CurrentPractitioner = new P7DataCenter.Practitioner();
                     CurrentPractitioner.Prac_ID = Guid.NewGuid().ToString();
                     CurrentPractitioner.Prac_AgencyID = Tools.CurrentPrat.Prac_AgencyID;
                     CurrentPractitioner.Prac_HeadQuarterID = Tools.CurrentPrat.Prac_HeadQuarterID;

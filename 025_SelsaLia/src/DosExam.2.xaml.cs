@@ -1,23 +1,4 @@
 using LanbeTo;
-using P7DataCenter.Model.Core;
-using P7DataCenter.Model.Examen;
-using P7DataCenter.Model.Icon;
-using P7DataCenter.Model.PostExamen;
-using P7DataCenter.Model.Posturo;
-using P7DataCenter.Model.Report;
-using P7DataCenter.Model.Semelle;
-using P7DataCenter.Model.Settings;
-using P7DataCenter.Validation;
-using P7DataCenter.View.CADELIO;
-using P7DataCenter.View.Patient;
-using P7DataCenter.View.Prescription;
-using P7DataCenter.View.Report;
-using P7DataCenter.View.Reprise;
-using P7DataCenter.View.Selection;
-using PodosatControls.TableCommandControl;
-using PodosatControls.Toast;
-using SelsaLia.Core;
-using SelsaLia.Training;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -26,7 +7,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using Telerik.Windows.Controls;
-using static P7DataCenter.Model.Posturo.Examen;
 
 namespace SelsaLia
 {

@@ -12,8 +12,6 @@ using PodosatControls;
 using PodosatControls.SecondaryControls.Camera;
 using PodosatControls.SecondaryControls.Examinations;
 using P7DataCenter;
-using DBProvider.Client;
-using Cadelio.ConsultationReport;
 using SelsaLia.CustomClasses;
 
 namespace SelsaLia

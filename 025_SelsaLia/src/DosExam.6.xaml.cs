@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TelderexControls.SecondaryControls.Examinations;
-using TelderexControls.SecondaryControls.Validation;
+using PodosatControls.SecondaryControls.Examinations;
+using PodosatControls.SecondaryControls.Validation;
 
 namespace SelsaLia
 {

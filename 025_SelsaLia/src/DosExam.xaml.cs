@@ -113,7 +113,7 @@ namespace SelsaLia
         /// Field initializers run before the constructor body, so the right and the lock owner are
         /// read once, for the appointment current when the screen is built.
         /// </summary>
-        ProfilScreenConfiguration editRight = Tools.GetScreenRight(Tools.ScreenTypes.Back);
+        ProfilScreenConfiguration editRight = Tools.GetScreenRight(Tools.ScreenTypes.Examinations);
         string lockedBy = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
         bool activateModifyOnLoad = false;
         public DosExam(string _examID, MainControl myParent, bool readOnly)

@@ -1,6 +1,4 @@
 using P7DataCenter;
-using P7DataCenter.Datas;
-using P7DataCenter.Services;
 using System;
 using System.Drawing.Imaging;
 using System.Windows;
@@ -10,7 +8,7 @@ using Telerik.Windows.Controls;
 
 namespace SelsaLia
 	{
-    public partial class FaceExam : UserControl, IComponentConnector
+    public partial class FaceExam : UserControl
 		{
       /// <summary>
       /// Fills the front-view figure from CurrentExam: the title, the lower side, the leg-length

@@ -1,18 +1,11 @@
 using LanbeTo;
 using P7DataCenter;
-using SelsaLia.Converters;
-using SelsaLia.Exams.ExamBase;
-using SelsaLia.Exams.ControlExtensions;
-using PodosatUserControls.Extensions;
 using Telerik.Windows.Controls;
 using System.Windows.Media.Effects;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using static Podosat.Core.PodosatLog;
 using PodosatLogManager;
-using PodosatUserControls.Examination.Abstract;
-using Podosat3DCore;
 
 namespace SelsaLia
 {

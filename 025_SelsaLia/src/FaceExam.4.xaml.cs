@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using P7DataCenter;
 using PodosatControls.SecondaryControls.Examinations;
-using SelsaLia.Annotations;
 using SelsaLia.CustomClasses;
 using PodosatControls;
 using PodosatLogManager;

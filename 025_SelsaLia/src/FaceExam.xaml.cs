@@ -291,7 +291,7 @@ namespace SelsaLia
 
         private void ApplyLicense()
         {
-            if (!Tools.OptionAvailable(ProductsAvailable.podostudy))
+            if (!Tools.OptionAvailable(Tools.LicenceOptions.Examinations))
             {
                 DisableControls();
             }
@@ -339,7 +339,7 @@ namespace SelsaLia
         private void ApplyRights()
         {
 
-            ProfilScreenConfiguration right = Tools.GetScreenRight(Tools.ScreenTypes.consultation);
+            ProfilScreenConfiguration right = Tools.GetScreenRight(Tools.ScreenTypes.Examinations);
             // A missing screen configuration is handled the same way as having no edit right.
             if (right != null)
             {

@@ -50,7 +50,7 @@ namespace SelsaLia
             {
                 case "btnWalking":
                     {
-                        CurrentExamID = PodosatDataProvider.GetLatestWalkingExamID(Tools.CurrentAppointment.Appo_ID);
+                        CurrentExamID = PodosatDataProvider.GetLastWalkingExam(Tools.CurrentAppointment.Appo_ID);
                         AddWalkingExam(CurrentExamID);
 
                         CurrentExamType = PodosatDataProvider.ExamType.WALKING;
@@ -60,7 +60,7 @@ namespace SelsaLia
 
                 case "btnShoes":
                     {
-                        CurrentExamID = PodosatDataProvider.GetLatestShoeExamID(Tools.CurrentAppointment.Appo_ID);
+                        CurrentExamID = PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                         AddShoeExam(CurrentExamID);
                         CurrentExamType = PodosatDataProvider.ExamType.SHOES;
                         tbSelectedExam.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "labels", "lblChaussureCaption");
@@ -69,7 +69,7 @@ namespace SelsaLia
 
                 case "btnPodoscopy":
                     {
-                        CurrentExamID = PodosatDataProvider.GetLatestPodoscopicExamID(Tools.CurrentAppointment.Appo_ID);
+                        CurrentExamID = PodosatDataProvider.GetLastPodoscopyExam(Tools.CurrentAppointment.Appo_ID);
                         AddPodoscopicExam(CurrentExamID);
                         CurrentExamType = PodosatDataProvider.ExamType.PODOSCOPIC;
                         tbSelectedExam.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "labels", "lblExamPodoscopique");
@@ -78,7 +78,7 @@ namespace SelsaLia
 
                 case "btnBack":
                     {
-                        CurrentExamID = PodosatDataProvider.GetLatestBackExamID(Tools.CurrentAppointment.Appo_ID);
+                        CurrentExamID = PodosatDataProvider.GetLastBodyExam(Tools.CurrentAppointment.Appo_ID);
                         AddBackExam(CurrentExamID);
                         CurrentExamType = PodosatDataProvider.ExamType.BACK;
                         tbSelectedExam.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "labels", "lblExamDosCaption");
@@ -90,7 +90,7 @@ namespace SelsaLia
                         // Front reads the latest back exam ID. CloneFrontExamination and
                         // CloneBackExamination both go through GetBodyExamByID, and
                         // SemiActivateButtons marks front and back from this same ID.
-                        CurrentExamID = PodosatDataProvider.GetLatestBackExamID(Tools.CurrentAppointment.Appo_ID);
+                        CurrentExamID = PodosatDataProvider.GetLastBodyExam(Tools.CurrentAppointment.Appo_ID);
                         AddFrontExam(CurrentExamID);
                         CurrentExamType = PodosatDataProvider.ExamType.FRONT;
                         tbSelectedExam.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "labels", "lblExamofFace");
@@ -99,7 +99,7 @@ namespace SelsaLia
 
                 case "btnPlumbLine":
                     {
-                        CurrentExamID = PodosatDataProvider.GetLatestPlumblineExamID(Tools.CurrentAppointment.Appo_ID);
+                        CurrentExamID = PodosatDataProvider.GetLastPlumbLineExam(Tools.CurrentAppointment.Appo_ID);
                         AddPlumblineExam(CurrentExamID);
                         CurrentExamType = PodosatDataProvider.ExamType.PLUMB;
                         tbSelectedExam.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "labels", "lblExamFilaPlomb");
@@ -179,7 +179,7 @@ namespace SelsaLia
                 {
                     if (cc.Capt_Code == "walking")
                     {
-                        string examID = PodosatDataProvider.GetLatestWalkingExamID(Tools.CurrentAppointment.Appo_ID);
+                        string examID = PodosatDataProvider.GetLastWalkingExam(Tools.CurrentAppointment.Appo_ID);
                         AddWalkingExam(examID);
                         // This method sets neither CurrentExamType nor CurrentExamID. In this file
                         // only MainMenu_MenuClick and the Open methods set them.
@@ -188,35 +188,35 @@ namespace SelsaLia
                     }
                     else if (cc.Capt_Code == "shoes")
                     {
-                        string examID = PodosatDataProvider.GetLatestShoeExamID(Tools.CurrentAppointment.Appo_ID);
+                        string examID = PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                         AddShoeExam(examID);
                         mExamens.ClickButton("btnShoes");
                         break;
                     }
                     else if (cc.Capt_Code == "frontal")
                     {
-                        string examID = PodosatDataProvider.GetLatestBackExamID(Tools.CurrentAppointment.Appo_ID);
+                        string examID = PodosatDataProvider.GetLastBodyExam(Tools.CurrentAppointment.Appo_ID);
                         AddFrontExam(examID);
                         mExamens.ClickButton("btnFront");
                         break;
                     }
                     else if (cc.Capt_Code == "podoscopy")
                     {
-                        string examID = PodosatDataProvider.GetLatestPodoscopicExamID(Tools.CurrentAppointment.Appo_ID);
+                        string examID = PodosatDataProvider.GetLastPodoscopyExam(Tools.CurrentAppointment.Appo_ID);
                         AddPodoscopicExam(examID);
                         mExamens.ClickButton("btnPodoscopy");
                         break;
                     }
                     else if (cc.Capt_Code == "plumbline")
                     {
-                        string examID = PodosatDataProvider.GetLatestPlumblineExamID(Tools.CurrentAppointment.Appo_ID);
+                        string examID = PodosatDataProvider.GetLastPlumbLineExam(Tools.CurrentAppointment.Appo_ID);
                         AddPlumblineExam(examID);
                         mExamens.ClickButton("btnPlumbLine");
                         break;
                     }
                     else if (cc.Capt_Code == "back")
                     {
-                        string examID = PodosatDataProvider.GetLatestBackExamID(Tools.CurrentAppointment.Appo_ID);
+                        string examID = PodosatDataProvider.GetLastBodyExam(Tools.CurrentAppointment.Appo_ID);
                         AddBackExam(examID);
                         mExamens.ClickButton("btnBack");
                         break;
@@ -271,28 +271,28 @@ namespace SelsaLia
         private void SemiActivateButtons()
         {
             // Each type whose latest exam ID is non-empty gets its menu entry semi-activated.
-            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLatestWalkingExamID(Tools.CurrentAppointment.Appo_ID)))
+            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLastWalkingExam(Tools.CurrentAppointment.Appo_ID)))
             {
                 mExamens.SemiActivate(PodosatDataProvider.ExamType.WALKING);
             }
 
-            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLatestBackExamID(Tools.CurrentAppointment.Appo_ID)))
+            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLastBodyExam(Tools.CurrentAppointment.Appo_ID)))
             {
                 mExamens.SemiActivate(PodosatDataProvider.ExamType.BACK);
                 mExamens.SemiActivate(PodosatDataProvider.ExamType.FRONT);
             }
 
-            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLatestPlumblineExamID(Tools.CurrentAppointment.Appo_ID)))
+            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLastPlumbLineExam(Tools.CurrentAppointment.Appo_ID)))
             {
                 mExamens.SemiActivate(PodosatDataProvider.ExamType.PLUMB);
             }
 
-            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLatestPodoscopicExamID(Tools.CurrentAppointment.Appo_ID)))
+            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLastPodoscopyExam(Tools.CurrentAppointment.Appo_ID)))
             {
                 mExamens.SemiActivate(PodosatDataProvider.ExamType.PODOSCOPIC);
             }
 
-            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLatestShoeExamID(Tools.CurrentAppointment.Appo_ID)))
+            if (!string.IsNullOrEmpty(PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID)))
             {
                 mExamens.SemiActivate(PodosatDataProvider.ExamType.SHOES);
             }

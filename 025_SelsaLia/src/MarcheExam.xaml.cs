@@ -1,6 +1,5 @@
 using P7DataCenter;
 using PodosatControls;
-using PodosatControls.Tools;
 using SelsaLia.CustomClasses;
 using PodosatLogManager;
 using System;
@@ -17,7 +16,6 @@ using PodosatControls.Helpers;
 using PodosatControls.SecondaryControls.Examinations;
 using PodosatControls.SecondaryControls.Camera;
 using PodosatControls.SecondaryControls.Validation;
-using P7DataCenter.DataTransferObjects;
 
 namespace SelsaLia
 {
@@ -287,7 +285,7 @@ namespace SelsaLia
 
         private void ApplyRights()
         {
-            ProfilScreenConfiguration p = Tools.GetScreenRight(Tools.ScreenTypes.WalkingExamination);
+            ProfilScreenConfiguration p = Tools.GetScreenRight(Tools.ScreenTypes.Examinations);
             // A missing screen configuration counts as having no edit right.
             if (p == null || p.Screen_Edit == false)
             {

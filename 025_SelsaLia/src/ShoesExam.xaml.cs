@@ -17,18 +17,15 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
-using TelderexControls;
-using TelderexControls.SecondaryControls;
-using TelderexControls.SecondaryControls.Camera;
-using TelderexControls.SecondaryControls.Examinations;
-using TelderexControls.SecondaryControls.Localisation;
-using TelderexControls.SecondaryControls.Messages;
-using TelderexLogManager;
-using static TelderexControls.Tools;
+using PodosatControls;
+using PodosatControls.SecondaryControls;
+using PodosatControls.SecondaryControls.Camera;
+using PodosatControls.SecondaryControls.Examinations;
+using PodosatLogManager;
+using static PodosatControls.Tools;
 using SelsaLia.CustomClasses;
-using TelderexControls.Helpers;
-using TelderexControls.SecondaryControls.Personnalisation;
-using TelderexControls.Helpers.CustomMessageBox;
+using PodosatControls.Helpers;
+using PodosatControls.SecondaryControls.Personnalisation;
 using LanbeTo.ClientPart;
 
 
@@ -162,7 +159,7 @@ namespace SelsaLia
         /// CurrentAppointment must already be set by then. UpdateAndSaveScreen decides on locking
         /// from this snapshot. The click handlers query LockedBy again each time instead.
         /// </summary>
-        private string lockedBy = TelderexDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
+        private string lockedBy = PodosatDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
 
         private SolidColorBrush inactifColor = new SolidColorBrush(Color.FromRgb(236, 239, 242));
         private bool activateModifyOnLoad;
@@ -181,10 +178,10 @@ namespace SelsaLia
 
             MyParent = myParent;
             ExaminationID = _examID;
-            if (!string.IsNullOrEmpty(ExaminationID)) CurrentExam = TelderexDataProvider.GetShoeExamByID(ExaminationID);
+            if (!string.IsNullOrEmpty(ExaminationID)) CurrentExam = PodosatDataProvider.GetShoeExamByID(ExaminationID);
             if (CurrentExam == null)
             {
-                CurrentExam = TelderexDataProvider.InsertShoeExamen(new EX_Shoe()
+                CurrentExam = PodosatDataProvider.InsertShoeExamen(new EX_Shoe()
                 {
                     Exsh_AppointmentID = CurrentAppointment.Appo_ID,
                     Exsh_ID = Guid.NewGuid().ToString(),
@@ -197,11 +194,11 @@ namespace SelsaLia
             // Only an editable instance registers as the parent's current exam.
             if (!readOnly)
                 MyParent.CurrentExamID = CurrentExam.Exsh_ID;
-            var app = TelderexDataProvider.GetAppointmentByID(CurrentExam.Exsh_AppointmentID);
+            var app = PodosatDataProvider.GetAppointmentByID(CurrentExam.Exsh_AppointmentID);
             // The header shows the date of the appointment the exam belongs to, which can differ
             // from the current appointment.
-            tbExamDate.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "captions", "ExaminationOf") + string.Format(Tools.DateFormat, app.Appo_StartDate);
-            tbExamCreatedDate.Text = TelderexDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "messages", "modified-date") + string.Format(Tools.DateTimeFormat, CurrentExam.Exsh_CreatedDate);
+            tbExamDate.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "captions", "ExaminationOf") + string.Format(Tools.DateFormat, app.Appo_StartDate);
+            tbExamCreatedDate.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "messages", "modified-date") + string.Format(Tools.DateTimeFormat, CurrentExam.Exsh_CreatedDate);
             InitImages();
             InitTexts();
             MultiLanguageHelper.InitialiseUserInterface(vbMain, "exam");
@@ -224,7 +221,7 @@ namespace SelsaLia
 
                 // The lock is queried again here rather than taken from the field, so a lock taken
                 // since construction makes the title read-only.
-                string lockedBy = P7DataCenter.TelderexDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
+                string lockedBy = P7DataCenter.PodosatDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
                 if(!string.IsNullOrEmpty(lockedBy))
                     txtTitle.IsReadOnly = true;
 
@@ -242,7 +239,7 @@ namespace SelsaLia
                 // separator is needed because Snapshots\ and the capture folders are appended by
                 // plain concatenation. Example: root\A1\Examinations\Shoes\E1\ and
                 // root\A1\Examinations\Shoes\E1\Snapshots\.
-                ExamPath = Path.Combine(TelderexControls.Tools.AppointmentRoot, TelderexControls.Tools.CurrentAppointment.Appo_ID, @"Examinations\Shoes", CurrentExam.Exsh_ID) + "\\";
+                ExamPath = Path.Combine(PodosatControls.Tools.AppointmentRoot, PodosatControls.Tools.CurrentAppointment.Appo_ID, @"Examinations\Shoes", CurrentExam.Exsh_ID) + "\\";
                 SnapshotRoot = ExamPath + "Snapshots\\";
                 
                 // Both folders must exist before the capture below writes into ExamPath and
@@ -286,8 +283,8 @@ namespace SelsaLia
                 }
                 // btnEdit shows all items and enables editing, while btnSave hides empty items and
                 // disables editing again.
-                btnEdit.Content = TelderexDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "display", "show-all-items");
-                btnSave.Content = TelderexDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "display", "hide-empty-items");
+                btnEdit.Content = PodosatDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "display", "show-all-items");
+                btnSave.Content = PodosatDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "display", "hide-empty-items");
 
                 ApplicationHelper.SetToolTip(imgPhoto);
                 ApplicationHelper.SetToolTip(imgCompare);
@@ -320,7 +317,7 @@ namespace SelsaLia
         {          
             // The validator is shown only to a practitioner with the admin profile who is
             // reviewing an exam created by a non-admin.
-            if (TelderexDataProvider.GetPractitionerByID(CurrentExam.Exsh_CreatedBy).Prac_ProfilID != AdminProfilID &&
+            if (PodosatDataProvider.GetPractitionerByID(CurrentExam.Exsh_CreatedBy).Prac_ProfilID != AdminProfilID &&
                 CurrentPrat.Prac_ProfilID == AdminProfilID)
             {
                 // The 45-unit bottom margin makes room for the validator under the tabs.
@@ -380,9 +377,9 @@ namespace SelsaLia
             this.wpInsoleTypes.Children.Clear();
             this.wpShoeBrands.Children.Clear();
 
-            List<CustomCaption> captShoeTypes = TelderexDataProvider.GetCaptionsByFamily("Shoe_Type");
-            List<Ex_ShoeBrands> brands = TelderexDataProvider.GetAllBrands();
-            List<CustomCaption> captInsoleTypes = TelderexDataProvider.GetCaptionsByFamily("Insole_Type");
+            List<CustomCaption> captShoeTypes = PodosatDataProvider.GetCaptionsByFamily("Shoe_Type");
+            List<Ex_ShoeBrands> brands = PodosatDataProvider.GetAllBrands();
+            List<CustomCaption> captInsoleTypes = PodosatDataProvider.GetCaptionsByFamily("Insole_Type");
 
             foreach (CustomCaption cap in captShoeTypes)
             {
@@ -390,7 +387,7 @@ namespace SelsaLia
                 // language with no matching property, GetProperty returns null and GetValue
                 // throws. A null caption text is shown as "?".
                 object capt = cap.GetType().GetProperty("Capt_" + CurrentLanguage.ToUpper()).GetValue(cap);
-				TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton(cap.Capt_Code, capt != null ? capt.ToString() : "?");
+				PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton(cap.Capt_Code, capt != null ? capt.ToString() : "?");
                 crb.LockedBy = lockedBy;
                 if (this.CurrentExam.ShoeType == cap.Capt_Code)
                     crb.Active = true;
@@ -401,7 +398,7 @@ namespace SelsaLia
             foreach (CustomCaption cap in captInsoleTypes)
             {
                 object capt = cap.GetType().GetProperty("Capt_" + CurrentLanguage.ToUpper()).GetValue(cap);
-                TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton(cap.Capt_Code, capt != null ? capt.ToString() : "?");
+                PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton(cap.Capt_Code, capt != null ? capt.ToString() : "?");
                 crb.LockedBy = lockedBy;
                 if (this.CurrentExam.InsoleType == cap.Capt_Code)
                     crb.Active = true;
@@ -411,7 +408,7 @@ namespace SelsaLia
 
             foreach (Ex_ShoeBrands b in brands)
             {
-                TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton(b.Brand_ID, b.Brand_Name);
+                PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton(b.Brand_ID, b.Brand_Name);
                 if (this.CurrentExam.Brand == b.Brand_ID)
                 {
                     crb.Active = true;
@@ -435,9 +432,9 @@ namespace SelsaLia
             // never remain. CurrentExam.Model keeps its value, and a model button is marked active
             // only if its ID is among the models listed here.
             this.wpShoeModels.Children.Clear();
-            if ((sender as TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton).Active)
+            if ((sender as PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton).Active)
             {
-                CurrentExam.Brand = (sender as TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton).ID;
+                CurrentExam.Brand = (sender as PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton).ID;
                 FillModels(CurrentExam.Brand);
                 this.wpShoeModels.Visibility = Visibility.Visible;
                 this.lblModelUpper.Visibility = Visibility.Visible;
@@ -458,12 +455,12 @@ namespace SelsaLia
         {
             // The lock is queried when the list is filled, so the model buttons carry the lock
             // state of that moment.
-            string lockedBy = TelderexDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
+            string lockedBy = PodosatDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
 
-            List<Ex_ShoeModels> models = TelderexDataProvider.GetAllModels(brand);
+            List<Ex_ShoeModels> models = PodosatDataProvider.GetAllModels(brand);
             foreach (Ex_ShoeModels b in models)
             {
-                TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton(b.Model_ID, b.Model_Name);
+                PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton(b.Model_ID, b.Model_Name);
                 crb.LockedBy = lockedBy;
                 if (this.CurrentExam.Model == b.Model_ID)
                     crb.Active = true;
@@ -474,9 +471,9 @@ namespace SelsaLia
 
         private void CrbModel_Click(object sender)
         {
-            if ((sender as TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton).Active)
+            if ((sender as PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton).Active)
             {
-                CurrentExam.Model = (sender as TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton).ID;
+                CurrentExam.Model = (sender as PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton).ID;
             }
             else
             {
@@ -488,16 +485,16 @@ namespace SelsaLia
 
         private void CrbInsole_Click(object sender)
     {
-        string lockedBy = TelderexDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
+        string lockedBy = PodosatDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
         // When the consultation is locked, the message is shown and the exam is left unchanged.
         if (!string.IsNullOrEmpty(lockedBy))
         {
             LogManager.TorravexMessageBox(lockedBy, ProductName, false);
             return;
         }
-        if ((sender as TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton).Active)
+        if ((sender as PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton).Active)
         {
-            CurrentExam.InsoleType = (sender as TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton).ID;
+            CurrentExam.InsoleType = (sender as PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton).ID;
         }
         else
         {
@@ -508,7 +505,7 @@ namespace SelsaLia
 
     private void Crb_Click(object sender)
         {
-            string lockedBy = TelderexDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
+            string lockedBy = PodosatDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
             // When the consultation is locked, the message is shown and the shoe type is left
             // unchanged.
             if (!string.IsNullOrEmpty(lockedBy))
@@ -516,9 +513,9 @@ namespace SelsaLia
                 LogManager.TorravexMessageBox(lockedBy, ProductName, false);
                 return;
             }
-            if ((sender as TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton).Active)
+            if ((sender as PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton).Active)
             {
-                CurrentExam.ShoeType = (sender as TelderexControls.SecondaryControls.Personnalisation.CustomRadioButton).ID;
+                CurrentExam.ShoeType = (sender as PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton).ID;
             }
             else
             {
@@ -1226,7 +1223,7 @@ namespace SelsaLia
         private void btnReinit_Click(object sender, RoutedEventArgs e)
         {
             // Nothing is changed unless the user confirms.
-            if (LogManager.TorravexMessageBox(TelderexDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "messages", "init-exam"),
+            if (LogManager.TorravexMessageBox(PodosatDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "messages", "init-exam"),
             "Cadélio", true) == MessageBoxResult.Yes)
             {
                 img_Supination_PG.Visibility = Visibility.Collapsed;
@@ -1334,7 +1331,7 @@ namespace SelsaLia
         {
             CurrentExam.Exsh_UpdatedBy = CurrentPrat.Prac_ID;
             CurrentExam.Exsh_UpdatedDate = DateTime.Now;
-            TelderexDataProvider.UpdateShoeExamen(CurrentExam);
+            PodosatDataProvider.UpdateShoeExamen(CurrentExam);
 
             // Focus is cleared before capturing. CommentChanged gives focus back afterwards.
             Keyboard.ClearFocus();
@@ -1344,12 +1341,12 @@ namespace SelsaLia
             SaveElementScreen(grdRight, "Chaussure_Partie3");
 
             // The parent is told that the shoe exam has been worked on.
-            MyParent.ExamDone(TelderexDataProvider.ExamType.Shoe);
+            MyParent.ExamDone(PodosatDataProvider.ExamType.Shoe);
 
             // This uses the lock message captured at construction. When there was none then, every
             // save takes the consultation lock for the current practitioner.
             if (string.IsNullOrEmpty(lockedBy))
-                TelderexDataProvider.LockConsultation(CurrentPrat.Prac_ID, CurrentAppointment.Appo_ID);
+                PodosatDataProvider.LockConsultation(CurrentPrat.Prac_ID, CurrentAppointment.Appo_ID);
         }
 
         private void SaveElementScreen(FrameworkElement element, string name)
@@ -1990,7 +1987,7 @@ namespace SelsaLia
             // Exsh_UpdatedBy or Exsh_UpdatedDate, makes none of the three Chaussure_Partie
             // captures, does not call MyParent.ExamDone and takes no consultation lock. All the
             // other toggles go through UpdateAndSaveScreen instead.
-            TelderexDataProvider.UpdateShoeExamen(CurrentExam);
+            PodosatDataProvider.UpdateShoeExamen(CurrentExam);
             Keyboard.ClearFocus();
             Keyboard.ClearFocus();
             ExamCore.SaveScreen(spShoes, ExamPath, spShoes.Width > 0 ? spShoes.Width : spShoes.ActualWidth, spShoes.Height > 0 ? spShoes.Height : spShoes.ActualHeight, "");
@@ -2872,7 +2869,7 @@ namespace SelsaLia
         private void imgPhoto_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             // When the consultation is locked, the message is shown and no photo selector opens.
-            string lockedBy = TelderexDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
+            string lockedBy = PodosatDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
             if (!string.IsNullOrEmpty(lockedBy))
             {
                 LogManager.TorravexMessageBox(lockedBy, ProductName, false);
@@ -3110,7 +3107,7 @@ namespace SelsaLia
             // The title is saved on every keystroke, with no update stamp, capture or lock check.
             // txtTitle is disabled or read-only when editing is not allowed.
             CurrentExam.Ex_Title = txtTitle.Text;
-            TelderexDataProvider.UpdateShoeExamen(CurrentExam);
+            PodosatDataProvider.UpdateShoeExamen(CurrentExam);
         }
 
         #endregion
@@ -3284,8 +3281,8 @@ namespace SelsaLia
             }
 
             // The IDs and dates of both exams are queued together under the current appointment.
-            TelderexDataProvider.AddToQueue(CurrentAppointment.Appo_ID, "shoe-exam", CurrentExam.Exsh_ID, ComparingExamID, CurrentExam.Exsh_CreatedDate, ComparingExamDate);
-            LogManager.TorravexMessageBox(TelderexDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "messages", "compare-added"), ProductName, false);
+            PodosatDataProvider.AddToQueue(CurrentAppointment.Appo_ID, "shoe-exam", CurrentExam.Exsh_ID, ComparingExamID, CurrentExam.Exsh_CreatedDate, ComparingExamDate);
+            LogManager.TorravexMessageBox(PodosatDataProvider.GetCaptionByFamilyAndCode(CurrentLanguage, "messages", "compare-added"), ProductName, false);
             ucChoice.Visibility = Visibility.Collapsed;
         }
 

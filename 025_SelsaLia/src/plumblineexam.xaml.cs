@@ -428,7 +428,7 @@ namespace SelsaLia
         {
             // This runs last, so without the history option the controls stay disabled even if
             // EditMode enabled them.
-            if (!Tools.OptionAvailable(COM_OptionType.HistoriqueExamen))
+            if (!Tools.OptionAvailable(Tools.LicenceOptions.Examinations))
             {
                 DisableControls();
             }
@@ -484,7 +484,7 @@ namespace SelsaLia
         /// </summary>
         private void ApplyRights()
         {
-            ProfilScreenConfiguration rights = Tools.GetScreenRight(Tools.ScreenTypes.UCExam);
+            ProfilScreenConfiguration rights = Tools.GetScreenRight(Tools.ScreenTypes.Examinations);
 
             // A missing rights entry counts as having no edit right.
             if (rights == null || rights.Screen_Edit == false)
@@ -2170,7 +2170,7 @@ namespace SelsaLia
         {
             // Compared printing and queuing both need the exam-editing option; without it, a
             // message is shown and nothing is printed or queued.
-            if (!Tools.OptionAvailable(COM_OptionType.EditionDesExamens))
+            if (!Tools.OptionAvailable(Tools.LicenceOptions.EditionDesExamens))
             {
                 LogManager.TorravexMessageBox(Tools.VersionMessage, Tools.ProductName, false);
                 return;
@@ -2184,7 +2184,7 @@ namespace SelsaLia
 
         private void ucChoice_AddToQueueClicked(object sender)
         {
-            if (!Tools.OptionAvailable(COM_OptionType.EditionDesExamens))
+            if (!Tools.OptionAvailable(Tools.LicenceOptions.EditionDesExamens))
             {
                 LogManager.TorravexMessageBox(Tools.VersionMessage, Tools.ProductName, false);
                 return;

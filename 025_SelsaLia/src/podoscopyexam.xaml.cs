@@ -18,14 +18,10 @@ using System.ComponentModel;
 using PodosatLogManager;
 using System.Data.SqlTypes;
 using System.Runtime.InteropServices;
-using Telerik.Windows.Controls.Docking;
 using SelsaLia.CustomClasses;
 using System.Data;
 using PodosatControls.Helpers;
-using SelsaLia.PopUps;
-using Telerik.Windows.Documents.Fixed.Model.Actions;
 using P7DataCenter;
-using Telerik.Windows.Documents.Fixed.Model.Editing.Tables;
 using LanbeTo.ClientPart;
 using PodosatControls.SecondaryControls.Validation;
 
@@ -361,7 +357,7 @@ namespace SelsaLia
 
         private void ApplyRights()
         {
-            ProfilScreenConfiguration profilScreenConfiguration = Tools.GetScreenRight(Tools.ScreenTypes.ExamPodoscopic);
+            ProfilScreenConfiguration profilScreenConfiguration = Tools.GetScreenRight(Tools.ScreenTypes.Examinations);
             // A missing screen configuration counts the same as having no edit right.
             if (profilScreenConfiguration == null || profilScreenConfiguration.Screen_Edit == false)
             {

@@ -5,6 +5,10 @@ namespace P7DataCenter.CustomClasses
     /// <summary>The patient at work as the screens show it (Tools.CurrentPatient).</summary>
     public class PatientVM
     {
+        public PatientVM()
+        {
+        }
+
         public PatientVM(string gender, int shoeSize)
         {
             Gender = gender;

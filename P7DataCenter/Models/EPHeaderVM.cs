@@ -5,6 +5,7 @@ namespace P7DataCenter.Models
     {
         public string HeaderID { get; set; }
         public string Code { get; set; }
+        public string ReportCode { get; set; }
         public string Display { get; set; }
         public decimal? CalculatedScore { get; set; }
         public string AnswerCoef { get; set; }

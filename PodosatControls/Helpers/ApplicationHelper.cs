@@ -24,5 +24,14 @@ namespace PodosatControls.Helpers
             Parameter reminderMode = Tools.CurrentPrat == null ? null : PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, "reminder-mode");
             Tools.ReminderMod = reminderMode?.Param_Value ?? PodosatDataProvider.ReminderModeDay;
         }
+
+        /// <summary>
+        /// The size of a piece that is made per band of two shoe sizes (35-36, 37-38 …) for the shoe size: the
+        /// band's first size, e.g. 38 gives 37.
+        /// </summary>
+        public static int GetPieceSizeFromShoeSize(int shoeSize)
+        {
+            return shoeSize % 2 == 1 ? shoeSize : shoeSize - 1;
+        }
     }
 }

@@ -6,5 +6,8 @@ namespace PodosatControls.Podosat7WebService
         public int MaterialID { get; set; }
         public string MaterialRef { get; set; }
         public string MaterialName { get; set; }
+        public string Hardness { get; set; }
+        public string ImagePath { get; set; }
+        public decimal?[] Thicknesses { get; set; } = new decimal?[0];
     }
 }

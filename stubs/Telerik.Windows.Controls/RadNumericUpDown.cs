@@ -7,7 +7,7 @@ using System.Windows.Controls;
 
 namespace Telerik.Windows.Controls
 {
-    public class RadNumericUpDown : TextBox
+    public class RadNumericUpDown : RadRangeBase
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
             "Value", typeof(double?), typeof(RadNumericUpDown),
@@ -22,8 +22,6 @@ namespace Telerik.Windows.Controls
             set { SetValue(ValueProperty, value == null ? (double?)null : Math.Max(Minimum, Math.Min(Maximum, value.Value))); }
         }
 
-        public event EventHandler<RadRangeBaseValueChangedEventArgs> ValueChanged;
-
         public RadNumericUpDown()
         {
             TextChanged += (s, e) =>
@@ -37,7 +35,7 @@ namespace Telerik.Windows.Controls
         {
             string text = newValue?.ToString(CultureInfo.CurrentCulture) ?? "";
             if (Text != text && !(double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double v) && v == newValue)) Text = text;
-            ValueChanged?.Invoke(this, new RadRangeBaseValueChangedEventArgs(oldValue, newValue));
+            RaiseValueChanged(oldValue, newValue);
         }
     }
 }

@@ -1,10 +1,7 @@
-using PrideVik.LIB.enums;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
 using devDept.Geometry;
-using zentaza.helpers;
-using TelderexServiceUtilities;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

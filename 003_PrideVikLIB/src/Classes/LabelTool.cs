@@ -2,7 +2,6 @@ using devDept.Geometry;
 using devDept.Graphics;
 using System;
 using PrideVik.LIB.Classes;
-using P7DataCenter.DataClasses;
 using System.Xml.Serialization;
 
 namespace PrideVik.LIB.Classes

@@ -8,7 +8,6 @@ using MoreLinq.Extensions;
 using Newtonsoft.Json;
 using P7DataCenter;
 using PodosatControls;
-using PodosatControls.Classes;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using PrideVik.LIB.Viewports;
 using devDept.Geometry;
 
 namespace PrideVik.LIB.Classes

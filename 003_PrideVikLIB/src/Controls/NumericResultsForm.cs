@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using devDept.Eyeshot.Entities;
-using devDept.Eyeshot.Fem;
 using devDept.Geometry;
 using System.Windows.Forms;
 using System.Globalization;

@@ -1,4 +1,3 @@
-using PrideVik.LIB.Helpers;
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;

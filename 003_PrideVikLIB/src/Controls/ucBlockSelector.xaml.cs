@@ -1,4 +1,3 @@
-using PrideVik.LIB.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,16 +1,9 @@
 using PrideVik.LIB.Classes;
-using PrideVik.LIB.Classes.Calculs;
-using LiveCharts.Wpf;
-using P7.Core;
-using P7.GUI.Controls;
-using P7.GUI.Models;
-using ReportLibrary;
 using System.Drawing;
 using System.IO;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
-using DXFLb = net.sf.dxfLibrary;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -31,7 +24,6 @@ using System.Threading;
 using System.Windows.Shapes;
 using System.Xml.Linq;
 using Telerik.Windows.Controls;
-using static PrideVik.LIB.Classes.Enums;
 using System.Windows.Media.Imaging;
 using System.Net.Http;
 using System.Printing;
@@ -44,21 +36,12 @@ using System.Printing;
 using devDept.Geometry;
 using devDept.Eyeshot.Labels;
 using System.Windows.Documents.DocumentStructures;
-using Telerik.Windows.Controls.Taskboard.Validations;
 using System.Windows.Threading;
-using LiveCharts;
 using System.Diagnostics.PerformanceData;
 using System.Runtime.InteropServices.ComTypes;
-using ganzgeisser.quadedges;
 
 using Thread = System.Threading.Thread;
 using System.Windows.Forms;
-using static ganzgeisser.quadedges.QuadEdgeTriangleCA;
-using Podosat.Module;
-using Telerik.Windows.Controls.GridView;
-using TwainDotNet;
-using TwainDotNet.WinFroms;
-using static Telerik.Windows.Controls.Docking.FloatingToolWindow;
 using System.Drawing.Imaging;
 
 namespace PrideVik.LIB.Controls

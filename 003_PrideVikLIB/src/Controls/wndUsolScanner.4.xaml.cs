@@ -3,7 +3,6 @@ using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Labels;
 using devDept.Geometry;
 using devDept.Graphics;
-using Podosat3D.Classes;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

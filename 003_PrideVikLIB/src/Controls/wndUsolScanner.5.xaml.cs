@@ -1,7 +1,4 @@
 using PrideVik.LIB.Classes;
-using PrideVik.LIB.Enum;
-using PrideVik.LIB.Globals;
-using PrideVik.LIB.SaveLoad;
 using devDept.Geometry;
 using System;
 using System.Collections.Generic;

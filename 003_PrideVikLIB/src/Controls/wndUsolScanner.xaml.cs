@@ -1,13 +1,10 @@
 using PrideVik.LIB.Classes;
-using PrideVik.LIB.Controls.ToothManager;
 using devDept.Eyeshot;
-using devDept.Eyeshot.Edit;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Labels;
 using devDept.Eyeshot.Translators;
 using devDept.Geometry;
 using devDept.Graphics;
-using devDept.Graphics.Rendering;
 using Newtonsoft.Json;
 using System;
 using System.Configuration;

@@ -13,13 +13,7 @@ using Newtonsoft.Json;
 using MoreLinq;
 using System.IO;
 using PrideVik.LIB;
-using P7.Core;
-using static PrideVik.LIB.ApplicationVM;
-using UIViewModel;
 using Podosat3DCore;
-using Podosat3DCore.Enums;
-using static PrideVik.LIB.Utilities;
-using PrideVik.LIB.GeometricShapes;
 using static PrideVik.LIB.Wrap.NewFootWrap;
 
 namespace PrideVik.LIB.Wrap

@@ -6,7 +6,7 @@ using devDept.Eyeshot.Translators;
 using devDept.Geometry;
 using devDept.Graphics;
 using P7DataCenter;
-using TelderexControls;
+using PodosatControls;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -691,7 +691,7 @@ namespace SelsaLia.Helpers
             {
                 CurrentAcquisition.Acq_Title = name;
                 CurrentAcquisition.Acq_AppointmentID = Tools.CurrentAppointment.Appo_ID;
-                TelderexDataProvider.InsertWorkshopAcquisition(CurrentAcquisition);
+                PodosatDataProvider.InsertWorkshopAcquisition(CurrentAcquisition);
                 var scanResult = new ScanResult();
                 // Both sides are recorded by fixed file names whether or not each side was saved.
                 scanResult.LeftFoot = new FootScan() { StlPath = Path.Combine(TargetRoot, "left.obj"), MeasuredImagePath = Path.Combine(TargetRoot, "left.jpg") };

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ScheduleView;
 using PodosatControls;
+using Appointment = Telerik.Windows.Controls.ScheduleView.Appointment;
 
 namespace PodosatAgenda.Model {
     public class MeetingAppointment : Appointment {

@@ -1,7 +1,6 @@
 using P7DataCenter;
 using P7DataCenter.CustomClasses;
 using P7DataCenter.Models;
-using P7DataCenter.SandlerHelper.Model;
 using PodosatAtelier.Helpers;
 using PodosatControls;
 using PodosatControls.Podosat7WebService;

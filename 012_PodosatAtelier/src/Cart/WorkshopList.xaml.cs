@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using P7DataCenter.Models;
 using LanbeTo.ClientPart;
 using PodosatLogManager;
-using System.ServiceModel;
+using static PodosatAtelier.Cart.Cart;
 
 namespace PodosatAtelier.Cart
 {

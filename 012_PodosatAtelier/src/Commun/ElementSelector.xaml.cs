@@ -1,6 +1,5 @@
 using P7DataCenter;
 using P7DataCenter.Models;
-using P7DataCenter.Tools;
 
 using PodosatControls;
 using PodosatControls.Podosat7WebService;

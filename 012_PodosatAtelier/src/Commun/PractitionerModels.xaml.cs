@@ -15,14 +15,12 @@ using System.Windows.Documents;
 using PodosatControls.SecondaryControls.Atelier;
 using P7DataCenter;
 using PodosatLogManager;
-using PodosatControls.Atelier;
 using P7DataCenter.Models;
 using PrideVik.LIB;
 using Podosat3DCore.Core;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
 using devDept.Geometry;
-using devDept.Serialization;
 using devDept.Graphics;
 
 namespace PodosatAtelier.Commun

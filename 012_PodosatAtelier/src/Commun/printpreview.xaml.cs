@@ -1,8 +1,6 @@
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
-using devDept.Serialization;
 using PodosatControls;
-using PodosatControls.Atelier;
 using PodosatControls.Helpers;
 using PodosatLogManager;
 using System;

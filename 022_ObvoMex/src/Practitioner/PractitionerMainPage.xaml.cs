@@ -1,5 +1,5 @@
 using P7DataCenter;
-using TelderexControls;
+using PodosatControls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -23,7 +23,7 @@ namespace ObvoMex.Practitioner
 
         private void LoadPractitioners()
         {
-            grdPatients.ItemsSource = TelderexDataProvider.GetPractitionersForAdmin(Tools.CurrentPrat.Prac_AgencyID);
+            grdPatients.ItemsSource = PodosatDataProvider.GetPractitionersForAdmin(Tools.CurrentPrat.Prac_AgencyID);
         }
 
         private void btnNew_Click(object sender, RoutedEventArgs e)

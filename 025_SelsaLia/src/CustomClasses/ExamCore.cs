@@ -2,15 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
-using Telderex3DCore.Core;
+//TEMP using Podosat3DCore.Core;
 using System.Drawing;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using TelderexControls.SecondaryControls.Examinations;
-using P7DataCenter.Data.Item;
-using P7DataCenter.Data;
-using TelderexControls.SecondaryControls.Personnalisation;
+using PodosatControls.SecondaryControls.Examinations;
+using PodosatControls.SecondaryControls.Personnalisation;
 
 namespace SelsaLia.CustomClasses
 {
@@ -197,7 +195,7 @@ namespace SelsaLia.CustomClasses
             }
             catch (Exception exp)
             {
-                TelderexLogManager.LogManager.ParseError(exp, "SaveExamScreen", false);
+                PodosatLogManager.LogManager.ParseError(exp, "SaveExamScreen", false);
             }
         }
 

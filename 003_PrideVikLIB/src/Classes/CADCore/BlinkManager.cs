@@ -1,6 +1,4 @@
 using PrideVik.LIB.Controls.Drawings;
-using Extrusion.Solids3D;
-using net.privateubil.loggltf;
 using System;
 using System.Linq;
 using System.Threading;

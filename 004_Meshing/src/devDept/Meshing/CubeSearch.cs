@@ -781,7 +781,7 @@ namespace devDept.Meshing {
             while (begin < end) {
                 uint item = source.getAt(begin);
                 begin += 1u;
-                if (IsPointInBox(this.points.data_col(item), this.points, lower, upper) && active.ze(item)) {
+                if (IsPointInBox(this.points.data_col(item), this.points, lower, upper) && active.IsIndexAllowed(item)) {
                     result.push_back(item);
                     found += 1u;
                 }
@@ -800,7 +800,7 @@ namespace devDept.Meshing {
                 distance = bestDistance;
                 // Items that are already the current best, or that the active set rejects, keep
                 // their distance at bestDistance, so they can never win.
-                if (item != nearest && active.ze(item)) {
+                if (item != nearest && active.IsIndexAllowed(item)) {
                     // The result is compared as a squared distance, which matches how bestDistance
                     // is used by the callers.
                     distance = VectorKernels.DotAll(this.points.seg(item), point);

@@ -1,6 +1,7 @@
-using TelderexControls;
-using TelderexControls.Telderex7WebService;
-using TelderexControls.SecondaryControls.Atelier;
+using PodosatAtelier;
+using PodosatControls;
+using PodosatControls.Podosat7WebService;
+using PodosatControls.SecondaryControls.Atelier;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,7 +22,7 @@ namespace EvvaVel.Commun
         public ThermoModelSelector(ClassicSoleConceptor parent)
         {
             InitializeComponent();
-            sc = TelderexControls.Tools.GenerateServiceReference();
+            sc = PodosatControls.Tools.GenerateServiceReference();
             MyParent = parent;
         }
         #endregion
@@ -39,7 +40,7 @@ namespace EvvaVel.Commun
             List<string> Models = new List<string>();
             // Every child of spTemplateNames must be an OnOffButton with a Tag, or this cast
             // throws.
-            foreach (OnOffButton oo in spTemplateNames.Children)
+            foreach (PodosatOnOffButton oo in spTemplateNames.Children)
             {
                 if (oo.On)
                     Models.Add(oo.Tag.ToString());
@@ -78,7 +79,7 @@ namespace EvvaVel.Commun
                 OrthesisModelVM[] Models = await sc.GetModelListForPositif3DAsync("all");
                 foreach (OrthesisModelVM model in Models)
                 {
-                    string modelsPath = TelderexControls.Tools.OrthesisModelsPath + model.Model_Ref + ".jpg";
+                    string modelsPath = PodosatControls.Tools.OrthesisModelsPath + model.Model_Ref + ".jpg";
                     // This runs synchronously on the UI thread for each model whose thumbnail is
                     // missing. Its result is not checked, so the model is still listed without a
                     // cached image.
@@ -95,7 +96,7 @@ namespace EvvaVel.Commun
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "LoadThermoModels", false);
+                PodosatLogManager.LogManager.ParseError(ex, "LoadThermoModels", false);
                 // The wait overlay is also hidden on failure so the designer does not stay
                 // blocked.
                 MyParent.brdWait.Visibility = Visibility.Collapsed;
@@ -134,7 +135,7 @@ namespace EvvaVel.Commun
             }
             catch (Exception ex)
             {
-                TelderexLogManager.LogManager.ParseError(ex, "DownloadModelIfNotExists", false);
+                PodosatLogManager.LogManager.ParseError(ex, "DownloadModelIfNotExists", false);
                 return false;
             }
         }

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Windows;
+using P7DataCenter;
+using Podosat3DCore.Core;
+using PrideVik.LIB.Classes;
+
+namespace PrideVik.LIB
+{
+    /// <summary>
+    /// The declarations of ucIntegration that its pieces use and that no piece holds: the modes and
+    /// choices it works with, its events, the CurrentScan property and the constructor that the
+    /// workshop and acquisition screens call.
+    /// </summary>
+    public partial class ucIntegration
+    {
+        /// <summary>Where the control is opened from: CAD design, integrated, standalone scanner, measuring, production, project creation or design only.</summary>
+        public enum Mode { CAD, Integrated, Standalone, Measure, PROD, Creator, ConceptOnly }
+
+        public enum CurveMode { None }
+
+        public enum FootPoints { HeelCenter, Arch, FirstMet, FifthMet, LateralChopart, LisFrancCenter }
+
+        public enum InsoleType { Invalid, Thermo, ClassicMilled, ClassiquePrinted, MonoblockMilled, MonoblockPrinted }
+
+        public enum DisplayAngle { Top, Bottom, Arch, Heel, ExternalArch }
+
+        public enum SelectedTool { None, Height, MyHeight, Distance, Angle, Label, Surface }
+
+        public delegate void OnDocumentReadyEventHandler(object sender);
+        public delegate void OnBackEventHandler(object sender);
+        public delegate void ScanSavedEventHandler(object sender);
+        public delegate void CancelledEventHandler(object sender);
+        public delegate void ClosedEventHandler(object sender);
+        public delegate void LoadCompletedEventHandler(object sender);
+
+        public static readonly DependencyProperty CurrentScanProperty = DependencyProperty.Register("CurrentScan", typeof(ScanResult), typeof(ucIntegration));
+
+        /// <summary>
+        /// Opens the project of the ID (none for a new acquisition) in the mode: the project, its
+        /// acquisition and the appointment's folders are read here, the scans when the control loads.
+        /// </summary>
+        public ucIntegration(string projectID, Mode mode)
+        {
+            InitializeComponent();
+            CurrentMode = mode;
+            if (!string.IsNullOrEmpty(projectID))
+            {
+                CurrentProject = PodosatDataProvider.GetWorkshopProjectByID(projectID);
+                AppointmentsRoot = Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentProject.Proj_AppointmentID);
+                projectPath = Path.Combine(AppointmentsRoot, "InsoleProjects", CurrentProject.Proj_ID);
+                CurrentAcquisition = PodosatDataProvider.GetWorkshopAcquisitionByID(CurrentProject.Proj_AcquisitionID);
+                if (CurrentAcquisition != null)
+                    AcquisitionRootPath = TDHelper.GetScanPathFor3D(CurrentAcquisition.Acq_ObjectPath, CurrentProject.Proj_AppointmentID);
+            }
+            Loaded += ucIntegrator_Loaded;
+        }
+
+        /// <summary>Loads the scans (unless told not to) and tells the caller that the control is ready.</summary>
+        private void ucIntegrator_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (!dontLoadScans && CurrentProject != null) LoadScans();
+            LoadCompleted?.Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Telerik's MediaFoundationDeviceInfo: a capture device's name.
+namespace Telerik.Windows.MediaFoundation
+{
+    public class MediaFoundationDeviceInfo
+    {
+        public string FriendlyName { get; set; }
+        public string SymbolicLink { get; set; }
+    }
+}

@@ -1,0 +1,90 @@
+// Stand-in for devDept.Eyeshot.Environment: the WPF control that holds a scene (entities,
+// materials, viewport). It is a plain control: it renders nothing, and screen-to-scene picking
+// maps the control's pixels onto the viewed plane at one unit per pixel about the scene's centre.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Controls;
+using System.Windows.Input;
+using devDept.Eyeshot.Entities;
+using devDept.Geometry;
+using devDept.Graphics;
+
+namespace devDept.Eyeshot
+{
+    public class Environment : Control
+    {
+        public EntityList Entities { get; } = new EntityList();
+        public EntityList TempEntities { get; } = new EntityList();
+        public MaterialKeyedCollection Materials { get; } = new MaterialKeyedCollection();
+        public List<object> LineTypes { get; } = new List<object>();
+        public Dictionary<string, object> Blocks { get; } = new Dictionary<string, object>();
+        public List<Viewport> Viewports { get; } = new List<Viewport> { new Viewport() };
+        public Viewport ActiveViewport => Viewports[0];
+        public RenderedSettings Rendered { get; } = new RenderedSettings();
+        public ObjectManipulator ObjectManipulator { get; } = new ObjectManipulator();
+        public actionType ActionMode { get; set; } = actionType.None;
+        public bool AccurateTransparency { get; set; }
+        public displayType DisplayMode { get; set; } = displayType.Rendered;
+
+        public event EventHandler<WorkCompletedEventArgs> WorkCompleted;
+
+        /// <summary>Accepts the library key; the stand-in has no licence of its own to check.</summary>
+        public void Unlock(string key) { }
+
+        public void Invalidate() => InvalidateVisual();
+        public void Refresh() => InvalidateVisual();
+        public void ZoomFit() { }
+        public void ZoomFit(IList<Entity> entities, bool selectedOnly) { }
+        public void SetView(viewType view) => ActiveViewport.View = view;
+        public void SetView(viewType view, bool zoomFit, bool animate) => ActiveViewport.View = view;
+        public void AdjustNearAndFarPlanes() { }
+        public void CompileUserInterfaceElements() { }
+        public void InitializeViewports() { }
+        public void SetSelectionAsCurrent() { }
+        public void Clear() { Entities.Clear(); TempEntities.Clear(); }
+
+        /// <summary>Runs the work now and reports its end through WorkCompleted.</summary>
+        public void StartWork(WorkUnit work)
+        {
+            work.DoWork();
+            WorkCompleted?.Invoke(this, new WorkCompletedEventArgs(work));
+        }
+
+        public System.Windows.Point GetMousePosition(MouseEventArgs e) => e.GetPosition(this);
+
+        /// <summary>The scene point under the screen point, on the plane (see the class note).</summary>
+        public bool ScreenToPlane(System.Drawing.Point screen, Plane plane, out Point3D point)
+        {
+            Point3D center = Entities.Count > 0 && Entities.Any(e => e.BoxMin != null)
+                ? Point3D.MidPoint(new Point3D(Entities.Where(e => e.BoxMin != null).Min(e => e.BoxMin.X), Entities.Where(e => e.BoxMin != null).Min(e => e.BoxMin.Y), 0),
+                                   new Point3D(Entities.Where(e => e.BoxMax != null).Max(e => e.BoxMax.X), Entities.Where(e => e.BoxMax != null).Max(e => e.BoxMax.Y), 0))
+                : Point3D.Origin;
+            Point2D local = plane.Project(center);
+            point = plane.PointAt(local.X + screen.X - ActualWidth / 2, local.Y + ActualHeight / 2 - screen.Y);
+            return true;
+        }
+
+        /// <summary>The index of the entity under the screen point, or -1.</summary>
+        public int GetEntityUnderMouseCursor(System.Drawing.Point screen, bool firstOnly = true)
+        {
+            if (!ScreenToPlane(screen, Plane.XY, out Point3D p)) return -1;
+            for (int i = Entities.Count - 1; i >= 0; i--)
+            {
+                Entity e = Entities[i];
+                if (e.Visible && e.BoxMin != null && p.X >= e.BoxMin.X && p.X <= e.BoxMax.X && p.Y >= e.BoxMin.Y && p.Y <= e.BoxMax.Y) return i;
+            }
+            return -1;
+        }
+
+        /// <summary>A blank picture of the viewport's size: the stand-in draws nothing.</summary>
+        public System.Drawing.Bitmap RenderToBitmap(System.Drawing.Size size, bool transparentBackground = false, bool cleanSurface = false)
+        {
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp)) g.Clear(transparentBackground ? System.Drawing.Color.Transparent : System.Drawing.Color.White);
+            return bmp;
+        }
+
+        public System.Drawing.Bitmap RenderToBitmap(double scale) => RenderToBitmap(new System.Drawing.Size((int)(ActualWidth * scale), (int)(ActualHeight * scale)));
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for devDept.Eyeshot.RenderedSettings: the rendered display's options.
+namespace devDept.Eyeshot
+{
+    public class RenderedSettings
+    {
+        public bool ShowEdges { get; set; } = true;
+        public shadowType ShadowMode { get; set; } = shadowType.None;
+    }
+}

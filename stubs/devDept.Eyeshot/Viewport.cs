@@ -1,0 +1,20 @@
+// Stand-in for devDept.Eyeshot.Viewport: the view of a scene, with its camera, labels, grids and
+// icons. Nothing is drawn.
+using System.Collections.Generic;
+using devDept.Eyeshot.Labels;
+
+namespace devDept.Eyeshot
+{
+    public class Viewport
+    {
+        public Camera Camera { get; } = new Camera();
+        public LabelList Labels { get; } = new LabelList();
+        public List<Grid> Grids { get; } = new List<Grid> { new Grid() };
+        public Grid Grid => Grids[0];
+        public CoordinateSystemIcon CoordinateSystemIcon { get; } = new CoordinateSystemIcon();
+        public OriginSymbol OriginSymbol { get; } = new OriginSymbol();
+        public BackgroundSettings Background { get; } = new BackgroundSettings();
+        public ToolBar ToolBar { get; } = new ToolBar();
+        public viewType View { get; set; } = viewType.Top;
+    }
+}

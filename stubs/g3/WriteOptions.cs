@@ -1,0 +1,9 @@
+// Stand-in for g3.WriteOptions: options of StandardMeshWriter (binary STL or not).
+namespace g3
+{
+    public struct WriteOptions
+    {
+        public bool bWriteBinary;
+        public static WriteOptions Defaults => new WriteOptions();
+    }
+}
