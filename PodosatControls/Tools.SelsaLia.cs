@@ -22,8 +22,11 @@ namespace PodosatControls
         public enum Location
         {
             UnDefined,
+            general,
+            Acquisitions,
             AnatoolPage,
-            VisioPage
+            VisioPage,
+            FormulaAtelier
         }
 
         /// <summary>The options of the licence that the examinations check.</summary>

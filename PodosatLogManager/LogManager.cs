@@ -40,10 +40,10 @@ namespace PodosatLogManager
             MessageBox.Show("Une erreur inattendue s'est produite. Veuillez consulter les fichiers journaux.", "Erreur", MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
-        /// <summary>A message to the user; with yesNo, a question answered Yes or No.</summary>
-        public static MessageBoxResult TorravexMessageBox(this string text, string caption, bool yesNo = false)
+        /// <summary>A message to the user; with showConfirmation, a question answered Yes or No.</summary>
+        public static MessageBoxResult TorravexMessageBox(this string text, string caption, bool showConfirmation = false)
         {
-            return MessageBox.Show(text, caption, yesNo ? MessageBoxButton.YesNo : MessageBoxButton.OK, yesNo ? MessageBoxImage.Question : MessageBoxImage.Information);
+            return MessageBox.Show(text, caption, showConfirmation ? MessageBoxButton.YesNo : MessageBoxButton.OK, showConfirmation ? MessageBoxImage.Question : MessageBoxImage.Information);
         }
 
         public static MessageBoxResult CapronMessageBox(string text, string caption, bool yesNo = false)

@@ -481,7 +481,7 @@ internal static partial class ConnectivityBuilder
 		if (data.rows() != ElementShapes.BoundaryCount(Convert.ToUInt32(format)))
 			return -2;
 
-		if (!MeshChecks.bwg(data, numElements))
+		if (!MeshChecks.AreIndicesInRange(data, numElements))
 			return -2;
 
 		// An empty dense matrix skips the row check; a non-empty one must match the format or -4
@@ -921,7 +921,7 @@ internal static partial class ConnectivityBuilder
 			return 0;
 
 		// Check format
-		if (!MeshChecks.bwg(TriClist, format, wNOTs))
+		if (!MeshChecks.CheckConnectivity(TriClist, format, wNOTs))
 			return -2;
 
 		if (!Qlist.resize(wElemCount, defaultQuality))

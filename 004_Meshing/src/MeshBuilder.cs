@@ -15,7 +15,7 @@ internal static class MeshBuilder
         if (edges.empty()) return 0;
         if (segmentCount == 0u) return 0;
         if (coords.rows() is not 2u and not 3u) return -1;
-        if (!MeshChecks.IsValidConnectivity(edges, ElementFlags.CM2_EDGE2, nodeCount)) return -2;
+        if (!MeshChecks.CheckConnectivity(edges, ElementFlags.CM2_EDGE2, nodeCount)) return -2;
         if (option is < 0 or > 2) return -5;
         if (!triangles.empty() && triangles.rows() != 3u) return -6;
         // Coordinates are padded to 3 rows so that new nodes can be placed uniformly. On failure
@@ -42,7 +42,7 @@ internal static class MeshBuilder
         if (segmentCount == 0u) return 0;
         if (edges.empty()) return 0;
         if (coords.rows() is not 2u and not 3u) return -1;
-        if (!MeshChecks.IsValidConnectivity(edges, ElementFlags.CM2_EDGE2, nodeCount)) return -2;
+        if (!MeshChecks.CheckConnectivity(edges, ElementFlags.CM2_EDGE2, nodeCount)) return -2;
         if (!triangles.empty() && triangles.rows() != 3u) return -7;
         if (!coords.resize(3u, nodeCount, 0.0)) return -199;
         MeshOps.MapVertexIndices(edges, nodeCount, nodeMap);
@@ -72,7 +72,7 @@ internal static class MeshBuilder
         if (dimension is not 2u and not 3u) return -1;
         if (ringSize < 5u) return -2;
         if (ring.front() != ring.back()) return -2;
-        if (!MeshChecks.IsValidConnectivity(ring, nodeCount)) return -2;
+        if (!MeshChecks.AreIndicesInRange(ring, nodeCount)) return -2;
         if (2u * layers > ringSize) return -3;
         // This requires an even number of distinct ring nodes that exactly fills the rectangle's
         // perimeter. It also catches a wrapped value of columns from the subtraction above.
@@ -196,8 +196,8 @@ internal static class MeshBuilder
         // success is returned.
         if (edgeNodeCount == 0u && quadInteriorCount == 0u && triangleInteriorCount == 0u) return 0;
         if (coords.rows() is not 2u and not 3u) return -1;
-        if (!MeshChecks.IsValidConnectivity(quads, ElementFlags.CM2_FACEQ4, nodeCount)) return -2;
-        if (!MeshChecks.IsValidConnectivity(triangles, ElementFlags.CM2_FACET3, nodeCount)) return -3;
+        if (!MeshChecks.CheckConnectivity(quads, ElementFlags.CM2_FACEQ4, nodeCount)) return -2;
+        if (!MeshChecks.CheckConnectivity(triangles, ElementFlags.CM2_FACET3, nodeCount)) return -3;
         // This accepts only perfect squares (0, 1, 4, 9, ...), because quad interior nodes are
         // laid out as a side-by-side grid. For example, 9 gives a 3x3 grid and 5 returns -5.
         if (Math.Sqrt(quadInteriorCount) * Math.Sqrt(quadInteriorCount) != quadInteriorCount) return -5;
@@ -207,7 +207,7 @@ internal static class MeshBuilder
             // Each supplied edge column must hold its two end nodes plus exactly edgeNodeCount
             // interior node indices.
             if (edges.rows() != 2u + edgeNodeCount) return -7;
-            if (!MeshChecks.IsValidConnectivity(edges, nodeCount)) return -7;
+            if (!MeshChecks.AreIndicesInRange(edges, nodeCount)) return -7;
         }
         // Edges supplied by the caller are seeded first, with row 2 as the first node index of
         // that edge. AssignEdgeIndices then skips any edge already present, so those edges reuse

@@ -2368,7 +2368,7 @@ internal class MeshEditor
                 }
             }
         }
-        MeshChecks.bwg(counters.begin(), counters.end(), counters, counters.begin(), counters);
+        MeshChecks.PartialSum(counters.begin(), counters.end(), counters, counters.begin(), counters);
         uint total = counters.back();
         adjacency.resize(total);
         // Switches to a one-slot shifted view, so each node's write cursor starts at its

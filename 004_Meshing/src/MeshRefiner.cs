@@ -263,14 +263,14 @@ internal class MeshRefiner : MeshEditor
 
     // Remaps boundary node references through m_tmp_nodes, so it must run after the whole
     // duplication loop has filled the map.
-    MeshChecks.bwg((dense1D_uint)BoundaryCounts, m_tmp_nodes);
-    MeshChecks.bwg(s, m_tmp_nodes);
+    MeshChecks.Renumber((dense1D_uint)BoundaryCounts, m_tmp_nodes);
+    MeshChecks.Renumber(s, m_tmp_nodes);
     GroupSizes.copy(bnd);
 
     ColumnMarks.cjz(Points);
     Topology.shallow_copy(Metrics);
     Groups.clear();
-    MeshChecks.bwg((dense2D_uint)BoundaryCounts, Groups);
+    MeshChecks.PrepareNodeTable((dense2D_uint)BoundaryCounts, Groups);
 
     MeshEditor.BuildColoredNodeIndex(BoundaryCounts, GroupSizes, Groups);
 
@@ -479,7 +479,7 @@ SeedAndRefine(
     // Shuffles lists longer than 8 with the random source before insertion; short lists keep their
     // given order.
     if (list_false_v.size() > 8)
-      MeshChecks.bwg(list_false_v, RandomSource);
+      MeshChecks.Shuffle(list_false_v, RandomSource);
     ProcessRange(list_false_v.begin(), list_false_v.end(), list_false_v, true, v_queue, cb);
   }
 

@@ -76,7 +76,7 @@ internal static class MeshSmoother
 			return -1;
 		}
 
-		if (!MeshChecks.IsValidElementSet(elements, flags, nodeCount))
+		if (!MeshChecks.CheckConnectivity(elements, flags, nodeCount))
 		{
 			return -2;
 		}
@@ -143,7 +143,7 @@ internal static class MeshSmoother
 			return -1;
 		}
 
-		if (!MeshChecks.IsValidElementSet(elements, flags, nodeCount))
+		if (!MeshChecks.CheckConnectivity(elements, flags, nodeCount))
 		{
 			return -2;
 		}

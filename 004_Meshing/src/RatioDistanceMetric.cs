@@ -148,10 +148,10 @@ internal sealed class ArcWeightEstimator
             if (mesher.IsElementColored(element))
             {
                 column = mesher.Connectivity.data_col(element);
-                currentSize = config.bfr(mesher.Points, mesher.Metrics, column, mesher.Connectivity);
+                currentSize = config.ElementCount(mesher.Points, mesher.Metrics, column, mesher.Connectivity);
                 if (useSizeField)
                 {
-                    targetSize = config.bfr(mesher.Points, sizeField, column, mesher.Connectivity);
+                    targetSize = config.ElementCount(mesher.Points, sizeField, column, mesher.Connectivity);
                     targetSize = System.Math.Max(targetSize, 1.0);
                     weight = 0;
                     if (targetSize > 0 && currentSize > 0)
@@ -215,7 +215,7 @@ internal sealed class ArcWeightEstimator
             if (0 != elementSize)
             {
                 elementColumn = mesher.Connectivity.data_col(element);
-                elementMeasure = config.bfr(mesher.Points, elementColumn, mesher.Connectivity);
+                elementMeasure = config.ElementVolume(mesher.Points, elementColumn, mesher.Connectivity);
                 for (side = 0; side < boundaryCount; side++)
                 {
                     neighbor = mesher.Neighbors.functorMethod(side, element);
@@ -227,7 +227,7 @@ internal sealed class ArcWeightEstimator
                         if (0 != neighborSize)
                         {
                             neighborColumn = mesher.Connectivity.data_col(neighbor);
-                            neighborMeasure = config.bfr(mesher.Points, neighborColumn, mesher.Connectivity);
+                            neighborMeasure = config.ElementVolume(mesher.Points, neighborColumn, mesher.Connectivity);
                             ratio = ComputeSizeRatio(elementSize, elementMeasure, neighborSize, neighborMeasure);
                             // Capped so that a zero denominator gives a finite ratio before it is
                             // inverted.
@@ -265,8 +265,8 @@ internal sealed class ArcWeightEstimator
 
             elementColumn = mesher.Connectivity.data_col(element);
             neighborColumn = mesher.Connectivity.data_col(neighbor);
-            elementMeasure = config.bfr(mesher.Points, elementColumn, mesher.Connectivity);
-            neighborMeasure = config.bfr(mesher.Points, neighborColumn, mesher.Connectivity);
+            elementMeasure = config.ElementVolume(mesher.Points, elementColumn, mesher.Connectivity);
+            neighborMeasure = config.ElementVolume(mesher.Points, neighborColumn, mesher.Connectivity);
             elementSize = sizes.getAt(element);
             neighborSize = sizes.getAt(neighbor);
             requiredSize = limit * neighborSize * (elementMeasure / neighborMeasure);
@@ -283,7 +283,7 @@ internal sealed class ArcWeightEstimator
                 neighborSize = sizes.getAt(other);
                 if (0 == neighborSize) continue;
                 neighborColumn = mesher.Connectivity.data_col(other);
-                neighborMeasure = config.bfr(mesher.Points, neighborColumn, mesher.Connectivity);
+                neighborMeasure = config.ElementVolume(mesher.Points, neighborColumn, mesher.Connectivity);
                 ratio = ComputeSizeRatio(neighborSize, neighborMeasure, elementSize, elementMeasure);
                 ratio = System.Math.Min(ratio, float.MaxValue);
                 if (ratio > limit)

@@ -79,7 +79,7 @@ internal static class SparseStructureBuilder
       return values.empty();
     if (values.empty())
       return VectorKernels2.ContainsValueUIntDense(offsets, 0U);
-    if (!MeshChecks.bwg(offsets))
+    if (!MeshChecks.IsSorted(offsets))
       return false;
     return offsets.back() == values.size();
   }
@@ -171,7 +171,7 @@ internal static class SparseStructureBuilder
       }
       ++cursor;
     }
-    MeshChecks.bwg(counts.begin() + range.Item1, counts.end(), counts, counts.begin() + range.Item1, counts);
+    MeshChecks.PartialSum(counts.begin() + range.Item1, counts.end(), counts, counts.begin() + range.Item1, counts);
     if (!members.resize(counts.back()))
     {
       starts.clear_hard();

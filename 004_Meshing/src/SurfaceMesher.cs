@@ -464,7 +464,7 @@ internal sealed class SurfaceMesher
         // stops once swaps plus removals fall to a tenth of the moves or less.
         if (perturbations % 5u == 4u)
         {
-          MeshChecks.bwg(newNodes, this.convergence);
+          MeshChecks.Shuffle(newNodes, this.convergence);
           for (uint attempt = 0u; attempt < 4u; attempt++)
           {
             removed = this.RemoveNodes(newNodes, false, true, false, ringBuffer, auxBuffer);

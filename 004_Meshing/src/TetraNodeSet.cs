@@ -804,7 +804,7 @@ internal sealed class TetraNodeSet : TetraElementBase
         VectorKernels.DifferenceTriple((uint)columns[2], points, (uint)columns[3], basePoint, 6u, jacobian);
     }
 
-    private static double SignedMeasure(matrix_fixed jacobian) => QualityCalc.cjc(jacobian);
+    private static double SignedMeasure(matrix_fixed jacobian) => QualityCalc.Determinant(jacobian);
 
     public static double TetraVolume(dense2D points, uint start, dense2D_uint nodes)
     {
@@ -979,7 +979,7 @@ internal sealed class TetraNodeSet : TetraElementBase
         area01 = Math.Sqrt(area01);
         areaOpposite = Math.Sqrt(areaOpposite);
         double areaSum = area12 + area02 + (area01 + areaOpposite);
-        double volume = QualityCalc.cjc(jacobian);
+        double volume = QualityCalc.Determinant(jacobian);
         scale *= areaSum;
         // When the scale is zero, measure stays 0.0.
         if (scale > 0.0)

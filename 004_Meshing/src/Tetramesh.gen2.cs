@@ -679,7 +679,7 @@ internal sealed class MeshRefiner2 {
         neighbors.reserve(64U, 1U);
         distances.reserve(64U, 1U);
         ArrayAlgorithms.FillSequentialRange(clusters, 0U, clusters.size());
-        MeshChecks.bwg(clusters, this.Topology);
+        MeshChecks.Shuffle(clusters, this.Topology);
         tracker.TrySetIndex(clusters.size());
         found = tracker.CountInRange(clusters.begin(), clusters.end(), clusters);
         sentinel = uint.MaxValue;

@@ -1870,13 +1870,13 @@ internal sealed class TetrameshMesher : MeshRefiner
 
     public void CollectAncestors(Tetramesh.data_type data, dense1D_uint map)
     {
-        MeshChecks.bwg((dense1D_uint)data.connectM, map);
-        MeshChecks.bwg((dense1D_uint)data.connectB, map);
-        MeshChecks.bwg((dense1D_uint)data.connectE, map);
-        MeshChecks.bwg(data.isolated_nodes, map);
-        MeshChecks.bwg((dense1D_uint)data.background_mesh, map);
-        MeshChecks.bwg(data.unenforced_node_IDs, map);
-        AncestorCopier.cgd(data.ancestors, map);
+        MeshChecks.Renumber((dense1D_uint)data.connectM, map);
+        MeshChecks.Renumber((dense1D_uint)data.connectB, map);
+        MeshChecks.Renumber((dense1D_uint)data.connectE, map);
+        MeshChecks.Renumber(data.isolated_nodes, map);
+        MeshChecks.Renumber((dense1D_uint)data.background_mesh, map);
+        MeshChecks.Renumber(data.unenforced_node_IDs, map);
+        MeshChecks.Renumber(data.ancestors, map);
     }
 
     // creates stages

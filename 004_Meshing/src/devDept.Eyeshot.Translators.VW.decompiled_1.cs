@@ -305,7 +305,7 @@ internal static class DenseMeshOperations
 			return 0;
 		}
 		// Every grouped index must be a valid column, or no merging is attempted.
-		if (!MeshChecks.bwg(unique, columnCount))
+		if (!MeshChecks.AreIndicesInRange(unique, columnCount))
 		{
 			return -2;
 		}
@@ -316,7 +316,7 @@ internal static class DenseMeshOperations
 			merged = (uint)ClusterByDistanceVector(points, unique, unique, mapping, radius, buffer);
 			if (merged > 0u)
 			{
-				MeshChecks.bwg((devDept.Meshing.dense1D_uint)groups, mapping);
+				MeshChecks.Renumber((devDept.Meshing.dense1D_uint)groups, mapping);
 			}
 		}
 		else
@@ -336,7 +336,7 @@ internal static class DenseMeshOperations
 			mapping.reserve(columnCount, 1u);
 			mapping.resize(unique.size());
 			ArrayAlgorithms.FillSequentialRange(mapping, 0u, mapping.end());
-			MeshChecks.bwg(mapping, convergence);
+			MeshChecks.Shuffle(mapping, convergence);
 			uint orderIt = mapping.begin();
 			while (orderIt != mapping.end())
 			{
@@ -434,7 +434,7 @@ internal static class DenseMeshOperations
 					groupIt = groups.begin();
 					while (groupIt != targets.end())
 					{
-						MeshChecks.bwg((devDept.Meshing.dense1D_uint)groups, mapping);
+						MeshChecks.Renumber((devDept.Meshing.dense1D_uint)groups, mapping);
 						groupIt++;
 					}
 					merged += mergedThisPass;
@@ -518,7 +518,7 @@ internal static class DenseMeshOperations
 		uint rowCount = matrix.rows();
 		uint leading = matrix.ld();
 		mapping.clear();
-		if (!MeshChecks.bwg(groups, columnCount))
+		if (!MeshChecks.AreIndicesInRange(groups, columnCount))
 		{
 			return -2;
 		}
@@ -590,7 +590,7 @@ internal static class DenseMeshOperations
 		matrix.resize(rowCount, kept);
 		if (kept < columnCount)
 		{
-			MeshChecks.bwg((devDept.Meshing.dense1D_uint)groups, mapping);
+			MeshChecks.Renumber((devDept.Meshing.dense1D_uint)groups, mapping);
 		}
 		return (int)(columnCount - kept);
 	}
@@ -674,7 +674,7 @@ internal static class DenseMeshOperations
 		{
 			return 0;
 		}
-		if (!MeshChecks.bwg(groups, pointCount))
+		if (!MeshChecks.AreIndicesInRange(groups, pointCount))
 		{
 			return -2;
 		}

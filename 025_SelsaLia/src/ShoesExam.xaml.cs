@@ -355,7 +355,7 @@ namespace SelsaLia
 
         private void ApplyRights()
         {
-            ProfilScreenConfiguration psc = GetScreenRight(ScreenTypes.Screen_Exam_Exam);
+            ProfilScreenConfiguration psc = GetScreenRight(ScreenTypes.Examinations);
             // A missing screen configuration counts as having no edit right.
             if (psc == null || psc.Screen_Edit == false)
             {

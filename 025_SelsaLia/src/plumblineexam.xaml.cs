@@ -1861,7 +1861,7 @@ namespace SelsaLia
                 string root = SnapshotRoot + string.Format("{0:dd_MM_yyyy_HH_mm_ss}", DateTime.Now);
                 Directory.CreateDirectory(root);
                 File.Copy((sender as ucPhotoSelector).FilePath, root + "\\Snapshot.jpg");
-                (((sender as ucPhotoSelector).Parent as Panel).Children.Remove(sender as ucPhotoSelector));
+                ((sender as ucPhotoSelector).Parent as Panel).Children.Remove(sender as ucPhotoSelector);
 
                 using (FileStream stream = new FileStream(root + "\\Comment.txt", FileMode.Create))
                 {

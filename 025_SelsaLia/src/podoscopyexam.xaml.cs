@@ -2302,7 +2302,7 @@ namespace SelsaLia
         /// </summary>
         private void Ps_CloseClicked(object sender)
         {
-            (((sender as ucPhotoSelector).Parent as Panel).Children.Remove(sender as ucPhotoSelector));
+            ((sender as ucPhotoSelector).Parent as Panel).Children.Remove(sender as ucPhotoSelector);
         }
         #endregion
 

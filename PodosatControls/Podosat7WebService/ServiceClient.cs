@@ -2,7 +2,7 @@
 // here: the service is not reached.
 namespace PodosatControls.Podosat7WebService
 {
-    public class ServiceClient
+    public class ServiceClient : System.IDisposable
     {
         /// <summary>The thermoformed model of the ID; none, as the service is not reached.</summary>
         public OrthesisModelVM GetModelForPositif3DByID(int modelID)
@@ -86,5 +86,11 @@ namespace PodosatControls.Podosat7WebService
         public MaterialResult[] GetMaterialsOfPiece(int? pieceID, bool internProduction) => new MaterialResult[0];
 
         public MaterialCompatibilityVM[] GetMaterialsOfThermoPiece(string pieceType) => new MaterialCompatibilityVM[0];
+
+        public MillingBlockThicknessVM[] GetMillingBlockThicknesses(int millingBlockID) => new MillingBlockThicknessVM[0];
+
+        public MillingBlockVM[] GetMillingBlocks() => new MillingBlockVM[0];
+
+        public void Dispose() { }
     }
 }

@@ -14,6 +14,7 @@ using MoreLinq;
 using System.IO;
 using PrideVik.LIB;
 using Podosat3DCore;
+using Podosat3DCore.Enums;
 using static PrideVik.LIB.Wrap.NewFootWrap;
 
 namespace PrideVik.LIB.Wrap

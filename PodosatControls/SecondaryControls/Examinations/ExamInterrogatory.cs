@@ -19,7 +19,7 @@ namespace PodosatControls.SecondaryControls.Examinations
         public string ModulCode { get; }
         public string ExamID { get; }
 
-        public string CommentPhrase => txtComment.Text;
+        public string CommentPhrase { get => txtComment.Text; set => txtComment.Text = value ?? ""; }
 
         public ExamInterrogatory(string modulCode, string examID, string comment, bool readOnly)
         {

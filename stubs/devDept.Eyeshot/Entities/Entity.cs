@@ -7,8 +7,6 @@ using devDept.Geometry;
 
 namespace devDept.Eyeshot.Entities
 {
-    public enum colorMethodType { byLayer, byEntity, byParent }
-
     [Serializable]
     public abstract class Entity : ICloneable
     {
@@ -76,12 +74,5 @@ namespace devDept.Eyeshot.Entities
         protected static Point3D[] Copy(Point3D[] points) => points.Select(p => (Point3D)p.Clone()).ToArray();
 
         public abstract object Clone();
-    }
-
-    /// <summary>Stand-in for Eyeshot's regeneration parameters.</summary>
-    public class RegenParams
-    {
-        public RegenParams(double chordalErr) { ChordalErr = chordalErr; }
-        public double ChordalErr { get; }
     }
 }

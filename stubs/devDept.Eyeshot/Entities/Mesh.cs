@@ -206,6 +206,4 @@ namespace devDept.Eyeshot.Entities
 
         public static Mesh CreatePlanar(Point3D[] outline, natureType nature = natureType.Plain) => CreatePlanar((IList<Point3D>)outline, nature);
     }
-
-    public enum textureMappingType { Plate, Cubic, Cylindrical, Spherical }
 }

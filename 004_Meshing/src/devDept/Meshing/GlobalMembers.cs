@@ -22,7 +22,7 @@ namespace devDept.Meshing
 			{
 				return -1;
 			}
-			if (!MeshChecks.bwg(connectM, elementType, nodeCount))
+			if (!MeshChecks.CheckConnectivity(connectM, elementType, nodeCount))
 			{
 				return -2;
 			}
@@ -30,16 +30,16 @@ namespace devDept.Meshing
 			{
 				return -3;
 			}
-			if (!MeshChecks.bwg(neighbors, elementCount))
+			if (!MeshChecks.AreIndicesInRange(neighbors, elementCount))
 			{
 				return -3;
 			}
-			if (!MeshChecks.bwg(connectM, nodeElements.size()))
+			if (!MeshChecks.AreIndicesInRange(connectM, nodeElements.size()))
 			{
 				return -4;
 			}
 			HashSet<Triangle> faces = new HashSet<Triangle>(new Triangle.TriangleHashComparer(8));
-			if (!MeshChecks.bwg(connectB, ElementFlags.CM2_FACET3, nodeCount))
+			if (!MeshChecks.CheckConnectivity(connectB, ElementFlags.CM2_FACET3, nodeCount))
 			{
 				return -5;
 			}
@@ -329,7 +329,7 @@ namespace devDept.Meshing
 			{
 				return -1;
 			}
-			if (!MeshChecks.bwg(connectT4, ElementFlags.CM2_TETRA4, nodeCount))
+			if (!MeshChecks.CheckConnectivity(connectT4, ElementFlags.CM2_TETRA4, nodeCount))
 			{
 				return -5;
 			}
@@ -361,7 +361,7 @@ namespace devDept.Meshing
 				{
 					return -7;
 				}
-				if (!MeshChecks.bwg(connectBQ, nodeCount))
+				if (!MeshChecks.AreIndicesInRange(connectBQ, nodeCount))
 				{
 					return -7;
 				}
@@ -374,7 +374,7 @@ namespace devDept.Meshing
 				{
 					return -8;
 				}
-				if (!MeshChecks.bwg(connectBT, nodeCount))
+				if (!MeshChecks.AreIndicesInRange(connectBT, nodeCount))
 				{
 					return -8;
 				}
@@ -385,7 +385,7 @@ namespace devDept.Meshing
 				{
 					return -9;
 				}
-				if (!MeshChecks.bwg(connectE, nodeCount))
+				if (!MeshChecks.AreIndicesInRange(connectE, nodeCount))
 				{
 					return -9;
 				}

@@ -1,0 +1,5 @@
+namespace Podosat3DCore.Enums
+{
+    /// <summary>The foot that a scan or a wrap is for.</summary>
+    public enum FootSide { Left, Right }
+}

@@ -1,0 +1,10 @@
+// Stand-in for devDept.Eyeshot.HiddenLinesViewSettings: what a hidden-lines print view is made from.
+namespace devDept.Eyeshot
+{
+    public class HiddenLinesViewSettings
+    {
+        public HiddenLinesViewSettings(Environment environment) { Environment = environment; }
+
+        public Environment Environment { get; }
+    }
+}
