@@ -156,7 +156,7 @@ namespace P7DataCenter
                         exams = dc.EXPodoscopic.Where(ro => ids.Contains(ro.Expo_AppointmentID)).ToList().Select(ro => Exam(ro.Expo_AppointmentID, ro.Expo_ID, ro.Expo_CreatedDate, ro.Ex_Title, ro.Expo_Remarques)).ToList();
                         break;
                     case ExamType.Spec:
-                        exams = dc.EX_Pedicurie.Where(ro => ids.Contains(ro.Exsp_AppointmentID)).ToList().Select(ro => Exam(ro.Exsp_AppointmentID, ro.Exsp_ID, ro.Exsp_CreatedDate, null, null)).ToList();
+                        exams = dc.EX_Pedicurie.Where(ro => ids.Contains(ro.Exsp_AppointmentID)).ToList().Select(ro => Exam(ro.Exsp_AppointmentID, ro.Exsp_ID, ro.Exsp_CreatedDate, ro.Ex_Title, ro.Exsp_Notes)).ToList();
                         break;
                     default:
                         exams = new List<Tuple<string, ExaminationVM>>();

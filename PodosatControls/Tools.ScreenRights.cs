@@ -26,7 +26,10 @@ namespace PodosatControls
             ScanIOS,
             ScanSigma,
             ScanPodograph,
-            ScanVisio
+            ScanVisio,
+            // the pedicure examination: its module and its exam screen
+            Spec,
+            PodosatScreen4
         }
 
         /// <summary>The rights of the practitioner's profile on the screen; null where none are set.</summary>

@@ -622,7 +622,7 @@ namespace PrideVik.LIB
                                 "messages",
                                 "max-hollowing-depth");
 
-                        LogManager.TorravexMessageBox(returnMsg, Tools.ProductName, false);
+                        LogManager.TorravexMessageBox(returnMsg, PodosatControls.Tools.ProductName, false);
                     }
 
                 }

@@ -44,7 +44,7 @@ internal sealed class Acceptor : TriangleLocator
     /// </summary>
     public bool TryStep(double[] point, ref uint element, Complex value)
 	{
-		bool found = act(point, ref element, value);
+		bool found = Locate(point, ref element, value);
 		if (!found && fallback != null)
 		{
 			element = uint.MaxValue;
@@ -320,7 +320,7 @@ internal sealed class Acceptor : TriangleLocator
         double progress;
         NearestLocator locator = Triangulation();
         dense2D_uint neighbors = locator.GetNeighbors();
-        MeshEditor.ColorFilter filter = act().dgy();
+        MeshEditor.ColorFilter filter = Domain();
         tolerance = 1e-12;
 		direction = new double[3];
 		current = new double[3];
@@ -360,7 +360,7 @@ internal sealed class Acceptor : TriangleLocator
         VectorKernels.CopyRange(start, current);
         previousFace = invalid;
         // An element rejected by the filter ends the walk.
-        if (!filter.ze(element))
+        if (!filter.IsIndexAllowed(element))
         {
             element = invalid;
         }
@@ -431,7 +431,7 @@ internal sealed class Acceptor : TriangleLocator
                     }
                 }
                 element = nextElement;
-                if (!filter.ze(element))
+                if (!filter.IsIndexAllowed(element))
                 {
                     element = invalid;
                 }

@@ -244,7 +244,7 @@ internal static partial class ConnectivityBuilder
 			uint xEdges;
 			for (xEdges = from; xEdges < to; xEdges++)
 			{
-				selection.bji(lEdges[xEdges]);
+				selection.Add(lEdges[xEdges]);
 			}
 		}
 
@@ -256,7 +256,7 @@ internal static partial class ConnectivityBuilder
 			uint xTetraEdges;
 			for (xTetraEdges = from; xTetraEdges < to; xTetraEdges++)
 			{
-				filter.bjf(lTetraEdges.getAt(xTetraEdges));
+				filter.Add(lTetraEdges.getAt(xTetraEdges));
 			}
 		}
 
@@ -268,7 +268,7 @@ internal static partial class ConnectivityBuilder
 			uint xSrcBoundaries;
 			for (xSrcBoundaries = from; xSrcBoundaries < to; xSrcBoundaries++)
 			{
-				visitor.afk(lSrcBoundaries[(int)xSrcBoundaries]);
+				visitor.Visit(lSrcBoundaries[(int)xSrcBoundaries]);
 			}
 		}
 
@@ -281,7 +281,7 @@ internal static partial class ConnectivityBuilder
 			while (it.MoveNext())
 			{
 				EdgeKey tri = it.Current;
-				visitor.afk(tri);
+				visitor.Visit(tri);
 			}
 		}
 
@@ -294,7 +294,7 @@ internal static partial class ConnectivityBuilder
 			while (it.MoveNext())
 			{
 				Triangle tri = it.Current;
-				visitor.afi(tri);
+				visitor.Visit(tri);
 			}
 		}
 
@@ -588,7 +588,7 @@ internal static partial class ConnectivityBuilder
 
 			char[] delimiterChars = { '\r', ' ', '\t' };
 			stringfield = s.Split(delimiterChars);
-			stringfield = stringfield.Where(LambdaCache.CachedFilterA ?? (LambdaCache.CachedFilterA = new Func<string, bool>(LambdaCache.Instance.afa))).ToArray();
+			stringfield = stringfield.Where(LambdaCache.CachedFilterA ?? (LambdaCache.CachedFilterA = new Func<string, bool>(LambdaCache.Instance.IsNonEmptyField))).ToArray();
 			if (stringfield.Count() > 0)
 			{
 				// These values are discarded; parsing only checks the line. A bad number throws,
@@ -629,7 +629,7 @@ internal static partial class ConnectivityBuilder
 
 				s = s.ToLower();
 				stringfield = s.Split(delimiterChars);
-				stringfield = stringfield.Where(LambdaCache.CachedFilterB ?? (LambdaCache.CachedFilterB = new Func<string, bool>(LambdaCache.Instance.afb))).ToArray();
+				stringfield = stringfield.Where(LambdaCache.CachedFilterB ?? (LambdaCache.CachedFilterB = new Func<string, bool>(LambdaCache.Instance.IsNonEmptyField))).ToArray();
 				if (stringfield.Count() > 0)
 				{
 					v[0] = System.Convert.ToDouble(stringfield[1], CultureInfo.InvariantCulture);
@@ -998,6 +998,12 @@ internal static partial class ConnectivityBuilder
 		public LambdaCache()
 		{
 		}
+
+		/// <summary>Splitting a line on each delimiter leaves empty fields between repeated ones; they are dropped.</summary>
+		public bool IsNonEmptyField(string field)
+		{
+			return field != string.Empty;
+		}
 	}
 
 	internal sealed class NamedLink : ActiveSet
@@ -1012,6 +1018,11 @@ internal static partial class ConnectivityBuilder
 			this.filter = filter;
 			this.inner = inner;
 		}
+
+		public override bool IsIndexAllowed(uint index)
+		{
+			return filter.IsIndexAllowed(index) && inner.IsIndexAllowed(index);
+		}
 	}
 
 	internal sealed class IndexedSource : ActiveSet
@@ -1024,6 +1035,12 @@ internal static partial class ConnectivityBuilder
 			this.comparer = comparer;
 			this.index = index;
 		}
+
+		/// <summary>Lets through the indices that the comparer orders after this one.</summary>
+		public override bool IsIndexAllowed(uint candidate)
+		{
+			return candidate != index && comparer.Compare(index, candidate);
+		}
 	}
 
 	internal sealed partial class PlaneSetVisitor
@@ -1034,6 +1051,11 @@ internal static partial class ConnectivityBuilder
 		{
 			Planes = planes;
 		}
+
+		public void Visit(Triangle plane)
+		{
+			Planes.Add(plane);
+		}
 	}
 
 	internal sealed partial class NodeSetVisitor
@@ -1043,6 +1065,11 @@ internal static partial class ConnectivityBuilder
 		public NodeSetVisitor(HashSet<EdgeKey> nodes)
 		{
 			Nodes = nodes;
+		}
+
+		public void Visit(EdgeKey node)
+		{
+			Nodes.Add(node);
 		}
 	}
 }

@@ -213,7 +213,7 @@ internal sealed class Evaluator
             // third element on.
             if (hasSelection || index > 1u)
             {
-                TetraNodeSet.EmitFaceNodes(localIndex, column, incidence, MeshUtils.SelectionState.Create(boundaryNodes, mesh.Capacity));
+                TetraNodeSet.EmitFaceNodes(localIndex, column, incidence, new MeshUtils.SelectionState(boundaryNodes, mesh.Capacity));
             }
         }
         minDistance = double.MaxValue;

@@ -74,7 +74,7 @@ internal static class GeometryUtil
                 for (; entry < offset + count; entry++)
                 {
                     var value = matrix.getAt(entry);
-                    filter.bjf(value);
+                    filter.Add(value);
                 }
 
                 counter++;
@@ -106,7 +106,7 @@ internal static class GeometryUtil
                 for (; entry < offset + count; entry++)
                 {
                     var value = matrix.getAt(entry);
-                    filter.bjf(value);
+                    filter.Add(value);
                 }
 
                 counter++;
@@ -275,7 +275,7 @@ internal static class GeometryUtil
                     var count = TetraNodeSet.BoundaryCountFor(start);
                     for (var entry = start; entry < start + count; entry++)
                     {
-                        state.bji(matrix.getAt(entry));
+                        state.Add(matrix.getAt(entry));
                         position++;
                     }
                 }
@@ -394,7 +394,7 @@ internal static class GeometryUtil
             counter = 0;
             while (counter < columnCount)
             {
-                if (filter.zd(counter))
+                if (filter.IsIndexAllowed(counter))
                 {
                     total += TetraNodeSet.TetraVolume(points, offset, elements);
                 }

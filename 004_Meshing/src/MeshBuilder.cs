@@ -270,7 +270,7 @@ internal static class MeshBuilder
             for (uint edge = 0u; edge < edgeCount; edge++)
             {
                 var key = new EdgeKey();
-                TetraNodeSet.CopyEdgeNodesFrom2D(edge, column, elements, 0u, key.GetNodes());
+                TetraNodeSet.CopyEdgeNodesFrom2D(edge, column, elements, 0u, key.GetIndices());
                 // A key is added only if it is new and nextIndex is not already used as a value.
                 // This stops a fresh index colliding with a caller-supplied one.
                 if (!edgeMap.ContainsKey(key) && !edgeMap.ContainsValue(nextIndex))
@@ -320,12 +320,12 @@ internal static class MeshBuilder
                 if (node.GetType() == typeof(EdgeKey))
                 {
                     key = new EdgeKey();
-                    EdgeKey.CopyEdgeNodes(count, position, elements, 0u, key.GetNodes());
+                    EdgeKey.CopyNodes(count, position, elements, 0u, key.GetIndices());
                 }
                 else if (node.GetType() == typeof(Triangle))
                 {
                     key = new EdgeKey();
-                    Triangle.CopyEdgeNodes(count, position, elements, 0u, key.GetNodes());
+                    Triangle.CopyEdgeNodes(count, position, elements, 0u, key.GetIndices());
                 }
                 edgeMap[key] = elements.getAt(position + offset + (count * step));
             }
@@ -355,8 +355,8 @@ internal static class MeshBuilder
             // left in place.
             if (index >= firstNewNode)
             {
-                node1 = key.GetNode(0u);
-                node2 = key.GetNode(1u);
+                node1 = key.ValueAt(0u);
+                node2 = key.ValueAt(1u);
                 start = coords.data_col(node1);
                 uint end = coords.data_col(node2);
                 position = coords.data_col(index);
@@ -415,15 +415,15 @@ internal static class MeshBuilder
             {
                 if (shape.GetType() == typeof(TetraNodeSet))
                 {
-                    TetraNodeSet.CopyEdgeNodesFrom2D(count, position, elements, 0u, key.GetNodes());
+                    TetraNodeSet.CopyEdgeNodesFrom2D(count, position, elements, 0u, key.GetIndices());
                 }
                 else if (shape.GetType() == typeof(EdgeKey))
                 {
-                    EdgeKey.CopyEdgeNodes(count, position, elements, 0u, key.GetNodes());
+                    EdgeKey.CopyNodes(count, position, elements, 0u, key.GetIndices());
                 }
                 else if (shape.GetType() == typeof(Triangle))
                 {
-                    Triangle.CopyEdgeNodes(count, position, elements, 0u, key.GetNodes());
+                    Triangle.CopyEdgeNodes(count, position, elements, 0u, key.GetIndices());
                 }
                 MarkEdgeBoundary(key, edgeMap, step, position + offset + (count * step), elements);
             }

@@ -253,7 +253,7 @@ internal sealed class MeshCleaner
 			}
 		}
 		GeometryUtil.AppendKoSet(activeFaces, boundary);
-		ConnectivityBuilder.aev(boundary, ElementFlags.CM2_FACET3, true, adjacency);
+		ConnectivityBuilder.BuildConnectivity(boundary, ElementFlags.CM2_FACET3, true, adjacency);
 		for (uint j = 0u; j < boundary.cols(); j++)
 		{
 			uint column = boundary.data_col(j);
@@ -302,13 +302,13 @@ internal sealed class MeshCleaner
 		while (enumerator.MoveNext())
 		{
 			Model.CollectCavityFresh(Convert.ToUInt32(enumerator.Current), cavity, ref flag, uint.MaxValue);
-			ConnectivityBuilder.aev(cavity.begin(), cavity.end(), cavity, new MeshUtils.UniqueIndexFilter(cells));
+			ConnectivityBuilder.WriteIndicesFromMesh(cavity.begin(), cavity.end(), cavity, new MeshUtils.UniqueIndexFilter(cells));
 		}
 		enumerator = FrozenEdges.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			Model.CollectCavityFresh(Convert.ToUInt32(enumerator.Current), cavity, ref flag, uint.MaxValue);
-			ConnectivityBuilder.aev(cavity.begin(), cavity.end(), cavity, new MeshUtils.UniqueIndexFilter(cells));
+			ConnectivityBuilder.WriteIndicesFromMesh(cavity.begin(), cavity.end(), cavity, new MeshUtils.UniqueIndexFilter(cells));
 		}
 	}
 
@@ -766,7 +766,7 @@ internal sealed class MeshCleaner
 			position++;
 		}
 		pairs.Sort(new TupleComparer());
-		FillHelper.ceu(pairs, (int)ConnectivityBuilder.aev(0u, (uint)pairs.Count, pairs), new Tuple<uint, uint>(0u, 0u));
+		FillHelper.ceu(pairs, (int)ConnectivityBuilder.RemoveDuplicatePairs(0u, (uint)pairs.Count, pairs), new Tuple<uint, uint>(0u, 0u));
 		edges.Clear();
 		count = (uint)pairs.Count;
 		position = 0u;

@@ -70,6 +70,12 @@ internal class MeshEditor
         {
             this.colors = colors;
         }
+
+        /// <summary>Lets through the elements of a subdomain: colours 0 and up.</summary>
+        public override bool IsIndexAllowed(uint index)
+        {
+            return index < colors.size() && colors.getAt(index) > GetExcludedColor() && colors.getAt(index) != -1;
+        }
     }
 
     internal sealed class IndexList : dense1D_uint //!< Extend the functionality for dense1D_uint.
@@ -79,6 +85,33 @@ internal class MeshEditor
         public IndexList()
         {
             count = 0;
+        }
+
+        /// <summary>The current stamp.</summary>
+        public uint Stamp()
+        {
+            return count;
+        }
+
+        public void SetStamp(uint stamp)
+        {
+            count = stamp;
+        }
+
+        /// <summary>Moves on to a new stamp and returns it.</summary>
+        public uint NextStamp()
+        {
+            return ++count;
+        }
+
+        /// <summary>Stamps the element with the current stamp.</summary>
+        public void Touch(uint element)
+        {
+            if (element >= size())
+            {
+                resize(element + 1u, uint.MaxValue);
+            }
+            insert(element, count);
         }
     }
 
@@ -152,7 +185,7 @@ internal class MeshEditor
 
     public bool ReserveCapacity(uint nodes, uint elements) // < Expand structures
     {
-        return Points.cjz(nodes) &&
+        return Points.ReserveRows(nodes) &&
                Metrics.reserve(nodes, 1) &&
                Ancestors.reserve(nodes, 1) &&
                Connectivity.EnsureColumn(elements) &&
@@ -193,13 +226,13 @@ internal class MeshEditor
             if (index < count)
             {
                 Ancestors.insert(index, invalid);
-                Metrics.aoq(index, (double)metric);
+                Metrics.SetAt(index, (double)metric);
             }
             else if (!Ancestors.push_back(invalid) || !Metrics.push_back((double)metric))
             {
                 Ancestors.resize(count);
                 Metrics.aoq(count);
-                Points.dmm(index);
+                Points.DeleteColumn(index);
                 index = invalid;
             }
             else if (Capacity.Size() <= index)
@@ -220,7 +253,7 @@ internal class MeshEditor
 
         uint count = positions.cols();
         index = count + Points.cols();
-        ok = Points.cjz(index) && Ancestors.reserve(index, 1) && Metrics.reserve(index, 1);
+        ok = Points.ReserveRows(index) && Ancestors.reserve(index, 1) && Metrics.reserve(index, 1);
         metric = new Complex();
         if (ok)
         {
@@ -249,7 +282,7 @@ internal class MeshEditor
 
         uint count = positions.cols();
         total = count + Points.cols();
-        bool ok = Points.cjz(total) && Ancestors.reserve(total, 1) && Metrics.reserve(total, 1);
+        bool ok = Points.ReserveRows(total) && Ancestors.reserve(total, 1) && Metrics.reserve(total, 1);
         metric = new Complex();
         uint dim = (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM;
         if (ok)
@@ -298,8 +331,8 @@ internal class MeshEditor
     public void RemoveVertex(uint node) //!< Hard removing one node.
     {
         this.ClearAncestor(node);
-        Points.dmm(node);
-        Metrics.aoq(node, (double)new Complex(0d));
+        Points.DeleteColumn(node);
+        Metrics.SetAt(node, (double)new Complex(0d));
     }
     
     public void RemoveVertexRange(uint first, uint last, dense1D_uint nodes) //!< Hard removing a set of nodes referenced in a connectivity matrix.
@@ -349,7 +382,7 @@ internal class MeshEditor
 
     public void SetMetricValue(uint node, Complex metric) //!< Giving a node's metric.
     {
-        Metrics.aoq(node, (double)metric);
+        Metrics.SetAt(node, (double)metric);
     }
 
     public bool IsVertexActive(uint node) //!< Is the node ith valid.
@@ -550,7 +583,7 @@ internal class MeshEditor
         VectorKernels.copy_n(column, source, Connectivity.data_col(element), Connectivity, (uint)MeshEditor.MeshLimits.NBR_NODES);
         double value = quality;
         ShapeQualities.insert(element, value);
-        TouchedFlags.zh(element);
+        TouchedFlags.Touch(element);
     }
 
     /// <summary>
@@ -609,7 +642,7 @@ internal class MeshEditor
         }
         if (element != invalid)
         {
-            TouchedFlags.zh(element);
+            TouchedFlags.Touch(element);
         }
         return element;
     }
@@ -621,7 +654,7 @@ internal class MeshEditor
         nodes.getAt(start);
         uint count;
         uint[] neighbors;
-        uint[] column = ArrayFactory2.bed(start, nodes, 4);
+        uint[] column = ArrayFactory2.ExtractArray(start, nodes, 4);
         element = Connectivity.AddColumn(column);
         if (element != invalid)
         {
@@ -663,7 +696,7 @@ internal class MeshEditor
         }
         if (element != invalid)
         {
-            TouchedFlags.zh(element);
+            TouchedFlags.Touch(element);
         }
         return element;
     }
@@ -675,7 +708,7 @@ internal class MeshEditor
         nodes.getAt(start);
         uint count;
         uint[] neighbors;
-        uint[] column = ArrayFactory2.bed(start, nodes, 4);
+        uint[] column = ArrayFactory2.ExtractArray(start, nodes, 4);
         element = Connectivity.AddColumn(column);
         if (element != invalid)
         {
@@ -717,7 +750,7 @@ internal class MeshEditor
         }
         if (element != invalid)
         {
-            TouchedFlags.zh(element);
+            TouchedFlags.Touch(element);
         }
         return element;
     }
@@ -1406,7 +1439,7 @@ internal class MeshEditor
         uint count = Points.cols();
         uint target;
         uint invalid = uint.MaxValue;
-        if (Points.cjz(order) < count)
+        if (Points.CompactColumns(order) < count)
         {
             MeshUtils.GatherIndicesInPlace(Connectivity, order);
             for (uint k = 0; k < order.size(); k++) //insertion in ancestors.
@@ -1420,7 +1453,7 @@ internal class MeshEditor
             Ancestors.resize(Points.cols());
             if (!Metrics.empty())
             {
-                Metrics.aoq(order, Points.cols());
+                Metrics.Gather(order, Points.cols());
             }
         }
     }
@@ -2356,7 +2389,7 @@ internal class MeshEditor
                 while (k < nodesPerElement)
                 {
                     uint node = Connectivity.getAt(offset);
-                    local = nodes.dgo(node);
+                    local = nodes.IndexOf(node);
                     if (local != invalid)
                     {
                         count = counters.getAt(local);
@@ -2382,7 +2415,7 @@ internal class MeshEditor
                 while (j < nodesPerElement)
                 {
                     uint node = Connectivity.getAt(offset);
-                    local = nodes.dgo(node);
+                    local = nodes.IndexOf(node);
                     if (local != invalid)
                     {
                         write = counters.getAt(local);
@@ -2552,7 +2585,7 @@ internal class MeshEditor
         valid = true;
         for (element = 0; element < count; element++)
         {
-            if (this.TryGetElementOffset(element, ref offset) && filter.ze(element))
+            if (this.TryGetElementOffset(element, ref offset) && filter.IsIndexAllowed(element))
             {
                 stored = ShapeQualities.getAt(element);
                 double computed = Evaluator.EvaluateNorm(Points, Metrics, new TetraNodeSet(offset, Connectivity));

@@ -74,7 +74,7 @@ internal sealed class MeshOptimizer
     checkpointEnabled = toolComputeSmoothNormals;
   }
 
-  public void SetStep(double step) => Relaxation.app(step);
+  public void SetStep(double step) => Relaxation.SetWeight(step);
 
   public void SetFixedMask(List<bool> mask)
   {
@@ -360,7 +360,7 @@ internal sealed class MeshOptimizer
       return 1.0;
     if (IsCancelled())
       return 1.0;
-    uint level = levels.dfq();
+    uint level = levels.NextStamp();
     for (uint index = candidates.begin(); index != candidates.end(); ++index)
     {
       uint code = candidates.getAt(index);
@@ -871,7 +871,7 @@ internal sealed class MeshOptimizer
     count = 0U;
     if (elements.empty() || IsCancelled())
       return best;
-    uint level = levels.dfq();
+    uint level = levels.NextStamp();
     for (uint index = elements.begin(); index != elements.end(); ++index)
     {
       uint element = elements.getAt(index);
@@ -1095,7 +1095,7 @@ internal sealed class MeshOptimizer
       return;
     if (IsCancelled())
       return;
-    uint level = levels.dfq();
+    uint level = levels.NextStamp();
     Mesh.CurrentPass = 2U;
     foreach (Tuple<uint, uint> pair in pairs)
     {
@@ -1129,9 +1129,9 @@ internal sealed class MeshOptimizer
           if (Relaxation.dhd())
           {
             if (weights.Length == 3)
-              valid = Mesh.GetMetrics().aor(weights, nodes.GetNode(0U), nodes.GetNode(1U), nodes.GetNode(2U), nodes.GetNode(3U), normal);
+              valid = Mesh.GetMetrics().TryReduce(weights, nodes.GetNode(0U), nodes.GetNode(1U), nodes.GetNode(2U), nodes.GetNode(3U), normal);
             else
-              valid = Mesh.GetMetrics().aoq(weights, nodes.GetNode(0U), nodes.GetNode(1U), nodes.GetNode(2U), nodes.GetNode(3U), normal);
+              valid = Mesh.GetMetrics().TryBlend(weights, nodes.GetNode(0U), nodes.GetNode(1U), nodes.GetNode(2U), nodes.GetNode(3U), normal);
           }
           ActiveSet.clear();
           ActiveSet.push_back(element);
@@ -1234,7 +1234,7 @@ internal sealed class MeshOptimizer
   public void FilterByLevel(dense1D_uint elements)
   {
     MeshEditor.IndexList levels = Mesh.GetTouchedFlags();
-    uint level = levels.zi();
+    uint level = levels.Stamp();
     uint index;
     uint kept;
     for (index = kept = elements.begin(); index < elements.end(); ++index)

@@ -112,8 +112,8 @@ internal class MeshRefiner : MeshEditor
     CurrentPass = 0;
     SelectedNodes.clear_hard();
     NodeSet.bkr();
-    Region.dks();
-    RandomSource.blo(1);
+    Region.ResetHard();
+    RandomSource.Reseed(1);
     Picker.Reset(RandomSource);
     ColumnMarks.clear_hard();
     BoundaryCounts.clear_hard();
@@ -174,7 +174,7 @@ internal class MeshRefiner : MeshEditor
     closest.reserve(Connectivity.cols() * (uint)TetraNodeSet.ToleranceFactor(), 1);
 
     Capacity.Reset();
-    this.CollectElementsWhere(MeshUtils.SelectionState.bji(closest, Capacity));
+    this.CollectElementsWhere(new MeshUtils.SelectionState(closest, Capacity));
     GeometryUtil.beb(Points, closest.begin(), closest.end(), closest, SpanVectorA, SpanVectorB);
     NodeSet.FindNearest(SpanVectorA, SpanVectorB, closest);
   }
@@ -267,7 +267,7 @@ internal class MeshRefiner : MeshEditor
     MeshChecks.Renumber(s, m_tmp_nodes);
     GroupSizes.copy(bnd);
 
-    ColumnMarks.cjz(Points);
+    ColumnMarks.AssignFromMatrix(Points);
     Topology.shallow_copy(Metrics);
     Groups.clear();
     MeshChecks.PrepareNodeTable((dense2D_uint)BoundaryCounts, Groups);
@@ -292,7 +292,7 @@ internal class MeshRefiner : MeshEditor
 
   public bool TryFindNode(double[] p, ref uint el_, Complex l)
   {
-    return CurrentMesh != null && CurrentMesh.apk(p, ref el_, l);
+    return CurrentMesh != null && CurrentMesh.TryStep(p, ref el_, l);
   }
 
   public bool TryFind(double[] p, Complex l)
@@ -413,7 +413,7 @@ Refine(
     if (!list_border_node.empty())
       InactiveMarks.FlagNodes(list_border_node);
 
-    Region.dks();
+    Region.ResetHard();
     // Restores the pass counter saved on entry, because this method changes it while it runs.
     CurrentPass = timer;
     cb.SetClockStep(1);
@@ -457,7 +457,7 @@ SeedAndRefine(
     }
     while (cnt && !cb.CheckAbort());
 
-    Region.dks();
+    Region.ResetHard();
 
     cb.SetClockStep(2);
   }
@@ -564,7 +564,7 @@ SeedAndRefine(
     Solver.RefineMesh(Region, Points, Connectivity, Neighbors, Metrics, Evaluator,
         ActiveMarks, CurrentPass, Capacity, RandomSource, 1e-12);
 
-    bool ptag = !Region.bur().empty();
+    bool ptag = !Region.GetIndices().empty();
 
     if (ptag)
       ptag = TryCommitRegion(Region, el_);
@@ -580,11 +580,11 @@ SeedAndRefine(
     Solver.RefineMesh(Region, Points, Connectivity, Neighbors, Metrics, Evaluator,
         ActiveMarks, CurrentPass, Capacity, RandomSource, 1e-12);
 
-    bool ptag = !Region.bur().empty();
+    bool ptag = !Region.GetIndices().empty();
 
     if (ptag)
     {
-      this.BuildElementAdjacency(Region.bur(), impr_el);
+      this.BuildElementAdjacency(Region.GetIndices(), impr_el);
       ptag = TryCommitRegion(Region, el_);
     }
 
@@ -596,8 +596,8 @@ SeedAndRefine(
     uint axi;
     uint s, n;
     uint floc = Convert.ToUInt32(MeshLimits.NBR_NODES);
-    O.dkr();
-    O.bum = i_;
+    O.Reset();
+    O.ElementCount = i_;
 
     O.CopyIndices(initial_cands.begin(), initial_cands.end(), initial_cands);
 
@@ -621,7 +621,7 @@ SeedAndRefine(
           // A neighbour joins the cavity only when the options' criterion is below 1 + b; every
           // visited neighbour is marked in Capacity, whether accepted or not, so it is examined at
           // most once.
-          if (Options.ami(this, s, i_, axi) < 1 + b)
+          if (Options.ComputeEntry(this, s, i_, axi) < 1 + b)
           {
             O.AddIndex(s);
 
@@ -635,7 +635,7 @@ SeedAndRefine(
 
   public bool TryCommitRegion(MeshWorkspace O, dense1D_uint affelts)
   {
-    return this.TryReplaceElementsWith(O.bur(), O.bus(), O.bum, O.dkq(), affelts);
+    return this.TryReplaceElementsWith(O.GetIndices(), O.GetRanks(), O.ElementCount, O.GetValues(), affelts);
   }
 
   /// <summary>
@@ -1112,11 +1112,11 @@ SamplePoints(
       for (; k < mesh_dim; ++k)
       {
         // Each coordinate is multiplied by a random integer in [-edge_length, edge_length].
-        int epb = (int)(RandomSource.djk(2 * edge_length + 1) - edge_length);
+        int epb = (int)(RandomSource.NextBounded(2 * edge_length + 1) - edge_length);
         v[k] = v[k] * epb;
       }
 
-      k = RandomSource.djk(mesh_dim);
+      k = RandomSource.NextBounded(mesh_dim);
       // One random axis is pushed out to ±scale * path_length, so every sample lies on the
       // boundary of the sampling box.
       if (v[k] >= 0)

@@ -158,7 +158,7 @@ internal sealed class NeighborSearcher
       if (!vertexBounds.IsInfinite())
       {
         VectorKernels.copy_n(grid.data_col(vertex), (dense1D)grid, 0U, point, this.dimension);
-        accepted = acceptor.apk(center, centerIndex, bounds, point, pointIndex, vertexBounds, this.threshold);
+        accepted = acceptor.IsBetterThan(center, centerIndex, bounds, point, pointIndex, vertexBounds, this.threshold);
       }
     }
     return accepted;

@@ -327,7 +327,7 @@ internal sealed class SurfaceMesher
     MeshOptimizer optimizer = new MeshOptimizer(this.mesher, optimizerLog, false, false, false);
     optimizer.SetStep(1.0);
     optimizer.SetFixedMask(this.fixedElements);
-    this.convergence.blo(1u);
+    this.convergence.Reseed(1u);
     this.mesher.CurrentPass = 2u;
     bestMissingNodes = missingNodes.size();
     // Origins map each node to the first input entity that refers to it. Reinsertion of missing
@@ -522,7 +522,7 @@ internal sealed class SurfaceMesher
           uint node = missingNodes.getAt(index);
           if (!this.mesher.IsVertexActive(node))
           {
-            uint located = this.mesher.NodeSet.bkp(this.mesher.GetVertexCoordinates(node), 1e-12, false, this.mesher.Picker);
+            uint located = this.mesher.NodeSet.FindClosestVertex(this.mesher.GetVertexCoordinates(node), 1e-12, false, this.mesher.Picker);
             if (located != uint.MaxValue)
             {
               element = this.mesher.GetElementVertices(located);
@@ -573,7 +573,7 @@ internal sealed class SurfaceMesher
         marks.Reset();
         marks.MarkRange(this.mesher.GetSelectedNodes().begin(), this.mesher.GetSelectedNodes().end(), this.mesher.GetSelectedNodes());
         selected.clear();
-        this.mesher.yu(collected, collected.begin(), MeshUtils.SelectionState.bji(selected, marks));
+        this.mesher.FindIncidentElementsFiltered(collected, collected.begin(), new MeshUtils.SelectionState(selected, marks));
         this.CompactNodes(selected);
         // Smooths the local region up to 6 times. It stops once swaps plus removals fall to a
         // tenth of the region size or less.
@@ -1747,7 +1747,7 @@ internal sealed class SurfaceMesher
     for (k = 0u; k < nodes.size(); k++)
     {
       node = nodes.getAt(k);
-      candidate = locator.bkp(this.mesher.GetVertexCoordinates(node), (ActiveSet)new ConnectivityBuilder.NodeCallback(comparer, node));
+      candidate = locator.FindNearestWithFilter(this.mesher.GetVertexCoordinates(node), (ActiveSet)new ConnectivityBuilder.IndexedSource(comparer, node));
       if (candidate != invalid)
       {
         uint queued = candidate;
@@ -1916,7 +1916,7 @@ internal sealed class SurfaceMesher
     marks.Reset();
     marks.MarkRange(0u, (uint)edge.GetIndices().Length, edge.GetIndices());
     nearNodes.clear();
-    GeometryUtil.beb(0, crossing.Count, crossing, MeshUtils.SelectionState.bji(nearNodes, marks));
+    GeometryUtil.beb(0, crossing.Count, crossing, new MeshUtils.SelectionState(nearNodes, marks));
     cursorRead = cursorWrite = nearNodes.begin();
     count = nearNodes.size();
     k = 0u;
@@ -3061,7 +3061,7 @@ internal sealed class SurfaceMesher
           {
             marks.Reset();
             marks.MarkRange(nodes.begin(), nodes.end(), nodes);
-            candidates.resize(ConnectivityBuilder.aev(candidates.begin(), candidates.end(), candidates, marks) - candidates.begin());
+            candidates.resize(ConnectivityBuilder.PartitionIndices(candidates.begin(), candidates.end(), candidates, marks) - candidates.begin());
           }
           if (!thorough)
           {
@@ -3533,7 +3533,7 @@ internal sealed class SurfaceMesher
     List<EdgeKey> startingEdges = new List<EdgeKey>();
     List<EdgeKey> endingEdges = new List<EdgeKey>();
     seen.Clear();
-    ConnectivityBuilder.aev(0u, (uint)edges.Count, edges, new ConnectivityBuilder.EdgeCallback(seen));
+    ConnectivityBuilder.VisitNodeRange(0u, (uint)edges.Count, edges, new ConnectivityBuilder.NodeSetVisitor(seen));
     for (uint k = 0u; k < count; k++)
     {
       uint node = nearNodes.getAt(read);
@@ -3558,21 +3558,21 @@ internal sealed class SurfaceMesher
       if (preferUp && this.PushNode(node, normal, ring, qualities, faces))
       {
         ConnectivityBuilder.RemoveListItemsFromSet(startingEdges, seen);
-        ConnectivityBuilder.aev(0u, (uint)endingEdges.Count, endingEdges, new ConnectivityBuilder.EdgeCallback(seen));
+        ConnectivityBuilder.VisitNodeRange(0u, (uint)endingEdges.Count, endingEdges, new ConnectivityBuilder.NodeSetVisitor(seen));
         kept = node;
         above.push_back(kept);
       }
       else if (this.PushNode(node, reversed, ring, qualities, faces))
       {
         ConnectivityBuilder.RemoveListItemsFromSet(endingEdges, seen);
-        ConnectivityBuilder.aev(0u, (uint)startingEdges.Count, startingEdges, new ConnectivityBuilder.EdgeCallback(seen));
+        ConnectivityBuilder.VisitNodeRange(0u, (uint)startingEdges.Count, startingEdges, new ConnectivityBuilder.NodeSetVisitor(seen));
         kept = node;
         below.push_back(kept);
       }
       else if (!preferUp && this.PushNode(node, normal, ring, qualities, faces))
       {
         ConnectivityBuilder.RemoveListItemsFromSet(startingEdges, seen);
-        ConnectivityBuilder.aev(0u, (uint)endingEdges.Count, endingEdges, new ConnectivityBuilder.EdgeCallback(seen));
+        ConnectivityBuilder.VisitNodeRange(0u, (uint)endingEdges.Count, endingEdges, new ConnectivityBuilder.NodeSetVisitor(seen));
         kept = node;
         above.push_back(kept);
       }

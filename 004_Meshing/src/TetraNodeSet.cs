@@ -131,6 +131,8 @@ internal sealed class TetraNodeSet : TetraElementBase
 
     public double UnitMeasure(dense2D points) => 1.0;
 
+    public override double ComputeAngle(dense2D points) => EvaluateDense(points);
+
     public static double ToleranceFactor() => 0.2;
 
     /// <summary>
@@ -648,9 +650,9 @@ internal sealed class TetraNodeSet : TetraElementBase
             uint second = 0u;
             uint third = 0u;
             TetraNodeSet.GetFaceVertices(face, ref first, ref second, ref third);
-            selection.bji(nodes.getAt(start + first));
-            selection.bji(nodes.getAt(start + second));
-            selection.bji(nodes.getAt(start + third));
+            selection.Add(nodes.getAt(start + first));
+            selection.Add(nodes.getAt(start + second));
+            selection.Add(nodes.getAt(start + third));
         }
     }
 

@@ -123,7 +123,7 @@ internal sealed class MeshRefiner2 {
         this.Triangulation.clear();
         this.SizeMap.Clear();
         this.FrozenNodes.Clear();
-        this.Topology.blo((uint)1);
+        this.Topology.Reseed((uint)1);
         this.BoundaryMap.Reset(this.Topology);
     }
 
@@ -134,7 +134,7 @@ internal sealed class MeshRefiner2 {
 
     public void SetFrozenNodes(devDept.Meshing.dense1D_uint nodes) {
         this.FrozenNodes.Clear();
-        ConnectivityBuilder.aev(nodes.begin(), nodes.end(), nodes, new MeshUtils.UniqueIndexFilter(this.FrozenNodes));
+        ConnectivityBuilder.WriteIndicesFromMesh(nodes.begin(), nodes.end(), nodes, new MeshUtils.UniqueIndexFilter(this.FrozenNodes));
     }
 
     public void SetNodesLimit(uint limit) {
@@ -178,8 +178,8 @@ internal sealed class MeshRefiner2 {
         this.CallCount += 1U;
         // The stamp is read before the touched flags are advanced, so the next pass takes only
         // elements touched after this point.
-        this.LastStamp = refiner.GetTouchedFlags().zi();
-        refiner.GetTouchedFlags().dfq();
+        this.LastStamp = refiner.GetTouchedFlags().Stamp();
+        refiner.GetTouchedFlags().NextStamp();
         return !this.ChangedNodes.empty();
     }
 
@@ -209,7 +209,7 @@ internal sealed class MeshRefiner2 {
             this.NodeFlags.Capacity = System.Convert.ToInt32(refiner.GetElementCapacity());
             this.NeighborIndices.reserve(refiner.GetVertexCapacity(), 1U);
             this.LastStamp = 0U;
-            touched.zi(1U);
+            touched.SetStamp(1U);
         }
 
         // keptCount is the number of flags that were there before this resize; the candidate scan
@@ -497,7 +497,7 @@ internal sealed class MeshRefiner2 {
             }
 
             this.FrozenNodes.Clear();
-            ConnectivityBuilder.aev(frozen.begin(), frozen.end(), frozen, new MeshUtils.UniqueIndexFilter(this.FrozenNodes));
+            ConnectivityBuilder.WriteIndicesFromMesh(frozen.begin(), frozen.end(), frozen, new MeshUtils.UniqueIndexFilter(this.FrozenNodes));
         }
 
         metrics.SetAll(seeds, (System.Double)targetMetric);
@@ -556,7 +556,7 @@ internal sealed class MeshRefiner2 {
                 metrics.ReadAt(second, secondMetric);
                 System.UInt32 firstColumn = geometry.data_col(first);
                 System.UInt32 secondColumn = geometry.data_col(second);
-                if (acceptor.apk(ArrayFactory.CreateColumnVector(firstColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, firstMetric, ArrayFactory.CreateColumnVector(secondColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, secondMetric, ref length) && length > limit) {
+                if (acceptor.TryEvaluate(ArrayFactory.CreateColumnVector(firstColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, firstMetric, ArrayFactory.CreateColumnVector(secondColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, secondMetric, ref length) && length > limit) {
                     sizes[edge] = length;
                 }
             }
@@ -623,7 +623,7 @@ internal sealed class MeshRefiner2 {
             System.UInt32 side = facets.getAt(position) % boundaryCount;
             refiner.GetElementVertices(element).LoadFromFace(side, face);
             // A score of zero or less, or NaN, means the face gives no candidate.
-            if (!(this.Surface.brm(face, geometry, currentMetrics, candidates, candidateMetrics, acceptor, this.MetricSource, this.ShapeQualityWeight) <= 0.0)) {
+            if (!(this.Surface.Optimize(face, geometry, currentMetrics, candidates, candidateMetrics, acceptor, this.MetricSource, this.ShapeQualityWeight) <= 0.0)) {
                 for (node = 0U; node < newNodeCount; node++) {
                     point = ArrayFactory.CreateColumnVector(candidates.data_col(node), candidates, dimension);
                     metric = candidateMetrics[(System.Int32)node];
@@ -778,7 +778,7 @@ internal sealed class MeshRefiner2 {
 
         // Sum of count + 1 points divided by count + 1; for count 2 each point has weight 1/3.
         VectorKernels2.ScaleArray(1.0 / (count + 1), centroid);
-        accepted = acceptor.apk(centroid, ref element, centroidMetric);
+        accepted = acceptor.TryStep(centroid, ref element, centroidMetric);
         score = 0.0;
         if (accepted) {
             accepted = acceptor.TryEvaluate(centroid, element, centroidMetric, center, unset, centerMetric, ref distance);
@@ -870,8 +870,8 @@ internal sealed class MeshRefiner2 {
                     point = new System.Double[(System.Int32)dimension];
                     pointColumn = edgePoints.data_col(column);
                     ArrayFactory.CreateColumnVector(point, (System.Double)pointColumn);
-                    if (acceptor.apk(point, metric)) {
-                        edgeMetrics.aoq(column, (System.Double)metric);
+                    if (acceptor.TrySolve(point, metric)) {
+                        edgeMetrics.SetAt(column, (System.Double)metric);
                     }
                 }
             }
@@ -935,7 +935,7 @@ internal sealed class MeshRefiner2 {
                 // Kept points are moved to the front, so index is never behind kept.
                 if (kept < index) {
                     VectorKernels.copy_n(0U, point, points.data_col(kept), points, dimension);
-                    metrics.aoq(kept, (System.Double)metric);
+                    metrics.SetAt(kept, (System.Double)metric);
                 }
 
                 if (mode > 0) {

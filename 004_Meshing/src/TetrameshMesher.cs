@@ -1387,7 +1387,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                 Capacity.Reset();
                 Capacity.MarkRange(SelectedNodes.begin(), SelectedNodes.end(), SelectedNodes);
                 neighbors.clear();
-                FindIncidentElementsFiltered(cavity, neighbors.begin(), MeshUtils.SelectionState.bji(neighbors, Capacity));
+                FindIncidentElementsFiltered(cavity, neighbors.begin(), new MeshUtils.SelectionState(neighbors, Capacity));
 
 
                 // order adjacent nodes by edge measure
@@ -1633,7 +1633,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // range of the first node
         UInt32 firstNode = edge.ValueAt(0u);
-        slot = sorted.dgo(firstNode);
+        slot = sorted.IndexOf(firstNode);
         if (slot == none) return false;
 
         first = adjacency.begin() + offsets.getAt(slot);
@@ -1642,7 +1642,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // range of the second node
         UInt32 secondNode = edge.ValueAt(1u);
-        slot = sorted.dgo(secondNode);
+        slot = sorted.IndexOf(secondNode);
         if (slot == none) return false;
 
         second = adjacency.begin() + offsets.getAt(slot);
@@ -1685,7 +1685,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // range of the first node
         UInt32 firstNode = face.GetNodeAt(0u);
-        slot = sorted.dgo(firstNode);
+        slot = sorted.IndexOf(firstNode);
         if (slot == none) return false;
 
         first = adjacency.begin() + offsets.getAt(slot);
@@ -1694,7 +1694,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // range of the second node
         UInt32 secondNode = face.GetNodeAt(1u);
-        slot = sorted.dgo(secondNode);
+        slot = sorted.IndexOf(secondNode);
         if (slot == none) return false;
 
         second = adjacency.begin() + offsets.getAt(slot);
@@ -1703,7 +1703,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // range of the third node
         UInt32 thirdNode = face.GetNodeAt(2u);
-        slot = sorted.dgo(thirdNode);
+        slot = sorted.IndexOf(thirdNode);
         if (slot == UInt32.MaxValue) return false;
 
         third = adjacency.begin() + offsets.getAt(slot);

@@ -203,6 +203,8 @@ sealed partial class Triangle
     /// </summary>
     public double GetDistanceTo(dense2D c) { return ComputeMaxAngle(c, 0U, indices); }
 
+    public override double ComputeAngle(dense2D c) { return GetDistanceTo(c); }
+
     public bool CheckPointInside(dense2D coordinates, double[ ] xi, double[ ] eta, double tolerance2, bool bounded) {
         return IsPointInsideTriangle(coordinates, 0U, indices,
                                 xi, eta,

@@ -521,5 +521,15 @@ internal static partial class VectorTextIO
         public static System.Func<string, bool> IntSpaceTokenFilter;
         public static System.Func<string, bool> UintTokenFilter;
         public static readonly TokenFilters Instance = new TokenFilters();
+
+        // Splitting a line on each separator leaves empty tokens between repeated separators;
+        // every filter drops them and keeps the rest.
+        public bool KeepDoubleSpaceToken(string token) => token != string.Empty;
+        public bool KeepUintSpaceToken(string token) => token != string.Empty;
+        public bool KeepDoubleBracketToken(string token) => token != string.Empty;
+        public bool KeepDoubleSpaceTokenPlain(string token) => token != string.Empty;
+        public bool KeepIntBracketToken(string token) => token != string.Empty;
+        public bool KeepIntSpaceToken(string token) => token != string.Empty;
+        public bool KeepUintToken(string token) => token != string.Empty;
     }
 }

@@ -1216,6 +1216,11 @@ internal static class MeshUtils
 		{
 			SeenIndices = seenIndices;
 		}
+
+		public void Add(uint index)
+		{
+			SeenIndices.Add(index);
+		}
 	}
 
 	internal sealed class SelectionState
@@ -1228,6 +1233,16 @@ internal static class MeshUtils
 		{
 			this.indices = indices;
 			this.tracker = tracker;
+		}
+
+		/// <summary>Appends the index the first time it is seen, marking it in the tracker.</summary>
+		public void Add(uint index)
+		{
+			if (!tracker.IsMarked(index))
+			{
+				tracker.Mark(index);
+				indices.push_back(index);
+			}
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace Podosat3DCore.Core
         #region General Methods
         public static string GetScanPathFor3D(string brutPath, string appointmentID)
         {
-            string rootPath = Path.Combine(Tools.AppointmentRoot, appointmentID) + @"\Scans\";
+            string rootPath = Path.Combine(PodosatControls.Tools.AppointmentRoot, appointmentID) + @"\Scans\";
             string destination = Path.GetFileName(brutPath);
             return rootPath + destination;
         }
@@ -339,7 +339,7 @@ namespace Podosat3DCore.Core
                 if (!scene.Materials.Any(ro => ro.Name == materialName))
                 {
                     scene.AccurateTransparency = false;
-                    Image img = Tools.GetImageWithoutBlocking(Tools.MaterialRoot + materialName + ".png");
+                    Image img = PodosatControls.Tools.GetImageWithoutBlocking(PrideVik.LIB.Classes.Tools.MaterialRoot + materialName + ".png");
                     Material m = new Material(materialName, img);
                     if (forTemplate)
                     {
@@ -466,7 +466,7 @@ namespace Podosat3DCore.Core
                 if (!model.Materials.Any(ro => ro.Name == "transparent"))
                 {
                     model.AccurateTransparency = false;
-                    Material m = new Material("transparent", Image.FromFile(Tools.SystemFilesRoot + "transparent.png"));
+                    Material m = new Material("transparent", Image.FromFile(PodosatControls.Tools.SystemFilesRoot + "transparent.png"));
                     m.Diffuse = Color.FromArgb(220, Color.White);
                     model.Materials.Add(m);
                 }
@@ -483,7 +483,7 @@ namespace Podosat3DCore.Core
                 if (!model.Materials.Any(ro => ro.Name == "WoodPattern"))
                 {
                     model.AccurateTransparency = false;
-                    Material m = new Material("WoodPattern", Image.FromFile(Tools.SystemFilesRoot + "WoodPattern.jpg"));
+                    Material m = new Material("WoodPattern", Image.FromFile(PodosatControls.Tools.SystemFilesRoot + "WoodPattern.jpg"));
                     m.Diffuse = Color.FromArgb(255, Color.White);
                     model.Materials.Add(m);
                 }

@@ -532,7 +532,8 @@ namespace PodosatAtelier
 
 
         }
-            #region Project, scan and scenes
+
+        #region Project, scan and scenes
 
         public event ClosedEventHandler Closed;
 

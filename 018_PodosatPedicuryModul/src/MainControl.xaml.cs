@@ -47,7 +47,7 @@ namespace PodosatPedicuryModul
             Grid.SetColumn(brdMainContent, 0);
             if ((sender as PodosatControls.SecondaryControls.Examinations.MenuItem).Name == "btnPedicury")
             {
-                CurrentExamID = GetLatestPedicuryExamID(CurrentAppointment.Appo_ID);
+                CurrentExamID = GetLastPedicurieExam(CurrentAppointment.Appo_ID);
                 AddPedicuryExam(CurrentExamID);
                 CurrentExamType = ExamType.Spec;
                 tbSelectedExam.Text = GetCaptionByFamilyAndCode(CurrentLanguage, "labels", "lblPedicurieMenu");
@@ -175,7 +175,7 @@ namespace PodosatPedicuryModul
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            string shoeID = GetLatestPedicuryExamID(CurrentAppointment.Appo_ID);
+            string shoeID = GetLastPedicurieExam(CurrentAppointment.Appo_ID);
             AddPedicuryExam(shoeID);
             if (!string.IsNullOrEmpty(shoeID))
             {

@@ -9,8 +9,8 @@ namespace devDept.Eyeshot
     {
         public Camera Camera { get; } = new Camera();
         public LabelList Labels { get; } = new LabelList();
-        public List<Grid> Grids { get; } = new List<Grid> { new Grid() };
-        public Grid Grid => Grids[0];
+        public List<ViewportGrid> Grids { get; } = new List<ViewportGrid> { new ViewportGrid() };
+        public ViewportGrid Grid => Grids[0];
         public CoordinateSystemIcon CoordinateSystemIcon { get; } = new CoordinateSystemIcon();
         public OriginSymbol OriginSymbol { get; } = new OriginSymbol();
         public BackgroundSettings Background { get; } = new BackgroundSettings();

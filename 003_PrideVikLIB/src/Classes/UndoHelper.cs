@@ -55,9 +55,9 @@ namespace PrideVik.LIB.Classes
                 }
                 // If no entity's EntityData text matches, off is null and off.Selected throws; the
                 // catch then makes Trace return false with nothing recorded.
-                var off = ((Environment)model).Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == entityData);
+                var off = ((devDept.Eyeshot.Environment)model).Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == entityData);
                 // Unselect everything
-                ((Environment)model).Entities.ForEach(ro => ro.Selected = false);
+                ((devDept.Eyeshot.Environment)model).Entities.ForEach(ro => ro.Selected = false);
                 off.Selected = true;
                 // Twelve characters of a GUID, e.g. "3f2a9c1e-7b4d.stl", including one hyphen.
                 var fileName = Guid.NewGuid().ToString().Substring(0, 12) + ".stl";
@@ -120,7 +120,7 @@ namespace PrideVik.LIB.Classes
         private string SavePiece(Model model, string destinationFileName)
         {
             string fileName = destinationFileName;
-            WriteSTL stlExporter = new WriteSTL(new WriteParams((Environment)model, false) { SelectedOnly = true }, fileName, false);
+            WriteSTL stlExporter = new WriteSTL(new WriteParams((devDept.Eyeshot.Environment)model, false) { SelectedOnly = true }, fileName, false);
             stlExporter.DoWork();
             return fileName;
         }

@@ -17,6 +17,9 @@ using System.Windows.Input;
 
 namespace SelsaLia.Helpers
 {
+    // The SelsaLia.Model namespace (PatientScan) would hide the 3D library's Model here.
+    using Model = devDept.Eyeshot.Model;
+
     public class FrameHelper
     {
         public WorkshopAcquisitions CurrentAcquisition { get; set; }

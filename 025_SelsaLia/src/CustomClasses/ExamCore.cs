@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
-//TEMP using Podosat3DCore.Core;
+using Podosat3DCore.Core;
 using System.Drawing;
 using System.Windows.Controls;
 using System.Windows.Media;

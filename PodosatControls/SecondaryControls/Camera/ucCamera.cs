@@ -14,7 +14,9 @@ namespace PodosatControls.SecondaryControls.Camera
 
         public event ImageSavedEventHandler ImageSaved;
 
-        public string Description { get; }
+        public string Description { get; private set; }
+
+        public string DescriptionText { get => Description; set => Description = value; }
 
         public ucCamera(string description)
         {

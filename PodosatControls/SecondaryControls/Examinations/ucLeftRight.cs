@@ -8,7 +8,7 @@ namespace PodosatControls.SecondaryControls.Examinations
     /// <summary>
     /// A finding of an examination on the left and right side: its caption (family "labels", code = the control's
     /// Name), a left and a right button (LeftActive, RightActive; a click raises LeftClicked / RightClicked) and a
-    /// comment box (Text; a change raises TextChanged). Tag names the exam's comment property.
+    /// comment box (Text; a change raises TextChanged), offered by a click on the caption where Tag names the exam's comment property.
     /// </summary>
     public class ucLeftRight : UserControl
     {
@@ -78,7 +78,7 @@ namespace PodosatControls.SecondaryControls.Examinations
             Content = root;
             btnLeft.Click += (s, e) => LeftClicked?.Invoke(this);
             btnRight.Click += (s, e) => RightClicked?.Invoke(this);
-            tbCaption.MouseLeftButtonUp += (s, e) => FocusTextBox();
+            tbCaption.MouseLeftButtonUp += (s, e) => { if (Tag != null) FocusTextBox(); };
             txtComment.TextChanged += (s, e) => TextChanged?.Invoke(this);
             Loaded += (s, e) => { if (displayCode == null && !string.IsNullOrEmpty(Name)) DisplayCode = Name; };
         }

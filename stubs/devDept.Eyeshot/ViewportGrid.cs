@@ -1,7 +1,7 @@
-// Stand-in for devDept.Eyeshot.Grid: a viewport's grid (shown or not).
+// Stand-in for the grid of an Eyeshot viewport (shown or not); named apart from WPF's Grid.
 namespace devDept.Eyeshot
 {
-    public class Grid
+    public class ViewportGrid
     {
         public bool Visible { get; set; } = true;
         public bool AutoSize { get; set; }
