@@ -29,8 +29,11 @@ namespace PodosatControls
 
         public static string ValidateStepMessage = "Voulez-vous valider cette étape ?";
 
-        /// <summary>The workshop's 3D files (templates' premiers, natural forms, correction STL), ending with the separator.</summary>
-        public static string TreeDRoot => Folder("TreeD");
+        /// <summary>
+        /// The workshop's 3D files (templates' premiers, natural forms, correction STL, materials), ending with the
+        /// separator: the setting 3DRoot (as the 3D designer reads it), else the folder TreeD of the data.
+        /// </summary>
+        public static string TreeDRoot => string.IsNullOrEmpty(ConfigurationManager.AppSettings["3DRoot"]) ? Folder("TreeD") : ConfigurationManager.AppSettings["3DRoot"];
 
         /// <summary>The thumbnails of the thermoformed models.</summary>
         public static string OrthesisModelsPath => Folder("OrthesisModels");

@@ -29,7 +29,12 @@ namespace PodosatControls
             ScanVisio,
             // the pedicure examination: its module and its exam screen
             Spec,
-            PodosatScreen4
+            PodosatScreen4,
+            // the consultation tray's tabs: orthoses, prescription letters, reports, pedicure certificates
+            FormulaAtelier,
+            Letters,
+            Synthesis,
+            Certificates
         }
 
         /// <summary>The rights of the practitioner's profile on the screen; null where none are set.</summary>

@@ -431,13 +431,13 @@ internal static partial class ConnectivityBuilder
 		switch (data)
 		{
 			case ElementFlags.CM2_EDGE2:
-				iResult = CavityOps.cov(mesh, dense, startIndex, 1u);
+				iResult = CavityOps.BuildNeighbors(mesh, dense, startIndex, 1u);
 				break;
 			case ElementFlags.CM2_FACET3:
-				iResult = CavityOps.cov(mesh, dense, startIndex, 2u);
+				iResult = CavityOps.BuildNeighbors(mesh, dense, startIndex, 2u);
 				break;
 			case ElementFlags.CM2_TETRA4:
-				iResult = CavityOps.cov(mesh, dense, startIndex, 5u);
+				iResult = CavityOps.BuildNeighbors(mesh, dense, startIndex, 5u);
 				break;
 			default:
 				iResult = -2;
@@ -495,13 +495,13 @@ internal static partial class ConnectivityBuilder
 		switch (format)
 		{
 			case ElementFlags.CM2_EDGE2:
-				iResult = CavityOps.cov(mesh, data, dense, new EdgeKey());
+				iResult = CavityOps.CollectBoundary(mesh, data, dense, new EdgeKey());
 				break;
 			case ElementFlags.CM2_FACET3:
-				iResult = CavityOps.cov(mesh, data, dense, new Triangle());
+				iResult = CavityOps.CollectBoundary(mesh, data, dense, new Triangle());
 				break;
 			case ElementFlags.CM2_TETRA4:
-				iResult = CavityOps.cov(mesh, data, dense, new TetraNodeSet());
+				iResult = CavityOps.CollectBoundary(mesh, data, dense, new TetraNodeSet());
 				break;
 			default:
 				iResult = -3;

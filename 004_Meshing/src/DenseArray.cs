@@ -73,6 +73,19 @@ namespace devDept.Meshing
             return true;
         }
 
+        /// <summary>Appends two values.</summary>
+        public bool push_back(T first, T second) => push_back(first) && push_back(second);
+
+        /// <summary>Appends every entry of source (the flag is not used by this container).</summary>
+        public bool push_back(DenseArray<T> source, bool flag)
+        {
+            if (!Grow(count + source.count)) return false;
+            Array.Copy(source.items, source.start, items, start + count, source.count);
+            count += source.count;
+            nrows = count;
+            return true;
+        }
+
         public void pop_back() { if (count > 0) { count--; nrows = count; } }
 
         public void pop_back(uint n) { count = n < count ? count - n : 0; nrows = count; }

@@ -118,8 +118,8 @@ internal sealed class ElementSet : dense1D
     /// </summary>
     public double ComputeDistance(dense2D points, uint first, uint second, bool flag)
 	{
-		double[] firstColumn = points.data_col(first);
-        double[] secondColumn = points.data_col(second);
+		uint firstColumn = points.data_col(first);
+        uint secondColumn = points.data_col(second);
 		double[] firstPoint = ArrayFactory.CreateColumnVector(firstColumn, (dense1D)points, (uint)SegmentMath.SharedCellCount);
 		double[] secondPoint = ArrayFactory.CreateColumnVector(secondColumn, (dense1D)points, (uint)SegmentMath.SharedCellCount);
 		double firstValue = this[first];
@@ -134,8 +134,8 @@ internal sealed class ElementSet : dense1D
 	{
 		double firstValue = this[first];
         double secondValue = this[second];
-        double[] firstColumn = points.data_col(first);
-        double[] secondColumn = points.data_col(second);
+        uint firstColumn = points.data_col(first);
+        uint secondColumn = points.data_col(second);
 		// Column vectors here always have length 3, unlike ComputeDistance, which uses
 		// SharedCellCount.
 		kernel.FillPartitions(ArrayFactory.CreateColumnVector(firstColumn, (dense1D)points, 3u), ArrayFactory.CreateColumnVector(secondColumn, (dense1D)points, 3u), firstValue, secondValue, ratio, flag, start, count, output, outputValues);
@@ -147,8 +147,8 @@ internal sealed class ElementSet : dense1D
 		double split = 0.0;
 		ReadAt(first, firstValue);
 		ReadAt(second, secondValue);
-        double[] firstColumn = points.data_col(first);
-        double[] secondColumn = points.data_col(second);
+        uint firstColumn = points.data_col(first);
+        uint secondColumn = points.data_col(second);
 		bool ok = kernel.ComputeWithSplit(ArrayFactory.CreateColumnVector(firstColumn, (dense1D)points, tolerance), ArrayFactory.CreateColumnVector(secondColumn, (dense1D)points, tolerance), (double)firstValue, (double)secondValue, ratio, output, ref split);
 		result.Set(split);
 		return ok;

@@ -128,6 +128,11 @@ internal sealed class Geometry : devDept.Meshing.dense2D
     /// <summary>
     /// Deletion only records the index; the data and cols() stay until CompactColumns.
     /// </summary>
+    public bool is_valid_col(uint column)
+    {
+        return column < cols() && !IsDeleted(column);
+    }
+
     public void DeleteColumn(uint column)
     {
         MarkDeleted(column);

@@ -334,7 +334,7 @@ internal static class MeshBuilder
     }
     public static void InterpolateValues(devDept.Meshing.dense2D coords, uint count, uint firstNewNode, Dictionary<EdgeKey, uint> edgeMap, ElementSet elementSet)
     {
-        uint dimension = elementSet.Dimension;
+        uint dimension = elementSet.tolerance;
         var key = new EdgeKey();
         uint node1 = 0u;
         uint node2 = 0u;
@@ -462,7 +462,7 @@ internal static class MeshBuilder
     }
     public static void ProcessElement(devDept.Meshing.dense2D coords, uint column, devDept.Meshing.dense2D_uint quads, uint edgeNodeCount, uint side, uint firstNode, ElementSet elementSet)
     {
-        uint dimension = elementSet.Dimension;
+        uint dimension = elementSet.tolerance;
         uint node1 = quads.getAt(column);
         uint node2 = quads.getAt(column + 1u);
         uint node3 = quads.getAt(column + 2u);
@@ -544,7 +544,7 @@ internal static class MeshBuilder
     }
     public static void ProcessLineElement(devDept.Meshing.dense2D coords, uint column, devDept.Meshing.dense2D_uint triangles, uint edgeNodeCount, uint interiorCount, uint firstNode, ElementSet elementSet)
     {
-        uint dimension = elementSet.Dimension;
+        uint dimension = elementSet.tolerance;
         uint node1 = triangles.getAt(column);
         uint node2 = triangles.getAt(column + 1u);
         uint node3 = triangles.getAt(column + 2u);

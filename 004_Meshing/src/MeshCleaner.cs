@@ -272,11 +272,11 @@ internal sealed class MeshCleaner
 			}
 		}
 		boundary.clear();
-		GeometryUtil.beb(Model.GetInactiveMarks().GetPrimaryFaces(), boundary);
-		GeometryUtil.beb(boundary, new MeshUtils.UniqueIndexFilter(FrozenEdges), new Triangle());
+		GeometryUtil.AppendKoSet(Model.GetInactiveMarks().GetPrimaryFaces(), boundary);
+		GeometryUtil.ApplyColumnVisitorPi(boundary, new MeshUtils.UniqueIndexFilter(FrozenEdges), new Triangle());
 		boundary.clear();
-		GeometryUtil.beb(Model.GetInactiveMarks().GetEdgeSet(), boundary);
-		GeometryUtil.beb(boundary, new MeshUtils.UniqueIndexFilter(FrozenEdges), new EdgeKey());
+		GeometryUtil.AppendKoSet(Model.GetInactiveMarks().GetEdgeSet(), boundary);
+		GeometryUtil.ApplyColumnVisitorKo(boundary, new MeshUtils.UniqueIndexFilter(FrozenEdges), new EdgeKey());
 		Model.GetInactiveMarks().VisitFlaggedNodes(new MeshUtils.UniqueIndexFilter(FrozenEdges));
 	}
 

@@ -231,7 +231,7 @@ internal class MeshEditor
             else if (!Ancestors.push_back(invalid) || !Metrics.push_back((double)metric))
             {
                 Ancestors.resize(count);
-                Metrics.aoq(count);
+                Metrics.Initialize(count);
                 Points.DeleteColumn(index);
                 index = invalid;
             }
@@ -393,7 +393,7 @@ internal class MeshEditor
 
     public bool IsVertexFlagged(uint node, bool flag) //!< Is the node ith valid and infinitary on true or finitary on false.
     {
-        return IsVertexActive(node) && Metrics.aor(node) == flag;
+        return IsVertexActive(node) && Metrics.IsPositiveAt(node) == flag;
     }
 
     public void CollectActiveVertices(dense1D_uint nodes)
@@ -915,7 +915,7 @@ internal class MeshEditor
     public uint CollectElementsWhere(MeshUtils.SelectionState selection)
     {
         dense1D_uint all = new dense1D_uint(Connectivity.ToDense());
-        return GeometryUtil.beb(Connectivity, all, 0, selection);
+        return GeometryUtil.AccumulateColumnEntries(Connectivity, all, 0, selection);
     }
 
     public TetraNodeSet GetElementVertices(uint element)
@@ -1528,7 +1528,7 @@ internal class MeshEditor
     {
         SparseColumnMatrix connectivity = Connectivity;
         dense2D_uint neighbors = Neighbors;
-        int result = CavityOps.cov(connectivity, neighbors, 2, 5);
+        int result = CavityOps.BuildNeighbors(connectivity, neighbors, 2, 5);
         if (result >= 0)
         {
             Neighbors.CopyFrom(neighbors, Neighbors.GetRowCount());
@@ -1596,8 +1596,8 @@ internal class MeshEditor
         // Face pairing over the old cavity finds its open faces, which are the faces that must be
         // matched by the new tetras. The buffer is sized for the larger of the two sets.
         PairingMap.TryInsertInMatrix(localConnectivity, Math.Max(oldCount, newCount) * faces);
-        PairingMap.bml(oldCount, 0);
-        ok = CavityOps.cov(PairingMap, pairs, cursor, 2);
+        PairingMap.InsertRows(oldCount, 0);
+        ok = CavityOps.PairFaces(PairingMap, pairs, cursor, 2);
         cavitySize = cavity.size();
         localConnectivity.clear();
         if (!ok)
@@ -1659,20 +1659,20 @@ internal class MeshEditor
         }
         localCount = localConnectivity.cols();
         localNeighbors.resize(faces, localCount, invalid);
-        PairingMap.djm();
+        PairingMap.Clear();
         // The second pairing uses only the new tetras and the faces of the outside neighbours, so
         // each new open face has to meet either an outside face or another new face.
-        PairingMap.bml(newCount, 0);
+        PairingMap.InsertRows(newCount, 0);
         k = 0;
         position = cavity.begin();
         while (k < cavitySize)
         {
             uint code = cavity.getAt(position);
-            PairingMap.bml(code);
+            PairingMap.InsertIndex(code);
             k++;
             position++;
         }
-        ok = CavityOps.cov(PairingMap, cavityCursor, pairs, 2);
+        ok = CavityOps.PairFaces(PairingMap, cavityCursor, pairs, 2);
         if (ok)
         {
             // A tetra that lists the same neighbour on two faces would mean a folded patch, so the
@@ -1848,8 +1848,8 @@ internal class MeshEditor
         // Pairs the side faces of the new tetras with each other. Only the faces through the apex
         // are paired here; the base faces are set from faceCodes further down.
         PairingMap.TryInsertInMatrix(localConnectivity, faceCount * (nodes - 1));
-        PairingMap.bml(faceCount, 1);
-        if (!CavityOps.cov(PairingMap, cavityCursor, pairs, 2))
+        PairingMap.InsertRows(faceCount, 1);
+        if (!CavityOps.PairFaces(PairingMap, cavityCursor, pairs, 2))
         {
             localConnectivity.clear();
             localNeighbors.clear();
@@ -1932,8 +1932,8 @@ internal class MeshEditor
     public int FillMarkIndices(dense2D_uint marks) //!< Returns the number of modified tetrahedra.
     {
         marks.clear();
-        GeometryUtil.beb(GetActiveMarks().PrimaryFaceSet(), marks);
-        GeometryUtil.beb(GetActiveMarks().SecondaryFaceSet(), marks);
+        GeometryUtil.AppendKoSet(GetActiveMarks().PrimaryFaceSet(), marks);
+        GeometryUtil.AppendKoSet(GetActiveMarks().SecondaryFaceSet(), marks);
         return 1;
     } // FillMarkIndices
 
@@ -1964,7 +1964,7 @@ internal class MeshEditor
             for (; pos != sorted.end(); pos++)
             {
                 node = sorted.getAt(pos);
-                if ((Ancestors.getAt(node) == uint.MaxValue) && Metrics.aor(node))
+                if ((Ancestors.getAt(node) == uint.MaxValue) && Metrics.IsPositiveAt(node))
                 {
                     IdPool.Add(node);
                 }
@@ -2002,7 +2002,7 @@ internal class MeshEditor
         }
         if (start != uint.MaxValue)
         {
-            CavityOps.cov(node, start, Connectivity, Neighbors, elements, ref closed, ScratchIndexA, Capacity);
+            CavityOps.CollectBall(node, start, Connectivity, Neighbors, elements, ref closed, ScratchIndexA, Capacity);
         }
     }
 
@@ -2020,7 +2020,7 @@ internal class MeshEditor
         uint other = Ancestors.getAt(second);
         if (!DebugFlags.beq() || (other != ancestor))
         {
-            CavityOps.cov(first, second, ref ancestor, Connectivity, Neighbors, ScratchIndexA, Capacity, Workspace);
+            CavityOps.FindEdgeElement(first, second, ref ancestor, Connectivity, Neighbors, ScratchIndexA, Capacity, Workspace);
         }
         return ancestor;
     }
@@ -2036,7 +2036,7 @@ internal class MeshEditor
         {
             start = Ancestors.getAt(first);
         }
-        CavityOps.cov(first, second, start, Connectivity, Neighbors, elements, faces, ref closed, ScratchIndexA, Capacity, Workspace);
+        CavityOps.CollectShell(first, second, start, Connectivity, Neighbors, elements, faces, ref closed, ScratchIndexA, Capacity, Workspace);
     }
 
     public void CollectEdgeCavityList(EdgeKey edge, dense1D_uint elements, ref bool closed, uint start)
@@ -2435,12 +2435,12 @@ internal class MeshEditor
 
     public double GetEdgeLength(EdgeKey edge)
     {
-        return edge.ValueAt(Points);
+        return edge.Distance(Points);
     }
 
     public double GetEdgeMetric(EdgeKey edge)
     {
-        return edge.bpx(Points);
+        return edge.Length(Points);
     }
 
     public double GetEdgeValue(EdgeKey edge, bool flag)

@@ -89,7 +89,7 @@ internal sealed class MeshOptimizer
     uint lastPass = Math.Min(10U, maxPasses);
     uint stepsPerPass = 3;
     uint elementCount = Mesh.CountColoredElements();
-    double relaxation = Relaxation.apq();
+    double relaxation = Relaxation.GetWeight();
     dense1D_uint moveCandidates = new dense1D_uint();
     dense1D_uint elements = new dense1D_uint();
     dense1D_uint neighborhood = new dense1D_uint();
@@ -326,7 +326,7 @@ internal sealed class MeshOptimizer
       sorted = false;
       direction = 1;
     }
-    Neighbors.auj(elements, Relaxation.dhd(), sorted, direction, limit, candidates);
+    Neighbors.auj(elements, Relaxation.IsBelowOne(), sorted, direction, limit, candidates);
     double gain = ApplyMovesBounded(candidates, reconnectThreshold, collapseThreshold, flipLimit, checkBoundary, allowCollapse, stepFraction, acceptFactor, ref budget, ref moveCount, inserted);
     FilterByLevel(elements);
     return gain;
@@ -457,7 +457,7 @@ internal sealed class MeshOptimizer
     if (AnyNodeFlagged(ActiveSet))
       return false;
     double quality = Mesh.GetMinQualityInRange(ActiveSet.begin(), ActiveSet.end(), ActiveSet);
-    if (Relaxation.dhd())
+    if (Relaxation.IsBelowOne())
       metric = Mesh.GetEdgeValue(edge, false);
     else
       metric = Mesh.GetEdgeMetric(edge);
@@ -617,7 +617,7 @@ internal sealed class MeshOptimizer
     bool valid = true;
     uint none = uint.MaxValue;
     vertex = none;
-    if (Relaxation.dhd())
+    if (Relaxation.IsBelowOne())
     {
       valid = Mesh.TryInterpolateEdge(edge, point, normal);
     }
@@ -714,7 +714,7 @@ internal sealed class MeshOptimizer
       // The ring is sorted and deduplicated so it holds each neighboring vertex once and can be
       // merged in order below.
       firstRing.resize(ArrayAlgorithms.RemoveAdjacentDuplicates(firstRing.begin(), firstRing.end(), firstRing) - firstRing.begin());
-      if (Relaxation.dhd())
+      if (Relaxation.IsBelowOne())
       {
         uint position = firstRing.begin();
         for (uint count = 0; count < firstRing.size(); ++count)
@@ -736,7 +736,7 @@ internal sealed class MeshOptimizer
       GeometryUtil.RebuildColumnSetsRef((dense2D_uint) Mesh.GetConnectivity(), secondCavity, secondRing.begin(), ref secondRing, second);
       ArrayAlgorithms.SortUintRange(secondRing.begin(), secondRing.end(), secondRing);
       secondRing.resize(ArrayAlgorithms.RemoveAdjacentDuplicates(secondRing.begin(), secondRing.end(), secondRing) - secondRing.begin());
-      if (Relaxation.dhd())
+      if (Relaxation.IsBelowOne())
       {
         uint position = secondRing.begin();
         for (uint count = 0; count < secondRing.size(); ++count)
@@ -768,7 +768,7 @@ internal sealed class MeshOptimizer
       ArrayAlgorithms.MergeSortedInto(firstCavity.begin(), firstCavity.end(), firstCavity, secondCavity.begin(), secondCavity.end(), secondCavity, cavity);
       ArrayAlgorithms.MergeSortedInto(firstRing.begin(), firstRing.end(), firstRing, secondRing.begin(), secondRing.end(), secondRing, mergedRing);
       Mesh.BuildElementAdjacency(cavity, cavityEdges);
-      if (Relaxation.dhd())
+      if (Relaxation.IsBelowOne())
       {
         valid = Mesh.TryInterpolateEdge(edge, point, normal);
       }
@@ -918,7 +918,7 @@ internal sealed class MeshOptimizer
           if (TryBuildTetrahedra(element, chosen, neighbor, slot, floor, TargetEdges, WorkingSet))
           {
             double maxValue = VectorKernels2.MaximumValueDense(WorkingSet);
-            if (Relaxation.dhd())
+            if (Relaxation.IsBelowOne())
             {
               uint firstNode = TargetEdges.functorMethod(0U, 0U);
               uint secondNode = TargetEdges.functorMethod(1U, 0U);
@@ -1031,7 +1031,7 @@ internal sealed class MeshOptimizer
       {
         edge = new EdgeKey();
         TetraNodeSet.CopyEdgeNodesFrom2D(edgeIndex, offset, (dense2D_uint) Mesh.Connectivity, 0U, edge.GetIndices());
-        if (Relaxation.dhd())
+        if (Relaxation.IsBelowOne())
           lengths[(int) edgeIndex] = Mesh.GetEdgeValue(edge, false);
         else
           lengths[(int) edgeIndex] = Mesh.GetEdgeLength(edge);
@@ -1042,7 +1042,7 @@ internal sealed class MeshOptimizer
         // The shortest edge, halved or quartered, is the minimum length a split edge must exceed;
         // forced runs accept any edge.
         longest = VectorKernels2.MinimumValueArray(lengths);
-        if (Relaxation.dhd())
+        if (Relaxation.IsBelowOne())
           longest *= 0.5;
         else
           longest *= 0.25;
@@ -1112,7 +1112,7 @@ internal sealed class MeshOptimizer
         if (edgeIndex != none)
         {
           nodes.LoadFromEdge(edgeIndex, edge);
-          if (Relaxation.dhd())
+          if (Relaxation.IsBelowOne())
           {
             valid = Mesh.TryInterpolateEdge(edge, point, normal);
           }
@@ -1126,7 +1126,7 @@ internal sealed class MeshOptimizer
         else
         {
           GeometryUtil.ComputeColumnMeansOf((dense2D) Mesh.GetPoints(), nodes, point);
-          if (Relaxation.dhd())
+          if (Relaxation.IsBelowOne())
           {
             if (weights.Length == 3)
               valid = Mesh.GetMetrics().TryReduce(weights, nodes.GetNode(0U), nodes.GetNode(1U), nodes.GetNode(2U), nodes.GetNode(3U), normal);

@@ -111,7 +111,7 @@ internal class MeshRefiner : MeshEditor
   {
     CurrentPass = 0;
     SelectedNodes.clear_hard();
-    NodeSet.bkr();
+    NodeSet.ClearIndex();
     Region.ResetHard();
     RandomSource.Reseed(1);
     Picker.Reset(RandomSource);
@@ -122,33 +122,33 @@ internal class MeshRefiner : MeshEditor
     Groups.clear_hard();
     GroupSizes.clear_hard();
     Topology.clear_hard();
-    ProjectedNodes.bkr();
+    ProjectedNodes.ClearIndex();
   }
 
   public bool TryAcceptPair(uint el_, uint lnod_)
   {
     bool ptag = this.ReserveCapacity(el_, lnod_);
     if (ptag)
-      ptag = NodeSet.bko(el_);
+      ptag = NodeSet.ContainsVertex(el_);
 
     return ptag;
   }
 
   public void RemoveNode(uint i_)
   {
-    NodeSet.bkp(i_);
+    NodeSet.RemoveVertex(i_);
     this.ClearAncestor(i_);
   }
 
   public void DropNode(uint i_)
   {
-    NodeSet.bkp(i_);
+    NodeSet.RemoveVertex(i_);
     this.RemoveVertex(i_);
   }
 
   public void InsertRange(uint el_, uint lnod_, dense1D_uint edg)
   {
-    NodeSet.dji(el_, lnod_, edg);
+    NodeSet.CountInRange(el_, lnod_, edg);
     this.RemoveVertexRange(el_, lnod_, edg);
   }
 
@@ -175,7 +175,7 @@ internal class MeshRefiner : MeshEditor
 
     Capacity.Reset();
     this.CollectElementsWhere(new MeshUtils.SelectionState(closest, Capacity));
-    GeometryUtil.beb(Points, closest.begin(), closest.end(), closest, SpanVectorA, SpanVectorB);
+    GeometryUtil.InitBoundsAndUpdate(Points, closest.begin(), closest.end(), closest, SpanVectorA, SpanVectorB);
     NodeSet.FindNearest(SpanVectorA, SpanVectorB, closest);
   }
 
@@ -218,7 +218,7 @@ internal class MeshRefiner : MeshEditor
     dense1D_uint list_n = new dense1D_uint();
     DenseMeshOperations.UnionUniqueIndicesFromMatrix(s, edg, list_n);
 
-    GeometryUtil.beb(Points, s.begin(), s.end(), s, e0, e1);
+    GeometryUtil.InitBoundsAndUpdate(Points, s.begin(), s.end(), s, e0, e1);
 
     VectorKernels.Difference(e1, e0, f0);
 
@@ -237,7 +237,7 @@ internal class MeshRefiner : MeshEditor
       return false;
 
     dense2D_uint new_edg = new dense2D_uint();
-    if (CavityOps.cov(edg, new_edg, 2, 5u) < 0)
+    if (CavityOps.BuildNeighbors(edg, new_edg, 2, 5u) < 0)
       return false;
 
     BoundaryIndex.CopyFrom(new_edg, Convert.ToUInt32(TetraNodeSet.ElementCounts.NBR_BOUNDARIES));
@@ -432,7 +432,7 @@ SeedAndRefine(
     dense1D_uint edg = new dense1D_uint();
     edg.reserve(ActiveMarks.GetHardCount(), 1);
     ActiveMarks.CollectFlaggedNodes(edg);
-    GeometryUtil.beb(Points, edg.begin(), edg.end(), edg, e0, e1);
+    GeometryUtil.InitBoundsAndUpdate(Points, edg.begin(), edg.end(), edg, e0, e1);
     Refine(edg, e0, e1, threshold, beta_k, cb);
   }
 
@@ -514,7 +514,7 @@ SeedAndRefine(
   {
     bool ptag = TryExpandNode(i_, ScratchIndexA, 1e-12);
     if (ptag && create)
-      NodeSet.bkq(i_);
+      NodeSet.IsVertexInUse(i_);
 
     return ptag;
   }
@@ -543,7 +543,7 @@ SeedAndRefine(
       // Gathers neighbours of the located element for which the cavity test returns -1, then the
       // located element itself unless it is excluded.
       if (s != max && !IsExcluded(s) &&
-        CavityOps.cov(Points, p, GetElementOffset(s), Connectivity, 1e-12, Workspace, 0u) == -1)
+        CavityOps.ClassifyPoint(Points, p, GetElementOffset(s), Connectivity, 1e-12, Workspace, 0u) == -1)
         v.push_back(n);
     }
     if (!IsExcluded(io))

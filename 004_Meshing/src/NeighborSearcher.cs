@@ -171,8 +171,8 @@ internal sealed class NeighborSearcher
     CubeSearch search)
   {
     dense2D grid = search.GetGrid();
-    double[] lower = new double[(int)sizes.aoo];
-    double[] upper = new double[(int)sizes.aoo];
+    double[] lower = new double[(int)sizes.tolerance];
+    double[] upper = new double[(int)sizes.tolerance];
     // An empty search structure trivially passes.
     if (search.IsEmpty())
       return true;
@@ -200,7 +200,7 @@ internal sealed class NeighborSearcher
     dense2D grid = locator.GetPoints();
     double[] lower = new double[(int)this.dimension];
     double[] upper = new double[(int)this.dimension];
-    if (locator.__n2d18663b9c4885cc805dd047())
+    if (locator.IsEmpty())
       return true;
     this.ComputeSearchBox(center, bounds, lower, upper);
     this.candidates.clear();

@@ -44,8 +44,8 @@ internal sealed class RatioDistanceMetric : DistanceMetric
     {
         Complex A = new Complex();
         Complex B = new Complex();
-        double[] N = new double[elements.aoo];
-        VectorKernels.DifferenceRange(coordinates.data_col(second), coordinates, coordinates.data_col(first), coordinates, 0, N, elements.aoo);
+        double[] N = new double[elements.tolerance];
+        VectorKernels.DifferenceRange(coordinates.data_col(second), coordinates, coordinates.data_col(first), coordinates, 0, N, elements.tolerance);
         elements.ReadAt(first, A);
         elements.ReadAt(second, B);
         return ComputeRatioDefault(A, B, N);
@@ -55,8 +55,8 @@ internal sealed class RatioDistanceMetric : DistanceMetric
     public override double Measure(dense2D coordinates, ElementSet elements, uint first, uint second, Complex A)
     {
         Complex B = new Complex();
-        double[] N = new double[elements.aoo];
-        VectorKernels.DifferenceRange(coordinates.data_col(second), coordinates, coordinates.data_col(first), coordinates, 0, N, elements.aoo);
+        double[] N = new double[elements.tolerance];
+        VectorKernels.DifferenceRange(coordinates.data_col(second), coordinates, coordinates.data_col(first), coordinates, 0, N, elements.tolerance);
         elements.ReadAt(second, B);
         return ComputeRatioDefault(A, B, N);
     }

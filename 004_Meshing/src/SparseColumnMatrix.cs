@@ -225,6 +225,11 @@ internal sealed class SparseColumnMatrix : devDept.Meshing.dense2D_uint
         return target;
     }
 
+    public bool is_valid_col(uint column)
+    {
+        return column < cols() && !IsFree(column);
+    }
+
     private bool IsFree(uint column)
     {
         return column < freeFlags.Count ? freeFlags[(int)column] : false;

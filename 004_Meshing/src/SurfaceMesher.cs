@@ -176,10 +176,10 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int RecoverEdge(EdgeKey edge, double tolerance, uint budget, devDept.Meshing.dense1D_uint newNodes, devDept.Meshing.dense1D_uint pipe, List<EdgeKey> blockingEdges, List<Triangle> blockingFaces)
   {
-    double length = edge.bpx((devDept.Meshing.dense2D)this.geometry);
+    double length = edge.Length((devDept.Meshing.dense2D)this.geometry);
     double scaledTolerance = tolerance * length;
-    uint first = edge.ValueAt();
-    uint second = edge.bpx();
+    uint first = edge.First();
+    uint second = edge.Second();
     List<EdgeKey> crossing = new List<EdgeKey>();
     devDept.Meshing.dense1D_uint auxA = new devDept.Meshing.dense1D_uint();
     devDept.Meshing.dense1D_uint auxB = new devDept.Meshing.dense1D_uint();
@@ -258,7 +258,7 @@ internal sealed class SurfaceMesher
     while (index < count)
     {
       EdgeKey item = edges[Convert.ToInt32(index)];
-      double key = item.ValueAt((devDept.Meshing.dense2D)geometry);
+      double key = item.Distance((devDept.Meshing.dense2D)geometry);
       // The stored index is count + index, which points at the appended copy rather than the slot
       // that may already have been overwritten.
       sortKeys.Add(new Tuple<float, uint>((float)(sign * key), count + index));
@@ -468,7 +468,7 @@ internal sealed class SurfaceMesher
           for (uint attempt = 0u; attempt < 4u; attempt++)
           {
             removed = this.RemoveNodes(newNodes, false, true, false, ringBuffer, auxBuffer);
-            optimizer.CollectMoves(0.01, this.mesher.dfa() / 16u, 0.0, double.MaxValue, 5u, false, false, 1.2, 1.2, collected, buffer, ref movedCount, ref swapCount, ringBuffer);
+            optimizer.CollectMoves(0.01, this.mesher.GetElementCount() / 16u, 0.0, double.MaxValue, 5u, false, false, 1.2, 1.2, collected, buffer, ref movedCount, ref swapCount, ringBuffer);
             this.RelaxNodes(newNodes);
             if (10 * Convert.ToInt32(swapCount + removed) <= collected.size())
             {
@@ -485,11 +485,11 @@ internal sealed class SurfaceMesher
             {
               edge = new EdgeKey();
               missingTriangles[k].SetNeighbors(side, edge);
-              uint first = edge.ValueAt();
-              uint second = edge.bpx();
+              uint first = edge.First();
+              uint second = edge.Second();
               if (this.mesher.IsVertexActive(first) && this.mesher.IsVertexActive(second) && seen.Add(edge))
               {
-                this.CollectCrossedFaces(edge, offset * edge.bpx((devDept.Meshing.dense2D)this.geometry), buffer, true);
+                this.CollectCrossedFaces(edge, offset * edge.Length((devDept.Meshing.dense2D)this.geometry), buffer, true);
                 // Face codes are element*4+local. Dividing by 4 turns them into element ids.
                 VectorKernels2.DivideAllUIntDenseByScalar(nodesPerElement, buffer);
                 VectorKernels.AppendVector(buffer, collected);
@@ -511,7 +511,7 @@ internal sealed class SurfaceMesher
           uint second = missingEdges[k].ValueAt(1u);
           if (this.mesher.IsVertexActive(first) && this.mesher.IsVertexActive(second))
           {
-            this.CollectCrossedFaces(missingEdges[k], offset * missingEdges[k].bpx((devDept.Meshing.dense2D)this.geometry), buffer, true);
+            this.CollectCrossedFaces(missingEdges[k], offset * missingEdges[k].Length((devDept.Meshing.dense2D)this.geometry), buffer, true);
             VectorKernels2.DivideAllUIntDenseByScalar(nodesPerElement, buffer);
             VectorKernels.AppendVector(buffer, collected);
           }
@@ -581,7 +581,7 @@ internal sealed class SurfaceMesher
         {
           optimizer.ApplyMoves(collected, 0.0, double.MaxValue, 5u, false, false, 1.1, 1.1, buffer, ref movedCount, ref swapCount, ringBuffer);
           removed = this.RemoveNodes(selected, false, true, false, ringBuffer, auxBuffer);
-          this.mesher.yw(collected);
+          this.mesher.KeepLiveElements(collected);
           this.RelaxNodes(selected);
           if (10u * (swapCount + removed) <= collected.size())
           {
@@ -604,7 +604,7 @@ internal sealed class SurfaceMesher
         }
         for (int n = (int)edgeStart; n < missingEdges.Count; n++)
         {
-          missingEdges[n].bpx((devDept.Meshing.dense2D)this.geometry, point);
+          missingEdges[n].FillLengths((devDept.Meshing.dense2D)this.geometry, point);
           points.__push_back(point, 1u);
         }
         selected.clear();
@@ -616,14 +616,14 @@ internal sealed class SurfaceMesher
           {
             break;
           }
-          if (this.mesher.alm(node, false))
+          if (this.mesher.TryRemoveNode(node, false))
           {
             uint added = node;
             selected.push_back(added);
           }
           else
           {
-            this.mesher.aln(node);
+            this.mesher.DropNode(node);
           }
         }
         this.RelaxNodes(selected);
@@ -663,7 +663,7 @@ internal sealed class SurfaceMesher
     {
       uint movedFinal = 0u;
       uint swapsFinal = 0u;
-      optimizer.CollectMoves(0.01, this.mesher.dfa() / 16u, 0.0, double.MaxValue, 5u, false, false, 1.2, 1.2, collected, buffer, ref movedFinal, ref swapsFinal, ringBuffer);
+      optimizer.CollectMoves(0.01, this.mesher.GetElementCount() / 16u, 0.0, double.MaxValue, 5u, false, false, 1.2, 1.2, collected, buffer, ref movedFinal, ref swapsFinal, ringBuffer);
       this.RelaxNodes(newNodes);
       removed = this.RemoveNodes(newNodes, false, true, true, ringBuffer, auxBuffer);
       if (30u * removed <= newNodes.size())
@@ -672,12 +672,12 @@ internal sealed class SurfaceMesher
       }
     }
     this.FlushCaches();
-    this.mesher.dfe();
+    this.mesher.RebuildAncestors();
     // Node ids can change after compaction, so newNodes is remapped through the renumbering table.
     if (!newNodes.empty())
     {
       devDept.Meshing.dense1D_uint renumbering = new devDept.Meshing.dense1D_uint();
-      this.mesher.yx(renumbering);
+      this.mesher.CompactVertices(renumbering);
       MeshUtils.GatherIndicesInPlace(newNodes, renumbering);
     }
     this.mesher.CurrentPass = savedState;
@@ -788,7 +788,7 @@ internal sealed class SurfaceMesher
       }
       tried.Set((int)candidate, true);
       done = true;
-      if (!other.dki())
+      if (!other.IsValid())
       {
         this.scratchEdges.clear();
       }
@@ -798,7 +798,7 @@ internal sealed class SurfaceMesher
         uint a = this.scratchEdges[column];
         uint b = this.scratchEdges[column + 1u];
         crossing = new EdgeKey(a, b);
-        done = !other.ValueAt((devDept.Meshing.dense2D)this.geometry, crossing, tolerance, false);
+        done = !other.Intersects((devDept.Meshing.dense2D)this.geometry, crossing, tolerance, false);
       }
       if (done)
       {
@@ -901,7 +901,7 @@ internal sealed class SurfaceMesher
       {
         side = new EdgeKey();
         face.SetNeighbors(s, side);
-        if (seen.Add(side) && edge.ValueAt((devDept.Meshing.dense2D)this.geometry, side, tolerance, false))
+        if (seen.Add(side) && edge.Intersects((devDept.Meshing.dense2D)this.geometry, side, tolerance, false))
         {
           found.Add(side);
         }
@@ -963,9 +963,9 @@ internal sealed class SurfaceMesher
           previous = ring.back();
           for (uint cursor = ring.begin(); cursor != ring.end(); cursor++)
           {
-            uint first = edge.ValueAt();
+            uint first = edge.First();
             uint node = ring.getAt(cursor);
-            uint second = edge.bpx();
+            uint second = edge.Second();
             stack.Add(new EdgeKey(first, node));
             stack.Add(new EdgeKey(node, second));
             stack.Add(new EdgeKey(previous, node));
@@ -1475,7 +1475,7 @@ internal sealed class SurfaceMesher
     for (uint k = 0u; k < edgeCount; k++)
     {
       edge = crossing[Convert.ToInt32(k)];
-      edge.ValueAt(ref first, ref second);
+      edge.GetPair(ref first, ref second);
       firstDistance = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(first), center, normal);
       secondDistance = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(second), center, normal);
       // Sorts the edges by how far their nearer endpoint lies from the plane. The index
@@ -1521,7 +1521,7 @@ internal sealed class SurfaceMesher
       {
         break;
       }
-      edge.ValueAt(ref first, ref second);
+      edge.GetPair(ref first, ref second);
       firstDistance = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(first), center, normal);
       secondDistance = VectorKernels.DifferenceDotAll(this.mesher.GetVertexCoordinates(second), center, normal);
       // Splits at the plane on the side with more room, so the piece that remains crossing is the
@@ -1574,7 +1574,7 @@ internal sealed class SurfaceMesher
       }
       else
       {
-        this.mesher.aln(splitNode);
+        this.mesher.DropNode(splitNode);
         position++;
       }
     }
@@ -1624,12 +1624,12 @@ internal sealed class SurfaceMesher
       uint m = 0u;
       while (m < Convert.ToUInt32(missingEdges.Count))
       {
-        uint first = missingEdges[e].ValueAt();
+        uint first = missingEdges[e].First();
         if (!this.mesher.IsVertexActive(first))
         {
-          missingNodes.push_back(missingEdges[e].ValueAt());
+          missingNodes.push_back(missingEdges[e].First());
         }
-        uint second = missingEdges[e].bpx();
+        uint second = missingEdges[e].Second();
         if (!this.mesher.IsVertexActive(second))
         {
           missingNodes.push_back(second);
@@ -1753,7 +1753,7 @@ internal sealed class SurfaceMesher
         uint queued = candidate;
         queue.push_back(queued);
       }
-      nearest = locator.bkq(this.mesher.GetVertexCoordinates(node));
+      nearest = locator.FindNearestPoint(this.mesher.GetVertexCoordinates(node));
       if (nearest != invalid && nearest != candidate && nearest != node)
       {
         uint queued = nearest;
@@ -1776,7 +1776,7 @@ internal sealed class SurfaceMesher
             uint removedNode = candidate;
             nodes.push_back(removedNode);
             inserted++;
-            locator.bkp(candidate);
+            locator.RemoveVertex(candidate);
             if (origins[candidate] < invalid)
             {
               uint origin = origins.getAt(candidate);
@@ -1816,7 +1816,7 @@ internal sealed class SurfaceMesher
     for (k = 0u; k < ordered.Count; k++)
     {
       node = ordered[(int)k].Item2;
-      if (this.mesher.alm(node, true))
+      if (this.mesher.TryRemoveNode(node, true))
       {
         inserted++;
         uint origin = origins.getAt(node);
@@ -1837,7 +1837,7 @@ internal sealed class SurfaceMesher
       node = nodes.getAt(read);
       read++;
       this.mesher.ActiveMarks.FlagNode(node);
-      candidate = locator.bkq(this.mesher.GetVertexCoordinates(node));
+      candidate = locator.FindNearestPoint(this.mesher.GetVertexCoordinates(node));
       if (candidate != invalid && this.mesher.IsMarked(candidate))
       {
         this.mesher.ActiveMarks.FlagNode(candidate);
@@ -1852,8 +1852,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   public void FlushCaches()
   {
-    HashSet<EdgeKey> edges = this.mesher.ddg().dmc();
-    HashSet<Triangle> faces = this.mesher.ddg().cuf();
+    HashSet<EdgeKey> edges = this.mesher.GetActiveMarks().GetEdgeSet();
+    HashSet<Triangle> faces = this.mesher.GetActiveMarks().GetPrimaryFaces();
     if (this.mesher.ActiveMarks.GetHardCount() > 0u)
     {
       foreach (EdgeKey edge in edges)
@@ -1916,7 +1916,7 @@ internal sealed class SurfaceMesher
     marks.Reset();
     marks.MarkRange(0u, (uint)edge.GetIndices().Length, edge.GetIndices());
     nearNodes.clear();
-    GeometryUtil.beb(0, crossing.Count, crossing, new MeshUtils.SelectionState(nearNodes, marks));
+    GeometryUtil.WriteEachNodeBytes(0, crossing.Count, crossing, new MeshUtils.SelectionState(nearNodes, marks));
     cursorRead = cursorWrite = nearNodes.begin();
     count = nearNodes.size();
     k = 0u;
@@ -1925,7 +1925,7 @@ internal sealed class SurfaceMesher
       node = nearNodes.getAt(cursorRead);
       // Compares squared distance with squared tolerance. A fixed node is only blocking if it
       // projects inside the segment and is essentially on it.
-      if (!(edge.dkk((devDept.Meshing.dense2D)this.geometry, this.mesher.GetVertexCoordinates(node)) > tolerance * tolerance))
+      if (!(edge.ComputeAngle((devDept.Meshing.dense2D)this.geometry, this.mesher.GetVertexCoordinates(node)) > tolerance * tolerance))
       {
         if (this.IsNodeValid(node))
         {
@@ -1935,7 +1935,7 @@ internal sealed class SurfaceMesher
         }
         else
         {
-          double projection = edge.dkj((devDept.Meshing.dense2D)this.geometry, this.mesher.GetVertexCoordinates(node));
+          double projection = edge.ComputeOffset((devDept.Meshing.dense2D)this.geometry, this.mesher.GetVertexCoordinates(node));
           distance = new Triangle(edge, node).GetDistanceTo((devDept.Meshing.dense2D)this.geometry);
           if (projection >= 0.0 && projection <= 1.0 && distance < 1e-12)
           {
@@ -2020,7 +2020,7 @@ internal sealed class SurfaceMesher
       k = 0u;
       while (k < edgeCount)
       {
-        if (edge.ValueAt((devDept.Meshing.dense2D)this.geometry, crossing[(int)read], tolerance, false))
+        if (edge.Intersects((devDept.Meshing.dense2D)this.geometry, crossing[(int)read], tolerance, false))
         {
           crossing[(int)write] = crossing[(int)read];
           write++;
@@ -2269,13 +2269,13 @@ internal sealed class SurfaceMesher
   /// </summary>
   public uint SplitCrossingEdge(EdgeKey crossingEdge, EdgeKey target, double tolerance, devDept.Meshing.dense1D_uint elements, devDept.Meshing.dense1D_uint ringNodes, devDept.Meshing.dense1D_uint faceCodes, devDept.Meshing.dense1D qualities)
   {
-    uint first = crossingEdge.ValueAt();
-    uint second = crossingEdge.bpx();
+    uint first = crossingEdge.First();
+    uint second = crossingEdge.Second();
     double[] midpoint = new double[3];
     bool closed = false;
     uint invalid = uint.MaxValue;
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
-    if (target.bpx(first) != invalid || target.bpx(second) != invalid)
+    if (target.IndexOf(first) != invalid || target.IndexOf(second) != invalid)
     {
       return invalid;
     }
@@ -2285,7 +2285,7 @@ internal sealed class SurfaceMesher
     {
       return invalid;
     }
-    crossingEdge.bpx((devDept.Meshing.dense2D)this.geometry, midpoint);
+    crossingEdge.FillLengths((devDept.Meshing.dense2D)this.geometry, midpoint);
     uint node = this.mesher.AddVertex(midpoint, new Complex());
     if (node == invalid)
     {
@@ -2316,7 +2316,7 @@ internal sealed class SurfaceMesher
     }
     if (!ok)
     {
-      this.mesher.aln(node);
+      this.mesher.DropNode(node);
       node = uint.MaxValue;
     }
     return node;
@@ -2328,7 +2328,7 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int InsertNodesAlongEdge(EdgeKey edge, double tolerance, ref uint budget, devDept.Meshing.dense1D_uint newNodes, List<Triangle> faces, devDept.Meshing.dense1D_uint pipe, devDept.Meshing.dense1D_uint chain, devDept.Meshing.dense1D_uint inserted)
   {
-    uint firstNode = edge.ValueAt();
+    uint firstNode = edge.First();
     double[] origin = this.mesher.GetVertexCoordinates(firstNode);
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
     uint pass = 0u;
@@ -2350,7 +2350,7 @@ internal sealed class SurfaceMesher
     uint firstLocal;
     faces.Clear();
     inserted.clear();
-    edge.ValueAt((devDept.Meshing.dense2D)this.geometry, direction);
+    edge.FillDistances((devDept.Meshing.dense2D)this.geometry, direction);
     double lengthSquared = VectorKernels2.SquaredNormArray(direction);
     // This is 1/|d|^2, not 1/|d|. Dot products times it give a fraction of the edge.
     double invLength = 1.0 / lengthSquared;
@@ -2544,7 +2544,7 @@ internal sealed class SurfaceMesher
       while (newNodes.size() > mark)
       {
         uint node = newNodes.back();
-        this.mesher.aln(node);
+        this.mesher.DropNode(node);
         newNodes.pop_back();
       }
     }
@@ -2617,7 +2617,7 @@ internal sealed class SurfaceMesher
       {
         break;
       }
-      edge.dkh();
+      edge.Swap();
       this.ReversePipe(pipe);
       reversed = !reversed;
       status = this.ExpandCavity(edge, pipe);
@@ -2730,7 +2730,7 @@ internal sealed class SurfaceMesher
       {
         cursor--;
       }
-      uint last = edge.bpx();
+      uint last = edge.Second();
       if (pipe.empty() && this.newElements.functorMethod(1u, 0u) == last)
       {
         return 1;
@@ -2744,7 +2744,7 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int ExpandCavity(EdgeKey edge, devDept.Meshing.dense1D_uint pipe)
   {
-    uint first = edge.ValueAt();
+    uint first = edge.First();
     devDept.Meshing.dense1D_uint ring = this.shell;
     devDept.Meshing.dense1D_uint created = this.newIds;
     devDept.Meshing.dense2D_uint elements = this.scratchElements;
@@ -2918,7 +2918,7 @@ internal sealed class SurfaceMesher
       uint local = face.IndexOfNode(node);
       if (local <= 2u)
       {
-        if (sharedEdge.ValueAt() == invalid)
+        if (sharedEdge.First() == invalid)
         {
           sharedEdge = face.GetNeighbors(local);
         }
@@ -2940,8 +2940,8 @@ internal sealed class SurfaceMesher
   public int CheckPipe(EdgeKey edge, devDept.Meshing.dense1D_uint pipe, List<Triangle> faces)
   {
     uint boundaries = (uint)TetraNodeSet.ElementCounts.NBR_BOUNDARIES;
-    uint first = edge.ValueAt();
-    uint second = edge.bpx();
+    uint first = edge.First();
+    uint second = edge.Second();
     uint count = pipe.size();
     Triangle face = new Triangle();
     faces.Clear();
@@ -3079,7 +3079,7 @@ internal sealed class SurfaceMesher
         {
           if (deleteNode)
           {
-            this.mesher.aln(node);
+            this.mesher.DropNode(node);
           }
           continue;
         }
@@ -3195,8 +3195,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   public bool SearchNodePosition(uint node, devDept.Meshing.dense1D_uint faces, devDept.Meshing.dense1D_uint neighbors, EdgeKey edge, double clearance, devDept.Meshing.dense2D_uint elements, devDept.Meshing.dense1D qualities)
   {
-    uint first = edge.ValueAt();
-    uint second = edge.bpx();
+    uint first = edge.First();
+    uint second = edge.Second();
     int maxIterations = 40;
     double[] original = this.mesher.GetVertexCoordinates(node);
     double clearanceSquared = clearance * clearance;
@@ -3234,8 +3234,8 @@ internal sealed class SurfaceMesher
           uint neighbor = neighbors.getAt(cursor);
           if (first != neighbor && second != neighbor)
           {
-            probe.ValueAt(1u, neighbor);
-            distance = probe.ValueAt((devDept.Meshing.dense2D)this.geometry, edge, closest);
+            probe.SetValueAt(1u, neighbor);
+            distance = probe.Project((devDept.Meshing.dense2D)this.geometry, edge, closest);
             minimum = Math.Min(minimum, distance);
           }
         }
@@ -3321,8 +3321,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int BuildPipeElements(EdgeKey edge, devDept.Meshing.dense1D_uint ring, uint apex, devDept.Meshing.dense2D_uint output)
   {
-    uint first = edge.ValueAt();
-    uint second = edge.bpx();
+    uint first = edge.First();
+    uint second = edge.Second();
     uint count = ring.size();
     output.clear();
     if (!output.resize(4u, 2 * count))
@@ -3371,10 +3371,10 @@ internal sealed class SurfaceMesher
     uint k = 0u;
     while (k < count)
     {
-      edges[Convert.ToInt32(index)].ValueAt((devDept.Meshing.dense2D)this.geometry, direction);
+      edges[Convert.ToInt32(index)].FillDistances((devDept.Meshing.dense2D)this.geometry, direction);
       if (VectorKernels.DotAll(direction, normal) < 0.0)
       {
-        edges[Convert.ToInt32(index)].dkh();
+        edges[Convert.ToInt32(index)].Swap();
       }
       k++;
       index++;
@@ -3412,8 +3412,8 @@ internal sealed class SurfaceMesher
     uint k = 0u;
     while (k < count)
     {
-      firstNodes.push_back(edges[Convert.ToInt32(index)].ValueAt());
-      secondNodes.push_back(edges[Convert.ToInt32(index)].bpx());
+      firstNodes.push_back(edges[Convert.ToInt32(index)].First());
+      secondNodes.push_back(edges[Convert.ToInt32(index)].Second());
       k++;
       index++;
     }
@@ -3542,8 +3542,8 @@ internal sealed class SurfaceMesher
       endingEdges.Clear();
       foreach (EdgeKey item in seen)
       {
-        uint first = item.ValueAt();
-        uint second = item.bpx();
+        uint first = item.First();
+        uint second = item.Second();
         if (node == first)
         {
           startingEdges.Add(item);
@@ -3662,8 +3662,8 @@ internal sealed class SurfaceMesher
 
   public uint SplitEdgeAtPlane(EdgeKey edge, double[] normal, double[] point)
   {
-    uint first = edge.ValueAt();
-    uint second = edge.bpx();
+    uint first = edge.First();
+    uint second = edge.Second();
     double[] start = this.mesher.GetVertexCoordinates(first);
     double[] end = this.mesher.GetVertexCoordinates(second);
     double[] delta = new double[3];
@@ -3692,8 +3692,8 @@ internal sealed class SurfaceMesher
   /// </summary>
   public int FindPipe(EdgeKey edge, double tolerance, devDept.Meshing.dense1D_uint pipe, devDept.Meshing.dense1D_uint ring)
   {
-    uint first = edge.ValueAt();
-    uint second = edge.bpx();
+    uint first = edge.First();
+    uint second = edge.Second();
     CapacityTracker marks = this.mesher.Capacity;
     uint code = uint.MaxValue;
     TetraNodeSet tet = new TetraNodeSet();
@@ -3770,8 +3770,8 @@ internal sealed class SurfaceMesher
     devDept.Meshing.dense1D_uint stack = new devDept.Meshing.dense1D_uint();
     Triangle face = new Triangle();
     TetraNodeSet tet = new TetraNodeSet();
-    uint first = edge.ValueAt();
-    uint second = edge.bpx();
+    uint first = edge.First();
+    uint second = edge.Second();
     CapacityTracker marks = this.mesher.Capacity;
     bool closed = false;
     uint nodesPerElement = (uint)ElementSize.NBR_NODES;
@@ -3850,9 +3850,9 @@ internal sealed class SurfaceMesher
     uint otherApex = other.GetNode(otherLocal);
     double[] closest = new double[3];
     bool ok = true;
-    if (edge.bpx(apex) == uint.MaxValue && edge.bpx(otherApex) == uint.MaxValue)
+    if (edge.IndexOf(apex) == uint.MaxValue && edge.IndexOf(otherApex) == uint.MaxValue)
     {
-      ok = edge.ValueAt((devDept.Meshing.dense2D)this.geometry, new EdgeKey(apex, otherApex), closest) > tolerance * tolerance;
+      ok = edge.Project((devDept.Meshing.dense2D)this.geometry, new EdgeKey(apex, otherApex), closest) > tolerance * tolerance;
     }
     if (ok)
     {

@@ -302,7 +302,7 @@ internal sealed class MeshRefiner2 {
         // a target metric that passes abu.
         if (!facets.empty() && !seeds.empty() && this.MaxGradation < double.MaxValue && this.TargetMetric.IsSet()) {
             status = this.EvaluateCandidates(refiner, this.FaceOffsets, this.FaceIndices, this.NeighborOffsets, this.NeighborIndices, seeds, this.TargetMetric, this.MaxGradation);
-            if (refiner.GetMetrics().aoq()) {
+            if (refiner.GetMetrics().IsSatisfied()) {
                 if (this.FrozenNodes.Count != 0) {
                     System.Boolean found = false;
                     foreach (System.UInt32 frozen in this.FrozenNodes) {
@@ -877,7 +877,7 @@ internal sealed class MeshRefiner2 {
             }
 
             allPoints.push_back(edgePoints);
-            allMetrics.aoq(edgeMetrics);
+            allMetrics.MatchesVector(edgeMetrics);
         }
 
         this.SmoothVertices(refiner, allPoints, allMetrics, radius, 2);
@@ -949,7 +949,7 @@ internal sealed class MeshRefiner2 {
         }
 
         points.resize(dimension, kept);
-        metrics.aoq(kept);
+        metrics.Initialize(kept);
     }
 
     /// <summary>

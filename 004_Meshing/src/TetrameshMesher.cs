@@ -353,7 +353,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         }
         FilterValidVertices(steinerNodes);
         // Steiner nodes are sorted and deduplicated in place before they are counted.
-        NodeSet.bkp(steinerNodes.begin(), steinerNodes.end(), steinerNodes);
+        NodeSet.RemoveRange(steinerNodes.begin(), steinerNodes.end(), steinerNodes);
         data.Steiner_nodes = steinerNodes.size();
 
         AllocateIds(data.repulsive_points);
@@ -562,10 +562,10 @@ internal sealed class TetrameshMesher : MeshRefiner
                 if (!data.colors.empty())
                 { // with colors
                     VectorKernels.CopyRange(data.colors, Colors);
-                    CavityOps.cov((dense2D_uint)Connectivity, (dense2D_uint)Neighbors, data.colors, false, duplicates, (ElementNode)Workspace);
+                    CavityOps.FindDuplicates((dense2D_uint)Connectivity, (dense2D_uint)Neighbors, data.colors, false, duplicates, (ElementNode)Workspace);
                 }
                 else // no colors
-                    CavityOps.cov((dense2D_uint)Connectivity, (dense2D_uint)Neighbors, duplicates, (ElementNode)Workspace);
+                    CavityOps.FindDuplicates((dense2D_uint)Connectivity, (dense2D_uint)Neighbors, duplicates, (ElementNode)Workspace);
             }
 
             if (CountMarkedVertices(duplicates, false) > 0u)
@@ -802,7 +802,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // SET BOUNDING BOX
         Metrics.clear();
-        if (!Metrics.aoq(Points.cols()))
+        if (!Metrics.Initialize(Points.cols()))
         {
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
@@ -894,7 +894,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         // SET BOUNDING BOX
         Metrics.clear();
-        if (!Metrics.aoq(Points.cols()))
+        if (!Metrics.Initialize(Points.cols()))
         {
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
@@ -1215,7 +1215,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         for (UInt32 k = 0u; k < edgeCount; k++)
         {
             EdgeKey edge = new EdgeKey(data.connectE.data_col(k), (dense1D_uint)data.connectE);
-            if (edge.dki() && !EdgeTouchesColored(edge, touched))
+            if (edge.IsValid() && !EdgeTouchesColored(edge, touched))
                 data.unenforced_edge_IDs.push_back(k);
         }
 
@@ -1382,7 +1382,7 @@ internal sealed class TetrameshMesher : MeshRefiner
             for (UInt32 k = 0u; k < SelectedNodes.size(); k++)
             {
                 UInt32 node = SelectedNodes.getAt(k);
-                edge.ValueAt(0u, node);
+                edge.SetValueAt(0u, node);
                 CollectCavityFresh(node, cavity, ref fresh, UInt32.MaxValue);
                 Capacity.Reset();
                 Capacity.MarkRange(SelectedNodes.begin(), SelectedNodes.end(), SelectedNodes);
@@ -1399,8 +1399,8 @@ internal sealed class TetrameshMesher : MeshRefiner
                         IsMarked(neighbor);
 
                     UInt32 other = neighbors.getAt(p);
-                    edge.ValueAt(1u, other);
-                    double measure = edge.ValueAt((dense2D)Points);
+                    edge.SetValueAt(1u, other);
+                    double measure = edge.Distance((dense2D)Points);
                     // The measure is stored negated, so ip sorting acts on the longest edges
                     // first.
                     candidates.Add(new Tuple<double, UInt32>(-measure, other));
@@ -1440,7 +1440,7 @@ internal sealed class TetrameshMesher : MeshRefiner
                             UInt32 second = edge.ValueAt(1u);
                             if (first >= firstNewNode || second >= firstNewNode)
                             {
-                                double measure = edge.ValueAt((dense2D)Points);
+                                double measure = edge.Distance((dense2D)Points);
                                 worst = Math.Max(worst, measure);
                             }
                         }

@@ -1328,7 +1328,7 @@ sealed partial class Triangle
         // MaxValue marks the parallel or degenerate case. Then coord aliases node_coord rather
         // than holding a copy.
         if ( tolerance2 != double.MaxValue ) {
-            EdgeKey.ValueAt(tolerance2, node_coord, on_line, coord);
+            EdgeKey.InterpolateSegment(tolerance2, node_coord, on_line, coord);
         }
         else { coord = node_coord; }
         return tolerance2 != double.MaxValue;
@@ -1433,7 +1433,7 @@ sealed partial class Triangle
             }
         }
         else {
-            EdgeKey.ValueAt(xi_on_line, start, end, coord_on_line);
+            EdgeKey.InterpolateSegment(xi_on_line, start, end, coord_on_line);
         }
 
         if ( distance2 > distance_tolerance * distance_tolerance ) {
@@ -1477,7 +1477,7 @@ sealed partial class Triangle
                 CopyEdgeNodesFromArray(jndex, index, number, 0U, on_edge.GetIndices());
                 on_edge_start = ArrayFactory.CreateColumnVector(coordinates.data_col(on_edge.ValueAt(0U)), (dense1D)coordinates, 3U);
                 on_edge_end = ArrayFactory.CreateColumnVector(coordinates.data_col(on_edge.ValueAt(1U)), (dense1D)coordinates, 3U);
-                EdgeKey.ValueAt(start, end, on_edge_start, on_edge_end,
+                EdgeKey.ClipSegment(start, end, on_edge_start, on_edge_end,
                                 ref tolerance_for_node, ref xi_on_edge,
                                 on_edge_coord, tolerance,
                                 relative,

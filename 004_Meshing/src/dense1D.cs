@@ -10,6 +10,7 @@ namespace devDept.Meshing
 
         public bool copy(dense1D source) => CopyStorage(source);
         public void CopyFrom(dense1D source) => CopyStorage(source);
+        public void shallow_copy(dense1D source) => ShareStorage(source);
 
         /// <summary>Returns a view of count entries from position first on; it shares this storage.</summary>
         public dense1D sub_vector(uint first, uint n)

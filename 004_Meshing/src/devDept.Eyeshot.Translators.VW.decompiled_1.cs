@@ -280,7 +280,7 @@ internal static class DenseMeshOperations
 		{
 			UnionUniqueIndices(uniqueTargets, targets, uniqueTargets);
 		}
-		return CavityOps.cov(points, uniqueSources, uniqueTargets, mapping, radius, tracker, convergence, buffer);
+		return CavityOps.MergeClosePoints(points, uniqueSources, uniqueTargets, mapping, radius, tracker, convergence, buffer);
 	}
 
 	public static int ClusterByDistanceCore(devDept.Meshing.dense2D points, devDept.Meshing.dense2D_uint groups, devDept.Meshing.dense2D_uint targets, devDept.Meshing.dense1D_uint mapping, double radius, uint passes, double[] buffer)

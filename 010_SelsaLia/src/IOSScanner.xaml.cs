@@ -20,6 +20,9 @@ using System.Windows.Input;
 
 namespace SelsaLia
 {
+    // PrideVik's Tools would be met beside the program's.
+    using Tools = PodosatControls.Tools;
+
     /// <summary>
     /// Logique d'interaction pour IOSScanner.xaml
     /// </summary>

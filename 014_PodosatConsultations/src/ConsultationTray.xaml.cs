@@ -282,12 +282,12 @@ namespace PodosatConsultations
             {
                 ProtocoledExam.Visibility = Visibility.Collapsed;
             }
-            psc = PodosatControls.Tools.GetScreenRight(ScreenTypes.Recipe);
+            psc = PodosatControls.Tools.GetScreenRight(ScreenTypes.Receipt);
             if (psc == null || psc.Screen_View == false)
             {
                 Recette.Visibility = Visibility.Collapsed;
             }
-            psc = PodosatControls.Tools.GetScreenRight(ScreenTypes.Acquisitions);
+            psc = PodosatControls.Tools.GetScreenRight(ScreenTypes.Acquisition);
             if (psc == null || psc.Screen_View == false)
             {
                 Acquisitions.Visibility = Visibility.Collapsed;

@@ -63,5 +63,15 @@ namespace PodosatControls.Helpers
                 }
             }
         }
+
+        /// <summary>Writes the text (the patient and the date of a print) in black at the top left of the bitmap.</summary>
+        public static void WriteTextToBitmap(ref Bitmap bitmap, string text)
+        {
+            using (Graphics g = Graphics.FromImage(bitmap))
+            using (Font font = new Font(FontFamily.GenericSansSerif, 12))
+            {
+                g.DrawString(text, font, Brushes.Black, 10, 10);
+            }
+        }
     }
 }

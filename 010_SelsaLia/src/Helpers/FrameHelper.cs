@@ -17,8 +17,10 @@ using System.Windows.Input;
 
 namespace SelsaLia.Helpers
 {
-    // The SelsaLia.Model namespace (PatientScan) would hide the 3D library's Model here.
+    // The SelsaLia.Model namespace (PatientScan) would hide the 3D library's Model here, and PrideVik's Tools
+    // would be met beside the program's.
     using Model = devDept.Eyeshot.Model;
+    using Tools = PodosatControls.Tools;
 
     public class FrameHelper
     {

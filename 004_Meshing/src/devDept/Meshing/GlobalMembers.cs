@@ -181,7 +181,7 @@ namespace devDept.Meshing
 							else
 							{
 								cavity.clear();
-								CavityOps.cov(node, element, connectM, neighbors, cavity, ref flag, buffer, state);
+								CavityOps.CollectVertexElements(node, element, connectM, neighbors, cavity, ref flag, buffer, state);
 								CollectCavity(connectM, neighbors, faces, face, node, cavity, buffer, visited);
 								DuplicateNode(pos, newConnect, cavity, node);
 							}
