@@ -1,5 +1,9 @@
 using System;
 using P7DataCenter;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+[assembly: Xunit.TestFramework("Tests.DatabaseFramework", "Tests")]
 
 namespace Tests
 {
@@ -18,6 +22,15 @@ namespace Tests
                 created = true;
             }
             return new Podosat7Entities(PodosatDataProvider.MyConnectionString);
+        }
+    }
+
+    /// <summary>Makes the test database's schema before any test runs, whichever test comes first.</summary>
+    public class DatabaseFramework : XunitTestFramework
+    {
+        public DatabaseFramework(IMessageSink messageSink) : base(messageSink)
+        {
+            Database.Open().Dispose();
         }
     }
 }

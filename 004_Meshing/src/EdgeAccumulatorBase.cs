@@ -64,7 +64,7 @@ class EdgeAccumulatorBase
     {
         EdgeKey edge = new EdgeKey();
 
-        while (iterator.cbs(edge))
+        while (iterator.Next(edge))
         {
             uint first = edge.ValueAt(0), second = edge.ValueAt(1);
 

@@ -116,7 +116,7 @@ internal sealed class Evaluator
             if (useWeights)
             {
                 mesh.GetMetric(node, oldMetric);
-                mesh.SetMetric(node, bestMetric);
+                mesh.SetMetricValue(node, bestMetric);
             }
             mesh.AssignQualities(elements, weights);
             // A failed neighbourhood test restores position and metric, recomputes the qualities
@@ -126,7 +126,7 @@ internal sealed class Evaluator
                 mesh.WriteVertex(node, oldPosition);
                 if (useWeights)
                 {
-                    mesh.SetMetric(node, oldMetric);
+                    mesh.SetMetricValue(node, oldMetric);
                 }
                 mesh.UpdateQualityRange(elements.begin(), elements.end(), elements);
                 improvement = 1d;
@@ -341,7 +341,7 @@ internal sealed class Evaluator
             mesh.WriteVertex(node, trial);
             if (useWeights)
             {
-                mesh.SetMetric(node, trialMetric);
+                mesh.SetMetricValue(node, trialMetric);
             }
             // A failed quality evaluation scores 0.
             quality = 0d;
@@ -368,7 +368,7 @@ internal sealed class Evaluator
             mesh.WriteVertex(node, position);
             if (useWeights)
             {
-                mesh.SetMetric(node, metric);
+                mesh.SetMetricValue(node, metric);
             }
             step++;
         } while (step < maxSteps & improved);

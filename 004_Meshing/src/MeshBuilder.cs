@@ -374,7 +374,7 @@ internal static class MeshBuilder
                         elementSet.ReadAt(node2, weight2);
                         if (weight1.IsSet() && weight2.IsSet())
                         {
-                            t = Interpolation.Remap(t, (double)weight1, (double)weight2);
+                            t = Interpolation.ParameterAt(t, (double)weight1, (double)weight2);
                         }
                     }
                     VectorKernels.copy_n(start, coords, position, coords, dimension);
@@ -513,10 +513,10 @@ internal static class MeshBuilder
                 double v = (row + 1.0) / (side + 1.0);
                 if (flag)
                 {
-                    double bottom = Interpolation.Remap(u, (double)weight1, (double)weight2);
-                    double top = Interpolation.Remap(u, (double)weight4, (double)weight3);
-                    double left = Interpolation.Remap(v, (double)weight1, (double)weight4);
-                    double right = Interpolation.Remap(v, (double)weight2, (double)weight3);
+                    double bottom = Interpolation.ParameterAt(u, (double)weight1, (double)weight2);
+                    double top = Interpolation.ParameterAt(u, (double)weight4, (double)weight3);
+                    double left = Interpolation.ParameterAt(v, (double)weight1, (double)weight4);
+                    double right = Interpolation.ParameterAt(v, (double)weight2, (double)weight3);
                     // With weights present, the bottom/top and left/right remapped parameters
                     // define two crossing lines. The code intersects them to get (u,v) before
                     // bilinear blending of the four corners.
@@ -582,8 +582,8 @@ internal static class MeshBuilder
             double v = 1.0 / 3.0;
             if (flag)
             {
-                u = Interpolation.Remap(u, (double)weight3, (double)weight1);
-                v = Interpolation.Remap(v, (double)weight3, (double)weight2);
+                u = Interpolation.ParameterAt(u, (double)weight3, (double)weight1);
+                v = Interpolation.ParameterAt(v, (double)weight3, (double)weight2);
             }
             VectorKernels.copy_n(position3, coords, target, coords, dimension);
             VectorKernels.AddScaledRange(u, 0u, edge1, target, (devDept.Meshing.dense1D)coords, dimension);
@@ -602,8 +602,8 @@ internal static class MeshBuilder
             double v = 1.0 / 6.0;
             if (flag)
             {
-                u = Interpolation.Remap(u, (double)weight3, (double)weight1);
-                v = Interpolation.Remap(v, (double)weight3, (double)weight2);
+                u = Interpolation.ParameterAt(u, (double)weight3, (double)weight1);
+                v = Interpolation.ParameterAt(v, (double)weight3, (double)weight2);
             }
             VectorKernels.copy_n(position3, coords, target, coords, dimension);
             VectorKernels.AddScaledRange(u, 0u, edge1, target, (devDept.Meshing.dense1D)coords, dimension);
@@ -616,8 +616,8 @@ internal static class MeshBuilder
             v = 1.0 / 6.0;
             if (flag)
             {
-                u = Interpolation.Remap(u, (double)weight3, (double)weight1);
-                v = Interpolation.Remap(v, (double)weight3, (double)weight2);
+                u = Interpolation.ParameterAt(u, (double)weight3, (double)weight1);
+                v = Interpolation.ParameterAt(v, (double)weight3, (double)weight2);
             }
             VectorKernels.copy_n(position3, coords, target, coords, dimension);
             VectorKernels.AddScaledRange(u, 0u, edge1, target, (devDept.Meshing.dense1D)coords, dimension);
@@ -630,8 +630,8 @@ internal static class MeshBuilder
             v = 1.0 / 3.0;
             if (flag)
             {
-                u = Interpolation.Remap(u, (double)weight3, (double)weight1);
-                v = Interpolation.Remap(v, (double)weight3, (double)weight2);
+                u = Interpolation.ParameterAt(u, (double)weight3, (double)weight1);
+                v = Interpolation.ParameterAt(v, (double)weight3, (double)weight2);
             }
             VectorKernels.copy_n(position3, coords, target, coords, dimension);
             VectorKernels.AddScaledRange(u, 0u, edge1, target, (devDept.Meshing.dense1D)coords, dimension);

@@ -2462,7 +2462,7 @@ internal class MeshEditor
         EdgeKey edge = new EdgeKey(uint.MaxValue, uint.MaxValue);
         int state = 0;
         histo.clear_hits();
-        while (iterator.cbs(ref edge, ref state))
+        while (iterator.Next(ref edge, ref state))
         {
             double value = this.GetEdgeValue(edge, false);
             histo.process(value);

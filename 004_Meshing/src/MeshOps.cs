@@ -101,7 +101,7 @@ internal static class MeshOps
             lambda = (j + 1) * (1.0 / nlayers);
             if (beta > 0 && alpha > 0)
             {
-                lambda = Interpolation.cex(lambda, beta, alpha);
+                lambda = Interpolation.ParameterAt(lambda, beta, alpha);
             }
             foreach (KeyValuePair<uint, uint> sd in Set)
             {
@@ -148,7 +148,7 @@ internal static class MeshOps
             lambda = (j + 1) * (1.0 / nlayers);
             if (beta > 0 && alpha > 0)
             {
-                lambda = Interpolation.cex(lambda, beta, alpha);
+                lambda = Interpolation.ParameterAt(lambda, beta, alpha);
             }
             VectorKernels.ScaleInto(lambda, Pt2, ci);
             // S is rebuilt once per layer, because its input depends only on lambda.

@@ -575,7 +575,7 @@ internal sealed class MeshOptimizer
     dense1D values,
     ref double best)
   {
-    uint count = Bounds.CountNodes(frontier.size());
+    uint count = BoundLimits.CountNodes(frontier.size());
     double bound = ComputeBound(count);
     uint none = uint.MaxValue;
     uint found = none;

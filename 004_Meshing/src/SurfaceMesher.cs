@@ -3312,7 +3312,7 @@ internal sealed class SurfaceMesher
       this.mesher.GetElementVertices(element).StoreFace(local, face);
       list.Add(face);
     }
-    smoothing.atc((devDept.Meshing.dense2D)this.geometry, list, ref position, ref shift);
+    smoothing.MovePosition((devDept.Meshing.dense2D)this.geometry, list, ref position, ref shift);
   }
 
   /// <summary>
@@ -3591,7 +3591,7 @@ internal sealed class SurfaceMesher
     edges.Clear();
     ConnectivityBuilder.CopyNodesToList(seen, edges, new TetraNodeSet());
     seen.Clear();
-    edges.Sort(0, edges.Count, new EdgeKey.EdgeSorter());
+    edges.Sort(0, edges.Count, new EdgeKey.NodeComparer());
     return count - nearNodes.size();
   }
 

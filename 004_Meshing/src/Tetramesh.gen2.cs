@@ -46,7 +46,7 @@ internal sealed class MeshRefiner2 {
 
     protected devDept.Meshing.dense2D_uint Triangulation = new devDept.Meshing.dense2D_uint();
 
-    protected System.Collections.Generic.SortedDictionary<EdgeKey, double> SizeMap = new System.Collections.Generic.SortedDictionary<EdgeKey, double>(new EdgeKey.kq());
+    protected System.Collections.Generic.SortedDictionary<EdgeKey, double> SizeMap = new System.Collections.Generic.SortedDictionary<EdgeKey, double>(new EdgeKey.NodeOrderComparer());
 
     protected System.Collections.Generic.HashSet<uint> FrozenNodes = new System.Collections.Generic.HashSet<uint>();
 
@@ -333,7 +333,7 @@ internal sealed class MeshRefiner2 {
         Complex firstMetric, secondMetric;
         System.UInt32 firstElement;
         Acceptor acceptor = refiner.GetCurrentMesh();
-        di criterion = new di(length);
+        DistanceCriterion criterion = new DistanceCriterion(length);
         System.UInt32 cursorEnd, firstEnd, secondEnd, secondElement, shared;
         System.UInt32 neighborBegin, neighborEnd, firstBegin, firstStop, secondBegin, secondStop;
         firstPoint = new System.Double[(int)System.Convert.ToUInt32(MeshConstants.DIM)];
@@ -356,7 +356,7 @@ internal sealed class MeshRefiner2 {
                     secondVertex = vertices.getAt(neighbor);
                     refiner.CopyVertexTo(secondVertex, secondPoint);
                     refiner.SetMetric(secondVertex, secondMetric);
-                    if (!criterion.afx(acceptor, firstPoint, secondPoint, firstMetric, secondMetric) && !refiner.IsEdgeMarked(new EdgeKey(firstVertex, secondVertex))) {
+                    if (!criterion.IsApart(acceptor, firstPoint, secondPoint, firstMetric, secondMetric) && !refiner.IsEdgeMarked(new EdgeKey(firstVertex, secondVertex))) {
                         firstBegin = elementOffsets.getAt(index);
                         firstStop = elementOffsets.getAt(index + 1U);
                         secondBegin = elementOffsets.getAt(neighbor);
@@ -810,7 +810,7 @@ internal sealed class MeshRefiner2 {
     /// within limit.
     /// </summary>
     protected void SelectSeeds(MeshRefiner refiner, System.Collections.Generic.SortedDictionary<EdgeKey, System.Double> sizes, System.Double minimumLength, System.Double radius, System.UInt32 perEdge, System.UInt32 limit, devDept.Meshing.dense1D_uint seeds) {
-        System.Collections.Generic.List<mu> edges;
+        System.Collections.Generic.List<WeightedEdge> edges;
         System.Int32 index;
         System.Double length;
         System.UInt32 column;
@@ -830,7 +830,7 @@ internal sealed class MeshRefiner2 {
         edgeMetrics = new ElementSet();
         allMetrics = new ElementSet();
         metric = new Complex();
-        edges = new System.Collections.Generic.List<mu>();
+        edges = new System.Collections.Generic.List<WeightedEdge>();
         length = 0.0;
         edge = new EdgeKey();
         first = edge.ValueAt(0);
@@ -853,7 +853,7 @@ internal sealed class MeshRefiner2 {
                 }
 
                 // The length is stored negated so the ascending sort puts the longest edges first.
-                edges.Add(new mu(-length, first, second));
+                edges.Add(new WeightedEdge(-length, first, second));
             }
         }
 
@@ -861,9 +861,9 @@ internal sealed class MeshRefiner2 {
         allPoints.reserve(dimension, (System.UInt32)edges.Count, 1U);
         allMetrics.reserve((System.UInt32)edges.Count, 1U);
         for (index = 0; index != edges.Count; index++) {
-            length = edges[index].cad;
-            first = edges[index].cae;
-            second = edges[index].caf;
+            length = edges[index].Length;
+            first = edges[index].First;
+            second = edges[index].Second;
             metrics.ApplyTransform((devDept.Meshing.dense2D)geometry, first, second, -length, false, 2U, perEdge, edgePoints, edgeMetrics);
             if (!refiner.IsInitialMesh()) {
                 for (column = 0U; column < edgePoints.cols(); column++) {

@@ -817,9 +817,9 @@ internal sealed class TetrameshMesher : MeshRefiner
         {
             // The local sizes from the constructed sizer are merged in first. The user metrics are
             // merged last, so they take precedence.
-            fk sizer = new fk(4.0);
+            LocalSizer sizer = new LocalSizer(4.0);
             dense1D sizes = new dense1D();
-            sizer.arf(Points, data, sizes);
+            sizer.ComputeSizes(Points, data, sizes);
             Metrics.CopyPositiveTo(sizes, Metrics);
         }
 
@@ -883,7 +883,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
     public void BuildMetricsMesh(Tetramesh.data_type data)
     {
-        new fk(4.0);
+        new LocalSizer(4.0);
 
         dense1D sizes = new dense1D();
         ElementIterator elements = CreateElementIterator(true);
@@ -906,7 +906,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // LOCAL SIZE
-        fk.arf((dense2D)Points, elements, sizes);
+        LocalSizer.ComputeSizes((dense2D)Points, elements, sizes);
 
 
         // adjust current background mesh
@@ -1401,11 +1401,11 @@ internal sealed class TetrameshMesher : MeshRefiner
                     UInt32 other = neighbors.getAt(p);
                     edge.SetValueAt(1u, other);
                     double measure = edge.Distance((dense2D)Points);
-                    // The measure is stored negated, so ip sorting acts on the longest edges
+                    // The measure is stored negated, so the sorting acts on the longest edges
                     // first.
                     candidates.Add(new Tuple<double, UInt32>(-measure, other));
                 }
-                candidates.Sort(new ip());
+                candidates.Sort(new LongestFirstComparer());
 
 
                 // analyze

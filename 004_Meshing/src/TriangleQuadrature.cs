@@ -65,7 +65,7 @@ internal sealed class TriangleQuadrature
             // weight is the length-weighted sum alone.
             if (blend < 1.0)
             {
-                interpolatedSum += Interpolation.cew(firstValue.Size(), centerValue.Size());
+                interpolatedSum += Interpolation.MetricLength(firstValue.Size(), centerValue.Size());
             }
         }
 

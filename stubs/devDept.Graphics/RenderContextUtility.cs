@@ -6,7 +6,7 @@ namespace devDept.Graphics
 {
     public static class RenderContextUtility
     {
-        public static System.Drawing.Point ConvertPoint(System.Windows.Point p) => new System.Drawing.Point((int)Math.Round(p.X), (int)Math.Round(p.Y));
+        public static System.Drawing.Point ConvertPoint(this System.Windows.Point p) => new System.Drawing.Point((int)Math.Round(p.X), (int)Math.Round(p.Y));
         public static System.Windows.Point ConvertPoint(System.Drawing.Point p) => new System.Windows.Point(p.X, p.Y);
     }
 }

@@ -89,6 +89,12 @@ namespace devDept.Eyeshot.Entities
 
         public Point3D[] GetPointsByLength(double length) => Sample(Vertices, length);
 
+        /// <summary>The curve moved along direction with the draft angle (radians), as a surface.</summary>
+        public Surface[] ExtrudeAsSurface(Vector3D direction, double draftAngle, double tol) => new[] { Surface.Extrude(Vertices, direction, draftAngle) };
+
+        /// <summary>The curve extruded by the vector (x, y, z) into a closed body (its ends capped).</summary>
+        public Solid ExtrudeAsBrep(double x, double y, double z, double tol) => Surface.Extrude(Vertices, new Vector3D(x, y, z), 0).ConvertToSolid();
+
         public override void TransformBy(Transformation t)
         {
             base.TransformBy(t);

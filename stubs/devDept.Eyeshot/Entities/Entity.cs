@@ -20,6 +20,10 @@ namespace devDept.Eyeshot.Entities
         public string LayerName { get; set; }
         public string MaterialName { get; set; }
         public int GroupIndex { get; set; } = -1;
+        public bool Selectable { get; set; } = true;
+        public regenType RegenMode { get; set; } = regenType.RegenAndCompile;
+        public string LineTypeName { get; set; }
+        public colorMethodType LineTypeMethod { get; set; } = colorMethodType.byLayer;
 
         /// <summary>The entity's points; transformations move them in place.</summary>
         public virtual Point3D[] Vertices { get; set; } = new Point3D[0];
@@ -41,6 +45,9 @@ namespace devDept.Eyeshot.Entities
                 return v == null || v.Length == 0 ? null : new Point3D(v.Max(p => p.X), v.Max(p => p.Y), v.Max(p => p.Z));
             }
         }
+
+        /// <summary>The extent of the bounding box along each axis.</summary>
+        public Vector3D BoxSize => BoxMin == null ? new Vector3D() : new Vector3D(BoxMin, BoxMax);
 
         public Point3D BoxCenter => BoxMin == null ? null : Point3D.MidPoint(BoxMin, BoxMax);
 
@@ -68,6 +75,7 @@ namespace devDept.Eyeshot.Entities
         protected void CopyTo(Entity e)
         {
             e.EntityData = EntityData; e.Color = Color; e.ColorMethod = ColorMethod; e.Visible = Visible;
+            e.Selectable = Selectable; e.LineTypeName = LineTypeName; e.LineTypeMethod = LineTypeMethod;
             e.LineWeight = LineWeight; e.LineWeightMethod = LineWeightMethod; e.LayerName = LayerName; e.MaterialName = MaterialName;
         }
 

@@ -17,6 +17,9 @@ namespace devDept.Eyeshot.Entities
         public double Length() => Point3D.Distance(StartPoint, EndPoint);
         public Vector3D Direction { get { Vector3D d = EndPoint - StartPoint; d.Normalize(); return d; } }
 
+        /// <summary>The point at distance t from StartPoint along the line.</summary>
+        public Point3D PointAt(double t) => StartPoint + Direction * t;
+
         public Point3D[] GetPointsByLength(double length) => Curve.Sample(Vertices, length);
 
         public override object Clone()

@@ -24,6 +24,9 @@ namespace devDept.Eyeshot.Entities
             return l;
         }
 
+        /// <summary>The band that the path sweeps when moved by the vector.</summary>
+        public Mesh ExtrudeAsMesh(Vector3D amount, double tol, Mesh.natureType nature) => Surface.Extrude(Vertices, amount, 0).ConvertToMesh(nature: nature);
+
         public override object Clone()
         {
             LinearPath l = new LinearPath(Vertices);

@@ -18,6 +18,17 @@ namespace devDept.Eyeshot.Entities
         public natureType MeshNature { get; set; }
         public edgeStyleType EdgeStyle { get; set; } = edgeStyleType.Sharp;
         public normalAveragingType NormalAveragingMode { get; set; } = normalAveragingType.Averaged;
+        /// <summary>Asks for a lighter display copy; the stand-in keeps the mesh as it is.</summary>
+        public bool LightWeight { get; set; }
+
+        private IndexLine[] edges;
+        /// <summary>The mesh's edges, each once (worked out from the triangles when not set).</summary>
+        public IndexLine[] Edges
+        {
+            get => edges ?? Triangles.SelectMany(t => new[] { (t.V1, t.V2), (t.V2, t.V3), (t.V3, t.V1) })
+                .Select(e => e.Item1 < e.Item2 ? e : (e.Item2, e.Item1)).Distinct().Select(e => new IndexLine(e.Item1, e.Item2)).ToArray();
+            set => edges = value;
+        }
 
         public Mesh() : this(natureType.Plain) { }
         public Mesh(natureType nature) { MeshNature = nature; }
@@ -108,6 +119,86 @@ namespace devDept.Eyeshot.Entities
         public void ApplyMaterial(string materialName, textureMappingType mapping = textureMappingType.Plate, double scaleU = 1, double scaleV = 1)
         {
             MaterialName = materialName;
+        }
+
+        public void RemoveMaterial() => MaterialName = null;
+
+        /// <summary>The edges that only one triangle holds, in that triangle's direction.</summary>
+        private List<(int, int)> BoundaryEdges()
+        {
+            Dictionary<(int, int), int> count = new Dictionary<(int, int), int>();
+            foreach (IndexTriangle t in Triangles)
+                foreach (var e in new[] { (t.V1, t.V2), (t.V2, t.V3), (t.V3, t.V1) })
+                {
+                    var key = e.Item1 < e.Item2 ? e : (e.Item2, e.Item1);
+                    count[key] = count.TryGetValue(key, out int c) ? c + 1 : 1;
+                }
+            return Triangles.SelectMany(t => new[] { (t.V1, t.V2), (t.V2, t.V3), (t.V3, t.V1) })
+                .Where(e => count[e.Item1 < e.Item2 ? e : (e.Item2, e.Item1)] == 1).ToList();
+        }
+
+        /// <summary>Extrudes the surface by the vector (dx, dy, dz) into a closed body: the surface, a copy
+        /// moved by the vector with its triangles reversed, and walls along the open border.</summary>
+        public void ExtrudePlanar(double dx, double dy, double dz)
+        {
+            int n = Vertices.Length;
+            List<(int, int)> border = BoundaryEdges();
+            List<IndexTriangle> tris = Triangles.ToList();
+            tris.AddRange(Triangles.Select(t => new IndexTriangle(t.V1 + n, t.V3 + n, t.V2 + n)));
+            foreach (var (a, b) in border)
+            {
+                tris.Add(new IndexTriangle(b, a, a + n));
+                tris.Add(new IndexTriangle(b, a + n, b + n));
+            }
+            Vertices = Vertices.Concat(Vertices.Select(p => new Point3D(p.X + dx, p.Y + dy, p.Z + dz))).ToArray();
+            Triangles = tris.ToArray();
+            edges = null;
+        }
+
+        /// <summary>Cuts the mesh by the plane and keeps the part on the side that the plane's normal
+        /// points to (the other side when flip is true). The cut is left open; its new vertices lie
+        /// exactly on the plane. Returns false when nothing was cut away.</summary>
+        public bool CutBy(Plane plane, bool flip = false)
+        {
+            double sign = flip ? -1 : 1;
+            double[] d = Vertices.Select(p => sign * plane.DistanceTo(p)).ToArray();
+            if (d.All(x => x >= 0)) return false;
+            List<Point3D> v = Vertices.ToList();
+            Dictionary<(int, int), int> cut = new Dictionary<(int, int), int>();
+            int OnPlane(int a, int b)
+            {
+                var key = a < b ? (a, b) : (b, a);
+                if (cut.TryGetValue(key, out int k)) return k;
+                double t = d[a] / (d[a] - d[b]);
+                Point3D p = Vertices[a] + (Vertices[b] - Vertices[a]) * t;
+                p = p - plane.AxisZ * plane.DistanceTo(p);
+                for (int i = 0; i < 3; i++)
+                    if (Math.Abs(plane.AxisZ[i]) == 1) p[i] = plane.Origin[i];
+                v.Add(p);
+                return cut[key] = v.Count - 1;
+            }
+            List<IndexTriangle> tris = new List<IndexTriangle>();
+            foreach (IndexTriangle t in Triangles)
+            {
+                int[] c = { t.V1, t.V2, t.V3 };
+                List<int> poly = new List<int>();
+                for (int i = 0; i < 3; i++)
+                {
+                    int a = c[i], b = c[(i + 1) % 3];
+                    if (d[a] >= 0) poly.Add(a);
+                    if ((d[a] >= 0) != (d[b] >= 0) && d[a] != 0 && d[b] != 0) poly.Add(OnPlane(a, b));
+                }
+                for (int i = 1; i + 1 < poly.Count; i++) tris.Add(new IndexTriangle(poly[0], poly[i], poly[i + 1]));
+            }
+            int[] map = new int[v.Count];
+            List<Point3D> kept = new List<Point3D>();
+            HashSet<int> used = new HashSet<int>(tris.SelectMany(t => new[] { t.V1, t.V2, t.V3 }));
+            for (int i = 0; i < v.Count; i++)
+                if (used.Contains(i)) { map[i] = kept.Count; kept.Add(v[i]); }
+            Vertices = kept.ToArray();
+            Triangles = tris.Where(t => t.V1 != t.V2 && t.V2 != t.V3 && t.V1 != t.V3).Select(t => new IndexTriangle(map[t.V1], map[t.V2], map[t.V3])).ToArray();
+            edges = null;
+            return true;
         }
 
         public Solid ConvertToSolid() => Solid.FromTriangles(Vertices.ToList(), Triangles.ToList());

@@ -11,6 +11,7 @@ namespace devDept.Eyeshot.Entities
         [NonSerialized] private Image image;
         public Image Image { get => image; set => image = value; }
         public bool Lighted { get; set; }
+        public bool DrawEdge { get; set; } = true;
         public double Width { get; }
         public double Height { get; }
         public Plane Plane { get; }

@@ -14,6 +14,8 @@ namespace devDept.Eyeshot.Entities
         public PointRGB() { }
         public PointRGB(double x, double y, double z, byte r, byte g, byte b) : base(x, y, z) { R = r; G = g; B = b; }
 
+        public PointRGB(double x, double y, double z, System.Drawing.Color color) : this(x, y, z, color.R, color.G, color.B) { }
+
         public override object Clone() => new PointRGB(X, Y, Z, R, G, B);
     }
 }

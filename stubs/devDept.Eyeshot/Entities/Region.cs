@@ -7,9 +7,8 @@ using devDept.Geometry;
 namespace devDept.Eyeshot.Entities
 {
     [Serializable]
-    public class Region : Entity
+    public class Region : PlanarEntity
     {
-        public Plane Plane { get; }
         public List<ICurve> ContourList { get; } = new List<ICurve>();
 
         public Region(ICurve contour) : this(contour, null) { }
@@ -47,7 +46,7 @@ namespace devDept.Eyeshot.Entities
         public double GetArea(out Point3D centroid) => ConvertToMesh().GetArea(out centroid);
 
         /// <summary>The outline filled with triangles.</summary>
-        public Mesh ConvertToMesh(double tol = 0, Mesh.natureType nature = Mesh.natureType.Plain)
+        public override Mesh ConvertToMesh(double tol = 0, Mesh.natureType nature = Mesh.natureType.Plain)
         {
             Mesh m = Mesh.CreatePlanar(Vertices.ToList(), nature);
             CopyTo(m);

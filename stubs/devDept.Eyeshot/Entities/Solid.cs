@@ -23,6 +23,12 @@ namespace devDept.Eyeshot.Entities
             return m;
         }
 
+        /// <summary>Reverses the orientation of each boundary triangle.</summary>
+        public void FlipNormal()
+        {
+            foreach (IndexTriangle t in Triangles) t.Flip();
+        }
+
         /// <summary>Boolean difference a - b: Eyeshot's solid kernel is not rebuilt; no solid results (null).</summary>
         public static Solid[] Difference(Solid a, Solid b) => null;
 

@@ -22,7 +22,7 @@ internal sealed class SegmentMath : Interpolation {
         return ComputeValue(VectorKernels2.NormArray(vector), startValue, endValue, option);
         }
     public static double ComputeValue(double length, double startValue, double endValue, bool option) {
-        return Interpolation.cew(length, startValue, endValue, option);
+        return Interpolation.MetricLength(length, startValue, endValue, option);
         }
     public static double ComputeMeasure(double[] first, double[] second, double startValue, double endValue, bool option) {
         return ComputeDistance(first, second, startValue, endValue, option);
@@ -36,10 +36,10 @@ internal sealed class SegmentMath : Interpolation {
         endRatio = norm / endValue;
         return ComputeValue(norm, startValue, endValue, option); }
     public static double ComputeFromScalar(Complex value) {
-        return Interpolation.cew((double)value, (double)value);
+        return Interpolation.MetricLength((double)value, (double)value);
         }
     public double ComputeFromPair(Complex first, Complex second) {
-        return Interpolation.cew((double)first, (double)second);
+        return Interpolation.MetricLength((double)first, (double)second);
         }
     /// <summary>
     /// Walks the polyline through indices, sums a size-weighted length per segment, then places
@@ -94,7 +94,7 @@ internal sealed class SegmentMath : Interpolation {
             totalLength += distance;
             cumulative.push_back(totalLength);
         }
-        steps = Interpolation.cew(totalLength, factor);
+        steps = Interpolation.StepCount(totalLength, factor);
         steps = System.Math.Max(steps, 1U);
         steps = System.Math.Max(steps, minSteps);
         steps = System.Math.Min(steps, maxSteps);
@@ -136,8 +136,8 @@ internal sealed class SegmentMath : Interpolation {
             if (cumulative.getAt(cursor) > cumulative.getAt(cursor - 1U)) {
                 ratio = (distance - cumulative.getAt(cursor - 1U)) / (cumulative.getAt(cursor) - cumulative.getAt(cursor - 1U));
             }
-            t = Interpolation.cex(ratio, startSize, endSize);
-            size = Interpolation.cew(t, startSize, endSize);
+            t = Interpolation.ParameterAt(ratio, startSize, endSize);
+            size = Interpolation.SizeAt(t, startSize, endSize);
             outSizes.push_back(size);
 
             VectorKernels.InterpolateRange(t, points.data_col(firstNode), points, points.data_col(secondNode), points, 0U, buffer, CellCount);
@@ -163,7 +163,7 @@ internal sealed class SegmentMath : Interpolation {
         point = new double[SharedCellCount];
         outPoints.clear();
         outSizes.clear();
-        steps = Interpolation.cew(length, factor);
+        steps = Interpolation.StepCount(length, factor);
         steps = System.Math.Max(steps, 1U);
         steps = System.Math.Max(steps, minSteps);
         steps = System.Math.Min(steps, maxSteps);
@@ -179,8 +179,8 @@ internal sealed class SegmentMath : Interpolation {
         // give fractions 0.25, 0.5 and 0.75.
         double stepFraction = 1.0D / (steps + 1U);
         for (index = 0U; index < steps; index++) {
-            double t = Interpolation.cex((index + 1U) * stepFraction, startValue, endValue);
-            size = Interpolation.cew(t, startValue, endValue);
+            double t = Interpolation.ParameterAt((index + 1U) * stepFraction, startValue, endValue);
+            size = Interpolation.SizeAt(t, startValue, endValue);
             outSizes.push_back(size);
 
             VectorKernels.Interpolate(t, start, end, point);
@@ -199,8 +199,8 @@ internal sealed class SegmentMath : Interpolation {
          ref double size) {
         double[] difference = new double[SharedCellCount];
         VectorKernels.Difference(end, start, difference);
-        double t = Interpolation.cex(fraction, (double)new Complex(startValue), (double)new Complex(endValue));
-        size = Interpolation.cew(t, startValue, endValue);
+        double t = Interpolation.ParameterAt(fraction, (double)new Complex(startValue), (double)new Complex(endValue));
+        size = Interpolation.SizeAt(t, startValue, endValue);
         VectorKernels.Interpolate(t, start, end, result);
         return true;
     }

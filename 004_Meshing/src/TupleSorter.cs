@@ -1,0 +1,13 @@
+// Own code written for the missing comparer TupleSorter: orders (value, node) tuples by value,
+// then by node.
+using System;
+using System.Collections.Generic;
+
+internal sealed class TupleSorter : IComparer<Tuple<double, uint>>
+{
+    public int Compare(Tuple<double, uint> x, Tuple<double, uint> y)
+    {
+        int c = x.Item1.CompareTo(y.Item1);
+        return c != 0 ? c : x.Item2.CompareTo(y.Item2);
+    }
+}
