@@ -57,6 +57,20 @@ internal sealed class Acceptor : TriangleLocator
 		}
 		return found;
 	}
+	/// <summary>
+	/// Rebuilds the search index of the locator over the given vertices, in the bounds of their
+	/// points.
+	/// </summary>
+	public void RebuildIndex(dense2D points, dense1D_uint vertices)
+	{
+		double[] lower = new double[3];
+		double[] upper = new double[3];
+		if (!vertices.empty())
+		{
+			GeometryUtil.InitBoundsAndUpdate(points, vertices.begin(), vertices.end(), vertices, lower, upper);
+		}
+		Triangulation().FindNearest(lower, upper, vertices);
+	}
 	public bool TrySolve(double[] point, Complex value)
 	{
 		uint element = uint.MaxValue;

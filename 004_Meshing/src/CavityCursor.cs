@@ -1,28 +1,30 @@
 // Own code written for the missing type CavityCursor: receives the pairs of matching faces that the
 // face pairing of CavityOps finds and writes them as neighbours (column = row, entry = face) in the
 // local neighbour matrix. A face left without a partner keeps uint.MaxValue.
-using devDept.Meshing;
 
-internal sealed class CavityCursor
+namespace devDept.Meshing
 {
-    private readonly dense2D_uint neighbors;
-    private readonly CavityBuffer buffer;
-
-    public CavityCursor(dense2D_uint neighbors, CavityBuffer buffer)
+    internal sealed class CavityCursor
     {
-        this.neighbors = neighbors;
-        this.buffer = buffer;
-    }
+        private readonly dense2D_uint neighbors;
+        private readonly CavityBuffer buffer;
 
-    public bool Pair(uint first, uint second)
-    {
-        uint faces = neighbors.rows();
-        if (first >= neighbors.size() || second >= neighbors.size())
+        public CavityCursor(dense2D_uint neighbors, CavityBuffer buffer)
         {
-            return false;
+            this.neighbors = neighbors;
+            this.buffer = buffer;
         }
-        neighbors.insert(first, second / faces);
-        neighbors.insert(second, first / faces);
-        return true;
+
+        public bool Pair(uint first, uint second)
+        {
+            uint faces = neighbors.rows();
+            if (first >= neighbors.size() || second >= neighbors.size())
+            {
+                return false;
+            }
+            neighbors.insert(first, second / faces);
+            neighbors.insert(second, first / faces);
+            return true;
+        }
     }
 }

@@ -31,6 +31,8 @@ namespace devDept.Meshing
         public uint begin() => 0;
         public uint end() => count;
         public uint cbegin() => 0;
+        /// <summary>Offset of this container's first entry in the storage it shares.</summary>
+        public uint shift() => start;
         public T getAt(uint i) => items[start + i];
         public T getAt(int i) => items[start + i];
         public void insert(uint i, T value) => items[start + i] = value;

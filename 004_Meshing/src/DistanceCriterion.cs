@@ -1,19 +1,21 @@
 // Own code written for the missing criterion of ClearSharedNodeFlags: two vertices are accepted as
 // apart when the metric length of the segment between them (SegmentMath, from their sizes) is at
 // least the given length.
-using devDept.Meshing;
 
-internal sealed class DistanceCriterion
+namespace devDept.Meshing
 {
-    private readonly double length;
-
-    public DistanceCriterion(double length)
+    internal sealed class DistanceCriterion
     {
-        this.length = length;
-    }
+        private readonly double length;
 
-    public bool IsApart(Acceptor acceptor, double[] first, double[] second, Complex firstMetric, Complex secondMetric)
-    {
-        return SegmentMath.ComputeMeasure(first, second, (double)firstMetric, (double)secondMetric, false) >= length;
+        public DistanceCriterion(double length)
+        {
+            this.length = length;
+        }
+
+        public bool IsApart(Acceptor acceptor, double[] first, double[] second, Complex firstMetric, Complex secondMetric)
+        {
+            return SegmentMath.ComputeMeasure(first, second, (double)firstMetric, (double)secondMetric, false) >= length;
+        }
     }
 }

@@ -1,18 +1,22 @@
 // Own code written for the missing function object that StepControl holds as its secondary
 // measure: the metric length of an edge of the mesher, through MeshEditor.GetEdgeValue.
-internal sealed class EdgeValueMeasure
+
+namespace devDept.Meshing
 {
-    private readonly TetrameshMesher mesher;
-    private readonly bool flag;
-
-    public EdgeValueMeasure(TetrameshMesher mesher, bool flag)
+    internal sealed class EdgeValueMeasure
     {
-        this.mesher = mesher;
-        this.flag = flag;
-    }
+        private readonly TetrameshMesher mesher;
+        private readonly bool flag;
 
-    public double Evaluate(EdgeKey edge, bool flag)
-    {
-        return mesher.GetEdgeValue(edge, flag);
+        public EdgeValueMeasure(TetrameshMesher mesher, bool flag)
+        {
+            this.mesher = mesher;
+            this.flag = flag;
+        }
+
+        public double Evaluate(EdgeKey edge, bool flag)
+        {
+            return mesher.GetEdgeValue(edge, flag);
+        }
     }
 }

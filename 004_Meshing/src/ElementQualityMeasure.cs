@@ -1,16 +1,20 @@
 // Own code written for the missing function object that StepControl holds as its primary
 // measure: the shape quality of a tetrahedron of the mesher, through MeshEditor.EvaluateElementNodes.
-internal sealed class ElementQualityMeasure
+
+namespace devDept.Meshing
 {
-    private readonly TetrameshMesher mesher;
-
-    public ElementQualityMeasure(TetrameshMesher mesher)
+    internal sealed class ElementQualityMeasure
     {
-        this.mesher = mesher;
-    }
+        private readonly TetrameshMesher mesher;
 
-    public double Evaluate(TetraNodeSet nodes)
-    {
-        return mesher.EvaluateElementNodes(nodes);
+        public ElementQualityMeasure(TetrameshMesher mesher)
+        {
+            this.mesher = mesher;
+        }
+
+        public double Evaluate(TetraNodeSet nodes)
+        {
+            return mesher.EvaluateElementNodes(nodes);
+        }
     }
 }

@@ -3,11 +3,14 @@
 using System;
 using System.Collections.Generic;
 
-internal sealed class LongestFirstComparer : IComparer<Tuple<double, uint>>
+namespace devDept.Meshing
 {
-    public int Compare(Tuple<double, uint> x, Tuple<double, uint> y)
+    internal sealed class LongestFirstComparer : IComparer<Tuple<double, uint>>
     {
-        int c = x.Item1.CompareTo(y.Item1);
-        return c != 0 ? c : x.Item2.CompareTo(y.Item2);
+        public int Compare(Tuple<double, uint> x, Tuple<double, uint> y)
+        {
+            int c = x.Item1.CompareTo(y.Item1);
+            return c != 0 ? c : x.Item2.CompareTo(y.Item2);
+        }
     }
 }

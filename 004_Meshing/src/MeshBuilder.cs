@@ -189,7 +189,7 @@ internal static class MeshBuilder
         uint dimension = coords.rows();
         uint nodeCount = coords.cols();
         uint nextNode = nodeCount;
-        var edgeMap = new Dictionary<EdgeKey, uint>(new EdgeKey.EdgeComparer(8u));
+        var edgeMap = new Dictionary<EdgeKey, uint>(new EdgeKey.EdgeComparer(8));
         // Having no quads and no triangles is treated as success with nothing to do.
         if (quadCount + triangleCount == 0u) return 0;
         // If no extra nodes are requested at any level, the elements are left unchanged and

@@ -766,7 +766,7 @@ internal sealed class MeshCleaner
 			position++;
 		}
 		pairs.Sort(new TupleComparer());
-		FillHelper.ceu(pairs, (int)ConnectivityBuilder.RemoveDuplicatePairs(0u, (uint)pairs.Count, pairs), new Tuple<uint, uint>(0u, 0u));
+		FillHelper.Resize(pairs, (int)ConnectivityBuilder.RemoveDuplicatePairs(0u, (uint)pairs.Count, pairs), new Tuple<uint, uint>(0u, 0u));
 		edges.Clear();
 		count = (uint)pairs.Count;
 		position = 0u;

@@ -2018,7 +2018,7 @@ internal class MeshEditor
         uint second = edge.ValueAt(1);
         uint ancestor = Ancestors.getAt(first);
         uint other = Ancestors.getAt(second);
-        if (!DebugFlags.beq() || (other != ancestor))
+        if (!DebugFlags.Enabled() || (other != ancestor))
         {
             CavityOps.FindEdgeElement(first, second, ref ancestor, Connectivity, Neighbors, ScratchIndexA, Capacity, Workspace);
         }

@@ -152,7 +152,7 @@ internal static class MeshOps
             }
             VectorKernels.ScaleInto(lambda, Pt2, ci);
             // S is rebuilt once per layer, because its input depends only on lambda.
-            S.ajr(ci);
+            S.SetRotation(ci);
 
             foreach (KeyValuePair<uint, uint> sd in Set)
             {
@@ -162,7 +162,7 @@ internal static class MeshOps
                 // because x1 is what gets stored.
                 VectorKernels.DifferenceTriple(nodes.data_col((uint)k), nodes, 0, Pt1, 0, x2);
                 VectorKernels.CopyRange(Pt1, x1);
-                HouseholderOps.MultiplyFixed(S.ajl, x2, x1, 1);
+                HouseholderOps.MultiplyFixed(S.Matrix, x2, x1, 1);
                 a = nodes.data_col(Convert.ToUInt32(n));
                 VectorKernels.CopyTriple(0, x1, a, nodes);
             }

@@ -216,7 +216,7 @@ internal sealed class MeshOptimizer
         }
         if (insert && iteration == 0U)
         {
-          Neighbors.auj(neighborhoodScale, NodeFlags, sampleSize, elements);
+          Neighbors.Sample(neighborhoodScale, NodeFlags, sampleSize, elements);
           FilterByContainment(elements);
           CollectSwaps(elements, insertBudget, inserted, false);
         }
@@ -293,7 +293,7 @@ internal sealed class MeshOptimizer
     // Returns the neutral gain 1.0 when no kind of move is left to try.
     if (reconnectThreshold <= 0.0 && flipLimit == 0U && !allowCollapse)
       return 1.0;
-    Neighbors.auj(scale, NodeFlags, sampleSize, elements);
+    Neighbors.Sample(scale, NodeFlags, sampleSize, elements);
     return ApplyMoves(elements, reconnectThreshold, collapseThreshold, flipLimit, checkBoundary, allowCollapse, stepFraction, acceptFactor, candidates, ref budget, ref moveCount, inserted);
   }
 
@@ -326,7 +326,7 @@ internal sealed class MeshOptimizer
       sorted = false;
       direction = 1;
     }
-    Neighbors.auj(elements, Relaxation.IsBelowOne(), sorted, direction, limit, candidates);
+    Neighbors.CollectEdges(elements, Relaxation.IsBelowOne(), sorted, direction, limit, candidates);
     double gain = ApplyMovesBounded(candidates, reconnectThreshold, collapseThreshold, flipLimit, checkBoundary, allowCollapse, stepFraction, acceptFactor, ref budget, ref moveCount, inserted);
     FilterByLevel(elements);
     return gain;
@@ -401,11 +401,11 @@ internal sealed class MeshOptimizer
     neighborhood.clear();
     if (count == 0U || IsCancelled())
       return 1.0;
-    Neighbors.auj(1.0, NodeFlags, count, seeds);
+    Neighbors.Sample(1.0, NodeFlags, count, seeds);
     // A copy of the boundary mask is taken so the neighborhood search can change it without
     // altering BoundaryMask.
     TrialBoundaryMask = new List<bool>((IEnumerable<bool>) BoundaryMask);
-    Neighbors.auj(seeds, TrialBoundaryMask, neighborhood);
+    Neighbors.CollectNeighborhood(seeds, TrialBoundaryMask, neighborhood);
     return Evaluation.ComputeMaxQuality(neighborhood.begin(), neighborhood.end(), neighborhood, relaxation);
   }
 
@@ -791,7 +791,7 @@ internal sealed class MeshOptimizer
         scaled = Relaxation.Blend(Math.Min(firstRatio, secondRatio), quality);
       }
       // The merge is taken only if it beats the current gain scaled back to raw value.
-      if (valid && Selector.wn(first, second, vertex, mergedRing, floor, cavityEdges, BestEdges, Result, ref value) && value > gain * scaled)
+      if (valid && Selector.TryCollapse(first, second, vertex, mergedRing, floor, cavityEdges, BestEdges, Result, ref value) && value > gain * scaled)
       {
         gain = value / scaled;
         targets.clear();
@@ -819,7 +819,7 @@ internal sealed class MeshOptimizer
       // The starting value is the gain to beat, in raw units, so the selector accepts only
       // improvements.
       value = gain * scaled;
-      if (Selector.wn(first, firstRing, limit, floor, cavityEdges, BestEdges, Result, ref value, ref vertex))
+      if (Selector.TryCollapse(first, firstRing, limit, floor, cavityEdges, BestEdges, Result, ref value, ref vertex))
       {
         gain = value / scaled;
         targets.clear();
@@ -839,7 +839,7 @@ internal sealed class MeshOptimizer
       Mesh.BuildElementAdjacency(cavity, cavityEdges);
       scaled = Relaxation.Blend(secondRatio, secondQuality);
       value = gain * scaled;
-      if (Selector.wn(second, secondRing, limit, floor, cavityEdges, BestEdges, Result, ref value, ref vertex))
+      if (Selector.TryCollapse(second, secondRing, limit, floor, cavityEdges, BestEdges, Result, ref value, ref vertex))
       {
         gain = value / scaled;
         targets.clear();

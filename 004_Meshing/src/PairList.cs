@@ -3,6 +3,9 @@
 using System;
 using System.Collections.Generic;
 
-internal sealed class PairList : List<Tuple<uint, uint>>
+namespace devDept.Meshing
 {
+    internal sealed class PairList : List<Tuple<uint, uint>>
+    {
+    }
 }

@@ -212,13 +212,13 @@ internal sealed class SmoothingEngine
             double upper;
             // The residual is evaluated at parameter 0, and the search runs only when it is finite
             // and positive.
-            initialResidual = residual = context.rn(0.0);
+            initialResidual = residual = context.Residual(0.0);
 			if (residual > 0.0 && residual < double.MaxValue)
 			{
 				lower = 0.0;
 				upper = step;
-				eq.ano(ref lower, ref step, ref upper, (Minimizer.ElementContext)context, 6u, ref residual);
-				eq.anp(ref lower, ref step, ref upper, context, 0.0, 0.0010, ref residual);
+				LineSearch.Bracket(ref lower, ref step, ref upper, (Minimizer.ElementContext)context, 6u, ref residual);
+				LineSearch.Refine(ref lower, ref step, ref upper, context, 0.0, 0.0010, ref residual);
 			}
 			else if (residual == double.MaxValue)
 			{
@@ -300,6 +300,25 @@ internal sealed class SmoothingEngine
 			dimension = sign;
 			values.ReadAt(source, startCoefficients);
 			values.ReadAt(target, endCoefficients);
+		}
+
+		/// <summary>
+		/// The largest distance measure from the source node to the candidates when the source's
+		/// size is moved the fraction t of the way to the target's size.
+		/// </summary>
+		public double Residual(double t)
+		{
+			Complex trial = new Complex();
+			if (!Complex.Blend(t, startCoefficients, endCoefficients, trial))
+			{
+				return double.MaxValue;
+			}
+			double worst = 0.0;
+			for (uint k = 0; k < indices.size(); k++)
+			{
+				worst = System.Math.Max(worst, metric.Measure(mesh, vector, index, indices.getAt(k), trial));
+			}
+			return worst;
 		}
 	}
 }

@@ -569,7 +569,7 @@ internal sealed class SurfaceMesher
           }
           end = collected.size();
         }
-        neighbors.auj(collected);
+        neighbors.MakeUnique(collected);
         marks.Reset();
         marks.MarkRange(this.mesher.GetSelectedNodes().begin(), this.mesher.GetSelectedNodes().end(), this.mesher.GetSelectedNodes());
         selected.clear();
@@ -1771,7 +1771,7 @@ internal sealed class SurfaceMesher
         if (this.mesher.IsVertexActive(candidate))
         {
           this.mesher.CollectCavityFresh(candidate, ring, ref closed, uint.MaxValue);
-          if (closed && this.moveSelector.wn(candidate, ring, uint.MaxValue, 1e-12, aux))
+          if (closed && this.moveSelector.TryRemove(candidate, ring, uint.MaxValue, 1e-12, aux))
           {
             uint removedNode = candidate;
             nodes.push_back(removedNode);
@@ -2930,7 +2930,7 @@ internal sealed class SurfaceMesher
     }
     elements.clear();
     this.mesher.BuildElementAdjacency(ring, elements);
-    return this.moveSelector.wn(node, other, other, unused, 1e-12, elements, built, qualities, ref quality) && this.mesher.TryReplaceElements(ring, built, qualities, created);
+    return this.moveSelector.TryCollapse(node, other, other, unused, 1e-12, elements, built, qualities, ref quality) && this.mesher.TryReplaceElements(ring, built, qualities, created);
   }
 
   /// <summary>
@@ -3073,7 +3073,7 @@ internal sealed class SurfaceMesher
             }
           }
           quality = 1e-12;
-          removed = this.moveSelector.wn(node, candidates, maxIterations, tolerance, elements, built, qualities, ref quality, ref moves) && this.mesher.TryReplaceElements(ring, built, qualities, created);
+          removed = this.moveSelector.TryCollapse(node, candidates, maxIterations, tolerance, elements, built, qualities, ref quality, ref moves) && this.mesher.TryReplaceElements(ring, built, qualities, created);
         }
         if (removed)
         {

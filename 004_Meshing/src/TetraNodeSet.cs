@@ -1106,7 +1106,7 @@ internal sealed class TetraNodeSet : TetraElementBase
         matrix_fixed jacobian = new matrix_fixed(3u, 3u);
         TetraNodeSet.FillJacobianCols(points, start, nodes, jacobian);
         VectorKernels.DifferenceRange(point, points.seg(baseNode), coordinates);
-        return MatrixSolver.bbj(jacobian, coordinates, 2u);
+        return MatrixSolver.Solve3(jacobian, coordinates, 2u);
     }
 
     /// <summary>

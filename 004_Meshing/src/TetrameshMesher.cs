@@ -1040,7 +1040,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         CollectActiveVertices(vertices);
         FilterValidVertices(vertices);
 
-        GetCurrentMesh().act(new dense2D((dense2D)Points), vertices);
+        GetCurrentMesh().RebuildIndex(new dense2D((dense2D)Points), vertices);
     }
 
     public UInt32 RecoverConstraints(Tetramesh.UpdateProgressDelegate progress)
@@ -1069,7 +1069,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         // smoothing
-        ne.ccp(nodes, this, progress);
+        MetricSmoother.Smooth(nodes, this, progress);
 
 
         return count;
@@ -1774,7 +1774,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         }
 
 
-        graph.ceh(offsets, indices);
+        graph.Load(offsets, indices);
         selector.CollectSmallest(graph, order, false);
 
 

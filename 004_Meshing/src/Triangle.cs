@@ -761,7 +761,7 @@ sealed partial class Triangle
         double l = 0D,
                 m = 0D;
 
-        StepSolver.byw(uu, uv, vv, inv_det, uu, vv, ref l, ref m, 2U);
+        StepSolver.Solve(uu, uv, vv, inv_det, uu, vv, ref l, ref m, 2U);
         // The circumcentre relative to the base node is (l*u + m*v)/2. Its squared norm is the
         // squared circumradius. Adding the base node then gives the absolute position.
         VectorKernels.ScaleInto(0.5 * l, u, drv);
@@ -936,7 +936,7 @@ sealed partial class Triangle
         double l = out_drv[0],
                 m = out_drv[1];
 
-        MatrixSolver.bbj(e, f,
+        MatrixSolver.Solve2(e, f,
                    g, h,
                    inv_phi, j,
                    k, ref l, ref m, 2U);
@@ -1009,7 +1009,7 @@ sealed partial class Triangle
         double k = out_drv[0],
                 m = out_drv[1];
 
-        StepSolver.byw(r0, r01, r1,
+        StepSolver.Solve(r0, r01, r1,
                    j, g, h, ref k, ref m, 2U);
         out_drv[0] = k;
         out_drv[1] = m;
@@ -1628,7 +1628,7 @@ sealed partial class Triangle
 
             // The hash covers all node indices in their stored order. Triangles that cpu treats as
             // equal must hash the same, or set lookups will miss them.
-            hcode = MeshUtils.HashArrayRange(0U, x.indices, (uint)x.indices.Length);
+            hcode = (uint)MeshUtils.HashArrayRange(0U, x.indices, (uint)x.indices.Length);
             return (int)hcode & BucketMask;
         } /*GetHashCode*/
 

@@ -3,17 +3,20 @@
 using System;
 using System.Collections.Generic;
 
-internal sealed class TupleComparer : IComparer<Tuple<float, uint>>, IComparer<Tuple<uint, uint>>
+namespace devDept.Meshing
 {
-    public int Compare(Tuple<float, uint> x, Tuple<float, uint> y)
+    internal sealed class TupleComparer : IComparer<Tuple<float, uint>>, IComparer<Tuple<uint, uint>>
     {
-        int c = x.Item1.CompareTo(y.Item1);
-        return c != 0 ? c : x.Item2.CompareTo(y.Item2);
-    }
+        public int Compare(Tuple<float, uint> x, Tuple<float, uint> y)
+        {
+            int c = x.Item1.CompareTo(y.Item1);
+            return c != 0 ? c : x.Item2.CompareTo(y.Item2);
+        }
 
-    public int Compare(Tuple<uint, uint> x, Tuple<uint, uint> y)
-    {
-        int c = x.Item1.CompareTo(y.Item1);
-        return c != 0 ? c : x.Item2.CompareTo(y.Item2);
+        public int Compare(Tuple<uint, uint> x, Tuple<uint, uint> y)
+        {
+            int c = x.Item1.CompareTo(y.Item1);
+            return c != 0 ? c : x.Item2.CompareTo(y.Item2);
+        }
     }
 }

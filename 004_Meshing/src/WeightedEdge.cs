@@ -2,21 +2,24 @@
 // key Length, ordered by the key (the caller stores lengths negated to get the longest first).
 using System;
 
-internal sealed class WeightedEdge : IComparable<WeightedEdge>
+namespace devDept.Meshing
 {
-    public double Length;
-    public uint First;
-    public uint Second;
-
-    public WeightedEdge(double length, uint first, uint second)
+    internal sealed class WeightedEdge : IComparable<WeightedEdge>
     {
-        Length = length;
-        First = first;
-        Second = second;
-    }
+        public double Length;
+        public uint First;
+        public uint Second;
 
-    public int CompareTo(WeightedEdge other)
-    {
-        return Length.CompareTo(other.Length);
+        public WeightedEdge(double length, uint first, uint second)
+        {
+            Length = length;
+            First = first;
+            Second = second;
+        }
+
+        public int CompareTo(WeightedEdge other)
+        {
+            return Length.CompareTo(other.Length);
+        }
     }
 }

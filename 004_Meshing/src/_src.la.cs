@@ -118,7 +118,7 @@ internal sealed class CoordinateSolver {
         double[] ratios, centroid, edge, edges, direction, other, trial, move;
         bestPositions = new matrix_fixed(0.0, System.Convert.ToUInt32(MeshSizes.Dimension), System.Convert.ToUInt32(MeshSizes.NBR_NODES));
         bestValues = new Complex[4];
-        Fill.boq(bestValues, new Complex(0.0));
+        FillHelper.FillArray(bestValues, new Complex(0.0));
         nodeValue = new Complex(0.0);
         trialValue = new Complex(0.0);
         ratios = new double[3];

@@ -46,7 +46,7 @@ internal sealed class TrialRunner {
         }
         for (col = 0; col < elements.cols() & ok; col += 1) {
             faceNodes.clear();
-            scratch.bfs(new TetraNodeSet(elements.data_col(col), elements), edge, node, faceNodes);
+            scratch.SplitElement(new TetraNodeSet(elements.data_col(col), elements), edge, node, faceNodes);
             // Columns shorter than NBR_BOUNDARIES rows are padded with uint.MaxValue so that every
             // face column has the same height.
             faceNodes.resize(boundaryCount, faceNodes.cols(), fill);

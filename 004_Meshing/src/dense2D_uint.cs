@@ -80,8 +80,10 @@ namespace devDept.Meshing
             public bool lessThan(segment_type other) => offset < other.offset;
             public uint index() => length == 0 ? 0 : offset / length;
             public uint index_begin() => offset;
-            public uint at_Index(uint i) => this[i];
-            public void insert_at(uint i, uint value) => this[i] = value;
+            // The indexer counts from the segment's first entry; at_Index and insert_at take a
+            // position in the whole matrix, such as begin() + k.
+            public uint at_Index(uint i) => matrix.items[matrix.start + i];
+            public void insert_at(uint i, uint value) => matrix.items[matrix.start + i] = value;
         }
     }
 }

@@ -97,7 +97,7 @@ internal static class DenseMeshOperations
 				VectorKernels.DifferenceTriple(offset, matrix, 0u, center, 0u, delta);
 				// rotated must be cleared first because the product is accumulated into it.
 				VectorKernels2.FillArray(0.0, rotated);
-				HouseholderOps.bih(coefficients.ajl, delta, rotated, 1);
+				HouseholderOps.MultiplyFixed(coefficients.Matrix, delta, rotated, 1);
 				VectorKernels.ScaleCopy(center, rotated);
 				VectorKernels.CopyTriple(0u, rotated, offset, matrix);
 				count++;

@@ -27,8 +27,10 @@ namespace devDept.Meshing
             public double this[uint i] { get => matrix.items[matrix.start + offset + i]; set => matrix.items[matrix.start + offset + i] = value; }
             public double this[int i] { get => matrix.items[matrix.start + offset + i]; set => matrix.items[matrix.start + offset + i] = value; }
             public void plusPlus() => offset += length;
-            public double at_Index(uint i) => this[i];
-            public void insert_at(uint i, double value) => this[i] = value;
+            // The indexer counts from the segment's first entry; at_Index and insert_at take a
+            // position in the whole matrix, such as begin() + k.
+            public double at_Index(uint i) => matrix.items[matrix.start + i];
+            public void insert_at(uint i, double value) => matrix.items[matrix.start + i] = value;
         }
     }
 }

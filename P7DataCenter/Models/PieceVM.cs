@@ -3,7 +3,8 @@ namespace P7DataCenter.Models
     /// <summary>A correction piece as the sole designer lists and places it, with the choices made for it.</summary>
     public class PieceVM
     {
-        public enum WhichFoot { None, left, right, both }
+        /// <summary>The foot chosen for the piece; the milled pieces' screens spell it Undefined, Left, Right (RIGHT), Both.</summary>
+        public enum WhichFoot { None, left, right, both, Undefined = None, Left = left, Right = right, RIGHT = right, Both = both }
 
         public int? PieceID { get; set; }
         public string UniqueID { get; set; }
@@ -16,6 +17,8 @@ namespace P7DataCenter.Models
         public bool PositionOver { get; set; }
         public bool BySize { get; set; }
         public string Comment { get; set; }
+        /// <summary>The hardness chosen for a milled piece.</summary>
+        public string Hardness { get; set; }
         public int SelectedMaterialID { get; set; }
         public decimal? SelectedThickness { get; set; }
         public int DesiredSize { get; set; }

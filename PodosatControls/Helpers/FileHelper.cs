@@ -37,6 +37,25 @@ namespace PodosatControls.Helpers
             return localPath;
         }
 
+        /// <summary>The STL of a correction piece of monoblock milled insoles (root\3DFiles\Corrections\MonoblockMilled\[gender\]fileName).</summary>
+        public static string DownloadMonoblockMilledSTLIfNotExists(string root, string fileName, string gender) => DownloadPieceSTL(root, "MonoblockMilled", fileName, gender);
+
+        /// <summary>The STL of a correction piece of classic milled insoles (root\3DFiles\Corrections\ClassicMilled\[gender\]fileName).</summary>
+        public static string DownloadClassicMilledSTLIfNotExists(string root, string fileName, string gender) => DownloadPieceSTL(root, "ClassicMilled", fileName, gender);
+
+        /// <summary>The path of the piece's STL of the kind (and gender, when given), even when the file can't be had.</summary>
+        private static string DownloadPieceSTL(string root, string kind, string fileName, string gender)
+        {
+            string sub = string.IsNullOrEmpty(gender) ? "" : gender + @"\";
+            string localPath = root + @"3DFiles\Corrections\" + kind + @"\" + sub + fileName;
+            DownloadIfNotExists(localPath, Tools.GetServiceAdress() + "ConfigurationFolders/Pieces/" + kind + "/STL/" + sub.Replace(@"\", "/") + fileName);
+            return localPath;
+        }
+
+        /// <summary>The picture of a milling block (3DFiles\MillingBlock\ID.png); empty when it can't be had.</summary>
+        public static string DownloadBlockIfNotExists(int blockID) =>
+            DownloadIfNotExists(Tools.TreeDRoot + @"3DFiles\MillingBlock\" + blockID + ".png", Tools.GetServiceAdress() + "ConfigurationFolders/MillingBlocks/" + blockID + ".png") ?? "";
+
         /// <summary>The texture of a material (3DFiles\Material\ID.png); empty when there is none.</summary>
         public static string DownloadMaterialIfNotExists(int? materialID)
         {

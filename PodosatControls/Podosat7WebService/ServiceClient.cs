@@ -28,6 +28,18 @@ namespace PodosatControls.Podosat7WebService
 
         public System.Threading.Tasks.Task<decimal> ReturnVatRateAsync() => System.Threading.Tasks.Task.FromResult(0m);
 
+        public decimal ReturnVatRate() => 0m;
+
+        public decimal ReturnProjectPrice(InsoleProject project) => 0m;
+
+        public ThermoModelCompositionVM[] GetThermoPiecesOfModel(int modelID) => new ThermoModelCompositionVM[0];
+
+        public PieceResult[] GetPiecesMonoblockMilled() => new PieceResult[0];
+
+        public PieceResult[] GetPiecesClassicMilled() => new PieceResult[0];
+
+        public PieceResult[] GetPiecesPositifMilled() => new PieceResult[0];
+
         public WorkShopProjectInfo[] GetWorkShopProjectsStatus(string accountNumber, string[] projectIDs) => new WorkShopProjectInfo[0];
 
         public ClientAddressVM GetClientAddress(string accountNumber) => new ClientAddressVM();

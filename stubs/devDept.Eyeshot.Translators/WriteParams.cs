@@ -15,6 +15,9 @@ namespace devDept.Eyeshot.Translators
 
         public bool SelectedOnly { get; set; }
 
-        internal IEnumerable<Entity> Items => entities.Where(e => !SelectedOnly || e.Selected);
+        /// <summary>Entities written beside those of the scene.</summary>
+        public List<Entity> Entities { get; } = new List<Entity>();
+
+        internal IEnumerable<Entity> Items => entities.Where(e => !SelectedOnly || e.Selected).Concat(Entities);
     }
 }

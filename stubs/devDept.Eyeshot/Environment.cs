@@ -28,6 +28,25 @@ namespace devDept.Eyeshot
         public displayType DisplayMode { get; set; } = displayType.Rendered;
 
         public event EventHandler<WorkCompletedEventArgs> WorkCompleted;
+        public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+
+        /// <summary>A selected entity, with the block references that hold it (outermost first).</summary>
+        public class SelectedItem
+        {
+            public Entity Item { get; }
+            public List<BlockReference> Parents { get; } = new List<BlockReference>();
+
+            public SelectedItem(Entity item) { Item = item; }
+            public SelectedItem(IEnumerable<BlockReference> parents, Entity item) : this(item) { Parents.AddRange(parents); }
+
+            public bool HasParents() => Parents.Count > 0;
+        }
+
+        public class SelectionChangedEventArgs : EventArgs
+        {
+            public List<SelectedItem> AddedItems { get; } = new List<SelectedItem>();
+            public List<SelectedItem> RemovedItems { get; } = new List<SelectedItem>();
+        }
 
         /// <summary>Accepts the library key; the stand-in has no licence of its own to check.</summary>
         public void Unlock(string key) { }
@@ -49,6 +68,25 @@ namespace devDept.Eyeshot
         {
             work.DoWork();
             WorkCompleted?.Invoke(this, new WorkCompletedEventArgs(work));
+        }
+
+        /// <summary>Writes the scene's entities to the file (the stand-in's own format: the entities
+        /// serialized in binary; Eyeshot's native format is not rebuilt).</summary>
+        public void SaveFile(string fileName)
+        {
+            using (System.IO.FileStream fs = System.IO.File.Create(fileName))
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, Entities.ToArray());
+        }
+
+        /// <summary>Replaces the scene's entities by those of a file that SaveFile wrote.</summary>
+        public void OpenFile(string fileName)
+        {
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(fileName))
+            {
+                Entity[] read = (Entity[])new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(fs);
+                Entities.Clear();
+                Entities.AddRange(read);
+            }
         }
 
         public System.Windows.Point GetMousePosition(MouseEventArgs e) => e.GetPosition(this);

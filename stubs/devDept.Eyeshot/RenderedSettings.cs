@@ -1,9 +1,8 @@
 // Stand-in for devDept.Eyeshot.RenderedSettings: the rendered display's options.
 namespace devDept.Eyeshot
 {
-    public class RenderedSettings
+    public class RenderedSettings : DisplayModeSettings
     {
-        public bool ShowEdges { get; set; } = true;
         public shadowType ShadowMode { get; set; } = shadowType.None;
     }
 }

@@ -19,6 +19,10 @@ namespace devDept.Geometry
 
         public static Point3D MidPoint(Point3D a, Point3D b) => new Point3D((a.X + b.X) / 2, (a.Y + b.Y) / 2, (a.Z + b.Z) / 2);
 
+        /// <summary>Whether the point lies in the box from min to max (bounds included).</summary>
+        public bool IsInside(Point3D min, Point3D max) =>
+            X >= min.X && X <= max.X && Y >= min.Y && Y <= max.Y && Z >= min.Z && Z <= max.Z;
+
         public Vector3D AsVector => new Vector3D(X, Y, Z);
 
         public new double this[int i]

@@ -54,7 +54,7 @@ namespace PrideVik.LIB.Classes
         /// When true, height changes keep the top face (BoxMax) fixed instead of the bottom face
         /// (BoxMin).
         /// </summary>
-        public ShapeResizer(bool _reversed)
+        public ShapeResizer(bool _reversed = false)
         {
             Reversed = _reversed;
         }

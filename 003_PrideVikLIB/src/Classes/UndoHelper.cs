@@ -26,8 +26,10 @@ namespace PrideVik.LIB.Classes
         public string RootPath { get; set; }
         public SolidColorBrush ActivatedColor = new SolidColorBrush(Color.FromArgb(255, 26, 0, 214));
         public SolidColorBrush NormalColor = new SolidColorBrush(Color.FromArgb(255, 111, 93, 245));
-        public UndoHelper(string _rootPath)
+        /// <summary>Without a root, the history goes to the 3D root's Undo folder.</summary>
+        public UndoHelper(string _rootPath = null)
         {
+            if (_rootPath == null) _rootPath = Tools.Root + @"Undo\";
             // RootPath is concatenated as-is, so _rootPath needs a trailing separator; the
             // machine-name subfolder keeps each computer's files apart.
             RootPath = _rootPath + System.Environment.MachineName + @"\";
@@ -132,14 +134,14 @@ namespace PrideVik.LIB.Classes
             {
                 foreach(var o in LeftModifications)
                 {
-                    sp.Children.Add(new UndoItem(MultiLanguageHelper.GetCaption(Tools.CaptionList, "effects", o.Code), o.Value));
+                    sp.Children.Add(new UndoItem(MultiLanguageHelper.GetCaption(PodosatControls.Tools.CaptionList, "effects", o.Code), o.Value));
                 }
             }
             else
             {
                 foreach (var o in RightModifications)
                 {
-                    sp.Children.Add(new UndoItem(MultiLanguageHelper.GetCaption(Tools.CaptionList, "effects", o.Code), o.Value));
+                    sp.Children.Add(new UndoItem(MultiLanguageHelper.GetCaption(PodosatControls.Tools.CaptionList, "effects", o.Code), o.Value));
                 }
             }
             if (sp.Children.Count > 0)

@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using PodosatLogManager;
 
 namespace PrideVik.LIB.Classes
@@ -11,7 +10,9 @@ namespace PrideVik.LIB.Classes
     {
         public static void ParseError(this Exception ex, string method, bool showMessage = true) => LogManager.ParseError(ex, method, showMessage);
 
-        public static MessageBoxResult TorravexMessageBox(string text, string caption = "Torravex Podologie", bool showConfirmation = false) => LogManager.TorravexMessageBox(text, caption, showConfirmation);
+        /// <summary>The program's message box, answered as a WinForms DialogResult (the two enumerations share their values).</summary>
+        public static System.Windows.Forms.DialogResult TorravexMessageBox(string text, string caption = "Torravex Podologie", bool showConfirmation = false) =>
+            (System.Windows.Forms.DialogResult)LogManager.TorravexMessageBox(text, caption, showConfirmation);
 
         public static void LogMessage(string method, string text) => LogManager.WriteLog(method + ": " + text);
     }

@@ -20,6 +20,8 @@ namespace PodosatControls.SecondaryControls.Atelier
         public bool ForBase { get; }
         public int? SelectedMaterialID { get; private set; }
         public decimal? SelectedThickness { get; private set; }
+        public string SelectedMaterialRef { get; private set; }
+        public string SelectedMaterialName { get; private set; }
 
         public MaterialSelector(bool forBase, int templateID)
         {
@@ -34,6 +36,8 @@ namespace PodosatControls.SecondaryControls.Atelier
                 if (!(cmbMaterial.SelectedItem is MaterialResult m)) return;
                 SelectedMaterialID = m.MaterialID;
                 SelectedThickness = cmbThickness.SelectedItem as decimal?;
+                SelectedMaterialRef = m.MaterialRef;
+                SelectedMaterialName = m.MaterialName;
                 Validated?.Invoke(this);
             };
             Button btnCancel = new Button { Content = "Annuler" };

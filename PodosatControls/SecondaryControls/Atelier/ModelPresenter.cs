@@ -9,19 +9,26 @@ namespace PodosatControls.SecondaryControls.Atelier
 {
     /// <summary>
     /// A practitioner's project model: its preview and name, with Apply and Delete. Without a model it is the
-    /// tile that makes one: a click raises Clicked, ShowAddBorder then asks the name, and OK raises Validated.
+    /// tile that makes one: a click raises Clicked, ShowAddBorder then asks the name, and OK raises Validated
+    /// (Cancel raises Cancelled).
     /// </summary>
     public class ModelPresenter : UserControl
     {
-        public delegate void ModelHandler(object sender);
+        public delegate void ClickedEventHandler(object sender);
+        public delegate void ApplyEventHandler(object sender);
+        public delegate void DeleteEventhandler(object sender);
+        public delegate void ValidatedEventHandler(object sender);
+        public delegate void CancelledEventhandler(object sender);
 
-        public event ModelHandler Clicked;
-        public event ModelHandler Applied;
-        public event ModelHandler Deleted;
-        public event ModelHandler Validated;
+        public event ClickedEventHandler Clicked;
+        public event ApplyEventHandler Applied;
+        public event DeleteEventhandler Deleted;
+        public event ValidatedEventHandler Validated;
+        public event CancelledEventhandler Cancelled;
 
         private readonly TextBox txtName = new TextBox { Visibility = Visibility.Collapsed };
         private readonly Button btnOK = new Button { Content = "OK", Visibility = Visibility.Collapsed };
+        private readonly Button btnCancel = new Button { Content = "Annuler", Visibility = Visibility.Collapsed };
 
         public ProjectTemplateVM CurrentTemplate { get; }
         public string ModelName => txtName.Text;
@@ -49,7 +56,14 @@ namespace PodosatControls.SecondaryControls.Atelier
                 panel.Children.Add(new TextBlock { Text = "+", FontSize = 40, HorizontalAlignment = HorizontalAlignment.Center });
                 btnOK.Click += (s, e) => Validated?.Invoke(this);
                 panel.Children.Add(txtName);
+                btnCancel.Click += (s, e) =>
+                {
+                    txtName.Visibility = btnOK.Visibility = btnCancel.Visibility = Visibility.Collapsed;
+                    ((Border)Content).BorderBrush = Tools.BorderInactiveBrush;
+                    Cancelled?.Invoke(this);
+                };
                 panel.Children.Add(btnOK);
+                panel.Children.Add(btnCancel);
             }
             Content = new Border { BorderThickness = new Thickness(1), BorderBrush = Tools.BorderInactiveBrush, Child = panel };
         }
@@ -58,7 +72,7 @@ namespace PodosatControls.SecondaryControls.Atelier
         public void ShowAddBorder()
         {
             ((Border)Content).BorderBrush = Tools.BorderActiveBrush;
-            txtName.Visibility = btnOK.Visibility = Visibility.Visible;
+            txtName.Visibility = btnOK.Visibility = btnCancel.Visibility = Visibility.Visible;
         }
 
         protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)

@@ -26,6 +26,14 @@ namespace PodosatControls.SecondaryControls.Atelier
 
         public bool Dragable { get; set; } = true;
 
+        private readonly TextBlock txtOrder = new TextBlock { Width = 20 };
+
+        /// <summary>The line's place in its list, from 1.</summary>
+        public int Order => (Parent as Panel)?.Children.IndexOf(this) + 1 ?? 0;
+
+        /// <summary>Shows the line's place in its list.</summary>
+        public void ShowOrder() => txtOrder.Text = Order.ToString();
+
         public ucThermoPieceLine(WorkshopProject_ThermoPieces piece, List<decimal> thicknesses)
         {
             CurrentPiece = piece;
@@ -38,7 +46,7 @@ namespace PodosatControls.SecondaryControls.Atelier
             Button btnDelete = new Button { Content = "X" };
             btnDelete.Click += (s, e) => PieceDeleted?.Invoke(piece);
             StackPanel panel = new StackPanel { Orientation = Orientation.Horizontal };
-            foreach (UIElement element in new UIElement[] { new TextBlock { Text = piece.Thpi_PieceDisplay, Width = 120 }, btnMaterial, cmbThickness, btnDelete })
+            foreach (UIElement element in new UIElement[] { txtOrder, new TextBlock { Text = piece.Thpi_PieceDisplay, Width = 120 }, btnMaterial, cmbThickness, btnDelete })
                 panel.Children.Add(element);
             Content = panel;
         }

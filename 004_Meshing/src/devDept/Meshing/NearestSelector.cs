@@ -14,7 +14,7 @@ namespace devDept.Meshing {
             dense1D_uint keys;
             uint remaining;
             uint pos;
-            uint vertexCount = graph.dlv();
+            uint vertexCount = graph.VertexCount();
             keys = new dense1D_uint();
             remaining = vertexCount;
             System.Tuple<uint, uint> current;
@@ -27,7 +27,7 @@ namespace devDept.Meshing {
             if (remaining == 0u) {
                 return;
             }
-            graph.ceh(keys);
+            graph.GetDegrees(keys);
             pos = keys.begin();
             k = 0u;
             while (k < vertexCount) {
@@ -43,10 +43,10 @@ namespace devDept.Meshing {
             selector = new VertexSelector(graph, keys, result);
             while (remaining != 0u) {
                 // Each pass starts from the vertex with the highest key. The loop ends when the
-                // crw calls have taken every remaining vertex.
+                // Eliminate calls have taken every remaining vertex.
                 current = new System.Tuple<uint, uint>(VectorKernels2.IndexOfMaximumUIntDense(keys), current.Item2);
-                Partitioner.crw(graph, keys, ref current, ref cursor);
-                remaining -= Partitioner.crw(graph, current.Item1, selector);
+                Partitioner.ChooseStart(graph, keys, ref current, ref cursor);
+                remaining -= Partitioner.Eliminate(graph, current.Item1, selector);
             }
             if (reverse) {
                 ArrayAlgorithms.ReverseRangeChecked(result.begin(), result.end(), result);
