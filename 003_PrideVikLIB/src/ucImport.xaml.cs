@@ -216,7 +216,7 @@ namespace PrideVik.LIB
         /// Returns the first entity read from the STL file. Any exception during the read gives
         /// null instead.
         /// </summary>
-        private Entity GetCoordinateSystemIcon(string fileName)
+        internal static Entity GetCoordinateSystemIcon(string fileName)
         {
             try
             {

@@ -52,8 +52,8 @@ namespace PrideVik.LIB
                     if (deformationCurve == null)
                     {
                         spheres = CurveHelper.AddArchSpheres(
-                            scene: sceneLeft,
-                            curvePoints: new List<Point3D>()
+                            model: sceneLeft,
+                            initialCurvePoints: new List<Point3D>()
                             {
                                 CurrentScan.LeftFoot.MedForeFoot.ToPoint3D(0, -5, 0),
                                 CurrentScan.LeftFoot.ArchWidthMiddle.ToPoint3D(0, 0, 0),
@@ -66,8 +66,8 @@ namespace PrideVik.LIB
                         // A stored zone is rebuilt from its first three points, so a saved
                         // "deformation-zone" must hold at least three points.
                         spheres = CurveHelper.AddArchSpheres(
-                            scene: sceneLeft,
-                            curvePoints: new List<Point3D>()
+                            model: sceneLeft,
+                            initialCurvePoints: new List<Point3D>()
                             {
                                 deformationCurve.Points[0],
                                 deformationCurve.Points[1],
@@ -173,13 +173,13 @@ namespace PrideVik.LIB
                         // The middle point goes second in the list, so index 0 is the arch-edge
                         // end and index 2 is the heel end. The arranging step below relies on this
                         // order.
-                        spheres = CurveHelper.AddExternalArchSpheres(scene: sceneLeft, curvePoints: new List<Point3D>() { point1, point3, point2 }, foot: CurveHelper.Foot.Left);
+                        spheres = CurveHelper.AddExternalArchSpheres(model: sceneLeft, initialCurvePoints: new List<Point3D>() { point1, point3, point2 }, foot: CurveHelper.Foot.Left);
                     }
                     else
                     {
                         // A stored external arch zone is rebuilt from its first three points, in
                         // the same order as when it was created.
-                        spheres = CurveHelper.AddExternalArchSpheres(scene: sceneLeft, curvePoints: new List<Point3D>() { deformationCurve.Points[0], deformationCurve.Points[1], deformationCurve.Points[2] }, foot: CurveHelper.Foot.Left);
+                        spheres = CurveHelper.AddExternalArchSpheres(model: sceneLeft, initialCurvePoints: new List<Point3D>() { deformationCurve.Points[0], deformationCurve.Points[1], deformationCurve.Points[2] }, foot: CurveHelper.Foot.Left);
                     }
 
                     if (spheres.Count > 0)
@@ -225,8 +225,8 @@ namespace PrideVik.LIB
                     if(deformationCurve == null)
                     {
                         spheres = CurveHelper.AddArchSpheres(
-                           scene: sceneRight,
-                           curvePoints: new List<Point3D>()
+                           model: sceneRight,
+                           initialCurvePoints: new List<Point3D>()
                            {
                                     CurrentScan.RightFoot.MedForeFoot.ToPoint3D(0, -5, 0),
                                     CurrentScan.RightFoot.ArchWidthMiddle.ToPoint3D(0, 0, 0),
@@ -237,8 +237,8 @@ namespace PrideVik.LIB
                     else
                     {
                         spheres = CurveHelper.AddArchSpheres(
-                          scene: sceneRight,
-                          curvePoints: new List<Point3D>()
+                          model: sceneRight,
+                          initialCurvePoints: new List<Point3D>()
                           {
                                    deformationCurve.Points[0],
                                    deformationCurve.Points[1],
@@ -321,11 +321,11 @@ namespace PrideVik.LIB
                         // example, a=-80, topY=120 and LatHeel.Y=40 give point3 = (-50, 80, 0).
                         var point3 = new Point3D((point1.X + 30), (point1.Y + point2.Y) / 2, 0);
 
-                        spheres = CurveHelper.AddExternalArchSpheres(scene: sceneRight, curvePoints: new List<Point3D>() { point1, point3, point2 }, foot: CurveHelper.Foot.Right);
+                        spheres = CurveHelper.AddExternalArchSpheres(model: sceneRight, initialCurvePoints: new List<Point3D>() { point1, point3, point2 }, foot: CurveHelper.Foot.Right);
                     }
                     else
                     {
-                        spheres = CurveHelper.AddExternalArchSpheres(scene: sceneRight, curvePoints: new List<Point3D>() { deformationCurve.Points[0], deformationCurve.Points[1], deformationCurve.Points[2] }, foot: CurveHelper.Foot.Right);
+                        spheres = CurveHelper.AddExternalArchSpheres(model: sceneRight, initialCurvePoints: new List<Point3D>() { deformationCurve.Points[0], deformationCurve.Points[1], deformationCurve.Points[2] }, foot: CurveHelper.Foot.Right);
                     }
 
                     if (spheres.Count > 0)

@@ -43,6 +43,7 @@ namespace PrideVik.LIB
         public ucIntegration(string projectID, Mode mode)
         {
             InitializeComponent();
+            sceneLeft.ParentControl = sceneRight.ParentControl = this;
             CurrentMode = mode;
             if (!string.IsNullOrEmpty(projectID))
             {

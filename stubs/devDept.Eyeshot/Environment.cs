@@ -17,7 +17,8 @@ namespace devDept.Eyeshot
         public EntityList Entities { get; } = new EntityList();
         public EntityList TempEntities { get; } = new EntityList();
         public MaterialKeyedCollection Materials { get; } = new MaterialKeyedCollection();
-        public List<object> LineTypes { get; } = new List<object>();
+        /// <summary>The named dash patterns of the scene's lines.</summary>
+        public Dictionary<string, float[]> LineTypes { get; } = new Dictionary<string, float[]>();
         public Dictionary<string, object> Blocks { get; } = new Dictionary<string, object>();
         public List<Viewport> Viewports { get; } = new List<Viewport> { new Viewport() };
         public Viewport ActiveViewport => Viewports[0];
@@ -54,6 +55,7 @@ namespace devDept.Eyeshot
         public void Invalidate() => InvalidateVisual();
         public void Refresh() => InvalidateVisual();
         public void ZoomFit() { }
+        public void ZoomFit(int marginPercent) { }
         public void ZoomFit(IList<Entity> entities, bool selectedOnly) { }
         public void SetView(viewType view) => ActiveViewport.View = view;
         public void SetView(viewType view, bool zoomFit, bool animate) => ActiveViewport.View = view;
@@ -78,7 +80,7 @@ namespace devDept.Eyeshot
                 new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, Entities.ToArray());
         }
 
-        /// <summary>Replaces the scene's entities by those of a file that SaveFile wrote.</summary>
+        /// <summary>Replaces the scene's entities by those of a file that SaveFile wrote (see Translators.ReadFile).</summary>
         public void OpenFile(string fileName)
         {
             using (System.IO.FileStream fs = System.IO.File.OpenRead(fileName))
@@ -88,6 +90,9 @@ namespace devDept.Eyeshot
                 Entities.AddRange(read);
             }
         }
+
+        /// <summary>How many clicks the mouse event counts (1 single, 2 double).</summary>
+        public int GetMouseClicks(MouseButtonEventArgs e) => e.ClickCount;
 
         public System.Windows.Point GetMousePosition(MouseEventArgs e) => e.GetPosition(this);
 

@@ -7,5 +7,8 @@ namespace devDept.Eyeshot
     public class MaterialKeyedCollection : KeyedCollection<string, Material>
     {
         protected override string GetKeyForItem(Material item) => item.Name;
+
+        /// <summary>Adds a material of the name with the picture as its texture.</summary>
+        public void Add(string name, System.Drawing.Image texture) => Add(new Material(name, texture));
     }
 }

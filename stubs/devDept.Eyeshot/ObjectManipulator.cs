@@ -12,7 +12,7 @@ namespace devDept.Eyeshot
         }
 
         public bool Visible { get; set; }
-        public bool IsEnabled { get; private set; }
+        public bool IsEnabled { get; set; }
         public styleType StyleMode { get; set; }
         public bool ShowOriginalWhileEditing { get; set; }
         public bool ShowDraggedItemOnly { get; set; }

@@ -15,6 +15,9 @@ namespace devDept.Geometry
 
         public Plane() : this(Point3D.Origin, Vector3D.AxisX, Vector3D.AxisY) { }
 
+        /// <summary>The plane through the origin of space with the normal.</summary>
+        public Plane(Vector3D normal) : this(Point3D.Origin, normal) { }
+
         /// <summary>The plane through origin with the normal.</summary>
         public Plane(Point3D origin, Vector3D normal)
         {

@@ -4,6 +4,7 @@ using devDept.Geometry;
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Windows.Media;
 
 namespace PrideVik.LIB.Classes
 {
@@ -32,7 +33,7 @@ namespace PrideVik.LIB.Classes
             var currentLabel = new TextOnly(new Point3D(position.X, position.Y, position.Z), string.Format("{0:N1}", Math.Abs(zCoord)) + " mm.", new Font("Tahoma", 12, FontStyle.Regular), System.Drawing.Color.Black);
             // HideLabels finds the label by this tag.
             currentLabel.LabelData = "Height-indicator";
-            currentLabel.Color = System.Drawing.Color.Black;
+            currentLabel.Color = new SolidColorBrush(System.Windows.Media.Colors.Black);
             currentLabel.FillColor = System.Drawing.Color.White;
 
             model.ActiveViewport.Labels.Add(currentLabel);

@@ -11,7 +11,7 @@ namespace PrideVik.LIB.Classes
         /// The suffix comes from whether the model name contains "left", ignoring case. Any other
         /// name saves as _Right.stl.
         /// </summary>
-        public static bool SaveScene(CustomModel model, string fileName, string rootPath, bool onlySelected)
+        public static bool SaveScene(CustomModel model, string fileName, string rootPath, bool onlySelected = false)
         {
             try
             {

@@ -67,6 +67,9 @@ namespace devDept.Eyeshot.Entities
         public void Rotate(double angle, Vector3D axis) => TransformBy(new Rotation(angle, axis));
         public void Rotate(double angle, Vector3D axis, Point3D center) => TransformBy(new Rotation(angle, axis, center));
 
+        /// <summary>Rotates by angle radians about the axis through first and second.</summary>
+        public void Rotate(double angle, Point3D first, Point3D second) => TransformBy(new Rotation(angle, new Vector3D(first, second), first));
+
         public void Scale(double factor) => TransformBy(new Scaling(factor));
         public void Scale(double sx, double sy, double sz) => TransformBy(new Scaling(sx, sy, sz));
         public void Scale(Point3D center, double factor) => TransformBy(new Scaling(center, factor));

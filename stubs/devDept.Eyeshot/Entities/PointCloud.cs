@@ -10,6 +10,9 @@ namespace devDept.Eyeshot.Entities
     {
         public PointCloud(IEnumerable<Point3D> points) { Vertices = Copy(new List<Point3D>(points).ToArray()); }
 
+        /// <summary>The cloud in the form kept for display; the stand-in keeps one form, so a copy.</summary>
+        public PointCloud ConvertToFastPointCloud() => (PointCloud)Clone();
+
         public override object Clone()
         {
             PointCloud c = new PointCloud(Vertices);
