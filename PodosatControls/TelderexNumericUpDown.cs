@@ -14,14 +14,19 @@ namespace PodosatControls
         public int Minimum { get; set; } = 0;
         public int Maximum { get; set; } = int.MaxValue;
 
+        /// <summary>Raised when Value changes, from the buttons, typing or code.</summary>
+        public event System.Action ValueChanged;
+
         public double? Value
         {
             get => value;
             set
             {
+                double? old = this.value;
                 this.value = value.HasValue ? System.Math.Min(Maximum, System.Math.Max(Minimum, value.Value)) : (double?)null;
                 string text = this.value.HasValue ? this.value.Value.ToString(CultureInfo.CurrentCulture) : "";
                 if (txtValue.Text != text) txtValue.Text = text;
+                if (old != this.value) ValueChanged?.Invoke();
             }
         }
 
@@ -31,7 +36,12 @@ namespace PodosatControls
             Button plus = new Button { Content = "+", MinWidth = 20 };
             minus.Click += (s, e) => Value = (Value ?? 0) - 1;
             plus.Click += (s, e) => Value = (Value ?? 0) + 1;
-            txtValue.TextChanged += (s, e) => value = double.TryParse(txtValue.Text, NumberStyles.Number, CultureInfo.CurrentCulture, out double typed) ? typed : (double?)null;
+            txtValue.TextChanged += (s, e) =>
+            {
+                double? old = value;
+                value = double.TryParse(txtValue.Text, NumberStyles.Number, CultureInfo.CurrentCulture, out double typed) ? typed : (double?)null;
+                if (old != value) ValueChanged?.Invoke();
+            };
             StackPanel panel = new StackPanel { Orientation = Orientation.Horizontal };
             panel.Children.Add(minus);
             panel.Children.Add(txtValue);

@@ -4,8 +4,6 @@ using devDept.Graphics;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
-using PodosatControls;
-using PodosatLogManager;
 using System;
 using System.ComponentModel;
 using System.IO;

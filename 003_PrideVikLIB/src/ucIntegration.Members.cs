@@ -262,25 +262,6 @@ namespace PrideVik.LIB
             return double.TryParse(value.Replace(" ", "").Replace(".", sep).Replace(",", sep), out double number) ? number : -1;
         }
 
-        /// <summary>Names a landmark for its label and stores the point on the selected foot.</summary>
-        private string TranslateLabelName(string name, CustomPoint3D point)
-        {
-            PropertyInfo prop = typeof(FootScan).GetProperty(name);
-            if (prop != null && prop.PropertyType == typeof(CustomPoint3D))
-                prop.SetValue(SelectedScene == "left" ? CurrentScan.LeftFoot : CurrentScan.RightFoot, point);
-            return CustomPoint3D.TranslateLabelName(name);
-        }
-
-        private void AddLandmarkPoints()
-        {
-            FootScan foot = SelectedScene == "left" ? CurrentScan.LeftFoot : CurrentScan.RightFoot;
-            foreach (var name in measureTypes)
-            {
-                if (typeof(FootScan).GetProperty(name)?.GetValue(foot) is CustomPoint3D point)
-                    AddSphere(point, name);
-            }
-        }
-
         private void AddSphere(CustomPoint3D point, string propertyName)
         {
             var sphere = Mesh.CreateSphere(2, 40, 40, Mesh.natureType.RichSmooth);

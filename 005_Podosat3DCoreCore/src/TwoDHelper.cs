@@ -11,10 +11,11 @@ namespace Podosat3DCore.Core
 {
     public static class TwoDHelper
     {
-        public static Byte[] GetJpgImage(this UIElement source, int quality)
+        /// <summary>A JPEG of the element, width x height when given (above 0), else its rendered size.</summary>
+        public static Byte[] GetJpgImage(this UIElement source, int quality, double width = 0, double height = 0)
         {
-            double actualHeight = source.RenderSize.Height;
-            double actualWidth = source.RenderSize.Width;
+            double actualHeight = height > 0 ? height : source.RenderSize.Height;
+            double actualWidth = width > 0 ? width : source.RenderSize.Width;
             double actualHHH = actualHeight;
             RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)actualWidth, (int)actualHHH, 96, 96, PixelFormats.Pbgra32);
             VisualBrush visualBrush = new VisualBrush(source);

@@ -1,4 +1,5 @@
 using PrideVik.LIB.Classes;
+using Tools = PodosatControls.Tools;
 using devDept.Eyeshot.Entities;
 using P7DataCenter;
 using Podosat3DCore.Core;

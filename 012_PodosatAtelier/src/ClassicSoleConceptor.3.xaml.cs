@@ -1,4 +1,5 @@
 using PrideVik.LIB.Classes;
+using Tools = PodosatControls.Tools;
 using P7DataCenter;
 using P7DataCenter.Models;
 using PodosatAtelier.Commun;

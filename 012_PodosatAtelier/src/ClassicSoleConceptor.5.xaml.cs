@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PrideVik.LIB;
 using PrideVik.LIB.Classes;
+using Tools = PodosatControls.Tools;
 using P7DataCenter;
 using P7DataCenter.Models;
 using Podosat3DCore.Core;

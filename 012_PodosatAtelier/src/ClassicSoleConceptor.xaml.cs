@@ -16,6 +16,7 @@ using Brush = System.Drawing.Brush;
 using devDept.Geometry;
 using Entity = devDept.Eyeshot.Entities.Entity;
 using PrideVik.LIB.Classes;
+using Tools = PodosatControls.Tools;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
 using System.Windows.Media.Animation;
 using EvvaVel.Commun;

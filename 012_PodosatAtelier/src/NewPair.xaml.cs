@@ -11,6 +11,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using P7DataCenter;
 using P7DataCenter.Models;
 using PrideVik.LIB.Classes;
+using Tools = PodosatControls.Tools;
 using System.Windows.Forms;
 
 namespace PodosatAtelier

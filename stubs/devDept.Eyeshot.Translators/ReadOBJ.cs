@@ -13,6 +13,9 @@ namespace devDept.Eyeshot.Translators
     {
         public ReadOBJ(string fileName) : base(fileName) { }
         public ReadOBJ(string fileName, bool loadMaterials) : base(fileName) { }
+        public ReadOBJ(string fileName, bool loadMaterials, Mesh.edgeStyleType edgeStyle) : base(fileName) { this.edgeStyle = edgeStyle; }
+
+        private readonly Mesh.edgeStyleType edgeStyle = Mesh.edgeStyleType.Sharp;
 
         public override void DoWork()
         {
@@ -35,7 +38,7 @@ namespace devDept.Eyeshot.Translators
                     for (int i = 1; i < idx.Length - 1; i++) t.Add(new IndexTriangle(idx[0], idx[i], idx[i + 1]));
                 }
             }
-            Entities = new Entity[] { new Mesh(v, t, Mesh.natureType.Plain) };
+            Entities = new Entity[] { new Mesh(v, t, Mesh.natureType.Plain) { EdgeStyle = edgeStyle } };
         }
     }
 }

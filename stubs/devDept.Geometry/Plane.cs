@@ -80,6 +80,9 @@ namespace devDept.Geometry
             AxisX.Normalize(); AxisY.Normalize(); AxisZ.Normalize();
         }
 
+        /// <summary>Turns the plane by angle radians about the axis through the origin of space.</summary>
+        public void Rotate(double angle, Vector3D axis) => TransformBy(new Rotation(angle, axis));
+
         public void Flip()
         {
             AxisY = -AxisY; AxisZ = -AxisZ;

@@ -15,6 +15,10 @@ namespace devDept.Geometry
 
         public double Length => Math.Sqrt(X * X + Y * Y);
 
+        /// <summary>The angle from the X axis in degrees, counter-clockwise positive (its caller turns it
+        /// with Utility.DegToRad).</summary>
+        public double Angle => Math.Atan2(Y, X) * 180 / Math.PI;
+
         public bool Normalize()
         {
             double l = Length;

@@ -34,6 +34,8 @@ namespace PrideVik.LIB.Classes
         public static bool BlinkActivated = false;
         public static bool Transparency = false;
         public static bool SpeechActivated = false;
+        /// <summary>The PC whose scanner this one follows (FollowedPC setting); empty when it drives its own.</summary>
+        public static string FollowedPC = ConfigurationManager.AppSettings["FollowedPC"];
         public static string DbPath = ConfigurationManager.AppSettings["DbPath"];
         /// <summary>
         /// Global correction factor, 0.6 of the nominal value.

@@ -236,6 +236,17 @@ namespace devDept.Eyeshot.Entities
             return m;
         }
 
+        /// <summary>A closed box of the sizes, from the origin to (width, depth, height).</summary>
+        public static Mesh CreateBox(double width, double depth, double height, natureType nature = natureType.Plain)
+        {
+            List<Point3D> v = new List<Point3D>();
+            for (int i = 0; i < 8; i++) v.Add(new Point3D((i & 1) * width, ((i >> 1) & 1) * depth, ((i >> 2) & 1) * height));
+            int[] f = { 0, 2, 3, 0, 3, 1, 4, 5, 7, 4, 7, 6, 0, 1, 5, 0, 5, 4, 2, 6, 7, 2, 7, 3, 0, 4, 6, 0, 6, 2, 1, 3, 7, 1, 7, 5 };
+            List<IndexTriangle> t = new List<IndexTriangle>();
+            for (int i = 0; i < f.Length; i += 3) t.Add(new IndexTriangle(f[i], f[i + 1], f[i + 2]));
+            return new Mesh(v, t, nature);
+        }
+
         /// <summary>A closed cylinder of the radius and height, standing on the XY plane about the Z axis.</summary>
         public static Mesh CreateCylinder(double radius, double height, int slices, natureType nature = natureType.Plain)
         {

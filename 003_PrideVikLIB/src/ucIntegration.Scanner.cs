@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Media;
+using PrideVik.LIB.Classes;
+
+namespace PrideVik.LIB
+{
+    /// <summary>
+    /// The scanner connection of ucIntegration (IntegrationUserControl.xaml.cs talks to the
+    /// scanner service on port 1001): its socket, receive thread and buffer, the status colours,
+    /// and the two steps after a scan: naming the folder the scanner writes into (TCP03 + path)
+    /// and reading what it wrote there.
+    /// </summary>
+    public partial class ucIntegration
+    {
+        private Socket clientSocket;
+        private Thread receiveThread;
+        /// <summary>The receive buffer, shared by the handshake and the receive thread.</summary>
+        private static byte[] result = new byte[1024];
+        /// <summary>In double mode the first scan success is only counted; the second saves.</summary>
+        private byte successCount = 0;
+        private SolidColorBrush redBrush = new SolidColorBrush(Colors.Red);
+        private SolidColorBrush activeColor = new SolidColorBrush(Color.FromArgb(255, 111, 93, 245));
+
+        /// <summary>
+        /// Tells the scanner the folder to write the scan into: tempFolder\Left or \Right for a
+        /// single foot, tempFolder\Double for both. The folder is made first.
+        /// </summary>
+        private void SaveToTempFolder()
+        {
+            try
+            {
+                string path = tempFolder + (scanMode == "single" ? (SelectedScene == "left" ? "Left" : "Right") : "Double");
+                if (!Directory.Exists(path))
+                    Directory.CreateDirectory(path);
+                clientSocket.Send(Encoding.Unicode.GetBytes("TCP03" + path));
+            }
+            catch (Exception ex)
+            {
+                UserMethods.ParseError(ex, "SaveToTempFolder", true);
+            }
+        }
+
+        /// <summary>
+        /// The scanner has written the scan (OBJ) into the folder SaveToTempFolder named: reads
+        /// each foot into its scene, then its measures and landmarks (ReadScanValues).
+        /// </summary>
+        private void ShowScannedFileObjFormat()
+        {
+            try
+            {
+                if (scanMode == "single")
+                {
+                    ReadScannedFoot(tempFolder + (SelectedScene == "left" ? "Left\\Left_L.obj" : "Right\\Right_R.obj"));
+                }
+                else
+                {
+                    SelectedScene = "left";
+                    ReadScannedFoot(tempFolder + "Double\\Double_L.obj");
+                    SelectedScene = "right";
+                    ReadScannedFoot(tempFolder + "Double\\Double_R.obj");
+                }
+            }
+            catch (Exception ex)
+            {
+                UserMethods.ParseError(ex, "ShowScannedFileObjFormat", true);
+            }
+            finally
+            {
+                rbiWait.Visibility = Visibility.Collapsed;
+            }
+        }
+
+        private void ReadScannedFoot(string fileName)
+        {
+            FootScan foot = new FootScan { StlPath = fileName };
+            if (SelectedScene == "left")
+                CurrentScan.LeftFoot = foot;
+            else
+                CurrentScan.RightFoot = foot;
+            if (ReadScannedFile(fileName, false))
+                ReadScanValues();
+        }
+    }
+}
