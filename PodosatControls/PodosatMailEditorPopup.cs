@@ -1,11 +1,10 @@
 using System;
 using System.Configuration;
 using System.IO;
-using System.Net;
-using System.Net.Mail;
 using System.Windows;
 using System.Windows.Controls;
 using P7DataCenter;
+using PodosatControls.Helpers;
 using PodosatLogManager;
 
 namespace PodosatControls
@@ -66,15 +65,7 @@ namespace PodosatControls
             }
             try
             {
-                using (MailMessage mail = new MailMessage(ConfigurationManager.AppSettings["MailFrom"], txtTo.Text, txtSubject.Text, txtBody.Text))
-                using (SmtpClient client = new SmtpClient(server, int.TryParse(ConfigurationManager.AppSettings["SmtpPort"], out int port) ? port : 25))
-                {
-                    mail.Attachments.Add(new Attachment(attachmentPath));
-                    string user = ConfigurationManager.AppSettings["SmtpUser"];
-                    if (!string.IsNullOrEmpty(user))
-                        client.Credentials = new NetworkCredential(user, ConfigurationManager.AppSettings["SmtpPassword"]);
-                    client.Send(mail);
-                }
+                MailHelper.Send(txtTo.Text, txtSubject.Text, txtBody.Text, attachmentPath, ssl: false);
                 DialogResult = true;
             }
             catch (Exception ex)

@@ -5,23 +5,13 @@ using P7DataCenter.CustomClasses;
 using PodosatControls;
 using PodosatControls.Helpers;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     /// <summary>The home page's data (CaldaTix ucHome): counts, appointments to come, team, notes, reminders, settings.</summary>
     public class CaldaTixTests
     {
-        private static string NewID() => Guid.NewGuid().ToString();
-
-        private static void Add(params object[] rows)
-        {
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.AddRange(rows);
-                dc.SaveChanges();
-            }
-        }
-
         private static Appointment Appointment(string prac, DateTime start, int duration = 30, string patient = null, DateTime? deleted = null, string subject = null)
         {
             return new Appointment { Appo_ID = NewID(), Appo_PracticionnerID = prac, Appo_StartDate = start, Appo_Duration = duration, Appo_PatientID = patient, Appo_Deleted = deleted, Appo_Subject = subject };

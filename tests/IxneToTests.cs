@@ -5,14 +5,13 @@ using P7DataCenter;
 using P7DataCenter.Models;
 using PodosatControls;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     /// <summary>The statistics screens (IxneTo) through the data calls they chart, on data each test makes.</summary>
     public class IxneToTests
     {
-        private static string NewID() => Guid.NewGuid().ToString();
-
         private static double ValueOf(List<ChartObject> chart, string text) => chart.FirstOrDefault(ro => ro.Text == text)?.Value ?? 0;
 
         private static Patient NewPatient(Podosat7Entities dc, Action<Patient> set = null)

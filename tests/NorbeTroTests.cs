@@ -8,13 +8,12 @@ using P7DataCenter;
 using P7DataCenter.CustomClasses;
 using P7DataCenter.Filters;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     public class NorbeTroTests
     {
-        private static string NewID() => Guid.NewGuid().ToString();
-
         [Fact]
         public void ConsultationsSaveListAndDeleteThePatientsAppointments()
         {

@@ -6,14 +6,13 @@ using P7DataCenter;
 using P7DataCenter.Helpers;
 using P7DataCenter.MultiSiteExport;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     /// <summary>The settings pages' data calls: account, practitioners, prescribers, personalisation, translations, multi-site export and import.</summary>
     public class ObvoMexTests
     {
-        private static string NewID() => Guid.NewGuid().ToString();
-
         [Fact]
         public void SavePractitionerAddsThenUpdatesAndTheAdminListHidesDeleted()
         {

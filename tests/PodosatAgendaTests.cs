@@ -3,26 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using P7DataCenter;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     /// <summary>The agenda (PodosatAgenda ucAgenda): the appointments of the visible range by filter, and the free slots proposed.</summary>
     public class PodosatAgendaTests
     {
-        private static string NewID() => Guid.NewGuid().ToString();
-
         private static Appointment Appointment(DateTime start, int duration, string prac = null, string type = null, string room = null, string patient = null, DateTime? deleted = null)
         {
             return new Appointment { Appo_ID = NewID(), Appo_StartDate = start, Appo_Duration = duration, Appo_PracticionnerID = prac, Appo_TypeID = type, Appo_Room = room, Appo_PatientID = patient, Appo_Deleted = deleted };
-        }
-
-        private static void Add(params object[] rows)
-        {
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.AddRange(rows);
-                dc.SaveChanges();
-            }
         }
 
         [Fact]

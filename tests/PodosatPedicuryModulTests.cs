@@ -7,23 +7,13 @@ using P7DataCenter;
 using P7DataCenter.Models;
 using PodosatControls;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     /// <summary>The data calls of the pedicure examination (PodosatPedicuryModul): the exam, its comments and its marks.</summary>
     public class PodosatPedicuryModulTests
     {
-        private static string NewAppointment(string patientID, DateTime start)
-        {
-            string id = Guid.NewGuid().ToString();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.Appointment.Add(new Appointment { Appo_ID = id, Appo_PatientID = patientID, Appo_StartDate = start });
-                dc.SaveChanges();
-            }
-            return id;
-        }
-
         // As the exam screen's constructor creates an exam where the appointment has none.
         private static EX_Pedicurie NewExam(string appointmentID, DateTime created)
         {

@@ -2,13 +2,12 @@ using System;
 using System.Linq;
 using P7DataCenter;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     public class PodosatPrescriptionTests
     {
-        private static string NewID() => Guid.NewGuid().ToString();
-
         private static Prescription Write(string appointmentID, string text, int minutes = 0)
         {
             Prescription p = new Prescription { Prsc_ID = NewID(), Prsc_AppointmentID = appointmentID, Prsc_HeaderID = "h", Prsc_Text = text, Prsc_CreatedDate = new DateTime(2024, 1, 1).AddMinutes(minutes) };

@@ -4,6 +4,7 @@ using System.Linq;
 using P7DataCenter;
 using P7DataCenter.Models;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
@@ -27,17 +28,6 @@ namespace Tests
                 dc.SaveChanges();
             }
             return headerID;
-        }
-
-        private static string NewAppointment(string patientID = null, DateTime? start = null)
-        {
-            string appointmentID = Guid.NewGuid().ToString();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.Appointment.Add(new Appointment { Appo_ID = appointmentID, Appo_PatientID = patientID ?? Guid.NewGuid().ToString(), Appo_StartDate = start ?? DateTime.Now });
-                dc.SaveChanges();
-            }
-            return appointmentID;
         }
 
         private static string Response(string headerID, int question, int points) => headerID + "-q" + question + "-r" + points;

@@ -2,23 +2,13 @@ using System;
 using System.Linq;
 using P7DataCenter;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     /// <summary>The takings of an appointment (PodosatRecette), through the data calls its screen makes.</summary>
     public class PodosatRecetteTests
     {
-        private static string NewAppointment()
-        {
-            string appointmentID = Guid.NewGuid().ToString();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.Appointment.Add(new Appointment { Appo_ID = appointmentID, Appo_PatientID = Guid.NewGuid().ToString(), Appo_StartDate = DateTime.Now });
-                dc.SaveChanges();
-            }
-            return appointmentID;
-        }
-
         private static decimal? Total(string appointmentID) => PodosatDataProvider.GetActeDetails(appointmentID).Sum(ro => ro.Acde_TTC * (decimal?)ro.Acde_Quantity);
 
         [Fact]

@@ -4,23 +4,13 @@ using System.Linq;
 using P7DataCenter;
 using P7DataCenter.Models;
 using Xunit;
+using static Tests.TestData;
 
 namespace Tests
 {
     /// <summary>The data calls of the acquisitions and examinations screens (SelsaLia).</summary>
     public class SelsaLiaTests
     {
-        private static string NewAppointment(string patientID, DateTime start)
-        {
-            string id = Guid.NewGuid().ToString();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.Appointment.Add(new Appointment { Appo_ID = id, Appo_PatientID = patientID, Appo_StartDate = start });
-                dc.SaveChanges();
-            }
-            return id;
-        }
-
         private static EX_Marche NewWalkingExam(string appointmentID, DateTime created, string antalgique = null)
         {
             return PodosatDataProvider.InsertMarcheExamen(new EX_Marche { Exma_ID = Guid.NewGuid().ToString(), Exma_AppointmentID = appointmentID, CreatedDate = created, CreatedBy = "prac1", Antalgique = antalgique });

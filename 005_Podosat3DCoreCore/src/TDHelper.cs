@@ -263,7 +263,7 @@ namespace Podosat3DCore.Core
         /// and the minimum Y values line up. The heel centres are taken before the rotation, so
         /// deltaX uses the foot's heel X from before it was turned.
         /// </summary>
-        public static void MatchPosition(Model scene, Entity foot, Entity sole, bool oriantation)
+        public static void MatchPosition(Model scene, Entity foot, Entity sole, bool oriantation = false)
         {
             Point2D c2 = TDHelper.GetHeelCenter(sole as Mesh);
             Point3D fc2 = TDHelper.GetFrontFootCenter(sole as Mesh);
@@ -332,7 +332,7 @@ namespace Podosat3DCore.Core
         /// change it. Alpha 220 makes template textures partly see-through. AccurateTransparency is
         /// switched off before adding.
         /// </summary>
-        public static void AddMaterialToScene(CustomModel scene,string materialName,bool forTemplate)
+        public static void AddMaterialToScene(CustomModel scene,string materialName,bool forTemplate = false)
         {
             try
             {
@@ -518,7 +518,8 @@ namespace Podosat3DCore.Core
             model.Entities.Regen();
             model.Invalidate();
         }
-        public static void RefreshScene(Model model, bool zoomFit)
+        // useBoundsDefaultCPlanes: the stand-in viewport keeps no clipping planes to fit, so the flag changes nothing here.
+        public static void RefreshScene(Model model, bool zoomFit = false, bool useBoundsDefaultCPlanes = false)
         {
             model.Entities.Regen();
             model.Invalidate();

@@ -297,7 +297,7 @@ namespace PodosatAtelier
             // passed.
             if (CurrentScan.PositionValidated == false && correctionLeft != null)
             {
-                if (ScanType == TDTools.AcquistionType.Torravex2D)
+                if (ScanType == TDTools.AcquistionType.TwoD)
                 {
                     TDHelper.OriantationOfFeet2D(sceneLeft, correctionLeft);
                     TDHelper.OriantationOfFeet2D(sceneRight, correctionRight);

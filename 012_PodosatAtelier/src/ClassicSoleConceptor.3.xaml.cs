@@ -83,7 +83,7 @@ namespace PodosatAtelier
                 if (listept.Count > 0)
                     TDHelper.RedimensionPiece(sceneLeft.Entities[sceneLeft.Entities.Count - 1] as devDept.Eyeshot.Entities.Mesh, sender.DesiredSize, listept, sender.BySize, false);
 
-                Correction correction = new Correction(new Correction((sceneLeft.Entities[sceneLeft.Entities.Count - 1] as devDept.Eyeshot.Entities.Mesh).EntityObject));
+                Correction correction = new Correction(new Correction((sceneLeft.Entities[sceneLeft.Entities.Count - 1] as devDept.Eyeshot.Entities.Mesh)).EntityObject);
                 CurrentScan.LeftFoot.Corrections.Add(correction);
 
                 // Each added piece raises the existing "template" correction's Order by one, so it
@@ -100,7 +100,7 @@ namespace PodosatAtelier
                     TDHelper.RedimensionPiece(sceneRight.Entities[sceneRight.Entities.Count - 1] as devDept.Eyeshot.Entities.Mesh, sender.DesiredSize, listept, sender.BySize, false);
 
 
-                Correction correction = new Correction(new Correction((sceneRight.Entities[sceneRight.Entities.Count - 1] as devDept.Eyeshot.Entities.Mesh).EntityObject));
+                Correction correction = new Correction(new Correction((sceneRight.Entities[sceneRight.Entities.Count - 1] as devDept.Eyeshot.Entities.Mesh)).EntityObject);
                 CurrentScan.RightFoot.Corrections.Add(correction);
 
                 var temp = CurrentScan.RightFoot.Corrections.FirstOrDefault(ro => ro.Code == "template");

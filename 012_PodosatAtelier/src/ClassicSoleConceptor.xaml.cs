@@ -374,6 +374,16 @@ namespace PodosatAtelier
             tbShoeSize.Text = shoeSize.ToString();
         }
 
+        private void Templates_ShoeSizeChanged(int shoeSize)
+        {
+            tbShoeSize.Text = shoeSize.ToString();
+        }
+
+        // The selector has stored and saved the cover material; the scenes draw no cover, so there is nothing to redraw.
+        private void Rs_RecoverMaterialSelected(MaterialPresenter sender)
+        {
+        }
+
         private void Forms_FormSelected(object sender)
         {
             var sfVM = sender as SubFormVM;
@@ -541,7 +551,7 @@ namespace PodosatAtelier
         public event PropertyChangedEventHandler PropertyChanged;
 
         private readonly ServiceClient sc = Tools.GenerateServiceReference();
-        private readonly PodosatAtelier.Core.PathToImageConverter converter = new PodosatAtelier.Core.PathToImageConverter();
+        private readonly PathToImageConverter converter = new PathToImageConverter();
         private readonly ModelManipulation modelManipulator;
         private readonly Storyboard sbThermoSaved = new Storyboard();
         private readonly UIElement _dummyDragSource = new UIElement();

@@ -51,6 +51,8 @@ namespace devDept.Eyeshot
 
         /// <summary>Accepts the library key; the stand-in has no licence of its own to check.</summary>
         public void Unlock(string key) { }
+        /// <summary>Makes the control ready outside a window (for printing); this plain control needs nothing.</summary>
+        public void CreateControl() { }
 
         public void Invalidate() => InvalidateVisual();
         public void Refresh() => InvalidateVisual();
@@ -128,6 +130,6 @@ namespace devDept.Eyeshot
             return bmp;
         }
 
-        public System.Drawing.Bitmap RenderToBitmap(double scale) => RenderToBitmap(new System.Drawing.Size((int)(ActualWidth * scale), (int)(ActualHeight * scale)));
+        public System.Drawing.Bitmap RenderToBitmap(double scale, bool transparentBackground = false, bool cleanSurface = false) => RenderToBitmap(new System.Drawing.Size((int)(ActualWidth * scale), (int)(ActualHeight * scale)), transparentBackground, cleanSurface);
     }
 }

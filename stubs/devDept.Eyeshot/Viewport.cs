@@ -16,5 +16,8 @@ namespace devDept.Eyeshot
         public BackgroundSettings Background { get; } = new BackgroundSettings();
         public ToolBar ToolBar { get; } = new ToolBar();
         public viewType View { get; set; } = viewType.Top;
+
+        /// <summary>The size at which the view prints at the given scale; this viewport draws nothing and has no extent, so it is empty.</summary>
+        public System.Drawing.Size GetBitmapSizeToPrintInWorldUnits(System.Drawing.GraphicsUnit unit, devDept.Geometry.linearUnitsType units, double scale) => System.Drawing.Size.Empty;
     }
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -10,17 +9,16 @@ namespace PodosatControls.SecondaryControls.Consultation
     /// A tab of a tab strip: its label (content) on a band that shows whether it is Activated.
     /// A click activates it, deactivates the other tabs of the same panel and raises Clicked.
     /// </summary>
-    public class ConsultationTab : ContentControl
+    public class ConsultationTab : PodosatStateButton
     {
-        public delegate void ClickedHandler(object sender);
-
-        public event ClickedHandler Clicked;
+        /// <summary>Click, under the name that the tab strips use.</summary>
+        public event ClickHandler Clicked { add => Click += value; remove => Click -= value; }
 
         public static readonly DependencyProperty ActivatedProperty = DependencyProperty.Register("Activated", typeof(bool), typeof(ConsultationTab), new PropertyMetadata(false, (d, e) => ((ConsultationTab)d).ShowState()));
 
         public bool Activated { get => (bool)GetValue(ActivatedProperty); set => SetValue(ActivatedProperty, value); }
 
-        public ConsultationTab()
+        public ConsultationTab() : base(ActivatedProperty, grouped: true, uidIsLabel: false)
         {
             Padding = new Thickness(10, 4, 10, 4);
             Cursor = Cursors.Hand;
@@ -36,20 +34,6 @@ namespace PodosatControls.SecondaryControls.Consultation
         private void ShowState()
         {
             BorderBrush = Activated ? Tools.BorderActiveBrush : Brushes.Transparent;
-        }
-
-        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
-        {
-            base.OnMouseLeftButtonUp(e);
-            Activated = true;
-            if (Parent is Panel strip)
-            {
-                foreach (ConsultationTab other in strip.Children.OfType<ConsultationTab>().Where(ro => ro != this))
-                {
-                    other.Activated = false;
-                }
-            }
-            Clicked?.Invoke(this);
         }
     }
 }

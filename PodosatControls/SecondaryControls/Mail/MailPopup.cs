@@ -1,10 +1,8 @@
 using System;
-using System.Configuration;
 using System.IO;
-using System.Net;
-using System.Net.Mail;
 using System.Windows;
 using System.Windows.Controls;
+using PodosatControls.Helpers;
 using PodosatLogManager;
 
 namespace PodosatControls.SecondaryControls.Mail
@@ -58,18 +56,7 @@ namespace PodosatControls.SecondaryControls.Mail
             }
             try
             {
-                var settings = ConfigurationManager.AppSettings;
-                using (MailMessage message = new MailMessage(settings["MailFrom"], txtTo.Text, txtSubject.Text, txtBody.Text))
-                using (SmtpClient client = new SmtpClient(settings["SmtpServer"], int.TryParse(settings["SmtpPort"], out int port) ? port : 25))
-                {
-                    message.Attachments.Add(new Attachment(attachmentPath));
-                    if (!string.IsNullOrEmpty(settings["SmtpUser"]))
-                    {
-                        client.EnableSsl = true;
-                        client.Credentials = new NetworkCredential(settings["SmtpUser"], settings["SmtpPassword"]);
-                    }
-                    client.Send(message);
-                }
+                MailHelper.Send(txtTo.Text, txtSubject.Text, txtBody.Text, attachmentPath);
                 DialogResult = true;
             }
             catch (Exception ex)

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -10,17 +9,13 @@ namespace PodosatControls.SecondaryControls.Statistics
     /// A button of a statistics menu: its label (content) on a band that shows whether it is On.
     /// A click turns it On, turns the other menu buttons of the same panel off and raises Click.
     /// </summary>
-    public class StatisticsMenuButton : ContentControl
+    public class StatisticsMenuButton : PodosatStateButton
     {
-        public delegate void ClickHandler(object sender);
-
-        public event ClickHandler Click;
-
         public static readonly DependencyProperty OnProperty = DependencyProperty.Register("On", typeof(bool), typeof(StatisticsMenuButton), new PropertyMetadata(false, (d, e) => ((StatisticsMenuButton)d).ShowState()));
 
         public bool On { get => (bool)GetValue(OnProperty); set => SetValue(OnProperty, value); }
 
-        public StatisticsMenuButton()
+        public StatisticsMenuButton() : base(OnProperty, grouped: true, uidIsLabel: false)
         {
             Padding = new Thickness(8, 4, 8, 4);
             Cursor = Cursors.Hand;
@@ -35,20 +30,6 @@ namespace PodosatControls.SecondaryControls.Statistics
         private void ShowState()
         {
             Background = On ? Tools.BorderActiveBrush : Brushes.Transparent;
-        }
-
-        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
-        {
-            base.OnMouseLeftButtonUp(e);
-            On = true;
-            if (Parent is Panel menu)
-            {
-                foreach (StatisticsMenuButton other in menu.Children.OfType<StatisticsMenuButton>().Where(ro => ro != this))
-                {
-                    other.On = false;
-                }
-            }
-            Click?.Invoke(this);
         }
     }
 }
