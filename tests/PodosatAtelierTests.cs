@@ -220,5 +220,35 @@ namespace Tests
             Assert.Equal(("TORRAVEX3D", @"C:\scans\a\"), (only3D.ScanSource, only3D.ObjectPath));
             Assert.Equal("Podograph", PodosatDataProvider.GetAcquisitionByID(scan2D).Acq_Source);
         }
+
+        [Fact]
+        public void OrderSendsTheStoredProjectAndItsPiecesWithServiceDefaults()
+        {
+            Database.Open().Dispose();
+            WorkshopProject project = Project(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "tosend", new DateTime(2024, 4, 2));
+            project.Proj_TemplateThickness = 3m;
+            project.WorkshopProject_Piece.Add(Piece("CorrectionPiece_" + Guid.NewGuid(), "left", 1));
+            project.WorkshopProject_ThermoPieces.Add(new WorkshopProject_ThermoPieces { Thpi_ID = Guid.NewGuid().ToString(), Thpi_Foot = "right", ThMp_CompositionID = 4 });
+            project.WorkhshopProject_HollowingFilling.Add(new WorkhshopProject_HollowingFilling { PrHf_ID = "Hollowing-" + Guid.NewGuid(), PrHf_Foot = "left", PrHf_Type = "heel" });
+            PodosatDataProvider.InsertWorkshopProject(project);
+
+            // As Panier.StartUpload does: the stored project, then each of its rows.
+            WorkshopProject stored = PodosatDataProvider.GetWorkshopProjectByID(project.Proj_ID);
+            var srv = PodosatAtelier.Helpers.ProjectConverter.LocalProjectToSrvProject(stored);
+            Assert.Equal((project.Proj_ID, new DateTime(2024, 4, 2), "tosend", (byte)40, (decimal?)3m), (srv.Proj_ID, srv.Proj_Date, srv.Proj_Status, srv.Proj_ShoeNumber, srv.Proj_TemplateThickness));
+            Assert.Equal((0, 0m, false, (int?)null), (srv.Proj_MACTemplateID, srv.Proj_Price, srv.Proj_Recover, srv.Proj_RightTemplateOrder));
+            var piece = PodosatAtelier.Helpers.ProjectConverter.LocalPiecetoSrvPiece(Assert.Single(stored.WorkshopProject_Piece));
+            Assert.Equal((project.Proj_ID, "left", (decimal?)3m), (piece.Prpi_ProjectID, piece.Prpi_Foot, piece.Prpi_Thickness));
+            var thermo = PodosatAtelier.Helpers.ProjectConverter.LocalThermoPieceToSrvPiece(Assert.Single(stored.WorkshopProject_ThermoPieces));
+            Assert.Equal((project.Proj_ID, (int?)4), (thermo.Thpi_ProjectID, thermo.ThMp_CompositionID));
+            var hollowing = PodosatAtelier.Helpers.ProjectConverter.LocalHollowingToSrvHollowing(Assert.Single(stored.WorkhshopProject_HollowingFilling));
+            Assert.Equal((project.Proj_ID, "heel"), (hollowing.PrHf_ProjectID, hollowing.PrHf_Type));
+        }
+
+        [Fact]
+        public void OrderOfAProjectWithoutDateFails()
+        {
+            Assert.Throws<InvalidOperationException>(() => PodosatAtelier.Helpers.ProjectConverter.LocalProjectToSrvProject(new WorkshopProject { Proj_ID = Guid.NewGuid().ToString() }));
+        }
     }
 }
