@@ -22,5 +22,12 @@ namespace Podosat7
         {
             tabModules.SelectedIndex = 0;
         }
+
+        /// <summary>The consultation's tab opens a new consultation tray for the appointment at work (none: it stays empty).</summary>
+        private void tabModules_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource == tabModules && tabModules.SelectedItem == tabConsultation)
+                tabConsultation.Content = PodosatControls.Tools.CurrentAppointment == null ? null : new PodosatConsultations.ConsultationTray();
+        }
     }
 }
