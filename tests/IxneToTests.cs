@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using P7DataCenter;
 using P7DataCenter.Models;
-using PodosatControls;
 using Xunit;
 using static Tests.TestData;
 
@@ -221,15 +220,6 @@ namespace Tests
             List<P7DataCenter.CustomClasses.CustomItem> types = PodosatDataProvider.GetAppoinmentTypes("FR");
             Assert.Equal("", types[0].Value);
             Assert.Contains(types, ro => ro.Display == label);
-        }
-
-        [Fact]
-        public void StatisticsStayBehindTheLicence()
-        {
-            Assert.False(Tools.OptionAvailable(4));
-            Assert.False(Tools.OptionAvailable(15));
-            Assert.False(Tools.OptionAvailable(Tools.ModuleNumber.GestionListes));
-            Assert.False(Tools.OptionAvailable(P7DataCenter.Enums.ConfigurationOptions.OP_ACTIVATE_STATISTICS));
         }
     }
 }

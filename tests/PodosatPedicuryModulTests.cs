@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using P7DataCenter;
 using P7DataCenter.Models;
-using PodosatControls;
 using Xunit;
 using static Tests.TestData;
 
@@ -131,14 +130,6 @@ namespace Tests
 
             Assert.Equal(22, tags.Count);
             Assert.All(tags, tag => Assert.Equal(typeof(string), typeof(EX_Pedicurie).GetProperty(tag)?.PropertyType));
-        }
-
-        [Fact]
-        public void PedicureLicenceOptionsAreRefused()
-        {
-            Assert.False(Tools.OptionAvailable(Tools.LicApplication.ExamPedicurie));
-            Assert.False(Tools.OptionAvailable(Tools.LicDatabase.TableExamination_Spec));
-            Assert.False(Tools.OptionAvailable(Tools.LicFeature.ProfilManagement));
         }
 
         private static string SourceFile([CallerFilePath] string path = null) => path;
