@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.IO;
 using System.Linq;
 
 namespace P7DataCenter
@@ -28,12 +30,26 @@ namespace P7DataCenter
             return "Host=" + ServerAddress + ";Database=" + DatabaseName + ";Username=" + DatabaseUser + ";Password=" + DatabasePassword;
         }
 
-        /// <summary>Makes the schema of every table where the database has none yet.</summary>
+        /// <summary>
+        /// Makes the schema of every table where the database has none yet; a new database gets the captions
+        /// whose codes the screens fix (SeedCaptions.csv: family;code;order;FR;EN).
+        /// </summary>
         public static void EnsureDatabase()
         {
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {
-                dc.Database.EnsureCreated();
+                if (dc.Database.EnsureCreated())
+                {
+                    using (StreamReader reader = new StreamReader(typeof(PodosatDataProvider).Assembly.GetManifestResourceStream("P7DataCenter.SeedCaptions.csv")))
+                    {
+                        foreach (string line in reader.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Skip(1))
+                        {
+                            string[] f = line.Split(';');
+                            dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = f[0], Capt_Code = f[1], Capt_Order = short.Parse(f[2]), Capt_FR = f[3], Capt_EN = f[4] });
+                        }
+                    }
+                    dc.SaveChanges();
+                }
             }
         }
 
