@@ -159,17 +159,14 @@ namespace Tests
         {
             Database.Open().Dispose();
             string appointmentID = NewAppointment();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = "Template_Name", Capt_Code = "shoe-exam", Capt_FR = "Chaussage" });
-                dc.SaveChanges();
-            }
+            // The template's name is the seeded caption of family Template_Name.
+            string name = PodosatDataProvider.GetCaptionByFamilyAndCode("FR", "Template_Name", "shoe-exam");
             PodosatDataProvider.AddToQueue(appointmentID, "shoe-exam", "e1", "e2", new DateTime(2024, 1, 2, 10, 0, 0), new DateTime(2024, 2, 3, 11, 15, 0));
             PodosatDataProvider.AddToQueue(NewAppointment(), "shoe-exam", "e3", "e4", null, null);
 
             PrintingQueueVM item = PodosatDataProvider.GetPrintingQueue(appointmentID, "FR").Single();
             Assert.Equal(("shoe-exam", "e1", "e2"), (item.Code, item.ID1, item.ID2));
-            Assert.Equal("Chaussage : 02/01/2024 10:00 / 03/02/2024 11:15", item.Title);
+            Assert.Equal(name + " : 02/01/2024 10:00 / 03/02/2024 11:15", item.Title);
         }
 
         [Fact]
