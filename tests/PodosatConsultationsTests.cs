@@ -38,7 +38,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TabsFollowTheConsultationItemsInOrderAndTheProfilesParameterByCaptionID()
+        public void TabsFollowTheConsultationItemsInOrderAndTheProfilesParameterByCode()
         {
             string profil = NewID(), anamnesis = NewID(), exam = NewID(), deleted = NewID();
             using (Podosat7Entities dc = Database.Open())
@@ -48,13 +48,13 @@ namespace Tests
                 dc.CustomCaption.Add(new CustomCaption { Capt_ID = deleted, Capt_Family = "consultation-items", Capt_Code = "pedicure", Capt_Order = 0, Capt_Deleted = DateTime.Now });
                 dc.SaveChanges();
             }
-            PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_ProfilID = profil, Param_Name = exam, Param_Value = "False" }, "test");
+            PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_ProfilID = profil, Param_Name = "exam", Param_Value = "False" }, "test");
 
             var mine = PodosatDataProvider.GetCaptionsByFamily("consultation-items").Where(ro => ro.Capt_ID == anamnesis || ro.Capt_ID == exam || ro.Capt_ID == deleted);
             Assert.Equal(new[] { "anamnesis", "exam" }, mine.Select(ro => ro.Capt_Code));
             // A tab without parameter is kept; one whose parameter isn't "true" is dropped.
-            Assert.Null(PodosatDataProvider.GetParameterByProfil(profil, anamnesis));
-            Assert.NotEqual("true", PodosatDataProvider.GetParameterByProfil(profil, exam).Param_Value.ToLower());
+            Assert.Null(PodosatDataProvider.GetParameterByProfil(profil, "anamnesis"));
+            Assert.NotEqual("true", PodosatDataProvider.GetParameterByProfil(profil, "exam").Param_Value.ToLower());
         }
 
         [Fact]

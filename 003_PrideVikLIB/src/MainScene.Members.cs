@@ -92,17 +92,10 @@ namespace PrideVik.LIB
         }
 
         /// <summary>Puts every tool of the top bar back to its plain frame.</summary>
-        private void InitBorders()
-        {
-            foreach (Border item in spItems.Children.OfType<Border>())
-            {
-                item.BorderThickness = new Thickness(1);
-                item.BorderBrush = Tools.colorLineNormal;
-            }
-        }
+        private void InitBorders() => ResetLittleBorders(spItems);
 
-        /// <summary>Puts every thumbnail of a foot back to its plain frame before one is highlighted.</summary>
-        private void ResetLittleBorders(WrapPanel panel)
+        /// <summary>Puts every thumbnail of a foot (or tool of the top bar) back to its plain frame before one is highlighted.</summary>
+        private void ResetLittleBorders(Panel panel)
         {
             foreach (Border item in panel.Children.OfType<Border>())
             {

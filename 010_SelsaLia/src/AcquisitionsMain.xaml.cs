@@ -560,7 +560,7 @@ namespace SelsaLia
 
             foreach (CustomCaption caption in PodosatDataProvider.GetCaptionsByFamily("disponible-acquisition-items"))
             {
-                Parameter parameter = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, caption.Capt_ID);
+                Parameter parameter = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, caption.Capt_Code);
                 // A tile is hidden only when the profile parameter exists and equals "false",
                 // ignoring case. A missing parameter leaves the tile visible.
                 if (parameter != null && parameter.Param_Value.ToLower() == "false")

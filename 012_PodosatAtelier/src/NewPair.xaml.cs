@@ -382,7 +382,7 @@ namespace PodosatAtelier
             List<CustomCaption> capts = PodosatDataProvider.GetCaptionsByFamily("disponible-insole-items");
             foreach (CustomCaption cst in capts)
             {
-                Parameter pram = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, cst.Capt_ID);
+                Parameter pram = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, cst.Capt_Code);
                 if (pram != null && pram.Param_Value.ToLower() == "false")
                 {
                     foreach (PodosatToggleButton ptb in spSoleTypes.Children)

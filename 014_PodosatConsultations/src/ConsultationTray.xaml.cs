@@ -227,7 +227,7 @@ namespace PodosatConsultations
             spTabs.Children.Clear();
             foreach (var item in consultationTabs)
             {
-                Parameter par = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, item.Capt_ID);
+                Parameter par = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, item.Capt_Code);
                 // A missing profile parameter counts as allowed; otherwise only the value "true"
                 // keeps the tab, compared without case.
                 if ((par == null) || (par.Param_Value.ToLower() == "true"))

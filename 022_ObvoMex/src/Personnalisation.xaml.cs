@@ -722,9 +722,9 @@ namespace ObvoMex
             foreach (CustomCaption item in items)
             {
                 // A second-level item's on/off flag is stored per profile, under a parameter named
-                // after the caption ID. A missing row is created as "True", so a new item starts
+                // after the caption code. A missing row is created as "True", so a new item starts
                 // enabled. The same rule applies to prescription and questionnaire rows below.
-                Parameter param = PodosatDataProvider.GetParameterByProfil(cmbProfils.SelectedValue.ToString(), item.Capt_ID);
+                Parameter param = PodosatDataProvider.GetParameterByProfil(cmbProfils.SelectedValue.ToString(), item.Capt_Code);
                 Boolean checkParam = false;
 
                 if (param == null)
@@ -733,7 +733,7 @@ namespace ObvoMex
 
                     param = new Parameter();
                     param.Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID;
-                    param.Param_Name = item.Capt_ID;
+                    param.Param_Name = item.Capt_Code;
                     param.Param_ProfilID = cmbProfils.SelectedValue.ToString();
                     param.Param_Value = checkParam.ToString();
 
@@ -771,7 +771,7 @@ namespace ObvoMex
             CheckableLine Items;
             foreach (CustomCaption item in items)
             {
-                Parameter param = PodosatDataProvider.GetParameterByProfil(cmbProfils.SelectedValue.ToString(), item.Capt_ID);
+                Parameter param = PodosatDataProvider.GetParameterByProfil(cmbProfils.SelectedValue.ToString(), item.Capt_Code);
                 Boolean checkParam = false;
 
                 if (param == null)
@@ -780,7 +780,7 @@ namespace ObvoMex
 
                     param = new Parameter();
                     param.Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID;
-                    param.Param_Name = item.Capt_ID;
+                    param.Param_Name = item.Capt_Code;
                     param.Param_ProfilID = cmbProfils.SelectedValue.ToString();
                     param.Param_Value = checkParam.ToString();
 
@@ -813,7 +813,7 @@ namespace ObvoMex
             CheckableLine Items;
             foreach (CustomCaption item in items)
             {
-                Parameter param = PodosatDataProvider.GetParameterByProfil(cmbProfils.SelectedValue.ToString(), item.Capt_ID);
+                Parameter param = PodosatDataProvider.GetParameterByProfil(cmbProfils.SelectedValue.ToString(), item.Capt_Code);
                 Boolean checkParam = false;
 
                 if (param == null)
@@ -822,7 +822,7 @@ namespace ObvoMex
 
                     param = new Parameter();
                     param.Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID;
-                    param.Param_Name = item.Capt_ID;
+                    param.Param_Name = item.Capt_Code;
                     param.Param_ProfilID = cmbProfils.SelectedValue.ToString();
                     param.Param_Value = checkParam.ToString();
 

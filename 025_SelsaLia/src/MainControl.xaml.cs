@@ -174,7 +174,7 @@ namespace SelsaLia
             // opens.
             foreach (CustomCaption cc in PodosatDataProvider.GetCaptionsByFamily("disponible-examinations"))
             {
-                Parameter param = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, cc.Capt_ID);
+                Parameter param = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, cc.Capt_Code);
                 if (param == null || param.Param_Value.ToLower() == "true")
                 {
                     if (cc.Capt_Code == "walking")

@@ -4,7 +4,7 @@ namespace PodosatControls.SecondaryControls
 {
     /// <summary>
     /// A caption of a settings list (family and code) that the profile shows or hides: checked unless the
-    /// profile's parameter named by the caption's ID says False; a click on the box stores the choice.
+    /// profile's parameter named by the caption's code says False; a click on the box stores the choice.
     /// </summary>
     public class CheckableLine : CheckableItemLine
     {
@@ -20,17 +20,12 @@ namespace PodosatControls.SecondaryControls
 
         private static bool Shown(string family, string code, string profilID)
         {
-            CustomCaption caption = PodosatDataProvider.GetCaption(family, code);
-            return caption == null || PodosatDataProvider.GetParameterByProfil(profilID, caption.Capt_ID)?.Param_Value?.ToLower() != "false";
+            return PodosatDataProvider.GetParameterByProfil(profilID, code)?.Param_Value?.ToLower() != "false";
         }
 
         protected override void OnChecked()
         {
-            CustomCaption caption = PodosatDataProvider.GetCaption(HeaderID, Code);
-            if (caption != null)
-            {
-                PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID, Param_ProfilID = profilID, Param_Name = caption.Capt_ID, Param_Value = IsChecked.ToString() }, Tools.CurrentPrat.Prac_ID);
-            }
+            PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID, Param_ProfilID = profilID, Param_Name = Code, Param_Value = IsChecked.ToString() }, Tools.CurrentPrat.Prac_ID);
             base.OnChecked();
         }
     }

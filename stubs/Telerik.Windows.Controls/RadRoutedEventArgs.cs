@@ -5,12 +5,5 @@ namespace Telerik.Windows.Controls
 {
     public class RadRoutedEventArgs : RoutedEventArgs
     {
-        public RadRoutedEventArgs()
-        {
-        }
-
-        public RadRoutedEventArgs(RoutedEvent routedEvent, object source) : base(routedEvent, source)
-        {
-        }
     }
 }

@@ -22,7 +22,6 @@ namespace Telerik.Windows.Controls
 
         public void Initialize(MediaFoundationDeviceInfo device, MediaFoundationVideoFormatInfo format) { }
         public void Start() { }
-        public void Stop() { }
         public void TakeSnapshot() { }
     }
 }

@@ -6,8 +6,6 @@ namespace Telerik.Windows.Controls
 {
     public class SnapshotTakenEventArgs : EventArgs
     {
-        public SnapshotTakenEventArgs(BitmapSource snapshot) { Snapshot = snapshot; }
-
         public BitmapSource Snapshot { get; }
     }
 }

@@ -12,9 +12,6 @@ namespace devDept.Eyeshot.Translators
     public class ReadSTL : ReadFileAsync
     {
         public ReadSTL(string fileName) : base(fileName) { }
-        public ReadSTL(string fileName, bool autoWeld) : base(fileName) { AutoWeld = autoWeld; }
-
-        public bool AutoWeld { get; set; } = true;
 
         public override void DoWork()
         {
@@ -44,7 +41,7 @@ namespace devDept.Eyeshot.Translators
                 }
             }
             Mesh mesh = new Mesh(v, t, Mesh.natureType.Plain);
-            if (AutoWeld) mesh.Weld();
+            mesh.Weld();
             Entities = new Entity[] { mesh };
         }
 

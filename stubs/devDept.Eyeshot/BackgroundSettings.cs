@@ -8,6 +8,5 @@ namespace devDept.Eyeshot
     {
         public backgroundStyleType StyleMode { get; set; } = backgroundStyleType.Solid;
         public System.Windows.Media.ImageSource Image { get; set; }
-        public Color TopColor { get; set; } = Color.White;
     }
 }

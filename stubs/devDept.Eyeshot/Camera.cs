@@ -7,7 +7,6 @@ namespace devDept.Eyeshot
     {
         public Quaternion Rotation { get; set; } = new Quaternion();
         public Point3D Target { get; set; } = Point3D.Origin;
-        public double ZoomFactor { get; set; } = 1;
         public devDept.Graphics.projectionType ProjectionMode { get; set; } = devDept.Graphics.projectionType.Perspective;
     }
 }

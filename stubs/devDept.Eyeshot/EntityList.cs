@@ -34,14 +34,5 @@ namespace devDept.Eyeshot
         }
 
         public void UpdateBoundingBox() { }
-
-        public void ClearSelection()
-        {
-            foreach (Entity e in this) e.Selected = false;
-        }
-
-        public void DeleteSelected() => RemoveAll(e => e.Selected);
-
-        public Entity[] CopySelection() => this.Where(e => e.Selected).Select(e => (Entity)e.Clone()).ToArray();
     }
 }

@@ -37,16 +37,12 @@ namespace devDept.Eyeshot
             public Entity Item { get; }
             public List<BlockReference> Parents { get; } = new List<BlockReference>();
 
-            public SelectedItem(Entity item) { Item = item; }
-            public SelectedItem(IEnumerable<BlockReference> parents, Entity item) : this(item) { Parents.AddRange(parents); }
-
             public bool HasParents() => Parents.Count > 0;
         }
 
         public class SelectionChangedEventArgs : EventArgs
         {
             public List<SelectedItem> AddedItems { get; } = new List<SelectedItem>();
-            public List<SelectedItem> RemovedItems { get; } = new List<SelectedItem>();
         }
 
         /// <summary>Accepts the library key; the stand-in has no licence of its own to check.</summary>

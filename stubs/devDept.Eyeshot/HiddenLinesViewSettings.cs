@@ -3,8 +3,6 @@ namespace devDept.Eyeshot
 {
     public class HiddenLinesViewSettings
     {
-        public HiddenLinesViewSettings(Environment environment) { Environment = environment; }
-
         public Environment Environment { get; }
     }
 }

@@ -12,15 +12,6 @@ namespace devDept.Geometry
 
         public Quaternion(double x, double y, double z, double w) { X = x; Y = y; Z = z; W = w; }
 
-        /// <summary>The rotation of angle degrees about the axis.</summary>
-        public Quaternion(Vector3D axis, double angleDeg)
-        {
-            Vector3D u = (Vector3D)axis.Clone();
-            u.Normalize();
-            double h = angleDeg * Math.PI / 360.0;
-            X = u.X * Math.Sin(h); Y = u.Y * Math.Sin(h); Z = u.Z * Math.Sin(h); W = Math.Cos(h);
-        }
-
         /// <summary>The angle of the rotation in radians.</summary>
         public double Angle => 2 * Math.Acos(Math.Max(-1, Math.Min(1, W)));
 

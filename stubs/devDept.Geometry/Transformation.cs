@@ -57,35 +57,6 @@ namespace devDept.Geometry
             return r;
         }
 
-        /// <summary>Inverts this transformation in place (Gauss-Jordan).</summary>
-        public void Invert()
-        {
-            double[,] a = (double[,])Matrix.Clone();
-            double[,] inv = new double[4, 4];
-            for (int i = 0; i < 4; i++) inv[i, i] = 1;
-            for (int c = 0; c < 4; c++)
-            {
-                int pivot = c;
-                for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[pivot, c])) pivot = r;
-                if (Math.Abs(a[pivot, c]) < 1e-15) throw new InvalidOperationException("The transformation can't be inverted.");
-                for (int k = 0; k < 4; k++)
-                {
-                    double t = a[c, k]; a[c, k] = a[pivot, k]; a[pivot, k] = t;
-                    t = inv[c, k]; inv[c, k] = inv[pivot, k]; inv[pivot, k] = t;
-                }
-                double d = a[c, c];
-                for (int k = 0; k < 4; k++) { a[c, k] /= d; inv[c, k] /= d; }
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == c) continue;
-                    double f = a[r, c];
-                    if (f == 0) continue;
-                    for (int k = 0; k < 4; k++) { a[r, k] -= f * a[c, k]; inv[r, k] -= f * inv[c, k]; }
-                }
-            }
-            Matrix = inv;
-        }
-
         public Transformation Clone() => new Transformation(Matrix);
     }
 }

@@ -6,7 +6,6 @@ namespace devDept.Geometry
     public static class Utility
     {
         public static double DegToRad(double degrees) => degrees * Math.PI / 180.0;
-        public static double RadToDeg(double radians) => radians * 180.0 / Math.PI;
 
         /// <summary>value held within min..max.</summary>
         public static void LimitRange<T>(T min, ref T value, T max) where T : IComparable<T>
@@ -14,7 +13,5 @@ namespace devDept.Geometry
             if (value.CompareTo(min) < 0) value = min;
             if (value.CompareTo(max) > 0) value = max;
         }
-
-        public static bool IsZero(double value, double tolerance = 1e-12) => Math.Abs(value) < tolerance;
     }
 }

@@ -6,7 +6,6 @@ namespace devDept.Geometry
     [Serializable]
     public class Vector2D : Point2D
     {
-        public Vector2D() { }
         public Vector2D(double x, double y) : base(x, y) { }
         public Vector2D(Point2D from, Point2D to) : base(to.X - from.X, to.Y - from.Y) { }
 
@@ -27,12 +26,8 @@ namespace devDept.Geometry
             return true;
         }
 
-        public static double Dot(Vector2D a, Vector2D b) => a.X * b.X + a.Y * b.Y;
-
         /// <summary>The angle from a to b in radians, counter-clockwise positive, in (-pi, pi].</summary>
         public static double SignedAngleBetween(Vector2D a, Vector2D b) => Math.Atan2(a.X * b.Y - a.Y * b.X, a.X * b.X + a.Y * b.Y);
-
-        public static double AngleBetween(Vector2D a, Vector2D b) => Math.Abs(SignedAngleBetween(a, b));
 
         public static Vector2D operator +(Vector2D a, Vector2D b) => new Vector2D(a.X + b.X, a.Y + b.Y);
         public static Vector2D operator -(Vector2D a, Vector2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);

@@ -10,18 +10,12 @@ namespace devDept.Geometry
         public Vector3D(double x, double y) : base(x, y, 0) { }
         public Vector3D(double x, double y, double z) : base(x, y, z) { }
         public Vector3D(Point3D from, Point3D to) : base(to.X - from.X, to.Y - from.Y, to.Z - from.Z) { }
-        public Vector3D(double[] xyz) : base(xyz[0], xyz[1], xyz.Length > 2 ? xyz[2] : 0) { }
 
         public static Vector3D AxisX => new Vector3D(1, 0, 0);
         public static Vector3D AxisY => new Vector3D(0, 1, 0);
         public static Vector3D AxisZ => new Vector3D(0, 0, 1);
-        public static Vector3D AxisMinusX => new Vector3D(-1, 0, 0);
-        public static Vector3D AxisMinusY => new Vector3D(0, -1, 0);
-        public static Vector3D AxisMinusZ => new Vector3D(0, 0, -1);
-        public static Vector3D Zero => new Vector3D(0, 0, 0);
 
         public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
-        public bool IsZero => X == 0 && Y == 0 && Z == 0;
 
         public bool Normalize()
         {
@@ -30,8 +24,6 @@ namespace devDept.Geometry
             X /= l; Y /= l; Z /= l;
             return true;
         }
-
-        public void Negate() { X = -X; Y = -Y; Z = -Z; }
 
         public static double Dot(Vector3D a, Vector3D b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
         public static Vector3D Cross(Vector3D a, Vector3D b) => new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);

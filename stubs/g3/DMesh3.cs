@@ -9,7 +9,6 @@ namespace g3
     {
         public struct EdgeCollapseInfo
         {
-            public int vKept, vRemoved, eCollapsed;
         }
 
         private readonly List<Vector3d> vertices = new List<Vector3d>();
@@ -34,7 +33,6 @@ namespace g3
 
         public int VertexCount => vertices.Count;
         public int TriangleCount => triangles.Count;
-        public int EdgeCount { get { BuildEdges(); return edges.Count; } }
 
         public int AppendVertex(Vector3d v)
         {
@@ -58,7 +56,6 @@ namespace g3
 
         public IEnumerable<int> VertexIndices() => Enumerable.Range(0, vertices.Count);
         public IEnumerable<Vector3d> Vertices() => vertices;
-        public IEnumerable<int> TriangleIndices() => Enumerable.Range(0, triangles.Count);
         public IEnumerable<Index3i> Triangles() => triangles;
 
         public Vector3d GetTriCentroid(int tid)
@@ -99,9 +96,7 @@ namespace g3
 
         /// <summary>Each edge: its vertices (a, b) and triangles (c, d; d is -1 on the boundary).</summary>
         public IEnumerable<Index4i> Edges() { BuildEdges(); return edges; }
-        public IEnumerable<int> EdgeIndices() { BuildEdges(); return Enumerable.Range(0, edges.Count); }
         public Index2i GetEdgeV(int eid) { BuildEdges(); return new Index2i(edges[eid].a, edges[eid].b); }
-        public Index2i GetEdgeT(int eid) { BuildEdges(); return new Index2i(edges[eid].c, edges[eid].d); }
         public bool IsBoundaryEdge(int eid) { BuildEdges(); return edges[eid].d == -1; }
         public IEnumerable<int> BoundaryEdgeIndices() { BuildEdges(); return Enumerable.Range(0, edges.Count).Where(e => edges[e].d == -1); }
         public IEnumerable<int> VtxEdgesItr(int vid) { BuildEdges(); return vertexEdges[vid]; }
@@ -115,11 +110,10 @@ namespace g3
         /// <summary>Joins vRemove into vKeep along their edge: the triangles of the edge go, and vRemove's other triangles take vKeep.</summary>
         public MeshResult CollapseEdge(int vKeep, int vRemove, out EdgeCollapseInfo collapse)
         {
-            collapse = new EdgeCollapseInfo { vKept = vKeep, vRemoved = vRemove, eCollapsed = -1 };
+            collapse = new EdgeCollapseInfo();
             if (vKeep < 0 || vRemove < 0 || vKeep >= vertices.Count || vRemove >= vertices.Count) return MeshResult.Failed_NotAVertex;
             int e = vKeep == vRemove ? -1 : FindEdge(vKeep, vRemove);
             if (e < 0) return MeshResult.Failed_NotAnEdge;
-            collapse.eCollapsed = e;
             for (int t = triangles.Count - 1; t >= 0; t--)
             {
                 int[] v = triangles[t].array;

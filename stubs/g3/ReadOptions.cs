@@ -3,7 +3,5 @@ namespace g3
 {
     public class ReadOptions
     {
-        public bool ReadMaterials { get; set; }
-        public static ReadOptions Defaults => new ReadOptions();
     }
 }

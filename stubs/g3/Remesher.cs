@@ -8,9 +8,8 @@ namespace g3
 
         public DMesh3 Mesh { get; }
         public bool PreventNormalFlips { get; set; }
-        public double TargetEdgeLength { get; private set; }
 
-        public void SetTargetEdgeLength(double length) => TargetEdgeLength = length;
+        public void SetTargetEdgeLength(double length) { }
 
         public void BasicRemeshPass() { }
     }

@@ -9,8 +9,6 @@ namespace g3
 
         public Segment3d(Vector3d p0, Vector3d p1) { P0 = p0; P1 = p1; }
 
-        public double Length => (P1 - P0).Length;
-
         /// <summary>The point of the segment nearest p.</summary>
         public Vector3d NearestPoint(Vector3d p)
         {
@@ -20,7 +18,5 @@ namespace g3
             double t = Math.Max(0, Math.Min(1, (p - P0).Dot(d) / l2));
             return P0 + d * t;
         }
-
-        public double DistanceSquared(Vector3d p) => NearestPoint(p).DistanceSquared(p);
     }
 }

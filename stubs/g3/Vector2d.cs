@@ -11,7 +11,6 @@ namespace g3
 
         public double Length => Math.Sqrt(x * x + y * y);
         public double Distance(Vector2d v) => Math.Sqrt((x - v.x) * (x - v.x) + (y - v.y) * (y - v.y));
-        public double Dot(Vector2d v) => x * v.x + y * v.y;
 
         public double Normalize()
         {

@@ -4,6 +4,5 @@ namespace g3
     public struct WriteOptions
     {
         public bool bWriteBinary;
-        public static WriteOptions Defaults => new WriteOptions();
     }
 }

@@ -47,9 +47,6 @@ namespace SelsaTo.Core
 
         public int MaxRecentFiles { get; set; } = 10;
 
-        /// <summary>The files opened last, the latest first.</summary>
-        public IList<string> RecentFiles => recentFiles.AsReadOnly();
-
         /// <summary>The open document's file; null for a new document.</summary>
         public string DocumentFileName
         {
@@ -126,14 +123,6 @@ namespace SelsaTo.Core
                 RecentFileListChanged?.Invoke(this, EventArgs.Empty);
             }
             return true;
-        }
-
-        /// <summary>Asks the user for a text; null where cancelled or where no screen answers.</summary>
-        public string RequestUserInput(string title, string label)
-        {
-            UserInputRequestedEventArgs e = new UserInputRequestedEventArgs { Title = title, Label = label };
-            UserInputRequested?.Invoke(this, e);
-            return e.Input;
         }
 
         private bool Message(string text, bool yesNo)

@@ -32,7 +32,7 @@ namespace NorbeTro.PatientTab
 
                 foreach (CustomCaption cc in PodosatDataProvider.GetCaptionsByFamily("disponible-Anamnesis-items"))
                 {
-                    Parameter par = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, cc.Capt_ID);
+                    Parameter par = PodosatDataProvider.GetParameterByProfil(Tools.CurrentPrat.Prac_ProfilID, cc.Capt_Code);
                     // A section is hidden only when its profile parameter exists and equals
                     // "false" in any letter case. A missing parameter leaves the section shown.
                     if (par != null && par.Param_Value.ToLower() == "false")

@@ -30,13 +30,8 @@ namespace Torravex2D
         private Stroke shape;
         private DialogDatas font = new DialogDatas { Typeface = new Typeface("Segoe UI"), FaceSize = 14 };
 
-        public string Language { get; }
-        public string PatientName { get; }
-
         public ucDraw(string language, string patientName)
         {
-            Language = language;
-            PatientName = patientName;
             ink.Background = Brushes.Transparent;
             ink.StrokeCollected += (s, e) => SaveDrawings();
             ink.StrokeErased += (s, e) => SaveDrawings();

@@ -3,8 +3,6 @@ namespace TXTextControl
 {
     public class DocumentTarget
     {
-        public string TargetName { get; set; }
-
         public void ScrollTo()
         {
         }

@@ -9,12 +9,6 @@ namespace TXTextControl.WPF
         public static readonly DependencyProperty ContentLayoutProperty =
             DependencyProperty.Register("ContentLayout", typeof(SidebarContentLayout), typeof(Sidebar), new PropertyMetadata(SidebarContentLayout.Pinned));
 
-        public SidebarContentLayout ContentLayout
-        {
-            get { return (SidebarContentLayout)GetValue(ContentLayoutProperty); }
-            set { SetValue(ContentLayoutProperty, value); }
-        }
-
         public bool IsShown
         {
             get { return Visibility == Visibility.Visible; }

@@ -34,11 +34,6 @@ namespace Telerik.Windows.Documents
             MoveToStartOfDocumentElement(element);
         }
 
-        public void MoveToDocumentEnd()
-        {
-            anchor = null;
-        }
-
         /// <summary>After an insertion the caret stands after the element inserted.</summary>
         internal void MoveAfter(DocumentElement element)
         {

@@ -4,6 +4,5 @@ namespace Telerik.Windows.MediaFoundation
     public class MediaFoundationDeviceInfo
     {
         public string FriendlyName { get; set; }
-        public string SymbolicLink { get; set; }
     }
 }

@@ -3,7 +3,5 @@ namespace Telerik.Windows.MediaFoundation
 {
     public class MediaFoundationVideoFormatInfo
     {
-        public int FrameSizeWidth { get; set; }
-        public int FrameSizeHeight { get; set; }
     }
 }

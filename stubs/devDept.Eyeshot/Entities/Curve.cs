@@ -87,8 +87,6 @@ namespace devDept.Eyeshot.Entities
             return result.ToArray();
         }
 
-        public Point3D[] GetPointsByLength(double length) => Sample(Vertices, length);
-
         /// <summary>The curve moved along direction with the draft angle (radians), as a surface.</summary>
         public Surface[] ExtrudeAsSurface(Vector3D direction, double draftAngle, double tol) => new[] { Surface.Extrude(Vertices, direction, draftAngle) };
 

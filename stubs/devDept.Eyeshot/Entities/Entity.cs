@@ -49,11 +49,8 @@ namespace devDept.Eyeshot.Entities
         /// <summary>The extent of the bounding box along each axis.</summary>
         public Vector3D BoxSize => BoxMin == null ? new Vector3D() : new Vector3D(BoxMin, BoxMax);
 
-        public Point3D BoxCenter => BoxMin == null ? null : Point3D.MidPoint(BoxMin, BoxMax);
-
         /// <summary>Brings the derived data up to date; the box is computed on demand here.</summary>
         public virtual void Regen(double chordalErr) { }
-        public void Regen(RegenParams data) { }
 
         public virtual void TransformBy(Transformation t)
         {

@@ -10,7 +10,6 @@ namespace devDept.Eyeshot.Entities
         public int V2 { get; set; }
         public int V3 { get; set; }
 
-        public IndexTriangle() { }
         public IndexTriangle(int v1, int v2, int v3) { V1 = v1; V2 = v2; V3 = v3; }
 
         public void Flip() { int t = V2; V2 = V3; V3 = t; }

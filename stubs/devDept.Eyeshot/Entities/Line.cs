@@ -9,7 +9,6 @@ namespace devDept.Eyeshot.Entities
     {
         public Line() : this(Point3D.Origin, Point3D.Origin) { }
         public Line(Point3D start, Point3D end) { Vertices = new[] { (Point3D)start.Clone(), (Point3D)end.Clone() }; }
-        public Line(double x1, double y1, double x2, double y2) : this(new Point3D(x1, y1), new Point3D(x2, y2)) { }
 
         public Point3D StartPoint { get => Vertices[0]; set => Vertices[0] = value; }
         public Point3D EndPoint { get => Vertices[1]; set => Vertices[1] = value; }
@@ -19,8 +18,6 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>The point at distance t from StartPoint along the line.</summary>
         public Point3D PointAt(double t) => StartPoint + Direction * t;
-
-        public Point3D[] GetPointsByLength(double length) => Curve.Sample(Vertices, length);
 
         public override object Clone()
         {

@@ -15,7 +15,6 @@ namespace devDept.Eyeshot.Entities
 
         public Point3D StartPoint => Vertices[0];
         public Point3D EndPoint => Vertices[Vertices.Length - 1];
-        public bool IsClosed => Vertices.Length > 2 && Vertices[0].Equals(Vertices[Vertices.Length - 1]);
 
         public double Length()
         {

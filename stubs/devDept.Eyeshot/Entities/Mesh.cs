@@ -65,18 +65,6 @@ namespace devDept.Eyeshot.Entities
 
         public double GetArea() => GetArea(out _);
 
-        /// <summary>The volume that a closed mesh bounds (divergence theorem).</summary>
-        public double GetVolume()
-        {
-            double v = 0;
-            foreach (IndexTriangle t in Triangles)
-            {
-                Point3D a = Vertices[t.V1], b = Vertices[t.V2], c = Vertices[t.V3];
-                v += Vector3D.Dot(a.AsVector, Vector3D.Cross(b.AsVector, c.AsVector)) / 6;
-            }
-            return Math.Abs(v);
-        }
-
         /// <summary>Reverses the orientation of each triangle.</summary>
         public void FlipNormal()
         {

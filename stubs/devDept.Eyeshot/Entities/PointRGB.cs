@@ -11,7 +11,6 @@ namespace devDept.Eyeshot.Entities
         public byte G { get; set; }
         public byte B { get; set; }
 
-        public PointRGB() { }
         public PointRGB(double x, double y, double z, byte r, byte g, byte b) : base(x, y, z) { R = r; G = g; B = b; }
 
         public PointRGB(double x, double y, double z, System.Drawing.Color color) : this(x, y, z, color.R, color.G, color.B) { }

@@ -9,13 +9,10 @@ namespace devDept.Eyeshot.Entities
     [Serializable]
     public class Region : PlanarEntity
     {
-        public List<ICurve> ContourList { get; } = new List<ICurve>();
-
         public Region(ICurve contour) : this(contour, null) { }
 
         public Region(ICurve contour, Plane plane)
         {
-            ContourList.Add(contour);
             Vertices = Outline(contour);
             Plane = plane ?? (Vertices.Length >= 3 ? new Plane(Vertices[0], Normal(Vertices)) : Plane.XY);
         }

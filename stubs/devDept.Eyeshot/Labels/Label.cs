@@ -8,7 +8,6 @@ namespace devDept.Eyeshot.Labels
     public class Label
     {
         public object LabelData { get; set; }
-        public Point3D AnchorPoint { get; set; }
         public string Text { get; set; }
         public Font Font { get; set; }
         /// <summary>The text's colour, a WPF brush (the constructors take a System.Drawing colour).</summary>
@@ -20,7 +19,7 @@ namespace devDept.Eyeshot.Labels
         public Label() { }
         public Label(Point3D anchorPoint, string text, Font font, Color color)
         {
-            AnchorPoint = anchorPoint; Text = text; Font = font;
+            Text = text; Font = font;
             Color = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B));
         }
     }

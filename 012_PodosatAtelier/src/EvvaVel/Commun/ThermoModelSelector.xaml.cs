@@ -38,7 +38,7 @@ namespace EvvaVel.Commun
         private void FilterThermoModels()
         {
             List<string> Models = new List<string>();
-            // Every child of spTemplateNames must be an OnOffButton with a Tag, or this cast
+            // Every child of spTemplateNames must be a PodosatOnOffButton with a Tag, or this cast
             // throws.
             foreach (PodosatOnOffButton oo in spTemplateNames.Children)
             {

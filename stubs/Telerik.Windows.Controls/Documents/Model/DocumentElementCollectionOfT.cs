@@ -26,12 +26,6 @@ namespace Telerik.Windows.Documents.Model
             children.Insert(index < 0 ? children.Count : index + 1, item);
         }
 
-        public void AddBefore(T existing, T item)
-        {
-            int index = children.IndexOf(existing);
-            children.Insert(index < 0 ? 0 : index, item);
-        }
-
         public void Clear()
         {
             foreach (T item in children.OfType<T>().ToList()) children.Remove(item);

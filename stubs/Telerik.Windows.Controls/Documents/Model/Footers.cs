@@ -5,6 +5,5 @@ namespace Telerik.Windows.Documents.Model
     {
         public Footer First { get; set; }
         public Footer Default { get; set; }
-        public Footer Even { get; set; }
     }
 }

@@ -5,6 +5,5 @@ namespace Telerik.Windows.Documents.Model
     {
         public Header First { get; set; }
         public Header Default { get; set; }
-        public Header Even { get; set; }
     }
 }

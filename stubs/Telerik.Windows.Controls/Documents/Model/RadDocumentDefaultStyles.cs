@@ -4,6 +4,5 @@ namespace Telerik.Windows.Documents.Model
     public static class RadDocumentDefaultStyles
     {
         public const string TableGridLightStyleName = "TableGridLight";
-        public const string TableGridStyleName = "TableGrid";
     }
 }

@@ -93,10 +93,5 @@ namespace Telerik.Windows.Documents.Model
             }
             Document.Selection.Clear();
         }
-
-        public void ChangeParagraphTextAlignment(System.Windows.TextAlignment alignment)
-        {
-            Document.CaretPosition.GetParagraph(out int index).TextAlignment = alignment;
-        }
     }
 }
