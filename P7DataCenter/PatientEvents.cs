@@ -12,7 +12,6 @@ namespace P7DataCenter
         public string Event_DocumentPath { get; set; }
         public int? Event_Year { get; set; }
         public string Event_Month { get; set; }
-        public string Event_Date { get; set; }
         public string Event_Name { get; set; }
         public string Event_Informations { get; set; }
         public string Event_CreatedBy { get; set; }

@@ -285,10 +285,7 @@ namespace P7DataCenter
         /// <summary>The interrogatory's questions in their order (they are kept per agency, not per profile: the profile sees them all).</summary>
         public static List<InterrogatoryHeader> GetInterrogatoryHeaders(string profilID)
         {
-            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
-            {
-                return dc.InterrogatoryHeader.Where(ro => ro.Inhe_Deleted == null).OrderBy(ro => ro.Inhe_Order).ToList();
-            }
+            return GetAllInterrogatoryHeadersForPersonnalisation();
         }
 
 

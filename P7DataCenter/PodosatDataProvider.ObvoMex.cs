@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.EntityFrameworkCore;
 using P7DataCenter.Models;
 using P7DataCenter.MultiSiteExport;
@@ -339,21 +338,9 @@ namespace P7DataCenter
             }
         }
 
-        /// <summary>A new T with the values of the same-named properties of the row.</summary>
-        private static T CopyRow<T>(object row) where T : new()
-        {
-            T copy = new T();
-            foreach (PropertyInfo property in typeof(T).GetProperties().Where(ro => ro.CanWrite))
-            {
-                PropertyInfo source = row.GetType().GetProperty(property.Name);
-                if (source != null) property.SetValue(copy, source.GetValue(row));
-            }
-            return copy;
-        }
-
         private static List<T> ExportRows<T>(IEnumerable<object> rows) where T : new()
         {
-            return rows.Select(ro => CopyRow<T>(ro)).ToList();
+            return rows.Select(ro => CopyColumns(ro, new T())).ToList();
         }
 
         /// <summary>The appointments of the chosen patients (all of them for AllPatients).</summary>
@@ -561,7 +548,7 @@ namespace P7DataCenter
         /// <summary>Adds the row of the export file as a T, unless a row of its key is already stored; attach first sets what ties it to this site.</summary>
         private static void ImportRow<T>(object row, Action<T> attach = null) where T : class, new()
         {
-            T entity = CopyRow<T>(row);
+            T entity = CopyColumns(row, new T());
             attach?.Invoke(entity);
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {

@@ -8,10 +8,7 @@ namespace P7DataCenter
         /// <summary>The acquisition of the ID, or null.</summary>
         public static WorkshopAcquisitions GetWorkshopAcquisitionByID(string acquisitionID)
         {
-            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
-            {
-                return dc.WorkshopAcquisitions.FirstOrDefault(ro => ro.Acq_ID == acquisitionID);
-            }
+            return GetAcquisitionByID(acquisitionID);
         }
 
         /// <summary>The template scale rates of every shoe size.</summary>

@@ -56,11 +56,7 @@ namespace P7DataCenter
         /// <summary>The caption's text in the language (FR, EN, DE …); the code itself where there is none.</summary>
         public static string GetCaptionByFamilyAndCode(string language, string family, string code)
         {
-            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
-            {
-                CustomCaption caption = dc.CustomCaption.FirstOrDefault(ro => ro.Capt_Family == family && ro.Capt_Code == code && ro.Capt_Deleted == null);
-                return CaptionText(caption, language) ?? code;
-            }
+            return CaptionText(GetCaption(family, code), language) ?? code;
         }
 
         /// <summary>The same lookup with code and family in the other order, as the older screens call it.</summary>

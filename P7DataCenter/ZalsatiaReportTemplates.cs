@@ -18,7 +18,6 @@ namespace P7DataCenter
         public bool? Temp_IsDefaultTemplate { get; set; }
         public bool? Temp_HasHeader { get; set; }
         public bool? Temp_HasFooter { get; set; }
-        public string Temp_CreatedBy { get; set; }
         public DateTime? Temp_CreatedDate { get; set; }
 
         [ForeignKey("Row_TemplateID")]

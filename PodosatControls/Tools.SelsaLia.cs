@@ -33,9 +33,7 @@ namespace PodosatControls
         public enum LicenceOptions
         {
             Examinations = 12,
-            EditionDesExamens = 30,
-            NewExamination = 37,
-            CompareExaminations = 38
+            EditionDesExamens = 30
         }
 
         private static object satelliteViewer;

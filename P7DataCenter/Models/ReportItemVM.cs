@@ -8,10 +8,6 @@ namespace P7DataCenter.Models
     /// </summary>
     public class ReportItemVM
     {
-        public ReportItemVM()
-        {
-        }
-
         public ReportItemVM(string id, string code, string display)
         {
             ID = id;

@@ -29,13 +29,7 @@ namespace PodosatControls.Helpers
         public static BitmapImage GenerateImageToPrint(string pathLeft, string pathRight, string date, string patientName)
         {
             string target = GenerateImageFileToPrint(pathLeft, pathRight, date, patientName);
-            if (target == null) return null;
-            BitmapImage image = new BitmapImage();
-            image.BeginInit();
-            image.UriSource = new Uri(target);
-            image.CacheOption = BitmapCacheOption.OnLoad;
-            image.EndInit();
-            return image;
+            return target == null ? null : ImageSourceFromPath(target);
         }
 
         /// <summary>The work of GenerateImageToPrint: the path of the ReadyToPrint.jpg written, or null.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using System.Windows.Media.Imaging;
 
 namespace PodosatControls.Helpers
 {
@@ -11,12 +10,7 @@ namespace PodosatControls.Helpers
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (!(value is string path) || !System.IO.File.Exists(path)) return null;
-            BitmapImage image = new BitmapImage();
-            image.BeginInit();
-            image.CacheOption = BitmapCacheOption.OnLoad;
-            image.UriSource = new Uri(path);
-            image.EndInit();
-            return image;
+            return GDIHelper.ImageSourceFromPath(path);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -19,12 +19,10 @@ namespace PodosatControls.SecondaryControls.Acte
         public event IncreasedEventHandler Increased;
         public event IncreasedEventHandler Decreased;
 
-        public ActeDetail CurrentActeDetail { get; }
         public string LockedBy { get; set; }
 
         public ActeDetailLine(ActeDetail acteDetail)
         {
-            CurrentActeDetail = acteDetail;
             DockPanel panel = new DockPanel { Height = 30 };
             TextBlock tbDelete = Icon("tbDelete", "✖");
             TextBlock tbIncrease = Icon("tbIncrease", "+");

@@ -16,7 +16,6 @@ namespace PodosatControls.SecondaryControls.Atelier
         public event CancelledEventHandler Cancelled;
         public event ValidatedEventHandler Validated;
 
-        public int ModelID { get; }
         public CSPiece CurrentPiece { get; set; }
         public CSMaterialVM CurrentMaterial { get; set; }
         public double CurrentThickness { get; set; }
@@ -25,7 +24,6 @@ namespace PodosatControls.SecondaryControls.Atelier
 
         public ucConfigurateurSemelles(int modelID)
         {
-            ModelID = modelID;
             Button validate = new Button { Name = "btnValidate", Content = "OK", Margin = new Thickness(3) };
             Button cancel = new Button { Name = "btnCancel", Content = "Annuler", Margin = new Thickness(3) };
             validate.Click += (s, e) => { if (CurrentPiece != null && CurrentMaterial != null) Validated?.Invoke(this); };

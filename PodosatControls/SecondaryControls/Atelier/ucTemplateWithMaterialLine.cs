@@ -23,7 +23,6 @@ namespace PodosatControls.SecondaryControls.Atelier
         private readonly CheckBox chkVelcro = new CheckBox { Content = "Velcro", VerticalAlignment = VerticalAlignment.Center };
         private readonly TextBox txtComment = new TextBox { Width = 150 };
 
-        public MaterialVM CurrentMaterial { get; }
         public decimal NewThickness => cmbThickness.SelectedItem as decimal? ?? 0;
         public bool? VelcroBand => chkVelcro.IsChecked;
         public Visibility CommentVisitility { get => txtComment.Visibility; set => txtComment.Visibility = value; }
@@ -31,7 +30,6 @@ namespace PodosatControls.SecondaryControls.Atelier
 
         public ucTemplateWithMaterialLine(MaterialVM material)
         {
-            CurrentMaterial = material;
             cmbThickness.ItemsSource = material.Thicknesses;
             cmbThickness.SelectedItem = material.Thicknesses.FirstOrDefault(ro => ro == material.SelectedThickness);
             cmbThickness.SelectionChanged += (s, e) => ThicknessChanged?.Invoke(this);

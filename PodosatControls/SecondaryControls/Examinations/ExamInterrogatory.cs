@@ -16,15 +16,10 @@ namespace PodosatControls.SecondaryControls.Examinations
 
         private readonly TextBox txtComment = new TextBox { AcceptsReturn = true, TextWrapping = TextWrapping.Wrap, MinHeight = 120, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
 
-        public string ModulCode { get; }
-        public string ExamID { get; }
-
         public string CommentPhrase { get => txtComment.Text; set => txtComment.Text = value ?? ""; }
 
         public ExamInterrogatory(string modulCode, string examID, string comment, bool readOnly)
         {
-            ModulCode = modulCode;
-            ExamID = examID;
             txtComment.Text = comment ?? "";
             txtComment.IsReadOnly = readOnly;
             Button btnSave = new Button { Content = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "labels", "save") ?? "Enregistrer", HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 5, 0, 0), Padding = new Thickness(10, 4, 10, 4), IsEnabled = !readOnly };

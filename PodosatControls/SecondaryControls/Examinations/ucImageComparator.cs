@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Imaging;
 
 namespace PodosatControls.SecondaryControls.Examinations
 {
@@ -20,11 +19,8 @@ namespace PodosatControls.SecondaryControls.Examinations
         public event CompareClickedEventhandler CompareClicked;
         public event PhotoClickedEventHandler PhotoClicked;
 
-        public string ImagePath { get; }
-
         public ucImageComparator(string imagePath)
         {
-            ImagePath = imagePath;
             DockPanel panel = new DockPanel { Background = System.Windows.Media.Brushes.White };
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
             buttons.Children.Add(NewButton("📷", () => PhotoClicked?.Invoke(this)));
@@ -38,19 +34,12 @@ namespace PodosatControls.SecondaryControls.Examinations
             panel.Children.Add(tbComment);
             Image image = new Image();
             if (File.Exists(imagePath))
-            {
-                BitmapImage bitmap = new BitmapImage();
-                bitmap.BeginInit();
-                bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                bitmap.UriSource = new Uri(imagePath);
-                bitmap.EndInit();
-                image.Source = bitmap;
-            }
+                image.Source = Helpers.GDIHelper.ImageSourceFromPath(imagePath);
             panel.Children.Add(image);
             Content = panel;
         }
 
-        private static Button NewButton(string text, Action click)
+        internal static Button NewButton(string text, Action click)
         {
             Button button = new Button { Content = text, MinWidth = 30, Margin = new Thickness(2) };
             button.Click += (s, e) => click();

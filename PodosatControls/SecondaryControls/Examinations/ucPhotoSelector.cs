@@ -34,10 +34,10 @@ namespace PodosatControls.SecondaryControls.Examinations
             panel.Children.Add(txtDescription);
             panel.Children.Add(tbFile);
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-            buttons.Children.Add(NewButton("…", Browse));
-            buttons.Children.Add(NewButton("📷", () => CameraOpened?.Invoke(this)));
-            buttons.Children.Add(NewButton("✔", () => { if (!string.IsNullOrEmpty(FilePath)) Saved?.Invoke(this); }));
-            buttons.Children.Add(NewButton("✖", () => CloseClicked?.Invoke(this)));
+            buttons.Children.Add(ucImageComparator.NewButton("…", Browse));
+            buttons.Children.Add(ucImageComparator.NewButton("📷", () => CameraOpened?.Invoke(this)));
+            buttons.Children.Add(ucImageComparator.NewButton("✔", () => { if (!string.IsNullOrEmpty(FilePath)) Saved?.Invoke(this); }));
+            buttons.Children.Add(ucImageComparator.NewButton("✖", () => CloseClicked?.Invoke(this)));
             panel.Children.Add(buttons);
             Content = new Border { Background = System.Windows.Media.Brushes.White, BorderBrush = Tools.BorderInactiveBrush, BorderThickness = new Thickness(1), Child = panel };
         }
@@ -50,13 +50,6 @@ namespace PodosatControls.SecondaryControls.Examinations
                 FilePath = dialog.FileName;
                 tbFile.Text = FilePath;
             }
-        }
-
-        private static Button NewButton(string text, System.Action click)
-        {
-            Button button = new Button { Content = text, MinWidth = 30, Margin = new Thickness(2) };
-            button.Click += (s, e) => click();
-            return button;
         }
     }
 }

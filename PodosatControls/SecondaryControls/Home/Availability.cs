@@ -8,11 +8,8 @@ namespace PodosatControls.SecondaryControls.Home
     /// <summary>A practitioner of the team on the home page: free (green) or busy until a time (red).</summary>
     public class Availability : UserControl
     {
-        public TeamStatusVM TeamStatus { get; }
-
         public Availability(TeamStatusVM status)
         {
-            TeamStatus = status;
             StackPanel line = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(5, 2, 5, 2) };
             line.Children.Add(new Border { Width = 10, Height = 10, CornerRadius = new CornerRadius(5), Background = status.IsAvailable ? Brushes.Green : Brushes.Red, Margin = new Thickness(0, 0, 8, 0) });
             line.Children.Add(new TextBlock { Text = status.FullName, Margin = new Thickness(0, 0, 10, 0) });

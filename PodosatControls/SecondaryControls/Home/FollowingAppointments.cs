@@ -7,11 +7,8 @@ namespace PodosatControls.SecondaryControls.Home
     /// <summary>An appointment to come on the home page: its time, patient and subject.</summary>
     public class FollowingAppointments : UserControl
     {
-        public ConsultationVM Consultation { get; }
-
         public FollowingAppointments(ConsultationVM consultation)
         {
-            Consultation = consultation;
             StackPanel line = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(5, 2, 5, 2) };
             line.Children.Add(new TextBlock { Text = string.Format("{0:HH:mm}", consultation.StartDate), FontWeight = FontWeights.Bold, Margin = new Thickness(0, 0, 10, 0) });
             line.Children.Add(new TextBlock { Text = consultation.PatientFullName, Margin = new Thickness(0, 0, 10, 0) });

@@ -8,12 +8,10 @@ namespace PodosatControls.SecondaryControls.Patient
     public class PatientReminderView : UserControl
     {
         public Reminder CurrentReminder { get; }
-        public string PatientID { get; }
 
         public PatientReminderView(Reminder reminder, string patientID, bool editable)
         {
             CurrentReminder = reminder;
-            PatientID = patientID;
             StackPanel panel = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(5, 2, 5, 2) };
             panel.Children.Add(new TextBlock { Text = string.Format(Tools.DateFormat, reminder.Remi_Date), MinWidth = 80 });
             panel.Children.Add(new TextBlock { Text = reminder.Remi_Message, TextWrapping = TextWrapping.Wrap });

@@ -8,11 +8,8 @@ namespace PodosatControls.SecondaryControls.Prescription
     /// <summary>A prescription of an appointment: its heading and its text.</summary>
     public class PrescriptionPresenter : UserControl
     {
-        public P7DataCenter.Prescription CurrentPrescription { get; }
-
         public PrescriptionPresenter(P7DataCenter.Prescription prescription)
         {
-            CurrentPrescription = prescription;
             StackPanel panel = new StackPanel { Margin = new Thickness(10, 5, 10, 5) };
             panel.Children.Add(new TextBlock { Text = PodosatDataProvider.GetPrescriptionHeaderByID(prescription.Prsc_HeaderID)?.Prhe_Display, FontWeight = FontWeights.Bold });
             panel.Children.Add(new TextBlock { Text = prescription.Prsc_Text, TextWrapping = TextWrapping.Wrap });

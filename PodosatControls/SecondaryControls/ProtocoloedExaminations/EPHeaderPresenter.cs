@@ -30,7 +30,6 @@ namespace PodosatControls.SecondaryControls.ProtocoloedExaminations
 
         public EPHeaderVM CurrentHeader { get; }
         public string HeaderID => CurrentHeader.HeaderID;
-        public string Code => CurrentHeader.Code;
         public string Display => CurrentHeader.Display;
 
         public EPHeaderPresenter(EPHeaderVM header, string colorCode)
