@@ -49,6 +49,9 @@ namespace LanbeTo.ZoneTypes
         public ReportItemVM CurrentReportField { get; set; }
 
 
+        /// <summary>Whether the zone holds an exam photo (ExamPhotos) rather than a schema.</summary>
+        protected virtual bool Photo => false;
+
         public ExamSchemas()
         {
             InitializeComponent();
@@ -71,19 +74,19 @@ namespace LanbeTo.ZoneTypes
         private void btnPatientFolder_Click(object sender, RoutedEventArgs e)
         {
             this.grdPatientFolder.Visibility = Visibility.Visible;
-            ActiveContentType = "exam-schema-folder";
+            ActiveContentType = Photo ? "exam-photo-folder" : "exam-schema-folder";
             this.imgBack.Visibility = Visibility.Visible;
             // The field list is built and subscribed once, and later clicks only reload it, so
             // FieldSelected never gets a second handler.
             if (this.brdFields.Child == null)
             {
-                ExamSchemaFieldsMain rm = new ExamSchemaFieldsMain(false);
+                ExamSchemaFieldsMain rm = new ExamSchemaFieldsMain(Photo);
                 rm.FieldSelected += Rm_FieldSelected;
                 this.brdFields.Child = rm;
             }
             else
             {
-                (this.brdFields.Child as ExamSchemaFieldsMain).LoadMainTypes(false);
+                (this.brdFields.Child as ExamSchemaFieldsMain).LoadMainTypes(Photo);
             }
         }
 
@@ -108,7 +111,7 @@ namespace LanbeTo.ZoneTypes
         private void btnFreeZone_Click(object sender, RoutedEventArgs e)
         {
             this.grdLegendToConfigure.Visibility = Visibility.Visible;
-            ActiveContentType = "free-exam-schema-zone";
+            ActiveContentType = Photo ? "free-exam-photo-zone" : "free-exam-schema-zone";
             this.imgBack.Visibility = Visibility.Visible;
         }
     }
