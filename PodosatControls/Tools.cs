@@ -42,7 +42,8 @@ namespace PodosatControls
         public static string PatientsRoot => Path.Combine(DataRoot, "Patients") + Path.DirectorySeparatorChar;
         /// <summary>The appointments' folder of the patient at work: PatientsRoot\&lt;Pati_ID&gt;\Appointments\.</summary>
         public static string AppointmentRoot => Path.Combine(PatientsRoot, CurrentPatient?.Pati_ID ?? "", "Appointments") + Path.DirectorySeparatorChar;
-        public static string BackupRestoreRoot => Path.Combine(DataRoot, "BackupRestore") + Path.DirectorySeparatorChar;
+        /// <summary>The folder that a backup zips and a restore unzips into: the data folder, ending with a separator.</summary>
+        public static string BackupRestoreRoot => DataRoot.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         public static string FreeStepExePath = System.Configuration.ConfigurationManager.AppSettings["FreeStepPath"] ?? @"C:\Program Files\FreeStep\FreeStep.exe";
 
         /// <summary>

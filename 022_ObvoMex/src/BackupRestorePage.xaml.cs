@@ -62,8 +62,7 @@ namespace ObvoMex
             string destinationFolder = txtDestination.Text;
             string mainapplicationPath = System.IO.Path.GetDirectoryName(Tools.FreeStepExePath);
             Utility test = new Utility();
-            // The backup builds its connection string here against the Cadelio catalog, while the
-            // restore takes PodosatDataProvider.GetConnectionString().
+            // SelbeNex connects to SQL Server: the backup and the restore build its connection string here.
             string connectionString = "data source=" + PodosatDataProvider.ServerAddress + ";initial catalog=Cadelio;user id=" + test.DatabaseUserID + ";password=" + test.DatabasePassword + ";MultipleActiveResultSets=True;";
             if (File.Exists(@"SelbeNex.exe"))
             {
@@ -106,7 +105,8 @@ namespace ObvoMex
                 string backupRestoreFolder = Tools.BackupRestoreRoot;
                 // For a restore this variable holds the chosen .zip file path, not a folder.
                 string destinationFolder = txtSource.Text;
-                var connectionString = P7DataCenter.PodosatDataProvider.GetConnectionString();
+                Utility test = new Utility();
+                string connectionString = "data source=" + PodosatDataProvider.ServerAddress + ";initial catalog=Cadelio;user id=" + test.DatabaseUserID + ";password=" + test.DatabasePassword + ";MultipleActiveResultSets=True;";
                 string mainapplicationPath = System.IO.Path.GetDirectoryName(Tools.FreeStepExePath);
 
                 if (File.Exists(@"SelbeNex.exe"))
