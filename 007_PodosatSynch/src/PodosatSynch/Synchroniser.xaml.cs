@@ -1457,13 +1457,13 @@ namespace PodosatSynch
         {
             using (Podosat7Entities dc = new Podosat7Entities(PodosatDataProvider.MyConnectionString))
             {
-                List<CustomCaption> exitingSports = dc.CustomCaption.Where(ro => ro.Capt_Family == "sports" && ro.Capt_Deleted == null).ToList();
+                List<CustomCaption> exitingSports = dc.CustomCaption.Where(ro => ro.Capt_Family == "Pati_Sport" && ro.Capt_Deleted == null).ToList();
                 List<global::Podosat6DataProvider.Entity.Sport> allSports = (item.List as List<global::Podosat6DataProvider.Entity.Sport>);
                 CustomCaption customCaptionItem;
                 short order = 0;
                 foreach (var obj in allSports.OrderBy(ro => ro.LIB_SPORT))
                 {
-                    if (exitingSports.Where(ro => ro.Capt_Code == obj.NUM_SPORT.ToString() && ro.Capt_Family == "sports").Count() == 0)
+                    if (exitingSports.Where(ro => ro.Capt_Code == obj.NUM_SPORT.ToString() && ro.Capt_Family == "Pati_Sport").Count() == 0)
                     {
                         customCaptionItem = new CustomCaption();
                         customCaptionItem.Capt_Code = obj.NUM_SPORT.ToString();
@@ -1479,7 +1479,7 @@ namespace PodosatSynch
                         customCaptionItem.Capt_PT = obj.LIB_SPORT;
                         customCaptionItem.Capt_TR = obj.LIB_SPORT;
                         customCaptionItem.Capt_Order = order;
-                        customCaptionItem.Capt_Family = "sports";
+                        customCaptionItem.Capt_Family = "Pati_Sport";
                         dc.CustomCaption.Add(customCaptionItem);
                         order++;
                     }
