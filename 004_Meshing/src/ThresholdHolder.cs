@@ -1,3 +1,5 @@
+using devDept.Meshing;
+
 /// <summary>
 /// Holds a fixed threshold that IsConverged passes on to the acceptor.
 /// </summary>
