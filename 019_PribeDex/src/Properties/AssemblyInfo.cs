@@ -1,4 +1,0 @@
-using System.Runtime.CompilerServices;
-
-// The tests reach UserMethods.Scan.
-[assembly: InternalsVisibleTo("Tests")]
