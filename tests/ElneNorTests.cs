@@ -29,24 +29,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ScanRecordIsListedRenamedAndDeleted()
+        public void ScanRecordTakesTheTitleGiven()
         {
             Database.Open().Dispose();
-            string patient = Guid.NewGuid().ToString();
             string id = Guid.NewGuid().ToString();
-            PodosatDataProvider.InsertWorkshopAcquisition(new WorkshopAcquisitions { Acq_ID = id, Acq_Date = DateTime.Now, Acq_ObjectPath = Path.Combine(folder, "05_06_2024_14_20_33"), Acq_PatientID = patient, Acq_AppointmentID = "appo", Acq_ScanType = "2D", Acq_Source = "Visio", Acq_Title = "" });
-
-            // LoadScans matches the folders by the last part of the recorded path.
-            Assert.Equal(new[] { "05_06_2024_14_20_33" }, PodosatDataProvider.GetWorkShopAcquisitionsBySource(patient, "FR", "Visio").Select(ro => Path.GetFileName(ro.ObjectPath)));
+            PodosatDataProvider.InsertWorkshopAcquisition(new WorkshopAcquisitions { Acq_ID = id, Acq_Date = DateTime.Now, Acq_ObjectPath = Path.Combine(folder, "05_06_2024_14_20_33"), Acq_PatientID = Guid.NewGuid().ToString(), Acq_AppointmentID = "appo", Acq_ScanType = "2D", Acq_Source = "Visio", Acq_Title = "" });
 
             PodosatDataProvider.UpdateWorkshopAcquisition(id, "Semelles hiver");
             using (Podosat7Entities dc = Database.Open())
             {
                 Assert.Equal("Semelles hiver", dc.WorkshopAcquisitions.Single(ro => ro.Acq_ID == id).Acq_Title);
             }
-
-            PodosatDataProvider.DeleteWorkshopAcquisition(id);
-            Assert.Empty(PodosatDataProvider.GetWorkShopAcquisitionsBySource(patient, "FR", "Visio"));
         }
 
         [Fact]

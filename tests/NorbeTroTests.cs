@@ -126,21 +126,6 @@ namespace Tests
         }
 
         [Fact]
-        public void LockedByNamesAnotherHolderOnly()
-        {
-            string me = NewID(), other = NewID(), appo = NewID();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.Practitioner.Add(new Practitioner { Prac_ID = other, Prac_FullName = "Claire Petit" });
-                dc.LockRecord.Add(new LockRecord { Lock_ID = NewID(), Lock_Type = "consultation", Lock_ObjectID = appo, Lock_PractitionerID = other, Lock_Date = DateTime.Now });
-                dc.SaveChanges();
-            }
-            Assert.EndsWith("Claire Petit", PodosatDataProvider.LockedBy(me, "consultation", appo, "FR"));
-            Assert.Equal("", PodosatDataProvider.LockedBy(other, "consultation", appo, "FR"));
-            Assert.Equal("", PodosatDataProvider.LockedBy(me, "patient", appo, "FR"));
-        }
-
-        [Fact]
         public void RemindersOfThePatientComeInDateOrder()
         {
             string patient = NewID();

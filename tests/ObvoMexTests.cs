@@ -74,12 +74,12 @@ namespace Tests
             Database.Open().Dispose();
             PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_ID = NewID(), Param_ProfilID = profil, Param_Name = "ReportHeaderType", Param_Value = "individuel" }, "u");
             // The pages send parameters without an ID, too.
-            PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_ProfilID = profil, Param_Name = "ReportHeaderType", Param_Value = "cabinet" }, "u");
+            PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_ProfilID = profil, Param_Name = "ReportHeaderType", Param_Value = "cabinet" }, "u2");
 
             Assert.Equal("cabinet", PodosatDataProvider.GetParameterByProfil(profil, "ReportHeaderType").Param_Value);
             using (Podosat7Entities dc = Database.Open())
             {
-                Assert.Equal(1, dc.Parameter.Count(ro => ro.Param_ProfilID == profil));
+                Assert.Equal("u2", dc.Parameter.Single(ro => ro.Param_ProfilID == profil).Param_UpdatedBy);
             }
         }
 

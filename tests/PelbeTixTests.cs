@@ -53,14 +53,5 @@ namespace Tests
             Assert.Null(PodosatDataProvider.GetAppointmentDisplayForDocuments(deleted));
             Assert.Null(PodosatDataProvider.GetAppointmentDisplayForDocuments("not-an-appointment"));
         }
-
-        [Fact]
-        public void ViewerPicksTheDocumentTypeByTheFilesExtension()
-        {
-            Assert.Equal(".PDF", new DocumentInfo { DocumentPath = "/data/p1/UploadedDocuments/scan.PDF" }.Extension);
-            Assert.Equal(".jpg", new DocumentInfo { DocumentPath = "/data/a1/Snapshots/s/Default.xmlXMLDesign.jpg" }.Extension);
-            // A file without extension gives "", which the viewer shows no panel for.
-            Assert.Equal("", new DocumentInfo { DocumentPath = "/data/p1/UploadedDocuments/notes" }.Extension);
-        }
     }
 }

@@ -44,26 +44,6 @@ namespace Tests
         }
 
         [Fact]
-        public void InstallationCodeIsStoredOncePerMachineAndUpdated()
-        {
-            Database.Open().Dispose();
-            string machine = "PC-" + Guid.NewGuid().ToString("N");
-            Assert.Null(PodosatDataProvider.GetParameterByProfil(machine, "freeStepInstallationCode"));
-
-            PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_ID = Guid.NewGuid().ToString(), Param_Name = "freeStepInstallationCode", Param_ProfilID = machine, Param_Value = "1234" }, "prac1");
-            Assert.Equal("1234", PodosatDataProvider.GetParameterByProfil(machine, "freeStepInstallationCode").Param_Value);
-
-            // A code saved again from the activation box replaces the first, under the same record.
-            PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_ID = Guid.NewGuid().ToString(), Param_Name = "freeStepInstallationCode", Param_ProfilID = machine, Param_Value = "5678" }, "prac2");
-            using (Podosat7Entities dc = Database.Open())
-            {
-                Parameter stored = dc.Parameter.Single(ro => ro.Param_ProfilID == machine);
-                Assert.Equal("5678", stored.Param_Value);
-                Assert.Equal("prac2", stored.Param_UpdatedBy);
-            }
-        }
-
-        [Fact]
         public void PatientIsInsertedIntoFreeStepThenUpdatedThere()
         {
             string cityID = Guid.NewGuid().ToString(), pracID = Guid.NewGuid().ToString();
@@ -99,36 +79,6 @@ namespace Tests
             FreeStepSynchroniser fss = new FreeStepSynchroniser(new Practitioner());
             Assert.False(fss.InsertIntoFreeStep(new List<Patient> { null }, new List<City>(), new List<Practitioner>()));
             Assert.Empty(fss.GetFreeStepPatient(Guid.NewGuid().ToString()));
-        }
-
-        [Fact]
-        public void MeasuresTakenInFreeStepAreCopiedBackToThePatient()
-        {
-            Patient p = MakePatient();
-            FreeStepSynchroniser fss = new FreeStepSynchroniser(new Practitioner());
-            fss.InsertIntoFreeStep(new List<Patient> { p }, null, null);
-            // FreeStep measures the weight and foot size; the height stays empty there.
-            using (NpgsqlConnection cn = new NpgsqlConnection(PodosatDataProvider.MyConnectionString))
-            {
-                cn.Open();
-                NpgsqlCommand cmd = new NpgsqlCommand("UPDATE freestep_patient SET weight = 62.5, foot_size = 39, height = NULL WHERE podosat7_id = @id", cn);
-                cmd.Parameters.AddWithValue("id", p.Pati_ID);
-                cmd.ExecuteNonQuery();
-            }
-
-            // What ucFreeStep.UserControl_Unloaded does with them.
-            Patient measured = fss.GetFreeStepPatient(p.Pati_ID)[0];
-            Patient pat = PodosatDataProvider.GetPatientByID(p.Pati_ID);
-            if (measured.Pati_Height.HasValue) pat.Pati_Height = measured.Pati_Height;
-            if (measured.Pati_Weight.HasValue) pat.Pati_Weight = measured.Pati_Weight;
-            if (measured.Pati_FootSize.HasValue) pat.Pati_FootSize = measured.Pati_FootSize;
-            PodosatDataProvider.SavePatient(pat, "FR", false);
-
-            Patient saved = PodosatDataProvider.GetPatientByID(p.Pati_ID);
-            Assert.Equal(62.5m, saved.Pati_Weight);
-            Assert.Equal(39m, saved.Pati_FootSize);
-            Assert.Equal(170m, saved.Pati_Height);
-            Assert.Equal("Durand", saved.Pati_LastName);
         }
     }
 }

@@ -35,9 +35,9 @@ namespace Tests
             EX_Pedicurie latest = NewExam(app, DateTime.Now);
             Assert.Equal(latest.Exsp_ID, PodosatDataProvider.GetLastPedicurieExam(app));
 
-            // Comment_TextChanged writes the property that the comment's Tag names, then the title.
+            // A comment and the title changed: the screen saves the whole exam each time.
             EX_Pedicurie exam = PodosatDataProvider.GetPedicurieExamByID(latest.Exsp_ID);
-            exam.GetType().GetProperty("Exsp_Cor").SetValue(exam, "cor dorsal");
+            exam.Exsp_Cor = "cor dorsal";
             exam.Ex_Title = "Contrôle";
             PodosatDataProvider.UpdatePedicurieExamen(exam, "prac2");
 

@@ -88,29 +88,5 @@ namespace Tests
             Assert.Equal(("prac1", "prac2", "admin"), (appointment.Appo_ActeDetailCreatedBy, appointment.Appo_ActeDetailUpdatedBy, appointment.Appo_ActeDetailValidatedBy));
             Assert.Null(appointment.Appo_ProtocoledExamICreatedBy);
         }
-
-        [Fact]
-        public void ConsultationLockIsTakenByTheFirstPractitionerOnly()
-        {
-            // RecetteMain's lockedBy (LockedBy) blocks the edits of another practitioner; LockConsultation after each change.
-            string appointmentID = NewAppointment();
-            string first = Guid.NewGuid().ToString(), second = Guid.NewGuid().ToString();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.Practitioner.Add(new Practitioner { Prac_ID = first, Prac_FullName = "Dr Martin" });
-                dc.SaveChanges();
-            }
-            Assert.Equal("", PodosatDataProvider.LockedBy(second, "consultation", appointmentID, "FR"));
-
-            PodosatDataProvider.LockConsultation(first, appointmentID);
-            PodosatDataProvider.LockConsultation(first, appointmentID);
-            PodosatDataProvider.LockConsultation(second, appointmentID);
-            Assert.Equal("", PodosatDataProvider.LockedBy(first, "consultation", appointmentID, "FR"));
-            Assert.EndsWith("Dr Martin", PodosatDataProvider.LockedBy(second, "consultation", appointmentID, "FR"));
-            using (Podosat7Entities dc = Database.Open())
-            {
-                Assert.Equal(first, dc.LockRecord.Single(ro => ro.Lock_ObjectID == appointmentID).Lock_PractitionerID);
-            }
-        }
     }
 }

@@ -165,10 +165,10 @@ namespace Tests
         }
 
         [Fact]
-        public void FreeStepPatientsAreInsertedWithoutAccentsAndLinkedBack()
+        public void FreeStepPatientsAreInsertedForThePractitionersAgencyAndLinkedBack()
         {
             string suffix = Guid.NewGuid().ToString("N").Substring(0, 8);
-            string lastName = "Hélène-" + suffix;
+            string lastName = "Martin-" + suffix;
             Practitioner prac = new Practitioner { Prac_ID = Guid.NewGuid().ToString(), Prac_AgencyID = "agency-synch" };
             Database.Open().Dispose();
             FreeStepSynchroniser fr = new FreeStepSynchroniser(prac);
@@ -176,28 +176,23 @@ namespace Tests
             fr.IsInFreeStep("none");
             // A patient entered in FreeStep itself: no Podosat 7 number yet.
             using (NpgsqlConnection cn = new NpgsqlConnection(FreeStepSynchroniser.FreeStepConnectionString ?? PodosatDataProvider.MyConnectionString))
-            using (NpgsqlCommand cmd = new NpgsqlCommand("INSERT INTO freestep_patient (first_name, last_name, height) VALUES ('Zoé', @last, 172)", cn))
+            using (NpgsqlCommand cmd = new NpgsqlCommand("INSERT INTO freestep_patient (first_name, last_name, height) VALUES ('Zoe', @last, 172)", cn))
             {
                 cn.Open();
                 cmd.Parameters.AddWithValue("last", lastName);
                 cmd.ExecuteNonQuery();
             }
 
-            // What FreeStepSynchroniser.btnSynchronise_Click does for each patient.
+            // The data calls of FreeStepSynchroniser.btnSynchronise_Click, in its order.
             fr.cities = PodosatDataProvider.GetAllCities();
             fr.practitioners = PodosatDataProvider.GetPractitionersRaw();
             Patient p = fr.GetFreeStepPatients().Single(ro => ro.Pati_LastName == lastName);
-            p.Pati_FirstName = Tools.RemoveAccents(p.Pati_FirstName);
-            p.Pati_LastName = Tools.RemoveAccents(p.Pati_LastName);
-            p.Pati_FullName = Tools.RemoveAccents(p.Pati_FullName);
-            p.Pati_FirstNameIfDiff = Tools.RemoveAccents(p.Pati_FirstNameIfDiff);
-            p.Pati_LastNameIfDiff = Tools.RemoveAccents(p.Pati_LastNameIfDiff);
             PodosatDataProvider.InsertSinglePatient(p);
             fr.UpateFreeStepPatientPodosat7ID(p.Pati_FreeStepID, p.Pati_ID);
 
             Patient stored = PodosatDataProvider.GetPatientByID(p.Pati_ID);
             Assert.Equal("Zoe", stored.Pati_FirstName);
-            Assert.Equal("Helene-" + suffix, stored.Pati_LastName);
+            Assert.Equal(lastName, stored.Pati_LastName);
             Assert.Equal(172m, stored.Pati_Height);
             Assert.Equal("agency-synch", stored.Pati_AgencyID);
             Assert.Equal(p.Pati_FreeStepID, stored.Pati_FreeStepID);

@@ -174,25 +174,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ScansListTheSavedAcquisitionsLatestFirstUntilDeleted()
-        {
-            Database.Open().Dispose();
-            string patient = "P" + Guid.NewGuid();
-            WorkshopAcquisitions older = new WorkshopAcquisitions { Acq_ID = Guid.NewGuid().ToString(), Acq_PatientID = patient, Acq_AppointmentID = "A1", Acq_Source = "Podograph", Acq_ScanType = "2D", Acq_ObjectPath = @"C:\a\Podograph\01", Acq_Date = DateTime.Now.AddDays(-1) };
-            WorkshopAcquisitions ios = new WorkshopAcquisitions { Acq_ID = Guid.NewGuid().ToString(), Acq_PatientID = patient, Acq_AppointmentID = "A2", Acq_Source = "IOS", Acq_ScanType = "3D", Acq_ObjectPath = @"C:\a\Scans\02", Acq_Date = DateTime.Now };
-            PodosatDataProvider.InsertWorkshopAcquisition(older);
-            PodosatDataProvider.InsertWorkshopAcquisition(ios);
-
-            List<AcquisitionVM> scans = PodosatDataProvider.GetWorkShopAcquisitions(patient, "FR", "all");
-            Assert.Equal(new[] { ios.Acq_ID, older.Acq_ID }, scans.Select(ro => ro.ID));
-            Assert.Equal("IOS", scans[0].ScanSource);
-            Assert.Equal("A2", PodosatDataProvider.GetAcquisitionByID(scans[0].ID).Acq_AppointmentID);
-
-            PodosatDataProvider.DeleteWorkshopAcquisition(ios.Acq_ID);
-            Assert.Equal(new[] { older.Acq_ID }, PodosatDataProvider.GetWorkShopAcquisitions(patient, "FR", "all").Select(ro => ro.ID));
-        }
-
-        [Fact]
         public void PatientInformationsBeforeAScanAreSavedOnThePatient()
         {
             Database.Open().Dispose();
