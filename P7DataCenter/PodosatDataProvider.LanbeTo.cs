@@ -22,7 +22,8 @@ namespace P7DataCenter
         {
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {
-                return dc.CustomCaption.FirstOrDefault(ro => ro.Capt_Family == family && ro.Capt_Code == code && ro.Capt_Deleted == null);
+                string lowerFamily = family?.ToLower(), lowerCode = code?.ToLower();
+                return dc.CustomCaption.FirstOrDefault(ro => ro.Capt_Family.ToLower() == lowerFamily && ro.Capt_Code.ToLower() == lowerCode && ro.Capt_Deleted == null);
             }
         }
 

@@ -30,9 +30,14 @@ namespace P7DataCenter
             return "Host=" + ServerAddress + ";Database=" + DatabaseName + ";Username=" + DatabaseUser + ";Password=" + DatabasePassword;
         }
 
+        /// <summary>The exam checklists (interrogatory headers by code, and their text) that the settings page fills.</summary>
+        private static readonly string[] ExamChecklists = { "walking-exam", "Examen de la marche", "shoe-exam", "Examen du chaussage", "podoscopy-exam", "Examen podoscopique",
+            "back-exam", "Examen de dos", "face-exam", "Examen de face", "plumbline-exam", "Examen au fil à plomb", "pedicury-exam", "Examen de pédicurie" };
+
         /// <summary>
         /// Makes the schema of every table where the database has none yet; a new database gets the captions
-        /// whose codes the screens fix (SeedCaptions.csv: family;code;order;FR;EN).
+        /// whose codes the screens fix (SeedCaptions.csv: family;code;order;FR;EN), an agency, the practitioner "system"
+        /// and the exam checklists' headers.
         /// </summary>
         public static void EnsureDatabase()
         {
@@ -47,6 +52,15 @@ namespace P7DataCenter
                             string[] f = line.Split(';');
                             dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = f[0], Capt_Code = f[1], Capt_Order = short.Parse(f[2]), Capt_FR = f[3], Capt_EN = f[4] });
                         }
+                    }
+                    // The rows that the screens find by a fixed name: the practice's agency (the administrator's), the
+                    // practitioner "system" whom the Podosat 6 import names as creator, the exam checklists' headers.
+                    Agency agency = new Agency { Agen_ID = Guid.NewGuid().ToString(), Agen_Name = "Cabinet" };
+                    dc.Agency.Add(agency);
+                    dc.Practitioner.Add(new Practitioner { Prac_ID = "system", Prac_FullName = "system", Prac_Type = "system", Prac_CreatedDate = DateTime.Now });
+                    for (int i = 0; i < ExamChecklists.Length; i += 2)
+                    {
+                        dc.InterrogatoryHeader.Add(new InterrogatoryHeader { Inhe_ID = Guid.NewGuid().ToString(), Inhe_Code = ExamChecklists[i], Inhe_Text = ExamChecklists[i + 1], Inhe_AgencyID = agency.Agen_ID, Inhe_Order = i / 2 + 1, Inhe_CreatedBy = "system", Inhe_CreatedDate = DateTime.Now });
                     }
                     dc.SaveChanges();
                 }
@@ -69,7 +83,9 @@ namespace P7DataCenter
         {
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {
-                return dc.CustomCaption.Where(ro => ro.Capt_Family == family && ro.Capt_Deleted == null).OrderBy(ro => ro.Capt_Order).ToList();
+                // Family and code compare without case, as the product's database server compares them.
+                string lowerFamily = family?.ToLower();
+                return dc.CustomCaption.Where(ro => ro.Capt_Family.ToLower() == lowerFamily && ro.Capt_Deleted == null).OrderBy(ro => ro.Capt_Order).ToList();
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Configuration;
+using System.Linq;
 using System.Windows;
 using P7DataCenter;
 using PodosatControls;
@@ -15,8 +16,7 @@ namespace Podosat7
             {
                 PodosatDataProvider.EnsureDatabase();
                 Tools.CurrentLanguage = ConfigurationManager.AppSettings["Language"] ?? "FR";
-                string pracID = ConfigurationManager.AppSettings["PractitionerID"] ?? "admin";
-                Tools.CurrentPrat = PodosatDataProvider.GetPractitionerByID(pracID) ?? CreateAdministrator(pracID);
+                SetCurrentPrat(ConfigurationManager.AppSettings["PractitionerID"] ?? "admin");
                 Tools.MainWindow = new MainWindow();
                 Tools.MainWindow.Show();
             }
@@ -27,12 +27,19 @@ namespace Podosat7
             }
         }
 
-        /// <summary>A new database gets its first user, the administrator, whose profile has every right on every screen.</summary>
+        /// <summary>Sets the practitioner at work as the database holds it: at the start, and again when the account is saved.</summary>
+        public static void SetCurrentPrat(string pracID)
+        {
+            Tools.CurrentPrat = PodosatDataProvider.GetPractitionerByID(pracID) ?? CreateAdministrator(pracID);
+        }
+
+        /// <summary>A new database gets its first user, the administrator, in its agency, whose profile has every right on every screen.</summary>
         private static Practitioner CreateAdministrator(string pracID)
         {
             Practitioner admin = new Practitioner { Prac_ID = pracID, Prac_FullName = "Administrator", Prac_ProfilID = Tools.AdminProfilID, Prac_Type = "sys-admin", Prac_Language = Tools.CurrentLanguage, Prac_CreatedDate = System.DateTime.Now };
             using (Podosat7Entities dc = new Podosat7Entities(PodosatDataProvider.MyConnectionString))
             {
+                admin.Prac_AgencyID = dc.Agency.Select(ro => ro.Agen_ID).FirstOrDefault();
                 dc.Practitioner.Add(admin);
                 foreach (Tools.ScreenTypes screen in System.Enum.GetValues(typeof(Tools.ScreenTypes)))
                 {

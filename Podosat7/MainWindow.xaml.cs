@@ -23,11 +23,22 @@ namespace Podosat7
             tabModules.SelectedIndex = 0;
         }
 
-        /// <summary>The consultation's tab opens a new consultation tray for the appointment at work (none: it stays empty).</summary>
+        /// <summary>The account saved: the practitioner at work is read again (name, language, RPPS).</summary>
+        private void MyAccount_Saved(object sender)
+        {
+            App.SetCurrentPrat(PodosatControls.Tools.CurrentPrat.Prac_ID);
+        }
+
+        /// <summary>
+        /// The consultation's tab opens a new consultation tray for the appointment at work (none: it stays empty);
+        /// the statistics' tab a new StatisticsMain.
+        /// </summary>
         private void tabModules_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             if (e.OriginalSource == tabModules && tabModules.SelectedItem == tabConsultation)
                 tabConsultation.Content = PodosatControls.Tools.CurrentAppointment == null ? null : new PodosatConsultations.ConsultationTray();
+            if (e.OriginalSource == tabModules && tabModules.SelectedItem == tabStatistics)
+                tabStatistics.Content = new IxneTo.StatisticsMain();
         }
     }
 }

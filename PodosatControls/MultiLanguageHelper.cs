@@ -25,19 +25,27 @@ namespace PodosatControls
             Label(root, texts);
         }
 
+        /// <summary>Where the family has no caption of the element's name, an element that has no text gets its name, as a caption lookup gives the code.</summary>
         private static void Label(DependencyObject element, Dictionary<string, string> texts)
         {
-            if (element is FrameworkElement fe && !string.IsNullOrEmpty(fe.Name) && texts.TryGetValue(fe.Name, out string text))
+            if (element is FrameworkElement fe && !string.IsNullOrEmpty(fe.Name))
             {
-                if (fe is TextBlock tb) tb.Text = text;
-                else if (fe is HeaderedContentControl hcc) hcc.Header = text;
-                else if (fe is HeaderedItemsControl hic) hic.Header = text;
-                else if (fe is ContentControl cc && (cc.Content == null || cc.Content is string)) cc.Content = text;
+                bool captioned = texts.TryGetValue(fe.Name, out string text);
+                if (!captioned) text = fe.Name;
+                if (fe is TextBlock tb) { if (captioned || string.IsNullOrEmpty(tb.Text)) tb.Text = text; }
+                else if (fe is HeaderedContentControl hcc) { if (captioned || IsEmpty(hcc.Header)) hcc.Header = text; }
+                else if (fe is HeaderedItemsControl hic) { if (captioned || IsEmpty(hic.Header)) hic.Header = text; }
+                else if (fe is ContentControl cc && (captioned ? cc.Content == null || cc.Content is string : IsEmpty(cc.Content))) cc.Content = text;
             }
             foreach (object child in LogicalTreeHelper.GetChildren(element))
             {
                 if (child is DependencyObject d) Label(d, texts);
             }
+        }
+
+        private static bool IsEmpty(object content)
+        {
+            return content == null || content as string == "";
         }
 
         /// <summary>The caption of the family and code in a list of captions, in the language at work.</summary>

@@ -35,6 +35,15 @@ namespace Tests
         }
 
         [Fact]
+        public void CaptionIsFoundWhateverTheCaseOfFamilyAndCode()
+        {
+            string code = NewID();
+            Add(new CustomCaption { Capt_ID = NewID(), Capt_Family = "speciality", Capt_Code = code, Capt_FR = "Podologue" });
+            // MyAccount reads the family "Speciality" that the others write as "speciality".
+            Assert.Equal("Podologue", PodosatDataProvider.GetCaptionByFamilyAndCode("FR", "Speciality", code.ToUpper()));
+        }
+
+        [Fact]
         public void SavePrescriberAddsThenUpdatesAndTheAdminListHidesDeleted()
         {
             string agency = NewID();

@@ -311,8 +311,8 @@ namespace CaldaTix
 
         void InitNotes()
         {
-            // Nothing is cleared here, so this relies on being called only once, from
-            // UserControl_Loaded.
+            // Loaded runs again each time the home tab is selected again, so the notes are cleared first.
+            spNotes.Children.Clear();
             foreach (P7DataCenter.Notes n in P7DataCenter.PodosatDataProvider.GetNotesOfPractitioner(PodosatControls.Tools.CurrentPrat.Prac_ID))
             {
                 spNotes.Children.Add(new PodosatControls.SecondaryControls.Home.NoteViewEdit(n));
