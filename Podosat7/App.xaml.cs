@@ -17,6 +17,7 @@ namespace Podosat7
                 Tools.CurrentLanguage = ConfigurationManager.AppSettings["Language"] ?? "FR";
                 string pracID = ConfigurationManager.AppSettings["PractitionerID"] ?? "admin";
                 Tools.CurrentPrat = PodosatDataProvider.GetPractitionerByID(pracID) ?? CreateAdministrator(pracID);
+                Tools.LoadHidePrices();
                 Tools.MainWindow = new MainWindow();
                 Tools.MainWindow.Show();
             }

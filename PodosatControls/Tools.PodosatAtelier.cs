@@ -16,6 +16,9 @@ namespace PodosatControls
         /// <summary>Whether the workshop lists hide the prices (parameter "hide-prices").</summary>
         public static bool HidePrices { get; set; }
 
+        /// <summary>Reads HidePrices from the "hide-prices" parameter ("1": hidden) of the profile of the practitioner at work, where the designers save it.</summary>
+        public static void LoadHidePrices() => HidePrices = PodosatDataProvider.GetParameterByProfil(CurrentPrat.Prac_ProfilID, "hide-prices")?.Param_Value == "1";
+
         /// <summary>The VAT rate of the workshop's prices, in percent, as the web service gives it.</summary>
         public static decimal WorkshopVatRate { get; set; }
 

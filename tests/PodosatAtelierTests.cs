@@ -30,12 +30,15 @@ namespace Tests
             string prac = Guid.NewGuid().ToString(), patient = Guid.NewGuid().ToString();
             WorkshopProject older = Project(prac, patient, "draft", new DateTime(2024, 1, 5));
             WorkshopProject newer = Project(prac, patient, "draft", new DateTime(2024, 3, 5));
+            newer.Proj_Price = 100m;
+            newer.Proj_VATIncludedPrice = 120m;
             PodosatDataProvider.InsertWorkshopProject(older);
             PodosatDataProvider.InsertWorkshopProject(newer);
             PodosatDataProvider.InsertWorkshopProject(Project(prac, Guid.NewGuid().ToString(), "draft", DateTime.Now));
 
             var list = PodosatDataProvider.GetWorkShopProjects(patient, "FR");
             Assert.Equal(new[] { newer.Proj_ID, older.Proj_ID }, list.Select(ro => ro.Proj_ID));
+            Assert.Equal(((decimal?)100m, (decimal?)120m), (list[0].Proj_PriceHT, list[0].Proj_PriceTTC));
 
             PodosatDataProvider.DeleteWorkshopProject(older.Proj_ID, prac);
             Assert.Equal(new[] { newer.Proj_ID }, PodosatDataProvider.GetWorkShopProjects(patient, "FR").Select(ro => ro.Proj_ID));
@@ -243,6 +246,31 @@ namespace Tests
             Assert.Equal((project.Proj_ID, (int?)4), (thermo.Thpi_ProjectID, thermo.ThMp_CompositionID));
             var hollowing = PodosatAtelier.Helpers.ProjectConverter.LocalHollowingToSrvHollowing(Assert.Single(stored.WorkhshopProject_HollowingFilling));
             Assert.Equal((project.Proj_ID, "heel"), (hollowing.PrHf_ProjectID, hollowing.PrHf_Type));
+        }
+
+        [Fact]
+        public void HiddenPricesAreReadBackFromTheProfileAsTheStartReadsThem()
+        {
+            Database.Open().Dispose();
+            Practitioner saved = PodosatControls.Tools.CurrentPrat;
+            PodosatControls.Tools.CurrentPrat = new Practitioner { Prac_ID = Guid.NewGuid().ToString(), Prac_ProfilID = Guid.NewGuid().ToString() };
+            try
+            {
+                PodosatControls.Tools.LoadHidePrices();
+                Assert.False(PodosatControls.Tools.HidePrices);
+                // As the designers' hide and show buttons save it.
+                foreach (string value in new[] { "1", "0" })
+                {
+                    PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_ID = Guid.NewGuid().ToString(), Param_Name = "hide-prices", Param_Value = value, Param_ProfilID = PodosatControls.Tools.CurrentPrat.Prac_ProfilID }, PodosatControls.Tools.CurrentPrat.Prac_ID);
+                    PodosatControls.Tools.LoadHidePrices();
+                    Assert.Equal(value == "1", PodosatControls.Tools.HidePrices);
+                }
+            }
+            finally
+            {
+                PodosatControls.Tools.CurrentPrat = saved;
+                PodosatControls.Tools.HidePrices = false;
+            }
         }
 
         [Fact]

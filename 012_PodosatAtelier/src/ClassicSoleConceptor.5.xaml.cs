@@ -328,9 +328,9 @@ namespace PodosatAtelier
         {
             PriceVisibility = System.Windows.Visibility.Visible;
             BarringVisibility = System.Windows.Visibility.Collapsed;
-            // Saved as the "hide-prices" parameter, "0" for shown and "1" for hidden, and mirrored
-            // in Tools.HidePrices for the rest of the session.
-            PodosatDataProvider.InsertOrUpdateParameter(new Parameter() { Param_CreatedBy = Tools.CurrentPrat.Prac_ID, Param_CreatedDate = DateTime.Now, Param_ID = Guid.NewGuid().ToString(), Param_Name = "hide-prices", Param_Value = "0", Param_ProfilID = Tools.CurrentPrat.Prac_ID, Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID }, Tools.CurrentPrat.Prac_ID);
+            // Saved as the "hide-prices" parameter of the profile, "0" for shown and "1" for hidden
+            // (the start reads it back), and mirrored in Tools.HidePrices for the rest of the session.
+            PodosatDataProvider.InsertOrUpdateParameter(new Parameter() { Param_CreatedBy = Tools.CurrentPrat.Prac_ID, Param_CreatedDate = DateTime.Now, Param_ID = Guid.NewGuid().ToString(), Param_Name = "hide-prices", Param_Value = "0", Param_ProfilID = Tools.CurrentPrat.Prac_ProfilID, Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID }, Tools.CurrentPrat.Prac_ID);
             Tools.HidePrices = false;
         }
 
@@ -338,8 +338,8 @@ namespace PodosatAtelier
         {
             PriceVisibility = System.Windows.Visibility.Collapsed;
             BarringVisibility = System.Windows.Visibility.Visible;
-            // Here the profile ID is Prac_ProfilID, while ShowPrice writes Prac_ID; each call
-            // makes a new Param_ID and relies on InsertOrUpdate to match an existing setting.
+            // Each call makes a new Param_ID and relies on InsertOrUpdate to match an existing
+            // setting of the profile.
             PodosatDataProvider.InsertOrUpdateParameter(new Parameter() { Param_CreatedBy = Tools.CurrentPrat.Prac_ID, Param_CreatedDate = DateTime.Now, Param_ID = Guid.NewGuid().ToString(), Param_Name = "hide-prices", Param_Value = "1", Param_ProfilID = Tools.CurrentPrat.Prac_ProfilID, Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID }, Tools.CurrentPrat.Prac_ID);
             Tools.HidePrices = true;
         }

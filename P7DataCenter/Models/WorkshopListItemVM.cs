@@ -28,6 +28,9 @@ namespace P7DataCenter.Models
         public string Proj_StatusColor { get; set; }
         public decimal? Proj_Price { get; set; }
         public decimal? Proj_VATIncludedPrice { get; set; }
+        /// <summary>The project's prices as the orthesis list names them: without and with VAT.</summary>
+        public decimal? Proj_PriceHT => Proj_Price;
+        public decimal? Proj_PriceTTC => Proj_VATIncludedPrice;
         public bool CheckedToOrder { get; set; }
         public string CreatedProfilID { get; set; }
         public string CreatedBy { get; set; }
