@@ -782,9 +782,14 @@ namespace PodosatAtelier
 
         private void btnThermoModel1_Click(object sender, RoutedEventArgs e) => LoadThermoModel();
 
-        /// <summary>Saves the project and closes the designer.</summary>
+        /// <summary>
+        /// Saves the project and closes the designer. A draft whose template or form is chosen (the design of
+        /// the pieces is open) is finished: it goes to the cart ("tosend"), as the 3D designer's sending does.
+        /// </summary>
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
+            if (CurrentProject.Proj_Status == "draft" && (CurrentProject.Proj_SubTemplateID != null || CurrentProject.Proj_FormID != null))
+                CurrentProject.Proj_Status = "tosend";
             SaveProject(true, true, true);
             Closed?.Invoke(this);
         }

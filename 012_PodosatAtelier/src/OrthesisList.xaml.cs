@@ -120,16 +120,17 @@ namespace PodosatAtelier
         /// <summary>
         /// Copies the files directly under origFolder and the files one directory level down. A
         /// subdirectory with no files is not recreated. File.Copy does not overwrite, so a file
-        /// already in newFolder throws. Both folders sit under the current appointment.
+        /// already in newFolder throws. Each folder sits under the appointment that its project's record names.
         /// </summary>
         private void CloneProject()
         {
             String newProjectID = PodosatDataProvider.CloneWorkshopProject(this.ProjectID, Tools.CurrentPrat.Prac_ID);
             var origProject = PodosatDataProvider.GetWorkshopProjectByID(this.ProjectID);
+            var newProject = PodosatDataProvider.GetWorkshopProjectByID(newProjectID);
 
-            var origFolder = System.IO.Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, "InsoleProjects", this.ProjectID);
+            var origFolder = System.IO.Path.Combine(Tools.AppointmentRoot, origProject.Proj_AppointmentID, "InsoleProjects", this.ProjectID);
 
-            var newFolder = System.IO.Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, "InsoleProjects", newProjectID);
+            var newFolder = System.IO.Path.Combine(Tools.AppointmentRoot, newProject.Proj_AppointmentID, "InsoleProjects", newProjectID);
 
             if (!Directory.Exists(newFolder))
                 Directory.CreateDirectory(newFolder);
