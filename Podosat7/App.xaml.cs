@@ -31,6 +31,7 @@ namespace Podosat7
         public static void SetCurrentPrat(string pracID)
         {
             Tools.CurrentPrat = PodosatDataProvider.GetPractitionerByID(pracID) ?? CreateAdministrator(pracID);
+            Tools.LoadHidePrices();
         }
 
         /// <summary>A new database gets its first user, the administrator, in its agency, whose profile has every right on every screen.</summary>
