@@ -44,10 +44,13 @@ namespace PrideVik.LIB
         {
             InitializeComponent();
             sceneLeft.ParentControl = sceneRight.ParentControl = this;
-            CurrentMode = mode;
+            // The workshop opens the designer as Creator or ConceptOnly: the design (CAD) mode of the code.
+            CurrentMode = mode == Mode.Creator || mode == Mode.ConceptOnly ? Mode.CAD : mode;
             if (!string.IsNullOrEmpty(projectID))
             {
                 CurrentProject = PodosatDataProvider.GetWorkshopProjectByID(projectID);
+                CurrentInsoleType = InsoleTypeOf(CurrentProject.Proj_Type);
+                tempFolder = Path.Combine(Path.GetTempPath(), "PrideVik", CurrentProject.Proj_ID) + "\\";
                 AppointmentsRoot = Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentProject.Proj_AppointmentID);
                 projectPath = Path.Combine(AppointmentsRoot, "InsoleProjects", CurrentProject.Proj_ID);
                 CurrentAcquisition = PodosatDataProvider.GetWorkshopAcquisitionByID(CurrentProject.Proj_AcquisitionID);
@@ -57,10 +60,36 @@ namespace PrideVik.LIB
             Loaded += ucIntegrator_Loaded;
         }
 
+        /// <summary>The insole type of a project type as the workshop writes it (NewPair); Invalid for another.</summary>
+        public static InsoleType InsoleTypeOf(string projectType)
+        {
+            switch (projectType)
+            {
+                case "THERMO-CUSTOM-SHAPE": return InsoleType.Thermo;
+                case "CLASSIQUE-MILLED": return InsoleType.ClassicMilled;
+                case "CLASSIQUE-PRINTED": return InsoleType.ClassiquePrinted;
+                case "MONO-BLOCK-MILLED": return InsoleType.MonoblockMilled;
+                case "MONO-BLOCK-PRINTED": return InsoleType.MonoblockPrinted;
+                default: return InsoleType.Invalid;
+            }
+        }
+
         /// <summary>Loads the scans (unless told not to) and tells the caller that the control is ready.</summary>
         private void ucIntegrator_Loaded(object sender, RoutedEventArgs e)
         {
-            if (!dontLoadScans && CurrentProject != null) LoadScans();
+            if (!dontLoadScans && CurrentProject != null)
+            {
+                // A project saved before (Left.eye, Right.eye in its folder) reopens its scenes with its scan.
+                string leftEye = Path.Combine(projectPath, "Left.eye"), rightEye = Path.Combine(projectPath, "Right.eye");
+                if (File.Exists(leftEye) && File.Exists(rightEye) && File.Exists(Path.Combine(AcquisitionRootPath ?? "", "ScanObject.cprn")))
+                {
+                    sceneLeft.OpenFile(leftEye);
+                    sceneRight.OpenFile(rightEye);
+                    OpenExistingProject(AcquisitionRootPath);
+                    LoadPieces();
+                }
+                else LoadScans();
+            }
             LoadCompleted?.Invoke(this);
         }
     }
