@@ -670,6 +670,132 @@ namespace PrideVik.LIB
 
         #endregion
 
+        #region Scene mouse: measuring tools and torsion spheres
+
+        /// <summary>The zone whose points the surface tool is placing, and the next point's index.</summary>
+        private string surfaceGuid;
+        private int surfacePointIndex;
+
+        /// <summary>A measuring tool of the left bar (imgHeight, imgDistance, …) becomes the scene's tool.</summary>
+        private void imgTool_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            SelectTool(((FrameworkElement)sender).Name.Substring(3).ToLower());
+        }
+
+        /// <summary>
+        /// A press selects the scene's foot; on a torsion zone it selects the zone (ZoneClick), on
+        /// a torsion sphere it starts moving the sphere.
+        /// </summary>
+        private void scene_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var scene = (CustomModel)sender;
+            SelectedScene = scene.Tag.ToString();
+            if (e.ChangedButton != MouseButton.Left || scene.ActionMode != actionType.None) return;
+            var p = devDept.Graphics.RenderContextUtility.ConvertPoint(scene.GetMousePosition(e));
+            int index = scene.GetEntityUnderMouseCursor(p);
+            if (index < 0 || scene.Entities[index].EntityData == null) return;
+            var ent = scene.Entities[index];
+            if (ent.EntityData.ToString().StartsWith("t-zone-"))
+                brdApplyTorsion.Visibility = TorsionHelper.ZoneClick(scene, ent) ? Visibility.Visible : Visibility.Collapsed;
+            else if (ent.EntityData.ToString().StartsWith("t-sphere-"))
+            {
+                TorsionHelper.ActivateSphere(ent, scene);
+                activeEntity = ent;
+                scene.ScreenToPlane(p, xyzPlane, out moveFrom);
+                scene.Invalidate();
+            }
+        }
+
+        /// <summary>Moves the active torsion sphere with the mouse; with the height tool, shows the height under the cursor.</summary>
+        private void scene_MouseMove(object sender, MouseEventArgs e)
+        {
+            var scene = (CustomModel)sender;
+            var p = devDept.Graphics.RenderContextUtility.ConvertPoint(scene.GetMousePosition(e));
+            scene.ScreenToPlane(p, xyzPlane, out Point3D moveTo);
+            if (activeEntity != null && e.LeftButton == MouseButtonState.Pressed)
+            {
+                TorsionHelper.MoveSphere(scene, activeEntity, Vector3D.Subtract(moveTo, moveFrom));
+                moveFrom = moveTo;
+                scene.Entities.Regen();
+                scene.Invalidate();
+            }
+            else if (selectedTool == SelectedTool.MyHeight && scene.Entities.Count > 0)
+            {
+                heightHelper.HideLabels(scene);
+                heightHelper.ShowLabel(scene, scene.Entities[0], moveTo);
+            }
+        }
+
+        /// <summary>Ends a sphere's move, or places the selected tool's point (the surface tool until a right click).</summary>
+        private void scene_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            var scene = (CustomModel)sender;
+            if (activeEntity != null)
+            {
+                TorsionHelper.InactivateSphere(activeEntity);
+                activeEntity = null;
+                scene.Invalidate();
+                return;
+            }
+            switch (selectedTool)
+            {
+                case SelectedTool.Distance: AddDistancePoints(e, scene); selectedTool = SelectedTool.None; break;
+                case SelectedTool.Angle: AddAnglePoints(e, scene); selectedTool = SelectedTool.None; break;
+                case SelectedTool.Height: AddHeightPoint(e, scene); selectedTool = SelectedTool.None; break;
+                case SelectedTool.Label: AddLabelPoint(e, scene); selectedTool = SelectedTool.None; break;
+                case SelectedTool.Surface:
+                    if (e.ChangedButton == MouseButton.Left)
+                    {
+                        if (string.IsNullOrEmpty(surfaceGuid)) surfaceGuid = Guid.NewGuid().ToString().Substring(0, 8);
+                        scene.ScreenToPlane(devDept.Graphics.RenderContextUtility.ConvertPoint(scene.GetMousePosition(e)), xyzPlane, out Point3D point);
+                        AddCustomShape(point, surfaceGuid, surfacePointIndex++);
+                    }
+                    else if (e.ChangedButton == MouseButton.Right)
+                    {
+                        selectedTool = SelectedTool.None;
+                        var points = scene.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString().EndsWith("-surface-point-" + surfaceGuid)).ToList();
+                        if (points.Count > 2)
+                            AddZoneSurface(points.OrderBy(ro => int.Parse(ro.EntityData.ToString().Split('-')[0])).Select(ro => new CustomPoint3D(ro.BoxMax.X, ro.BoxMax.Y, 0)).ToList(), surfaceGuid);
+                        else
+                            points.ForEach(ro => scene.Entities.Remove(ro));
+                        scene.Invalidate();
+                        surfaceGuid = null;
+                        surfacePointIndex = 0;
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Applies the effect of a torsion applier to the selected foot's base, the base before it
+        /// kept in the foot's undo list as the other corrections do.
+        /// </summary>
+        private void ucTorsionApplier_ApplyTorsion(object sender, double delta)
+        {
+            var torsions = new Dictionary<object, Tuple<string, Action<Model, double>>>
+            {
+                { ucSupination, Tuple.Create<string, Action<Model, double>>("supination-effect", TorsionHelper.Supination) },
+                { ucPronation, Tuple.Create<string, Action<Model, double>>("pronation-effect", TorsionHelper.Pronation) },
+                { ucSupinatorFullLength, Tuple.Create<string, Action<Model, double>>("supination-full-effect", TorsionHelper.FullLengtSupinator) },
+                { ucPronatorFullLength, Tuple.Create<string, Action<Model, double>>("pronation-full-effect", TorsionHelper.FullLengthPronator) },
+                { ucSupinatorFrontal, Tuple.Create<string, Action<Model, double>>("supination-frontal-effect", TorsionHelper.SupinationFrontalEffect) },
+                { ucPronatorFrontal, Tuple.Create<string, Action<Model, double>>("pronation-frontal-effect", TorsionHelper.PronationFrontalEffect) },
+                { ucSupinatorBack, Tuple.Create<string, Action<Model, double>>("supination-back-effect", TorsionHelper.SupinationBackEffect) },
+                { ucPronatorBack, Tuple.Create<string, Action<Model, double>>("pronation-back-effect", TorsionHelper.PronationBackEffect) },
+                { ucHeelEffect, Tuple.Create<string, Action<Model, double>>("heel-effect", TorsionHelper.HeelEffect) },
+            };
+            var warpedBase = ActiveScene.Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == "warped-base");
+            if (warpedBase == null) return;
+            var torsion = torsions[sender];
+            TorsionHelper.ActiveEffectCode = torsion.Item1;
+            TraceWarpedBase(warpedBase, delta, ((ucTorsionApplier)sender).CurrentValue);
+            torsion.Item2(ActiveScene, delta);
+            ActiveScene.Entities.Regen();
+            ActiveScene.Invalidate();
+        }
+
+        #endregion
+
         #region Saving
 
         /// <summary>Saves both scenes in the project folder (Left.eye, Right.eye), with the project's picture when asked.</summary>
