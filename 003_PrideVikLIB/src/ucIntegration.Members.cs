@@ -14,6 +14,7 @@ using devDept.Eyeshot.Translators;
 using devDept.Geometry;
 using P7DataCenter;
 using PodosatControls.Podosat7WebService;
+using PodosatLogManager;
 using PodosatControls.SecondaryControls.Atelier;
 using PrideVik.LIB.Classes;
 using PrideVik.LIB.Controls;
@@ -549,7 +550,75 @@ namespace PrideVik.LIB
         private void LoadWorkshopProjectTemplates()
         {
             grdModels.Visibility = Visibility.Visible;
-            brdModels.Child = new InsoleTemplates(this);
+            var templates = new InsoleTemplates(this);
+            templates.ModelApplied += InsoleTemplates_ModelApplied;
+            templates.ModelRemoved += InsoleTemplates_ModelRemoved;
+            templates.OnReadyForImage += InsoleTemplates_OnReadyForImage;
+            brdModels.Child = templates;
+        }
+
+        /// <summary>
+        /// After confirmation, the model's scenes (Left_/Right_ + its image name + .eye) become the
+        /// project's Left.eye and Right.eye, the server applies the model to the project, and the
+        /// scenes and pieces are read again.
+        /// </summary>
+        private void InsoleTemplates_ModelApplied(object sender)
+        {
+            if (PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "messages", "apply-model").TorravexMessageBox(PodosatControls.Tools.ProductName, true) != MessageBoxResult.Yes) return;
+            try
+            {
+                var template = ((ModelPresenter)sender).CurrentTemplate;
+                string model = Path.GetFileNameWithoutExtension(template.ImagePath);
+                Directory.CreateDirectory(projectPath);
+                File.Copy(Path.Combine(PodosatControls.Tools.WorkshopProjectTemplateRoot, "Left_" + model + ".eye"), Path.Combine(projectPath, "Left.eye"), true);
+                File.Copy(Path.Combine(PodosatControls.Tools.WorkshopProjectTemplateRoot, "Right_" + model + ".eye"), Path.Combine(projectPath, "Right.eye"), true);
+                WorkshopProject res = PodosatDataProvider.ApplyWorkshopTemplate(template.ID, CurrentProject.Proj_ID);
+                if (res != null) CurrentProject = res;
+                sceneLeft.OpenFile(Path.Combine(projectPath, "Left.eye"));
+                sceneRight.OpenFile(Path.Combine(projectPath, "Right.eye"));
+                if (CurrentScan != null)
+                {
+                    CurrentScan.LeftFoot.Corrections = CurrentScan.RightFoot.Corrections = null;
+                    LoadPieces();
+                }
+                RefreshScene(sceneLeft, true);
+                RefreshScene(sceneRight, true);
+                ModelValidated();
+            }
+            catch (Exception ex)
+            {
+                UserMethods.ParseError(ex, "ApplyModel", false);
+            }
+        }
+
+        private void InsoleTemplates_ModelRemoved(object sender)
+        {
+            if (PodosatControls.Tools.DeleteItemMessage.TorravexMessageBox(PodosatControls.Tools.ProductName, true) != MessageBoxResult.Yes) return;
+            PodosatDataProvider.DeleteWorkshopProjectTemplate(((ModelPresenter)sender).CurrentTemplate.ID);
+            LoadWorkshopProjectTemplates();
+        }
+
+        /// <summary>Writes the new model's picture (the design without the feet) and its scenes without the feet scans, named after the picture.</summary>
+        private void InsoleTemplates_OnReadyForImage(string imageName)
+        {
+            try
+            {
+                string root = PodosatControls.Tools.WorkshopProjectTemplateRoot, name = Path.GetFileNameWithoutExtension(imageName);
+                Directory.CreateDirectory(root);
+                SaveProjectScreenShot(false);
+                File.Copy(Path.Combine(projectPath, "ProjectImage.jpg"), Path.Combine(root, imageName), true);
+                foreach (var scene in new[] { sceneLeft, sceneRight })
+                {
+                    var scans = scene.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString() == "FootScan").ToList();
+                    scans.ForEach(ro => scene.Entities.Remove(ro));
+                    scene.SaveFile(Path.Combine(root, (scene == sceneLeft ? "Left_" : "Right_") + name + ".eye"));
+                    scene.Entities.InsertRange(0, scans);
+                }
+            }
+            catch (Exception ex)
+            {
+                UserMethods.ParseError(ex, "OnReadyForImage", false);
+            }
         }
 
         /// <summary>Makes the scenes plain (no feet, traced mode or grids) before a template's picture is taken.</summary>
