@@ -45,18 +45,19 @@ namespace PrideVik.LIB
             InitializeComponent();
             sceneLeft.ParentControl = sceneRight.ParentControl = this;
             // The workshop opens the designer as Creator or ConceptOnly: the design (CAD) mode of the code.
-            CurrentMode = mode == Mode.Creator || mode == Mode.ConceptOnly ? Mode.CAD : mode;
+            // and the acquisitions (010) as PROD: the scanner's Standalone mode.
+            CurrentMode = mode == Mode.Creator || mode == Mode.ConceptOnly ? Mode.CAD : mode == Mode.PROD ? Mode.Standalone : mode;
             if (!string.IsNullOrEmpty(projectID))
             {
                 CurrentProject = PodosatDataProvider.GetWorkshopProjectByID(projectID);
                 CurrentInsoleType = InsoleTypeOf(CurrentProject.Proj_Type);
-                tempFolder = Path.Combine(Path.GetTempPath(), "PrideVik", CurrentProject.Proj_ID) + "\\";
                 AppointmentsRoot = Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentProject.Proj_AppointmentID);
                 projectPath = Path.Combine(AppointmentsRoot, "InsoleProjects", CurrentProject.Proj_ID);
                 CurrentAcquisition = PodosatDataProvider.GetWorkshopAcquisitionByID(CurrentProject.Proj_AcquisitionID);
                 if (CurrentAcquisition != null)
                     AcquisitionRootPath = TDHelper.GetScanPathFor3D(CurrentAcquisition.Acq_ObjectPath, CurrentProject.Proj_AppointmentID);
             }
+            tempFolder = Path.Combine(Path.GetTempPath(), "PrideVik", CurrentProject != null ? CurrentProject.Proj_ID : Guid.NewGuid().ToString().Substring(0, 8)) + "\\";
             Loaded += ucIntegrator_Loaded;
         }
 
@@ -89,6 +90,13 @@ namespace PrideVik.LIB
                     LoadPieces();
                 }
                 else LoadScans();
+            }
+            else if (CurrentMode == Mode.Standalone)
+            {
+                // A new scan: its folder under the acquisitions' root, the scanner's buttons and its connection.
+                CurrentScan = new ScanResult { Date = DateTime.Now, RootPath = Path.Combine(AcquisitionRootPath ?? tempFolder, Guid.NewGuid().ToString().Substring(0, 8)) };
+                btnLeftScan.Visibility = btnRightScan.Visibility = btnSave.Visibility = btnAnnuler.Visibility = Visibility.Visible;
+                ConnectToScanner();
             }
             LoadCompleted?.Invoke(this);
         }

@@ -75,6 +75,44 @@ namespace PrideVik.LIB
             }
         }
 
+        /// <summary>Scans the foot of the button: the scanner is set to that foot (TCP07L/R), then the scan starts (TCP02).</summary>
+        private void btnScan_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                SelectedScene = sender == btnLeftScan ? "left" : "right";
+                scanMode = "single";
+                rbiWait.Visibility = Visibility.Visible;
+                clientSocket.Send(Encoding.Unicode.GetBytes(SelectedScene == "left" ? "TCP07L" : "TCP07R"));
+                Thread.Sleep(1000);
+                clientSocket.Send(Encoding.Unicode.GetBytes("TCP02"));
+            }
+            catch (Exception ex)
+            {
+                rbiWait.Visibility = Visibility.Collapsed;
+                UserMethods.ParseError(ex, "Scan", true);
+            }
+        }
+
+        /// <summary>Saves the scan (ScanObject.cprn in its folder), closes the scanner and tells the caller.</summary>
+        private void btnSave_Click(object sender, RoutedEventArgs e)
+        {
+            Directory.CreateDirectory(CurrentScan.RootPath);
+            SaveCurrentScan();
+            // SaveCurrentScan empties the feet's corrections: a project's pieces are read again.
+            if (CurrentProject != null) LoadPieces();
+            CloseUsolScanner(false);
+            ScanSaved?.Invoke(this);
+        }
+
+        /// <summary>After confirmation, leaves the scan unsaved, closes the scanner and tells the caller.</summary>
+        private void btnAnnuler_Click(object sender, RoutedEventArgs e)
+        {
+            if (UserMethods.TorravexMessageBox("Voulez-vous abandonner le scan ?", PodosatControls.Tools.ProductName, true) != System.Windows.Forms.DialogResult.Yes) return;
+            CloseUsolScanner(false);
+            Cancelled?.Invoke(this);
+        }
+
         private void ReadScannedFoot(string fileName)
         {
             FootScan foot = new FootScan { StlPath = fileName };

@@ -248,7 +248,9 @@ namespace SelsaLia
                 // This local variable hides the ucIntegration field of the same name, so the field
                 // is never assigned here.
                 ucIntegration integration = new ucIntegration("", ucIntegration.Mode.PROD);
+                integration.AcquisitionRootPath = AppFolder;
                 integration.LoadCompleted += new ucIntegration.LoadCompletedEventHandler(UcIntegration_LoadCompleted);
+                integration.ScanSaved += new ucIntegration.ScanSavedEventHandler(UcIntegration_Closed);
                 integration.Closed += new ucIntegration.ClosedEventHandler(UcIntegration_Closed);
                 integration.Cancelled += new ucIntegration.CancelledEventHandler(UcIntegration_Cancelled);
 
