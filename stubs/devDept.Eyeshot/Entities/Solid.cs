@@ -1,5 +1,7 @@
 // Stand-in for devDept.Eyeshot.Entities.Solid: a closed body held as its triangle boundary.
-// Eyeshot's boolean and splitting kernel is not rebuilt here (see Difference and SplitBy).
+// Eyeshot's boolean kernel is not rebuilt here: Difference returns a copy of its first solid,
+// unchanged (the second is not subtracted). SplitBy cuts the boundary by the plane (Mesh.CutBy);
+// the two halves are left open at the cut.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,14 +31,22 @@ namespace devDept.Eyeshot.Entities
             foreach (IndexTriangle t in Triangles) t.Flip();
         }
 
-        /// <summary>Boolean difference a - b: Eyeshot's solid kernel is not rebuilt; no solid results (null).</summary>
-        public static Solid[] Difference(Solid a, Solid b) => null;
+        /// <summary>Boolean difference a - b: Eyeshot's solid kernel is not rebuilt; a copy of a, b not subtracted.</summary>
+        public static Solid[] Difference(Solid a, Solid b) => new[] { (Solid)a.Clone() };
 
-        /// <summary>Splitting by a plane: Eyeshot's solid kernel is not rebuilt; both sides come out empty.</summary>
+        /// <summary>Splits the body by the plane: above is the part on the side that the plane's normal
+        /// points to, below the other; a side with nothing on it gives no solid. The halves are open at the cut.</summary>
         public void SplitBy(Plane plane, out Solid[] above, out Solid[] below)
         {
-            above = new Solid[0];
-            below = new Solid[0];
+            Solid Half(bool flip)
+            {
+                Mesh m = ConvertToMesh();
+                m.CutBy(plane, flip);
+                return m.Triangles.Length == 0 ? null : FromTriangles(m.Vertices, m.Triangles);
+            }
+            Solid up = Half(false), down = Half(true);
+            above = up == null ? new Solid[0] : new[] { up };
+            below = down == null ? new Solid[0] : new[] { down };
         }
 
         public override object Clone()
