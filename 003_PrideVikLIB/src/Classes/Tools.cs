@@ -12,7 +12,8 @@ namespace PrideVik.LIB.Classes
     public static class Tools
     {
         public static string ClientUID = "";
-        public static string Root = ConfigurationManager.AppSettings["3DRoot"];
+        /// <summary>The 3D files' folder, the one the downloads go to: the setting 3DRoot, else the data's TreeD folder.</summary>
+        public static string Root = PodosatControls.Tools.TreeDRoot;
         public static string LocalRoot = ConfigurationManager.AppSettings["LocalRoot"];
         /// <summary>
         /// All these paths are plain concatenations, so the 3DRoot setting must end with a
