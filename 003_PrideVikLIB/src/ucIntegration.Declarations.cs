@@ -44,7 +44,7 @@ namespace PrideVik.LIB
         {
             InitializeComponent();
             sceneLeft.ParentControl = sceneRight.ParentControl = this;
-            // The workshop opens the designer as Creator or ConceptOnly: the design (CAD) mode of the code.
+            // The workshop opens the designer as Creator or ConceptOnly, the design (CAD) mode of the code,
             // and the acquisitions (010) as PROD: the scanner's Standalone mode.
             CurrentMode = mode == Mode.Creator || mode == Mode.ConceptOnly ? Mode.CAD : mode == Mode.PROD ? Mode.Standalone : mode;
             if (!string.IsNullOrEmpty(projectID))
