@@ -44,23 +44,60 @@ namespace PrideVik.LIB
         {
             InitializeComponent();
             sceneLeft.ParentControl = sceneRight.ParentControl = this;
-            CurrentMode = mode;
+            // The workshop opens the designer as Creator or ConceptOnly, the design (CAD) mode of the code,
+            // and the acquisitions (010) as PROD: the scanner's Standalone mode.
+            CurrentMode = mode == Mode.Creator || mode == Mode.ConceptOnly ? Mode.CAD : mode == Mode.PROD ? Mode.Standalone : mode;
             if (!string.IsNullOrEmpty(projectID))
             {
                 CurrentProject = PodosatDataProvider.GetWorkshopProjectByID(projectID);
+                CurrentInsoleType = InsoleTypeOf(CurrentProject.Proj_Type);
                 AppointmentsRoot = Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentProject.Proj_AppointmentID);
                 projectPath = Path.Combine(AppointmentsRoot, "InsoleProjects", CurrentProject.Proj_ID);
                 CurrentAcquisition = PodosatDataProvider.GetWorkshopAcquisitionByID(CurrentProject.Proj_AcquisitionID);
                 if (CurrentAcquisition != null)
                     AcquisitionRootPath = TDHelper.GetScanPathFor3D(CurrentAcquisition.Acq_ObjectPath, CurrentProject.Proj_AppointmentID);
             }
+            tempFolder = Path.Combine(Path.GetTempPath(), "PrideVik", CurrentProject != null ? CurrentProject.Proj_ID : Guid.NewGuid().ToString().Substring(0, 8)) + "\\";
             Loaded += ucIntegrator_Loaded;
+        }
+
+        /// <summary>The insole type of a project type as the workshop writes it (NewPair); Invalid for another.</summary>
+        public static InsoleType InsoleTypeOf(string projectType)
+        {
+            switch (projectType)
+            {
+                case "THERMO-CUSTOM-SHAPE": return InsoleType.Thermo;
+                case "CLASSIQUE-MILLED": return InsoleType.ClassicMilled;
+                case "CLASSIQUE-PRINTED": return InsoleType.ClassiquePrinted;
+                case "MONO-BLOCK-MILLED": return InsoleType.MonoblockMilled;
+                case "MONO-BLOCK-PRINTED": return InsoleType.MonoblockPrinted;
+                default: return InsoleType.Invalid;
+            }
         }
 
         /// <summary>Loads the scans (unless told not to) and tells the caller that the control is ready.</summary>
         private void ucIntegrator_Loaded(object sender, RoutedEventArgs e)
         {
-            if (!dontLoadScans && CurrentProject != null) LoadScans();
+            if (!dontLoadScans && CurrentProject != null)
+            {
+                // A project saved before (Left.eye, Right.eye in its folder) reopens its scenes with its scan.
+                string leftEye = Path.Combine(projectPath, "Left.eye"), rightEye = Path.Combine(projectPath, "Right.eye");
+                if (File.Exists(leftEye) && File.Exists(rightEye) && File.Exists(Path.Combine(AcquisitionRootPath ?? "", "ScanObject.cprn")))
+                {
+                    sceneLeft.OpenFile(leftEye);
+                    sceneRight.OpenFile(rightEye);
+                    OpenExistingProject(AcquisitionRootPath);
+                    LoadPieces();
+                }
+                else LoadScans();
+            }
+            else if (CurrentMode == Mode.Standalone)
+            {
+                // A new scan: its folder under the acquisitions' root, the scanner's buttons and its connection.
+                CurrentScan = new ScanResult { Date = DateTime.Now, RootPath = Path.Combine(AcquisitionRootPath ?? tempFolder, Guid.NewGuid().ToString().Substring(0, 8)) };
+                btnLeftScan.Visibility = btnRightScan.Visibility = btnSave.Visibility = btnAnnuler.Visibility = Visibility.Visible;
+                ConnectToScanner();
+            }
             LoadCompleted?.Invoke(this);
         }
     }

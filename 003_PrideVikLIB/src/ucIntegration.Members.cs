@@ -14,6 +14,7 @@ using devDept.Eyeshot.Translators;
 using devDept.Geometry;
 using P7DataCenter;
 using PodosatControls.Podosat7WebService;
+using PodosatLogManager;
 using PodosatControls.SecondaryControls.Atelier;
 using PrideVik.LIB.Classes;
 using PrideVik.LIB.Controls;
@@ -549,7 +550,75 @@ namespace PrideVik.LIB
         private void LoadWorkshopProjectTemplates()
         {
             grdModels.Visibility = Visibility.Visible;
-            brdModels.Child = new InsoleTemplates(this);
+            var templates = new InsoleTemplates(this);
+            templates.ModelApplied += InsoleTemplates_ModelApplied;
+            templates.ModelRemoved += InsoleTemplates_ModelRemoved;
+            templates.OnReadyForImage += InsoleTemplates_OnReadyForImage;
+            brdModels.Child = templates;
+        }
+
+        /// <summary>
+        /// After confirmation, the model's scenes (Left_/Right_ + its image name + .eye) become the
+        /// project's Left.eye and Right.eye, the server applies the model to the project, and the
+        /// scenes and pieces are read again.
+        /// </summary>
+        private void InsoleTemplates_ModelApplied(object sender)
+        {
+            if (PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "messages", "apply-model").TorravexMessageBox(PodosatControls.Tools.ProductName, true) != MessageBoxResult.Yes) return;
+            try
+            {
+                var template = ((ModelPresenter)sender).CurrentTemplate;
+                string model = Path.GetFileNameWithoutExtension(template.ImagePath);
+                Directory.CreateDirectory(projectPath);
+                File.Copy(Path.Combine(PodosatControls.Tools.WorkshopProjectTemplateRoot, "Left_" + model + ".eye"), Path.Combine(projectPath, "Left.eye"), true);
+                File.Copy(Path.Combine(PodosatControls.Tools.WorkshopProjectTemplateRoot, "Right_" + model + ".eye"), Path.Combine(projectPath, "Right.eye"), true);
+                WorkshopProject res = PodosatDataProvider.ApplyWorkshopTemplate(template.ID, CurrentProject.Proj_ID);
+                if (res != null) CurrentProject = res;
+                sceneLeft.OpenFile(Path.Combine(projectPath, "Left.eye"));
+                sceneRight.OpenFile(Path.Combine(projectPath, "Right.eye"));
+                if (CurrentScan != null)
+                {
+                    CurrentScan.LeftFoot.Corrections = CurrentScan.RightFoot.Corrections = null;
+                    LoadPieces();
+                }
+                RefreshScene(sceneLeft, true);
+                RefreshScene(sceneRight, true);
+                ModelValidated();
+            }
+            catch (Exception ex)
+            {
+                UserMethods.ParseError(ex, "ApplyModel", false);
+            }
+        }
+
+        private void InsoleTemplates_ModelRemoved(object sender)
+        {
+            if (PodosatControls.Tools.DeleteItemMessage.TorravexMessageBox(PodosatControls.Tools.ProductName, true) != MessageBoxResult.Yes) return;
+            PodosatDataProvider.DeleteWorkshopProjectTemplate(((ModelPresenter)sender).CurrentTemplate.ID);
+            LoadWorkshopProjectTemplates();
+        }
+
+        /// <summary>Writes the new model's picture (the design without the feet) and its scenes without the feet scans, named after the picture.</summary>
+        private void InsoleTemplates_OnReadyForImage(string imageName)
+        {
+            try
+            {
+                string root = PodosatControls.Tools.WorkshopProjectTemplateRoot, name = Path.GetFileNameWithoutExtension(imageName);
+                Directory.CreateDirectory(root);
+                SaveProjectScreenShot(false);
+                File.Copy(Path.Combine(projectPath, "ProjectImage.jpg"), Path.Combine(root, imageName), true);
+                foreach (var scene in new[] { sceneLeft, sceneRight })
+                {
+                    var scans = scene.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString() == "FootScan").ToList();
+                    scans.ForEach(ro => scene.Entities.Remove(ro));
+                    scene.SaveFile(Path.Combine(root, (scene == sceneLeft ? "Left_" : "Right_") + name + ".eye"));
+                    scene.Entities.InsertRange(0, scans);
+                }
+            }
+            catch (Exception ex)
+            {
+                UserMethods.ParseError(ex, "OnReadyForImage", false);
+            }
         }
 
         /// <summary>Makes the scenes plain (no feet, traced mode or grids) before a template's picture is taken.</summary>
@@ -666,6 +735,132 @@ namespace PrideVik.LIB
             if (nuShoeSize.Value == null || CurrentProject == null) return;
             CurrentProject.Proj_ShoeNumber = Convert.ToByte(nuShoeSize.Value);
             isDirty = true;
+        }
+
+        #endregion
+
+        #region Scene mouse: measuring tools and torsion spheres
+
+        /// <summary>The zone whose points the surface tool is placing, and the next point's index.</summary>
+        private string surfaceGuid;
+        private int surfacePointIndex;
+
+        /// <summary>A measuring tool of the left bar (imgHeight, imgDistance, …) becomes the scene's tool.</summary>
+        private void imgTool_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            SelectTool(((FrameworkElement)sender).Name.Substring(3).ToLower());
+        }
+
+        /// <summary>
+        /// A press selects the scene's foot; on a torsion zone it selects the zone (ZoneClick), on
+        /// a torsion sphere it starts moving the sphere.
+        /// </summary>
+        private void scene_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var scene = (CustomModel)sender;
+            SelectedScene = scene.Tag.ToString();
+            if (e.ChangedButton != MouseButton.Left || scene.ActionMode != actionType.None) return;
+            var p = devDept.Graphics.RenderContextUtility.ConvertPoint(scene.GetMousePosition(e));
+            int index = scene.GetEntityUnderMouseCursor(p);
+            if (index < 0 || scene.Entities[index].EntityData == null) return;
+            var ent = scene.Entities[index];
+            if (ent.EntityData.ToString().StartsWith("t-zone-"))
+                brdApplyTorsion.Visibility = TorsionHelper.ZoneClick(scene, ent) ? Visibility.Visible : Visibility.Collapsed;
+            else if (ent.EntityData.ToString().StartsWith("t-sphere-"))
+            {
+                TorsionHelper.ActivateSphere(ent, scene);
+                activeEntity = ent;
+                scene.ScreenToPlane(p, xyzPlane, out moveFrom);
+                scene.Invalidate();
+            }
+        }
+
+        /// <summary>Moves the active torsion sphere with the mouse; with the height tool, shows the height under the cursor.</summary>
+        private void scene_MouseMove(object sender, MouseEventArgs e)
+        {
+            var scene = (CustomModel)sender;
+            var p = devDept.Graphics.RenderContextUtility.ConvertPoint(scene.GetMousePosition(e));
+            scene.ScreenToPlane(p, xyzPlane, out Point3D moveTo);
+            if (activeEntity != null && e.LeftButton == MouseButtonState.Pressed)
+            {
+                TorsionHelper.MoveSphere(scene, activeEntity, Vector3D.Subtract(moveTo, moveFrom));
+                moveFrom = moveTo;
+                scene.Entities.Regen();
+                scene.Invalidate();
+            }
+            else if (selectedTool == SelectedTool.MyHeight && scene.Entities.Count > 0)
+            {
+                heightHelper.HideLabels(scene);
+                heightHelper.ShowLabel(scene, scene.Entities[0], moveTo);
+            }
+        }
+
+        /// <summary>Ends a sphere's move, or places the selected tool's point (the surface tool until a right click).</summary>
+        private void scene_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            var scene = (CustomModel)sender;
+            if (activeEntity != null)
+            {
+                TorsionHelper.InactivateSphere(activeEntity);
+                activeEntity = null;
+                scene.Invalidate();
+                return;
+            }
+            switch (selectedTool)
+            {
+                case SelectedTool.Distance: AddDistancePoints(e, scene); selectedTool = SelectedTool.None; break;
+                case SelectedTool.Angle: AddAnglePoints(e, scene); selectedTool = SelectedTool.None; break;
+                case SelectedTool.Height: AddHeightPoint(e, scene); selectedTool = SelectedTool.None; break;
+                case SelectedTool.Label: AddLabelPoint(e, scene); selectedTool = SelectedTool.None; break;
+                case SelectedTool.Surface:
+                    if (e.ChangedButton == MouseButton.Left)
+                    {
+                        if (string.IsNullOrEmpty(surfaceGuid)) surfaceGuid = Guid.NewGuid().ToString().Substring(0, 8);
+                        scene.ScreenToPlane(devDept.Graphics.RenderContextUtility.ConvertPoint(scene.GetMousePosition(e)), xyzPlane, out Point3D point);
+                        AddCustomShape(point, surfaceGuid, surfacePointIndex++);
+                    }
+                    else if (e.ChangedButton == MouseButton.Right)
+                    {
+                        selectedTool = SelectedTool.None;
+                        var points = scene.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString().EndsWith("-surface-point-" + surfaceGuid)).ToList();
+                        if (points.Count > 2)
+                            AddZoneSurface(points.OrderBy(ro => int.Parse(ro.EntityData.ToString().Split('-')[0])).Select(ro => new CustomPoint3D(ro.BoxMax.X, ro.BoxMax.Y, 0)).ToList(), surfaceGuid);
+                        else
+                            points.ForEach(ro => scene.Entities.Remove(ro));
+                        scene.Invalidate();
+                        surfaceGuid = null;
+                        surfacePointIndex = 0;
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Applies the effect of a torsion applier to the selected foot's base, the base before it
+        /// kept in the foot's undo list as the other corrections do.
+        /// </summary>
+        private void ucTorsionApplier_ApplyTorsion(object sender, double delta)
+        {
+            var torsions = new Dictionary<object, Tuple<string, Action<Model, double>>>
+            {
+                { ucSupination, Tuple.Create<string, Action<Model, double>>("supination-effect", TorsionHelper.Supination) },
+                { ucPronation, Tuple.Create<string, Action<Model, double>>("pronation-effect", TorsionHelper.Pronation) },
+                { ucSupinatorFullLength, Tuple.Create<string, Action<Model, double>>("supination-full-effect", TorsionHelper.FullLengtSupinator) },
+                { ucPronatorFullLength, Tuple.Create<string, Action<Model, double>>("pronation-full-effect", TorsionHelper.FullLengthPronator) },
+                { ucSupinatorFrontal, Tuple.Create<string, Action<Model, double>>("supination-frontal-effect", TorsionHelper.SupinationFrontalEffect) },
+                { ucPronatorFrontal, Tuple.Create<string, Action<Model, double>>("pronation-frontal-effect", TorsionHelper.PronationFrontalEffect) },
+                { ucSupinatorBack, Tuple.Create<string, Action<Model, double>>("supination-back-effect", TorsionHelper.SupinationBackEffect) },
+                { ucPronatorBack, Tuple.Create<string, Action<Model, double>>("pronation-back-effect", TorsionHelper.PronationBackEffect) },
+                { ucHeelEffect, Tuple.Create<string, Action<Model, double>>("heel-effect", TorsionHelper.HeelEffect) },
+            };
+            var warpedBase = ActiveScene.Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == "warped-base");
+            if (warpedBase == null) return;
+            var torsion = torsions[sender];
+            TorsionHelper.ActiveEffectCode = torsion.Item1;
+            TraceWarpedBase(warpedBase, delta, ((ucTorsionApplier)sender).CurrentValue);
+            torsion.Item2(ActiveScene, delta);
+            ActiveScene.Entities.Regen();
+            ActiveScene.Invalidate();
         }
 
         #endregion
