@@ -282,10 +282,14 @@ namespace P7DataCenter
             }
         }
 
-        /// <summary>The interrogatory's questions in their order (they are kept per agency, not per profile: the profile sees them all).</summary>
+        /// <summary>The interrogatory's questions in their order, less those that the settings hid for the profile (a parameter of the profile named by the header's ID, "false").</summary>
         public static List<InterrogatoryHeader> GetInterrogatoryHeaders(string profilID)
         {
-            return GetAllInterrogatoryHeadersForPersonnalisation();
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                List<string> hidden = dc.Parameter.Where(ro => ro.Param_ProfilID == profilID && ro.Param_Value.ToLower() == "false").Select(ro => ro.Param_Name).ToList();
+                return GetAllInterrogatoryHeadersForPersonnalisation().Where(ro => !hidden.Contains(ro.Inhe_ID)).ToList();
+            }
         }
 
 

@@ -183,5 +183,19 @@ namespace Tests
             DonneesPatient again = (DonneesPatient)serializer.Deserialize(new StringReader(written.ToString()));
             Assert.Equal(("Anne", "LYON", "DURAND"), (again.Beneficiaire.Prenom, again.Beneficiaire.Adresse.Ville, again.Prescription.Medecin.Nom));
         }
+
+        [Fact]
+        public void AnamnesisLeavesOutTheHeadingsHiddenForTheProfile()
+        {
+            string hiding = NewID(), showing = NewID();
+            Database.Open().Dispose();
+            InterrogatoryHeader header = new InterrogatoryHeader { Inhe_ID = NewID(), Inhe_Code = NewID().Substring(0, 10), Inhe_Text = "Sport", Inhe_CreatedBy = "u" };
+            PodosatDataProvider.InsertInterrogatoryHeader(header, showing);
+            // The settings' box unticked for one profile (Personnalisation's InterrogatoryHeaderLine_Checked).
+            PodosatDataProvider.InsertOrUpdateParameter(new Parameter { Param_Name = header.Inhe_ID, Param_ProfilID = hiding, Param_Value = false.ToString() }, "u");
+
+            Assert.DoesNotContain(header.Inhe_ID, PodosatDataProvider.GetInterrogatoryHeaders(hiding).Select(ro => ro.Inhe_ID));
+            Assert.Contains(header.Inhe_ID, PodosatDataProvider.GetInterrogatoryHeaders(showing).Select(ro => ro.Inhe_ID));
+        }
     }
 }

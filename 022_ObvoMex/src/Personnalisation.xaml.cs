@@ -1035,6 +1035,7 @@ namespace ObvoMex
                 InterrogatoryHeaderLine Line = new InterrogatoryHeaderLine(header.Inhe_ID, header.Inhe_Text, checkParam, false);
                 Line.HeaderCode = header.Inhe_Code;
                 Line.Clicked += new InterrogatoryHeaderLine.ClickedEventHandler(InterrogatoryHeaderLine_Clicked);
+                Line.Checked += new InterrogatoryHeaderLine.CheckedEventHandler(InterrogatoryHeaderLine_Checked);
                 dspConsultationSecondLevel.AddItem(Line);
             }
 
@@ -1067,6 +1068,17 @@ namespace ObvoMex
             PodosatDataProvider.InsertInterrogatoryHeader(newHeader, cmbProfils.SelectedValue.ToString());
 
             LoadInterrogatoryItems();
+        }
+
+        /// <summary>A header's visibility for the profile, stored as InterrogatoryChildLine_Checked stores an item's.</summary>
+        private void InterrogatoryHeaderLine_Checked(object sender)
+        {
+            Parameter param = new Parameter();
+            param.Param_AgencyID = Tools.CurrentPrat.Prac_AgencyID;
+            param.Param_Name = (sender as InterrogatoryHeaderLine).HeaderID;
+            param.Param_ProfilID = cmbProfils.SelectedValue.ToString();
+            param.Param_Value = (sender as InterrogatoryHeaderLine).IsChecked.ToString();
+            PodosatDataProvider.InsertOrUpdateParameter(param, Tools.CurrentPrat.Prac_ID);
         }
 
         private void InterrogatoryHeaderLine_Clicked(object sender)
