@@ -58,7 +58,7 @@ namespace Tests
         public void ViewerPicksTheDocumentTypeByTheFilesExtension()
         {
             Assert.Equal(".PDF", new DocumentInfo { DocumentPath = "/data/p1/UploadedDocuments/scan.PDF" }.Extension);
-            Assert.Equal(".jpg", new DocumentInfo { DocumentPath = "/data/a1/Snapshots/s/Default.xmlXMLDesign.jpg" }.Extension);
+            Assert.Equal(".jpg", new DocumentInfo { DocumentPath = "/data/a1/Examinations/Shoes/e/Snapshots/s/Snapshot.jpg" }.Extension);
             // A file without extension gives "", which the viewer shows no panel for.
             Assert.Equal("", new DocumentInfo { DocumentPath = "/data/p1/UploadedDocuments/notes" }.Extension);
         }

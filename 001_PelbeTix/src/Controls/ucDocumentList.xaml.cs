@@ -152,9 +152,9 @@ namespace PelbeTix.Controls {
                                     foreach (string snapShot in Directory.GetDirectories(photoFile)) {
 
                                         string hh = Path.GetFileName(snapShot);
-                                        // Only this fixed file name is listed for each snapshot.
-                                        // Other images in the folder are ignored.
-                                        string kk = Path.Combine(snapShot, "Default.xmlXMLDesign.jpg");
+                                        // Only the photo that the exams write is listed for each
+                                        // snapshot. Other images in the folder are ignored.
+                                        string kk = Path.Combine(snapShot, "Snapshot.jpg");
                                         if (File.Exists(kk)) {
                                             // Substring needs a snapshot folder name of at least
                                             // ten characters; a shorter one throws, and
