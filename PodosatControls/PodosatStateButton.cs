@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,7 +12,8 @@ namespace PodosatControls
     /// <summary>
     /// The program's clickable two-state controls: the derived class names the state (On, Checked, Activated).
     /// A click turns the state over or, for a control of a group, sets it and clears it on the others of its
-    /// kind in the same panel; then it raises Click with the control. The label is the content, else the Uid.
+    /// kind in the nearest enclosing panel that holds any, through nested panels (e.g. a button beside its text
+    /// box in an inner panel); then it raises Click with the control. The label is the content, else the Uid.
     /// </summary>
     public abstract class PodosatStateButton : ContentControl
     {
@@ -66,16 +68,36 @@ namespace PodosatControls
             else
             {
                 SetValue(state, true);
-                if (Parent is Panel group)
+                for (Panel group = Parent as Panel; group != null; group = group.Parent as Panel)
                 {
-                    // Those of its kind hold the same state property.
-                    foreach (PodosatStateButton other in group.Children.OfType<PodosatStateButton>().Where(ro => ro != this && ro.state == state))
+                    List<PodosatStateButton> others = OthersOfItsKind(group).ToList();
+                    if (others.Count > 0)
                     {
-                        other.SetValue(state, false);
+                        others.ForEach(other => other.SetValue(state, false));
+                        break;
                     }
                 }
             }
             Click?.Invoke(this);
+        }
+
+        /// <summary>The other controls in the panel and its inner panels that hold the same state property.</summary>
+        private IEnumerable<PodosatStateButton> OthersOfItsKind(Panel group)
+        {
+            foreach (UIElement child in group.Children)
+            {
+                if (child is PodosatStateButton other && other != this && other.state == state)
+                {
+                    yield return other;
+                }
+                else if (child is Panel inner)
+                {
+                    foreach (PodosatStateButton below in OthersOfItsKind(inner))
+                    {
+                        yield return below;
+                    }
+                }
+            }
         }
     }
 }
