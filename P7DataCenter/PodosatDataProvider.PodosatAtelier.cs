@@ -440,7 +440,7 @@ namespace P7DataCenter
                 if (scanType != "all")
                     query = query.Where(ro => ro.Acq_ScanType == scanType);
                 return query.OrderByDescending(ro => ro.Acq_Date).ToList()
-                    .Select(ro => new AcquisitionVM { ID = ro.Acq_ID, ObjectPath = ro.Acq_ObjectPath, ScanSource = ro.Acq_Source, Date = ro.Acq_Date }).ToList();
+                    .Select(ro => new AcquisitionVM { ID = ro.Acq_ID, ObjectPath = ro.Acq_ObjectPath, ScanSource = ro.Acq_Source, Date = ro.Acq_Date, PatientID = ro.Acq_PatientID, AppointmentID = ro.Acq_AppointmentID, CreatedDate = ro.Acq_Date }).ToList();
             }
         }
 

@@ -187,6 +187,8 @@ namespace Tests
             Assert.Equal(new[] { ios.Acq_ID, older.Acq_ID }, scans.Select(ro => ro.ID));
             Assert.Equal("IOS", scans[0].ScanSource);
             Assert.Equal("A2", PodosatDataProvider.GetAcquisitionByID(scans[0].ID).Acq_AppointmentID);
+            // The list's columns: patient, appointment and date of the record (kept to the microsecond).
+            Assert.Equal(new object[] { patient, "A1", older.Acq_Date.Value.AddTicks(-older.Acq_Date.Value.Ticks % 10) }, new object[] { scans[1].PatientID, scans[1].AppointmentID, scans[1].CreatedDate });
 
             PodosatDataProvider.DeleteWorkshopAcquisition(ios.Acq_ID);
             Assert.Equal(new[] { older.Acq_ID }, PodosatDataProvider.GetWorkShopAcquisitions(patient, "FR", "all").Select(ro => ro.ID));

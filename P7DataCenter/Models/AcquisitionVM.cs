@@ -7,5 +7,8 @@ namespace P7DataCenter.Models
         public string ObjectPath { get; set; }
         public string ScanSource { get; set; }
         public System.DateTime? Date { get; set; }
+        public string PatientID { get; set; }
+        public string AppointmentID { get; set; }
+        public System.DateTime? CreatedDate { get; set; }
     }
 }
