@@ -238,6 +238,7 @@ namespace PodosatConsultations
                     ConsultationTab cons = consultationTabListTmp.FirstOrDefault(ro => ro.Tag.ToString() == item.Capt_Code);
                     if (cons != null)
                     {
+                        cons.Content = PodosatControls.MultiLanguageHelper.GetCaptionCurrentDisplay(item, Tools.CurrentLanguage);
                         spTabs.Children.Add(cons);
                     }
                 }
