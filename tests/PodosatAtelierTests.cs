@@ -212,7 +212,7 @@ namespace Tests
             string scan3D = Guid.NewGuid().ToString(), scan2D = Guid.NewGuid().ToString();
             using (Podosat7Entities dc = Database.Open())
             {
-                dc.WorkshopAcquisitions.Add(new WorkshopAcquisitions { Acq_ID = scan3D, Acq_PatientID = patient, Acq_ScanType = "3D", Acq_Source = "TORRAVEX3D", Acq_ObjectPath = @"C:\scans\a\", Acq_Date = new DateTime(2024, 1, 1) });
+                dc.WorkshopAcquisitions.Add(new WorkshopAcquisitions { Acq_ID = scan3D, Acq_PatientID = patient, Acq_AppointmentID = "A1", Acq_ScanType = "3D", Acq_Source = "TORRAVEX3D", Acq_ObjectPath = @"C:\scans\a\", Acq_Date = new DateTime(2024, 1, 1) });
                 dc.WorkshopAcquisitions.Add(new WorkshopAcquisitions { Acq_ID = scan2D, Acq_PatientID = patient, Acq_ScanType = "2D", Acq_Source = "Podograph", Acq_Date = new DateTime(2024, 2, 1) });
                 dc.WorkshopAcquisitions.Add(new WorkshopAcquisitions { Acq_ID = Guid.NewGuid().ToString(), Acq_PatientID = Guid.NewGuid().ToString(), Acq_ScanType = "3D" });
                 dc.SaveChanges();
@@ -221,6 +221,8 @@ namespace Tests
             Assert.Equal(new[] { scan2D, scan3D }, PodosatDataProvider.GetWorkShopAcquisitions(patient, "FR", "all").Select(ro => ro.ID));
             var only3D = Assert.Single(PodosatDataProvider.GetWorkShopAcquisitions(patient, "FR", "3D"));
             Assert.Equal(("TORRAVEX3D", @"C:\scans\a\"), (only3D.ScanSource, only3D.ObjectPath));
+            // The acquisitions list's columns: patient, appointment and date of the record.
+            Assert.Equal((patient, "A1", (DateTime?)new DateTime(2024, 1, 1)), (only3D.PatientID, only3D.AppointmentID, only3D.CreatedDate));
             Assert.Equal("Podograph", PodosatDataProvider.GetAcquisitionByID(scan2D).Acq_Source);
         }
 
