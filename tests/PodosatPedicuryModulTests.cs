@@ -39,11 +39,14 @@ namespace Tests
             EX_Pedicurie exam = PodosatDataProvider.GetPedicurieExamByID(latest.Exsp_ID);
             exam.GetType().GetProperty("Exsp_Cor").SetValue(exam, "cor dorsal");
             exam.Ex_Title = "Contrôle";
+            // Phraser_Saved saves the remark built from the exam's checklist.
+            exam.Exsp_Notes = "Ongle incarné\nMycose";
             PodosatDataProvider.UpdatePedicurieExamen(exam, "prac2");
 
             EX_Pedicurie stored = PodosatDataProvider.GetPedicurieExamByID(latest.Exsp_ID);
             Assert.Equal("cor dorsal", stored.Exsp_Cor);
             Assert.Equal("Contrôle", stored.Ex_Title);
+            Assert.Equal("Ongle incarné\nMycose", stored.Exsp_Notes);
             Assert.Equal("prac2", stored.UpdatedBy);
             Assert.Equal("prac1", stored.Exsp_CreatedBy);
         }

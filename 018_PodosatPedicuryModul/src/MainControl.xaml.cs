@@ -166,6 +166,8 @@ namespace PodosatPedicuryModul
             PedicurieExam comparedExam = new PedicurieExam(sender.ExamID, this, true);
             brdCompare.Child = comparedExam;
             (brdMainContent.Child as PedicurieExam).CompareMode = true;
+            (brdMainContent.Child as PedicurieExam).ComparingExamID = sender.ExamID;
+            (brdMainContent.Child as PedicurieExam).ComparingExamDate = sender.ExamDate;
             CloseHistory();
             // Must come after CloseHistory, which would otherwise put the 72 px margin back.
             mainBorder.Margin = new Thickness(0);

@@ -560,9 +560,13 @@ namespace PodosatPedicuryModul
         }
         private void Phraser_Saved(Object sender)
         {
-            // Only the in-memory exam changes. The notes reach the database with the next
-            // UpdatePedicurieExamen call.
+            // The notes are saved at once, and the consultation locked, as the other exams do.
             CurrentExam.Exsp_Notes = (sender as ExamInterrogatory).CommentPhrase;
+            PodosatDataProvider.UpdatePedicurieExamen(CurrentExam, Tools.CurrentPrat.Prac_ID);
+            if (String.IsNullOrEmpty(lockedBy))
+            {
+                PodosatDataProvider.LockConsultation(Tools.CurrentPrat.Prac_ID, Tools.CurrentAppointment.Appo_ID);
+            }
         }
 
         private void openFunction()
@@ -574,11 +578,14 @@ namespace PodosatPedicuryModul
 
             if (LogManager.TorravexMessageBox(PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "init-exam"), "Cadélio", true) == MessageBoxResult.Yes)
             {
-                // The replacement keeps only the ID and appointment. Every other field, including
-                // creator, title and notes, takes its default before being saved.
+                // The replacement keeps the ID, appointment, creator and creation date. Every
+                // other field, title and notes included, takes its default before being saved.
                 var newExam = new EX_Pedicurie();
                 newExam.Exsp_ID = CurrentExam.Exsp_ID;
                 newExam.Exsp_AppointmentID = CurrentExam.Exsp_AppointmentID;
+                newExam.Exsp_CreatedBy = CurrentExam.Exsp_CreatedBy;
+                newExam.Exsp_CreatedDate = CurrentExam.Exsp_CreatedDate;
+
                 CurrentExam = newExam;
 
 
