@@ -424,7 +424,8 @@ namespace LanbeTo
                 }
                 else if (uc is OrthesisImages)
                 {
-                    result = new BlockContentVM("orthesis_image", string.Empty);
+                    // The zone holds the placeholder that the print expands into the insole report.
+                    result = new BlockContentVM("orthesis_image", "[Orthesis_Plantaire]");
                 }
                 else if (uc is ProtocoloedExams)
                 {
@@ -799,8 +800,9 @@ namespace LanbeTo
         }
 
         /// <summary>
-        /// An orthesis image column stores no content. The argument is ignored and the control is
-        /// always created empty.
+        /// An orthesis image column stores only the [Orthesis_Plantaire] placeholder. The argument is
+        /// ignored and the control is always created empty.
+
         /// </summary>
         private void AddOrthesisImage(string content)
         {

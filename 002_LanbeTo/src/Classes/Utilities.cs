@@ -647,8 +647,9 @@ namespace LanbeTo.Classes
             else if (imagePath.Contains("Visio"))
             {
                 string visioRoot = P7DataCenter.PodosatDataProvider.GetSatteliteImageRoot(imagePath, Tools.CurrentAppointment.Appo_ID);
-                // Visio images are stored under the "Podograph" folder, not a folder of their own.
-                return System.IO.Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, "Podograph", visioRoot, imgName);
+                // Visio images are stored where the Visio page writes them, under "VisioScans".
+                return System.IO.Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, "VisioScans", visioRoot, imgName);
+
             }
             else if (imagePath.Contains("FreeStep"))
             {
