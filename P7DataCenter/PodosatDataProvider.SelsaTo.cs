@@ -75,7 +75,60 @@ namespace P7DataCenter
             }
         }
 
+        /// <summary>
+        /// The merge fields of a letter that read more than a column of the patient or of a practitioner: the city and
+        /// the gender caption of the practitioner at work (PractCity, GenderPract) and of the appointment's (…OfRDV…), the
+        /// date of the patient's next reminder, his first three prescribers (Dr1… to Dr3…, the referring doctor first),
+        /// the appointment's interrogatory answers (INTER_&lt;header ID&gt;) and the remarks of its latest exam of each
+        /// kind (EX_&lt;kind&gt;_Remarques). Dates are written dd/MM/yyyy; what has no data is empty.
+        /// </summary>
+        public static Dictionary<string, string> GetMergeFieldValues(string appointmentID, string patientID, string practitionerID, string appointmentPractitionerID, string language)
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            string Caption(string family, string code) => string.IsNullOrEmpty(code) ? "" : GetCaptionByFamilyAndCode(language, family, code);
+            using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
+            {
+                string CityName(string cityID) => cityID == null ? "" : dc.City.Where(ro => ro.City_ID == cityID).Select(ro => ro.City_Name).FirstOrDefault() ?? "";
+                foreach (var (name, id) in new[] { ("Pract", practitionerID), ("PractOfRDV", appointmentPractitionerID) })
+                {
+                    Practitioner practitioner = dc.Practitioner.FirstOrDefault(ro => ro.Prac_ID == id);
+                    values[name + "City"] = CityName(practitioner?.Prac_CityID);
+                    values["Gender" + name] = Caption("Pati_Gender", practitioner?.Prac_Gender);
+                }
+                DateTime today = DateTime.Today;
+                values["PatientRemindDate"] = string.Format("{0:dd/MM/yyyy}", dc.Reminder.Where(ro => ro.Remi_PatientID == patientID && ro.Remi_Date >= today).OrderBy(ro => ro.Remi_Date).Select(ro => ro.Remi_Date).FirstOrDefault());
+                var team = (from pp in dc.PatientPrescriber
+                            join p in dc.Prescriber on pp.Papr_PrescriberID equals p.Pres_ID
+                            where pp.Papr_PatientID == patientID
+                            select new { p, pp.Papr_MainDoctor }).ToList();
+                List<Prescriber> prescribers = team.OrderByDescending(ro => ro.Papr_MainDoctor == true).ThenBy(ro => ro.p.Pres_FullName).Select(ro => ro.p).ToList();
+                for (int i = 0; i < 3; i++)
+                {
+                    Prescriber prescriber = i < prescribers.Count ? prescribers[i] : null;
+                    string dr = "Dr" + (i + 1);
+                    values[dr + "FullName"] = prescriber?.Pres_FullName ?? "";
+                    values[dr + "Address1"] = prescriber?.Pres_Address1 ?? "";
+                    values[dr + "PostCode"] = prescriber?.Pres_PostCode ?? "";
+                    values[dr + "City"] = CityName(prescriber?.Pres_CityID);
+                    values[dr + "Gender"] = Caption("Prac_Title", prescriber?.Pres_Title);
+                    values[dr + "Agreemenet"] = prescriber?.Pres_ADELI ?? "";
+                }
+                foreach (Interrogatory answer in dc.Interrogatory.Where(ro => ro.Inter_AppointmentID == appointmentID).ToList())
+                    values["INTER_" + answer.Inter_HeaderID] = answer.Inter_Comment ?? "";
+            }
+            EX_Body body = GetBodyExamByID(GetLastBodyExam(appointmentID));
+            values["EX_MARCHE_Remarques"] = GetMarcheExamByID(GetLastWalkingExam(appointmentID))?.Remarques ?? "";
+            values["EX_CHAUSSURE_Remarques"] = GetShoeExamByID(GetLastShoeExam(appointmentID))?.Exsh_Notes ?? "";
+            values["EX_FACE_Remarques"] = body?.Exbo_Remarques_Front ?? "";
+            values["EX_DOS_Remarques"] = body?.Exbo_Remarques_Back ?? "";
+            values["EX_FILAPLOMB_Remarques"] = GetPlumbLineExamByID(GetLastPlumbLineExam(appointmentID))?.Expl_Remarques ?? "";
+            values["EX_PODOSCOPIQUE_Remarques"] = GetPodoscopyExamByID(GetLastPodoscopyExam(appointmentID))?.Expo_Remarques ?? "";
+            values["EX_PEDICURIE_Remarques"] = GetPedicurieExamByID(GetLastPedicurieExam(appointmentID))?.Exsp_Notes ?? "";
+            return values;
+        }
+
         /// <summary>Copies each column of the record into the property of the same name and type of the view.</summary>
+
         private static T CopyColumns<T>(object record, T view)
         {
             foreach (var column in record.GetType().GetProperties())

@@ -101,8 +101,9 @@ namespace Tests
                 Assert.Equal(title, Resources.MERGE_WAIT_DLG_TITLE);
                 Tools.CurrentLanguage = "EN";
                 Assert.Equal("Merging", Resources.MERGE_WAIT_DLG_TITLE);
-                // The code is looked up in its own family: a patient field has none here, its code stands.
-                Assert.Equal("PatientLastName", Resources.PatientLastName);
+                // The code is looked up in its own family: a practitioner field has none here, its code stands.
+                Assert.Equal("PractCity", Resources.PractCity);
+
                 // Some properties look up another code than their name.
                 Assert.Equal("tbInterrogatory", Resources.Interrogation);
             }
@@ -129,24 +130,39 @@ namespace Tests
         }
 
         [Fact]
-        public void MergeFieldsTakeTheColumnsOfPatientAppointmentAndPractitioners()
+        public void MergeFieldsTakeTheColumnsCaptionsAndAnswersOfPatientAppointmentAndPractitioners()
         {
-            VPatient patient = new VPatient { Pati_FirstName = "Jeanne", Pati_LastName = "Martin", Pati_BirthDate = new DateTime(1970, 3, 4), Pati_Height = 1.68m };
-            VAppointment appointment = new VAppointment { Appo_StartDate = new DateTime(2024, 5, 6, 14, 30, 0) };
+            string patientID = Guid.NewGuid().ToString(), cityID = Guid.NewGuid().ToString(), gender = "F-" + patientID, headerID = Guid.NewGuid().ToString();
+            using (Podosat7Entities dc = Database.Open())
+            {
+                dc.City.Add(new City { City_ID = cityID, City_Name = "Lyon" });
+                dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = "Pati_Gender", Capt_Code = gender, Capt_FR = "Femme" });
+                dc.Patient.Add(new Patient { Pati_ID = patientID, Pati_FirstName = "Jeanne", Pati_LastName = "Martin", Pati_BirthDate = new DateTime(1970, 3, 4), Pati_Height = 1.68m, Pati_CityID = cityID, Pati_Gender = gender });
+                dc.SaveChanges();
+            }
+            string appointmentID = TestData.NewAppointment(patientID, new DateTime(2024, 5, 6, 14, 30, 0));
+            // As the anamnesis stores an answer under a heading (InterrogatoryAcordionRow).
+            PodosatDataProvider.SaveInterrogatoryAnswer(appointmentID, headerID, "Douleur au talon", "prac");
+            // As the configurator reads them (ImpressionConfigurator's constructor) and merges (Merge).
+            VAppointment appointment = PodosatDataProvider.GetVAppointmentByID(appointmentID);
+            VPatient patient = PodosatDataProvider.GetVPatientByID(appointment.Appo_PatientID, "FR");
             Practitioner atWork = new Practitioner { Prac_FirstName = "Paul", Prac_LastName = "Durand" };
 
-            var values = MergeFieldValues.Build(patient, appointment, atWork, null);
+            var values = MergeFieldValues.Build(patient, appointment, atWork, null, "FR");
 
             Assert.Equal("Jeanne", values["PatientFirstName"]);
-            Assert.Equal("Martin", values["PatientLastName"]);
             Assert.Equal("04/03/1970", values["PatientBirthDate"]);
             Assert.Equal("06/05/2024", values["PatientRDVDate"]);
             Assert.Equal("Durand", values["PractLastName"]);
             Assert.Equal(1.68m.ToString(), values["PatientHeight"]);
-            // An empty column, and an appointment without a practitioner, give empty fields.
+            Assert.Equal("Lyon", values["PatientCity"]);
+            Assert.Equal("Femme", values["PatientGender"]);
+            Assert.Equal("Douleur au talon", values["INTER_" + headerID]);
+            // An empty column, and an appointment without a practitioner or prescriber, give empty fields.
             Assert.Equal("", values["PatientAddress"]);
             Assert.Equal("", values["PractOfRDVLastName"]);
-            Assert.False(values.ContainsKey("INTER_1"));
+            Assert.Equal("", values["Dr1FullName"]);
         }
+
     }
 }

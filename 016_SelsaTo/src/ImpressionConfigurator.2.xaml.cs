@@ -50,23 +50,19 @@ namespace SelsaTo
             {
                 tbExaminations.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Examen").ToUpper();
 
-                // Paths are built by plain concatenation, so Tools.PatientsRoot must end with a
-                // path separator; otherwise the patient ID is glued onto the last folder name.
-                string ImagesPath = Tools.PatientsRoot + Tools.ImpressionSelectedPatient.Pati_ID + @"\examen\RDV_" + Tools.ImpressionSelectedAppointment.Appo_ID;
+                // The selected patient's appointment folder, where the exams, Visio and FreeStep write.
+                string appointmentPath = Path.Combine(Tools.PatientsRoot, Tools.ImpressionSelectedPatient.Pati_ID, "Appointments", appointmentID);
+                string ImagesPath = Path.Combine(appointmentPath, "Examinations");
                 if (Directory.Exists(ImagesPath))
                 {
-                    // Only files one level down are listed, in each subfolder of the appointment
-                    // folder. Files placed directly in RDV_<id> are not shown. No extension filter
-                    // is applied here, so every file in those subfolders gets a presenter.
-                    foreach (string imgType in Directory.GetDirectories(ImagesPath))
+                    // The exams write their pictures (.jpg) under Examinations\<exam>\<exam ID>,
+                    // their snapshots one level deeper: every level is listed.
+                    foreach (string img in Directory.GetFiles(ImagesPath, "*.jpg", SearchOption.AllDirectories))
                     {
-                        foreach (string img in Directory.GetFiles(imgType))
-                        {
-                            var imgPresenter = new ImpressionImagePresenter(img);
-                            imgPresenter.ImageClicked += Iip_ImageClicked;
-                            imgPresenter.OpenClicked += Iip_OpenClicked;
-                            this.spImages.Children.Add(imgPresenter);
-                        }
+                        var imgPresenter = new ImpressionImagePresenter(img);
+                        imgPresenter.ImageClicked += Iip_ImageClicked;
+                        imgPresenter.OpenClicked += Iip_OpenClicked;
+                        this.spImages.Children.Add(imgPresenter);
                     }
                 }
 
@@ -80,21 +76,16 @@ namespace SelsaTo
                 // default margin.
                 sectionTbl.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
                 spImages.Children.Add(sectionTbl);
-                string VisioPrintImagesPath = Tools.PatientsRoot + Tools.ImpressionSelectedPatient.Pati_ID + @"\visioprint\Images";
+                string VisioPrintImagesPath = Path.Combine(appointmentPath, "VisioScans");
                 if (Directory.Exists(VisioPrintImagesPath))
                 {
-                    foreach (string img in Directory.GetFiles(VisioPrintImagesPath))
+                    // The Visio page writes each scan's pictures (.png) in a folder of its own.
+                    foreach (string img in Directory.GetFiles(VisioPrintImagesPath, "*.png", SearchOption.AllDirectories))
                     {
-                        // This test is an ordinal, case-sensitive suffix match: "a.jpg" is listed
-                        // and "a.JPG" is not. The sections below lower-case the extension before
-                        // comparing.
-                        if (img.EndsWith(".jpg"))
-                        {
-                            var imgPresenter = new ImpressionImagePresenter(img);
-                            imgPresenter.ImageClicked += Iip_ImageClicked;
-                            imgPresenter.OpenClicked += Iip_OpenClicked;
-                            this.spImages.Children.Add(imgPresenter);
-                        }
+                        var imgPresenter = new ImpressionImagePresenter(img);
+                        imgPresenter.ImageClicked += Iip_ImageClicked;
+                        imgPresenter.OpenClicked += Iip_OpenClicked;
+                        this.spImages.Children.Add(imgPresenter);
                     }
                 }
 
@@ -194,7 +185,7 @@ namespace SelsaTo
                 sectionTbl6.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
                 spImages.Children.Add(sectionTbl6);
 
-                string freeStepPath = Tools.PatientsRoot + Tools.ImpressionSelectedPatient.Pati_ID + @"\FreeStep\" + appointmentID;
+                string freeStepPath = Path.Combine(appointmentPath, "FreeStep");
                 if (Directory.Exists(freeStepPath))
                 {
                     foreach (var p in Directory.GetFiles(freeStepPath))
@@ -579,6 +570,13 @@ namespace SelsaTo
         {
             e.CanExecute = m_textControl != null && m_textControl.CanPrint;
         }
+
+        /// <summary>Prints the document in the editor: through the print dialog, or at once for the quick print.</summary>
+        private void PrintHandler(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+        {
+            m_textControl.Print(m_fileHandler.DocumentTitle, !"quick".Equals(e.Parameter));
+        }
+
         #endregion
     }
 }

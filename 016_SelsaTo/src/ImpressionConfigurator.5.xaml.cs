@@ -103,6 +103,29 @@ namespace SelsaTo
             }
         }
 
+        /// <summary>
+        /// Deletes the template open in the editor (the one whose Edit was clicked, see Wmp_Edit) and reloads the list.
+        /// </summary>
+        private void btnDeleteModel_Click(object sender, RoutedEventArgs e)
+        {
+            if (!isCurrentDocumentModel || string.IsNullOrEmpty(m_fileHandler.DocumentFileName)) return;
+            if (LogManager.TorravexMessageBox(Tools.DeleteItemMessage, "Gartelin", true) == MessageBoxResult.Yes)
+            {
+                try
+                {
+                    File.Delete(m_fileHandler.DocumentFileName);
+                    isCurrentDocumentModel = false;
+                    btnDeleteModel.Visibility = Visibility.Collapsed;
+                    LoadTemplates();
+                }
+                catch (Exception err)
+                {
+                    LogManager.ParseError(err, "DeleteModel", false);
+                }
+            }
+        }
+
+
 
         #region EventHandlers
 

@@ -35,8 +35,8 @@ namespace SelsaTo
     {
       // Both sides are lowered for a case-insensitive match. An empty search text keeps every row,
       // since Contains("") is true.
-      grdAppointments.ItemsSource = consultations.Where(ro => ro.SearchColumn.ToLower().Contains(txtSearch.Text.ToLower()));
-      if (string.IsNullOrEmpty(txtSearch.Text))
+      grdAppointments.ItemsSource = consultations.Where(ro => ro.SearchColumn.ToLower().Contains(txtSearchWithDelay.Text.ToLower()));
+      if (string.IsNullOrEmpty(txtSearchWithDelay.Text))
         imgSearch.Opacity = 0.5;
       else
         imgSearch.Opacity = 1;
@@ -72,7 +72,7 @@ namespace SelsaTo
     {
       consultations = PodosatDataProvider.GetConsultationsFrom(date);
       // The current search text is reapplied, so the filter survives a change of period.
-      grdAppointments.ItemsSource = consultations.Where(ro => ro.SearchColumn.ToLower().Contains(txtSearch.Text.ToLower()));
+      grdAppointments.ItemsSource = consultations.Where(ro => ro.SearchColumn.ToLower().Contains(txtSearchWithDelay.Text.ToLower()));
     }
 
     private void cmbFrom_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -1,6 +1,7 @@
 // Stand-in for TX Text Control's TXTextControl.WPF.TextControl: a WPF RichTextBox whose document holds text, fields
 // (ApplicationFields) and images. .docx is read and written for real (DocumentFormat.OpenXml), PDF written (PDFsharp),
-// RTF and plain text through WPF; the other formats are not supported by the stand-in.
+// RTF and plain text through WPF; the other formats are not supported by the stand-in. Print goes through WPF's
+// print dialog.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -117,7 +118,37 @@ namespace TXTextControl.WPF
             }
         }
 
+        /// <summary>
+        /// Prints the document through WPF's print dialog (shown where asked, else to the default printer): pages of the
+        /// printer's size, the document's margins, one column.
+        /// </summary>
+        public void Print(string documentName, bool showPrintDialog)
+        {
+            PrintDialog dialog = new PrintDialog();
+            if (showPrintDialog && dialog.ShowDialog() != true) return;
+            FlowDocument document = Document;
+            double pageWidth = document.PageWidth, pageHeight = document.PageHeight, columnWidth = document.ColumnWidth;
+            Thickness padding = document.PagePadding;
+            document.PageWidth = dialog.PrintableAreaWidth;
+            document.PageHeight = dialog.PrintableAreaHeight;
+            document.ColumnWidth = double.PositiveInfinity;
+            // Hundredths of an inch to device-independent pixels (96 an inch).
+            document.PagePadding = new Thickness(PageMargins.Left * 0.96, PageMargins.Top * 0.96, PageMargins.Right * 0.96, PageMargins.Bottom * 0.96);
+            try
+            {
+                dialog.PrintDocument(((IDocumentPaginatorSource)document).DocumentPaginator, documentName);
+            }
+            finally
+            {
+                document.PageWidth = pageWidth;
+                document.PageHeight = pageHeight;
+                document.ColumnWidth = columnWidth;
+                document.PagePadding = padding;
+            }
+        }
+
         /// <summary>The paragraphs of the document in reading order, those of lists, sections and tables included.</summary>
+
         internal IEnumerable<Paragraph> Paragraphs()
         {
             return Paragraphs(Document.Blocks);
