@@ -17,6 +17,7 @@ namespace Podosat7
                 Tools.CurrentLanguage = ConfigurationManager.AppSettings["Language"] ?? "FR";
                 string pracID = ConfigurationManager.AppSettings["PractitionerID"] ?? "admin";
                 Tools.CurrentPrat = PodosatDataProvider.GetPractitionerByID(pracID) ?? CreateAdministrator(pracID);
+                CopyTemplateImages();
                 Tools.MainWindow = new MainWindow();
                 Tools.MainWindow.Show();
             }
@@ -27,7 +28,25 @@ namespace Podosat7
             }
         }
 
+        /// <summary>
+        /// The pictures that the report editor and the print configurator insert from the templates' folder under the
+        /// data root (Tools.WordTemplatesRoot): the blank placeholders shipped beside the program are copied there where missing.
+        /// </summary>
+        private static void CopyTemplateImages()
+        {
+            string shipped = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "WordTemplates");
+            if (!System.IO.Directory.Exists(shipped)) return;
+            foreach (string file in System.IO.Directory.GetFiles(shipped, "*", System.IO.SearchOption.AllDirectories))
+            {
+                string target = System.IO.Path.Combine(Tools.WordTemplatesRoot, file.Substring(shipped.Length + 1));
+                if (System.IO.File.Exists(target)) continue;
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
+                System.IO.File.Copy(file, target);
+            }
+        }
+
         /// <summary>A new database gets its first user, the administrator, whose profile has every right on every screen.</summary>
+
         private static Practitioner CreateAdministrator(string pracID)
         {
             Practitioner admin = new Practitioner { Prac_ID = pracID, Prac_FullName = "Administrator", Prac_ProfilID = Tools.AdminProfilID, Prac_Type = "sys-admin", Prac_Language = Tools.CurrentLanguage, Prac_CreatedDate = System.DateTime.Now };
