@@ -522,7 +522,6 @@ namespace P7DataCenter
 
         /// <summary>
         /// The folder, under the appointment's Podograph, VisioScans or Scans folder, of its latest acquisition of the picture's
-
         /// source (Podograph, Visio, scan3D for CAPRON3D); "" where there is none.
         /// </summary>
         public static string GetSatteliteImageRoot(string imagePath, string appointmentID)

@@ -128,7 +128,6 @@ namespace P7DataCenter
         }
 
         /// <summary>Copies each column of the record into the property of the same name and type of the view.</summary>
-
         private static T CopyColumns<T>(object record, T view)
         {
             foreach (var column in record.GetType().GetProperties())

@@ -46,7 +46,6 @@ namespace Podosat7
         }
 
         /// <summary>A new database gets its first user, the administrator, whose profile has every right on every screen.</summary>
-
         private static Practitioner CreateAdministrator(string pracID)
         {
             Practitioner admin = new Practitioner { Prac_ID = pracID, Prac_FullName = "Administrator", Prac_ProfilID = Tools.AdminProfilID, Prac_Type = "sys-admin", Prac_Language = Tools.CurrentLanguage, Prac_CreatedDate = System.DateTime.Now };

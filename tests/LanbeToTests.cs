@@ -213,7 +213,6 @@ namespace Tests
             string visioFolder = System.IO.Path.Combine("/data/Appointments", appointmentID, "VisioScans", "01_02_2024_10_00_00");
             TestData.Add(new WorkshopAcquisitions { Acq_ID = Guid.NewGuid().ToString(), Acq_AppointmentID = appointmentID, Acq_Source = "Visio", Acq_ObjectPath = visioFolder, Acq_Date = new DateTime(2024, 2, 1) });
             Assert.Equal("01_02_2024_10_00_00", PodosatDataProvider.GetSatteliteImageRoot(@"\Satellites\Visio\Left.png", appointmentID));
-
             Assert.Equal("", PodosatDataProvider.GetSatteliteImageRoot(@"\Satellites\scan3D\left.jpg", appointmentID));
         }
 

@@ -103,7 +103,6 @@ namespace Tests
                 Assert.Equal("Merging", Resources.MERGE_WAIT_DLG_TITLE);
                 // The code is looked up in its own family: a practitioner field has none here, its code stands.
                 Assert.Equal("PractCity", Resources.PractCity);
-
                 // Some properties look up another code than their name.
                 Assert.Equal("tbInterrogatory", Resources.Interrogation);
             }
@@ -163,6 +162,5 @@ namespace Tests
             Assert.Equal("", values["PractOfRDVLastName"]);
             Assert.Equal("", values["Dr1FullName"]);
         }
-
     }
 }

@@ -802,7 +802,6 @@ namespace LanbeTo
         /// <summary>
         /// An orthesis image column stores only the [Orthesis_Plantaire] placeholder. The argument is
         /// ignored and the control is always created empty.
-
         /// </summary>
         private void AddOrthesisImage(string content)
         {

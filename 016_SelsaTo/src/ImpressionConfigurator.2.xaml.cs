@@ -576,7 +576,6 @@ namespace SelsaTo
         {
             m_textControl.Print(m_fileHandler.DocumentTitle, !"quick".Equals(e.Parameter));
         }
-
         #endregion
     }
 }

@@ -125,8 +125,6 @@ namespace SelsaTo
             }
         }
 
-
-
         #region EventHandlers
 
         /// <summary>

@@ -61,7 +61,6 @@ namespace SelsaTo
                 m_textControl.EditMode = EditMode.Edit;
                 Dictionary<string, string> values = MergeFieldValues.Build(Tools.ImpressionSelectedPatient, Tools.ImpressionSelectedAppointment, Tools.CurrentPrat,
                     PodosatDataProvider.GetPractitionerByID(Tools.ImpressionSelectedAppointment?.Appo_PracticionnerID), Tools.CurrentLanguage);
-
                 foreach (ApplicationField field in m_textControl.ApplicationFields)
                 {
                     if (field.TypeName == "MERGEFIELD" && field.Parameters.Length > 0)

@@ -585,7 +585,6 @@ namespace PodosatPedicuryModul
                 newExam.Exsp_AppointmentID = CurrentExam.Exsp_AppointmentID;
                 newExam.Exsp_CreatedBy = CurrentExam.Exsp_CreatedBy;
                 newExam.Exsp_CreatedDate = CurrentExam.Exsp_CreatedDate;
-
                 CurrentExam = newExam;
 
 

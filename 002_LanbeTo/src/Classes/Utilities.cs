@@ -649,7 +649,6 @@ namespace LanbeTo.Classes
                 string visioRoot = P7DataCenter.PodosatDataProvider.GetSatteliteImageRoot(imagePath, Tools.CurrentAppointment.Appo_ID);
                 // Visio images are stored where the Visio page writes them, under "VisioScans".
                 return System.IO.Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, "VisioScans", visioRoot, imgName);
-
             }
             else if (imagePath.Contains("FreeStep"))
             {

@@ -78,7 +78,6 @@ namespace SelsaTo.Core
                 values[entry.Key] = entry.Value;
             values["Date"] = string.Format("{0:dd/MM/yyyy}", DateTime.Today);
             return values;
-
         }
     }
 }

@@ -148,7 +148,6 @@ namespace TXTextControl.WPF
         }
 
         /// <summary>The paragraphs of the document in reading order, those of lists, sections and tables included.</summary>
-
         internal IEnumerable<Paragraph> Paragraphs()
         {
             return Paragraphs(Document.Blocks);
