@@ -55,11 +55,14 @@ namespace P7DataCenter
             }
         }
 
+        /// <summary>Saves the exam; its creator and creation date stay as stored (a reset gives a new record without them).</summary>
         private static void Update<T>(T exam) where T : class
         {
             using (Podosat7Entities dc = new Podosat7Entities(MyConnectionString))
             {
-                dc.Set<T>().Update(exam);
+                var entry = dc.Set<T>().Update(exam);
+                foreach (var property in entry.Properties)
+                    if (property.Metadata.Name.EndsWith("CreatedBy") || property.Metadata.Name.EndsWith("CreatedDate")) property.IsModified = false;
                 dc.SaveChanges();
             }
         }

@@ -39,6 +39,11 @@ namespace Tests
             Assert.Equal("G", stored.Antalgique);
             Assert.Equal("Contrôle", stored.Ex_Title);
             Assert.Equal("prac2", stored.UpdatedBy);
+
+            // A reset saves a new record of the same ID: the exam keeps its creator, whom the next load reads.
+            PodosatDataProvider.UpdateMarcheExamen(new EX_Marche { Exma_ID = opened, Exma_AppointmentID = app });
+            stored = PodosatDataProvider.GetMarcheExamByID(opened);
+            Assert.Equal(("prac1", null), (stored.CreatedBy, stored.Antalgique));
         }
 
         [Fact]
