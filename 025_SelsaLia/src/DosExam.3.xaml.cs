@@ -124,12 +124,14 @@ namespace SelsaLia
 
                 #endregion
 
-                // Only the ID and appointment ID are carried over, so the save below overwrites
-                // the same stored exam instead of adding one. Every finding takes whatever value a
+                // The ID, appointment ID, creator and creation date are carried over, so the save below
+                // overwrites the same stored exam instead of adding one. Every finding takes whatever value a
                 // new EX_Body starts with.
                 EX_Body examen = new EX_Body();
                 examen.Exbo_ID = CurrentExam.Exbo_ID;
                 examen.Exbo_AppointmentID = CurrentExam.Exbo_AppointmentID;
+                examen.Exbo_CreatedBy = CurrentExam.Exbo_CreatedBy;
+                examen.Exbo_CreatedDate = CurrentExam.Exbo_CreatedDate;
                 
                 CurrentExam = examen;
                 // This save also takes a fresh snapshot of the blank figure and may lock the

@@ -106,11 +106,13 @@ namespace SelsaLia
                 img_Extensor_G1.Visibility = Visibility.Collapsed;
                img_Extensor_D1.Visibility = Visibility.Collapsed;
 
-                // The fresh record keeps only the ID and the appointment ID. The update that
-                // follows overwrites the same exam record with every finding at its default.
+                // The fresh record keeps the ID, the appointment ID, the creator and creation date. The update
+                // that follows overwrites the same exam record with every finding at its default.
                 EX_Body newBody = new EX_Body();
                 newBody.Exbo_ID = CurrentExam.Exbo_ID;
                 newBody.Exbo_AppointmentID = CurrentExam.Exbo_AppointmentID;
+                newBody.Exbo_CreatedBy = CurrentExam.Exbo_CreatedBy;
+                newBody.Exbo_CreatedDate = CurrentExam.Exbo_CreatedDate;
                 CurrentExam = newBody;
 
                 UpdateAndSaveScreen();

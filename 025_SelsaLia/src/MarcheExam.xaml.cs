@@ -748,6 +748,8 @@ namespace SelsaLia
                 EX_Marche m = new EX_Marche();
                 m.Exma_ID = CurrentExam.Exma_ID;
                 m.Exma_AppointmentID = CurrentExam.Exma_AppointmentID;
+                m.CreatedBy = CurrentExam.CreatedBy;
+                m.CreatedDate = CurrentExam.CreatedDate;
                 CurrentExam = m;
                 PodosatDataProvider.UpdateMarcheExamen(CurrentExam);
                 Keyboard.ClearFocus();

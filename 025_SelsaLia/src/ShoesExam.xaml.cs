@@ -1287,14 +1287,16 @@ namespace SelsaLia
                 this.ResetLeftRightControls(this.grdDessus);
                 this.ResetLeftRightControls(this.grdDos);
 
-                // The record is replaced by a fresh one that keeps only the ID and the
-                // appointment. Title, notes, shoe type, brand, model, insole, side comments, and
-                // the creation and validation fields all go back to their defaults when it is
+                // The record is replaced by a fresh one that keeps only the ID, the
+                // appointment, the creator and creation date. Title, notes, shoe type, brand, model, insole,
+                // side comments and the validation fields all go back to their defaults when it is
                 // saved below.
                 CurrentExam = new EX_Shoe()
                 {
                     Exsh_ID = CurrentExam.Exsh_ID,
                     Exsh_AppointmentID = CurrentExam.Exsh_AppointmentID,
+                    Exsh_CreatedBy = CurrentExam.Exsh_CreatedBy,
+                    Exsh_CreatedDate = CurrentExam.Exsh_CreatedDate,
                 };
 
                 UpdateAndSaveScreen();

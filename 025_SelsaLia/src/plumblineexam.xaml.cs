@@ -1510,6 +1510,8 @@ namespace SelsaLia
                 var newExam = new EX_PlumbLine();
                 newExam.Expl_ID = CurrentExam.Expl_ID;
                 newExam.Expl_AppointmentID = CurrentExam.Expl_AppointmentID;
+                newExam.Expl_CreatedBy = CurrentExam.Expl_CreatedBy;
+                newExam.Expl_CreatedDate = CurrentExam.Expl_CreatedDate;
 
                 // Clearing these boxes raises their TextChanged handlers while CurrentExam is
                 // still the old record. The new record is assigned only afterwards, at 1728.

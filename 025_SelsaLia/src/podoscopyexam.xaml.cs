@@ -769,13 +769,15 @@ namespace SelsaLia
                 img_Hallux_G1.Visibility = Visibility.Hidden;
                 img_Hallux_D1.Visibility = Visibility.Hidden;
 
-                // Only the ID and the appointment ID are carried over. Every other field, title,
-                // remarks and findings included, starts at its default and is stored that way by
+                // Only the ID, the appointment ID, the creator and creation date are carried over. Every other
+                // field, title, remarks and findings included, starts at its default and is stored that way by
                 // the next call.
                 CurrentExam = new EXPodoscopic
                             {
                                 Expo_ID = CurrentExam.Expo_ID,
-                                Expo_AppointmentID = CurrentExam.Expo_AppointmentID
+                                Expo_AppointmentID = CurrentExam.Expo_AppointmentID,
+                                Expo_CreatedBy = CurrentExam.Expo_CreatedBy,
+                                Expo_CreatedDate = CurrentExam.Expo_CreatedDate
                             };
                 UpdateAndSaveScreen();
                 Keyboard.ClearFocus();
