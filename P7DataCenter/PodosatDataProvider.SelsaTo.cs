@@ -111,7 +111,7 @@ namespace P7DataCenter
                     values[dr + "PostCode"] = prescriber?.Pres_PostCode ?? "";
                     values[dr + "City"] = CityName(prescriber?.Pres_CityID);
                     values[dr + "Gender"] = Caption("Prac_Title", prescriber?.Pres_Title);
-                    values[dr + "Agreemenet"] = prescriber?.Pres_ADELI ?? "";
+                    values[dr + "Agreemenet"] = prescriber?.Pres_IDNumber ?? "";
                 }
                 foreach (Interrogatory answer in dc.Interrogatory.Where(ro => ro.Inter_AppointmentID == appointmentID).ToList())
                     values["INTER_" + answer.Inter_HeaderID] = answer.Inter_Comment ?? "";

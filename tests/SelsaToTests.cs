@@ -137,6 +137,9 @@ namespace Tests
                 dc.City.Add(new City { City_ID = cityID, City_Name = "Lyon" });
                 dc.CustomCaption.Add(new CustomCaption { Capt_ID = Guid.NewGuid().ToString(), Capt_Family = "Pati_Gender", Capt_Code = gender, Capt_FR = "Femme" });
                 dc.Patient.Add(new Patient { Pati_ID = patientID, Pati_FirstName = "Jeanne", Pati_LastName = "Martin", Pati_BirthDate = new DateTime(1970, 3, 4), Pati_Height = 1.68m, Pati_CityID = cityID, Pati_Gender = gender });
+                // The agreement number of a prescriber is where the old-version import puts it (Pres_IDNumber), as a practitioner's.
+                dc.Prescriber.Add(new Prescriber { Pres_ID = cityID, Pres_FullName = "Dr Roux", Pres_IDNumber = "691234567", Pres_ADELI = "ADELI" });
+                dc.PatientPrescriber.Add(new PatientPrescriber { Papr_ID = cityID, Papr_PatientID = patientID, Papr_PrescriberID = cityID, Papr_MainDoctor = true });
                 dc.SaveChanges();
             }
             string appointmentID = TestData.NewAppointment(patientID, new DateTime(2024, 5, 6, 14, 30, 0));
@@ -157,10 +160,11 @@ namespace Tests
             Assert.Equal("Lyon", values["PatientCity"]);
             Assert.Equal("Femme", values["PatientGender"]);
             Assert.Equal("Douleur au talon", values["INTER_" + headerID]);
-            // An empty column, and an appointment without a practitioner or prescriber, give empty fields.
+            Assert.Equal(("Dr Roux", "691234567"), (values["Dr1FullName"], values["Dr1Agreemenet"]));
+            // An empty column, and an appointment without a practitioner or a second prescriber, give empty fields.
             Assert.Equal("", values["PatientAddress"]);
             Assert.Equal("", values["PractOfRDVLastName"]);
-            Assert.Equal("", values["Dr1FullName"]);
+            Assert.Equal("", values["Dr2FullName"]);
         }
     }
 }
