@@ -70,6 +70,7 @@ namespace Tests
                 Assert.Contains(PodosatDataProvider.GetReportFieldTreeForSatelliters("FR"), ro => ro.Code == "Podograph\\Left.jpg");
                 Assert.Contains(PodosatDataProvider.GetReportFieldTreeForExamSchemas("FR", true), ro => ro.Code == "Marche_FirstPhoto.png");
                 Assert.Contains(PodosatDataProvider.GetReportFieldTreeForExamSchemas("FR", false), ro => ro.Code == "FilaPlombPartie1.jpg");
+                Assert.Contains(PodosatDataProvider.GetReportFieldTreeForExamSchemas("FR", false), ro => ro.Code == "Pedicurie.jpg");
             }
             finally
             {

@@ -64,6 +64,8 @@ namespace ObvoMex
             crbHeaderFullRow.Display = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "position", "entire-line");
 
             reportEditor = new ReportZoneEditor(htmlPath);
+            // Loaded runs again each time the settings tab is selected again: the previous editor goes first.
+            grdCabinetContent.Children.Clear();
             grdCabinetContent.Children.Add(reportEditor);
 
 
