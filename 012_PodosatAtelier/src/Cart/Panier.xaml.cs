@@ -261,9 +261,10 @@ namespace PodosatAtelier.Cart
             if (orders.Count() > 0)
             {
                 spPrices.Visibility = Visibility.Visible;
-                string tHT = (grdOrthesisList.ItemsSource as ObservableCollection<WorkshopListItemVM>).Where(ro => ro.CheckedToOrder).Sum(ro => ro.Proj_Price.Value).ToString("N2");
+                // A project without a price (the classic designer prices only its pieces) counts 0, as the order sends it (ProjectConverter).
+                string tHT = (grdOrthesisList.ItemsSource as ObservableCollection<WorkshopListItemVM>).Where(ro => ro.CheckedToOrder).Sum(ro => ro.Proj_Price ?? 0).ToString("N2");
                 totalHT.Text = tHT;
-                string tTTC = (grdOrthesisList.ItemsSource as ObservableCollection<WorkshopListItemVM>).Where(ro => ro.CheckedToOrder).Sum(ro => ro.Proj_VATIncludedPrice.Value).ToString("N2");
+                string tTTC = (grdOrthesisList.ItemsSource as ObservableCollection<WorkshopListItemVM>).Where(ro => ro.CheckedToOrder).Sum(ro => ro.Proj_VATIncludedPrice ?? 0).ToString("N2");
                 totalTTC.Text = tTTC;
 
                 // Each project type is sent only once to GetDelay, however many checked projects
