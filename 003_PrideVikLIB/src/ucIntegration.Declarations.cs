@@ -51,6 +51,7 @@ namespace PrideVik.LIB
             {
                 CurrentProject = PodosatDataProvider.GetWorkshopProjectByID(projectID);
                 CurrentInsoleType = InsoleTypeOf(CurrentProject.Proj_Type);
+                ucTopMenu.ProductionType = CurrentProject.Proj_Type;
                 AppointmentsRoot = Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentProject.Proj_AppointmentID);
                 projectPath = Path.Combine(AppointmentsRoot, "InsoleProjects", CurrentProject.Proj_ID);
                 CurrentAcquisition = PodosatDataProvider.GetWorkshopAcquisitionByID(CurrentProject.Proj_AcquisitionID);
@@ -80,13 +81,14 @@ namespace PrideVik.LIB
         {
             if (!dontLoadScans && CurrentProject != null)
             {
-                // A project saved before (Left.eye, Right.eye in its folder) reopens its scenes with its scan.
+                // A project saved before (Left.eye, Right.eye in its folder) reopens its scenes with the
+                // scan that the workshop copied there (ScanObject.cprn); RestartProject (no event) loads the scans afresh.
                 string leftEye = Path.Combine(projectPath, "Left.eye"), rightEye = Path.Combine(projectPath, "Right.eye");
-                if (File.Exists(leftEye) && File.Exists(rightEye) && File.Exists(Path.Combine(AcquisitionRootPath ?? "", "ScanObject.cprn")))
+                if (e != null && File.Exists(leftEye) && File.Exists(rightEye) && File.Exists(Path.Combine(projectPath, "ScanObject.cprn")))
                 {
                     sceneLeft.OpenFile(leftEye);
                     sceneRight.OpenFile(rightEye);
-                    OpenExistingProject(AcquisitionRootPath);
+                    OpenExistingProject(projectPath);
                     LoadPieces();
                 }
                 else LoadScans();
