@@ -158,6 +158,8 @@ namespace PrideVik.LIB
                     // Any correction picked on the previous foot is dropped; this raises its own
                     // notification.
                     SelectedCorrection = null;
+                    // The torsion appliers show this foot's sums and the room left under their limits.
+                    ShowTorsionValues();
 
                     if (value == "left")
                     {

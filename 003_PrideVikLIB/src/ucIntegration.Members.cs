@@ -859,6 +859,7 @@ namespace PrideVik.LIB
             TorsionHelper.ActiveEffectCode = torsion.Item1;
             TraceWarpedBase(warpedBase, delta, ((ucTorsionApplier)sender).CurrentValue);
             torsion.Item2(ActiveScene, delta);
+            ShowTorsionValues();
             ActiveScene.Entities.Regen();
             ActiveScene.Invalidate();
         }
