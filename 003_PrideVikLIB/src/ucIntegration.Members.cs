@@ -574,8 +574,12 @@ namespace PrideVik.LIB
                 File.Copy(Path.Combine(PodosatControls.Tools.WorkshopProjectTemplateRoot, "Right_" + model + ".eye"), Path.Combine(projectPath, "Right.eye"), true);
                 WorkshopProject res = PodosatDataProvider.ApplyWorkshopTemplate(template.ID, CurrentProject.Proj_ID);
                 if (res != null) CurrentProject = res;
+                // The model's scenes hold no feet (OnReadyForImage takes them out): the project's feet stay first.
+                var feet = new[] { sceneLeft, sceneRight }.Select(scene => scene.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString() == "FootScan").ToList()).ToList();
                 sceneLeft.OpenFile(Path.Combine(projectPath, "Left.eye"));
                 sceneRight.OpenFile(Path.Combine(projectPath, "Right.eye"));
+                sceneLeft.Entities.InsertRange(0, feet[0]);
+                sceneRight.Entities.InsertRange(0, feet[1]);
                 if (CurrentScan != null)
                 {
                     CurrentScan.LeftFoot.Corrections = CurrentScan.RightFoot.Corrections = null;
