@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Media;
+using P7DataCenter;
 using PrideVik.LIB.Classes;
 
 namespace PrideVik.LIB
@@ -94,11 +96,23 @@ namespace PrideVik.LIB
             }
         }
 
-        /// <summary>Saves the scan (ScanObject.cprn in its folder), closes the scanner and tells the caller.</summary>
+        /// <summary>
+        /// Saves the scan (ScanObject.cprn in its folder; a new scan also its feet as left.obj and right.obj,
+        /// which OpenProjectFromScan reads, and its acquisition record), closes the scanner and tells the caller.
+        /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
             Directory.CreateDirectory(CurrentScan.RootPath);
+            if (CurrentMode == Mode.Standalone)
+                foreach (FootScan foot in new[] { CurrentScan.LeftFoot, CurrentScan.RightFoot }.Where(ro => ro != null && File.Exists(ro.StlPath)))
+                {
+                    string target = Path.Combine(CurrentScan.RootPath, foot == CurrentScan.LeftFoot ? "left.obj" : "right.obj");
+                    File.Copy(foot.StlPath, target, true);
+                    foot.StlPath = target;
+                }
             SaveCurrentScan();
+            if (CurrentMode == Mode.Standalone)
+                PodosatDataProvider.InsertWorkshopAcquisition(new WorkshopAcquisitions { Acq_ID = Guid.NewGuid().ToString(), Acq_Date = DateTime.Now, Acq_ScanType = "3D", Acq_Source = "TORRAVEX3D", Acq_PatientID = PodosatControls.Tools.CurrentPatient.Pati_ID, Acq_AppointmentID = PodosatControls.Tools.CurrentAppointment.Appo_ID, Acq_ObjectPath = CurrentScan.RootPath });
             // SaveCurrentScan empties the feet's corrections: a project's pieces are read again.
             if (CurrentProject != null) LoadPieces();
             CloseUsolScanner(false);
