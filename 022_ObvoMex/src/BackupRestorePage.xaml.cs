@@ -46,6 +46,13 @@ namespace ObvoMex
             }
         }
 
+        /// <summary>SelbeNex connects to SQL Server: the backup and the restore hand it this connection string.</summary>
+        private static string SqlServerConnectionString()
+        {
+            Utility test = new Utility();
+            return "data source=" + PodosatDataProvider.ServerAddress + ";initial catalog=Cadelio;user id=" + test.DatabaseUserID + ";password=" + test.DatabasePassword + ";MultipleActiveResultSets=True;";
+        }
+
         /// <summary>
         /// The manager executable and BackupParameters.txt are relative paths. Both resolve against
         /// the process's current directory, not this assembly's folder.
@@ -61,9 +68,7 @@ namespace ObvoMex
             string backupRestoreFolder = Tools.BackupRestoreRoot;
             string destinationFolder = txtDestination.Text;
             string mainapplicationPath = System.IO.Path.GetDirectoryName(Tools.FreeStepExePath);
-            Utility test = new Utility();
-            // SelbeNex connects to SQL Server: the backup and the restore build its connection string here.
-            string connectionString = "data source=" + PodosatDataProvider.ServerAddress + ";initial catalog=Cadelio;user id=" + test.DatabaseUserID + ";password=" + test.DatabasePassword + ";MultipleActiveResultSets=True;";
+            string connectionString = SqlServerConnectionString();
             if (File.Exists(@"SelbeNex.exe"))
             {
                 string param;
@@ -105,8 +110,7 @@ namespace ObvoMex
                 string backupRestoreFolder = Tools.BackupRestoreRoot;
                 // For a restore this variable holds the chosen .zip file path, not a folder.
                 string destinationFolder = txtSource.Text;
-                Utility test = new Utility();
-                string connectionString = "data source=" + PodosatDataProvider.ServerAddress + ";initial catalog=Cadelio;user id=" + test.DatabaseUserID + ";password=" + test.DatabasePassword + ";MultipleActiveResultSets=True;";
+                string connectionString = SqlServerConnectionString();
                 string mainapplicationPath = System.IO.Path.GetDirectoryName(Tools.FreeStepExePath);
 
                 if (File.Exists(@"SelbeNex.exe"))
