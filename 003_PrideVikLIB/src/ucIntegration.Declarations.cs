@@ -55,8 +55,11 @@ namespace PrideVik.LIB
                 AppointmentsRoot = Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentProject.Proj_AppointmentID);
                 projectPath = Path.Combine(AppointmentsRoot, "InsoleProjects", CurrentProject.Proj_ID);
                 CurrentAcquisition = PodosatDataProvider.GetWorkshopAcquisitionByID(CurrentProject.Proj_AcquisitionID);
+                // A 2D acquisition stands where 006 and 024 write it (Podograph, VisioScans), as the classic designer reads it; a 3D scan under Scans.
                 if (CurrentAcquisition != null)
-                    AcquisitionRootPath = TDHelper.GetScanPathFor3D(CurrentAcquisition.Acq_ObjectPath, CurrentProject.Proj_AppointmentID);
+                    AcquisitionRootPath = CurrentAcquisition.Acq_Source == "Podograph" || CurrentAcquisition.Acq_Source == "Visio"
+                        ? Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentAcquisition.Acq_AppointmentID, CurrentAcquisition.Acq_Source == "Visio" ? "VisioScans" : "Podograph", Path.GetFileName(CurrentAcquisition.Acq_ObjectPath.TrimEnd('\\', '/')))
+                        : TDHelper.GetScanPathFor3D(CurrentAcquisition.Acq_ObjectPath, CurrentProject.Proj_AppointmentID);
             }
             tempFolder = Path.Combine(Path.GetTempPath(), "PrideVik", CurrentProject != null ? CurrentProject.Proj_ID : Guid.NewGuid().ToString().Substring(0, 8)) + "\\";
             Loaded += ucIntegrator_Loaded;
@@ -81,10 +84,10 @@ namespace PrideVik.LIB
         {
             if (!dontLoadScans && CurrentProject != null)
             {
-                // A project saved before (Left.eye, Right.eye in its folder) reopens its scenes with the
+                // A project saved before (Left.eye, Right.eye in its folder) reopens its scenes, a 3D scan's with the
                 // scan that the workshop copied there (ScanObject.cprn); RestartProject (no event) loads the scans afresh.
                 string leftEye = Path.Combine(projectPath, "Left.eye"), rightEye = Path.Combine(projectPath, "Right.eye");
-                if (e != null && File.Exists(leftEye) && File.Exists(rightEye) && File.Exists(Path.Combine(projectPath, "ScanObject.cprn")))
+                if (e != null && File.Exists(leftEye) && File.Exists(rightEye) && (CurrentAcquisition?.Acq_ScanType != "3D" || File.Exists(Path.Combine(projectPath, "ScanObject.cprn"))))
                 {
                     sceneLeft.OpenFile(leftEye);
                     sceneRight.OpenFile(rightEye);
@@ -98,6 +101,8 @@ namespace PrideVik.LIB
                 // A new scan: its folder under the acquisitions' root, the scanner's buttons and its connection.
                 CurrentScan = new ScanResult { Date = DateTime.Now, RootPath = Path.Combine(AcquisitionRootPath ?? tempFolder, Guid.NewGuid().ToString().Substring(0, 8)) };
                 btnLeftScan.Visibility = btnRightScan.Visibility = btnSave.Visibility = btnAnnuler.Visibility = Visibility.Visible;
+                // Save waits for both feet: the scanner's answers enable it (IntegrationUserControl).
+                btnSave.IsEnabled = false;
                 ConnectToScanner();
             }
             LoadCompleted?.Invoke(this);

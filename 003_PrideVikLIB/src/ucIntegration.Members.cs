@@ -575,11 +575,13 @@ namespace PrideVik.LIB
                 WorkshopProject res = PodosatDataProvider.ApplyWorkshopTemplate(template.ID, CurrentProject.Proj_ID);
                 if (res != null) CurrentProject = res;
                 // The model's scenes hold no feet (OnReadyForImage takes them out): the project's feet stay first.
+                // The project's files are saved with them, so that it reopens with its feet.
                 var feet = new[] { sceneLeft, sceneRight }.Select(scene => scene.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString() == "FootScan").ToList()).ToList();
                 sceneLeft.OpenFile(Path.Combine(projectPath, "Left.eye"));
                 sceneRight.OpenFile(Path.Combine(projectPath, "Right.eye"));
                 sceneLeft.Entities.InsertRange(0, feet[0]);
                 sceneRight.Entities.InsertRange(0, feet[1]);
+                SaveProjectToDisk(false);
                 if (CurrentScan != null)
                 {
                     CurrentScan.LeftFoot.Corrections = CurrentScan.RightFoot.Corrections = null;
@@ -828,7 +830,7 @@ namespace PrideVik.LIB
                         selectedTool = SelectedTool.None;
                         var points = scene.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString().EndsWith("-surface-point-" + surfaceGuid)).ToList();
                         if (points.Count > 2)
-                            AddZoneSurface(points.OrderBy(ro => int.Parse(ro.EntityData.ToString().Split('-')[0])).Select(ro => new CustomPoint3D(ro.BoxMax.X, ro.BoxMax.Y, 0)).ToList(), surfaceGuid);
+                            AddZoneSurface(points.OrderBy(ro => int.Parse(ro.EntityData.ToString().Split('-')[0])).Select(ro => { ((Mesh)ro).GetArea(out Point3D centroid); return new CustomPoint3D(centroid.X, centroid.Y, 0); }).ToList(), surfaceGuid);
                         else
                             points.ForEach(ro => scene.Entities.Remove(ro));
                         scene.Invalidate();

@@ -66,6 +66,8 @@ namespace PrideVik.LIB
                     SelectedScene = "right";
                     ReadScannedFoot(tempFolder + "Double\\Double_R.obj");
                 }
+                // The scanner's success answer comes before its files are read: Save is offered once both feet are in.
+                if (CurrentScan.LeftFoot != null && CurrentScan.RightFoot != null) btnSave.IsEnabled = true;
             }
             catch (Exception ex)
             {

@@ -362,6 +362,14 @@ namespace PrideVik.LIB
 
                     }
                 }
+                else if (CurrentAcquisition?.Acq_ScanType != "3D")
+                {
+                    // A project from a 2D acquisition, or from none, keeps no scan file: it gets the scan result that
+                    // LoadScans makes, each foot's picture in the reopened scenes as its first correction.
+                    CurrentScan = new ScanResult { LeftFoot = new FootScan { Corrections = new List<Correction>() }, RightFoot = new FootScan { Corrections = new List<Correction>() } };
+                    if (Podosat3DCore.Core.TDHelper.GetEntityByData(sceneLeft, "FootScan") is Picture left) CurrentScan.LeftFoot.Corrections.Add(new Correction(left));
+                    if (Podosat3DCore.Core.TDHelper.GetEntityByData(sceneRight, "FootScan") is Picture right) CurrentScan.RightFoot.Corrections.Add(new Correction(right));
+                }
                 else
                     UserMethods.TorravexMessageBox("Le fichier ScanObject.cprn n'est pas trouvable.", "Torravex Podologie", false);
             }
