@@ -58,7 +58,7 @@ namespace PrideVik.LIB
                 // A 2D acquisition stands where 006 and 024 write it (Podograph, VisioScans), as the classic designer reads it; a 3D scan under Scans.
                 if (CurrentAcquisition != null)
                     AcquisitionRootPath = CurrentAcquisition.Acq_Source == "Podograph" || CurrentAcquisition.Acq_Source == "Visio"
-                        ? Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentAcquisition.Acq_AppointmentID, CurrentAcquisition.Acq_Source == "Visio" ? "VisioScans" : "Podograph", Path.GetFileName(CurrentAcquisition.Acq_ObjectPath.TrimEnd('\\', '/')))
+                        ? TDHelper.GetImagesPathFor2D(CurrentAcquisition)
                         : TDHelper.GetScanPathFor3D(CurrentAcquisition.Acq_ObjectPath, CurrentProject.Proj_AppointmentID);
             }
             tempFolder = Path.Combine(Path.GetTempPath(), "PrideVik", CurrentProject != null ? CurrentProject.Proj_ID : Guid.NewGuid().ToString().Substring(0, 8)) + "\\";

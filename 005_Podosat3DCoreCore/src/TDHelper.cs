@@ -26,6 +26,11 @@ namespace Podosat3DCore.Core
             string destination = Path.GetFileName(brutPath);
             return rootPath + destination;
         }
+        /// <summary>The folder of a 2D acquisition's pictures, where 006 and 024 write them: Podograph or VisioScans of its appointment.</summary>
+        public static string GetImagesPathFor2D(P7DataCenter.WorkshopAcquisitions acquisition)
+        {
+            return Path.Combine(PodosatControls.Tools.AppointmentRoot, acquisition.Acq_AppointmentID, acquisition.Acq_Source == "Visio" ? "VisioScans" : acquisition.Acq_Source, Path.GetFileName(acquisition.Acq_ObjectPath.TrimEnd('\\', '/')));
+        }
         public static Entity AddObjToScene(Model scene, string fileName, string entityData)
         {
             try

@@ -700,8 +700,7 @@ namespace PodosatAtelier
                 if (System.IO.File.Exists(CurrentScan.RightFoot.StlPath)) TDHelper.AddSTLToScene(sceneRight, CurrentScan.RightFoot.StlPath, "scan");
                 return;
             }
-            string folder = System.IO.Path.GetFileName(acquisition.Acq_ObjectPath.TrimEnd('\\', '/'));
-            string images = System.IO.Path.Combine(Tools.AppointmentRoot, acquisition.Acq_AppointmentID, acquisition.Acq_Source == "Visio" ? "VisioScans" : acquisition.Acq_Source, folder);
+            string images = TDHelper.GetImagesPathFor2D(acquisition);
             string extension = acquisition.Acq_Source == "Visio" ? ".png" : ".jpg";
             if (System.IO.File.Exists(System.IO.Path.Combine(images, "left" + extension))) TDHelper.AddImageToScene(sceneLeft, System.IO.Path.Combine(images, "left" + extension), "scan");
             if (System.IO.File.Exists(System.IO.Path.Combine(images, "right" + extension))) TDHelper.AddImageToScene(sceneRight, System.IO.Path.Combine(images, "right" + extension), "scan");
