@@ -129,20 +129,34 @@ namespace SelbeNex
                     {
                         using (SqlConnection cn = new SqlConnection(connexion))
                         {
-                            // Extraction throws if a file from the archive already exists in
-                            // destination.
-                            ZipFile.ExtractToDirectory(source, destination);
+                            // Each file of the archive is written over the one of the same
+                            // name in destination, its folders created first. The archive may
+                            // carry several database backups: the newest is the one its own
+                            // backup wrote, and it is the one restored.
+                            string backupFile = "";
+                            DateTimeOffset newestBackup = DateTimeOffset.MinValue;
+                            using (ZipArchive archive = ZipFile.OpenRead(source))
+                            {
+                                foreach (ZipArchiveEntry entry in archive.Entries)
+                                {
+                                    string path = Path.Combine(destination, entry.FullName);
+                                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                                    if (entry.Name == "")
+                                    {
+                                        continue;
+                                    }
+                                    entry.ExtractToFile(path, true);
+                                    if (Path.GetDirectoryName(entry.FullName) == "DbBackup" && entry.LastWriteTime > newestBackup)
+                                    {
+                                        backupFile = path;
+                                        newestBackup = entry.LastWriteTime;
+                                    }
+                                }
+                            }
 
                             //restore if option chosen
                             if (restoreDataBaseAlso == "true")
                             {
-                                string backupFile = "";
-                                // Only the first file returned is restored.
-                                string[] backupFiles = Directory.GetFiles(destination + @"DbBackup\");
-                                if (backupFiles.Length > 0)
-                                {
-                                    backupFile = backupFiles[0];
-                                }
 
                                 // The backup is copied to SqlBackupPath so the server can read it,
                                 // replacing an earlier copy of the same name.
