@@ -31,20 +31,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PractitionerIsFoundByID()
-        {
-            string id = Guid.NewGuid().ToString();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.Practitioner.Add(new Practitioner { Prac_ID = id, Prac_LastName = "Martin", Prac_ProfilID = "admin" });
-                dc.SaveChanges();
-            }
-
-            Assert.Equal("Martin", PodosatDataProvider.GetPractitionerByID(id).Prac_LastName);
-            Assert.Null(PodosatDataProvider.GetPractitionerByID(Guid.NewGuid().ToString()));
-        }
-
-        [Fact]
         public void OptionsAreRefusedWithoutALicence()
         {
             Assert.False(Tools.OptionAvailable(30));

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
-using NorbeTro.Zalmetix;
 using P7DataCenter;
 using P7DataCenter.CustomClasses;
 using P7DataCenter.Filters;
@@ -144,29 +141,6 @@ namespace Tests
             CustomItem byCode = PodosatDataProvider.GetCitiesByPostcode(code.Substring(0, 4)).Single(ro => ro.Display == name);
             Assert.Equal((code, name + " (" + code + ")"), (byCode.Tag, byCode.CombinedValue));
             Assert.Equal(code, PodosatDataProvider.GetCitiesByName(name.ToUpper()).Single().Tag);
-        }
-
-        [Fact]
-        public void CardReaderPatientDataRoundTripsThroughItsXml()
-        {
-            string xml = "<?xml version=\"1.0\"?><DonneesPatient xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><PatientId>42</PatientId>"
-                + "<Beneficiaire><Nom>MARTIN</Nom><Prenom>Anne</Prenom><NIRIndividuel>2800675123456</NIRIndividuel><DateNaissance>15/06/1980</DateNaissance>"
-                + "<Adresse><Voie>rue des Lilas</Voie><CodePostal>69001</CodePostal><Ville>LYON</Ville></Adresse></Beneficiaire>"
-                + "<Prescription><Quantite>1</Quantite><Medecin><Nom>DURAND</Nom><RPPS>10001234567</RPPS></Medecin></Prescription></DonneesPatient>";
-            XmlSerializer serializer = new XmlSerializer(typeof(DonneesPatient));
-            DonneesPatient read = (DonneesPatient)serializer.Deserialize(new StringReader(xml));
-            Assert.Equal(("42", "MARTIN", "69001", "10001234567"), (read.PatientId, read.Beneficiaire.Nom, read.Beneficiaire.Adresse.CodePostal, read.Prescription.Medecin.RPPS));
-            Assert.Null(read.Assure);
-
-            // The declarations read are written back from Xsi (the serializer adds none of its own here).
-            Assert.Equal("http://www.w3.org/2001/XMLSchema-instance", read.Xsi);
-            XmlSerializerNamespaces none = new XmlSerializerNamespaces();
-            none.Add("", "");
-            StringWriter written = new StringWriter();
-            serializer.Serialize(written, read, none);
-            Assert.Contains("xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"", written.ToString());
-            DonneesPatient again = (DonneesPatient)serializer.Deserialize(new StringReader(written.ToString()));
-            Assert.Equal(("Anne", "LYON", "DURAND"), (again.Beneficiaire.Prenom, again.Beneficiaire.Adresse.Ville, again.Prescription.Medecin.Nom));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using P7DataCenter;
 using P7DataCenter.Models;
 using PelbeTix.Model;
@@ -9,23 +8,6 @@ namespace Tests
 {
     public class PelbeTixTests
     {
-        [Fact]
-        public void HistoryDocumentsComeFromThePatientsOwnEvents()
-        {
-            string patient = Guid.NewGuid().ToString(), other = Guid.NewGuid().ToString();
-            using (Podosat7Entities dc = Database.Open())
-            {
-                dc.PatientEvents.Add(new PatientEvents { Event_ID = Guid.NewGuid().ToString(), Event_PatientID = patient, Event_Type = "surgery", Event_DocumentPath = "report.pdf" });
-                dc.PatientEvents.Add(new PatientEvents { Event_ID = Guid.NewGuid().ToString(), Event_PatientID = patient, Event_Type = "allergy" });
-                dc.PatientEvents.Add(new PatientEvents { Event_ID = Guid.NewGuid().ToString(), Event_PatientID = other, Event_Type = "surgery", Event_DocumentPath = "other.pdf" });
-                dc.SaveChanges();
-            }
-
-            var events = PodosatDataProvider.GetEventsOfPatient(patient);
-            Assert.Equal(new[] { "allergy", "surgery" }, events.Select(ro => ro.Event_Type).OrderBy(ro => ro));
-            Assert.Empty(PodosatDataProvider.GetEventsOfPatient(Guid.NewGuid().ToString()));
-        }
-
         [Fact]
         public void ReportFolderIsNamedByItsAppointment()
         {

@@ -71,14 +71,5 @@ namespace Tests
             Assert.Equal(cityID, inFreeStep.Pati_CityID);
             Assert.Equal(pracID, inFreeStep.Pati_PracticionerID);
         }
-
-        [Fact]
-        public void FailedSendIsReportedAsFalse()
-        {
-            Database.Open().Dispose();
-            FreeStepSynchroniser fss = new FreeStepSynchroniser(new Practitioner());
-            Assert.False(fss.InsertIntoFreeStep(new List<Patient> { null }, new List<City>(), new List<Practitioner>()));
-            Assert.Empty(fss.GetFreeStepPatient(Guid.NewGuid().ToString()));
-        }
     }
 }

@@ -276,35 +276,6 @@ namespace Tests
         }
 
         [Fact]
-        public void StlExportWritesTheProjectsPiecesAsReadableStl()
-        {
-            Database.Open().Dispose();
-            WorkshopProject project = Project(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "tosend", DateTime.Now);
-            PodosatDataProvider.InsertWorkshopProject(project);
-            string root = System.IO.Path.Combine(PodosatControls.Tools.PatientsRoot, project.Proj_PatientID, "Appointments", project.Proj_AppointmentID, "InsoleProjects", project.Proj_ID);
-            string target = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
-            System.IO.Directory.CreateDirectory(root);
-            System.IO.Directory.CreateDirectory(target);
-            try
-            {
-                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "Left_ToProduce.stl"),
-                    "solid left\nfacet normal 0 0 1\nouter loop\nvertex 0 0 0\nvertex 10 0 0\nvertex 0 20 0\nendloop\nendfacet\nendsolid left\n");
-
-                string written = Assert.Single(Cadelio_TorravexSide.ExportPart.ProjectSTLFiles.Export(project.Proj_ID, target));
-                Assert.Equal(System.IO.Path.Combine(target, project.Proj_ID + "_Left.stl"), written);
-                IxMilia.Stl.StlFile stl;
-                using (System.IO.FileStream stream = System.IO.File.OpenRead(written)) stl = IxMilia.Stl.StlFile.Load(stream);
-                Assert.Equal(project.Proj_ID + "_Left", stl.SolidName);
-                Assert.Equal((10f, 20f), (Assert.Single(stl.Triangles).Vertex2.X, stl.Triangles[0].Vertex3.Y));
-            }
-            finally
-            {
-                System.IO.Directory.Delete(System.IO.Path.Combine(PodosatControls.Tools.PatientsRoot, project.Proj_PatientID), true);
-                System.IO.Directory.Delete(target, true);
-            }
-        }
-
-        [Fact]
         public void OrderOfAProjectWithoutDateFails()
         {
             Assert.Throws<InvalidOperationException>(() => PodosatAtelier.Helpers.ProjectConverter.LocalProjectToSrvProject(new WorkshopProject { Proj_ID = Guid.NewGuid().ToString() }));

@@ -28,6 +28,12 @@ namespace Tests
             // The other screens of the consultation (RecetteMain, the exams) call LockConsultation after each change: it doesn't take a held lock over.
             PodosatDataProvider.LockConsultation(other, appo);
             Assert.EndsWith("Dr Lefèvre", PodosatDataProvider.LockedBy(other, "consultation", appo, "FR"));
+            // The holder locking again keeps its one row.
+            PodosatDataProvider.LockConsultation(me, appo);
+            using (Podosat7Entities dc = Database.Open())
+            {
+                Assert.Equal(me, dc.LockRecord.Single(ro => ro.Lock_ObjectID == appo).Lock_PractitionerID);
+            }
 
             // UserControl_Unloaded: every lock of the practitioner goes, another practitioner's stays.
             PodosatDataProvider.ClearLockRecords(me);

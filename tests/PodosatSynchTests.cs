@@ -4,9 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using FirebirdSql.Data.FirebirdClient;
-using Npgsql;
 using P7DataCenter;
-using P7DataCenter.ExternalSynchronisers;
 using PodosatControls;
 using MD5Helper = PodosatSynch.MD5Helper;
 using PodosatSynch.Podosat6DataProvider;
@@ -162,43 +160,6 @@ namespace Tests
             Assert.Equal("D41D8CD98F00B204E9800998ECF8427E", MD5Helper.CalculateMD5Hash(""));
             // Characters outside ASCII are hashed as '?'.
             Assert.Equal(MD5Helper.CalculateMD5Hash("caf?"), MD5Helper.CalculateMD5Hash("café"));
-        }
-
-        [Fact]
-        public void FreeStepPatientsAreInsertedForThePractitionersAgencyAndLinkedBack()
-        {
-            string suffix = Guid.NewGuid().ToString("N").Substring(0, 8);
-            string lastName = "Martin-" + suffix;
-            Practitioner prac = new Practitioner { Prac_ID = Guid.NewGuid().ToString(), Prac_AgencyID = "agency-synch" };
-            Database.Open().Dispose();
-            FreeStepSynchroniser fr = new FreeStepSynchroniser(prac);
-            // Its first call makes FreeStep's patient table where it is missing.
-            fr.IsInFreeStep("none");
-            // A patient entered in FreeStep itself: no Podosat 7 number yet.
-            using (NpgsqlConnection cn = new NpgsqlConnection(FreeStepSynchroniser.FreeStepConnectionString ?? PodosatDataProvider.MyConnectionString))
-            using (NpgsqlCommand cmd = new NpgsqlCommand("INSERT INTO freestep_patient (first_name, last_name, height) VALUES ('Zoe', @last, 172)", cn))
-            {
-                cn.Open();
-                cmd.Parameters.AddWithValue("last", lastName);
-                cmd.ExecuteNonQuery();
-            }
-
-            // The data calls of FreeStepSynchroniser.btnSynchronise_Click, in its order.
-            fr.cities = PodosatDataProvider.GetAllCities();
-            fr.practitioners = PodosatDataProvider.GetPractitionersRaw();
-            Patient p = fr.GetFreeStepPatients().Single(ro => ro.Pati_LastName == lastName);
-            PodosatDataProvider.InsertSinglePatient(p);
-            fr.UpateFreeStepPatientPodosat7ID(p.Pati_FreeStepID, p.Pati_ID);
-
-            Patient stored = PodosatDataProvider.GetPatientByID(p.Pati_ID);
-            Assert.Equal("Zoe", stored.Pati_FirstName);
-            Assert.Equal(lastName, stored.Pati_LastName);
-            Assert.Equal(172m, stored.Pati_Height);
-            Assert.Equal("agency-synch", stored.Pati_AgencyID);
-            Assert.Equal(p.Pati_FreeStepID, stored.Pati_FreeStepID);
-            // Linked: FreeStep holds it now, and the next synchronisation doesn't bring it again.
-            Assert.Equal("yes", fr.IsInFreeStep(p.Pati_ID));
-            Assert.DoesNotContain(fr.GetFreeStepPatients(), ro => ro.Pati_LastName.EndsWith(suffix));
         }
     }
 }

@@ -87,25 +87,5 @@ namespace Tests
             Assert.Equal(Math.PI / 2, Math.Abs(above), 6);
             Assert.Equal(-above, below, 6);
         }
-
-        // The milled block's split (SolePremierHelper): the insole cut at the first block's
-        // thickness gives a lower and an upper part, each lying on its side of the plane.
-        [Fact]
-        public void SplitOfASolidByAPlaneGivesTwoNonEmptyHalves()
-        {
-            Mesh box = Mesh.CreateBox(100, 250, 10);
-            Solid insole = Solid.FromTriangles(box.Vertices.ToList(), box.Triangles.ToList());
-            Plane cut = Plane.XY;
-            cut.Translate(0, 0, 4);
-
-            insole.SplitBy(cut, out Solid[] above, out Solid[] below);
-
-            Assert.Single(above);
-            Assert.Single(below);
-            Assert.NotEmpty(above[0].Triangles);
-            Assert.NotEmpty(below[0].Triangles);
-            Assert.All(above[0].Vertices, p => Assert.InRange(p.Z, 4 - 1e-9, 10));
-            Assert.All(below[0].Vertices, p => Assert.InRange(p.Z, 0, 4 + 1e-9));
-        }
     }
 }

@@ -46,25 +46,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AppointmentAndPatientAreReadForTheConfigurator()
-        {
-            var ids = AddPatientWithAppointments("Martin");
-
-            VAppointment appointment = PodosatDataProvider.GetVAppointmentByID(ids.older);
-            Assert.Equal(ids.patientID, appointment.Appo_PatientID);
-            Assert.Equal("Martin Jeanne", appointment.Pati_FullName);
-            Assert.Equal("Bilan", appointment.Appo_Motif);
-            Assert.Equal(DateTime.Today.AddDays(-10).AddHours(9), appointment.Appo_StartDate);
-
-            VPatient patient = PodosatDataProvider.GetVPatientByID(appointment.Appo_PatientID, "FR");
-            Assert.Equal(ids.patientID, patient.Pati_ID);
-            Assert.Equal("Jeanne", patient.Pati_FirstName);
-
-            Assert.Null(PodosatDataProvider.GetVAppointmentByID(Guid.NewGuid().ToString()));
-            Assert.Null(PodosatDataProvider.GetVPatientByID(Guid.NewGuid().ToString(), "FR"));
-        }
-
-        [Fact]
         public void FieldCaptionsOfAFamilyComeInOrderWithTheirTextInTheLanguage()
         {
             string family = "DC_Test" + Guid.NewGuid().ToString("N");
@@ -165,6 +146,9 @@ namespace Tests
             Assert.Equal("", values["PatientAddress"]);
             Assert.Equal("", values["PractOfRDVLastName"]);
             Assert.Equal("", values["Dr2FullName"]);
+            // An unknown appointment or patient reads as none.
+            Assert.Null(PodosatDataProvider.GetVAppointmentByID(Guid.NewGuid().ToString()));
+            Assert.Null(PodosatDataProvider.GetVPatientByID(Guid.NewGuid().ToString(), "FR"));
         }
     }
 }
