@@ -37,11 +37,12 @@ namespace LanbeTo.Classes
             {
                 Stream fs = File.OpenRead(imagePath);
                 string ext = System.IO.Path.GetExtension(imagePath);
+                var existing = ((DocumentElement)radRichTextBox.Document).EnumerateChildrenOfType<ImageInline>().ToList();
                 radRichTextBox.InsertImage(fs, ext);
                 var list = ((DocumentElement)radRichTextBox.Document).EnumerateChildrenOfType<ImageInline>().ToList();
                 if (list.Count > 0)
                 {
-                    ImageInline imageObj = list[list.Count - 1];
+                    ImageInline imageObj = list.Except(existing).LastOrDefault();
                     if (imageObj != null && imageObj.Width > width)
                     {
                         // The ratio is kept when shrinking. For example, an 800×600 image with a
@@ -88,7 +89,7 @@ namespace LanbeTo.Classes
                     bitmap = new Bitmap(bmp);
                 }
                 double aspect = image.Width / bitmap.Width;
-                image.Height = image.Height*aspect;
+                image.Height = bitmap.Height*aspect;
                 radRichTextBox.InsertInline(image);
                 retVal = true;
             }
@@ -240,6 +241,11 @@ namespace LanbeTo.Classes
                 mainStr.Append("</table>"); 
             }
 
+            if (proj == null)
+            {
+                mainStr.Append("</p>");
+                return mainStr.ToString();
+            }
             // The project image is expected at
             // PatientsRoot\patient\Appointments\appointment\InsoleProjects\project\ProjectImage.jpg.
             string imgPath = Path.Combine(Tools.PatientsRoot, proj.Proj_PatientID, "Appointments", proj.Proj_AppointmentID, "InsoleProjects", proj.Proj_ID, "ProjectImage.jpg");
@@ -587,7 +593,7 @@ namespace LanbeTo.Classes
         /// </summary>
         static RadDocument ReplaceImagesContent(RadDocument doc, string examID)
         {
-            foreach (var span in doc.EnumerateChildrenOfType<ImageInline>())
+            foreach (var span in doc.EnumerateChildrenOfType<ImageInline>().ToList())
             {
                 // Only the file name part of Alt is used for exam images. The switch in
                 // ReturnRealImageData matches bare names such as "Marche.jpg".
@@ -613,8 +619,8 @@ namespace LanbeTo.Classes
                     {
                         var newSpan = new ImageInline(new Uri(newImgPath, UriKind.Absolute));
                         var parent = span.Parent;
+                        ((Paragraph)parent).Inlines.AddAfter(span, newSpan);
                         parent.Children.Remove(span);
-                        parent.Children.Add(newSpan);
                         // The new image takes 98% of the placeholder width. For example, a
                         // 500-wide placeholder becomes 490.
                         newSpan.Width = span.Width * 0.98;
@@ -622,9 +628,9 @@ namespace LanbeTo.Classes
                     else
                     {
                         var parent = span.Parent;
-                        parent.Children.Remove(span);
                         Span sp = new Span(" ");
-                        parent.Children.Add(sp);
+                        ((Paragraph)parent).Inlines.AddAfter(span, sp);
+                        parent.Children.Remove(span);
                     }
                 }
             }
@@ -769,7 +775,7 @@ namespace LanbeTo.Classes
                     }
                     if (!string.IsNullOrEmpty(imgExamID))
                     {
-                        string snapRoot = System.IO.Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, "Examinations", "Marche", imgExamID, "Snapshots");
+                        string snapRoot = System.IO.Path.Combine(Tools.AppointmentRoot, appointmentID, "Examinations", "Marche", imgExamID, "Snapshots");
 
                         string snapFolder = GetSnapShotFolder(snapRoot);
 
@@ -819,7 +825,6 @@ namespace LanbeTo.Classes
                     {
                         imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     }
-                    imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     if (!string.IsNullOrEmpty(imgExamID))
                     {
                         imagePath = System.IO.Path.Combine(Tools.AppointmentRoot, appointmentID, "Examinations", "Shoes", imgExamID, "Chaussure_Partie2.jpg");
@@ -836,7 +841,6 @@ namespace LanbeTo.Classes
                     {
                         imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     }
-                    imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     if (!string.IsNullOrEmpty(imgExamID))
                     {
                         imagePath = System.IO.Path.Combine(Tools.AppointmentRoot, appointmentID, "Examinations", "Shoes", imgExamID, "Chaussure_Partie3.jpg");
@@ -853,7 +857,6 @@ namespace LanbeTo.Classes
                     {
                         imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     }
-                    imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     if (!string.IsNullOrEmpty(imgExamID))
                     {
                         string snapRoot = System.IO.Path.Combine(Tools.AppointmentRoot, appointmentID, "Examinations", "Shoes", imgExamID, "Snapshots");
@@ -1183,7 +1186,7 @@ namespace LanbeTo.Classes
         /// </summary>
         static RadDocument ReplaceImagesContentCompare(RadDocument doc, string exam1ID, string exam2ID)
         {
-            foreach (var span in doc.EnumerateChildrenOfType<ImageInline>())
+            foreach (var span in doc.EnumerateChildrenOfType<ImageInline>().ToList())
             {
                 if (!string.IsNullOrEmpty(span.Alt))
                 {
@@ -1196,13 +1199,15 @@ namespace LanbeTo.Classes
                     else
                     {
                         newImgPath = ReturnRealImageData(imgPath, exam1ID).Replace("\\", "/");
+                        if (newImgPath == "image-not-found")
+                            newImgPath = Path.Combine(Tools.NetworkRoot, @"Resources\ReportingModelImages\images\EmptyImage.png").Replace("\\", "/");
                     }
-                    // No "not found" branch is needed here. ReturnRealImageDataCompare never
-                    // returns a sentinel; it falls back to EmptyImage.png instead.
+                    // ReturnRealImageDataCompare never returns a sentinel; it falls back to
+                    // EmptyImage.png, and the sentinel of ReturnRealImageData is swapped for it above.
                     var newSpan = new ImageInline(new Uri(newImgPath, UriKind.Absolute));
                     var parent = span.Parent;
+                    ((Paragraph)parent).Inlines.AddAfter(span, newSpan);
                     parent.Children.Remove(span);
-                    parent.Children.Add(newSpan);
                     newSpan.Width = span.Width * 0.98;
                 }
             }
@@ -1249,7 +1254,7 @@ namespace LanbeTo.Classes
                     }
                     if (!string.IsNullOrEmpty(imgExamID))
                     {
-                        string snapRoot = System.IO.Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, "Examinations", "Marche", imgExamID, "Snapshots");
+                        string snapRoot = System.IO.Path.Combine(Tools.AppointmentRoot, appointmentID, "Examinations", "Marche", imgExamID, "Snapshots");
 
                         string snapFolder = GetSnapShotFolder(snapRoot);
 
@@ -1299,7 +1304,6 @@ namespace LanbeTo.Classes
                     {
                         imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     }
-                    imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     if (!string.IsNullOrEmpty(imgExamID))
                     {
                         imagePath = System.IO.Path.Combine(Tools.AppointmentRoot, appointmentID, "Examinations", "Shoes", imgExamID, "Chaussure_Partie2.jpg");
@@ -1316,7 +1320,6 @@ namespace LanbeTo.Classes
                     {
                         imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     }
-                    imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     if (!string.IsNullOrEmpty(imgExamID))
                     {
                         imagePath = System.IO.Path.Combine(Tools.AppointmentRoot, appointmentID, "Examinations", "Shoes", imgExamID, "Chaussure_Partie3.jpg");
@@ -1333,7 +1336,6 @@ namespace LanbeTo.Classes
                     {
                         imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     }
-                    imgExamID = P7DataCenter.PodosatDataProvider.GetLastShoeExam(Tools.CurrentAppointment.Appo_ID);
                     if (!string.IsNullOrEmpty(imgExamID))
                     {
                         string snapRoot = System.IO.Path.Combine(Tools.AppointmentRoot, appointmentID, "Examinations", "Shoes", imgExamID, "Snapshots");
