@@ -95,9 +95,10 @@ namespace LanbeTo.ClientPart
             // Default templates are left out and the rest are sorted by Display.
             List<ReportTemplateVM> templates = PodosatDataProvider.GetAvailableReportTemplates(Tools.CurrentLanguage).Where(ro => ro.IsDefaultTemplate != true).OrderBy(ro => ro.Display).ToList();
 
-            // The list is rebuilt on every Loaded, but SelectedItems is not cleared, so IDs
-            // checked before a reload stay selected while the new boxes start unchecked.
+            // The list is rebuilt on every Loaded, and SelectedItems is cleared with it, since
+            // the new boxes start unchecked.
             spConsultationItems.Children.Clear();
+            SelectedItems.Clear();
             foreach (ReportTemplateVM rt in templates)
             {
                 //*** CheckBoxes der Konsultationen hinzufuegen        
