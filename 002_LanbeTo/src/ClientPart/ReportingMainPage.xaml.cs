@@ -89,6 +89,9 @@ namespace LanbeTo.ClientPart
                 this.brdContent.HorizontalAlignment = HorizontalAlignment.Center;
                 this.brdContent.Margin = new Thickness(0, 0, 100, 0); 
 
+                selectedLightReports.Clear();
+                selectedQueueReports.Clear();
+
                 // "all-protocoled" expands to the fixed list of questionnaire templates. Any other
                 // code is a single template, or a comparison when both exam IDs are set.
                 if (PrintingCode == "all-protocoled")
@@ -219,11 +222,9 @@ namespace LanbeTo.ClientPart
 
                 foreach (PrintingQueueVM queueItem in this.selectedQueueReports)
                 {
-                    // This inner loop runs over every fetched compare template, not just the one
-                    // matching queueItem.Code. With two queue items and two compare templates,
-                    // four blocks are rendered, each filled with that queue item's pair of exam
-                    // IDs.
-                    foreach (ZalsatiaReportTemplates item in queueTemplates)
+                    // This inner loop runs only over the compare template matching queueItem.Code,
+                    // filled with that queue item's pair of exam IDs.
+                    foreach (ZalsatiaReportTemplates item in queueTemplates.Where(ro => ro.Temp_ModulCode == queueItem.Code + "-compare"))
                     {
                         // Recherche du template correspondante
                         ZalsatiaReportTemplates template = queueTemplates.FirstOrDefault(ro => ro.Temp_ModulCode == item.Temp_ModulCode);
@@ -853,11 +854,11 @@ namespace LanbeTo.ClientPart
 
         private void imgPrint_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // Building the name reads CurrentPatient and CurrentAppointment without the null
+            // Building the name reads CurrentPatient and CurrentAppointment with the same null
             // checks that SaveDocument makes.
             PrintSettings settings = new PrintSettings()
             {
-                DocumentName = CurrentPatient.FullName + "-" + string.Format(DateTimeFormat, CurrentAppointment.Appo_StartDate),
+                DocumentName = (CurrentPatient != null && CurrentAppointment != null) ? CurrentPatient.FullName + "-" + string.Format(DateTimeFormat, CurrentAppointment.Appo_StartDate) : string.Empty,
                 PrintMode = PrintMode.Native,
                 PrintScaling = PrintScaling.None,
                 UseDefaultPrinter = false
