@@ -75,7 +75,7 @@ namespace LanbeTo.Controls
                 rpiExam.Items = PodosatDataProvider.GetReportFieldTreeForExamSchemas(Tools.CurrentLanguage, Photo);
 
                 rpiPedicurieCompare = new ReportItemVM("3", "pedicurie-schema-compare", pedicurieCaption);
-                rpiPedicurieCompare = new ReportItemVM("2", "pedicurie-schema", pedicurieCompareCaption);
+                rpiPedicurieCompare = new ReportItemVM("3", "pedicurie-schema-compare", pedicurieCompareCaption);
                 rpiPedicurieCompare.ImagePath = "\\Examinations\\Pedicurie_Compare.jpg";
             }
 
