@@ -57,7 +57,10 @@ namespace LanbeTo
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            radRichTextBox.Document = radDocument;
+            if (radDocument != null)
+            {
+                radRichTextBox.Document = radDocument;
+            }
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
