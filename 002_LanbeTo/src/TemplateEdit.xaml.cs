@@ -899,7 +899,7 @@ namespace LanbeTo
         {
             // Only records the press and its position. The drag itself begins in
             // spContent_MouseMove.
-            if (e.ChangedButton != MouseButton.Left && e.Source != spContent)
+            if (e.ChangedButton == MouseButton.Left && e.Source != spContent)
             {
                 _isDown = true;
                 _startPoint = e.GetPosition(spContent);
