@@ -274,10 +274,9 @@ namespace LanbeTo.UserInterface
             ProfilScreenConfiguration examinationsRight = Tools.GetScreenRight(Tools.ScreenTypes.Examinations);
             if (examinationsRight?.Screen_View == false)
             {
-                // The examinations right also hides chkPodograph, which is hidden again by the
-                // acquisition right further down.
+                // The examinations right also hides chkPodoscopicExam, which belongs to this group.
                 rbExaminations.Visibility = chkWalkingExam.Visibility = chkShoeExam.Visibility =
-                chkBackExam.Visibility = chkFrontalExam.Visibility = chkPodograph.Visibility =
+                chkBackExam.Visibility = chkFrontalExam.Visibility = chkPodoscopicExam.Visibility =
                 chkPlumbline.Visibility = System.Windows.Visibility.Collapsed;
             }
 
@@ -375,8 +374,8 @@ namespace LanbeTo.UserInterface
                 foreach (PodosatCheckBox item in spConsultationItems.Children)
                 {
                     // Group boxes carry no Tag, so they are checked but add no key. Only enabled,
-                    // tagged items contribute to the selection.
-                    if (!item.Disabled && item.Tag != null)
+                    // visible, tagged items contribute to the selection.
+                    if (!item.Disabled && item.Tag != null && item.Visibility == Visibility.Visible)
                     {
                         item.Checked = true;
 
