@@ -98,17 +98,22 @@ namespace PrideVik.LIB.Classes.CADCore
             try
             {
 
-                // The timer callback does not hold a lock, so this toggle can race with StopBlink
-                // running on the UI thread.
-                showEntity = !showEntity;
+                // The toggle, the scene change and Invalidate are marshalled to the dispatcher
+                // because this callback runs off the UI thread. A tick that arrives after StopBlink
+                // sees a different blinkEntity and does nothing.
+                this.MainUC.Dispatcher.Invoke(new Action(() =>
+                {
+                    if (!ReferenceEquals(blinkEntity, sender))
+                        return;
 
-                if (showEntity)
-                    this.CurrentScene.TempEntities.Add((devDept.Eyeshot.Entities.Entity)sender);
-                else
-                    this.CurrentScene.TempEntities.Remove((devDept.Eyeshot.Entities.Entity)sender);
-                // Invalidate is marshalled to the dispatcher because this callback runs off the UI
-                // thread. Invoke blocks the callback until the redraw request is queued.
-                this.MainUC.Dispatcher.Invoke(new Action(() => { this.CurrentScene.Invalidate(); }));
+                    showEntity = !showEntity;
+
+                    if (showEntity)
+                        this.CurrentScene.TempEntities.Add((devDept.Eyeshot.Entities.Entity)sender);
+                    else
+                        this.CurrentScene.TempEntities.Remove((devDept.Eyeshot.Entities.Entity)sender);
+                    this.CurrentScene.Invalidate();
+                }));
             }
             catch (Exception)
             {
