@@ -240,8 +240,8 @@ namespace PrideVik.LIB.Classes
                     {
                         // If a base vertex lies outside the sphere's box on the low-X side, the
                         // sphere is moved so its centre sits on that vertex's X. Here a is the
-                        // first such vertex found, which is not necessarily the outermost one.
-                        var a = footbase.Vertices.Where(ro => ro.Y > entity.BoxMin.Y && ro.Y < entity.BoxMax.Y && ro.X < entity.BoxMin.X).FirstOrDefault();
+                        // outermost such vertex (minimum X).
+                        var a = footbase.Vertices.Where(ro => ro.Y > entity.BoxMin.Y && ro.Y < entity.BoxMax.Y && ro.X < entity.BoxMin.X).OrderBy(ro => ro.X).FirstOrDefault();
                         if (a != null) entity.Translate(a.X - entity.BoxMin.X - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0, 0);
                         else
                         {
@@ -305,9 +305,9 @@ namespace PrideVik.LIB.Classes
                     }
                     else if (entity.BoxMin.Y <= lastpoint.BoxMax.Y)
                     {
-                        // This shift lines up sphere 2's BoxMax with sphere 3's BoxMax, which is
-                        // different from the BoxMin/BoxMax pairing used in the branch above.
-                        entity.Translate(0, lastpoint.BoxMax.Y - entity.BoxMax.Y, 0);
+                        // This shift lines up sphere 2's BoxMin with sphere 3's BoxMax, matching
+                        // the BoxMin/BoxMax pairing used in the branch above.
+                        entity.Translate(0, lastpoint.BoxMax.Y - entity.BoxMin.Y, 0);
                     }
                     var s = footbase.Vertices.Where(ro => ro.Y >= entity.BoxMin.Y && ro.Y <= entity.BoxMax.Y).ToList();
                     // In X, sphere 2 is limited by ArchWidthExtern. When it comes within 2 of the
@@ -384,7 +384,7 @@ namespace PrideVik.LIB.Classes
                     }
                     else if (entity.BoxMin.Y <= lastpoint.BoxMax.Y)
                     {
-                        entity.Translate(0, lastpoint.BoxMax.Y - entity.BoxMax.Y, 0);
+                        entity.Translate(0, lastpoint.BoxMax.Y - entity.BoxMin.Y, 0);
                     }
                     var s = footbase.Vertices.Where(ro => ro.Y >= entity.BoxMin.Y && ro.Y <= entity.BoxMax.Y).ToList();
                     // The right-foot limits are mirrored: sphere 2 must not go below
@@ -449,10 +449,9 @@ namespace PrideVik.LIB.Classes
             var spherePoints = new Point3D[6];
             if (points.Length == 0)
             {
-                // talonLimit is a third of the mesh height. It is used as an absolute Y value, so
-                // it only marks a third of the way up when BoxMin.Y is about 0. For a
-                // 270-unit-long mesh it is 90.
-                var talonLimit = (mesh.BoxMax.Y - mesh.BoxMin.Y) / 3;
+                // talonLimit is a third of the mesh height above BoxMin.Y. For a 270-unit-long
+                // mesh starting at Y 0 it is 90.
+                var talonLimit = mesh.BoxMin.Y + (mesh.BoxMax.Y - mesh.BoxMin.Y) / 3;
                 // The heel centre X is the midpoint of the mesh width within 20 units of the back
                 // of the heel.
                 var verticalMiddle = (mesh.Vertices.Where(ro => ro.Y < mesh.BoxMin.Y + 20).Min(ro => ro.X) + mesh.Vertices.Where(ro => ro.Y < mesh.BoxMin.Y + 20).Max(ro => ro.X)) / 2;
@@ -865,7 +864,7 @@ namespace PrideVik.LIB.Classes
                     var footbase = model.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString() == "warped-base").FirstOrDefault();
                     if (footbase != null)
                     {
-                        var a = footbase.Vertices.Where(ro => ro.Y > entity.BoxMin.Y && ro.Y < entity.BoxMax.Y && ro.X < entity.BoxMin.X).FirstOrDefault();
+                        var a = footbase.Vertices.Where(ro => ro.Y > entity.BoxMin.Y && ro.Y < entity.BoxMax.Y && ro.X < entity.BoxMin.X).OrderBy(ro => ro.X).FirstOrDefault();
                         if (a != null) entity.Translate(a.X - entity.BoxMin.X - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0, 0);
                         else
                         {
@@ -916,7 +915,7 @@ namespace PrideVik.LIB.Classes
                     }
                     else if (entity.BoxMin.Y <= lastpoint.BoxMax.Y)
                     {
-                        entity.Translate(0, lastpoint.BoxMax.Y - entity.BoxMax.Y, 0);
+                        entity.Translate(0, lastpoint.BoxMax.Y - entity.BoxMin.Y, 0);
                     }
                     var s = footbase.Vertices.Where(ro => ro.Y >= entity.BoxMin.Y && ro.Y <= entity.BoxMax.Y).ToList();
                     if (sc.X > currentScan.LeftFoot.ArchWidthExtern.X)
@@ -988,7 +987,7 @@ namespace PrideVik.LIB.Classes
                     }
                     else if (entity.BoxMin.Y <= lastpoint.BoxMax.Y)
                     {
-                        entity.Translate(0, lastpoint.BoxMax.Y - entity.BoxMax.Y, 0);
+                        entity.Translate(0, lastpoint.BoxMax.Y - entity.BoxMin.Y, 0);
                     }
                     var s = footbase.Vertices.Where(ro => ro.Y >= entity.BoxMin.Y && ro.Y <= entity.BoxMax.Y).ToList();
                     if (sc.X < currentScan.RightFoot.ArchWidthExtern.X)
