@@ -26,7 +26,7 @@ namespace PrideVik.LIB.Classes
                 if (deleteEntity == null) return;
                 // Only entities tagged "MillingCorrection_" are handled; Delete on any other
                 // entity never reaches base.OnKeyDown, so it is not removed.
-                if (deleteEntity.EntityData.ToString().StartsWith("MillingCorrection_"))
+                if (deleteEntity.EntityData != null && deleteEntity.EntityData.ToString().StartsWith("MillingCorrection_"))
                 {
                     var validationCaption = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "messages", "delete-piece");
                     if (PodosatLogManager.LogManager.TorravexMessageBox(validationCaption, "Cadélio", true) == System.Windows.MessageBoxResult.Yes)
