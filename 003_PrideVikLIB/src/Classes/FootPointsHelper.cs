@@ -32,11 +32,11 @@ namespace PrideVik.LIB.Classes
 
         private static CustomPoint3D LisFrancCenter(Entity foot)
         {
-            // This is the box length, not an absolute Y, so the Y values below assume BoxMin.Y is
-            // zero. For example, a 250 length gives Y 175 here.
+            // This is the box length, so the Y below is measured from BoxMin.Y. For example, a
+            // 250 length from Y 0 gives Y 175 here.
             var y = ((Point2D)foot.BoxMax).Y - ((Point2D)foot.BoxMin).Y;
             var x = (((Point2D)foot.BoxMax).X + ((Point2D)foot.BoxMin).X) / 2;
-            return new CustomPoint3D(x, y * 0.7, 0);
+            return new CustomPoint3D(x, ((Point2D)foot.BoxMin).Y + y * 0.7, 0);
         }
 
         private static CustomPoint3D LateralChopart(Entity foot, bool left)
@@ -44,7 +44,7 @@ namespace PrideVik.LIB.Classes
             var genel_y = ((Point2D)foot.BoxMax).Y - ((Point2D)foot.BoxMin).Y;
             var genel_x = (((Point2D)foot.BoxMax).X + ((Point2D)foot.BoxMin).X) / 2;
             var minMaxDistanceX = ((Point2D)foot.BoxMax).X - ((Point2D)foot.BoxMin).X;
-            var searchY = genel_y * 0.45;
+            var searchY = ((Point2D)foot.BoxMin).Y + genel_y * 0.45;
             if (left)
             {
                 var searchX = ((Point2D)foot.BoxMin).X + minMaxDistanceX * 0.9;
@@ -55,9 +55,9 @@ namespace PrideVik.LIB.Classes
             }
             else
             {
-                // The factor 1 places searchX on BoxMax.X, the edge of the box, so there may be no
-                // vertex within the ±2 window.
-                var searchX = ((Point2D)foot.BoxMin).X + minMaxDistanceX * 1;
+                // The factor 0.1 mirrors the left foot, placing searchX on the lateral side of the
+                // box as FifthMet does.
+                var searchX = ((Point2D)foot.BoxMin).X + minMaxDistanceX * 0.1;
                 var searchPnt = foot.Vertices.Where(ro => ((Point2D)ro).X >= searchX - 2 && ((Point2D)ro).X <= searchX + 2 && ((Point2D)ro).Y >= searchY - 2 && ((Point2D)ro).Y <= searchY + 2).First();
                 return new CustomPoint3D(searchX, searchY, searchPnt.Z);
             }
@@ -68,7 +68,7 @@ namespace PrideVik.LIB.Classes
             var genel_y = ((Point2D)foot.BoxMax).Y - ((Point2D)foot.BoxMin).Y;
             var genel_x = (((Point2D)foot.BoxMax).X + ((Point2D)foot.BoxMin).X) / 2;
             var minMaxDistanceX = ((Point2D)foot.BoxMax).X - ((Point2D)foot.BoxMin).X;
-            var searchY = genel_y * 0.45;
+            var searchY = ((Point2D)foot.BoxMin).Y + genel_y * 0.45;
             if (left)
             {
                 // Left and right mirror each other, using 10% and 90% of the box width. For
@@ -91,7 +91,7 @@ namespace PrideVik.LIB.Classes
             var x = (((Point2D)foot.BoxMax).X + ((Point2D)foot.BoxMin).X) / 2;
             var genel_y = ((Point2D)foot.BoxMax).Y - ((Point2D)foot.BoxMin).Y;
             // At one sixth of the length, for example 250 / 6 ≈ 41.7.
-            var y = genel_y / 6;
+            var y = ((Point2D)foot.BoxMin).Y + genel_y / 6;
             return new CustomPoint3D(x, y, 0);
         }
 
@@ -102,7 +102,7 @@ namespace PrideVik.LIB.Classes
             var minMaxDistanceX = ((Point2D)foot.BoxMax).X - ((Point2D)foot.BoxMin).X;
             // At 72% of the length, with Z fixed at 0 and no vertex lookup; FirstMet uses the same
             // Y on the opposite side.
-            var y = genel_y * 0.72;
+            var y = ((Point2D)foot.BoxMin).Y + genel_y * 0.72;
             if (left)
             {
                 var searchX = ((Point2D)foot.BoxMin).X + minMaxDistanceX * 0.9;
@@ -120,7 +120,7 @@ namespace PrideVik.LIB.Classes
             var genel_y = ((Point2D)foot.BoxMax).Y - ((Point2D)foot.BoxMin).Y;
             var genel_x = (((Point2D)foot.BoxMax).X + ((Point2D)foot.BoxMin).X) / 2;
             var minMaxDistanceX = ((Point2D)foot.BoxMax).X - ((Point2D)foot.BoxMin).X;
-            var y = genel_y * 0.72;
+            var y = ((Point2D)foot.BoxMin).Y + genel_y * 0.72;
             if (left)
             {
                 var searchX = ((Point2D)foot.BoxMin).X + minMaxDistanceX * 0.1;
