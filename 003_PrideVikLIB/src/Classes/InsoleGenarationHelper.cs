@@ -12,7 +12,7 @@ namespace PrideVik.LIB.Classes
     public static class InsoleGenarationHelper
     {
         /// <summary>
-        /// Returns false only when an exception is caught. A missing heel still returns true, and
+        /// Returns false when an exception is caught or the smoothed file cannot be read. A missing heel still returns true, and
         /// only the base is shown.
         /// </summary>
         public static bool CreateInsole(Model model, bool left, string root, Point3D externalLimit, Point3D internalLimit)
@@ -54,9 +54,8 @@ namespace PrideVik.LIB.Classes
                     model.Entities.Clear();
                     model.ActiveViewport.Labels.Clear();
 
-                    // The smoothed file replaces the scene. Its read result is ignored, so a
-                    // failed read still returns true.
-                    ReadScannedFile(model, result2);
+                    // The smoothed file replaces the scene. A failed read returns false.
+                    result = ReadScannedFile(model, result2);
                 }
                 else
                 {
