@@ -41,8 +41,8 @@ namespace PrideVik.LIB.Classes
 
         /// <summary>
         /// Runs meshlabserver on input with the stored Laplacian filter script and writes output
-        /// with vertex colours kept (-m vc). It returns false only when starting or waiting on the
-        /// process throws. The exit code is never checked.
+        /// with vertex colours kept (-m vc). It returns false when starting or waiting on the
+        /// process throws, or when meshlabserver exits with a non-zero code.
         /// </summary>
         public static bool LaplacianSmoothing(string input, string output)
         {
@@ -69,6 +69,7 @@ namespace PrideVik.LIB.Classes
                 // This blocks until meshlabserver exits and sets no timeout. A hung server hangs
                 // the caller, so avoid calling it from the UI thread.
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -102,6 +103,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -113,7 +115,7 @@ namespace PrideVik.LIB.Classes
 
         /// <summary>
         /// Applies the stored rotation script and keeps wedge texture coordinates (-m wt). Success
-        /// means only that the process started and exited without an exception.
+        /// means that the process started and exited with code 0.
         /// </summary>
         public static bool Rotate180(string input, string output)
         {
@@ -134,6 +136,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -166,6 +169,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -197,6 +201,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -233,6 +238,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -266,6 +272,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -298,6 +305,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -329,6 +337,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -361,6 +370,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception)
             {
@@ -392,6 +402,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isSuccess = process.ExitCode == 0;
             }
             catch (Exception)
             {
@@ -423,6 +434,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -454,6 +466,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -486,6 +499,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception)
             {
@@ -517,6 +531,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception)
             {
@@ -547,6 +562,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception)
             {
@@ -578,6 +594,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -611,6 +628,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
@@ -644,6 +662,7 @@ namespace PrideVik.LIB.Classes
                 process.StartInfo = startInfo;
                 process.Start();
                 process.WaitForExit();
+                isMySuccess = process.ExitCode == 0;
             }
             catch (Exception er)
             {
