@@ -50,10 +50,18 @@ namespace PrideVik.LIB.Classes
             var translationX = Plane.XY.AxisX * maxXY / 2d;
             var translationY = Plane.XY.AxisY * maxXY / 2d;
 
-            // The arrows are placed around the origin; the entity argument and TempEntities are
-            // not used here to add or position them.
+            // The arrows are placed around the centre of the entity's bounding box and added to
+            // TempEntities.
             tempArrows[0].Translate(translationX);
             tempArrows[1].Translate(-1 * translationX);
+
+            var center = Point3D.MidPoint(entity.BoxMin, entity.BoxMax);
+            tempArrows[0].Translate(center.X, center.Y, center.Z);
+            tempArrows[1].Translate(center.X, center.Y, center.Z);
+
+            model.TempEntities.Add(tempArrows[0]);
+            model.TempEntities.Add(tempArrows[1]);
+            model.Invalidate();
         }
     }
 }
