@@ -48,11 +48,12 @@ namespace PrideVik.LIB.Classes
                     float minZ = tris.Min(ro => ro.Vertex1.Z);
                     float maxZ = tris.Max(ro => ro.Vertex1.Z);
                     List<StlTriangle> toRemove = new List<StlTriangle>();
+                    List<StlTriangle> toAdd = new List<StlTriangle>();
 
                     foreach (StlTriangle triangle in tris)
                     {
-                        // Triangles with any vertex between -12 and -10 are also removed; the
-                        // clamped copy built below is not added back.
+                        // Triangles with any vertex between -12 and -10 are replaced by the
+                        // clamped copy built below.
                         if (((triangle.Vertex1.Z) > -12f) || ((triangle.Vertex2.Z) > -12f) || (triangle.Vertex3.Z > -12f))
                         {
                             toRemove.Add(triangle);
@@ -64,23 +65,25 @@ namespace PrideVik.LIB.Classes
                             };
                             StlVertex ve1 = new StlVertex()
                             {
-                                X = triangle.Vertex1.X,
+                                X = triangle.Vertex2.X,
                                 Y = triangle.Vertex2.Y,
                                 Z = triangle.Vertex2.Z > -12f ? -12f : triangle.Vertex2.Z
                             };
                             StlVertex ve2 = new StlVertex()
                             {
-                                X = triangle.Vertex1.X,
+                                X = triangle.Vertex3.X,
                                 Y = triangle.Vertex3.Y,
                                 Z = triangle.Vertex3.Z > -12f ? -12f : triangle.Vertex3.Z
                             };
                             StlTriangle modif = new StlTriangle(triangle.Normal, ve, ve1, ve2);
+                            toAdd.Add(modif);
                         }
                     }
                     foreach (var a in toRemove)
                     {
                         tris.Remove(a);
                     }
+                    tris.AddRange(toAdd);
                     stl.Triangles.AddRange(tris);
                     // The temporary file is written while the source stream is still open, so it
                     // cannot overwrite the original directly.
