@@ -88,8 +88,8 @@ namespace PrideVik.LIB.Classes
         /// The branches are tested in order, so each test only sets the upper bound of its band.
         /// The lower bound is where the previous band stopped. Bounds alternate between inclusive
         /// (&lt;=) and exclusive (&lt;): 137 gives 21 but 137.1 gives 21.5, and 150 gives 24 but
-        /// 150.5 gives 24.5. Every length of 330 or more gives 49. The result is a plain number and
-        /// is not written to any ShoeSize property.
+        /// 150.5 gives 24.5. Every length of 330 or more gives 49. The result is a plain number that
+        /// FootScan uses for its ShoeSize property.
         /// </summary>
         public static double ReturnShoeNumber(double Length)
         {
@@ -1049,8 +1049,8 @@ namespace PrideVik.LIB.Classes
 
         private double CalculateShoeSize(CustomPoint3D heelTip, CustomPoint3D toeTip)
         {
-            var size = CalculateDistance(HeelTip, toeTip);
-            return ShoeSize;
+            var size = CalculateDistance(heelTip, toeTip);
+            return ScanResult.ReturnShoeNumber(size);
         }
 
         /// <summary>
