@@ -733,6 +733,8 @@ namespace PrideVik.LIB.Classes
 
             // Caps the cut wall with a flat fan at the thickness height.
             Mesh cosh = CoshInsideTriangulation(thicknessPoints);
+            // The fan centre is the last vertex; it is lifted to the rim height.
+            cosh.Vertices[cosh.Vertices.Length - 1].Z = thickness;
 
             cosh.Color = System.Drawing.Color.Azure;
             cosh.ColorMethod = colorMethodType.byEntity;
