@@ -13,20 +13,19 @@ namespace PrideVik.LIB.Classes
         public static Point3D GetHeelCenter(Mesh mesh)
         {
             double height = mesh.BoxMax.Y - mesh.BoxMin.Y;
-            double heelLevel = height * (1.0 / 7);
+            double heelLevel = mesh.BoxMin.Y + height * (1.0 / 7);
 
-            // The band is 2 units either side of height/7. It is measured from Y = 0, not from
-            // BoxMin.Y, so it only lands on the heel when the mesh starts near Y = 0. For a height
-            // of 280, the band is Y 38..42.
+            // The band is 2 units either side of height/7. It is measured from BoxMin.Y. For a
+            // height of 280 and BoxMin.Y of 0, the band is Y 38..42.
             List<Point3D> levelPoints = mesh.Vertices.Where(ro => ro.Y >= (heelLevel - 2) && ro.Y <= (heelLevel + 2)).ToList();
-            // Max and Min throw if no vertex falls in the band. A sparse or offset mesh can
+            // Max and Min throw if no vertex falls in the band. A sparse mesh can
             // therefore throw here.
             double xCenter = (levelPoints.Max(ro => ro.X) + levelPoints.Min(ro => ro.X)) / 2;
 
             // This takes the first vertex within 2 units of the band's X midpoint, not an averaged
-            // point. If no vertex is that close, it returns the default, and callers use that
-            // value without a check.
-            Point3D heelCenter = levelPoints.Where(ro => ro.X >= (xCenter - 2) && ro.X <= (xCenter + 2)).FirstOrDefault();
+            // point. If no vertex is that close, the band vertex nearest the midpoint is used.
+            Point3D heelCenter = levelPoints.Where(ro => ro.X >= (xCenter - 2) && ro.X <= (xCenter + 2)).FirstOrDefault()
+                ?? levelPoints.OrderBy(ro => System.Math.Abs(ro.X - xCenter)).First();
 
             return heelCenter;
         }
@@ -34,14 +33,15 @@ namespace PrideVik.LIB.Classes
         public static Point3D GetFrontFootCenter(Mesh mesh)
         {
             double height = mesh.BoxMax.Y - mesh.BoxMin.Y;
-            // Same band method at 4.25/7 of the height. For a height of 280, the band is Y
-            // 168..172.
-            double frontCenterLevel = height * (4.25 / 7);
+            // Same band method at 4.25/7 of the height above BoxMin.Y. For a height of 280 and
+            // BoxMin.Y of 0, the band is Y 168..172.
+            double frontCenterLevel = mesh.BoxMin.Y + height * (4.25 / 7);
             List<Point3D> levelPoints = mesh.Vertices.Where(ro => ro.Y >= frontCenterLevel - 2 && ro.Y <= frontCenterLevel + 2).ToList();
 
             double xCenter = (levelPoints.Max(ro => ro.X) + levelPoints.Min(ro => ro.X)) / 2;
 
-            Point3D frontCenter = levelPoints.Where(ro => ro.X >= (xCenter - 2) && ro.X <= (xCenter + 2)).FirstOrDefault();
+            Point3D frontCenter = levelPoints.Where(ro => ro.X >= (xCenter - 2) && ro.X <= (xCenter + 2)).FirstOrDefault()
+                ?? levelPoints.OrderBy(ro => System.Math.Abs(ro.X - xCenter)).First();
 
             return frontCenter;
         }
@@ -71,10 +71,9 @@ namespace PrideVik.LIB.Classes
             double angleInRadians = System.Math.Atan2(vectorProduct, scalarProduct);
             double angle = angleInRadians * (180.0 / System.Math.PI);
 
-            // The rotation is about the Z axis through the origin, not through a heel point. That
-            // is why the X offset below is measured after the turn, using the heel point taken
-            // before it.
-            sole.Rotate(-Utility.DegToRad(angle), Plane.XY.AxisZ);
+            // The rotation is about the Z axis through the sole's heel point, so the heel point
+            // taken before the turn still holds for the X offset below.
+            sole.Rotate(-Utility.DegToRad(angle), Plane.XY.AxisZ, heelCenterSole);
 
             double entireFootY = foot.BoxMin.Y;
             double soleY = sole.BoxMin.Y;
@@ -109,7 +108,7 @@ namespace PrideVik.LIB.Classes
             double angleInRadians = System.Math.Atan2(vectorProduct, scalarProduct);
             double angle = angleInRadians * (180.0 / System.Math.PI);
 
-            sole.Rotate(-Utility.DegToRad(angle), Plane.XY.AxisZ);
+            sole.Rotate(-Utility.DegToRad(angle), Plane.XY.AxisZ, heelCenterSole);
 
             double entireFootY = refBase.BoxMin.Y;
             double soleY = sole.BoxMin.Y;
@@ -143,7 +142,7 @@ namespace PrideVik.LIB.Classes
             double angleInRadians = System.Math.Atan2(vectorProduct, scalarProduct);
             double angle = angleInRadians * (180.0 / System.Math.PI);
 
-            foot.Rotate(-Utility.DegToRad(angle), Plane.XY.AxisZ);
+            foot.Rotate(-Utility.DegToRad(angle), Plane.XY.AxisZ, footCenterlHeel);
 
             double entireFootY = foot.BoxMin.Y;
             double soleY = sole.BoxMin.Y;
