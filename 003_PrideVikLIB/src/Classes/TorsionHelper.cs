@@ -109,9 +109,9 @@ namespace PrideVik.LIB.Classes
       public static void CreateTorsionZones(CustomModel model)
       {
          // Clearing here lets zones be rebuilt after a sphere moves without duplicates. It also
-         // removes the lines CreateTorsionLines just built, so the order of these two calls
-         // decides what stays on screen.
+         // removes the torsion lines, so they are built again before the zones.
          ModelCleaner.ClearTorsionLineAndZones(model);
+         CreateTorsionLines(model);
          // Get Centroids of spheres
          var firstCentroid = GetSphereCentroid(model, "t-sphere-1");
          var secondCentroid = GetSphereCentroid(model, "t-sphere-2");
@@ -1398,7 +1398,7 @@ namespace PrideVik.LIB.Classes
                (((Point2D)baseEntity.BoxMax).Y + ((Point2D)baseEntity.BoxMin).Y) / 2,
                0);
 
-            SupinationFrontalEffect(baseEntity, delta, baseEntity.BoxMax, rightCenter, rightCenter);
+            SupinationFrontalEffect(baseEntity, delta, new Point(((Point2D)baseEntity.BoxMin).X, ((Point2D)baseEntity.BoxMax).Y, 0), rightCenter, topCenter);
             ActiveEffectCode = "supination-frontal-effect";
          }
          else
@@ -1452,7 +1452,7 @@ namespace PrideVik.LIB.Classes
                 (((Point2D)baseEntity.BoxMax).Y + ((Point2D)baseEntity.BoxMin).Y) / 2,
                 0);
 
-            SupinationFrontalEffect(baseEntity, delta, baseEntity.BoxMax, rightCenter, rightCenter);
+            SupinationFrontalEffect(baseEntity, delta, new Point(((Point2D)baseEntity.BoxMin).X, ((Point2D)baseEntity.BoxMax).Y, 0), rightCenter, topCenter);
             ActiveEffectCode = "pronation-frontal-effect";
          }
       }
