@@ -59,6 +59,19 @@ namespace Tests
                     Assert.True(before[i].X == sole.Vertices[i].X && before[i].Y == sole.Vertices[i].Y);
         }
 
+        // The form under the foot is placed by the heel and forefoot centres, wherever the scan starts.
+        [Fact]
+        public void HeelAndFrontFootCentresAreMeasuredFromTheHeelEndOfTheScan()
+        {
+            var v = new List<Point3D>();
+            for (int y = 100; y <= 380; y++)
+                for (int x = 20; x <= 60; x++)
+                    v.Add(new Point3D(x, y, 0));
+            var foot = new Mesh(v, new IndexTriangle[0]);
+            Assert.InRange(ZoneHelper.GetHeelCenter(foot).Y, 138, 142);
+            Assert.InRange(ZoneHelper.GetFrontFootCenter(foot).Y, 268, 272);
+        }
+
         // A correction turned by the mouse: the angle swept about the pivot, counter-clockwise positive.
         [Fact]
         public void CalculateAngle_IsTheSignedTurnAboutThePivot()

@@ -14,40 +14,42 @@ public static class ZoneHelper
 {
     /// <summary>
     /// Picks a point on the scanned mesh at 10/70 of the bounding-box height; with a 280 mm box
-    /// height the level is 40. The result is the first vertex in a ±2 band around that level whose
-    /// X is within ±2 of the band's mid X. It is null if no vertex lies that close, and Max/Min
+    /// height the level is 40 above the box bottom. The result is the first vertex in a ±2 band around that level whose
+    /// X is within ±2 of the band's mid X, else the band vertex nearest that X. Max/Min
     /// throw if the band holds no vertices at all.
     /// </summary>
     public static Point3D GetHeelCenter(Mesh mesh)
     {
         double boxHeight = mesh.BoxMax.Y - mesh.BoxMin.Y;
 
-        double heelLevel = boxHeight * (10.0 / 70.0);
+        double heelLevel = mesh.BoxMin.Y + boxHeight * (10.0 / 70.0);
 
         List<Point3D> heelVertices = mesh.Vertices.Where(ro => ro.Y >= heelLevel - 2 && ro.Y <= heelLevel + 2).ToList();
 
         double xCenter = (heelVertices.Max(ro => ro.X) + heelVertices.Min(ro => ro.X)) / 2;
 
-        var tes = heelVertices.Where(ro => ro.X >= xCenter - 2 && ro.X <= xCenter + 2).FirstOrDefault();
+        var tes = heelVertices.Where(ro => ro.X >= xCenter - 2 && ro.X <= xCenter + 2).FirstOrDefault()
+            ?? heelVertices.OrderBy(ro => Math.Abs(ro.X - xCenter)).First();
 
         return tes;
     }
 
     /// <summary>
-    /// Same search as GetHeelCenter but at 42.5/70 of the box height, so a 280 box gives level 170.
-    /// It can also return null or throw on an empty band.
+    /// Same search as GetHeelCenter but at 42.5/70 of the box height, so a 280 box gives level 170 above the box bottom.
+    /// It also throws on an empty band.
     /// </summary>
     public static Point3D GetFrontFootCenter(Mesh mesh)
     {
         double boxHeight = mesh.BoxMax.Y - mesh.BoxMin.Y;
 
-        double frontCenterLevel = boxHeight * (42.5 / 70.0);
+        double frontCenterLevel = mesh.BoxMin.Y + boxHeight * (42.5 / 70.0);
 
         List<Point3D> frontCenterVertices = mesh.Vertices.Where(ro => ro.Y >= frontCenterLevel - 2 && ro.Y <= frontCenterLevel + 2).ToList();
 
         double xCenter = (frontCenterVertices.Max(ro => ro.X) + frontCenterVertices.Min(ro => ro.X)) / 2;
 
-        var tes = frontCenterVertices.Where(ro => ro.X >= xCenter - 2 && ro.X <= xCenter + 2).FirstOrDefault();
+        var tes = frontCenterVertices.Where(ro => ro.X >= xCenter - 2 && ro.X <= xCenter + 2).FirstOrDefault()
+            ?? frontCenterVertices.OrderBy(ro => Math.Abs(ro.X - xCenter)).First();
 
         return tes;
     }
@@ -222,8 +224,8 @@ public static class ZoneHelper
         // an integer and multiplied by 5. For example, 3.14159 becomes "3.141", then 3, then a
         // radius of 15. Both separators are swapped for the current culture's one so the parse
         // works under either locale.
-        var veclenght = Math.Max(vecX, vecY);
-        var maxVector = Math.Max(veclenght, vecZ);
+        var veclenght = Math.Max(Math.Abs(vecX), Math.Abs(vecY));
+        var maxVector = Math.Max(veclenght, Math.Abs(vecZ));
         var val = maxVector.ToString();
         if (val.Length > 5) val = val.Substring(0, 5);
         int val2 = Convert.ToInt32(Convert.ToDouble((val.Replace(".", System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator))
@@ -234,13 +236,9 @@ public static class ZoneHelper
         // EntityData.
         if (nearestPoints.Count == 0) return;
 
-        refPoint.X = centroid.X;
-        refPoint.Y = centroid.Y;
-        refPoint.Z = centroid.Z;
+        var maxX = nearestPoints.Max(ro => Math.Abs(ro.X - refX));
 
-        var maxX = nearestPoints.Max(ro => ro.X) - refX;
-
-        var maxY = nearestPoints.Max(ro => ro.Y) - refY;
+        var maxY = nearestPoints.Max(ro => Math.Abs(ro.Y - refY));
 
         var maxZ = nearestPoints.Max(ro => ro.Distance);
 
@@ -275,6 +273,10 @@ public static class ZoneHelper
                 ent.EntityData = vertice;
             }
         }
+
+        refPoint.X = centroid.X;
+        refPoint.Y = centroid.Y;
+        refPoint.Z = centroid.Z;
 
         var okuu = movedEntity.GroupIndex;
 
