@@ -112,7 +112,8 @@ namespace PrideVik.LIB.Controls
 
             // A width of -2 sizes the last column to fill the remaining width of the list. At
             // least one column must exist by this point.
-            itemsListView.Columns[itemsListView.Columns.Count - 1].Width = -2;
+            if (itemsListView.Columns.Count > 0)
+                itemsListView.Columns[itemsListView.Columns.Count - 1].Width = -2;
 
             totalRowLabel.Text = "Total rows: " + itemsListView.Items.Count.ToString(CultureInfo.InvariantCulture);
         }
@@ -301,9 +302,9 @@ namespace PrideVik.LIB.Controls
                         if (_elementsType == FemElementsType.Element3D)
                             AddItem("Minimum Principal", fe.Principals[localIndex, 2].ToString(CultureInfo.InvariantCulture), nodeItem);
                         AddItem("Von mises", fe.VonMises[localIndex].ToString(CultureInfo.InvariantCulture), nodeItem);
-                        // Tresca is computed here from the third and first principal values at
+                        // Tresca is computed here from the first and third principal values at
                         // this element node rather than read from the element.
-                        double tresca = fe.Principals[localIndex, 2] - fe.Principals[localIndex, 0];
+                        double tresca = fe.Principals[localIndex, 0] - fe.Principals[localIndex, 2];
                         AddItem("Tresca", tresca.ToString(CultureInfo.InvariantCulture), nodeItem);
 
                         #endregion
@@ -363,6 +364,7 @@ namespace PrideVik.LIB.Controls
         {
             // Changing options does not refresh the table. The new settings apply only when Update
             // is pressed.
+            if (_femMesh == null) return;
             FillListView();
         }
 
