@@ -117,15 +117,15 @@ namespace PrideVik.LIB.Controls
         {
             // In radio mode, clicking a button that is already on does nothing, so it cannot be
             // switched off by clicking. Only siblings in the direct parent are cleared, which
-            // requires that parent to be a Panel. A sibling with the same Name is skipped, so
-            // grouped buttons need distinct names.
+            // requires that parent to be a Panel. Only this button itself is skipped, so
+            // grouped buttons may share a name or have none.
             if (ClickBeavior == "radio")
             {
                 if (!On)
                 {
                     foreach (object o in (this.Parent as Panel).Children)
                     {
-                        if (o is OnOffButton && (o as OnOffButton).GroupName == this.GroupName && (o as OnOffButton).Name != this.Name)
+                        if (o is OnOffButton && (o as OnOffButton).GroupName == this.GroupName && !ReferenceEquals(o, this))
                             (o as OnOffButton).On = false;
                     }
                     // Siblings are cleared before this one turns on and before Click is raised, so
