@@ -374,7 +374,7 @@ namespace PrideVik.LIB.Controls
                 // through whatever program is associated with .jpg.
                 var path = Path.GetTempPath() + System.Guid.NewGuid().ToString().Substring(0, 8) + ".jpg";
                 var env = new WriteParams(sceneRight, false);
-                var reader = new WriteSTL(env, path, false);
+                var reader = new WriteSTL(env, Path.ChangeExtension(path, ".stl"), false);
                 sceneRight.StartWork(reader);
                 // The bitmap uses the scene's current on-screen size, so the print matches what is
                 // shown.
@@ -401,7 +401,7 @@ namespace PrideVik.LIB.Controls
                 // Same steps as the right-hand print, applied to the left scene.
                 var path = Path.GetTempPath() + System.Guid.NewGuid().ToString().Substring(0, 8) + ".jpg";
                 var env = new WriteParams(sceneLeft, false);
-                var reader = new WriteSTL(env, path, false);
+                var reader = new WriteSTL(env, Path.ChangeExtension(path, ".stl"), false);
                 sceneLeft.StartWork(reader);
                 using (var bitmap = sceneLeft.RenderToBitmap(new System.Drawing.Size((int)sceneLeft.ActualWidth, (int)sceneLeft.ActualHeight), true, true))
                 {
