@@ -83,13 +83,24 @@ namespace PrideVik.LIB.Controls
                 {
                     // Every child is cast to ucBlockPresenter. This is only reached when loading
                     // succeeded, so the warning TextBlock is not among them.
+                    bool blockFound = false;
                     foreach (ucBlockPresenter item in spBlocks.Children)
                     {
                         if (item.CurrentBlock.ID == MyParent.CurrentProject.Proj_MillingBlockID)
                         {
                             Bp_Selected(item);
+                            blockFound = true;
                             break;
                         }
+                    }
+
+                    if (!blockFound)
+                    {
+                        string msg = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "messages", "milling-block-reset-message");
+                        PodosatLogManager.LogManager.TorravexMessageBox(msg, PodosatControls.Tools.ProductName, false);
+
+                        MyParent.CurrentProject.Proj_MillingBlockID = null;
+                        MyParent.SaveProject(true, true);
                     }
                 }
                 else
