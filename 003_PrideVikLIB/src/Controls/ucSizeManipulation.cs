@@ -109,7 +109,7 @@ namespace PrideVik.LIB.Controls
         {
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-            if (propertyName == "SelectedShape")
+            if (propertyName == "SelectedShape" && SelectedShape != null)
             {
                 if (SelectedShape.Code == "base")
                 {
