@@ -154,7 +154,7 @@ namespace PrideVik.LIB.Controls
                     }
                     // Hollowing entries use negative IDs, -1 with smoothing and -2 without, so
                     // they cannot clash with server piece IDs.
-                    if (MyParent.CurrentInsoleType == ucIntegration.InsoleType.ClassicMilled && MyParent.CurrentInsoleType == ucIntegration.InsoleType.Thermo)
+                    if (MyParent.CurrentInsoleType == ucIntegration.InsoleType.ClassicMilled || MyParent.CurrentInsoleType == ucIntegration.InsoleType.Thermo)
                     {
                         p = new PieceVM();
                         p.PieceID = -1;
