@@ -46,13 +46,14 @@ namespace PrideVik.LIB.Controls
                 {
                     // Shifts the entity so its lowest vertex sits 2 units below the floor vertex
                     // found; e.g. totalZ 30 and floor Z 10 give delta2 20, so the lowest Z becomes
-                    // 8. totalZ is not recomputed afterwards, so the label placed below uses the
-                    // pre-shift height.
+                    // 8. totalZ is then recomputed, so the label placed below uses the shifted
+                    // height.
                     var delta2 = totalZ - foundPoint.Z;
                     foreach (var entityVertices in entity.Vertices)
                     {
                         entityVertices.Z = entityVertices.Z - delta2 - 2;
                     }
+                    totalZ = entity.Vertices.Min(ro => ro.Z);
                 }
             }
 
@@ -261,7 +262,7 @@ namespace PrideVik.LIB.Controls
                 scene.ActiveViewport.Labels.Remove(labelDelete);
                 // Y is taken from the requested y rather than the moved entity, which matches
                 // because deltaY placed the centre at y.
-                Point3D centerPoint = new Point3D(entity.Vertices.Min(ro => ro.X) + 2, y + 2, entity.Vertices.Min(ro => ro.Z) + 2);
+                Point3D centerPoint = new Point3D(entity.Vertices.Min(ro => ro.X) + 2, y, entity.Vertices.Min(ro => ro.Z) + 2);
                 LeaderAndText sphereLabel = new LeaderAndText(centerPoint,
                     TranslateLabelName(pointName,
                         CustomPoint3D.PointToCustomPoint(centerPoint, CustomPoint3D.StatusEnum.Modified)),
@@ -405,11 +406,6 @@ namespace PrideVik.LIB.Controls
                 IPAddress ipAdd = System.Net.IPAddress.Parse("127.0.0.1");
                 clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 clientSocket.Connect(new IPEndPoint(ipAdd, 1001));
-                // The receive thread starts before the handshake, so both it and the Receive call
-                // below read the same socket into the shared static buffer; which one gets the
-                // handshake reply depends on timing.
-                receiveThread = new Thread(ReceiveMessage);
-                receiveThread.Start(clientSocket);
 
                 // The handshake is "TCP01" followed by twelve zeros; reply status 0 means
                 // connected, and 1 to 3 are the failure reasons shown.
@@ -420,6 +416,10 @@ namespace PrideVik.LIB.Controls
                 int byIndication =
                     Int32.Parse(System.Text.Encoding.Unicode.GetString(wndUsolScanner.result, 0, reponse).Substring(5,
                         1));
+                // The receive thread starts only after the handshake reply has been read, so it
+                // does not share the socket or the static buffer with the Receive call above.
+                receiveThread = new Thread(ReceiveMessage);
+                receiveThread.Start(clientSocket);
                 if (byIndication == 0x00)
                 {
                     brdConnectionStatus.Background = new SolidColorBrush(Colors.Green);
