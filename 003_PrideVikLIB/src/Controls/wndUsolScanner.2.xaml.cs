@@ -454,8 +454,7 @@ namespace PrideVik.LIB.Controls
                 // System.Drawing bitmap for cropping.
                 string doubleImagePath = tempFolder + "Double\\" + Guid.NewGuid().ToString().Substring(0, 4) + "_Double.jpg";
                 SaveBitmapSourceToFile(doubleImagePath, e.Snapshot);
-                // The reloaded bitmap and both crops are never disposed, so the double image file
-                // stays locked for as long as the bitmap lives.
+                // The reloaded bitmap keeps the double image file locked until it is disposed.
                 var doubleImage = new System.Drawing.Bitmap(doubleImagePath);
                 // Left half: x from 0 to Width/2. With an odd width of 1281, each half is 640
                 // pixels wide and the last column is dropped.
@@ -470,6 +469,9 @@ namespace PrideVik.LIB.Controls
                 var rightImage = cropImage(doubleImage, cropArea);
                 CurrentScan.RightFoot.HeelImagePath = tempFolder + "Double\\right_" + Guid.NewGuid().ToString().Substring(0, 4) + ".jpg";
                 rightImage.Save(CurrentScan.RightFoot.HeelImagePath);
+                leftImage.Dispose();
+                rightImage.Dispose();
+                doubleImage.Dispose();
                 ucImageLeft.SetImage(CurrentScan.LeftFoot.HeelImagePath, CurrentScan);
                 ucImageRight.SetImage(CurrentScan.RightFoot.HeelImagePath, CurrentScan);
             }
