@@ -32,10 +32,11 @@ namespace PrideVik.LIB.Controls
             foreach (CustomPoint3D point in points)
             {
                 // Each angle is measured from the reference towards the box centre, so points sort
-                // by their turn away from that direction. The reference itself gets Atan2(0, 0) =
-                // 0 for its own term.
+                // by their turn away from that direction. The reference itself is placed first.
                 point.Angle = Math.Atan2(point.Y - orderPoint.Y, point.X - orderPoint.X)
                     - Math.Atan2(CenterPoint.Y - orderPoint.Y, CenterPoint.X - orderPoint.X);
+                if (ReferenceEquals(point, orderPoint))
+                    point.Angle = double.NegativeInfinity;
             }
 
 
