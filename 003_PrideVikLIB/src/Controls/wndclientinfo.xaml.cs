@@ -15,6 +15,7 @@ namespace PrideVik.LIB.Controls
         /// a separator: "C:\Data\" gives "C:\Data\MonCabinet\CabinetInfo.cprn".
         /// </summary>
         private string root;
+        private string savedLogoPath;
         public wndClientInfo()
         {
             InitializeComponent();
@@ -39,6 +40,18 @@ namespace PrideVik.LIB.Controls
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
             PrideVik.LIB.Classes.Cabinet cab = new PrideVik.LIB.Classes.Cabinet();
+            // Without a new pick in this session, the previously stored LogoPath is kept.
+            cab.LogoPath = savedLogoPath;
+            if(btnBrowse.Tag !=null)
+            {
+                // Name is "logo_" plus the first 4 characters of a GUID plus the source
+                // extension, e.g. "logo_3f2a.png". File.Copy does not overwrite, so an
+                // existing name throws.
+                var t = "logo_" + System.Guid.NewGuid().ToString().Substring(0, 4) + Path.GetExtension(btnBrowse.Tag.ToString());
+                File.Copy(btnBrowse.Tag.ToString(), root + @"MonCabinet\" + t);
+                // Stored relative to the MonCabinet folder; Window_Loaded prefixes it again.
+                cab.LogoPath = t;
+            }
             // FileMode.Create replaces any earlier record, so every field is rewritten from the
             // form.
             using (FileStream fs = new FileStream(root + @"MonCabinet\CabinetInfo.cprn", FileMode.Create))
@@ -55,17 +68,6 @@ namespace PrideVik.LIB.Controls
                 cab.Phone = txtPhone.Text;
                 cab.Mobile = txtMobile.Text ;
                 cab.MailAddress = txtMailAddress.Text;
-                // Without a new pick in this session, LogoPath stays unset on the saved record.
-                if(btnBrowse.Tag !=null)
-                {
-                    // Name is "logo_" plus the first 4 characters of a GUID plus the source
-                    // extension, e.g. "logo_3f2a.png". File.Copy does not overwrite, so an
-                    // existing name throws.
-                    var t = "logo_" + System.Guid.NewGuid().ToString().Substring(0, 4) + Path.GetExtension(btnBrowse.Tag.ToString());
-                    File.Copy(btnBrowse.Tag.ToString(), root + @"MonCabinet\" + t);
-                    // Stored relative to the MonCabinet folder; Window_Loaded prefixes it again.
-                    cab.LogoPath = t;
-                }
                 bf.Serialize(fs, cab);
                 this.Close();
                 
@@ -108,6 +110,7 @@ namespace PrideVik.LIB.Controls
                     this.txtMobile.Text = cab.Mobile;
                     this.txtPhone.Text =cab.Phone;
                     this.txtProfession.Text =cab.Profession;
+                    savedLogoPath = cab.LogoPath;
                     if (!string.IsNullOrEmpty(cab.LogoPath))
                     {
                         imgLogo.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(root + "MonCabinet\\"+ cab.LogoPath));
