@@ -246,10 +246,6 @@ namespace PrideVik.LIB
             IPAddress address = System.Net.IPAddress.Parse("127.0.0.1"); //adresse ip de la socket
             clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             clientSocket.Connect(new System.Net.IPEndPoint(address, 1001));
-            // The receive thread takes the socket as its start argument and loops until Receive
-            // returns zero bytes or throws.
-            receiveThread = new Thread(ReceiveMessage);
-            receiveThread.Start(clientSocket);
         }
 
         private void CloseUsolScannerOnStart(bool wait = true)
@@ -339,8 +335,8 @@ namespace PrideVik.LIB
             {
                 UserMethods.LogMessage("ConnectToScanner", "Connecting...");
 
-                // The socket must be connected, and its receive thread started, before the TCP01
-                // handshake below is sent.
+                // The socket must be connected before the TCP01 handshake below is sent. The
+                // receive thread is started only once the handshake reply has been read.
                 InitialiseClientSocket();
 
                 //Connexion scanner
@@ -351,10 +347,14 @@ namespace PrideVik.LIB
                 outputMessage += "000000000000";
                 clientSocket.Send(Encoding.Unicode.GetBytes(outputMessage));
                 // This call blocks until the scanner service answers, and it runs on the calling
-                // thread. It reads into the same shared result buffer that the receive thread
-                // started by InitialiseClientSocket also reads into.
+                // thread. It reads into the shared result buffer before the receive thread that
+                // also reads into it is started.
                 int bytesReceived = clientSocket.Receive(result);
                 string strMessage = Encoding.Unicode.GetString(result, 0, bytesReceived);
+                // The receive thread takes the socket as its start argument and loops until Receive
+                // returns zero bytes or throws.
+                receiveThread = new Thread(ReceiveMessage);
+                receiveThread.Start(clientSocket);
                 // The reply is read as a code prefix followed by a one-digit status, so the digit
                 // always sits at index 5. With "TCP01" echoed back, for example, "TCP010" parses
                 // to 0 and "TCP013" parses to 3.
