@@ -236,7 +236,7 @@ namespace PrideVik.LIB
                     // After the first loop these vertices sit exactly at pivotYLine, so they pass
                     // this test again. They are moved to entityMax.Y with X and Z rounded to whole
                     // numbers.
-                    mesh.Vertices[i] = new Point3D((int)Convert.ToInt32(mesh.Vertices[i].X), (int)Convert.ToInt32(entityMax.Y), (int)Convert.ToInt32(mesh.Vertices[i].Z));
+                    mesh.Vertices[i] = new Point3D((int)Convert.ToInt32(mesh.Vertices[i].X), entityMax.Y, (int)Convert.ToInt32(mesh.Vertices[i].Z));
                 }
             }
 
