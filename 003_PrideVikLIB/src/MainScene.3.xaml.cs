@@ -47,9 +47,9 @@ namespace PrideVik.LIB
                 // The marker X is cut to an int, so it can sit up to one unit inside the 20-unit
                 // inset.
                 int firstOffsetX = (int)(left1 + 20);
-                // Z comes from the first band vertex at or right of the marker X, lifted by 1 so
+                // Z comes from the nearest band vertex at or right of the marker X, lifted by 1 so
                 // the sphere sits above the surface.
-                var firstPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < frontLimit + 1 && ro.X >= firstOffsetX).First();
+                var firstPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < frontLimit + 1 && ro.X >= firstOffsetX).OrderBy(ro => ro.X).First();
                 var redSphere = Mesh.CreateSphere(2, 50, 50, Mesh.natureType.Plain);
                 redSphere.Translate(firstOffsetX, frontLimit, firstPoint.Z + 1);
                 redSphere.EntityData = "redpoint";
@@ -58,7 +58,7 @@ namespace PrideVik.LIB
                 int secondOffsetX = (int)(right1 - 20);
                 // FirstOrDefault gives null when no band vertex lies at or right of this X, and
                 // the next use of secondPoint.Z then throws.
-                var secondPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < frontLimit + 1 && ro.X >= secondOffsetX).FirstOrDefault();
+                var secondPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < frontLimit + 1 && ro.X >= secondOffsetX).OrderBy(ro => ro.X).FirstOrDefault();
                 var greenSphere = Mesh.CreateSphere(2, 50, 50, Mesh.natureType.Plain);
                 // The green marker is placed 10 units behind the front band, yet its Z is read
                 // from the band itself.
@@ -69,14 +69,14 @@ namespace PrideVik.LIB
             else
             {
                 int firstOffsetX = (int)(right1 - 20);
-                var firstPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < frontLimit + 1 && ro.X >= firstOffsetX).First();
+                var firstPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < frontLimit + 1 && ro.X >= firstOffsetX).OrderBy(ro => ro.X).First();
                 var redSphere = Mesh.CreateSphere(2, 50, 50, Mesh.natureType.Plain);
                 redSphere.Translate(firstOffsetX, frontLimit, firstPoint.Z + 1);
                 redSphere.EntityData = "redpoint";
                 scene.Entities.Add(redSphere, System.Drawing.Color.Red);
 
                 int secondOffsetX = (int)(left1 + 20);
-                var secondPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < frontLimit + 1 && ro.X >= secondOffsetX).FirstOrDefault();
+                var secondPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < frontLimit + 1 && ro.X >= secondOffsetX).OrderBy(ro => ro.X).FirstOrDefault();
                 var greenSphere = Mesh.CreateSphere(2, 50, 50, Mesh.natureType.Plain);
                 greenSphere.Translate(secondOffsetX, frontLimit - 10, secondPoint.Z + 1);
                 greenSphere.EntityData = "greenpoint";
@@ -84,7 +84,7 @@ namespace PrideVik.LIB
             }
 
             // Unlike the front markers, the heel sphere gets no Z lift.
-            var toeThirdPoint = entity.Vertices.Where(ro => ro.Y > heelLimit && ro.Y < heelLimit + 1 && ro.X >= heelX).First();
+            var toeThirdPoint = entity.Vertices.Where(ro => ro.Y > heelLimit && ro.Y < heelLimit + 1 && ro.X >= heelX).OrderBy(ro => ro.X).First();
             var heelSphere = Mesh.CreateSphere(2, 50, 50, Mesh.natureType.Plain);
             heelSphere.Translate(heelX, heelLimit, toeThirdPoint.Z);
             heelSphere.EntityData = "bluepoint";
@@ -126,6 +126,11 @@ namespace PrideVik.LIB
             lblWrap.Visibility = System.Windows.Visibility.Collapsed;
             // Five entities is taken as the sign that a scene is ready to wrap, meaning it holds
             // scan, base and the three markers.
+            if (Scene1.Entities.Count < 5 && Scene2.Entities.Count < 5)
+            {
+                rbiWait.Visibility = System.Windows.Visibility.Collapsed;
+                lblWrap.Visibility = System.Windows.Visibility.Visible;
+            }
             if (Scene1.Entities.Count >= 5)
             {
                 Wrap(Scene1);
@@ -165,7 +170,7 @@ namespace PrideVik.LIB
             model.Entities.Add(footScan);
             // The wrap result is handed back through smoothed.stl in the working directory, which
             // is read back straight away. If no file is there, Entities[0] fails.
-            footwrap.CreateFootWrap(footScan, bsMesh, points.ToList(), "", ActiveScene.Name == "Scene1");
+            footwrap.CreateFootWrap(footScan, bsMesh, points.ToList(), "", model.Name == "Scene1");
             ReadSTL readSTL = new ReadSTL(@"smoothed.stl");
             readSTL.DoWork();
             var stlEntity = readSTL.Entities[0];
