@@ -57,7 +57,10 @@ namespace PrideVik.LIB
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if (Scene1.Entities.Count > 0)
+            var activeModel = ActiveScene.Name == "Scene1" ? Scene1 : Scene2;
+            if (activeModel.Entities.Count > 0
+                && activeModel.Entities.Any(ro => ro.EntityData != null && ro.EntityData.ToString() == "redpoint")
+                && activeModel.Entities.Any(ro => ro.EntityData != null && ro.EntityData.ToString() == "greenpoint"))
             {
                 double res = 0;
                 if (ActiveScene.Name == "Scene1")
@@ -176,7 +179,7 @@ namespace PrideVik.LIB
                         var gv = mesh.Vertices.Where(ro => (refX!=0?ro.X < refX:true) && ro.X >= i && ro.Y >= k).ToList();
                         if (gv.Count > 0)
                         {
-                            refX = gv.Max(ro => ro.X);
+                            refX = gv.Min(ro => ro.X);
                         }
 
                         foreach (var ro in gv)
@@ -246,7 +249,7 @@ namespace PrideVik.LIB
                             // Bends the new row back by X squared over 900, so a point at X = 30
                             // drops 1 unit in Y and the extension curves around the toes.
                             entBase.Y -= Math.Pow(entBase.X, 2d) / 900d;
-                            if (i != resolution - 1d)
+                            if (i < resolution - 1d)
                             {
                                 // Z shrinks more as i nears the last row, where the divisor nears
                                 // 1 + 3 / 10; the final row is set to Z = 0 so the extension meets
@@ -281,7 +284,10 @@ namespace PrideVik.LIB
 
             entity.ColorMethod = colorMethodType.byLayer;
             scene.Entities.Add(masterMesh, System.Drawing.Color.LightGray);
-            scene.Entities.Add(mesh,System.Drawing.Color.LightGray);
+            if (!scene.Entities.Contains(mesh))
+            {
+                scene.Entities.Add(mesh,System.Drawing.Color.LightGray);
+            }
             return masterMesh;
         }
 
@@ -370,7 +376,7 @@ namespace PrideVik.LIB
                         {
                             newPoints.Add(entBase);
                             entBase.Y -= Math.Pow(entBase.X, 2d) / 2000d;
-                            if (i != resolution - 1d)
+                            if (i < resolution - 1d)
                             {
                                 entBase.Z /= 1 + Math.Abs(2d / ((i + 1) * coefY - resolution * coefY));
                             }
