@@ -39,7 +39,7 @@ namespace PrideVik.LIB.Wrap
                 // Inset 20 units from the edge and truncated to int; the point uses this X, not
                 // the X of the vertex that was found.
                 var firstOffsetX = (int)(leftFrontmostPoint + 20);
-                var firstPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < (frontLimit) + 1 && ro.X >= firstOffsetX).First();
+                var firstPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < (frontLimit) + 1 && ro.X >= firstOffsetX).OrderBy(ro => ro.X).First();
                 // These spheres are placed and tagged but never returned or added to a model; only
                 // the points list leaves this method.
                 var frontFirstSphere = Mesh.CreateSphere(4, 50, 50);
@@ -48,7 +48,7 @@ namespace PrideVik.LIB.Wrap
                 // Z is raised 1 unit above the found vertex.
                 points.Add(new Point3D(firstOffsetX, frontLimit, firstPoint.Z + 1));
                 var secondOffsetX = (int)(rightFrontmostPoint - 20);
-                var secondPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < (frontLimit) + 1 && ro.X >= secondOffsetX).FirstOrDefault();
+                var secondPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < (frontLimit) + 1 && ro.X >= secondOffsetX).OrderBy(ro => ro.X).FirstOrDefault();
                 var frontSecondSphere = Mesh.CreateSphere(4, 50, 50);
                 // The second point is moved 10 units back in Y from the front band.
                 frontSecondSphere.Translate(secondOffsetX, frontLimit - 10, secondPoint.Z + 1);
@@ -58,20 +58,20 @@ namespace PrideVik.LIB.Wrap
             else
             {
                 var firstOffsetX = (int)(rightFrontmostPoint - 20);
-                var firstPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < (frontLimit) + 1 && ro.X >= firstOffsetX).First();
+                var firstPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < (frontLimit) + 1 && ro.X >= firstOffsetX).OrderBy(ro => ro.X).First();
                 var first = Mesh.CreateSphere(4, 50, 50);
                 first.Translate(firstOffsetX, frontLimit, firstPoint.Z + 1);
                 first.EntityData = "redpoint";
                 points.Add(new Point3D(firstOffsetX, frontLimit, firstPoint.Z + 1));
                 var secondOffsetX = (int)(leftFrontmostPoint + 20);
-                var secondPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < (frontLimit) + 1 && ro.X >= secondOffsetX).FirstOrDefault();
+                var secondPoint = entity.Vertices.Where(ro => ro.Y > frontLimit && ro.Y < (frontLimit) + 1 && ro.X >= secondOffsetX).OrderBy(ro => ro.X).FirstOrDefault();
                 var second = Mesh.CreateSphere(4, 50, 50);
                 second.Translate(secondOffsetX, frontLimit - 10, secondPoint.Z + 1);
                 second.EntityData = "greenpoint";
                 points.Add(new Point3D(secondOffsetX, frontLimit - 10, secondPoint.Z + 1));
             }
             // The heel point keeps the vertex Z without the 1 unit lift used for the front points.
-            var heelTransitionPoint = entity.Vertices.Where(ro => ro.Y > heelLimit && ro.Y < (heelLimit) + 1 && ro.X >= heelX).First();
+            var heelTransitionPoint = entity.Vertices.Where(ro => ro.Y > heelLimit && ro.Y < (heelLimit) + 1 && ro.X >= heelX).OrderBy(ro => ro.X).First();
             var heelSphere = Mesh.CreateSphere(4, 50, 50);
             heelSphere.Translate(heelX, heelLimit, heelTransitionPoint.Z);
             heelSphere.EntityData = "bluepoint";
