@@ -426,7 +426,8 @@ namespace PrideVik.LIB.Wrap
 
                         var curvePoint = node.Position - (dirVec * (double)curvatureOffset);
                         nHit = meshTree.FindNearestHitTriangle(new Ray3d(curvePoint, new Vector3d(0, 0, -1)), 1000);
-
+                        if (nHit > -1)
+                        {
                         anotherProject = mesh.GetTriCentroid(nHit);
 
                         var dir = triCentroid - anotherProject;
@@ -444,6 +445,7 @@ namespace PrideVik.LIB.Wrap
                         var reqH = -parameters.maxInsoleHeight - triCentroid.z;
                         var reqMul = reqH / dir.z;
                         triCentroid += dir * reqMul;
+                        }
                     }
 
                     node.Position = triCentroid;
@@ -459,7 +461,7 @@ namespace PrideVik.LIB.Wrap
                     // The node missed the scan, so this steps inward in 0.5 mm increments, up to
                     // 50 mm, until a downward ray hits. It then takes a second hit a further
                     // curvatureOffset inward to estimate the surface slope. If every step misses,
-                    // both points stay at the origin.
+                    // the node keeps its position.
                     for (double i = .5; i < 50; i += .5)
                     {
                         var curvePoint = node.Position - (dirVec * (double)i);
@@ -468,11 +470,12 @@ namespace PrideVik.LIB.Wrap
                         anotherProject = mesh.GetTriCentroid(nHit2);
                         curvePoint = node.Position - (dirVec * ((double)i + curvatureOffset));
                         nHit2 = meshTree.FindNearestHitTriangle(new Ray3d(curvePoint, new Vector3d(0, 0, -1)), 1000);
-                        // nHit2 is not checked here, so this second ray is assumed to also hit the
-                        // scan.
+                        // If this second ray misses, the search moves on to the next step.
+                        if (nHit2 == -1) continue;
                         compare = mesh.GetTriCentroid(nHit2);
                         break;
                     }
+                    if (nHit2 == -1) return;
 
                     var normalVec = anotherProject - compare;
                     normalVec.Normalize();
