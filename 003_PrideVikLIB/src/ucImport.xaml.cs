@@ -61,6 +61,8 @@ namespace PrideVik.LIB
                     reader = new ReadOBJ(dlg.FileName);
                 if (reader != null)
                 {
+                    try
+                    {
                     //  EXECUTE THE READING PROCESS.
                     reader.DoWork();
                     //  SAVE THE READ MODEL TO THE SCENE.
@@ -82,6 +84,14 @@ namespace PrideVik.LIB
                     // Convert.ToInt16 rounds to the nearest integer, with halves going to even,
                     // and throws if the result falls outside the short range.
                     nuShoeSize.Value = Convert.ToInt16(ScanResult.ReturnShoeNumber(scanY));
+                    }
+                    catch (Exception)
+                    {
+                        sceneLeft.Entities.Clear();
+                        sceneLeft.Invalidate();
+                        LeftFootPath = null;
+                        MessageBox.Show("Impossible de lire le fichier 3D.");
+                    }
                 }
             }
 
@@ -110,6 +120,8 @@ namespace PrideVik.LIB
                     reader = new ReadOBJ(dlg.FileName);
                 if (reader != null)
                 {
+                    try
+                    {
                     //  EXECUTE THE READING PROCESS.
                     reader.DoWork();
                     //  SAVE THE READ MODEL TO THE SCENE.
@@ -121,6 +133,14 @@ namespace PrideVik.LIB
                     sceneRight.InvalidateVisual();
                     sceneRight.Entities.Regen();
                     sceneRight.ZoomFit();
+                    }
+                    catch (Exception)
+                    {
+                        sceneRight.Entities.Clear();
+                        sceneRight.Invalidate();
+                        RightFootPath = null;
+                        MessageBox.Show("Impossible de lire le fichier 3D.");
+                    }
                 }
             }
 
