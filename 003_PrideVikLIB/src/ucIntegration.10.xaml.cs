@@ -110,7 +110,7 @@ namespace PrideVik.LIB
 
             // ProcessStatus becomes "positif" only when creation succeeds. The panels below are
             // hidden and the STL is written in either case.
-            bool result = PositifHelper.CreatePositif(sceneRight, false, tempFolderPath, CurrentScan.LeftFoot.HeelCenter.ToPoint3D(), CurrentScan.LeftFoot.HeelCenter.ToPoint3D());//Création du positif avec le bloc sculpté coloré
+            bool result = PositifHelper.CreatePositif(sceneRight, false, tempFolderPath, CurrentScan.RightFoot.HeelCenter.ToPoint3D(), CurrentScan.RightFoot.HeelCenter.ToPoint3D());//Création du positif avec le bloc sculpté coloré
             if (result)
                 CurrentScan.RightFoot.ProcessStatus = "positif";
             brdAction.Visibility = System.Windows.Visibility.Collapsed;
@@ -186,11 +186,14 @@ namespace PrideVik.LIB
             if (OnBack != null) OnBack(this);
         }
 
+        private bool saveFailed;
+
         internal void SaveProject(bool showWaiter = true, bool updatedbyChanged = true)
         {
             // Without a loaded project there is nothing to price or save, so the call is a no-op.
             if (CurrentProject == null) return;
 
+            saveFailed = false;
             try
             {
 
@@ -269,8 +272,9 @@ namespace PrideVik.LIB
             catch (Exception ex)
             {
 
-                // Errors are logged without being rethrown, so callers cannot tell whether the
-                // save went through.
+                // Errors are logged without being rethrown; the failure is recorded in
+                // saveFailed.
+                saveFailed = true;
                 LogManager.ParseError(ex, "SaveProject", false);
             }
         }
@@ -278,9 +282,8 @@ namespace PrideVik.LIB
         private void RefreshProjectPrice()
         {
             decimal vatRate = sc.ReturnVatRate();
-            // This quote omits the milling block ID and block finition that SaveProject sends, so
-            // the two prices can differ for milled projects. This method also stores the price
-            // even when it is zero.
+            // This quote sends the same milling block ID and block finition as SaveProject. This
+            // method also stores the price even when it is zero.
             decimal projPrice = sc.ReturnProjectPrice(new InsoleProject()
                                                                 {
                                                                     ClientAccountNumber = CurrentWorkshopClient.Vers_AccountNumber,
@@ -294,6 +297,8 @@ namespace PrideVik.LIB
                                                                     TemplateMaterialID = CurrentProject.Proj_TemplateMaterialID,
                                                                     ThermoFormingType = CurrentProject.Proj_ThermoFormingType,
                                                                     PieceIDs = CurrentProject.WorkshopProject_Piece.Where(ro => !ro.Prpi_Deleted.HasValue).Select(ro => ro.Prpi_PieceID).ToArray(),
+                                                                    BlockID = CurrentProject.Proj_MillingBlockID,
+                                                                    BlockFinition = CurrentProject.Proj_MillingBlockDeliveryStatus,
                                                                     ThermoPieceIDs = CurrentProject.WorkshopProject_ThermoPieces.Select(ro => ro.Thpi_PieceID).ToArray()
                                                                 });
 
@@ -354,8 +359,15 @@ namespace PrideVik.LIB
             }
             // The status is set before SaveProject so that the saved record carries "tosend" along
             // with the refreshed price.
+            string previousStatus = CurrentProject.Proj_Status;
             CurrentProject.Proj_Status = "tosend";
             SaveProject(true);
+            if (saveFailed)
+            {
+                CurrentProject.Proj_Status = previousStatus;
+                rbiWait.Visibility = Visibility.Collapsed;
+                return;
+            }
             // Closed is raised only after the save. A handler that reloads the project therefore
             // sees the sent state.
             if (Closed != null) Closed(this);
