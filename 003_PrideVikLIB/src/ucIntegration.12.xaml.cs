@@ -219,12 +219,9 @@ namespace PrideVik.LIB
                 sceneLeft.Invalidate();
 
 
-                // If a correction with the same code is already on this foot, that same object is
-                // retagged with the new piece id and added to the list again. So the list can hold
-                // the same correction more than once.
-                Correction lc = CurrentScan.LeftFoot.Corrections.FirstOrDefault(ro => ro.Code == lastCorrection.EntityData.ToString());
-                if (lc == null)
-                    lc = new Correction(lastCorrection);
+                // Each added piece gets its own correction built from the new mesh and tagged
+                // with the new piece id.
+                Correction lc = new Correction(lastCorrection);
                 lc.WorkshopProjectID = CurrentProject.Proj_ID;
                 lc.PieceID = id;
                 CurrentScan.LeftFoot.Corrections.Add(lc);
@@ -241,9 +238,7 @@ namespace PrideVik.LIB
                 sceneRight.Invalidate();
 
 
-                Correction lc = CurrentScan.RightFoot.Corrections.FirstOrDefault(ro => ro.Code == lastCorrection.EntityData.ToString());
-                if (lc == null)
-                    lc = new Correction(lastCorrection);
+                Correction lc = new Correction(lastCorrection);
                 lc.WorkshopProjectID = CurrentProject.Proj_ID;
                 lc.PieceID = id;
                 CurrentScan.RightFoot.Corrections.Add(lc);
