@@ -75,11 +75,13 @@ namespace PrideVik.LIB {
         
         /// <summary>
         /// Moves each foot's first entity and its correction entity back by the correction's
-        /// rotation and X/Y offset. A foot with no "thermo-base" entity leaves leftBase or
-        /// rightBase null, and the code then throws.
+        /// rotation and X/Y offset. If the left scene has no "thermo-base" entity, nothing is
+        /// moved. A right foot with none leaves rightBase null, and the code may then throw.
         /// </summary>
         private void btnSaveThermoBase_Click(object sender, RoutedEventArgs e) {
             devDept.Eyeshot.Entities.Entity leftBase = this.sceneLeft.Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == "thermo-base");
+            if (leftBase == null)
+                return;
             Correction correction = this.CurrentScan.LeftFoot.Corrections.FirstOrDefault(ro => ro.Code == leftBase.EntityData.ToString());
             if (correction == null)
                 correction = new Correction(leftBase as devDept.Eyeshot.Entities.Mesh);
