@@ -374,7 +374,7 @@ namespace PrideVik.LIB
             var folder = System.IO.Path.Combine(AppointmentsRoot, "InsoleProjects", CurrentProject.Proj_ID);
             SaveSceneBeforeGenerationInsole(folder, false);
 
-            bool succes = InsoleGenarationHelper.CreateInsole(sceneRight, false, destionationFolder, CurrentScan.LeftFoot.HeelCenter.ToPoint3D(), CurrentScan.LeftFoot.HeelCenter.ToPoint3D());
+            bool succes = InsoleGenarationHelper.CreateInsole(sceneRight, false, destionationFolder, CurrentScan.RightFoot.HeelCenter.ToPoint3D(), CurrentScan.RightFoot.HeelCenter.ToPoint3D());
 
             if (succes)
                 CurrentScan.RightFoot.ProcessStatus = "positif";
