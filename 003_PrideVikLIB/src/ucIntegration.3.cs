@@ -12,7 +12,7 @@ namespace PrideVik.LIB {
         /// <summary>
         /// Builds the milled monobloc bottom for one foot. The scene must already hold an entity
         /// tagged "warped-base", because First() throws when none exists. The left and right
-        /// branches differ only in their scene and the CutBy second argument.
+        /// branches differ only in their scene and the left flag passed to the helpers.
         /// </summary>
         private void ApplyPremier(bool left) {
             string solPath = System.IO.Path.Combine(this.AppointmentsRoot, "InsoleProjects", this.CurrentProject.Proj_ID);
@@ -46,7 +46,7 @@ namespace PrideVik.LIB {
                 mesh.Translate(0, 0, -this.nuBaseThickness.Value.Value);
                 mesh.FlipNormal();
                 mesh.ExtrudePlanar(0, 0, 100);
-                mesh.CutBy(devDept.Geometry.Plane.XY);
+                mesh.CutBy(devDept.Geometry.Plane.XY, true);
                 
                 PrideVik.LIB.Classes.InsoleBottomGenerator.GenerateMonoblocMilledBottom(mesh, false);
                 mesh.Selected = false;
