@@ -231,10 +231,10 @@ namespace PrideVik.LIB
                 // a .jpg extension.
                 var imagePath = Path.GetTempPath() + Guid.NewGuid().ToString().Substring(0, 8) + ".jpg";
 
-                // The STL writer starts on the same path that the bitmap is then saved to. The
-                // bitmap is saved after the writer is started.
+                // The STL writer starts on a path of its own beside the bitmap's, with an .stl
+                // extension. The bitmap is saved after the writer is started.
                 WriteParams writeParams = new WriteParams(sceneRight, false);
-                WriteSTL writeSTL = new WriteSTL(writeParams, imagePath, false);
+                WriteSTL writeSTL = new WriteSTL(writeParams, Path.ChangeExtension(imagePath, ".stl"), false);
                 sceneRight.StartWork(writeSTL);
 
                 // The render takes the control's current pixel size, cast to int, which truncates
@@ -267,7 +267,7 @@ namespace PrideVik.LIB
                 var imagePath = Path.GetTempPath() + Guid.NewGuid().ToString().Substring(0, 8) + ".jpg";
 
                 WriteParams writeParams = new WriteParams(sceneLeft, false);
-                WriteSTL writeSTL = new WriteSTL(writeParams, imagePath, false);
+                WriteSTL writeSTL = new WriteSTL(writeParams, Path.ChangeExtension(imagePath, ".stl"), false);
                 sceneLeft.StartWork(writeSTL);
 
                 using (var bitmap = sceneLeft.RenderToBitmap(new System.Drawing.Size((int)sceneLeft.ActualWidth, (int)sceneLeft.ActualHeight), true, true))
