@@ -389,7 +389,7 @@ namespace PrideVik.LIB
             surfaceTool = new SurfaceTool();
             surfaceTool.Code = guid;
             surfaceTool.Centroid = centroid;
-            surfaceTool.Surface = 0;
+            surfaceTool.Surface = area;
             surfaceTool.Points = customPoints;
 
             if (SelectedScene == "left")
