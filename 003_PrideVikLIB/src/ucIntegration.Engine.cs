@@ -451,7 +451,7 @@ namespace PrideVik.LIB
                     }
                     executionIndex++;
                 }
-                if (j != -1)
+                if (j != -1 && spLeftPiecesThermo.Children.Contains(_realDragSource))
                 {
                     spLeftPiecesThermo.Children.Remove(_realDragSource);
                     spLeftPiecesThermo.Children.Insert(j, _realDragSource);
@@ -551,7 +551,7 @@ namespace PrideVik.LIB
                     }
                     executionIndex++;
                 }
-                if (j != -1)
+                if (j != -1 && spRightPiecesThermo.Children.Contains(_realDragSource))
                 {
                     // The same reordering as the left panel, applied to the right-foot lines.
                     spRightPiecesThermo.Children.Remove(_realDragSource);
@@ -606,7 +606,7 @@ namespace PrideVik.LIB
         }
         private void btnRightHardness_Click(object sender, RoutedEventArgs e)
         {
-            if (CurrentScan.LeftFoot.ProcessStatus == "positif")
+            if (CurrentScan.RightFoot.ProcessStatus == "positif")
                 return;
             if (brdRightHardnessOptions.Visibility == Visibility.Visible)
             {
