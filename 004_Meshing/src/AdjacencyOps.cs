@@ -48,7 +48,7 @@ internal static class AdjacencyOps
                 column = 0U;
                 while (column < sourceCols)
                 {
-                    VectorKernels.copy_n(sourcePos, source, targetPos, target, Convert.ToUInt32(rows));
+                    VectorKernels.copy_n(sourcePos, source, targetPos, target, Convert.ToUInt32(sourceRows));
                     column++;
                     sourcePos += sourceLd;
                     targetPos += targetLd;
@@ -93,7 +93,7 @@ internal static class AdjacencyOps
                 column = 0U;
                 while (column < sourceCols)
                 {
-                    VectorKernels.copy_n(sourcePos, source, targetPos, target, Convert.ToUInt32(rows));
+                    VectorKernels.copy_n(sourcePos, source, targetPos, target, Convert.ToUInt32(sourceRows));
                     column++;
                     sourcePos += sourceLd;
                     targetPos += targetLd;
@@ -131,7 +131,7 @@ internal static class AdjacencyOps
             while (index < count)
             {
                 uint column = columns[index];
-                VectorKernels.copy_n(source.data_col(column), source, targetPos, target, rows);
+                VectorKernels.copy_n(source.data_col(column), source, targetPos, target, sourceRows);
                 index++;
                 targetPos += targetLd;
             }
@@ -166,7 +166,7 @@ internal static class AdjacencyOps
             while (index < count)
             {
                 uint column = columns[index];
-                VectorKernels.copy_n(source.data_col(column), source, targetPos, target, rows);
+                VectorKernels.copy_n(source.data_col(column), source, targetPos, target, sourceRows);
                 index++;
                 targetPos += targetLd;
             }
