@@ -412,7 +412,7 @@ internal sealed class BoundLimits
             // stride ahead.
             for (; node < Convert.ToInt32(ShellTriangulations.FaceSize.ELFE_NBR_NODES); node++)
             {
-                local = Convert.ToUInt32(tableau[nombre + node]);
+                local = unchecked((uint)tableau[nombre + node]);
 
                 if (local == invalid)
                 {
