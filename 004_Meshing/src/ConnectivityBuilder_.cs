@@ -591,12 +591,13 @@ internal static partial class ConnectivityBuilder
 			stringfield = stringfield.Where(LambdaCache.CachedFilterA ?? (LambdaCache.CachedFilterA = new Func<string, bool>(LambdaCache.Instance.IsNonEmptyField))).ToArray();
 			if (stringfield.Count() > 0)
 			{
-				// These values are discarded; parsing only checks the line. A bad number throws,
-				// and a line with fewer than five fields throws as well.
-				System.Convert.ToDouble(stringfield[2], CultureInfo.InvariantCulture);
-				System.Convert.ToDouble(stringfield[3], CultureInfo.InvariantCulture);
-				System.Convert.ToDouble(stringfield[4], CultureInfo.InvariantCulture);
-				recognized = 3;
+				// These values are discarded; parsing only checks the line. A bad number or a line
+				// with fewer than five fields is a format error.
+				double parsed;
+				recognized = (stringfield.Length > 4
+					&& double.TryParse(stringfield[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsed)
+					&& double.TryParse(stringfield[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsed)
+					&& double.TryParse(stringfield[4], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsed)) ? 3 : 0;
 			}
 			if (recognized != 3)
 			{
@@ -632,10 +633,10 @@ internal static partial class ConnectivityBuilder
 				stringfield = stringfield.Where(LambdaCache.CachedFilterB ?? (LambdaCache.CachedFilterB = new Func<string, bool>(LambdaCache.Instance.IsNonEmptyField))).ToArray();
 				if (stringfield.Count() > 0)
 				{
-					v[0] = System.Convert.ToDouble(stringfield[1], CultureInfo.InvariantCulture);
-					v[1] = System.Convert.ToDouble(stringfield[2], CultureInfo.InvariantCulture);
-					v[2] = System.Convert.ToDouble(stringfield[3], CultureInfo.InvariantCulture);
-					recognized = 3;
+					recognized = (stringfield.Length > 3
+						&& double.TryParse(stringfield[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out v[0])
+						&& double.TryParse(stringfield[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out v[1])
+						&& double.TryParse(stringfield[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out v[2])) ? 3 : 0;
 				}
 
 				if (recognized != 3)
@@ -724,15 +725,21 @@ internal static partial class ConnectivityBuilder
 
 		// Binary STL layout: an 80-byte header, a 32-bit facet count, then 50 bytes per facet,
 		// made of twelve floats and a 2-byte attribute.
-		BinaryReader ibin = new BinaryReader(File.Open(file, FileMode.Open));
+		BinaryReader ibin = new BinaryReader(File.Open(file, FileMode.Open, FileAccess.Read, FileShare.Read));
 
 		if (ibin.Read(input, 2, 80) != 80)
+		{
+			ibin.Dispose();
 			return -2;
+		}
 
 		// fSwapEndian is never set in this method, so values are always decoded in the machine's
 		// byte order.
 		if (ReadSwappedInt(ibin, ref numFacets, fSwapEndian) == 0)
+		{
+			ibin.Dispose();
 			return -3;
+		}
 
 		// A negative count read from the file makes this loop run zero times.
 		for (t = 0; 0 == iResult && t < numFacets; t++)
@@ -773,6 +780,8 @@ internal static partial class ConnectivityBuilder
 
 			VectorKernels2.AddScalarToUIntArray(3u, fac.GetIndices());
 		}
+
+		ibin.Dispose();
 
 		if (iResult == 0)
 		{
