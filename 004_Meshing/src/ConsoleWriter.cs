@@ -6,7 +6,7 @@ internal sealed class ConsoleWriter {
     /// buffer.
     /// </summary>
     public static void WriteConsoleLine(CharBuffer buffer, int length) {
-        string line = System.Console.ReadLine();
+        string line = System.Console.ReadLine() ?? string.Empty;
         if (line.Length > length) {
             line = line.Substring(0, length);
         }
