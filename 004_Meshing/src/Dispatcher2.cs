@@ -37,7 +37,7 @@ internal sealed class Dispatcher2
 		{
 			info = -1;
 		}
-		else if (!meshData.auv(transpose, "N") && !meshData.auv(transpose, "U") && !meshData.auv(transpose, "L"))
+		else if (!meshData.auv(transpose, "N") && !meshData.auv(transpose, "T") && !meshData.auv(transpose, "C"))
 		{
 			info = -2;
 		}
