@@ -227,6 +227,10 @@ internal sealed class Geometry : devDept.Meshing.dense2D
 
     private void MarkDeleted(uint column)
     {
+        if (IsDeleted(column))
+        {
+            return;
+        }
         deletedColumns.push_back(column);
         if (column >= deletedFlags.Count)
         {
