@@ -485,8 +485,8 @@ internal static class GeometryUtil
         {
             var size = (uint)edges.Count;
             // The row count reserved for each appended column comes from
-            // MeshCleaner.TetrahedronKind.NBR_NODES.
-            var nodeCount = Convert.ToUInt32(MeshCleaner.TetrahedronKind.NBR_NODES);
+            // EdgeKey.EdgeKeyLimits.NBR_NODES.
+            var nodeCount = Convert.ToUInt32(EdgeKey.EdgeKeyLimits.NBR_NODES);
             if (!output.reserve(nodeCount, output.cols() + size, 1))
             {
                 return -1;
