@@ -12,7 +12,7 @@ internal sealed class GrowableVector : devDept.Meshing.dense1D_uint
 
     public GrowableVector(uint first, uint last, GrowableVector source)
     {
-        uint count = first - last;
+        uint count = last - first;
         reserve(count, 1u);
         ArrayAlgorithms.CopyGrowableRange(first, last, source, begin(), this);
     }
