@@ -64,16 +64,14 @@ internal static class HouseholderOps {
         }
     }
     public static void AccumulateFixedProduct(double alpha, devDept.Meshing.matrix_fixed matrix, double[] x, double[] y, int mode) {
-        AccumulateFixedScaled(alpha, matrix, x, y, mode);
+        MultiplyAccumulateFixedChecked(alpha, matrix, x, y, mode);
     }
     public static void MultiplyAccumulateFixedChecked(double alpha, devDept.Meshing.matrix_fixed matrix, double[] x, double[] y, int mode) {
         // Zero alpha returns at once, leaving y untouched even if x holds NaN.
         if (alpha == 0d) {
             return;
         }
-        if (matrix.size() <= 12u) {
-            MultiplyAccumulateFixed(alpha, matrix, x, y);
-        }
+        MultiplyAccumulateFixed(alpha, matrix, x, y);
     }
     public static void MultiplyAccumulateDense(double alpha, devDept.Meshing.dense2D matrix, uint xStart, double[] x, uint yStart, devDept.Meshing.dense1D y, int mode) {
         MultiplyAccumulateBlocked(alpha, matrix, xStart, x, yStart, y, mode);
