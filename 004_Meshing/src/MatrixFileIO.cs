@@ -84,6 +84,11 @@ internal static class MatrixFileIO
 			return -199;
 		}
 
+		if (vals_list.Count < shape_row * shape_col)
+		{
+			return -1;
+		}
+
 		for (uint cnt_cl = 0; cnt_cl < shape_row; ++cnt_cl)
 		{
 			for (uint cnt_cols = 0; cnt_cols < shape_col; ++cnt_cols)
@@ -176,6 +181,11 @@ internal static class MatrixFileIO
 			return -199;
 		}
 
+		if (vals_list.Count < shape_row * shape_col)
+		{
+			return -1;
+		}
+
 		for (cnt_cl = 0; cnt_cl < shape_row; ++cnt_cl)
 		{
 			for (cnt_row = 0; cnt_row < shape_col; ++cnt_row)
@@ -261,6 +271,11 @@ internal static class MatrixFileIO
 		if (!matrix.resize(Convert.ToUInt32(shape_col), Convert.ToUInt32(shape_row)))
 		{
 			return -199;
+		}
+
+		if (vals_list.Count < shape_row * shape_col)
+		{
+			return -1;
 		}
 
 		for (cnt_cl = 0; cnt_cl < shape_row; ++cnt_cl)
