@@ -73,7 +73,7 @@ internal static class MeshBuilder
         if (ringSize < 5u) return -2;
         if (ring.front() != ring.back()) return -2;
         if (!MeshChecks.AreIndicesInRange(ring, nodeCount)) return -2;
-        if (2u * layers > ringSize) return -3;
+        if (2u * layers >= ringSize - 1u) return -3;
         // This requires an even number of distinct ring nodes that exactly fills the rectangle's
         // perimeter. It also catches a wrapped value of columns from the subtraction above.
         if (2u * (columns + layers) != ringSize - 1u) return -3;
@@ -231,6 +231,16 @@ internal static class MeshBuilder
         {
             InterpolateValues(coords, edgeNodeCount, nodeCount, edgeMap, elementSet);
             MapBoundaryIndices(edgeMap, edgeNodeCount, triangles, new Triangle());
+            for (uint k = 0u; k < quadCount; k++)
+            {
+                for (uint corner = 0u; corner < 4u; corner++)
+                {
+                    var quadKey = new EdgeKey();
+                    quadKey.SetValueAt(0u, quads.functorMethod(corner, k));
+                    quadKey.SetValueAt(1u, quads.functorMethod((corner + 1u) % 4u, k));
+                    MarkEdgeBoundary(quadKey, edgeMap, edgeNodeCount, quads.data_col(k) + 4u + (corner * edgeNodeCount), quads);
+                }
+            }
         }
         if (quadInteriorCount > 0u) ProcessElements(coords, quads, edgeNodeCount, quadInteriorCount, nextNode, elementSet);
         if (triangleInteriorCount > 0u) ProcessLineElements(coords, triangles, edgeNodeCount, triangleInteriorCount, nextNode + (quadInteriorCount * quadCount), elementSet);
@@ -444,7 +454,7 @@ internal static class MeshBuilder
         ArrayAlgorithms.FillDense2DRange(position, position + count, elements, startPos);
         if ((count > 1u) & flag)
         {
-            ArrayAlgorithms.ReverseRangeChecked(elements.begin(), elements.begin() + count, (devDept.Meshing.dense1D_uint)elements);
+            ArrayAlgorithms.ReverseRangeChecked(position, position + count, (devDept.Meshing.dense1D_uint)elements);
         }
     }
     public static void ProcessElements(devDept.Meshing.dense2D coords, devDept.Meshing.dense2D_uint quads, uint edgeNodeCount, uint interiorCount, uint firstNode, ElementSet elementSet)
