@@ -39,7 +39,7 @@ internal class MeshEditor
     public MeshEditor()
     {
         Points = new Geometry((uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
-        IdPool = new CubeSearch(new Geometry((uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM), (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
+        IdPool = new CubeSearch(Points, (uint)TetraElementBase.ReferenceDimensions.REFERENCE_DIM);
         ScratchIndexA.reserve(128, 1);
         ScratchIndexB.reserve(128, 1);
         ScratchIndexC.reserve(128, 1);
@@ -1033,7 +1033,7 @@ internal class MeshEditor
         {
             return true;
         }
-        for (uint element = elements.getAt(first); first != last && !IsElementColored(element); first++, element = elements.getAt(first))
+        for (; first != last && !IsElementColored(elements.getAt(first)); first++)
         {
         }
         return first == last;
@@ -1331,10 +1331,10 @@ internal class MeshEditor
     public double UpdateQualityRange(uint first, uint last, dense1D_uint elements)
     {
         double minimum = 1;
-        // The loop passes the counter, not elements[first], to UpdateQuality.
+        // The loop passes elements[first] to UpdateQuality.
         for (; first != last; first++)
         {
-            double quality = UpdateQuality(first);
+            double quality = UpdateQuality(elements.getAt(first));
             minimum = Math.Min(minimum, quality);
         }
         return minimum;
@@ -2122,14 +2122,13 @@ internal class MeshEditor
             orientation = Triangle.TriangleCompare.Compare(facet, local);
             if (orientation == 1)
             {
-                // This reads the second candidate, so a facet with two owners is assumed; a
-                // boundary facet has only one.
-                first = element; second = candidates.getAt(1);
+                // A boundary facet has only one owner, so the other side stays uint.MaxValue.
+                first = element; second = candidates.size() > 1 ? candidates.getAt(1) : invalid;
                 return;
             }
             else if (orientation == -1)
             {
-                first = candidates.getAt(1); second = element;
+                first = candidates.size() > 1 ? candidates.getAt(1) : invalid; second = element;
                 return;
             }
         }
