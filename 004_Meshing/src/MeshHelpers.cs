@@ -457,7 +457,7 @@ static class MeshHelpers
             status = EvaluateSplineSegment(coordinates, pair, unitParameters, pairLengths, closed, 1, uint.MaxValue, double.MaxValue, 0, newNodes, parameters, normals);
             newNodes.pop_back();
             segmentIndex++;
-        } while (segmentIndex < (nodeCount - 1) && status > 0);
+        } while (segmentIndex < (nodeCount - 1) && status == 0);
         // The popped final node is put back once after the loop ends.
         newNodes.push_back(nodes.back());
 
@@ -533,8 +533,8 @@ static class MeshHelpers
         }
 
         // completing the mesh line
-        weights.insert((uint)weights.front(), weights[1]);
-        weights.insert((uint)weights.back(), weights[count - 2]);
+        weights.insert(0, weights[1]);
+        weights.insert(count - 1, weights[count - 2]);
 
         return 0;
     }
