@@ -207,7 +207,7 @@ internal sealed class MeshOptimizer
           // Swaps run only on the first iteration and node moves only on the second, so each inner
           // iteration does a different kind of insertion.
           if (insert && iteration == 0U)
-            CollectSwaps(elements, insertBudget, inserted, false);
+            CollectSwaps(elements, ref insertBudget, inserted, false);
           if (insert && iteration == 1U)
           {
             FilterByQuality(0.05 * moveFraction, elements);
@@ -218,7 +218,7 @@ internal sealed class MeshOptimizer
         {
           Neighbors.Sample(neighborhoodScale, NodeFlags, sampleSize, elements);
           FilterByContainment(elements);
-          CollectSwaps(elements, insertBudget, inserted, false);
+          CollectSwaps(elements, ref insertBudget, inserted, false);
         }
         gain = Evaluation.ComputeMaxQuality(inserted.begin(), inserted.end(), inserted, 1.0);
         qualityGain = Math.Max(qualityGain, gain);
@@ -269,7 +269,7 @@ internal sealed class MeshOptimizer
       }
       while (moveCount > 0U);
       FilterByContainment(elements);
-      CollectSwaps(elements, insertBudget, finalInserted, true);
+      CollectSwaps(elements, ref insertBudget, finalInserted, true);
       qualityGain = Evaluation.ComputeMaxQuality(finalInserted.begin(), finalInserted.end(), finalInserted, relaxation);
     }
     // Restores the state saved at the start; this also runs when the passes were cancelled.
@@ -752,6 +752,8 @@ internal sealed class MeshOptimizer
       }
       secondQuality = Mesh.GetMinQualityInRange(secondCavity.begin(), secondCavity.end(), secondCavity);
     }
+    moveFirst &= firstValid;
+    moveSecond &= secondValid;
     // Merging both ends into a new vertex is tried first; moving either end alone is the fallback.
     if (moveFirst & moveSecond & allowMerge)
     {
@@ -1010,7 +1012,7 @@ internal sealed class MeshOptimizer
 
   public void CollectSwaps(
     dense1D_uint elements,
-    uint budget,
+    ref uint budget,
     dense1D_uint inserted,
     bool force)
   {
@@ -1122,6 +1124,7 @@ internal sealed class MeshOptimizer
             normal.Set(0.0);
           }
           Mesh.CollectEdgeCavityList(edge, ActiveSet, ref cavityValid, element);
+          valid &= cavityValid;
         }
         else
         {
