@@ -225,7 +225,9 @@ internal static class MeshSubdivider
     if (scale < 0.0)
       ApplyCoordinateScaling(localPoints, localIndices, localSizes, scale, minimumSize);
     // endSize is captured here and re-appended after every rebuild so the final size survives.
-    localSizes.aoq(endSize);
+    Complex endBounds = new Complex();
+    localSizes.aoq(pathLength - 1U, endBounds);
+    endSize = (double)endBounds;
 
     while (true)
     {
