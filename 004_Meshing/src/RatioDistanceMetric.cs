@@ -161,7 +161,7 @@ internal sealed class ArcWeightEstimator
 
                     // Maps the weight into [0,1), so the blend below stays between the target size
                     // and the current size.
-                    weight /= weight + currentSize;
+                    if (weight + currentSize != 0) weight /= weight + currentSize;
                     currentSize = targetSize + weight * (currentSize - targetSize);
                 }
 
@@ -260,8 +260,8 @@ internal sealed class ArcWeightEstimator
             ratio = candidates[0].Item1;
             pair = candidates[0].Item2;
             candidates.RemoveAt(0);
-            element = pair[0];
-            neighbor = pair[1];
+            element = pair[1];
+            neighbor = pair[0];
 
             elementColumn = mesher.Connectivity.data_col(element);
             neighborColumn = mesher.Connectivity.data_col(neighbor);
@@ -269,7 +269,7 @@ internal sealed class ArcWeightEstimator
             neighborMeasure = config.ElementVolume(mesher.Points, neighborColumn, mesher.Connectivity);
             elementSize = sizes.getAt(element);
             neighborSize = sizes.getAt(neighbor);
-            requiredSize = limit * neighborSize * (elementMeasure / neighborMeasure);
+            requiredSize = neighborSize * (elementMeasure / neighborMeasure) / limit;
             // The tolerance stops endless requeueing when rounding leaves a size just under the
             // target.
             if (elementSize >= requiredSize * 1.000000000001) continue;
@@ -284,12 +284,12 @@ internal sealed class ArcWeightEstimator
                 if (0 == neighborSize) continue;
                 neighborColumn = mesher.Connectivity.data_col(other);
                 neighborMeasure = config.ElementVolume(mesher.Points, neighborColumn, mesher.Connectivity);
-                ratio = ComputeSizeRatio(neighborSize, neighborMeasure, elementSize, elementMeasure);
+                ratio = ComputeSizeRatio(elementSize, elementMeasure, neighborSize, neighborMeasure);
                 ratio = System.Math.Min(ratio, float.MaxValue);
                 if (ratio > limit)
                 {
-                    uint firstIndex = other;
-                    uint secondIndex = element;
+                    uint firstIndex = element;
+                    uint secondIndex = other;
                     candidates.Add(System.Tuple.Create(ratio, new uint[] { firstIndex, secondIndex }));
                 }
             }
