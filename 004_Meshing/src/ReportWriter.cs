@@ -23,10 +23,10 @@ internal static class ReportWriter
     {
         _ = title.Length;
         _ = subtitle.Length;
-        string text = string.Empty;
+        string text = title;
         Console.WriteLine(ResourceStrings.Lookup(1472305091));
         Console.WriteLine(ResourceStrings.Lookup(1472305144));
-        TextFormatter.Format(text, 0, width, ResourceStrings.Lookup(1472309289));
+        Console.WriteLine(TextFormatter.Format(text, 0, width, ResourceStrings.Lookup(1472309289)));
         Console.WriteLine(ResourceStrings.Lookup(1472305091));
     }
 }
