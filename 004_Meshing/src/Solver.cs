@@ -268,7 +268,7 @@ internal sealed class Solver
 				blockApplier.bfo(rank, columns, ref a, aOffset, lda, ref work, minSize + 1 + workBase, ref work, (2 * minSize) + 1 + workBase, workLength - (2 * minSize), ref info);
 			}
 			convergenceTest.MultiplyMatrices("L", "T", rows, rhsCount, minSize, ref a, aOffset, lda, work, 1 + workBase, ref b, bOffset, ldb, ref work, (2 * minSize) + 1 + workBase, workLength - (2 * minSize), ref info);
-			columnUpdater.cpj("L", "U", "N", "U", rank, rhsCount, 1.0, a, aOffset, lda, ref b, bOffset, ldb);
+			columnUpdater.cpj("L", "U", "N", "N", rank, rhsCount, 1.0, a, aOffset, lda, ref b, bOffset, ldb);
 			// Entries past rank are zeroed in every column, so the rank-deficient part contributes
 			// nothing to the steps below.
 			for (column = 1; column <= rhsCount; column++)
