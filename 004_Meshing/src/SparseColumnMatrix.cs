@@ -20,9 +20,10 @@ internal sealed class SparseColumnMatrix : devDept.Meshing.dense2D_uint
     public void CopyFrom(devDept.Meshing.dense2D_uint source, uint rows)
     {
         rowCount = rows;
-        // The copy shares storage with the source. The free list is not copied, only given room
-        // for the source's column capacity.
+        // The copy shares storage with the source. The free list is not copied; it is emptied and
+        // given room for the source's column capacity.
         base.shallow_copy(source);
+        ResetFreeList();
         ReserveFlags(source.cols_capacity());
     }
 
