@@ -202,11 +202,13 @@ internal sealed class SplineSolver
         if (key == 1)
         {
             // With key == 1, the points and the lc workspace are copied into the second and third
-            // columns of ind_x while they are still scaled.
+            // columns of ind_x and returned there to the original variables.
             arrayMath.cji(neval, pts, dim_num_pts, 1, ref ind_x, 1 + npmax + ind_x_off,
                        1);
             arrayMath.cji(neval, dwork, lc + dwork_off, 1, ref ind_x,
                       1 + 2 * npmax + ind_x_off, 1);
+            scaler.aiz(ResourceStrings.cdl(1472301148), 0, 0, 1.0, big, neval, 2, ref ind_x,
+                       1 + npmax + ind_x_off, npmax, ref info);
         }
 
         // This reverses the earlier call by scaling from 1.0 back to big, which restores the
