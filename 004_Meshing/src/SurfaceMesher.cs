@@ -2922,7 +2922,7 @@ internal sealed class SurfaceMesher
         {
           sharedEdge = face.GetNeighbors(local);
         }
-        else if ((object)sharedEdge != (object)face.GetNeighbors(local))
+        else if (!this.edgeSet.Comparer.Equals(sharedEdge, face.GetNeighbors(local)))
         {
           return false;
         }
