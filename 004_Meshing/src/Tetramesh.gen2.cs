@@ -60,6 +60,8 @@ internal sealed class MeshRefiner2 {
 
     protected QualityEvaluator MetricSource;
 
+    private System.Double starScore;
+
     public MeshRefiner2(TetraNodeSet nodes, CoordinateSolver surface, NeighborSearcher searcher, SegmentMath segments, QualityEvaluator evaluator) {
         this.UseSizeField = true;
         this.UseSmoothing = true;
@@ -173,6 +175,10 @@ internal sealed class MeshRefiner2 {
             // SizeMap.Count points; with 10 nodes and 20 edges this is 0 and SelectSeeds returns
             // nothing, since it needs more than 1 per edge.
             this.SelectSeeds(refiner, this.SizeMap, this.LengthUpperBound, this.QualityThreshold, this.NodesLimit / (uint)this.SizeMap.Count, this.NodesLimit, seeds);
+        }
+
+        if (this.NodesLimit < uint.MaxValue) {
+            this.NodesLimit -= seeds.size();
         }
 
         this.CallCount += 1U;
@@ -551,13 +557,15 @@ internal sealed class MeshRefiner2 {
         length = 0;
         for (index = 0U; index < edgeCount; index++) {
             element.LoadFromEdge(index, edge);
+            first = edge.ValueAt(0);
+            second = edge.ValueAt(1);
             if (!refiner.IsEdgeMarked(edge) && !sizes.ContainsKey(edge)) {
                 metrics.ReadAt(first, firstMetric);
                 metrics.ReadAt(second, secondMetric);
                 System.UInt32 firstColumn = geometry.data_col(first);
                 System.UInt32 secondColumn = geometry.data_col(second);
                 if (acceptor.TryEvaluate(ArrayFactory.CreateColumnVector(firstColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, firstMetric, ArrayFactory.CreateColumnVector(secondColumn, (devDept.Meshing.dense1D)geometry, 3U), uint.MaxValue, secondMetric, ref length) && length > limit) {
-                    sizes[edge] = length;
+                    sizes[new EdgeKey(edge)] = length;
                 }
             }
         }
@@ -710,6 +718,7 @@ internal sealed class MeshRefiner2 {
                 // size that does not raise the score.
                 for (size = 1U; size <= available; size++) {
                     this.ComputeStarQuality(refiner, points, metrics, radiusSquared, point, metric, neighbors, size, score, candidate, candidateMetric, unset);
+                    score = this.starScore;
                     if (!(score > bestScore)) {
                         break;
                     }
@@ -766,7 +775,7 @@ internal sealed class MeshRefiner2 {
         System.Double quality;
         System.UInt32 neighbor;
         System.UInt32 neighborElement = unset;
-        centroid = center;
+        System.Array.Copy(center, centroid, centroid.Length);
         index = 0U;
         cursor = neighbors.begin();
         while (index < count) {
@@ -803,6 +812,8 @@ internal sealed class MeshRefiner2 {
         if (!accepted) {
             score = 0.0;
         }
+
+        this.starScore = score;
     }
 
     /// <summary>
@@ -846,6 +857,8 @@ internal sealed class MeshRefiner2 {
         System.UInt32 pointColumn;
         foreach (System.Collections.Generic.KeyValuePair<EdgeKey, System.Double> entry in sizes) {
             edge = entry.Key;
+            first = edge.ValueAt(0);
+            second = edge.ValueAt(1);
             length = entry.Value;
             if (!(length < minimumLength) && refiner.HasEdgeAncestor(edge)) {
                 if (first > second) {
