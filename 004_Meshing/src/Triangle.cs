@@ -570,21 +570,29 @@ sealed partial class Triangle
         double[ ] third = new double[ 3 ];
         double ret_val = 0d;
 
-        VectorKernels.DifferenceTriple(edges.data_col(1U), edges, edges.data_col(0U), edges, 0U, third);
-        length0 = VectorKernels2.SquaredNormTripleMatrix(edges.data_col(0U), edges);
-        length1 = VectorKernels2.SquaredNormTripleMatrix(edges.data_col(1U), edges);
-        length2 = VectorKernels2.SquaredNormTripleArray(0U, third);
-        length0 = Sqrt(length0);
-        length1 = Sqrt(length1);
-        length2 = Sqrt(length2);
-
-        if ( length2 >= Min(length0, length1) ) {
-            ret_val = VectorKernels.CrossNormSquared(e0, edges, e1, edges);
+        if ( edges.rows() == 2U ) {
+            length0 = Sqrt(VectorKernels2.SquaredNormPairMatrix(e0, edges));
+            length1 = Sqrt(VectorKernels2.SquaredNormPairMatrix(e1, edges));
+            length2 = Sqrt(VectorKernels.SquaredDistancePair(e1, (dense2D)edges, e0, (dense2D)edges));
+            ret_val = ComputeFixedArea(edges);
         }
         else {
-            ret_val = VectorKernels.CrossNormSquared(e0, edges, 0U, third);
+            VectorKernels.DifferenceTriple(edges.data_col(1U), edges, edges.data_col(0U), edges, 0U, third);
+            length0 = VectorKernels2.SquaredNormTripleMatrix(edges.data_col(0U), edges);
+            length1 = VectorKernels2.SquaredNormTripleMatrix(edges.data_col(1U), edges);
+            length2 = VectorKernels2.SquaredNormTripleArray(0U, third);
+            length0 = Sqrt(length0);
+            length1 = Sqrt(length1);
+            length2 = Sqrt(length2);
+
+            if ( length2 >= Min(length0, length1) ) {
+                ret_val = VectorKernels.CrossNormSquared(e0, edges, e1, edges);
+            }
+            else {
+                ret_val = VectorKernels.CrossNormSquared(e0, edges, 0U, third);
+            }
+            ret_val = Sqrt(ret_val);
         }
-        ret_val = Sqrt(ret_val);
 
         // Three compare-and-swap steps sort three values in descending order.
         if ( length0 < length1 ) {
@@ -1098,11 +1106,10 @@ sealed partial class Triangle
                     n1 = coordinates.data_col(number[index + 1U]),
                     n2 = coordinates.data_col(number[index + 2U]);
 
-            // Edge lengths are taken over number.Length components, which is the connectivity size
-            // and not the coordinate dimension.
-            double a = VectorKernels.Distance(n1, coordinates, n2, coordinates, (uint)number.Length);
-            double b = VectorKernels.Distance(n2, coordinates, n0, coordinates, (uint)number.Length);
-            double c = VectorKernels.Distance(n0, coordinates, n1, coordinates, (uint)number.Length);
+            // Edge lengths are taken over the coordinate dimension.
+            double a = VectorKernels.Distance(n1, coordinates, n2, coordinates, coordinates.rows());
+            double b = VectorKernels.Distance(n2, coordinates, n0, coordinates, coordinates.rows());
+            double c = VectorKernels.Distance(n0, coordinates, n1, coordinates, coordinates.rows());
 
             ret_val = ClassifyBarycentric(xi, eps, a, b, c, ar);
             return ret_val;
