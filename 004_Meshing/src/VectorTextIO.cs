@@ -6,7 +6,7 @@ internal static partial class VectorTextIO
 {
     /// <summary>
     /// Reads a header line followed by whitespace-separated values. It returns 0 when the count
-    /// matches rows*columns and -1 otherwise. Values are collected into a list but never pushed
+    /// matches rows*columns and -1 otherwise. Values are collected into a list and then pushed
     /// into vector.
     /// </summary>
     public static int ReadDoubleVector(System.IO.StreamReader reader, devDept.Meshing.dense1D vector)
@@ -28,12 +28,12 @@ internal static partial class VectorTextIO
                     if (line.Contains(ResourceStrings.GetString(1472306879)))
                     {
                         var header = System.Text.RegularExpressions.Regex.Split(line, ResourceStrings.GetString(1472306871));
-                        // Only the column count is taken from the header. rows stays at zero, so
-                        // the expected total is zero unless rows is set somewhere else.
+                        // Only the column count is taken from the header; rows is one when
+                        // nothing follows the marker.
                         columns = System.Convert.ToInt32(header[0]);
                         if (header[1] == string.Empty)
                         {
-                            rows = 0;
+                            rows = 1;
                         }
                         if (line.Contains(ResourceStrings.GetString(1472306889)))
                         {
@@ -62,6 +62,10 @@ internal static partial class VectorTextIO
                         break;
                     }
                 }
+            }
+            foreach (var item in values)
+            {
+                vector.push_back(item);
             }
         }
         if (values.Count != rows * columns)
@@ -96,7 +100,7 @@ internal static partial class VectorTextIO
                         columns = System.Convert.ToInt32(header[0]);
                         if (header[1] == string.Empty)
                         {
-                            rows = 0;
+                            rows = 1;
                         }
                         if (line.Contains(ResourceStrings.GetString(1472306889)))
                         {
@@ -121,6 +125,10 @@ internal static partial class VectorTextIO
                         break;
                     }
                 }
+            }
+            foreach (var item in values)
+            {
+                vector.push_back(item);
             }
         }
         if (values.Count != rows * columns)
