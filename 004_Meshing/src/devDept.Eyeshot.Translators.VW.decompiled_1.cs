@@ -411,20 +411,21 @@ internal static class DenseMeshOperations
 					while (uniqueIt != unique.end())
 					{
 						uint index = unique.getAt(uniqueIt);
+						current = index;
+						first = index;
+						second = index;
 						uint secondParent = mapping.getAt(second);
 						uint firstParent = mapping.getAt(first);
 						uint currentParent = mapping.getAt(current);
 						uint root = first;
-						current = index;
-						first = index;
-						second = index;
 						if (secondParent != second)
 						{
-							while ((next = firstParent) != first)
+							while ((next = mapping.getAt(first)) != first)
 							{
 								first = next;
 							}
-							for (; (next = currentParent) != current; current = next)
+							root = first;
+							for (; (next = mapping.getAt(current)) != current; current = next)
 							{
 								mapping.insert(current, root);
 							}
@@ -625,9 +626,10 @@ internal static class DenseMeshOperations
 		{
 			return -199;
 		}
+		devDept.Meshing.dense2D_uint.segment_type segment = groups.seg_begin();
 		while (current < columnCount)
 		{
-			VectorKernels.CopyRange(groups.seg_begin(), column);
+			VectorKernels.CopyRange(segment, column);
 			ArrayAlgorithms.SortUintRange(first, last, column);
 			duplicate = ArrayAlgorithms.FindFirstAdjacentEqual(first, last, column);
 			bool unique = true;
@@ -637,11 +639,16 @@ internal static class DenseMeshOperations
 			}
 			if (unique)
 			{
-				kept++;
+				if (current > kept)
+				{
+					VectorKernels.copy_n(groups.data_col(current), (devDept.Meshing.dense1D_uint)groups, groups.data_col(kept), (devDept.Meshing.dense1D_uint)groups, groups.rows());
+				}
 				uint newIndex = kept;
 				mapping.insert(current, newIndex);
+				kept++;
 			}
 			current++;
+			segment.plusPlus();
 		}
 		groups.resize(groups.rows(), kept);
 		return (int)(columnCount - kept);
