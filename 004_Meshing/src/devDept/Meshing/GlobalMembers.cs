@@ -98,8 +98,7 @@ namespace devDept.Meshing
 				result = RefineSide(pos, connectM, neighbors, nodeElements, connectB, faces, 1, surfaceNodes, newConnect, state);
 			}
 			// The negative side runs only if the positive side succeeded. Both sides share
-			// newConnect and the same surfaceNodes set, so nodes consumed by the first pass are no
-			// longer in the set for the second.
+			// newConnect, and each side works on its own copy of the surfaceNodes set.
 			if (result == 0 & negativeSide)
 			{
 				result = RefineSide(pos, connectM, neighbors, nodeElements, connectB, faces, -1, surfaceNodes, newConnect, state);
@@ -118,9 +117,9 @@ namespace devDept.Meshing
 			{
 				connectM.CopyFrom(newConnect);
 			}
-			// Returns the number of nodes appended to pos: zero after a failed side, because pos
-			// was resized back to its starting column count.
-			return (int)(pos.cols() - initialNodeCount);
+			// Returns the number of nodes appended to pos, or the error code after a failed side,
+			// once pos was resized back to its starting column count.
+			return result < 0 ? result : (int)(pos.cols() - initialNodeCount);
 		}
 
 		private static int RefineSide(dense2D pos, dense2D_uint connectM, dense2D_uint neighbors, dense1D_uint nodeElements, dense2D_uint connectB, HashSet<Triangle> faces, int orientation, HashSet<uint> surfaceNodes, dense2D_uint newConnect, ConnectivityState state)
@@ -139,9 +138,9 @@ namespace devDept.Meshing
 			uint faceCount = connectB.cols();
 			cavity = new dense1D_uint();
 			buffer = new dense1D_uint();
-			// This aliases the caller's set rather than copying it. Removing a node here means no
-			// later face on any side will duplicate it again.
-			remaining = surfaceNodes;
+			// This copies the caller's set. Removing a node here means no later face on this
+			// side will duplicate it again.
+			remaining = new HashSet<uint>(surfaceNodes);
 			uint column;
 			HashSet<uint> visited = new HashSet<uint>();
 			vertexCount = 0u;
@@ -402,7 +401,7 @@ namespace devDept.Meshing
 			if (!connectT4.resize(4u + 6u * Ne + 4u * Nft + Nti, elementCount) || !pos.resize(dimension, nextNode + Nti * elementCount, 0.0))
 			{
 				// On allocation failure both arrays are shrunk back before returning -199.
-				connectT4.resize(8u, elementCount);
+				connectT4.resize(4u, elementCount);
 				pos.resize(dimension, nodeCount);
 				return -199;
 			}
@@ -442,7 +441,7 @@ namespace devDept.Meshing
 			ArrayAlgorithms.FillDense2DRange(position, position + count, connect, firstNode);
 			if (count > 1u && EdgeKey.NodeCompareHelper.Compare(edge, edge) == -1)
 			{
-				ArrayAlgorithms.ReverseRangeChecked(connect.begin(), connect.begin() + count, connect);
+				ArrayAlgorithms.ReverseRangeChecked(position, position + count, connect);
 			}
 		}
 
