@@ -12,7 +12,7 @@ internal sealed class SegmentMath : Interpolation {
     public SegmentMath(uint cellCount) {
         CellCount = cellCount;
         // The constructor also overwrites the static SharedCellCount, so the last instance built
-        // sets the point width used by every instance.
+        // sets the point width that readers of SharedCellCount use.
         SharedCellCount = CellCount;
         }
     public static double ComputeDistance(double[] first, double[] second, double startValue, double endValue, bool option) {
@@ -83,12 +83,12 @@ internal sealed class SegmentMath : Interpolation {
             endSize = sizes[index + 1];
 
             uint firstColumn = points.data_col(firstNode);
-            firstPoint = new double[SharedCellCount];
-            VectorKernels.copy_n(firstColumn, points, 0U, firstPoint, SharedCellCount);
+            firstPoint = new double[CellCount];
+            VectorKernels.copy_n(firstColumn, points, 0U, firstPoint, CellCount);
 
             uint secondColumn = points.data_col(Convert.ToUInt32(secondNode));
-            secondPoint = new double[SharedCellCount];
-            VectorKernels.copy_n(secondColumn, points, 0U, secondPoint, SharedCellCount);
+            secondPoint = new double[CellCount];
+            VectorKernels.copy_n(secondColumn, points, 0U, secondPoint, CellCount);
             
             distance = ComputeMeasure(firstPoint, secondPoint, startSize, endSize, false);
             totalLength += distance;
@@ -160,7 +160,7 @@ internal sealed class SegmentMath : Interpolation {
         uint steps, index;
         double[] point;
         uint factor = (closed ? (uint)(2) : (uint)(1));
-        point = new double[SharedCellCount];
+        point = new double[CellCount];
         outPoints.clear();
         outSizes.clear();
         steps = Interpolation.StepCount(length, factor);
@@ -171,7 +171,7 @@ internal sealed class SegmentMath : Interpolation {
             steps++;
         }
         steps--;
-        if (!outPoints.reserve(SharedCellCount, steps, 1U) || !outSizes.reserve(steps, 1U)) {
+        if (!outPoints.reserve(CellCount, steps, 1U) || !outSizes.reserve(steps, 1U)) {
             return;
         }
         double size;
@@ -197,7 +197,7 @@ internal sealed class SegmentMath : Interpolation {
          double fraction, 
          double[]                    result, 
          ref double size) {
-        double[] difference = new double[SharedCellCount];
+        double[] difference = new double[CellCount];
         VectorKernels.Difference(end, start, difference);
         double t = Interpolation.ParameterAt(fraction, (double)new Complex(startValue), (double)new Complex(endValue));
         size = Interpolation.SizeAt(t, startValue, endValue);
