@@ -381,7 +381,7 @@ public class Tetramesh{
 			dense2D_uint faces = new dense2D_uint();										// Get the boundary faces of the volume mesh 
 			ConnectivityBuilder.BuildConnectivity(connectM, ElementFlags.CM2_TETRA4, false, faces);
 			
-			dense1D_uint KBsi = new dense2D_uint();
+			dense1D_uint KBsi = new dense1D_uint();
 			MeshChecks.SortFaces(faces, KBsi);
 	
 			MeshChecks.GetBoundaryElements(connectB,
