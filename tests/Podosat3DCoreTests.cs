@@ -49,6 +49,9 @@ namespace Tests
             Assert.InRange(heel.Y, 38, 42);   // a seventh of the length
             Assert.InRange(front.X, 38, 42);
             Assert.InRange(front.Y, 168, 172); // 0.607 of the length
+            // A scan that doesn't start at y 0: the level is measured from its heel end.
+            foot.Translate(0, 100, 0);
+            Assert.InRange(TDHelper.GetFrontFootCenter(foot).Y, 268, 272);
         }
 
         [Fact]

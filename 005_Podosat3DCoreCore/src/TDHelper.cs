@@ -174,10 +174,11 @@ namespace Podosat3DCore.Core
             }
             else
             {
-                foreach (var item in entities.OrderBy(ro => ro.Order))
+                foreach (var item in entities.Where(ro => !ro.Code.StartsWith("Hollowing-")).OrderBy(ro => ro.Order))
                 {
                     if (item.Code != "template")
                     {
+                        item.EntityObject.Translate(0.0, 0.0, 0 - item.EntityObject.BoxMin.Z);
                         foreach (Correction pieceApplied in appliedList)
                         {
                             if (IsCrossingItem(pieceApplied.EntityObject, item.EntityObject))
@@ -265,8 +266,8 @@ namespace Podosat3DCore.Core
         /// <summary>
         /// Turns the foot so its heel-to-forefoot direction is parallel to the sole's, using the
         /// signed angle from atan2(cross, dot). It then shifts the foot so the heel X values match
-        /// and the minimum Y values line up. The heel centres are taken before the rotation, so
-        /// deltaX uses the foot's heel X from before it was turned.
+        /// and the minimum Y values line up. The foot's heel centre is taken again after the
+        /// rotation, so deltaX uses the foot's heel X once it has been turned.
         /// </summary>
         public static void MatchPosition(Model scene, Entity foot, Entity sole, bool oriantation = false)
         {
@@ -284,6 +285,7 @@ namespace Podosat3DCore.Core
             double angle = Math.Atan2(cross, dot) * 180 / Math.PI;
 
             foot.Rotate(-Utility.DegToRad(angle), devDept.Geometry.Plane.XY.AxisZ);
+            c1 = TDHelper.GetHeelCenter(foot as Mesh);
 
             var y1 = foot.BoxMin.Y;
             var y2 = sole.BoxMin.Y;
@@ -315,8 +317,8 @@ namespace Podosat3DCore.Core
             return (from ro in heelPoints where ro.X >= xCenter - 2 && ro.X <= xCenter + 2 select ro).FirstOrDefault();
         }
         /// <summary>
-        /// The level is 0.607142857 of the Y length, which is 170 for a 280 long mesh. It is not
-        /// offset by BoxMin.Y, so it only matches the forefoot when the mesh's minimum Y is near 0.
+        /// The level is 0.607142857 of the Y length, which is 170 for a 280 long mesh. It is
+        /// measured from BoxMin.Y, as the heel level is.
         /// </summary>
         public static Point3D GetFrontFootCenter(Mesh mesh)
         {
@@ -324,7 +326,7 @@ namespace Podosat3DCore.Core
             var hmin = mesh.BoxMin.Y;
             var hd = hmax - hmin;
             var deltahd = hd * 0.6071428571428571;
-            var frontFootLevel = deltahd;
+            var frontFootLevel = deltahd + mesh.BoxMin.Y;
 
             var frontPoints = (from ro in mesh.Vertices where ro.Y >= frontFootLevel - 2 && ro.Y <= frontFootLevel + 2 select ro).ToList();
 
