@@ -1551,8 +1551,8 @@ namespace PodosatSynch.Podosat6DataProvider
                             obj.REMARQUES = resultReader["REMARQUES"].ToString();
                         }
                         // The sub-records are loaded for each parent row through a separate
-                        // connection and query. A failure there returns the points read so far and
-                        // never ends the parent read.
+                        // connection and query. A failure there ends the parent read and is
+                        // reported through Exception.
                         obj.SUBPEDICURIES = ListSubPedicuries(obj.N_EX_PEDICURIE);
                         _result.ItemCount++;
 
@@ -1571,8 +1571,8 @@ namespace PodosatSynch.Podosat6DataProvider
         }
 
         /// <summary>
-        /// Returns the sub-points of one pedicure record. The list is empty when there are none or
-        /// when the query fails before any row, and partial when a row fails to convert.
+        /// Returns the sub-points of one pedicure record. The list is empty when there are none.
+        /// A failing query or a row that fails to convert throws to the caller.
         /// </summary>
         private List<Entity.Ex_SubPedicurie> ListSubPedicuries(int N_EX_PEDICURIE) {
             List<Entity.Ex_SubPedicurie> _result = new List<Ex_SubPedicurie>();
@@ -1602,9 +1602,8 @@ namespace PodosatSynch.Podosat6DataProvider
             }
             catch (Exception ex )
             {
-                // A failure returns the rows collected up to that point instead of throwing, so
-                // the caller cannot tell a partial list from a complete one.
-                return _result;
+                // A failure is passed on to the caller, which reports it through Exception.
+                throw;
             }
 
             return _result;
