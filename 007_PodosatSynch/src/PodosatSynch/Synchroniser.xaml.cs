@@ -994,7 +994,7 @@ namespace PodosatSynch
                         Param_CreatedDate = DateTime.Now,
                         Param_ID = Guid.NewGuid().ToString(),
                         Param_Name = interro.Inch_ID,
-                        Param_ProfilID = Tools.CurrentPrat.Prac_ID,
+                        Param_ProfilID = Tools.CurrentPrat.Prac_ProfilID,
                         Param_Value = "true"
                     });
                 }
