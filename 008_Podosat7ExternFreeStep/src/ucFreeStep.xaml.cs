@@ -172,8 +172,7 @@ namespace Podosat7ExternFreeStep
             Layoutroot.Children.Remove(grdMessage);
             // Create a panel and host it in WindowsFormsHost
             _panel = new System.Windows.Forms.Panel();
-            // The panel takes the control's current size. When this runs from the constructor,
-            // layout has not happened yet and both values are 0.
+            // The panel takes the control's current size, so this runs once layout has happened.
             _panel.Width = Convert.ToInt32(ActualWidth);
             _panel.Height = Convert.ToInt32(ActualHeight);
             _panel.Top = 0;
@@ -183,8 +182,8 @@ namespace Podosat7ExternFreeStep
 
             Patient p = PodosatDataProvider.GetPatientByID(Tools.CurrentPatient.Pati_ID);
 
-            // Pati_FreeStepID must be set. Calling .Value on an empty value throws, and nothing
-            // here catches that.
+            // Pati_FreeStepID must be set. Without it there is nothing to launch.
+            if (!p.Pati_FreeStepID.HasValue) return;
             StartProcess(p.Pati_FreeStepID.Value, System.Configuration.ConfigurationManager.AppSettings["FreeStepPath"]);
 
         }
@@ -207,7 +206,7 @@ namespace Podosat7ExternFreeStep
             }
         }
 
-        private void StartProcess(int patientID, string dir)
+        private async void StartProcess(int patientID, string dir)
         {
             try
             {
@@ -226,7 +225,7 @@ namespace Podosat7ExternFreeStep
 
 
                 proc.FileName = dir;
-                proc.WorkingDirectory = dir.Trim();
+                proc.WorkingDirectory = Path.GetDirectoryName(dir.Trim());
 
                 // The panel handle is passed so the program can place itself inside the panel.
                 // Height and width are WPF device-independent units formatted with the current
@@ -240,10 +239,10 @@ namespace Podosat7ExternFreeStep
                 var pr = Process.Start(proc);
 
                 // Polls every 100 ms until the program shows a titled main window. There is no
-                // time limit, and the UI thread stays blocked while it waits.
+                // time limit, but the UI thread is not blocked while it waits.
                 while (string.IsNullOrEmpty(pr.MainWindowTitle))
                 {
-                    System.Threading.Thread.Sleep(100);
+                    await System.Threading.Tasks.Task.Delay(100);
                     // Process caches MainWindowTitle, so without Refresh the loop would never see
                     // the title change.
                     pr.Refresh();
@@ -273,7 +272,7 @@ namespace Podosat7ExternFreeStep
 
                 brdActivationFreeStep.Visibility = Visibility.Hidden;
                 WritePatientInformationToFreeStep();
-                CallFreeStep();
+                Dispatcher.BeginInvoke(new Action(CallFreeStep), System.Windows.Threading.DispatcherPriority.Loaded);
             }
         }
 
