@@ -349,8 +349,7 @@ namespace SelsaLia
         }
 
         /// <summary>
-        /// Unlike the other starters, this does not hide grdMessage. The wait box stays visible
-        /// after Sigma starts.
+        /// Like the other starters, this hides grdMessage once Sigma is in place.
         /// </summary>
         private void StartSigma()
         {
@@ -370,6 +369,7 @@ namespace SelsaLia
                 grdContainer.Children.Add(Tools.SatelliteViewer);
             }
             Tools.LastUsedSatellite = Tools.Satellite.Sigma;
+            grdMessage.Visibility = Visibility.Hidden;
         }
 
         private void btnIPhone_Click(object sender, RoutedEventArgs e)
@@ -541,6 +541,7 @@ namespace SelsaLia
                         (Tools.SatelliteViewer.Parent as Panel).Children.Remove(Tools.SatelliteViewer);
                     }
                     grdContainer.Children.Add(Tools.SatelliteViewer);
+                    grdMessage.Visibility = Visibility.Hidden;
                 }
                 Tools.LastUsedSatellite = Tools.Satellite.FreeStep;
             }
@@ -653,10 +654,10 @@ namespace SelsaLia
                     else
                         scan_folder = Path.GetFileName(currentAcquisition.ObjectPath);
 
-                    // When ObjectPath ends with a backslash, GetFileName returns an empty string,
-                    // so the preview path becomes the category folder itself.
+                    // When ObjectPath ends with a backslash, the trailing separators are dropped
+                    // so the folder is still the last segment.
                     if (currentAcquisition.ObjectPath.EndsWith("\\"))
-                        scan_folder = Path.GetFileName(currentAcquisition.ObjectPath);
+                        scan_folder = Path.GetFileName(currentAcquisition.ObjectPath.TrimEnd('\\'));
 
                     var _path = string.Empty;
                     // Each source keeps its previews in its own folder under the appointment root.
@@ -724,8 +725,8 @@ namespace SelsaLia
         private void imgDelete_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             // Deleting is blocked while the current appointment's consultation is locked, and the
-            // message names the lock. This requires CurrentAppointment to be non-null.
-            string _checkLocked = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
+            // message names the lock. Without a current appointment there is no lock to check.
+            string _checkLocked = Tools.CurrentAppointment == null ? null : PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
             if (!string.IsNullOrEmpty(_checkLocked))
             {
                 LogManager.TorravexMessageBox(_checkLocked, Tools.ProductName);
