@@ -452,9 +452,9 @@ namespace SelsaLia.Helpers
             var p3 = MainEntity.Vertices.Where(ro => ro.X < heel.BoxMax.X && ro.X > heel.BoxMin.X && ro.Y < heel.BoxMax.Y && ro.Y > heel.BoxMin.Y).OrderBy(ro => ro.Z).First();
 
             var ps = new Vector3D(p1, p2);
-            // The vector always runs from the lower to the higher of M1 and M5, so the pitch it
-            // yields has a fixed sign whichever landmark sits higher.
-            if (p1.Z > p2.Z)
+            // The vector always runs towards +X (M1 to M5 on a left foot, M5 to M1 on a right
+            // one), so the pitch it yields is the turn about Y that levels the two landmarks.
+            if (p1.X > p2.X)
             {
                 ps = new Vector3D(p2, p1);
             }
