@@ -129,7 +129,7 @@ namespace SelsaLia
         }
         private void StartToListen()
         {
-            if (worker == null || worker.ThreadState != ThreadState.Running)
+            if (worker == null || !worker.IsAlive)
             {
                 worker = new Thread(new ThreadStart(WorkerProcess));
                 worker.Start();
@@ -448,10 +448,16 @@ namespace SelsaLia
         private void imgRotate_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             this.model.ActionMode = devDept.Eyeshot.actionType.RotateView;
-            this.fh.CurrentMode = FrameHelper.Mode.None;
+            if (this.fh != null)
+            {
+                this.fh.CurrentMode = FrameHelper.Mode.None;
+            }
             this.imgSquare.Tag = "off";
             this.imgSquare.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("Images/SquareOff.png", UriKind.Relative));
-            this.fh.CurrentMode = FrameHelper.Mode.None;
+            if (this.fh != null)
+            {
+                this.fh.CurrentMode = FrameHelper.Mode.None;
+            }
         }
 
         private void imgSquare_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
