@@ -126,10 +126,10 @@ namespace PodosatAgenda {
                         motifsID += "," + mp.MotifCode;
                     }
                 }
-                // This needs a selected item in both combos; with no selection the cast yields
-                // null and the property access throws.
-                string cmbByPractitionerID = (cmbByPractitioner.SelectedItem as P7DataCenter.CustomClasses.CustomItem).Value;
-                string cmbByRoomID = (cmbByRoom.SelectedItem as P7DataCenter.CustomClasses.CaptionVM).Code;
+                // A combo with no selected item falls back to "none", the same value used for an
+                // unfiltered load.
+                string cmbByPractitionerID = (cmbByPractitioner.SelectedItem as P7DataCenter.CustomClasses.CustomItem)?.Value ?? "none";
+                string cmbByRoomID = (cmbByRoom.SelectedItem as P7DataCenter.CustomClasses.CaptionVM)?.Code ?? "none";
                 appointmentList = PodosatDataProvider.GetAppointmentList(schAgenda.VisibleRange.Start.AddDays(-1), schAgenda.VisibleRange.End.AddDays(1), cmbByPractitionerID, motifsID, cmbByRoomID);
             }
             // Converting with motifIDs keeps each appointment's colour tied to its motif's
