@@ -64,7 +64,7 @@ namespace PodosatAtelier.Cart
             // Waits at most 20 seconds (20000 ms) for the VAT rate; if the service has not
             // answered by then, the screen falls back to the offline path and the status sync is
             // skipped.
-            if (await Task.WhenAny(dl, Task.Delay(20000)) == dl)
+            if (await Task.WhenAny(dl, Task.Delay(20000)) == dl && dl.Status == TaskStatus.RanToCompletion)
             {
                 Tools.WorkshopVatRate = dl.Result;
                 SynchronizeProjectStatus();
@@ -82,6 +82,8 @@ namespace PodosatAtelier.Cart
         {
             // The service call and the database query run off the UI thread; every control access
             // must go through Dispatcher.BeginInvoke, as both branches below do.
+            try
+            {
             await Task.Run(() =>
             {
                 // on recupere les ID des projets à synchroniser
@@ -127,6 +129,14 @@ namespace PodosatAtelier.Cart
                     }));
                 }
             });
+            }
+            catch (Exception)
+            {
+                LogManager.TorravexMessageBox(PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "no-connection"), Tools.ProductName, false);
+                cmbViewType.SelectedIndex = 0;
+                brdContent.Child = new WorkshopList(RequestedTab.Draft);
+                brdWait.Visibility = Visibility.Collapsed;
+            }
             
         }
 
