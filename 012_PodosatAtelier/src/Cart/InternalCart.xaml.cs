@@ -81,7 +81,7 @@ namespace PodosatAtelier.Cart
         {
             // Every action button is hidden first, so after a reload or a cleared selection none
             // stays visible without a selected project.
-            btnTransmited.Visibility = btnReadyToTransmite.Visibility = btnClone.Visibility = btnDelete.Visibility = btnContinueToEdit.Visibility = System.Windows.Visibility.Collapsed;
+            btnTransmited.Visibility = btnReadyToTransmite.Visibility = btnClone.Visibility = btnDelete.Visibility = btnContinueToEdit.Visibility = spExportOptions.Visibility = System.Windows.Visibility.Collapsed;
             if (grdOrthesisList.SelectedItem != null)
             {
                 btnClone.Visibility = System.Windows.Visibility.Visible;
@@ -266,7 +266,7 @@ namespace PodosatAtelier.Cart
 
         private void imgPrintAll_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            var ls = (grdOrthesisList.ItemsSource as ObservableCollection<WorkshopListItemVM>).Where(ro => ro.CheckedToOrder == true).Select(ro => ro.Proj_ID).ToList();
+            var ls = (grdOrthesisList.ItemsSource as IEnumerable<WorkshopListItemVM>).Where(ro => ro.CheckedToOrder == true).Select(ro => ro.Proj_ID).ToList();
         }
 
         private void Image_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
