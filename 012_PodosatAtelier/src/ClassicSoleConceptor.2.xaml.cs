@@ -123,8 +123,8 @@ namespace PodosatAtelier
                             var piece = pieces.FirstOrDefault(ro => ro.Ptpi_InitialPieceID == pieceCode);
                             var pss = lps.Where(ro => ro.Size_PieceCode == piece.Ptpi_PieceCode).ToList();
 
-                            // The mesh resized here is always the scene's last entity, not ent.
-                            TDHelper.RedimensionPiece(sceneLeft.Entities[sceneLeft.Entities.Count - 1] as devDept.Eyeshot.Entities.Mesh, size, pss, piece.Ptpi_PieceBySize.GetValueOrDefault(), false);
+                            // The mesh resized here is the correction piece entity itself.
+                            TDHelper.RedimensionPiece(ent as devDept.Eyeshot.Entities.Mesh, size, pss, piece.Ptpi_PieceBySize.GetValueOrDefault(), false);
                         }
                     }
                     foreach (var ent in sceneRight.Entities)
@@ -136,7 +136,7 @@ namespace PodosatAtelier
                             var piece = pieces.FirstOrDefault(ro => ro.Ptpi_InitialPieceID == pieceCode);
                             var pss = lps.Where(ro => ro.Size_PieceCode == piece.Ptpi_PieceCode).ToList();
 
-                            TDHelper.RedimensionPiece(sceneRight.Entities[sceneRight.Entities.Count - 1] as devDept.Eyeshot.Entities.Mesh, size, pss, piece.Ptpi_PieceBySize.GetValueOrDefault(), false);
+                            TDHelper.RedimensionPiece(ent as devDept.Eyeshot.Entities.Mesh, size, pss, piece.Ptpi_PieceBySize.GetValueOrDefault(), false);
                         }
                     }
 
@@ -267,8 +267,7 @@ namespace PodosatAtelier
 
                 if (scanEntityLeft != null && scanEntityRight != null)
                 {
-                    // Scans go back at index 0, ahead of the other entities, so the last-entity
-                    // position used by the resize loops is unaffected.
+                    // Scans go back at index 0, ahead of the other entities.
                     sceneLeft.Entities.Insert(0, scanEntityLeft);
                     sceneRight.Entities.Insert(0, scanEntityRight);
                 }
