@@ -346,7 +346,7 @@ namespace PodosatAtelier
                 var om = sc.GetModelListForPositif3D("all").FirstOrDefault(ro => ro.Model_ID == CurrentProject.Proj_ModelID);
                 // The image is shown only when the file exists locally; otherwise the previous
                 // image stays.
-                var omFile = Tools.OrthesisModelsPath + om.Model_Ref + ".jpg";
+                var omFile = om != null ? Tools.OrthesisModelsPath + om.Model_Ref + ".jpg" : null;
                 if (File.Exists(omFile))
                 {
                     imgThermoModel.Source = (BitmapImage)converter.Convert(omFile, typeof(BitmapImage), null, System.Globalization.CultureInfo.InvariantCulture);
