@@ -495,11 +495,14 @@ namespace PodosatAtelier
                         // Prpi_Order takes the row's Order after ShowOrder() runs, so ShowOrder
                         // must come first.
                         CurrentProject.WorkshopProject_Piece.First(ro => ro.Prpi_ID == (child as ucPieceLine).CurrentPiece.UniqueID).Prpi_Order = (child as ucPieceLine).Order;
-                        // The left side dereferences the correction without a null check, so each
-                        // left piece row and the template row need a correction with the matching
-                        // Code in CurrentScan.LeftFoot.
+                        // Piece rows with no matching left-foot correction are skipped, while the
+                        // template row needs a correction with the matching Code in
+                        // CurrentScan.LeftFoot.
                         Correction correction = CurrentScan.LeftFoot.Corrections.FirstOrDefault(ro => ro.Code == (child as ucPieceLine).CurrentPiece.UniqueID);
-                        correction.Order = (child as ucPieceLine).Order;
+                        if (correction != null)
+                        {
+                            correction.Order = (child as ucPieceLine).Order;
+                        }
                     }
                     else if (child is ucTemplateWithMaterialLine)
                     {
