@@ -113,20 +113,16 @@ namespace PodosatAtelier
                             if (acq.Acq_Source == "Podograph")
                             {
                                 entity_leftfoot.Translate(0, -((Point2D)entity_leftfoot.BoxMin).Y - 20, 0);
-                                // The right foot is shifted by the left foot's BoxMin, so both
-                                // feet move by the same offset. The left BoxMin is read again
-                                // after the left foot has already moved by -Y - 20, so the right
-                                // foot moves by 20 - (-20) from its new value: for an initial left
-                                // BoxMin.Y of 35, the left foot moves by -55 and the right by 0.
-                                entity_rightfoot.Translate(0, -((Point2D)entity_leftfoot.BoxMin).Y - 20, 0);
+                                // The right foot is shifted by its own BoxMin, so each foot ends
+                                // with its BoxMin.Y at -20.
+                                entity_rightfoot.Translate(0, -((Point2D)entity_rightfoot.BoxMin).Y - 20, 0);
                             }
                             else if (acq.Acq_Source == "Visio")
                             {
                                 entity_leftfoot.Translate(0, -((Point2D)entity_leftfoot.BoxMin).Y, 0);
-                                // Same pattern for Visio without the 20 offset: the left foot
-                                // moves so its BoxMin.Y becomes 0, then the second read of that
-                                // BoxMin gives 0 and the right foot does not move.
-                                entity_rightfoot.Translate(0, -((Point2D)entity_leftfoot.BoxMin).Y, 0);
+                                // Same pattern for Visio without the 20 offset: each foot moves
+                                // so its own BoxMin.Y becomes 0.
+                                entity_rightfoot.Translate(0, -((Point2D)entity_rightfoot.BoxMin).Y, 0);
                             }
                         }
                     }
