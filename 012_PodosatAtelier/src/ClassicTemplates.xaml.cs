@@ -250,6 +250,7 @@ namespace PodosatAtelier
                 MyParent.CurrentProject.Proj_ShoeNumber = Convert.ToByte(nuShoeSize.Value);
 
                 MyParent.CurrentProject.Proj_MACTemplateID = null;
+                MyParent.CurrentProject.Proj_SubTemplateID = null;
                 var shoesize = Convert.ToInt16(nuShoeSize.Value);
                 foreach (TemplatePresenter tp in spTemplates.Children)
                 {
