@@ -112,6 +112,8 @@ namespace PodosatAtelier.Commun
                 MyParent.CurrentProject.Proj_ShoeNumber = (byte?)Convert.ToByte(Tools.CurrentPatient.ShoeSize);
             }
 
+            nuShoeSize.ValueChanged += nuShoeSize_ValueChanged;
+
             // Proj_FormID holds a sub-form ID (Sfp_Clicked stores the presenter ID), so sub-forms
             // are fetched from that ID rather than by form.
             if (MyParent.CurrentProject.Proj_FormID.HasValue)
@@ -157,7 +159,7 @@ namespace PodosatAtelier.Commun
                 // Convert.ToInt16 below rounds the same way.
                 MyParent.CurrentProject.Proj_ShoeNumber = Convert.ToByte(nuShoeSize.Value);
                 MyParent.CurrentProject.Proj_MACTemplateID = null;
-                foreach (TemplatePresenter item in spTemplates.Children)
+                foreach (ucFormPresenter item in spTemplates.Children)
                 {
                     item.Active = false;
                 }
