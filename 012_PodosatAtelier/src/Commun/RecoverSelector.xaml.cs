@@ -165,7 +165,7 @@ namespace PodosatAtelier.Commun
             MyParent.CurrentProject.Proj_RecoverMaterialID = (sender as MaterialPresenter).CurrentMaterial.ID;
             MyParent.CurrentProject.Proj_RecoverMaterialThickness = (sender as MaterialPresenter).SelectedThickness;
             MyParent.CurrentProject.Proj_RecoverMaterialRef = (sender as MaterialPresenter).CurrentMaterial.MaterialRef;
-            MyParent.CurrentProject.Proj_RecoverMaterialName = (sender as MaterialPresenter).CurrentMaterial.MaterialRef;
+            MyParent.CurrentProject.Proj_RecoverMaterialName = (sender as MaterialPresenter).CurrentMaterial.Name;
 
             HideInactifPresenters();
 
