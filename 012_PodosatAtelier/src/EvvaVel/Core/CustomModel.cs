@@ -18,7 +18,7 @@ namespace EvvaVel.Core
                 {
                     return;
                 }
-                if (entity.EntityData.ToString() == "ARC" || entity.EntityData.ToString() == "BRC")
+                if (entity.EntityData != null && (entity.EntityData.ToString() == "ARC" || entity.EntityData.ToString() == "BRC"))
                 {
                     var answer=MessageBox.Show("Voulez-vous supprimer la pièce ?", "Anatool CAD", MessageBoxButton.YesNo, MessageBoxImage.Question);
                     if (answer == MessageBoxResult.Yes)
