@@ -252,6 +252,12 @@ namespace PodosatAtelier
 
         private void imgClone_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            String message = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
+            if (!String.IsNullOrEmpty(message))
+            {
+                LogManager.TorravexMessageBox(message, Tools.ProductName, false);
+                return;
+            }
 
             if (LogManager.TorravexMessageBox(PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "clone-project"), "Cadélio", true) == MessageBoxResult.Yes)
             {
