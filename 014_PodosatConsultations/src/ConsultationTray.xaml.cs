@@ -47,18 +47,19 @@ namespace PodosatConsultations
             {
                 case Location.Acquisitions:
                     ConsultationTab_Clicked(Acquisitions);
+                    Acquisitions.Activated = brdContainer.Child is AcquisitionsMain;
                     break;
             }
         }
 
         /// <summary>
         /// Every tab click first takes the consultation lock for the current practitioner when no
-        /// one holds it. This assumes CurrentPrat and CurrentAppointment are set, since both are
-        /// read before any null check.
+        /// one holds it and an appointment is selected. This assumes CurrentPrat is set, since it
+        /// is read before any null check.
         /// </summary>
         private void ConsultationTab_Clicked(object sender)
         {
-            if (string.IsNullOrEmpty(PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage)))
+            if (Tools.CurrentAppointment != null && string.IsNullOrEmpty(PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage)))
             {
                 PodosatDataProvider.LockConsultation(Tools.CurrentPrat.Prac_ID, Tools.CurrentAppointment.Appo_ID);
             }
@@ -180,8 +181,7 @@ namespace PodosatConsultations
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // The lock is taken here too, so it is held even before a tab is clicked; unlike the
-            // tab handler, this path checks for a missing appointment.
+            // The lock is taken here too, so it is held even before a tab is clicked.
             if (Tools.CurrentAppointment != null && string.IsNullOrEmpty(PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage)))
             {
                 PodosatDataProvider.LockConsultation(Tools.CurrentPrat.Prac_ID, Tools.CurrentAppointment.Appo_ID);
@@ -207,10 +207,12 @@ namespace PodosatConsultations
             }
             // FormulaAtelier is excluded here because the block further down handles it by marking
             // the orthosis tab active instead of clicking a tab.
+            bool externOpened = false;
             if (LocationToGo != Location.general && LocationToGo != Location.FormulaAtelier)
             {
                 ClickExtern(LocationToGo);
                 LocationToGo = Location.general;
+                externOpened = brdContainer.Child != null;
             }
 
             // The tab strip is rebuilt in the order of the "consultation-items" captions.
@@ -244,14 +246,15 @@ namespace PodosatConsultations
                 }
             }
 
+            ApplyRights();
             if (LocationToGo != Location.FormulaAtelier)
             {
                 OrthesisPlantaires.Activated = false;
-                // Opens the first visible tab. ApplyRights runs after this, so the tab opened here
-                // may then be collapsed for lack of rights.
+                // Opens the first visible tab, unless a requested location was already opened.
+                // ApplyRights runs before this, so tabs without rights are skipped.
                 foreach (ConsultationTab cons in spTabs.Children)
                 {
-                    if (cons.Visibility == Visibility.Visible)
+                    if (!externOpened && cons.Visibility == Visibility.Visible)
                     {
                         ConsultationTab_Clicked(cons);
                         cons.Activated = true;
@@ -264,7 +267,6 @@ namespace PodosatConsultations
                 LocationToGo = Location.general;
                 OrthesisPlantaires.Activated = true;
             }
-            ApplyRights();
         }
 
         /// <summary>
