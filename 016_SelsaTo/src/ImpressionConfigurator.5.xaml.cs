@@ -171,14 +171,15 @@ namespace SelsaTo
             string fullPath = m_fileHandler.DocumentFileName; 
             string shortPath = (fullPath != null) ? System.IO.Path.GetFileName(fullPath) : null;
             string FilePath = path + shortPath;
+            string targetPath = fullPath;
             bool MergeData = false;
             SaveSettings settings = new SaveSettings();
             settings.PageMargins = m_textControl.PageMargins;
             settings.PageSize = m_textControl.PageSize;
             // Template data is merged only when saving into mailRoot from a file under a
             // "\modeles\" folder with Save or SaveAs. SaveAsModele never merges.
-            if (SavedPath == mailRoot & fullPath.IndexOf("\\modeles\\") != -1
-              &(SaveType == TypeSaveFile.Save | SaveType == TypeSaveFile.SaveAs))
+            if (SavedPath == mailRoot && fullPath != null && fullPath.IndexOf("\\modeles\\") != -1
+              && (SaveType == TypeSaveFile.Save | SaveType == TypeSaveFile.SaveAs))
             {
                 MergeData = true;
             }
@@ -187,7 +188,7 @@ namespace SelsaTo
             {
                 // An existing file keeps the format given by its extension. A new file asks for a
                 // name first.
-                if (File.Exists(FilePath))
+                if (File.Exists(fullPath))
                 {
                     sType = GetExtension(shortPath);
                 }
@@ -195,6 +196,7 @@ namespace SelsaTo
                 {
                     string fpath = SaveWithDialog(path);
                     if (String.IsNullOrEmpty(fpath)) { return false; }
+                    targetPath = fpath;
                     sType = GetExtension(System.IO.Path.GetFileName(fpath));
                 }
             }
@@ -202,12 +204,14 @@ namespace SelsaTo
             {
                 string fpath = SaveWithDialog(path, shortPath);
                 if (String.IsNullOrEmpty(fpath)) { return false; }
+                targetPath = fpath;
                 sType = GetExtension(System.IO.Path.GetFileName(fpath));
             }
             if (SaveType == TypeSaveFile.SaveAsModele)
             {
                 string fpath = SaveWithDialog(path, shortPath);
                 if (String.IsNullOrEmpty(fpath)) { return false; }
+                targetPath = fpath;
                 sType = GetExtension(System.IO.Path.GetFileName(fpath));
             }
 
@@ -215,14 +219,13 @@ namespace SelsaTo
             {
                 // Merging has to run before the saves so that the written files hold the merged
                 // data.
-                if (MergeData) { Merge(FilePath); }
+                if (MergeData) { Merge(fullPath); }
                 
                 File.Exists(m_fileHandler.DocumentFileName);
-                m_textControl.Save(m_fileHandler.DocumentFileName, sType, settings);
-                // Replacing ".docx" before ".doc" matters: the other order turns "letter.docx"
-                // into "letter.pdfx". In this order "letter.docx" and "letter.doc" both give
-                // "letter.pdf", so each saved document gets a PDF copy beside it.
-                m_textControl.Save(m_fileHandler.DocumentFileName.Replace(".docx", ".pdf").Replace(".doc", ".pdf"), StreamType.AdobePDF, settings);
+                m_textControl.Save(targetPath, sType, settings);
+                // The PDF copy takes the saved file's name with its extension changed to ".pdf",
+                // so each saved document gets a PDF copy beside it.
+                m_textControl.Save(System.IO.Path.ChangeExtension(targetPath, ".pdf"), StreamType.AdobePDF, settings);
             }
             catch (Exception)
             {
@@ -255,6 +258,7 @@ namespace SelsaTo
                 case ".DOCX":
                     sType = StreamType.WordprocessingML;
                     break;
+                case ".HTM":
                 case ".HTML":
                     sType = StreamType.HTMLFormat;
                     break;
