@@ -103,6 +103,11 @@ namespace SelsaTo
             Sigma sigma = Sigma.Instance();
             Touch touch = Touch.Instance();
             Paragon paragon = Paragon.Instance();
+            miPTouch.Visibility = System.Windows.Visibility.Visible;
+            miSigma.Visibility = System.Windows.Visibility.Visible;
+            miSigmaXL.Visibility = System.Windows.Visibility.Visible;
+            miEclipse.Visibility = System.Windows.Visibility.Visible;
+            miFreStep.Visibility = System.Windows.Visibility.Visible;
             if (ProgramType == EnumProgramType.Touch)
             {
                 miSigma.Visibility = System.Windows.Visibility.Collapsed;
