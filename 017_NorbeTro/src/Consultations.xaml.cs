@@ -203,7 +203,7 @@ namespace NorbeTro
             CurrentAppointment = null;
             ClearScreen();
             grdAppointments.SelectedIndex = -1;
-            spButtons.Visibility = Visibility.Collapsed;
+            spButtons.Visibility = hideButtons ? Visibility.Collapsed : Visibility.Visible;
         }
 
         private void btnStartConsultation_Click(object sender, RoutedEventArgs e)
@@ -238,6 +238,7 @@ namespace NorbeTro
                 // saved and the localized message is returned in place of "success".
                 if (dtAppointmentDate.SelectedDate != null && rtiTime.SelectedValue != null && cmbMotif.SelectedIndex > 0 && cmbPractitioner.SelectedIndex > 0)
                 {
+                    bool isNewAppointment = CurrentAppointment == null;
                     if (CurrentAppointment == null)
                     {
                         CurrentAppointment = new Appointment();
@@ -279,10 +280,10 @@ namespace NorbeTro
                     }
                     else
                     {
-                        // After a failed save the local appointment is dropped, so a following
-                        // save of a new appointment creates one more with a fresh ID; an existing
-                        // one loses its link to the grid until it is reselected.
-                        CurrentAppointment = null;
+                        // After a failed save a new appointment is dropped, so a following save
+                        // creates it with a fresh ID; an existing one is kept so it is updated.
+                        if (isNewAppointment)
+                            CurrentAppointment = null;
                         return success;
                     }
                 }
