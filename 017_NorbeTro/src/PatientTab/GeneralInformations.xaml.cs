@@ -40,7 +40,7 @@ namespace NorbeTro.PatientTab
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            if(!string.IsNullOrEmpty(PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage)))
+            if(Tools.CurrentAppointment != null && !string.IsNullOrEmpty(PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage)))
             {
                 MakeReadonly();
             }
@@ -167,7 +167,6 @@ namespace NorbeTro.PatientTab
                     else if (confProfilField.Conf_Required == true)
                     {
                         ctrl.Uid = ctrl.Uid  + " *";
-                        ctrl.IsEnabled = false;
 
                         if (ctrl is ComboBox == true)
                         {
@@ -317,8 +316,14 @@ namespace NorbeTro.PatientTab
             patient.Pati_BirthName = txtBirthName.Text;
             patient.Pati_FirstName = Pati_FirstName.Text;
             patient.Pati_FullName = Pati_FirstName.Text + " " + Pati_LastName.Text;
-            patient.Pati_BirthDate = (DateTime)dtBirthDate.SelectedDate;
-            patient.Pati_Gender = ((CaptionVM)cmbGender.SelectedItem).Code;
+            if (dtBirthDate.SelectedDate != null)
+            {
+                patient.Pati_BirthDate = (DateTime)dtBirthDate.SelectedDate;
+            }
+            if (cmbGender.SelectedItem != null)
+            {
+                patient.Pati_Gender = ((CaptionVM)cmbGender.SelectedItem).Code;
+            }
             if (cmbTitle.SelectedItem != null)
             {
                 patient.Pati_Title = ((CaptionVM)cmbTitle.SelectedItem).Code;
