@@ -16,9 +16,10 @@ namespace NorbeTro.PatientTab
         public PatientMedicalTeam()
         {
             InitializeComponent();
-            // Read once, when the control is built; Tools.CurrentAppointment must already be set
-            // at that point.
-            this.LockedBy = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
+            // Read once, when the control is built; without a current appointment at that point
+            // no lock is read.
+            if (Tools.CurrentAppointment != null)
+                this.LockedBy = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
