@@ -85,12 +85,12 @@ namespace NorbeTro
                 if (Tools.MainWindow != null)
                 {
                     // The main window's setting runs after the screen-right check above and
-                    // decides the button's final visibility.
+                    // can only show the button when the screen right allows it.
                     if (!(Tools.MainWindow as PatientsMain).ShowConsultationButton)
                     {
                         btnConsultations.Visibility = System.Windows.Visibility.Collapsed;
                     }
-                    else
+                    else if (screenRight != null && screenRight.Screen_View == true)
                     {
                         btnConsultations.Visibility = System.Windows.Visibility.Visible;
                     }
@@ -398,6 +398,7 @@ namespace NorbeTro
                 // A default template, when present, replaces the shoe size taken from the patient
                 // record. Only the first default found is used.
                 var defTemplate = templates.FirstOrDefault(ro => ro.Pate_Default.GetValueOrDefault());
+                _Pati_Template.Text = "";
                 if (defTemplate != null)
                 {
                     if (defTemplate.Pate_ShoeSize != null)
@@ -621,7 +622,9 @@ namespace NorbeTro
 
         public void ShowConsultationButton()
         {
-            btnConsultations.Visibility = Visibility.Visible;
+            ProfilScreenConfiguration screenRight = Tools.GetScreenRight(Tools.ScreenTypes.Screen);
+            if (screenRight != null && screenRight.Screen_View == true)
+                btnConsultations.Visibility = Visibility.Visible;
         }
 
         private void grdOtherInformations_Loaded(object sender, RoutedEventArgs e)
