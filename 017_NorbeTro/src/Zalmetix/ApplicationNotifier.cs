@@ -83,6 +83,7 @@ namespace NorbeTro.Zalmetix
 			{
 				// HandleRef keeps the Process object alive until the call returns.
 				// MainWindowHandle is IntPtr.Zero when the process has no main window.
+				if (p.MainWindowHandle == IntPtr.Zero) return false;
 				var service_message = new HandleRef(p, p.MainWindowHandle);
 				// PostMessage queues the message and returns at once, so true means only that it
 				// was queued, not that it was handled. formhandle travels as wParam and lParam is
