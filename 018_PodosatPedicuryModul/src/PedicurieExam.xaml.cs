@@ -229,7 +229,7 @@ namespace PodosatPedicuryModul
                 // The trailing backslash is needed because SnapshotRoot and the snapshot folders
                 // are built by plain concatenation, ending in "...\Pedicure\" + exam ID +
                 // "\Snapshots\".
-                ExamPath = Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, @"Examinations\Pedicure", CurrentExam.Exsp_ID) + @"\";
+                ExamPath = Path.Combine(Tools.AppointmentRoot, CurrentExam.Exsp_AppointmentID, @"Examinations\Pedicure", CurrentExam.Exsp_ID) + @"\";
                 SnapshotRoot = ExamPath + @"Snapshots\";
 
                 if (!Directory.Exists(ExamPath))
@@ -744,6 +744,10 @@ namespace PodosatPedicuryModul
             {
                 imgCompare.Visibility = Visibility.Hidden;
             }
+            else
+            {
+                imgCompare.Visibility = Visibility.Visible;
+            }
         }
 
         private void Brd_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -882,10 +886,9 @@ namespace PodosatPedicuryModul
                 // If the circle is in the bin, delete it and the legend entry
                 //
                 Point p = e.GetPosition(garbage);
-                // Position is relative to the bin canvas, so positive X and Y mean the release
-                // point lies right of and below its top-left corner. That is what counts as a drop
-                // in the bin.
-                if (p.X > 0 && p.Y > 0)
+                // Position is relative to the bin canvas, so a release point inside its width and
+                // height counts as a drop in the bin.
+                if (p.X > 0 && p.Y > 0 && p.X < garbage.ActualWidth && p.Y < garbage.ActualHeight)
                 {
                     PodosatDataProvider.DeleteSubPedicurieExamen(draggingCircle.SubExamID);
                     piedsRcv.Children.Remove(draggingCircle);
