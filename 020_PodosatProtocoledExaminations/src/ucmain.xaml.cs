@@ -120,7 +120,7 @@ namespace PodosatProtocoledExaminations
         private void CollapseHistory()
         {
             brdLeft.Width = 50;
-            brdRight.Margin = new Thickness(490, 10, 10, 10);
+            brdRight.Margin = new Thickness(490, 10, 10, cvValidator.Visibility == Visibility.Visible ? 65 : 10);
             brdMiddle.Margin = new Thickness(75, 10, 10, 10);
             tbPreviousExamens.Visibility = Visibility.Hidden;
             imgBurger.Margin = new Thickness(0, 8, 8, 0);
@@ -143,7 +143,7 @@ namespace PodosatProtocoledExaminations
         private void ExpandHistory()
         {
             brdLeft.Width = 400;
-            brdRight.Margin = new Thickness(840, 10, 10, 10);
+            brdRight.Margin = new Thickness(840, 10, 10, cvValidator.Visibility == Visibility.Visible ? 65 : 10);
             brdMiddle.Margin = new Thickness(425, 10, 10, 10);
             tbPreviousExamens.Visibility = Visibility.Visible;
             imgBurger.Margin = new Thickness(0, 8, 8, 0);
