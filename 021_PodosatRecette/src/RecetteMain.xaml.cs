@@ -182,7 +182,7 @@ namespace PodosatRecette
             // the current culture's number format.
             decimal? total = acteDetails.Sum((P7DataCenter.ActeDetail ro) => ro.Acde_TTC * (decimal?)ro.Acde_Quantity);
             this.txtTotal.Text = String.Format("{0:N2}", total) + " €";
-            this.nuAmount.Maximum = Convert.ToInt32(total);
+            this.nuAmount.Maximum = Convert.ToInt32(Math.Ceiling(total.GetValueOrDefault()));
         }
 
         void Adl_Decreased(object sender)
@@ -491,8 +491,8 @@ namespace PodosatRecette
             // example, 2 × 25.00 + 1 × 30.00 = 80.00. With 30.00 already paid, the maximum becomes
             // 50 and the proposed amount 50.00.
             double total = System.Convert.ToDouble(P7DataCenter.PodosatDataProvider.GetActeDetails(Tools.CurrentAppointment.Appo_ID).Sum((P7DataCenter.ActeDetail ro) => ro.Acde_TTC * (decimal?)ro.Acde_Quantity));
-            // Convert.ToInt32 rounds to the nearest whole number, so 49.60 gives a maximum of 50.
-            this.nuAmount.Maximum = Convert.ToInt32(total - this.totalPayment);
+            // The remainder is rounded up to a whole number, so 49.60 gives a maximum of 50.
+            this.nuAmount.Maximum = Convert.ToInt32(Math.Ceiling(Math.Round(total - this.totalPayment, 2)));
             this.nuAmount.Value = Math.Round(Convert.ToDouble(total - this.totalPayment),2);
 
 
@@ -560,7 +560,7 @@ namespace PodosatRecette
                 // The ceiling is the invoice total minus every other payment, so the edited
                 // payment's own amount stays within range. For example, with a total of 80.00 and
                 // payments of 30 and 20, editing the 20 gives others = 30 and a maximum of 50.
-                this.nuAmount.Maximum = Convert.ToInt32(total - otherPayments);
+                this.nuAmount.Maximum = Convert.ToInt32(Math.Ceiling(Math.Round(total - otherPayments, 2)));
                 this.nuAmount.Value = Math.Round(Convert.ToDouble(this.CurrentPayment.Paym_Amount),2);
                 this.nuAmount.Value = Convert.ToDouble(this.CurrentPayment.Paym_Amount);
                 if (!string.IsNullOrEmpty(this.CurrentPayment.Paym_CheckNumber))
