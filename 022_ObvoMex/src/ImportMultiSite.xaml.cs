@@ -78,6 +78,7 @@ namespace ObvoMex
         /// <param name="e"></param>
         private void Worker_DoWork(object sender, DoWorkEventArgs e)
         {
+            hasError = false;
             try
             {
                 // The path to Database.json is the folder the user chose, so this expects the
