@@ -531,6 +531,8 @@ namespace ObvoMex
         private void LoadConsultationEditor()
         {
             brdAppointmentTypes.Child = new ConsultationItemEditor();
+            pcbJour.Checked = false;
+            pcbNuit.Checked = false;
 
             // A missing interface mode is created as "jour" for the selected profile and the day
             // button is checked. Any stored value other than "jour" checks the night button.
@@ -546,8 +548,7 @@ namespace ObvoMex
                 param.Param_ProfilID = cmbProfils.SelectedValue.ToString();
                 param.Param_Value = "jour";
                 PodosatDataProvider.InsertOrUpdateParameter(param, Tools.CurrentPrat.Prac_ID);
-                // Only the button being set is changed here. The other button keeps its state from
-                // the previous profile.
+                // Both buttons were cleared above, so only the button set here stays checked.
                 pcbJour.Checked = true;
             }
             else
