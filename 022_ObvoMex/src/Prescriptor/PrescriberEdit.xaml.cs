@@ -238,8 +238,9 @@ namespace ObvoMex.Prescriptor
 				CurrentPrescriber.Pres_Address1 = Pres_Address.Text;
 				CurrentPrescriber.Pres_IDNumber = Pres_IdentityNumber.Text;
 
-				// The title is saved unguarded and needs a selected value.
-				CurrentPrescriber.Pres_Title = Pres_Title.SelectedValue.ToString();
+				// With no title selected, the title already held by the record is kept.
+				if (Pres_Title.SelectedValue != null)
+					CurrentPrescriber.Pres_Title = Pres_Title.SelectedValue.ToString();
 
 
 				//Sauvegarde du prescripteur
