@@ -107,12 +107,12 @@ namespace IxneTo.Patients
             rcPyramid.ItemsSource = ResultList;
             spLegend.Children.Clear();
 
-            // The legend brush is chosen by list position, so the list must not hold more items
-            // than there are palette brushes. With equal items, IndexOf returns the first match
+            // The legend brush is chosen by list position, wrapping round when the list holds more
+            // items than there are palette brushes. With equal items, IndexOf returns the first match
             // and they share one colour.
             foreach (ChartObject ChartObject in ResultList)
             {
-                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject)] as SolidColorBrush, ChartObject.LabelText));
+                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject) % SolidBrushes.Count] as SolidColorBrush, ChartObject.LabelText));
             }
         }
 
@@ -161,7 +161,7 @@ namespace IxneTo.Patients
 
             foreach (ChartObject ChartObject in ResultList)
             {
-                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject)] as SolidColorBrush, ChartObject.LabelText));
+                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject) % SolidBrushes.Count] as SolidColorBrush, ChartObject.LabelText));
             }
         }
 
