@@ -105,11 +105,11 @@ namespace IxneTo.Patients
             rcPyramid.ItemsSource = ResultList;
             spLegend.Children.Clear();
 
-            // The colour index is the item's list position, so the item count may not exceed the
-            // palette size. Equal items resolve to the first index and share a brush.
+            // The colour index is the item's list position, wrapping round past the palette size.
+            // Equal items resolve to the first index and share a brush.
             foreach (ChartObject ChartObject in ResultList)
             {
-                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject)] as SolidColorBrush, ChartObject.LabelText));
+                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject) % SolidBrushes.Count] as SolidColorBrush, ChartObject.LabelText));
             }
         }
 
@@ -157,7 +157,7 @@ namespace IxneTo.Patients
 
             foreach (ChartObject ChartObject in ResultList)
             {
-                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject)] as SolidColorBrush, ChartObject.LabelText));
+                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject) % SolidBrushes.Count] as SolidColorBrush, ChartObject.LabelText));
             }
         }
 
