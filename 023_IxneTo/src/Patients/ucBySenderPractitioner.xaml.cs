@@ -20,7 +20,8 @@ namespace IxneTo.Patients
     public partial class ucBySenderPractitioner : UserControl
     {
         /// <summary>
-        /// Palette colours of the chart, taken once on load. Legend entry i uses brush i, so the
+        /// Palette colours of the chart, taken once on load. Legend entry i uses brush i (wrapping
+        /// round the palette), so the
         /// swatches match the slice or bar colours only while both follow list order.
         /// </summary>
         private List<Brush> SolidBrushes;
@@ -94,14 +95,14 @@ namespace IxneTo.Patients
             this.rcPyramid.DefaultView.ChartArea.EnableAnimations = true;
             this.rcPyramid.DefaultView.ChartArea.AxisY.MajorGridLinesVisibility = Visibility.Visible;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
-            // Each item needs a palette brush at the same index. A list longer than the palette
-            // would index past the end of SolidBrushes.
+            // Each item takes the palette brush at its index, wrapping round past the end of
+            // SolidBrushes.
             var SendersSourceList = PodosatDataProvider.ReturnBySender(Tools.CurrentLanguage);
             this.rcPyramid.ItemsSource = SendersSourceList;
             this.spLegend.Children.Clear();
             // IndexOf returns the first equal item, so the swatch colour follows list position.
             foreach (ChartObject Co in SendersSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[SendersSourceList.IndexOf(Co)] as SolidColorBrush, Co.LabelText));
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[SendersSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
         }
 
         /// <summary>
@@ -140,7 +141,7 @@ namespace IxneTo.Patients
             this.rcPyramid.ItemsSource = AgesSourceList;
             this.spLegend.Children.Clear();
             foreach (ChartObject Co in AgesSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co)] as SolidColorBrush, Co.LabelText));
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
         }
     }
 }
