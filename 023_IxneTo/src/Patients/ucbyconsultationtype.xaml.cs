@@ -56,10 +56,10 @@ namespace IxneTo.Patients
             this.rcPyramid.SeriesMappings.Clear();
             BarSeriesDefinition barSeriesDefinition = new BarSeriesDefinition();
             SeriesMapping mapping1 = new SeriesMapping();
-            // In bar mode the category text goes to YValue and the number to XValue, and the bar
+            // In bar mode the category text goes to XCategory and the number to YValue, and the bar
             // label shows the raw Value.
-            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.YValue));
-            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.XValue));
+            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
             mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.LabelTextFirstLine));
             mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.LegendLabel));
             mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelText));
@@ -81,9 +81,9 @@ namespace IxneTo.Patients
             this.rcPyramid.ItemsSource = (object)chartObjectList;
             this.spLegend.Children.Clear();
             // IndexOf returns the first match, so two equal items get the same colour. Lists
-            // longer than the palette throw on the brush index.
+            // longer than the palette wrap round it.
             foreach (P7DataCenter.Models.ChartObject chartObject in chartObjectList)
-                this.spLegend.Children.Add((UIElement)new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject)] as SolidColorBrush, chartObject.LabelText));
+                this.spLegend.Children.Add((UIElement)new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
 
         private void FillPie()
@@ -96,8 +96,8 @@ namespace IxneTo.Patients
             PieSeriesDefinition pieSeriesDefinition = new PieSeriesDefinition();
             SeriesMapping mapping1 = new SeriesMapping();
             pieSeriesDefinition.LabelSettings = radialLabelSettings;
-            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.YValue));
-            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.XValue));
+            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
             // In pie mode the labels and legend text come from LabelText, whereas the bar chart
             // labels show Value.
             mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelTextFirstLine));
@@ -121,7 +121,7 @@ namespace IxneTo.Patients
             // Legend rows are rebuilt in list order, matching the palette order the chart uses for
             // the slices.
             foreach (P7DataCenter.Models.ChartObject chartObject in chartObjectList)
-                this.spLegend.Children.Add((UIElement)new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject)] as SolidColorBrush, chartObject.LabelText));
+                this.spLegend.Children.Add((UIElement)new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
     }
 }
