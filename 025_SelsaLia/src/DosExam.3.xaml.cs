@@ -351,9 +351,7 @@ namespace SelsaLia
                 lbl_ScolAttitude.Reset();
                 CurrentExam.Exbo_Scolattitude = "D";
             }
-            PodosatDataProvider.UpdateBodyExamen(CurrentExam);
-            Keyboard.ClearFocus();
-            ExamCore.SaveScreen(grdLeft, ExamPath, (grdLeft.Width > 0) ? grdLeft.Width : grdLeft.ActualWidth, (grdLeft.Height > 0) ? grdLeft.Height : grdLeft.ActualHeight, "");
+            UpdateAndSaveScreen();
             
         }
 
