@@ -672,10 +672,14 @@ namespace SelsaLia
                 }
             }
             // The compare button is hidden when the editing strip holds fewer than two thumbnails,
-            // which is always the case in read-only mode. Nothing here makes it visible again.
+            // which is always the case in read-only mode. It is shown again once there are two or more.
             if (spImages.Children.Count <= 1)
             {
                 imgCompare.Visibility = System.Windows.Visibility.Collapsed;
+            }
+            else
+            {
+                imgCompare.Visibility = System.Windows.Visibility.Visible;
             }
         }
 
