@@ -102,7 +102,8 @@ namespace SelsaLia
             }
             
             UpdateAndSaveScreen(); 
-            nuIlmi.Focus();
+            if (nuIlmi != null)
+                nuIlmi.Focus();
 
         }
 
