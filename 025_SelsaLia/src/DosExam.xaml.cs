@@ -184,7 +184,7 @@ namespace SelsaLia
                 }
                 // The trailing backslash lets SnapshotRoot be built by plain concatenation, giving
                 // ...\Examinations\Back\<exam id>\Snapshots\.
-                this.ExamPath = Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, @"Examinations\Back", this.CurrentExam.Exbo_ID) + "\\";
+                this.ExamPath = Path.Combine(Tools.AppointmentRoot, this.CurrentExam.Exbo_AppointmentID, @"Examinations\Back", this.CurrentExam.Exbo_ID) + "\\";
                 this.SnapshotRoot = this.ExamPath + @"Snapshots\";
                 if (!Directory.Exists(this.ExamPath))
                 {
