@@ -75,7 +75,7 @@ namespace SelsaLia
             }
             else if (imgGenuvalgumRight.Visibility == Visibility.Visible) //Genu Valgum
             {
-                img_Extensor_D1.Margin = new Thickness(Convert.ToInt32(471), img_Extensor_D1.Margin.Top + 5, img_Extensor_D1.Margin.Right, img_Extensor_D1.Margin.Bottom);
+                img_Extensor_D1.Margin = new Thickness(Convert.ToInt32(471), img_Extensor_D1.Margin.Top, img_Extensor_D1.Margin.Right, img_Extensor_D1.Margin.Bottom);
                 img_GMCAdductors_D1.Margin = new Thickness(Convert.ToInt32(493), img_GMCAdductors_D1.Margin.Top, img_GMCAdductors_D1.Margin.Right, img_GMCAdductors_D1.Margin.Bottom);
                 img_Gracile_D1.Margin = new Thickness(Convert.ToInt32(493), img_Gracile_D1.Margin.Top, img_Gracile_D1.Margin.Right, img_Gracile_D1.Margin.Bottom);
                 img_Ligament_D1.Margin = new Thickness(Convert.ToInt32(470), img_Ligament_D1.Margin.Top, img_Ligament_D1.Margin.Right, img_Ligament_D1.Margin.Bottom);
@@ -91,7 +91,7 @@ namespace SelsaLia
                 // Compared with the milder right knock-kneed form, most images move 3 units right,
                 // for example Tendon 479 to 482. Tibial moves 3 left, from 470 to 467, and
                 // GMCAdductors stays at 493.
-                img_Extensor_D1.Margin = new Thickness(Convert.ToInt32(468), img_Extensor_D1.Margin.Top + 5, img_Extensor_D1.Margin.Right, img_Extensor_D1.Margin.Bottom);
+                img_Extensor_D1.Margin = new Thickness(Convert.ToInt32(468), img_Extensor_D1.Margin.Top, img_Extensor_D1.Margin.Right, img_Extensor_D1.Margin.Bottom);
                 img_GMCAdductors_D1.Margin = new Thickness(Convert.ToInt32(493), img_GMCAdductors_D1.Margin.Top, img_GMCAdductors_D1.Margin.Right, img_GMCAdductors_D1.Margin.Bottom);
                 img_Gracile_D1.Margin = new Thickness(Convert.ToInt32(496), img_Gracile_D1.Margin.Top, img_Gracile_D1.Margin.Right, img_Gracile_D1.Margin.Bottom);
                 img_Ligament_D1.Margin = new Thickness(Convert.ToInt32(473), img_Ligament_D1.Margin.Top, img_Ligament_D1.Margin.Right, img_Ligament_D1.Margin.Bottom);
