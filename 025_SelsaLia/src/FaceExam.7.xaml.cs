@@ -469,6 +469,7 @@ namespace SelsaLia
 			spMuscles.Children.Add(wpMuclePlantaire);
 
 			lbl_Extensor = AddLeftRight(wpMuclePlantaire);
+			lbl_Extensor.TextChanged += CommentChanged;
 			lbl_Extensor.LeftClicked += ucLeftRight_LCEOrteils;
 			lbl_Extensor.RightClicked += ucLeftRight_RCEOrteils;
 
