@@ -499,18 +499,20 @@ namespace SelsaLia
 
             Grid.SetColumn(this.brdMainContent, 0);
 
-            // Any examType other than the five handled still clears the comparison and moves the
-            // exam back to column 0, but the exam's compare mode is left unchanged.
-            if (examType == "marche")
+            // The main exam leaves compare mode according to the control actually shown, for
+            // each of the six exam kinds.
+            if (brdMainContent.Child is MarcheExam)
                 (brdMainContent.Child as MarcheExam).CompareMode = false;
-            else if (examType == "shoe")
+            else if (brdMainContent.Child is ShoesExam)
                 (brdMainContent.Child as ShoesExam).CompareMode = false;
-            else if (examType == "podoscopic")
+            else if (brdMainContent.Child is PodoscopyExam)
                 (brdMainContent.Child as PodoscopyExam).CompareMode = false;
-            else if (examType == "plumbline")
+            else if (brdMainContent.Child is PlumbLineExam)
                 (brdMainContent.Child as PlumbLineExam).CompareMode = false;
-            else if (examType == "back")
+            else if (brdMainContent.Child is DosExam)
                 (brdMainContent.Child as DosExam).CompareMode = false;
+            else if (brdMainContent.Child is FaceExam)
+                (brdMainContent.Child as FaceExam).CompareMode = false;
         }
 
         public void OpenHistoryExtern()
