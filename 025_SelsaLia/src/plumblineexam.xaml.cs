@@ -346,7 +346,7 @@ namespace SelsaLia
                 // The folder is AppointmentRoot\<appointment id>\Examinations\Plumbline\<exam
                 // id>\. The trailing backslash matters because SnapshotRoot and the saved screens
                 // are appended straight onto it.
-                ExamPath = System.IO.Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, @"Examinations\Plumbline", CurrentExam.Expl_ID) + @"\";
+                ExamPath = System.IO.Path.Combine(Tools.AppointmentRoot, CurrentExam.Expl_AppointmentID, @"Examinations\Plumbline", CurrentExam.Expl_ID) + @"\";
                 SnapshotRoot = ExamPath + @"Snapshots\";
 
                 // SnapshotRoot must exist before RefreshSnapShots enumerates it, otherwise
@@ -1467,8 +1467,7 @@ namespace SelsaLia
                     CurrentExam.Expl_Flexum = "G";
                 }
             }
-            PodosatDataProvider.UpdatePlumbLineExamen(CurrentExam);
-            ExamCore.SaveScreen(Layoutroot, ExamPath, Layoutroot.Width > 0 ? Layoutroot.Width : Layoutroot.ActualWidth, Layoutroot.Height > 0 ? Layoutroot.Height : Layoutroot.ActualHeight);
+            UpdateAndSaveScreen();
         }
 
         /// <summary>
@@ -1923,6 +1922,10 @@ namespace SelsaLia
             if (spImages.Children.Count <= 1)
             {
                 imgCompare.Visibility = Visibility.Collapsed;
+            }
+            else
+            {
+                imgCompare.Visibility = Visibility.Visible;
             }
         }
 
