@@ -253,7 +253,7 @@ namespace SelsaLia
                 }
                 // ExamPath ends with a separator, so SnapshotRoot and the other paths built from
                 // it can be plain concatenations.
-                ExamPath = Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID, @"Examinations\Podoscopic", CurrentExam.Expo_ID) + "\\";
+                ExamPath = Path.Combine(Tools.AppointmentRoot, CurrentExam.Expo_AppointmentID, @"Examinations\Podoscopic", CurrentExam.Expo_ID) + "\\";
                 SnapshotRoot = ExamPath + @"Snapshots\";
                 if (!Directory.Exists(ExamPath))
                 {
@@ -959,9 +959,7 @@ namespace SelsaLia
                 img_N1_G1.Visibility = Visibility.Visible;
                 CurrentExam.Expo_N1 = "G";
             }
-            PodosatDataProvider.UpdatePodoscopyExamen(CurrentExam);
-            Keyboard.ClearFocus();
-            SelsaLia.CustomClasses.ExamCore.SaveScreen(LayoutRoot, ExamPath, LayoutRoot.Width > 0 ? LayoutRoot.Width : LayoutRoot.ActualWidth, LayoutRoot.Height > 0 ? LayoutRoot.Height : LayoutRoot.ActualHeight, "");
+            UpdateAndSaveScreen();
 
         }
 
@@ -2258,6 +2256,10 @@ namespace SelsaLia
             if (spImages.Children.Count <= 1)
             {
                 imgCompare.Visibility = Visibility.Hidden;
+            }
+            else
+            {
+                imgCompare.Visibility = Visibility.Visible;
             }
         }
 
