@@ -110,8 +110,8 @@ namespace NorbeTro.PatientTab
 
             this.spHeaders.Children.Clear();
             List<InterrogatoryHeader> intHeaders = PodosatDataProvider.GetInterrogatoryHeaders(Tools.CurrentPrat.Prac_ProfilID);
-            // Requires Tools.CurrentAppointment. One lock value is shared by every header row.
-            string lockedBy = PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
+            // One lock value is shared by every header row; without a current appointment none is read.
+            string lockedBy = Tools.CurrentAppointment == null ? null : PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage);
 
             foreach (InterrogatoryHeader ih in intHeaders)
             {

@@ -23,7 +23,7 @@ namespace NorbeTro.PatientTab
         public ucDivers()
         {
             patient = PodosatDataProvider.GetPatientByID(Tools.CurrentPatient.Pati_ID);
-            isReadOnly = !string.IsNullOrEmpty(PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage));
+            isReadOnly = Tools.CurrentAppointment != null && !string.IsNullOrEmpty(PodosatDataProvider.LockedBy(Tools.CurrentPrat.Prac_ID, "consultation", Tools.CurrentAppointment.Appo_ID, Tools.CurrentLanguage));
             grdFields.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
             grdFields.ColumnDefinitions.Add(new ColumnDefinition());
             AddNumber("Pati_Weight", () => patient.Pati_Weight, v => patient.Pati_Weight = v);
