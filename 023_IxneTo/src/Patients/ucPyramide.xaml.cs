@@ -80,10 +80,10 @@ namespace IxneTo.Patients
             if (!Tools.OptionAvailable(4)) AgesSourceList.Clear();
             this.rcPyramid.ItemsSource = AgesSourceList;
             this.spLegend.Children.Clear();
-            // One palette brush per age group, by position. More groups than palette brushes would
-            // index past the end of SolidBrushes.
+            // One palette brush per age group, by position, wrapping round past the end of
+            // SolidBrushes.
             foreach (ChartObject Co in AgesSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co)] as SolidColorBrush, Co.LabelText));
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace IxneTo.Patients
             this.rcPyramid.ItemsSource = AgesSourceList;
             this.spLegend.Children.Clear();
             foreach (ChartObject Co in AgesSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co)] as SolidColorBrush, Co.LabelText));
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace IxneTo.Patients
             this.rcPyramid.ItemsSource = AgesSourceList;
             this.spLegend.Children.Clear();
             foreach (ChartObject Co in AgesSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co)] as SolidColorBrush, Co.LabelText));
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
         }
 
         /// <summary>
