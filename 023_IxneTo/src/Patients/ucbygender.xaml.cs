@@ -46,8 +46,8 @@ namespace IxneTo.Patients
             PieSeriesDefinition pieSeriesDefinition = new PieSeriesDefinition();
             SeriesMapping mapping1 = new SeriesMapping();
             pieSeriesDefinition.LabelSettings = radialLabelSettings;
-            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.YValue));
-            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.XValue));
+            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
             mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelTextFirstLine));
             mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
             mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelText));
