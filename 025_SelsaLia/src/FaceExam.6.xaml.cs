@@ -428,10 +428,14 @@ namespace SelsaLia
                 }
             }
             // Comparing needs at least two photos. With zero or one the button is hidden, and
-            // nothing here shows it again.
+            // with two or more it is shown again.
             if (spImages.Children.Count <= 1)
             {
                 imgCompare.Visibility = Visibility.Hidden;
+            }
+            else
+            {
+                imgCompare.Visibility = Visibility.Visible;
             }
         }
         /// <summary>  

@@ -221,7 +221,7 @@ namespace SelsaLia
                 }
                 #endregion
                 //On initialise le chemin qui va recevoir les images de l'examen en cours.
-                ExamPath = System.IO.Path.Combine(PodosatControls.Tools.AppointmentRoot, PodosatControls.Tools.CurrentAppointment.Appo_ID, "Examinations\\Front", CurrentExam.Exbo_ID) + @"\";
+                ExamPath = System.IO.Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentExam.Exbo_AppointmentID, "Examinations\\Front", CurrentExam.Exbo_ID) + @"\";
                 SnapshotRoot = ExamPath + @"Snapshots\";
 
 

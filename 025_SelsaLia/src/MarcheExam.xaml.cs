@@ -179,7 +179,7 @@ namespace SelsaLia
 
                 // The trailing separator lets SnapshotRoot be built by plain concatenation, giving
                 // <appointment>\Examinations\Marche\<exam>\Snapshots\ under AppointmentRoot.
-                ExamPath = Path.Combine(Tools.AppointmentRoot, Tools.CurrentAppointment.Appo_ID,
+                ExamPath = Path.Combine(Tools.AppointmentRoot, CurrentExam.Exma_AppointmentID,
                      "Examinations\\Marche", CurrentExam.Exma_ID) + "\\";
                 SnapshotRoot = ExamPath + "Snapshots\\";
 
@@ -798,9 +798,7 @@ namespace SelsaLia
                 CurrentExam.Antalgique = ("D");
 
             else CurrentExam.Antalgique = ("G");
-            PodosatDataProvider.UpdateMarcheExamen(CurrentExam);
-            Keyboard.ClearFocus();
-            ExamCore.SaveScreen(spMarche, ExamPath, spMarche.Width > 0 ? spMarche.Width : spMarche.ActualWidth, spMarche.Height > 0 ? spMarche.Height : spMarche.ActualHeight, "");
+            UpdateAndSaveScreen();
         }
 
         /// <summary>
@@ -897,9 +895,7 @@ namespace SelsaLia
                 CurrentExam.Boiterie = ("D");
 
             else CurrentExam.Boiterie = ("G");
-            PodosatDataProvider.UpdateMarcheExamen(CurrentExam);
-            Keyboard.ClearFocus();
-            ExamCore.SaveScreen(spMarche, ExamPath, spMarche.Width > 0 ? spMarche.Width : spMarche.ActualWidth, spMarche.Height > 0 ? spMarche.Height : spMarche.ActualHeight, "");
+            UpdateAndSaveScreen();
         }
 
         /// <summary>
@@ -1932,9 +1928,7 @@ namespace SelsaLia
                     CurrentExam.Instabilite = "D";
                 }
             }
-            PodosatDataProvider.UpdateMarcheExamen(CurrentExam);
-            Keyboard.ClearFocus();
-            ExamCore.SaveScreen(spMarche, ExamPath, spMarche.Width > 0 ? spMarche.Width : spMarche.ActualWidth, spMarche.Height > 0 ? spMarche.Height : spMarche.ActualHeight, "");
+            UpdateAndSaveScreen();
         }
 
         /// <summary>
@@ -2006,9 +2000,7 @@ namespace SelsaLia
                     CurrentExam.Instabilite = "G";
                 }
             }
-            PodosatDataProvider.UpdateMarcheExamen(CurrentExam);
-            Keyboard.ClearFocus();
-            ExamCore.SaveScreen(spMarche, ExamPath, spMarche.Width > 0 ? spMarche.Width : spMarche.ActualWidth, spMarche.Height > 0 ? spMarche.Height : spMarche.ActualHeight, "");
+            UpdateAndSaveScreen();
         }
 
         /// <summary>
@@ -3193,6 +3185,8 @@ namespace SelsaLia
             // or one thumbnails. Only spImages is counted, and in read-only mode it stays empty.
             if (this.spImages.Children.Count <= 1)
                 this.imgCompare.Visibility = Visibility.Collapsed;
+            else
+                this.imgCompare.Visibility = Visibility.Visible;
         }
 
         /// <summary>

@@ -235,11 +235,11 @@ namespace SelsaLia
                     if (CurrentExam != null) phraser.CommentPhrase = CurrentExam.Exsh_Notes;
                     grdInterrogatory.Children.Add(phraser);
                 }
-                // The folder is keyed by the current appointment ID and the exam ID. The trailing
+                // The folder is keyed by the exam's appointment ID and the exam ID. The trailing
                 // separator is needed because Snapshots\ and the capture folders are appended by
                 // plain concatenation. Example: root\A1\Examinations\Shoes\E1\ and
                 // root\A1\Examinations\Shoes\E1\Snapshots\.
-                ExamPath = Path.Combine(PodosatControls.Tools.AppointmentRoot, PodosatControls.Tools.CurrentAppointment.Appo_ID, @"Examinations\Shoes", CurrentExam.Exsh_ID) + "\\";
+                ExamPath = Path.Combine(PodosatControls.Tools.AppointmentRoot, CurrentExam.Exsh_AppointmentID, @"Examinations\Shoes", CurrentExam.Exsh_ID) + "\\";
                 SnapshotRoot = ExamPath + "Snapshots\\";
                 
                 // Both folders must exist before the capture below writes into ExamPath and
@@ -1985,14 +1985,7 @@ namespace SelsaLia
                     CurrentExam.Exsh_MedialBas = "G";
                 }
             }
-            // This path writes the exam and captures only the whole spShoes strip. It sets no
-            // Exsh_UpdatedBy or Exsh_UpdatedDate, makes none of the three Chaussure_Partie
-            // captures, does not call MyParent.ExamDone and takes no consultation lock. All the
-            // other toggles go through UpdateAndSaveScreen instead.
-            PodosatDataProvider.UpdateShoeExamen(CurrentExam);
-            Keyboard.ClearFocus();
-            Keyboard.ClearFocus();
-            ExamCore.SaveScreen(spShoes, ExamPath, spShoes.Width > 0 ? spShoes.Width : spShoes.ActualWidth, spShoes.Height > 0 ? spShoes.Height : spShoes.ActualHeight, "");
+            UpdateAndSaveScreen();
         }
 
         /// <summary>
@@ -3010,9 +3003,10 @@ namespace SelsaLia
             }
 
             // Comparing needs at least two photos, so the compare icon is hidden with zero or one
-            // thumbnail, and this method never makes it visible. In read-only mode the thumbnails
+            // thumbnail and shown again with two or more. In read-only mode the thumbnails
             // go to spSummaryImages and spImages stays empty, so the icon is always hidden there.
             if (spImages.Children.Count <= 1) { imgCompare.Visibility = Visibility.Collapsed; }
+            else { imgCompare.Visibility = Visibility.Visible; }
         }
 
         private void Brd_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
