@@ -21,11 +21,11 @@ namespace PodosatControls.Anael
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern bool PostMessage(HandleRef hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
 
-        /// <summary>Posts the message to the first process whose name holds "Anael": false where there is none or the post fails.</summary>
+        /// <summary>Posts the message to the first process whose name holds "Anael": false where there is none, it has no main window or the post fails.</summary>
         public static bool Notifier(WM wm)
         {
             Process process = Process.GetProcesses().FirstOrDefault(p => p.ProcessName.IndexOf("Anael", StringComparison.OrdinalIgnoreCase) >= 0);
-            if (process == null) return false;
+            if (process == null || process.MainWindowHandle == IntPtr.Zero) return false;
             try
             {
                 return PostMessage(new HandleRef(process, process.MainWindowHandle), (uint)wm, IntPtr.Zero, IntPtr.Zero);
