@@ -101,7 +101,7 @@ namespace PrideVik.LIB
                 // A new scan: its folder under the acquisitions' root, the scanner's buttons and its connection.
                 CurrentScan = new ScanResult { Date = DateTime.Now, RootPath = Path.Combine(AcquisitionRootPath ?? tempFolder, Guid.NewGuid().ToString().Substring(0, 8)) };
                 btnLeftScan.Visibility = btnRightScan.Visibility = btnSave.Visibility = btnAnnuler.Visibility = Visibility.Visible;
-                // Save waits for both feet: the scanner's answers enable it (IntegrationUserControl).
+                // Save waits for both feet: the scanner's answers enable it (ucIntegration.ScannerConnection).
                 btnSave.IsEnabled = false;
                 ConnectToScanner();
             }

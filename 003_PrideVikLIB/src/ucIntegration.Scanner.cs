@@ -12,7 +12,7 @@ using PrideVik.LIB.Classes;
 namespace PrideVik.LIB
 {
     /// <summary>
-    /// The scanner connection of ucIntegration (IntegrationUserControl.xaml.cs talks to the
+    /// The scanner connection of ucIntegration (ucIntegration.ScannerConnection.cs talks to the
     /// scanner service on port 1001): its socket, receive thread and buffer, the status colours,
     /// and the two steps after a scan: naming the folder the scanner writes into (TCP03 + path)
     /// and reading what it wrote there.
