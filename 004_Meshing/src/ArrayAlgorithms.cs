@@ -895,7 +895,7 @@ internal static class ArrayAlgorithms
         {
             uint value = values.getAt(first);
             double limit = threshold;
-            if (key == ResourceStrings.cdl(1472305476) && value < limit)
+            if (key == ResourceStrings.Lookup(1472305476) && value < limit)
             {
                 count++;
             }

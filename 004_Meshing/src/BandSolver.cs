@@ -78,24 +78,24 @@ internal sealed class BandSolver
             i = 1;
             for (; i <= n; i++)
             {
-                matrixView.ccl(m - i + 1, ref a[i + i * lda + aShift], ref a, System.Math.Min(i + 1, m) + i * lda + aShift, 1, ref tauq[i + tauqShift]);
+                matrixView.GenerateReflector(m - i + 1, ref a[i + i * lda + aShift], ref a, System.Math.Min(i + 1, m) + i * lda + aShift, 1, ref tauq[i + tauqShift]);
                 // The diagonal value is kept in d and replaced by 1 while the column is passed to
-                // bpr. It is put back right after, so the order of these steps matters.
+                // ApplyReflector. It is put back right after, so the order of these steps matters.
                 d[i + dShift] = a[i + i * lda + aShift];
                 a[i + i * lda + aShift] = 1d;
                 if (i < n)
                 {
-                    factorizer.bpr(ResourceStrings.Lookup(1472301323), m - i + 1, n - i, a, i + i * lda + aShift, 1, tauq[i + tauqShift], ref a, i + (i + 1) * lda + aShift, lda, ref work, workOffset);
+                    factorizer.ApplyReflector(ResourceStrings.Lookup(1472301323), m - i + 1, n - i, a, i + i * lda + aShift, 1, tauq[i + tauqShift], ref a, i + (i + 1) * lda + aShift, lda, ref work, workOffset);
                 }
                 a[i + i * lda + aShift] = d[i + dShift];
                 if (i < n)
                 {
                     // The row part starts one column right of the diagonal, so it has n - i
                     // entries.
-                    matrixView.ccl(n - i, ref a[i + (i + 1) * lda + aShift], ref a, i + System.Math.Min(i + 2, n) * lda + aShift, lda, ref taup[i + taupShift]);
+                    matrixView.GenerateReflector(n - i, ref a[i + (i + 1) * lda + aShift], ref a, i + System.Math.Min(i + 2, n) * lda + aShift, lda, ref taup[i + taupShift]);
                     e[i + eShift] = a[i + (i + 1) * lda + aShift];
                     a[i + (i + 1) * lda + aShift] = 1d;
-                    factorizer.bpr(ResourceStrings.Lookup(1472301466), m - i, n - i, a, i + (i + 1) * lda + aShift, lda, taup[i + taupShift], ref a, i + 1 + (i + 1) * lda + aShift, lda, ref work, workOffset);
+                    factorizer.ApplyReflector(ResourceStrings.Lookup(1472301466), m - i, n - i, a, i + (i + 1) * lda + aShift, lda, taup[i + taupShift], ref a, i + 1 + (i + 1) * lda + aShift, lda, ref work, workOffset);
                     a[i + (i + 1) * lda + aShift] = e[i + eShift];
                 }
                 else
@@ -111,20 +111,20 @@ internal sealed class BandSolver
         i = 1;
         for (; i <= m; i++)
         {
-            matrixView.ccl(n - i + 1, ref a[i + i * lda + aShift], ref a, i + System.Math.Min(i + 1, n) * lda + aShift, lda, ref taup[i + taupShift]);
+            matrixView.GenerateReflector(n - i + 1, ref a[i + i * lda + aShift], ref a, i + System.Math.Min(i + 1, n) * lda + aShift, lda, ref taup[i + taupShift]);
             d[i + dShift] = a[i + i * lda + aShift];
             a[i + i * lda + aShift] = 1d;
             if (i < m)
             {
-                factorizer.bpr(ResourceStrings.Lookup(1472301466), m - i, n - i + 1, a, i + i * lda + aShift, lda, taup[i + taupShift], ref a, i + 1 + i * lda + aShift, lda, ref work, workOffset);
+                factorizer.ApplyReflector(ResourceStrings.Lookup(1472301466), m - i, n - i + 1, a, i + i * lda + aShift, lda, taup[i + taupShift], ref a, i + 1 + i * lda + aShift, lda, ref work, workOffset);
             }
             a[i + i * lda + aShift] = d[i + dShift];
             if (i < m)
             {
-                matrixView.ccl(m - i, ref a[i + 1 + i * lda + aShift], ref a, System.Math.Min(i + 2, m) + i * lda + aShift, 1, ref tauq[i + tauqShift]);
+                matrixView.GenerateReflector(m - i, ref a[i + 1 + i * lda + aShift], ref a, System.Math.Min(i + 2, m) + i * lda + aShift, 1, ref tauq[i + tauqShift]);
                 e[i + eShift] = a[i + 1 + i * lda + aShift];
                 a[i + 1 + i * lda + aShift] = 1d;
-                factorizer.bpr(ResourceStrings.Lookup(1472301323), m - i, n - i, a, i + 1 + i * lda + aShift, 1, tauq[i + tauqShift], ref a, i + 1 + (i + 1) * lda + aShift, lda, ref work, workOffset);
+                factorizer.ApplyReflector(ResourceStrings.Lookup(1472301323), m - i, n - i, a, i + 1 + i * lda + aShift, 1, tauq[i + tauqShift], ref a, i + 1 + (i + 1) * lda + aShift, lda, ref work, workOffset);
                 a[i + 1 + i * lda + aShift] = e[i + eShift];
             }
             else

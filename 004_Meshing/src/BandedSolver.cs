@@ -57,8 +57,8 @@ internal sealed class BandedSolver
         side = side.Substring(0, 1);
         trans = trans.Substring(0, 1);
         info = 0;
-        left = meshData.auv(side, ResourceStrings.Lookup(1472301057));
-        notrans = meshData.auv(trans, ResourceStrings.Lookup(1472301081));
+        left = meshData.SameLetter(side, ResourceStrings.Lookup(1472301057));
+        notrans = meshData.SameLetter(trans, ResourceStrings.Lookup(1472301081));
         if (left)
 		{
 			order = rows;
@@ -67,11 +67,11 @@ internal sealed class BandedSolver
 		{
 			order = cols;
 		}
-		if (!left && !meshData.auv(side, ResourceStrings.Lookup(1472301210)))
+		if (!left && !meshData.SameLetter(side, ResourceStrings.Lookup(1472301210)))
 		{
 			info = -1;
 		}
-		else if (!notrans && !meshData.auv(trans, ResourceStrings.Lookup(1472301349)))
+		else if (!notrans && !meshData.SameLetter(trans, ResourceStrings.Lookup(1472301349)))
 		{
 			info = -2;
 		}
@@ -147,7 +147,7 @@ internal sealed class BandedSolver
 			// after the call.
 			saved = a[index + index * lda + shiftA];
 			a[index + index * lda + shiftA] = 1.00;
-            factorizer.bpr(side, rowCount, columnCount, a, index + index * lda + shiftA, lda, tau[index + shiftTau], ref c, rowOffset + columnOffset * ldc + shiftC, ldc, ref work, offsetWork);
+            factorizer.ApplyReflector(side, rowCount, columnCount, a, index + index * lda + shiftA, lda, tau[index + shiftTau], ref c, rowOffset + columnOffset * ldc + shiftC, ldc, ref work, offsetWork);
             a[index + index * lda + shiftA] = saved;
 			index += step;
         }

@@ -73,7 +73,7 @@ internal sealed class BandedTableFiller
     workShift = -1 + workOffset;
     info = 0;
 
-    blockSize = cache.xc(1, ResourceStrings.cdl(1472301891), ResourceStrings.cdl(1472301108), rows, columns, reflectors, -1);
+    blockSize = cache.QueryBlockSize(1, ResourceStrings.Lookup(1472301891), ResourceStrings.Lookup(1472301108), rows, columns, reflectors, -1);
     optimal = Math.Max(1, columns) * blockSize;
     work[1 + workShift] = (double)optimal;
     query = (workLength == -1);
@@ -99,7 +99,7 @@ internal sealed class BandedTableFiller
     }
     if (info != 0)
     {
-      logger.bsc(ResourceStrings.cdl(1472301891), -info);
+      logger.Report(ResourceStrings.Lookup(1472301891), -info);
       return;
     }
     if (query)
@@ -116,7 +116,7 @@ internal sealed class BandedTableFiller
     workspace = columns;
     if (blockSize > 1 && blockSize < reflectors)
     {
-      crossover = Math.Max(0, cache.xc(3, ResourceStrings.cdl(1472301891), ResourceStrings.cdl(1472301108), rows, columns, reflectors, -1));
+      crossover = Math.Max(0, cache.QueryBlockSize(3, ResourceStrings.Lookup(1472301891), ResourceStrings.Lookup(1472301108), rows, columns, reflectors, -1));
       if (crossover < reflectors)
       {
         ldWork = columns;
@@ -126,7 +126,7 @@ internal sealed class BandedTableFiller
           // When the workspace is too small, the block size is shrunk to fit. If it falls below
           // minBlock the unblocked path is taken.
           blockSize = workLength / ldWork;
-          minBlock = Math.Max(2, cache.xc(2, ResourceStrings.cdl(1472301891), ResourceStrings.cdl(1472301108), rows, columns, reflectors, -1));
+          minBlock = Math.Max(2, cache.QueryBlockSize(2, ResourceStrings.Lookup(1472301891), ResourceStrings.Lookup(1472301108), rows, columns, reflectors, -1));
         }
       }
     }
@@ -167,8 +167,8 @@ internal sealed class BandedTableFiller
         block = Math.Min(blockSize, reflectors - row + 1);
         if (row + block <= columns)
         {
-          blockSolver.cpg(ResourceStrings.cdl(1472301545), ResourceStrings.cdl(1472301567), rows - row + 1, block, ref a, row + row * lda + aShift, lda, tau, row + tauShift, ref work, workOffset, ldWork);
-          mainSolver.bem(ResourceStrings.cdl(1472301323), ResourceStrings.cdl(1472301268), ResourceStrings.cdl(1472301545), ResourceStrings.cdl(1472301567), rows - row + 1, columns - row - block + 1, block, a, row + row * lda + aShift, lda, work, workOffset, ldWork, ref a, row + (row + block) * lda + aShift, lda, ref work, block + 1 + workShift, ldWork);
+          blockSolver.FormTriangularFactor(ResourceStrings.Lookup(1472301545), ResourceStrings.Lookup(1472301567), rows - row + 1, block, ref a, row + row * lda + aShift, lda, tau, row + tauShift, ref work, workOffset, ldWork);
+          mainSolver.ApplyTransformCases(ResourceStrings.Lookup(1472301323), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301545), ResourceStrings.Lookup(1472301567), rows - row + 1, columns - row - block + 1, block, a, row + row * lda + aShift, lda, work, workOffset, ldWork, ref a, row + (row + block) * lda + aShift, lda, ref work, block + 1 + workShift, ldWork);
         }
         factorizer.ApplyQrFactorization(rows - row + 1, block, block, ref a, row + row * lda + aShift, lda, tau, row + tauShift, ref work, workOffset, ref innerInfo);
         column = row;

@@ -210,9 +210,9 @@ sealed class BlockUpdateEngine
         rightJob = rightJob.Substring(0, 1);
         vectorJob = vectorJob.Substring(0, 1);
 
-        wantLeft = meshData.auv(leftJob, ResourceStrings.Lookup(1472301065));
-        wantRight = meshData.auv(rightJob, ResourceStrings.Lookup(1472301162));
-        wantVectors = meshData.auv(vectorJob, ResourceStrings.Lookup(1472301735));
+        wantLeft = meshData.SameLetter(leftJob, ResourceStrings.Lookup(1472301065));
+        wantRight = meshData.SameLetter(rightJob, ResourceStrings.Lookup(1472301162));
+        wantVectors = meshData.SameLetter(vectorJob, ResourceStrings.Lookup(1472301735));
 
         forward = true;
 
@@ -220,15 +220,15 @@ sealed class BlockUpdateEngine
 
         // Checks run in order and the first failure wins. Each has its own negative code, and
         // Report receives its absolute value.
-        if (!wantLeft && !meshData.auv(leftJob, ResourceStrings.Lookup(1472301081)))
+        if (!wantLeft && !meshData.SameLetter(leftJob, ResourceStrings.Lookup(1472301081)))
         {
             info = -1;
         }
-        else if (!wantRight && !meshData.auv(rightJob, ResourceStrings.Lookup(1472301081)))
+        else if (!wantRight && !meshData.SameLetter(rightJob, ResourceStrings.Lookup(1472301081)))
         {
             info = -2;
         }
-        else if (!wantVectors && !meshData.auv(vectorJob, ResourceStrings.Lookup(1472301081)))
+        else if (!wantVectors && !meshData.SameLetter(vectorJob, ResourceStrings.Lookup(1472301081)))
         {
             info = -3;
         }
@@ -319,7 +319,7 @@ sealed class BlockUpdateEngine
 
         if (wantRight)
         {
-            boundaryData.aac(
+            boundaryData.Fill(
                     ResourceStrings.Lookup(1472301692)
                 ,
                     rowsB
@@ -406,7 +406,7 @@ sealed class BlockUpdateEngine
 
         if (rowsB > rankB)
         {
-            boundaryData.aac(
+            boundaryData.Fill(
                     ResourceStrings.Lookup(1472301692)
                 ,
                     rowsB - rankB
@@ -429,7 +429,7 @@ sealed class BlockUpdateEngine
         // reflections accumulate onto it.
         if (wantVectors)
         {
-            boundaryData.aac(
+            boundaryData.Fill(
                     ResourceStrings.Lookup(1472301692)
                 ,
                     columns
@@ -567,7 +567,7 @@ sealed class BlockUpdateEngine
             }
 
 
-            boundaryData.aac(
+            boundaryData.Fill(
                     ResourceStrings.Lookup(1472301692)
                 ,
                     rankB
@@ -610,7 +610,7 @@ sealed class BlockUpdateEngine
         }
 
         // The trailing rankB columns of A, paired with B's block, get the same reflections through
-        // cwd, starting at column columns - rankB + 1.
+        // ApplyUnblocked, starting at column columns - rankB + 1.
         denseSolver.wy(rowsA, columns - rankB, ref matrixA, offsetA, strideA, ref pivots, pivotOffset, ref tau, tauOffset, ref work, workOffset, ref info);
 
         rankA = 0;
@@ -625,7 +625,7 @@ sealed class BlockUpdateEngine
         }
 
 
-        errorEstimator.cwd(
+        errorEstimator.ApplyUnblocked(
                 ResourceStrings.Lookup(1472301323)
             ,
                 ResourceStrings.Lookup(1472301421)
@@ -661,7 +661,7 @@ sealed class BlockUpdateEngine
 
         if (wantLeft)
         {
-            boundaryData.aac(
+            boundaryData.Fill(
                     ResourceStrings.Lookup(1472301692)
                 ,
                     rowsA
@@ -767,7 +767,7 @@ sealed class BlockUpdateEngine
 
         if (rowsA > rankA)
         {
-            boundaryData.aac(
+            boundaryData.Fill(
                     ResourceStrings.Lookup(1472301692)
                 ,
                     rowsA - rankA
@@ -849,7 +849,7 @@ sealed class BlockUpdateEngine
                 );
             }
 
-            boundaryData.aac(
+            boundaryData.Fill(
                     ResourceStrings.Lookup(1472301692)
                 ,
                     rankA
@@ -912,7 +912,7 @@ sealed class BlockUpdateEngine
 
             if (wantLeft)
             {
-                errorEstimator.cwd(
+                errorEstimator.ApplyUnblocked(
                         ResourceStrings.Lookup(1472301466)
                     ,
                         ResourceStrings.Lookup(1472301268)

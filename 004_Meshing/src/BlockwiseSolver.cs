@@ -84,7 +84,7 @@ internal sealed class BlockwiseSolver
             }
             else
             {
-                blockSize = assemblyCache.xc(1, ResourceStrings.cdl(1472302851), ResourceStrings.cdl(1472301108), rowCount, columnCount, reflectorCount, -1);
+                blockSize = assemblyCache.QueryBlockSize(1, ResourceStrings.Lookup(1472302851), ResourceStrings.Lookup(1472301108), rowCount, columnCount, reflectorCount, -1);
                 workSize = columnCount * blockSize;
             }
 
@@ -97,7 +97,7 @@ internal sealed class BlockwiseSolver
 
         if (info != 0)
         {
-            logger.bsc(ResourceStrings.cdl(1472302851), -info);
+            logger.Report(ResourceStrings.Lookup(1472302851), -info);
             return;
         }
 
@@ -112,7 +112,7 @@ internal sealed class BlockwiseSolver
         optimalWork = columnCount;
         if (blockSize > 1 && blockSize < reflectorCount)
         {
-            crossover = System.Math.Max(0, assemblyCache.xc(3, ResourceStrings.cdl(1472302851), ResourceStrings.cdl(1472301108), rowCount, columnCount, reflectorCount, -1));
+            crossover = System.Math.Max(0, assemblyCache.QueryBlockSize(3, ResourceStrings.Lookup(1472302851), ResourceStrings.Lookup(1472301108), rowCount, columnCount, reflectorCount, -1));
             if (crossover < reflectorCount)
             {
                 workRows = columnCount;
@@ -122,7 +122,7 @@ internal sealed class BlockwiseSolver
                     // With too little workspace, the block size shrinks to fit. If it falls below
                     // minBlock, the unblocked path is used.
                     blockSize = workLength / workRows;
-                    minBlock = System.Math.Max(2, assemblyCache.xc(2, ResourceStrings.cdl(1472302851), ResourceStrings.cdl(1472301108), rowCount, columnCount, reflectorCount, -1));
+                    minBlock = System.Math.Max(2, assemblyCache.QueryBlockSize(2, ResourceStrings.Lookup(1472302851), ResourceStrings.Lookup(1472301108), rowCount, columnCount, reflectorCount, -1));
                 }
             }
         }
@@ -160,8 +160,8 @@ internal sealed class BlockwiseSolver
                 {
                     // Builds and applies the block reflector to the columns on its left before
                     // that block is factorised.
-                    columnSolver.cpg(ResourceStrings.cdl(1472301874), ResourceStrings.cdl(1472301567), rowCount - reflectorCount + row + blockWidth - 1, blockWidth, ref matrix, 1 + (columnCount - reflectorCount + row) * leadingDimension + matrixBase, leadingDimension, tau, row + tauBase, ref work, workOffset, workRows);
-                    mainSolver.bem(ResourceStrings.cdl(1472301323), ResourceStrings.cdl(1472301268), ResourceStrings.cdl(1472301874), ResourceStrings.cdl(1472301567), rowCount - reflectorCount + row + blockWidth - 1, columnCount - reflectorCount + row - 1, blockWidth, matrix, 1 + (columnCount - reflectorCount + row) * leadingDimension + matrixBase, leadingDimension, work, workOffset, workRows, ref matrix, matrixOffset, leadingDimension, ref work, blockWidth + 1 + workBase, workRows);
+                    columnSolver.FormTriangularFactor(ResourceStrings.Lookup(1472301874), ResourceStrings.Lookup(1472301567), rowCount - reflectorCount + row + blockWidth - 1, blockWidth, ref matrix, 1 + (columnCount - reflectorCount + row) * leadingDimension + matrixBase, leadingDimension, tau, row + tauBase, ref work, workOffset, workRows);
+                    mainSolver.ApplyTransformCases(ResourceStrings.Lookup(1472301323), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301874), ResourceStrings.Lookup(1472301567), rowCount - reflectorCount + row + blockWidth - 1, columnCount - reflectorCount + row - 1, blockWidth, matrix, 1 + (columnCount - reflectorCount + row) * leadingDimension + matrixBase, leadingDimension, work, workOffset, workRows, ref matrix, matrixOffset, leadingDimension, ref work, blockWidth + 1 + workBase, workRows);
                 }
                 blockFactorizer.bwp(rowCount - reflectorCount + row + blockWidth - 1, blockWidth, blockWidth, ref matrix, 1 + (columnCount - reflectorCount + row) * leadingDimension + matrixBase, leadingDimension, tau, row + tauBase, ref work, workOffset, ref innerInfo);
                 // Zeroes the rows below the diagonal part of the block just factorised.

@@ -43,7 +43,7 @@ sealed class ConvergenceCheck
         {
             result = 0;
         }
-        else if (meshData.auv(norm, ResourceStrings.Lookup(1472301124)))
+        else if (meshData.SameLetter(norm, ResourceStrings.Lookup(1472301124)))
         {
             result = Math.Abs(diagonal[count + diagonalShift]);
             index = 1;
@@ -54,7 +54,7 @@ sealed class ConvergenceCheck
                 result = Math.Max(result, Math.Abs(offDiagonal[index + offDiagonalShift]));
             }
         }
-        else if (meshData.auv(norm, ResourceStrings.Lookup(1472301233)) || norm == ResourceStrings.Lookup(1472302154) || meshData.auv(norm, ResourceStrings.Lookup(1472301097)))
+        else if (meshData.SameLetter(norm, ResourceStrings.Lookup(1472301233)) || norm == ResourceStrings.Lookup(1472302154) || meshData.SameLetter(norm, ResourceStrings.Lookup(1472301097)))
         {
             if (count == 1)
             {
@@ -72,18 +72,18 @@ sealed class ConvergenceCheck
                 }
             }
         }
-        else if (meshData.auv(norm, ResourceStrings.Lookup(1472301202)) || meshData.auv(norm, ResourceStrings.Lookup(1472301226)))
+        else if (meshData.SameLetter(norm, ResourceStrings.Lookup(1472301202)) || meshData.SameLetter(norm, ResourceStrings.Lookup(1472301226)))
         {
             scale = 0;
             sum = 1;
 
             if (count > 1)
             {
-                builder.aah(count - 1, offDiagonal, offDiagonalOffset, 1, ref scale, ref sum);
+                builder.AccumulateSquares(count - 1, offDiagonal, offDiagonalOffset, 1, ref scale, ref sum);
                 sum *= 2;
             }
 
-            builder.aah(count, diagonal, diagonalOffset, 1, ref scale, ref sum);
+            builder.AccumulateSquares(count, diagonal, diagonalOffset, 1, ref scale, ref sum);
 
             result = scale * Math.Sqrt(sum);
         }

@@ -32,16 +32,16 @@ internal sealed class Dispatcher2
 		transpose = transpose.Substring(0, 1);
 		diagonal = diagonal.Substring(0, 1);
 		info = 0;
-		nonUnit = meshData.auv(diagonal, "N");
-		if (!meshData.auv(uplo, "U") && !meshData.auv(uplo, "L"))
+		nonUnit = meshData.SameLetter(diagonal, "N");
+		if (!meshData.SameLetter(uplo, "U") && !meshData.SameLetter(uplo, "L"))
 		{
 			info = -1;
 		}
-		else if (!meshData.auv(transpose, "N") && !meshData.auv(transpose, "T") && !meshData.auv(transpose, "C"))
+		else if (!meshData.SameLetter(transpose, "N") && !meshData.SameLetter(transpose, "T") && !meshData.SameLetter(transpose, "C"))
 		{
 			info = -2;
 		}
-		else if (!nonUnit && !meshData.auv(diagonal, "U"))
+		else if (!nonUnit && !meshData.SameLetter(diagonal, "U"))
 		{
 			info = -3;
 		}
@@ -86,6 +86,6 @@ internal sealed class Dispatcher2
 		}
 		// info is reset because the scan above used it as the loop counter.
 		info = 0;
-		columnUpdater.cpj("L", uplo, transpose, diagonal, order, rhsCount, 1.0, a, aOffset, lda, ref b, bOffset, ldb);
+		columnUpdater.SolveTriangular("L", uplo, transpose, diagonal, order, rhsCount, 1.0, a, aOffset, lda, ref b, bOffset, ldb);
 	}
 }

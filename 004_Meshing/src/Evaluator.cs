@@ -347,7 +347,7 @@ internal sealed class Evaluator
             quality = 0d;
             if (mesh.EvaluateColumnsThreshold(incidence, gradient, 1e-12))
             {
-                quality = minQuality = VectorKernels2.MaximumValueDense(gradient);
+                quality = minQuality = VectorKernels2.MinimumValueDense(gradient);
                 if (relaxation < 1d)
                 {
                     mesh.ComputeMetricStatistics(edgeList, true, ref edgeMean, ref edgeMin, ref edgeMax);

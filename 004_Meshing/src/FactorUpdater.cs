@@ -76,12 +76,12 @@ internal sealed class FactorUpdater
 		{
 			jcur = kl + i;
 			// lineraIndexIntoU is a 1-based column index between i and k.
-			lineraIndexIntoU = i - 1 + columnSearch.ccz(k - i + 1, u, i + uOff, 1);
+			lineraIndexIntoU = i - 1 + columnSearch.IndexOfMaxAbs(k - i + 1, u, i + uOff, 1);
 
 			// swap column i with the pivot column
 			if (lineraIndexIntoU != i)
 			{
-				levelCounter.bzo(n, ref al, 1 + lineraIndexIntoU * jj + alOff, 1, ref al, 1 + i * jj + alOff, 1);
+				levelCounter.SwapVectors(n, ref al, 1 + lineraIndexIntoU * jj + alOff, 1, ref al, 1 + i * jj + alOff, 1);
 				klm = ip[lineraIndexIntoU + ipOff];
 				ip[lineraIndexIntoU + ipOff] = ip[i + ipOff];
 				ip[i + ipOff] = klm;
@@ -95,20 +95,20 @@ internal sealed class FactorUpdater
 			// n.
 			if ((jcur) < n)
 			{
-				matrixView.ccl(n - jcur + 1, ref al[jcur + i * jj + alOff], ref al, jcur + 1 + i * jj + alOff, 1, ref d[i + dOff]);
+				matrixView.GenerateReflector(n - jcur + 1, ref al[jcur + i * jj + alOff], ref al, jcur + 1 + i * jj + alOff, 1, ref d[i + dOff]);
 			}
 			else
 			{
-				matrixView.ccl(1, ref al[n + i * jj + alOff], ref al, n + i * jj + alOff, 1, ref d[i + dOff]);
+				matrixView.GenerateReflector(1, ref al[n + i * jj + alOff], ref al, n + i * jj + alOff, 1, ref d[i + dOff]);
 			}
 
 			if (i < k)
 			{
-				// bpr must see 1.0 at the head of column i from row jcur on. The stored value is
+				// ApplyReflector must see 1.0 at the head of column i from row jcur on. The stored value is
 				// saved here and put back right after the call.
 				mult = al[(jcur) + i * jj + alOff];
 				al[jcur + i * jj + alOff] = 1.0;
-				bandFactorizer.bpr(ResourceStrings.Lookup(1472301323), n - jcur + 1, k - i, al, jcur + i * jj + alOff, 1, d[i + dOff], ref al, jcur + (i + 1) * jj + alOff, jj, ref d3, 1 + d3Off);
+				bandFactorizer.ApplyReflector(ResourceStrings.Lookup(1472301323), n - jcur + 1, k - i, al, jcur + i * jj + alOff, 1, d[i + dOff], ref al, jcur + (i + 1) * jj + alOff, jj, ref d3, 1 + d3Off);
 				al[jcur + i * jj + alOff] = mult;
 			}
 			for (j = i + 1; j <= k; j++)

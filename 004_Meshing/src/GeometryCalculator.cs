@@ -58,9 +58,9 @@ internal sealed class GeometryCalculator
                 // row of A falls through to B.
                 if (Math.Abs(ua11r) + Math.Abs(ua12) != 0 &&
                     aua12 / (Math.Abs(ua11r) + Math.Abs(ua12)) <= avb12 / (Math.Abs(vb11r) + Math.Abs(vb12)))
-                    solver.atu(-ua11r, ua12, ref csq, ref snq, ref r);
+                    solver.GenerateRotation(-ua11r, ua12, ref csq, ref snq, ref r);
                 else
-                    solver.atu(-vb11r, vb12, ref csq, ref snq, ref r);
+                    solver.GenerateRotation(-vb11r, vb12, ref csq, ref snq, ref r);
 
                 csu = csl;
                 snu = -snl;
@@ -78,9 +78,9 @@ internal sealed class GeometryCalculator
 
             if (Math.Abs(ua21) + Math.Abs(ua22) != 0 &&
                 aua22 / (Math.Abs(ua21) + Math.Abs(ua22)) <= avb22 / (Math.Abs(vb21) + Math.Abs(vb22)))
-                solver.atu(-ua21, ua22, ref csq, ref snq, ref r);
+                solver.GenerateRotation(-ua21, ua22, ref csq, ref snq, ref r);
             else
-                solver.atu(-vb21, vb22, ref csq, ref snq, ref r);
+                solver.GenerateRotation(-vb21, vb22, ref csq, ref snq, ref r);
 
             // Working from the second row swaps cosine and sine instead of negating the sine.
             csu = snl;
@@ -106,9 +106,9 @@ internal sealed class GeometryCalculator
 
             if (Math.Abs(ua21) + Math.Abs(ua22r) != 0 &&
                 aua21 / (Math.Abs(ua21) + Math.Abs(ua22r)) <= avb21 / (Math.Abs(vb21) + Math.Abs(vb22r)))
-                solver.atu(ua22r, ua21, ref csq, ref snq, ref r);
+                solver.GenerateRotation(ua22r, ua21, ref csq, ref snq, ref r);
             else
-                solver.atu(vb22r, vb21, ref csq, ref snq, ref r);
+                solver.GenerateRotation(vb22r, vb21, ref csq, ref snq, ref r);
 
             csu = csr;
             snu = -snr;
@@ -126,9 +126,9 @@ internal sealed class GeometryCalculator
 
         if (Math.Abs(ua11) + Math.Abs(ua12r) != 0 &&
             aua11 / (Math.Abs(ua11) + Math.Abs(ua12r)) <= avb11 / (Math.Abs(vb11) + Math.Abs(vb12r)))
-            solver.atu(ua12r, ua11, ref csq, ref snq, ref r);
+            solver.GenerateRotation(ua12r, ua11, ref csq, ref snq, ref r);
         else
-            solver.atu(vb12r, vb11, ref csq, ref snq, ref r);
+            solver.GenerateRotation(vb12r, vb11, ref csq, ref snq, ref r);
 
         csu = snr;
         snu = csr;

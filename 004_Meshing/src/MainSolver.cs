@@ -64,7 +64,7 @@ internal sealed class MainSolver
 
             // optionText is the lookup 1472301349 text when option2 matches lookup 1472301081, and
             // the lookup 1472301081 text otherwise.
-            if (this.meshData.auv(option2, ResourceStrings.Lookup(1472301081)))
+            if (this.meshData.SameLetter(option2, ResourceStrings.Lookup(1472301081)))
             {
                 StringHelpers.ReplaceFromStart(ref optionText, ResourceStrings.Lookup(1472301349));
             }
@@ -75,40 +75,40 @@ internal sealed class MainSolver
 
             // option4 picks one of two families. Within each family, option3 picks whether the
             // order-sized block is the leading or the trailing rows or columns of target.
-            if (this.meshData.auv(option4, ResourceStrings.Lookup(1472301373)))
+            if (this.meshData.SameLetter(option4, ResourceStrings.Lookup(1472301373)))
             {
-                if (this.meshData.auv(option3, ResourceStrings.Lookup(1472301202)))
+                if (this.meshData.SameLetter(option3, ResourceStrings.Lookup(1472301202)))
                 {
                     // Leading-row case: the first order rows of target are copied into work as a
                     // cols-by-order buffer, so workLd must be at least cols.
-                    if (this.meshData.auv(option1, ResourceStrings.Lookup(1472301057)))
+                    if (this.meshData.SameLetter(option1, ResourceStrings.Lookup(1472301057)))
                     {
                         index = 1;
                         // Row index of target (cols entries, step targetLd) goes into column index
                         // of work, so work holds those rows transposed.
                         for (; index <= order; index++)
                         {
-                            this.arrayMath.cji(cols, target, index + targetLd + targetShift, targetLd, ref work, 0 + 1 + index * workLd + workShift, 1);
+                            this.arrayMath.CopyVector(cols, target, index + targetLd + targetShift, targetLd, ref work, 0 + 1 + index * workLd + workShift, 1);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
                         // Skipped when target has no rows beyond the first order, since the inner
                         // dimension rows - order would be zero.
                         if (rows > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301268), cols, order, rows - order, 1.0f, target, 0 + order + 1 + targetLd + targetShift, targetLd, blockA, 0 + order + 1 + blockALd + blockAShift, blockALd, 1.0f, ref work, workOffset, workLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301268), cols, order, rows - order, 1.0f, target, 0 + order + 1 + targetLd + targetShift, targetLd, blockA, 0 + order + 1 + blockALd + blockAShift, blockALd, 1.0f, ref work, workOffset, workLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), optionText, ResourceStrings.Lookup(1472301404), cols, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), optionText, ResourceStrings.Lookup(1472301404), cols, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
                         if (rows > order)
                         {
                             // Rows order + 1 through rows of target are passed by ref here. The
                             // leading order rows are reached only through the subtraction loop
                             // below.
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows - order, cols, order, -1.0f, blockA, 0 + order + 1 + blockALd + blockAShift, blockALd, work, workOffset, workLd, 1.0f, ref target, 0 + order + 1 + targetLd + targetShift, targetLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows - order, cols, order, -1.0f, blockA, 0 + order + 1 + blockALd + blockAShift, blockALd, work, workOffset, workLd, 1.0f, ref target, 0 + order + 1 + targetLd + targetShift, targetLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
                         // Subtracts the transposed work back: target(index, row) -= work(row,
                         // index). For index 2 and row 3, target[2 + 3 * targetLd + targetShift]
                         // loses work[3 + 2 * workLd + workShift].
@@ -128,29 +128,29 @@ internal sealed class MainSolver
 
                     // Leading-column case: the first order columns of target, rows entries each,
                     // are copied into work, so workLd must be at least rows.
-                    if (this.meshData.auv(option1, ResourceStrings.Lookup(1472301210)))
+                    if (this.meshData.SameLetter(option1, ResourceStrings.Lookup(1472301210)))
                     {
                         index = 1;
                         for (; index <= order; index++)
                         {
-                            this.arrayMath.cji(rows, target, 1 + index * targetLd + targetShift, 1, ref work, 0 + 1 + index * workLd + workShift, 1);
+                            this.arrayMath.CopyVector(rows, target, 1 + index * targetLd + targetShift, 1, ref work, 0 + 1 + index * workLd + workShift, 1);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
                         // Same guard as in the row case, here on the columns beyond the first
                         // order.
                         if (cols > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows, order, cols - order, 1.0f, target, 1 + (order + 1) * targetLd + targetShift, targetLd, blockA, 0 + order + 1 + blockALd + blockAShift, blockALd, 1.0f, ref work, workOffset, workLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows, order, cols - order, 1.0f, target, 1 + (order + 1) * targetLd + targetShift, targetLd, blockA, 0 + order + 1 + blockALd + blockAShift, blockALd, 1.0f, ref work, workOffset, workLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), option2, ResourceStrings.Lookup(1472301404), rows, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), option2, ResourceStrings.Lookup(1472301404), rows, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
                         if (cols > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows, cols - order, order, -1.0f, work, workOffset, workLd, blockA, 0 + order + 1 + blockALd + blockAShift, blockALd, 1.0f, ref target, 1 + (order + 1) * targetLd + targetShift, targetLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows, cols - order, order, -1.0f, work, workOffset, workLd, blockA, 0 + order + 1 + blockALd + blockAShift, blockALd, 1.0f, ref target, 1 + (order + 1) * targetLd + targetShift, targetLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
                         // Subtracts work column by column from the first order columns of target,
                         // with no transpose.
                         index = 1;
@@ -173,29 +173,29 @@ internal sealed class MainSolver
                     // Trailing-row case: rows rows - order + 1 through rows are copied and
                     // updated, and blockA is entered at row rows - order + 1. With rows 5 and
                     // order 2, rows 4 and 5 are copied and rows 1 to 3 feed the guarded calls.
-                    if (this.meshData.auv(option1, ResourceStrings.Lookup(1472301057)))
+                    if (this.meshData.SameLetter(option1, ResourceStrings.Lookup(1472301057)))
                     {
                         index = 1;
                         for (; index <= order; index++)
                         {
-                            this.arrayMath.cji(cols, target, rows - order + index + targetLd + targetShift, targetLd, ref work, 0 + 1 + index * workLd + workShift, 1);
+                            this.arrayMath.CopyVector(cols, target, rows - order + index + targetLd + targetShift, targetLd, ref work, 0 + 1 + index * workLd + workShift, 1);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, rows - order + 1 + blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, rows - order + 1 + blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
                         if (rows > order)
                         {
                             // The leading rows - order rows are reached from the unshifted
                             // offsets, targetOffset and blockAOffset.
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301268), cols, order, rows - order, 1.0f, target, targetOffset, targetLd, blockA, blockAOffset, blockALd, 1.0f, ref work, workOffset, workLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301268), cols, order, rows - order, 1.0f, target, targetOffset, targetLd, blockA, blockAOffset, blockALd, 1.0f, ref work, workOffset, workLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), optionText, ResourceStrings.Lookup(1472301404), cols, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), optionText, ResourceStrings.Lookup(1472301404), cols, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
                         if (rows > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows - order, cols, order, -1.0f, blockA, blockAOffset, blockALd, work, workOffset, workLd, 1.0f, ref target, targetOffset, targetLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows - order, cols, order, -1.0f, blockA, blockAOffset, blockALd, work, workOffset, workLd, 1.0f, ref target, targetOffset, targetLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, rows - order + 1 + blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, rows - order + 1 + blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
                         index = 1;
                         for (; index <= order; index++)
                         {
@@ -214,27 +214,27 @@ internal sealed class MainSolver
 
                     // Trailing-column case: columns cols - order + 1 through cols are copied. With
                     // cols 6 and order 2, these are columns 5 and 6.
-                    if (this.meshData.auv(option1, ResourceStrings.Lookup(1472301210)))
+                    if (this.meshData.SameLetter(option1, ResourceStrings.Lookup(1472301210)))
                     {
                         index = 1;
                         for (; index <= order; index++)
                         {
-                            this.arrayMath.cji(rows, target, 1 + (cols - order + index) * targetLd + targetShift, 1, ref work, 0 + 1 + index * workLd + workShift, 1);
+                            this.arrayMath.CopyVector(rows, target, 1 + (cols - order + index) * targetLd + targetShift, 1, ref work, 0 + 1 + index * workLd + workShift, 1);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, cols - order + 1 + blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, cols - order + 1 + blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
                         if (cols > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows, order, cols - order, 1.0f, target, targetOffset, targetLd, blockA, blockAOffset, blockALd, 1.0f, ref work, workOffset, workLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows, order, cols - order, 1.0f, target, targetOffset, targetLd, blockA, blockAOffset, blockALd, 1.0f, ref work, workOffset, workLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), option2, ResourceStrings.Lookup(1472301404), rows, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), option2, ResourceStrings.Lookup(1472301404), rows, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
                         if (cols > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows, cols - order, order, -1.0f, work, workOffset, workLd, blockA, blockAOffset, blockALd, 1.0f, ref target, targetOffset, targetLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows, cols - order, order, -1.0f, work, workOffset, workLd, blockA, blockAOffset, blockALd, 1.0f, ref target, targetOffset, targetLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, cols - order + 1 + blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, cols - order + 1 + blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
                         index = 1;
                         for (; index <= order; index++)
                         {
@@ -252,36 +252,36 @@ internal sealed class MainSolver
                     }
                 }
             }
-            else if (this.meshData.auv(option4, ResourceStrings.Lookup(1472301210)))
+            else if (this.meshData.SameLetter(option4, ResourceStrings.Lookup(1472301210)))
             {
                 // Second family, with the same steps. In the leading cases blockA is entered at
                 // (1, order + 1) instead of (order + 1, 1), and the columnSolver and
                 // basisEvaluator calls take different lookup arguments.
-                if (this.meshData.auv(option3, ResourceStrings.Lookup(1472301202)))
+                if (this.meshData.SameLetter(option3, ResourceStrings.Lookup(1472301202)))
                 {
-                    if (this.meshData.auv(option1, ResourceStrings.Lookup(1472301057)))
+                    if (this.meshData.SameLetter(option1, ResourceStrings.Lookup(1472301057)))
                     {
                         index = 1;
                         for (; index <= order; index++)
                         {
-                            this.arrayMath.cji(cols, target, index + targetLd + targetShift, targetLd, ref work, 0 + 1 + index * workLd + workShift, 1);
+                            this.arrayMath.CopyVector(cols, target, index + targetLd + targetShift, targetLd, ref work, 0 + 1 + index * workLd + workShift, 1);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
                         if (rows > order)
                         {
                             // The blockA start is row 1, column order + 1, matching the second
                             // family's layout.
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301421), cols, order, rows - order, 1.0f, target, 0 + order + 1 + targetLd + targetShift, targetLd, blockA, 1 + (order + 1) * blockALd + blockAShift, blockALd, 1.0f, ref work, workOffset, workLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301421), cols, order, rows - order, 1.0f, target, 0 + order + 1 + targetLd + targetShift, targetLd, blockA, 1 + (order + 1) * blockALd + blockAShift, blockALd, 1.0f, ref work, workOffset, workLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), optionText, ResourceStrings.Lookup(1472301404), cols, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), optionText, ResourceStrings.Lookup(1472301404), cols, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
                         if (rows > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301421), rows - order, cols, order, -1.0f, blockA, 1 + (order + 1) * blockALd + blockAShift, blockALd, work, workOffset, workLd, 1.0f, ref target, 0 + order + 1 + targetLd + targetShift, targetLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301421), rows - order, cols, order, -1.0f, blockA, 1 + (order + 1) * blockALd + blockAShift, blockALd, work, workOffset, workLd, 1.0f, ref target, 0 + order + 1 + targetLd + targetShift, targetLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
                         index = 1;
                         for (; index <= order; index++)
                         {
@@ -296,27 +296,27 @@ internal sealed class MainSolver
                         return;
                     }
 
-                    if (this.meshData.auv(option1, ResourceStrings.Lookup(1472301210)))
+                    if (this.meshData.SameLetter(option1, ResourceStrings.Lookup(1472301210)))
                     {
                         index = 1;
                         for (; index <= order; index++)
                         {
-                            this.arrayMath.cji(rows, target, 1 + index * targetLd + targetShift, 1, ref work, 0 + 1 + index * workLd + workShift, 1);
+                            this.arrayMath.CopyVector(rows, target, 1 + index * targetLd + targetShift, 1, ref work, 0 + 1 + index * workLd + workShift, 1);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
                         if (cols > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows, order, cols - order, 1.0f, target, 1 + (order + 1) * targetLd + targetShift, targetLd, blockA, 1 + (order + 1) * blockALd + blockAShift, blockALd, 1.0f, ref work, workOffset, workLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows, order, cols - order, 1.0f, target, 1 + (order + 1) * targetLd + targetShift, targetLd, blockA, 1 + (order + 1) * blockALd + blockAShift, blockALd, 1.0f, ref work, workOffset, workLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), option2, ResourceStrings.Lookup(1472301404), rows, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), option2, ResourceStrings.Lookup(1472301404), rows, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
                         if (cols > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows, cols - order, order, -1.0f, work, workOffset, workLd, blockA, 1 + (order + 1) * blockALd + blockAShift, blockALd, 1.0f, ref target, 1 + (order + 1) * targetLd + targetShift, targetLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows, cols - order, order, -1.0f, work, workOffset, workLd, blockA, 1 + (order + 1) * blockALd + blockAShift, blockALd, 1.0f, ref target, 1 + (order + 1) * targetLd + targetShift, targetLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301384), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, blockAOffset, blockALd, ref work, workOffset, workLd);
                         index = 1;
                         for (; index <= order; index++)
                         {
@@ -336,27 +336,27 @@ internal sealed class MainSolver
                 {
                     // Trailing rows again. Here blockA is entered at row 1, column rows - order +
                     // 1, instead of at row rows - order + 1, column 1.
-                    if (this.meshData.auv(option1, ResourceStrings.Lookup(1472301057)))
+                    if (this.meshData.SameLetter(option1, ResourceStrings.Lookup(1472301057)))
                     {
                         index = 1;
                         for (; index <= order; index++)
                         {
-                            this.arrayMath.cji(cols, target, 0 + rows - order + index + targetLd + targetShift, targetLd, ref work, 0 + 1 + index * workLd + workShift, 1);
+                            this.arrayMath.CopyVector(cols, target, 0 + rows - order + index + targetLd + targetShift, targetLd, ref work, 0 + 1 + index * workLd + workShift, 1);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, 1 + (rows - order + 1) * blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, 1 + (rows - order + 1) * blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
                         if (rows > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301421), cols, order, rows - order, 1.0f, target, targetOffset, targetLd, blockA, blockAOffset, blockALd, 1.0f, ref work, workOffset, workLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301421), cols, order, rows - order, 1.0f, target, targetOffset, targetLd, blockA, blockAOffset, blockALd, 1.0f, ref work, workOffset, workLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), optionText, ResourceStrings.Lookup(1472301404), cols, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), optionText, ResourceStrings.Lookup(1472301404), cols, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
                         if (rows > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301421), rows - order, cols, order, -1.0f, blockA, blockAOffset, blockALd, work, workOffset, workLd, 1.0f, ref target, targetOffset, targetLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301421), rows - order, cols, order, -1.0f, blockA, blockAOffset, blockALd, work, workOffset, workLd, 1.0f, ref target, targetOffset, targetLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, 1 + (rows - order + 1) * blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), cols, order, 1.0f, blockA, 1 + (rows - order + 1) * blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
                         index = 1;
                         for (; index <= order; index++)
                         {
@@ -373,27 +373,27 @@ internal sealed class MainSolver
 
                     // Last case: it has no return because the method ends here, so an option1 that
                     // matches neither value leaves target unchanged.
-                    if (this.meshData.auv(option1, ResourceStrings.Lookup(1472301210)))
+                    if (this.meshData.SameLetter(option1, ResourceStrings.Lookup(1472301210)))
                     {
                         index = 1;
                         for (; index <= order; index++)
                         {
-                            this.arrayMath.cji(rows, target, 1 + (cols - order + index) * targetLd + targetShift, 1, ref work, 0 + 1 + index * workLd + workShift, 1);
+                            this.arrayMath.CopyVector(rows, target, 1 + (cols - order + index) * targetLd + targetShift, 1, ref work, 0 + 1 + index * workLd + workShift, 1);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, 1 + (cols - order + 1) * blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301421), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, 1 + (cols - order + 1) * blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
                         if (cols > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows, order, cols - order, 1.0f, target, targetOffset, targetLd, blockA, blockAOffset, blockALd, 1.0f, ref work, workOffset, workLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows, order, cols - order, 1.0f, target, targetOffset, targetLd, blockA, blockAOffset, blockALd, 1.0f, ref work, workOffset, workLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), option2, ResourceStrings.Lookup(1472301404), rows, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), option2, ResourceStrings.Lookup(1472301404), rows, order, 1.0f, blockB, blockBOffset, blockBLd, ref work, workOffset, workLd);
                         if (cols > order)
                         {
-                            this.basisEvaluator.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows, cols - order, order, -1.0f, work, workOffset, workLd, blockA, blockAOffset, blockALd, 1.0f, ref target, targetOffset, targetLd);
+                            this.basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows, cols - order, order, -1.0f, work, workOffset, workLd, blockA, blockAOffset, blockALd, 1.0f, ref target, targetOffset, targetLd);
                         }
 
-                        this.columnSolver.bep(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, 1 + (cols - order + 1) * blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
+                        this.columnSolver.MultiplyTriangular(ResourceStrings.Lookup(1472301466), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), rows, order, 1.0f, blockA, 1 + (cols - order + 1) * blockALd + blockAShift, blockALd, ref work, workOffset, workLd);
                         index = 1;
                         for (; index <= order; index++)
                         {

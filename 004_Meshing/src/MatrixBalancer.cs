@@ -90,9 +90,9 @@ internal sealed class MatrixBalancer
         job = job.Substring(0, 1);
 
         info = 0;
-        if ((!meshData.auv(job, ResourceStrings.cdl(1472301081))) &&
-            (!meshData.auv(job, ResourceStrings.cdl(1472301073))) &&
-            (!meshData.auv(job, ResourceStrings.cdl(1472301257))) && (!meshData.auv(job, ResourceStrings.cdl(1472301154))))
+        if ((!meshData.SameLetter(job, ResourceStrings.Lookup(1472301081))) &&
+            (!meshData.SameLetter(job, ResourceStrings.Lookup(1472301073))) &&
+            (!meshData.SameLetter(job, ResourceStrings.Lookup(1472301257))) && (!meshData.SameLetter(job, ResourceStrings.Lookup(1472301154))))
         {
             info = -1;
         }
@@ -107,7 +107,7 @@ internal sealed class MatrixBalancer
 
         if (info != 0)
         {
-            logger.bsc(ResourceStrings.cdl(1472301424), -info);
+            logger.Report(ResourceStrings.Lookup(1472301424), -info);
             return;
         }
 
@@ -116,7 +116,7 @@ internal sealed class MatrixBalancer
 
         if (order != 0)
         {
-            if (meshData.auv(job, ResourceStrings.cdl(1472301081)))
+            if (meshData.SameLetter(job, ResourceStrings.Lookup(1472301081)))
             {
                 for (index = 1; index <= order; index++)
                 {
@@ -125,7 +125,7 @@ internal sealed class MatrixBalancer
             }
             else
             {
-                if (!meshData.auv(job, ResourceStrings.cdl(1472301257)))
+                if (!meshData.SameLetter(job, ResourceStrings.Lookup(1472301257)))
                 {
                     bool searching = true;
                     while (searching)
@@ -152,9 +152,9 @@ internal sealed class MatrixBalancer
                                 scale[target + scaleBase] = other;
                                 if (other != target)
                                 {
-                                    levelCounter.bzo(last, ref matrix, 1 + other * leadingDimension + matrixBase, 1, ref matrix,
+                                    levelCounter.SwapVectors(last, ref matrix, 1 + other * leadingDimension + matrixBase, 1, ref matrix,
                                         1 + target * leadingDimension + matrixBase, 1);
-                                    levelCounter.bzo(order - first + 1, ref matrix, other + first * leadingDimension + matrixBase, leadingDimension, ref matrix,
+                                    levelCounter.SwapVectors(order - first + 1, ref matrix, other + first * leadingDimension + matrixBase, leadingDimension, ref matrix,
                                         target + first * leadingDimension + matrixBase, leadingDimension);
                                 }
 
@@ -196,9 +196,9 @@ internal sealed class MatrixBalancer
                                 scale[target + scaleBase] = other;
                                 if (other != target)
                                 {
-                                    levelCounter.bzo(last, ref matrix, 1 + other * leadingDimension + matrixBase, 1, ref matrix,
+                                    levelCounter.SwapVectors(last, ref matrix, 1 + other * leadingDimension + matrixBase, 1, ref matrix,
                                         1 + target * leadingDimension + matrixBase, 1);
-                                    levelCounter.bzo(order - first + 1, ref matrix, other + first * leadingDimension + matrixBase, leadingDimension, ref matrix,
+                                    levelCounter.SwapVectors(order - first + 1, ref matrix, other + first * leadingDimension + matrixBase, leadingDimension, ref matrix,
                                         target + first * leadingDimension + matrixBase, leadingDimension);
                                 }
 
@@ -217,11 +217,11 @@ internal sealed class MatrixBalancer
                         scale[index + scaleBase] = 1.0;
                     }
 
-                    if (!meshData.auv(job, ResourceStrings.cdl(1472301073)))
+                    if (!meshData.SameLetter(job, ResourceStrings.Lookup(1472301073)))
                     {
                         // The limits come from ratios of machine constants, with factor-of-2
                         // variants guarding the doubling loops against overflow and underflow.
-                        minFactor = evaluator.bmc(ResourceStrings.cdl(1472301257)) / evaluator.bmc(ResourceStrings.cdl(1472301073));
+                        minFactor = evaluator.QueryParameter(ResourceStrings.Lookup(1472301257)) / evaluator.QueryParameter(ResourceStrings.Lookup(1472301073));
                         maxFactor = 1.0 / minFactor;
                         minFactor2 = minFactor * 2.0;
                         maxFactor2 = 1.0 / minFactor2;
@@ -242,10 +242,10 @@ internal sealed class MatrixBalancer
                                     }
                                 }
 
-                                columnMaxIndex = columnSearch.ccz(last, matrix, 1 + index * leadingDimension + matrixBase, 1);
+                                columnMaxIndex = columnSearch.IndexOfMaxAbs(last, matrix, 1 + index * leadingDimension + matrixBase, 1);
                                 columnMax = Math.Abs(matrix[columnMaxIndex + index * leadingDimension + matrixBase]);
 
-                                rowMaxIndex = columnSearch.ccz(order - first + 1, matrix, index + first * leadingDimension + matrixBase, leadingDimension);
+                                rowMaxIndex = columnSearch.IndexOfMaxAbs(order - first + 1, matrix, index + first * leadingDimension + matrixBase, leadingDimension);
                                 rowMax = Math.Abs(matrix[index + (rowMaxIndex + first - 1) * leadingDimension + matrixBase]);
 
                                 // A row or column that is all zero off the diagonal cannot be
@@ -305,9 +305,9 @@ internal sealed class MatrixBalancer
                                                 // row by 1/factor and the column by factor changes
                                                 // no bits of the mantissa and keeps the eigenvalues
                                                 // the same.
-                                                configuration.aeq(order - first + 1, half, ref matrix, index + first * leadingDimension + matrixBase, leadingDimension);
+                                                configuration.ScaleByStride(order - first + 1, half, ref matrix, index + first * leadingDimension + matrixBase, leadingDimension);
 
-                                                configuration.aeq(last, factor, ref matrix, 1 + index * leadingDimension + matrixBase, 1);
+                                                configuration.ScaleByStride(last, factor, ref matrix, 1 + index * leadingDimension + matrixBase, 1);
                                             }
                                         }
                                     }

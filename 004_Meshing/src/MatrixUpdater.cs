@@ -32,7 +32,7 @@ internal sealed class MatrixUpdater
         // This branch copies rows 1 to min(column, rows) of each column, on and above the
         // diagonal. The next branch copies rows column to rows, on and below it. Any other part
         // copies everything.
-        if (meshData.auv(part, ResourceStrings.Lookup(1472301065)))
+        if (meshData.SameLetter(part, ResourceStrings.Lookup(1472301065)))
         {
             column = 1;
             for (; column <= cols; column++)
@@ -46,7 +46,7 @@ internal sealed class MatrixUpdater
                 }
             }
         }
-        else if (meshData.auv(part, ResourceStrings.Lookup(1472301057)))
+        else if (meshData.SameLetter(part, ResourceStrings.Lookup(1472301057)))
         {
             column = 1;
             for (; column <= cols; column++)

@@ -54,11 +54,11 @@ internal class MeshBase : BoundLimits.NodeMarks
         ResetState();
         if (!isolatedNodes.empty())
         {
-            isolatedBound = VectorKernels2.MinimumValueUIntDense(isolatedNodes);
+            isolatedBound = VectorKernels2.MaximumValueUIntDense(isolatedNodes);
         }
         if (!connectivity.empty())
         {
-            edgeBound = VectorKernels2.MinimumValueUIntSegment(connectivity);
+            edgeBound = VectorKernels2.MaximumValueUIntSegment(connectivity);
         }
         uint nodeBound = Math.Max(isolatedBound, edgeBound);
         // Setting Capacity only reserves space; Count is unchanged, and FlagNode grows the list as

@@ -113,11 +113,11 @@ internal sealed class MeshCleaner
 		uint removed = 0u;
 		uint faceCount = Convert.ToUInt32(TetraNodeSet.ElementCounts.NBR_BOUNDARIES);
 		BuildEdgeMap(facets);
-		LogMessage(2u, ResourceStrings.cdl(1472300865));
-		LogMessage(2u, ResourceStrings.cdl(1472300897) + boundaryEdges.Count + ResourceStrings.cdl(1472300953));
-		LogMessage(2u, ResourceStrings.cdl(1472300945) + FrozenNodes.Count + ResourceStrings.cdl(1472300953));
-		LogMessage(2u, ResourceStrings.cdl(1472301001) + FrozenEdges.Count + ResourceStrings.cdl(1472300953));
-		LogMessage(2u, ResourceStrings.cdl(1472301025) + (facets.cols() - Model.GetActiveMarks().GetPrimaryFaces().Count) + ResourceStrings.cdl(1472300953));
+		LogMessage(2u, ResourceStrings.Lookup(1472300865));
+		LogMessage(2u, ResourceStrings.Lookup(1472300897) + boundaryEdges.Count + ResourceStrings.Lookup(1472300953));
+		LogMessage(2u, ResourceStrings.Lookup(1472300945) + FrozenNodes.Count + ResourceStrings.Lookup(1472300953));
+		LogMessage(2u, ResourceStrings.Lookup(1472301001) + FrozenEdges.Count + ResourceStrings.Lookup(1472300953));
+		LogMessage(2u, ResourceStrings.Lookup(1472301025) + (facets.cols() - Model.GetActiveMarks().GetPrimaryFaces().Count) + ResourceStrings.Lookup(1472300953));
 		HashSet<uint> frozenCells = new HashSet<uint>();
 		FillFrozen(frozenCells);
 		for (uint index = 0u; index < Convert.ToUInt32(seeds.size()); index++)

@@ -1422,7 +1422,7 @@ internal class MeshEditor
         data.nefs = data.connectM.cols();
         if (!data.colors.empty())
         {
-            data.subdomains = VectorKernels2.MinimumValueIntDense(data.colors) + 1;
+            data.subdomains = VectorKernels2.MaximumValueIntDense(data.colors) + 1;
         }
         data.histo_Qs.clear_hits();
         data.histo_Qs.process(data.shape_qualities);

@@ -595,7 +595,7 @@ internal sealed class MeshOptimizer
       values.clear();
       targets.push_back(BestEdges);
       values.push_back(Result, true);
-      VectorKernels2.MaximumValueDense(values);
+      VectorKernels2.MinimumValueDense(values);
       return true;
     }
     return false;
@@ -650,7 +650,7 @@ internal sealed class MeshOptimizer
       values.clear();
       targets.push_back(BestEdges);
       values.push_back(Result, true);
-      VectorKernels2.MaximumValueDense(values);
+      VectorKernels2.MinimumValueDense(values);
       return true;
     }
     // A fill that does not beat the best is undone: the vertex's cost entry and the vertex itself
@@ -800,7 +800,7 @@ internal sealed class MeshOptimizer
         values.clear();
         targets.push_back(BestEdges);
         values.push_back(Result, true);
-        VectorKernels2.MaximumValueDense(values);
+        VectorKernels2.MinimumValueDense(values);
         return true;
       }
       if (vertex != none)
@@ -828,7 +828,7 @@ internal sealed class MeshOptimizer
         values.clear();
         targets.push_back(BestEdges);
         values.push_back(Result, true);
-        VectorKernels2.MaximumValueDense(values);
+        VectorKernels2.MinimumValueDense(values);
         return true;
       }
     }
@@ -848,7 +848,7 @@ internal sealed class MeshOptimizer
         values.clear();
         targets.push_back(BestEdges);
         values.push_back(Result, true);
-        VectorKernels2.MaximumValueDense(values);
+        VectorKernels2.MinimumValueDense(values);
         return true;
       }
     }
@@ -919,7 +919,7 @@ internal sealed class MeshOptimizer
           WorkingSet.clear();
           if (TryBuildTetrahedra(element, chosen, neighbor, slot, floor, TargetEdges, WorkingSet))
           {
-            double maxValue = VectorKernels2.MaximumValueDense(WorkingSet);
+            double minValue = VectorKernels2.MinimumValueDense(WorkingSet);
             if (Relaxation.IsBelowOne())
             {
               uint firstNode = TargetEdges.functorMethod(0U, 0U);
@@ -927,7 +927,7 @@ internal sealed class MeshOptimizer
               edge = new EdgeKey(firstNode, secondNode);
               edgeValue = Mesh.GetEdgeValue(edge, true);
             }
-            double value = Relaxation.Blend(edgeValue, maxValue);
+            double value = Relaxation.Blend(edgeValue, minValue);
             SourceEdges.clear();
             Mesh.BuildElementAdjacency(ActiveSet, SourceEdges);
             value *= Costs.Score(SourceEdges, TargetEdges);
@@ -1041,9 +1041,9 @@ internal sealed class MeshOptimizer
       double longest;
       if (!force)
       {
-        // The shortest edge, halved or quartered, is the minimum length a split edge must exceed;
+        // The longest edge, halved or quartered, is the minimum length a split edge must exceed;
         // forced runs accept any edge.
-        longest = VectorKernels2.MinimumValueArray(lengths);
+        longest = VectorKernels2.MaximumValueArray(lengths);
         if (Relaxation.IsBelowOne())
           longest *= 0.5;
         else

@@ -337,12 +337,12 @@ Refine(
     // when the smallest extent is zero, before any vertices are added.
     if (alpha == double.MaxValue || !ArrayAlgorithms.IsNonNegative(alpha))
     {
-      cb.SetDataError(ResourceStrings.cdl(1472305497), ResourceStrings.cdl(1472305512));
+      cb.SetDataError(ResourceStrings.Lookup(1472305497), ResourceStrings.Lookup(1472305512));
       return;
     }
     else if (estimated_len == 0)
     {
-      cb.SetBoundaryError(ResourceStrings.cdl(1472305546), ResourceStrings.cdl(1472305553));
+      cb.SetBoundaryError(ResourceStrings.Lookup(1472305546), ResourceStrings.Lookup(1472305553));
       return;
     }
 
@@ -365,7 +365,7 @@ Refine(
 
     if (volume < 1e-12)
     {
-      cb.SetBoundaryError(ResourceStrings.cdl(1472305546), ResourceStrings.cdl(1472305588));
+      cb.SetBoundaryError(ResourceStrings.Lookup(1472305546), ResourceStrings.Lookup(1472305588));
       return;
     }
 
@@ -1096,11 +1096,11 @@ SamplePoints(
     VectorKernels.ScaleSumAll(0.5, e1, e0, e0_mid_ptr);
     VectorKernels.Difference(e1, e0, e0_e1);
 
-    double min_len = VectorKernels2.MinimumValueArray(e0_e1);
+    double max_len = VectorKernels2.MaximumValueArray(e0_e1);
     // Maps the path width w to (w + 1) / 2, so a width of 1 stays 1 and a width of 3 becomes 2.
     path_width = 0.5 * (path_width + 1);
 
-    scale = min_len * (0.5 * path_width) / path_length;
+    scale = max_len * (0.5 * path_width) / path_length;
     ArrayFactory.CreateColumnVector(e0_e1, scale);
 
     for (uint elt_idx = 0; elt_idx < nbr_of_nodes; ++elt_idx)

@@ -761,7 +761,7 @@ sealed class MeshRefiner3
 
         unmarked = CountUnmarkedNodes(ranks, topology, tracker);
 
-        double maxValue;
+        double minValue;
 
         // This is Euler's relation for a closed triangulated surface of sphere type, 2V = F + 4. A
         // single tetrahedron's hull has F = 4 and V = 4, giving 8 = 8.
@@ -798,9 +798,9 @@ sealed class MeshRefiner3
             candidate = 0xfffffffe;
         }
 
-        maxValue = VectorKernels2.MaximumValueDense(values);
+        minValue = VectorKernels2.MinimumValueDense(values);
 
-        if (candidate == uint.MaxValue && maxValue < 1e-10)
+        if (candidate == uint.MaxValue && minValue < 1e-10)
         {
             uint edgeCount = (this).CountDistinctEdges(ranks, topology, nodeSet);
 
@@ -812,8 +812,8 @@ sealed class MeshRefiner3
             }
         }
 
-        // Every path past the size checks ends with bmo() and cjg over the element indices, after
-        // the tracker has held node marks.
+        // Every path past the size checks ends with Reset() and MarkRange over the element indices,
+        // after the tracker has held node marks.
         tracker.Reset();
 
         tracker.MarkRange(indices.begin(), indices.end(), 0u, indices);
@@ -968,7 +968,7 @@ sealed class MeshRefiner3
 
     /// <summary>
     /// Each face contributes its three corners other than its local index. A corner is counted,
-    /// then passed to bmo, when the tracker check is false for it.
+    /// then passed to Mark, when the tracker check is false for it.
     /// </summary>
     private static uint CountUnmarkedNodes(dense1D_uint ranks, SparseColumnMatrix topology, CapacityTracker tracker)
     {

@@ -54,7 +54,7 @@ internal sealed class MinimaxApproximator
 		switch (state)
 		{
 			case 2:
-				maxIndex = columnSearch.ccz(size, vector, vectorOffset, 1);
+				maxIndex = columnSearch.IndexOfMaxAbs(size, vector, vectorOffset, 1);
 				iteration = 2;
 
 				SetUnitVector(size, vector, vectorOffset);
@@ -63,7 +63,7 @@ internal sealed class MinimaxApproximator
 				return;
 
 			case 3:
-				arrayMath.cji(size, vector, vectorOffset, 1, ref work, workOffset, 1);
+				arrayMath.CopyVector(size, vector, vectorOffset, 1, ref work, workOffset, 1);
 				previousEstimate = estimate;
 				estimate = normCalculator.aqm(size, work, workOffset, 1);
 
@@ -100,7 +100,7 @@ internal sealed class MinimaxApproximator
 
 			case 4:
 				lastIndex = maxIndex;
-				maxIndex = columnSearch.ccz(size, vector, vectorOffset, 1);
+				maxIndex = columnSearch.IndexOfMaxAbs(size, vector, vectorOffset, 1);
 				// iteration starts at 2 and this branch repeats only while it is below 5, which
 				// bounds the number of passes.
 				if ((vector[lastIndex + vectorOffset - 1] != Math.Abs(vector[maxIndex + vectorOffset - 1])) && (iteration < 5))
@@ -123,7 +123,7 @@ internal sealed class MinimaxApproximator
 				candidate = 2.0 * (normCalculator.aqm(size, vector, vectorOffset, 1) / Convert.ToDouble(3 * size));
 				if (candidate > estimate)
 				{
-					arrayMath.cji(size, vector, vectorOffset, 1, ref work, workOffset, 1);
+					arrayMath.CopyVector(size, vector, vectorOffset, 1, ref work, workOffset, 1);
 					estimate = candidate;
 				}
 

@@ -145,8 +145,8 @@ internal sealed class ModelCore
 				// The original weights go to work so their signs can be restored later. The
 				// diagonal of vectors, read with stride vectorsLd + 1, then becomes the starting
 				// product in weights.
-				arrayMath.cji(rank, weights, weightsOffset, 1, ref work, workOffset, 1);
-				arrayMath.cji(rank, vectors, vectorsOffset, vectorsLd + 1, ref weights, weightsOffset, 1);
+				arrayMath.CopyVector(rank, weights, weightsOffset, 1, ref work, workOffset, 1);
+				arrayMath.CopyVector(rank, vectors, vectorsOffset, vectorsLd + 1, ref weights, weightsOffset, 1);
 
 				for (column = 1; column <= rank; ++column)
 				{
@@ -210,22 +210,22 @@ internal sealed class ModelCore
 
 		if (secondBlock != 0)
 		{
-			basisEvaluator.bfc(ResourceStrings.Lookup(1472301081), ResourceStrings.Lookup(1472301081), secondSize, rank, secondBlock, 1.0, deflated, deflatedStart + deflatedShift, secondSize, work, workOffset, secondBlock, 0.0, ref vectors, firstSize + 1 + vectorsLd + vectorsShift, vectorsLd);
+			basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301081), ResourceStrings.Lookup(1472301081), secondSize, rank, secondBlock, 1.0, deflated, deflatedStart + deflatedShift, secondSize, work, workOffset, secondBlock, 0.0, ref vectors, firstSize + 1 + vectorsLd + vectorsShift, vectorsLd);
 		}
 		else
 		{
-			boundaryData.aac(ResourceStrings.Lookup(1472301132), secondSize, rank, 0.0, 0.0, ref vectors, firstSize + 1 + vectorsLd + vectorsShift, vectorsLd);
+			boundaryData.Fill(ResourceStrings.Lookup(1472301132), secondSize, rank, 0.0, 0.0, ref vectors, firstSize + 1 + vectorsLd + vectorsShift, vectorsLd);
 		}
 
 		matrixUpdater.CopyTriangle(ResourceStrings.Lookup(1472301132), firstBlock, rank, vectors, vectorsOffset, vectorsLd, ref work, workOffset, firstBlock);
 
 		if (firstBlock != 0)
 		{
-			basisEvaluator.bfc(ResourceStrings.Lookup(1472301081), ResourceStrings.Lookup(1472301081), firstSize, rank, firstBlock, 1.0, deflated, deflatedOffset, firstSize, work, workOffset, firstBlock, 0.0, ref vectors, vectorsOffset, vectorsLd);
+			basisEvaluator.MultiplyAdd(ResourceStrings.Lookup(1472301081), ResourceStrings.Lookup(1472301081), firstSize, rank, firstBlock, 1.0, deflated, deflatedOffset, firstSize, work, workOffset, firstBlock, 0.0, ref vectors, vectorsOffset, vectorsLd);
 		}
 		else
 		{
-			boundaryData.aac(ResourceStrings.Lookup(1472301132), firstSize, rank, 0.0, 0.0, ref vectors, 1 + vectorsLd + vectorsShift, vectorsLd);
+			boundaryData.Fill(ResourceStrings.Lookup(1472301132), firstSize, rank, 0.0, 0.0, ref vectors, 1 + vectorsLd + vectorsShift, vectorsLd);
 		}
 	}
 }

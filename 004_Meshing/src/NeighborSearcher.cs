@@ -209,13 +209,13 @@ internal sealed class NeighborSearcher
   }
 
   /// <summary>
-  /// The box half-width is the largest size extent times scale, applied equally on every axis.
+  /// The box half-width on each axis is that axis's size extent times scale.
   /// </summary>
   private void ComputeSearchBox(double[] center, Complex bounds, double[] lower, double[] upper)
   {
     double[] extent = new double[lower.Length];
     bounds.FillExtent(extent);
-    VectorKernels2.MaximumValueArray(extent);
+    VectorKernels2.MinimumValueArray(extent);
     VectorKernels2.ScaleArray(this.scale, extent);
     VectorKernels.AddAll(center, extent, upper);
     VectorKernels.Difference(center, extent, lower);

@@ -132,19 +132,19 @@ internal sealed class PipelineRunner
         jobU = jobU.Substring(0, 1);
         jobV = jobV.Substring(0, 1);
         jobQ = jobQ.Substring(0, 1);
-        wantU = (meshData.auv(jobU, ResourceStrings.Lookup(1472301065)));
-        wantV = (meshData.auv(jobV, ResourceStrings.Lookup(1472301162)));
-        wantQ = (meshData.auv(jobQ, ResourceStrings.Lookup(1472301735)));
+        wantU = (meshData.SameLetter(jobU, ResourceStrings.Lookup(1472301065)));
+        wantV = (meshData.SameLetter(jobV, ResourceStrings.Lookup(1472301162)));
+        wantQ = (meshData.SameLetter(jobQ, ResourceStrings.Lookup(1472301735)));
         info = 0;
-        if (!wantU && !meshData.auv(jobU, ResourceStrings.Lookup(1472301081)))
+        if (!wantU && !meshData.SameLetter(jobU, ResourceStrings.Lookup(1472301081)))
         {
             info = -1;
         }
-        else if (!wantV && !meshData.auv(jobV, ResourceStrings.Lookup(1472301081)))
+        else if (!wantV && !meshData.SameLetter(jobV, ResourceStrings.Lookup(1472301081)))
         {
             info = -2;
         }
-        else if (!wantQ && !meshData.auv(jobQ, ResourceStrings.Lookup(1472301081)))
+        else if (!wantQ && !meshData.SameLetter(jobQ, ResourceStrings.Lookup(1472301081)))
         {
             info = -3;
         }
@@ -202,7 +202,7 @@ internal sealed class PipelineRunner
         // workBase, which is workOffset + cols, so the first region holds cols entries.
         updateEngine.ApplyPartitionedUpdate(jobU, jobV, jobQ, rowsA, rowsB, cols, ref a, aOffset, lda, ref b, bOffset, ldb, tolA, tolB, ref k, ref l, ref u, uOffset, ldu, ref v, vOffset, ldv, ref q, qOffset, ldq, ref iwork, iworkOffset, ref work, workOffset, ref work, cols + 1 + workBase, ref info);
         jacobiSolver.vi(jobU, jobV, jobQ, rowsA, rowsB, cols, k, l, ref a, aOffset, lda, ref b, bOffset, ldb, tolA, tolB, ref alpha, alphaOffset, ref beta, betaOffset, ref u, uOffset, ldu, ref v, vOffset, ldv, ref q, qOffset, ldq, ref work, workOffset, ref cycleCount, ref info);
-        arrayMath.cji(cols, alpha, alphaOffset, 1, ref work, workOffset, 1);
+        arrayMath.CopyVector(cols, alpha, alphaOffset, 1, ref work, workOffset, 1);
         // Selection sort of work positions k+1 to k+count into descending order; alpha itself is
         // not reordered. Nothing is sorted when rowsA <= k or l <= 0.
         count = Math.Min(l, rowsA - k);

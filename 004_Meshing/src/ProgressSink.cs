@@ -47,7 +47,7 @@ internal sealed class ProgressSink
         yShift = -1 + yOffset;
         uplo = uplo.Substring(0, 1);
         info = 0;
-        if (!meshData.auv(uplo, ResourceStrings.Lookup(1472301065)) && !meshData.auv(uplo, ResourceStrings.Lookup(1472301057)))
+        if (!meshData.SameLetter(uplo, ResourceStrings.Lookup(1472301065)) && !meshData.SameLetter(uplo, ResourceStrings.Lookup(1472301057)))
         {
             // Nonzero info values are argument positions, not counting the offset parameters: uplo
             // 1, n 2, lda 5, incx 7, incy 10.
@@ -150,7 +150,7 @@ internal sealed class ProgressSink
         }
         // This branch reads only entries on or above the diagonal. Each a(i,j) adds to y(i)
         // through temp1 and to y(j) through temp2, which stands in for the mirrored entry.
-        if (meshData.auv(uplo, ResourceStrings.Lookup(1472301065)))
+        if (meshData.SameLetter(uplo, ResourceStrings.Lookup(1472301065)))
         {
             if (incx == 1 && incy == 1)
             {

@@ -68,7 +68,7 @@ internal sealed class QrFactorizer
 		// leave a untouched.
 		if (info != 0)
 		{
-			logger.bsc(ResourceStrings.cdl(1472302841), -info);
+			logger.Report(ResourceStrings.Lookup(1472302841), -info);
 			return;
 		}
 		if (columns <= 0)
@@ -99,11 +99,11 @@ internal sealed class QrFactorizer
 			if (k < columns)
 			{
 				a[k + k * lda + aBase] = 1.0;
-				factorizer.bpr(ResourceStrings.cdl(1472301323), rows - k + 1, columns - k, a, k + k * lda + aBase, 1, tau[k + tauBase], ref a, k + (k + 1) * lda + aBase, lda, ref work, workOffset);
+				factorizer.ApplyReflector(ResourceStrings.Lookup(1472301323), rows - k + 1, columns - k, a, k + k * lda + aBase, 1, tau[k + tauBase], ref a, k + (k + 1) * lda + aBase, lda, ref work, workOffset);
 			}
 			if (k < rows)
 			{
-				configuration.aeq(rows - k, 0.0 - tau[k + tauBase], ref a, k + 1 + k * lda + aBase, 1);
+				configuration.ScaleByStride(rows - k, 0.0 - tau[k + tauBase], ref a, k + 1 + k * lda + aBase, 1);
 			}
 			// Column k of H(k) times e_k: diagonal 1 - tau, entries below scaled by -tau, entries
 			// above zero.

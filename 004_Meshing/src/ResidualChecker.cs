@@ -38,13 +38,13 @@ internal sealed class ResidualChecker
         side = side.Substring(0, 1);
         trans = trans.Substring(0, 1);
         info = 0;
-        bool left = data.auv(side, ResourceStrings.Lookup(1472301057));
-        bool notran = data.auv(trans, ResourceStrings.Lookup(1472301081));
+        bool left = data.SameLetter(side, ResourceStrings.Lookup(1472301057));
+        bool notran = data.SameLetter(trans, ResourceStrings.Lookup(1472301081));
         int nq = left ? m : n;
 
-        if (!left && !data.auv(side, ResourceStrings.Lookup(1472301210)))
+        if (!left && !data.SameLetter(side, ResourceStrings.Lookup(1472301210)))
             info = -1;
-        else if (!notran && !data.auv(trans, ResourceStrings.Lookup(1472301349)))
+        else if (!notran && !data.SameLetter(trans, ResourceStrings.Lookup(1472301349)))
             info = -2;
         else if (m < 0)
             info = -3;
@@ -101,7 +101,7 @@ internal sealed class ResidualChecker
             // The reflector's unit entry is implicit, so it is set to 1 for the call and then the
             // original value is put back.
             a[diag] = 1.0;
-            factorizer.bpr(side, mi, ni, a, 1 + i * lda + aShift, 1, tau[i + tauShift], ref c, cOffset, ldc, ref work, workOffset);
+            factorizer.ApplyReflector(side, mi, ni, a, 1 + i * lda + aShift, 1, tau[i + tauShift], ref c, cOffset, ldc, ref work, workOffset);
             a[diag] = aii;
         }
     }

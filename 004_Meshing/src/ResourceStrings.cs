@@ -8,6 +8,5 @@ namespace devDept.Meshing
         public static string Get(int id) => string.Empty;
         public static string GetString(int id) => string.Empty;
         public static string Lookup(int id) => string.Empty;
-        public static string cdl(int id) => string.Empty;
     }
 }

@@ -64,7 +64,7 @@ internal sealed class ResultExporter {
         if (order <= 0) {
             return;
         }
-        if (meshData.auv(triangle, ResourceStrings.Lookup(1472301065))) {
+        if (meshData.SameLetter(triangle, ResourceStrings.Lookup(1472301065))) {
             k = order;
             // Works from the last column back. iw = k - order + blockSize maps column k to its w
             // column, e.g. order 10 and blockSize 3 give k = 10, 9, 8 → iw = 3, 2, 1.
@@ -73,22 +73,22 @@ internal sealed class ResultExporter {
                 // The first column handled has no earlier reflectors, so this update starts from
                 // the second one on.
                 if (k < order) {
-                    blockWorkspace.ccs(ResourceStrings.Lookup(1472301268), k, order - k, -1d, a, 1 + (k + 1) * lda + aOffset, lda, w, k + (iw + 1) * ldw + wOffset, ldw, 1d, ref a, 1 + k * lda + aOffset, 1);
-                    blockWorkspace.ccs(ResourceStrings.Lookup(1472301268), k, order - k, -1d, w, 1 + (iw + 1) * ldw + wOffset, ldw, a, k + (k + 1) * lda + aOffset, lda, 1d, ref a, 1 + k * lda + aOffset, 1);
+                    blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301268), k, order - k, -1d, a, 1 + (k + 1) * lda + aOffset, lda, w, k + (iw + 1) * ldw + wOffset, ldw, 1d, ref a, 1 + k * lda + aOffset, 1);
+                    blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301268), k, order - k, -1d, w, 1 + (iw + 1) * ldw + wOffset, ldw, a, k + (k + 1) * lda + aOffset, lda, 1d, ref a, 1 + k * lda + aOffset, 1);
                 }
                 // Column 1 has nothing above it to eliminate.
                 if (k > 1) {
-                    matrixView.ccl(k - 1, ref a[k - 1 + k * lda + aOffset], ref a, 1 + k * lda + aOffset, 1, ref tau[k - 1 + tauOffset]);
+                    matrixView.GenerateReflector(k - 1, ref a[k - 1 + k * lda + aOffset], ref a, 1 + k * lda + aOffset, 1, ref tau[k - 1 + tauOffset]);
                     // The off-diagonal value must be saved to e before its slot is overwritten
                     // with 1, which the later products treat as the vector's leading entry.
                     e[k - 1 + eOffset] = a[k - 1 + k * lda + aOffset];
                     a[k - 1 + k * lda + aOffset] = 1d;
                     progressSink.AddBandProduct(ResourceStrings.Lookup(1472301384), k - 1, 1d, a, aStart, lda, a, 1 + k * lda + aOffset, 1, 0d, ref w, 1 + iw * ldw + wOffset, 1);
                     if (k < order) {
-                        blockWorkspace.ccs(ResourceStrings.Lookup(1472301421), k - 1, order - k, 1d, w, 1 + (iw + 1) * ldw + wOffset, ldw, a, 1 + k * lda + aOffset, 1, 0d, ref w, k + 1 + iw * ldw + wOffset, 1);
-                        blockWorkspace.ccs(ResourceStrings.Lookup(1472301268), k - 1, order - k, -1d, a, 1 + (k + 1) * lda + aOffset, lda, w, k + 1 + iw * ldw + wOffset, 1, 1d, ref w, 1 + iw * ldw + wOffset, 1);
-                        blockWorkspace.ccs(ResourceStrings.Lookup(1472301421), k - 1, order - k, 1d, a, 1 + (k + 1) * lda + aOffset, lda, a, 1 + k * lda + aOffset, 1, 0d, ref w, k + 1 + iw * ldw + wOffset, 1);
-                        blockWorkspace.ccs(ResourceStrings.Lookup(1472301268), k - 1, order - k, -1d, w, 1 + (iw + 1) * ldw + wOffset, ldw, w, k + 1 + iw * ldw + wOffset, 1, 1d, ref w, 1 + iw * ldw + wOffset, 1);
+                        blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301421), k - 1, order - k, 1d, w, 1 + (iw + 1) * ldw + wOffset, ldw, a, 1 + k * lda + aOffset, 1, 0d, ref w, k + 1 + iw * ldw + wOffset, 1);
+                        blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301268), k - 1, order - k, -1d, a, 1 + (k + 1) * lda + aOffset, lda, w, k + 1 + iw * ldw + wOffset, 1, 1d, ref w, 1 + iw * ldw + wOffset, 1);
+                        blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301421), k - 1, order - k, 1d, a, 1 + (k + 1) * lda + aOffset, lda, a, 1 + k * lda + aOffset, 1, 0d, ref w, k + 1 + iw * ldw + wOffset, 1);
+                        blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301268), k - 1, order - k, -1d, w, 1 + (iw + 1) * ldw + wOffset, ldw, w, k + 1 + iw * ldw + wOffset, 1, 1d, ref w, 1 + iw * ldw + wOffset, 1);
                     }
                     configuration.ScaleByStride(k - 1, tau[k - 1 + tauOffset], ref w, 1 + iw * ldw + wOffset, 1);
                     // alpha = -½·tau·(w·v) is folded back into w along v. This step must come
@@ -102,20 +102,20 @@ internal sealed class ResultExporter {
         // Lower branch: columns 1 to blockSize from the front, with iw equal to k.
         k = 1;
         for (; k <= blockSize; k++) {
-            blockWorkspace.ccs(ResourceStrings.Lookup(1472301268), order - k + 1, k - 1, -1d, a, k + lda + aOffset, lda, w, k + ldw + wOffset, ldw, 1d, ref a, k + k * lda + aOffset, 1);
-            blockWorkspace.ccs(ResourceStrings.Lookup(1472301268), order - k + 1, k - 1, -1d, w, k + ldw + wOffset, ldw, a, k + lda + aOffset, lda, 1d, ref a, k + k * lda + aOffset, 1);
+            blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301268), order - k + 1, k - 1, -1d, a, k + lda + aOffset, lda, w, k + ldw + wOffset, ldw, 1d, ref a, k + k * lda + aOffset, 1);
+            blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301268), order - k + 1, k - 1, -1d, w, k + ldw + wOffset, ldw, a, k + lda + aOffset, lda, 1d, ref a, k + k * lda + aOffset, 1);
             if (k < order) {
                 // Math.Min(k + 2, order) keeps the start inside the column when only one element
                 // lies below the diagonal.
-                matrixView.ccl(order - k, ref a[k + 1 + k * lda + aOffset], ref a, System.Math.Min(k + 2, order) + k * lda + aOffset, 1, ref tau[k + tauOffset]);
+                matrixView.GenerateReflector(order - k, ref a[k + 1 + k * lda + aOffset], ref a, System.Math.Min(k + 2, order) + k * lda + aOffset, 1, ref tau[k + tauOffset]);
                 // Saved before the overwrite, for the same reason as in the upper branch.
                 e[k + eOffset] = a[k + 1 + k * lda + aOffset];
                 a[k + 1 + k * lda + aOffset] = 1d;
                 progressSink.AddBandProduct(ResourceStrings.Lookup(1472301340), order - k, 1d, a, k + 1 + (k + 1) * lda + aOffset, lda, a, k + 1 + k * lda + aOffset, 1, 0d, ref w, k + 1 + k * ldw + wOffset, 1);
-                blockWorkspace.ccs(ResourceStrings.Lookup(1472301421), order - k, k - 1, 1d, w, k + 1 + ldw + wOffset, ldw, a, k + 1 + k * lda + aOffset, 1, 0d, ref w, 1 + k * ldw + wOffset, 1);
-                blockWorkspace.ccs(ResourceStrings.Lookup(1472301268), order - k, k - 1, -1d, a, k + 1 + lda + aOffset, lda, w, 1 + k * ldw + wOffset, 1, 1d, ref w, k + 1 + k * ldw + wOffset, 1);
-                blockWorkspace.ccs(ResourceStrings.Lookup(1472301421), order - k, k - 1, 1d, a, k + 1 + lda + aOffset, lda, a, k + 1 + k * lda + aOffset, 1, 0d, ref w, 1 + k * ldw + wOffset, 1);
-                blockWorkspace.ccs(ResourceStrings.Lookup(1472301268), order - k, k - 1, -1d, w, k + 1 + ldw + wOffset, ldw, w, 1 + k * ldw + wOffset, 1, 1d, ref w, k + 1 + k * ldw + wOffset, 1);
+                blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301421), order - k, k - 1, 1d, w, k + 1 + ldw + wOffset, ldw, a, k + 1 + k * lda + aOffset, 1, 0d, ref w, 1 + k * ldw + wOffset, 1);
+                blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301268), order - k, k - 1, -1d, a, k + 1 + lda + aOffset, lda, w, 1 + k * ldw + wOffset, 1, 1d, ref w, k + 1 + k * ldw + wOffset, 1);
+                blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301421), order - k, k - 1, 1d, a, k + 1 + lda + aOffset, lda, a, k + 1 + k * lda + aOffset, 1, 0d, ref w, 1 + k * ldw + wOffset, 1);
+                blockWorkspace.MultiplyVector(ResourceStrings.Lookup(1472301268), order - k, k - 1, -1d, w, k + 1 + ldw + wOffset, ldw, w, 1 + k * ldw + wOffset, 1, 1d, ref w, k + 1 + k * ldw + wOffset, 1);
                 configuration.ScaleByStride(order - k, tau[k + tauOffset], ref w, k + 1 + k * ldw + wOffset, 1);
                 alpha = -0.5 * tau[k + tauOffset] * doubleStack.DotProduct(order - k, w, k + 1 + k * ldw + wOffset, 1, a, k + 1 + k * lda + aOffset, 1);
                 limitEvaluator.AccumulateScaled(order - k, alpha, a, k + 1 + k * lda + aOffset, 1, ref w, k + 1 + k * ldw + wOffset, 1);

@@ -48,9 +48,9 @@ internal sealed class SmoothingEngine
 		}
         uint entryLevel, entryFrom, entryTo, poppedLevel, otherLevel, neighborTarget;
         int sign;
-        // When any node already has level 0, no candidates are ever collected, so TryRelax skips
+        // When every node already has level 0, no candidates are ever collected, so TryRelax skips
         // its line search.
-        bool hasSeed = VectorKernels2.ContainsValueUIntDense(levels, 0u);
+        bool allSeeded = VectorKernels2.AllEqualUIntDense(levels, 0u);
         heapSize = 0u;
 		node = 0u;
 		for (; node < count; node++)
@@ -111,7 +111,7 @@ internal sealed class SmoothingEngine
                 uint nextLevel;
                 uint neighborStart;
                 uint neighborEnd;
-                if (!hasSeed)
+                if (!allSeeded)
 				{
                     uint candidateStart = offsets.getAt(node);
 					cursor = adjacency.begin() + candidateStart;

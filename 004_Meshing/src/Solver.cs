@@ -157,10 +157,10 @@ internal sealed class Solver
 			}
 			else
 			{
-				int lqBlock = assemblyCache.xc(1, "dgelq", "", rows, columns, -1, -1);
-				lqtBlock = assemblyCache.xc(1, "dgelqt", "", rows, columns, -1, -1);
-				mlqtBlock = assemblyCache.xc(1, "dgemlqt", "", rows, columns, rhsCount, -1);
-				ormlqBlock = assemblyCache.xc(1, "dormlq", "", rows, columns, rhsCount, -1);
+				int lqBlock = assemblyCache.QueryBlockSize(1, "dgelq", "", rows, columns, -1, -1);
+				lqtBlock = assemblyCache.QueryBlockSize(1, "dgelqt", "", rows, columns, -1, -1);
+				mlqtBlock = assemblyCache.QueryBlockSize(1, "dgemlqt", "", rows, columns, rhsCount, -1);
+				ormlqBlock = assemblyCache.QueryBlockSize(1, "dormlq", "", rows, columns, rhsCount, -1);
 				blockSize = Math.Max(lqBlock, Math.Max(lqtBlock, Math.Max(mlqtBlock, ormlqBlock)));
 				// Example: 4 rows, 3 columns and 2 right-hand sides give minSize 3 and minWork 3 +
 				// max(6, 4, 5) = 9.
@@ -196,17 +196,17 @@ internal sealed class Solver
 		aScaled = 0;
 		if ((aNorm > 0) && (aNorm < smallNumber))
 		{
-			scaler.aiz("dlascl", 0, 0, aNorm, smallNumber, rows, columns, ref a, aOffset, lda, ref info);
+			scaler.ScaleMatrix("dlascl", 0, 0, aNorm, smallNumber, rows, columns, ref a, aOffset, lda, ref info);
 			aScaled = 1;
 		}
 		else if (aNorm > bigNumber)
 		{
-			scaler.aiz("dlascl", 0, 0, aNorm, bigNumber, rows, columns, ref a, aOffset, lda, ref info);
+			scaler.ScaleMatrix("dlascl", 0, 0, aNorm, bigNumber, rows, columns, ref a, aOffset, lda, ref info);
 			aScaled = 2;
 		}
 		else if (aNorm == 0)
 		{
-			boundaryData.aac("dlaset", Math.Max(rows, columns), rhsCount, 0.0, 0.0, ref b, bOffset, ldb);
+			boundaryData.Fill("dlaset", Math.Max(rows, columns), rhsCount, 0.0, 0.0, ref b, bOffset, ldb);
 			rank = 0;
 			work[1 + workBase] = optimalWork;
 			return;
@@ -215,12 +215,12 @@ internal sealed class Solver
 		bScaled = 0;
 		if ((bNorm > 0) && (bNorm < smallNumber))
 		{
-			scaler.aiz("dlascl", 0, 0, bNorm, smallNumber, rows, rhsCount, ref b, bOffset, ldb, ref info);
+			scaler.ScaleMatrix("dlascl", 0, 0, bNorm, smallNumber, rows, rhsCount, ref b, bOffset, ldb, ref info);
 			bScaled = 1;
 		}
 		else if (bNorm > bigNumber)
 		{
-			scaler.aiz("dlascl", 0, 0, bNorm, bigNumber, rows, rhsCount, ref b, bOffset, ldb, ref info);
+			scaler.ScaleMatrix("dlascl", 0, 0, bNorm, bigNumber, rows, rhsCount, ref b, bOffset, ldb, ref info);
 			bScaled = 2;
 		}
 		factorizer.cqo(rows, columns, ref a, aOffset, lda, ref pivots, pivotOffset, ref work, 1 + workBase, ref work, minSize + 1 + workBase, workLength - minSize, ref info);
@@ -234,7 +234,7 @@ internal sealed class Solver
 		if (System.Math.Abs(a[1 + lda + aBase]) == 0)
 		{
 			rank = 0;
-			boundaryData.aac("dlaset", Math.Max(rows, columns), rhsCount, 0.0, 0.0, ref b, bOffset, ldb);
+			boundaryData.Fill("dlaset", Math.Max(rows, columns), rhsCount, 0.0, 0.0, ref b, bOffset, ldb);
 		}
 		else
 		{
@@ -268,7 +268,7 @@ internal sealed class Solver
 				blockApplier.bfo(rank, columns, ref a, aOffset, lda, ref work, minSize + 1 + workBase, ref work, (2 * minSize) + 1 + workBase, workLength - (2 * minSize), ref info);
 			}
 			convergenceTest.MultiplyMatrices("L", "T", rows, rhsCount, minSize, ref a, aOffset, lda, work, 1 + workBase, ref b, bOffset, ldb, ref work, (2 * minSize) + 1 + workBase, workLength - (2 * minSize), ref info);
-			columnUpdater.cpj("L", "U", "N", "N", rank, rhsCount, 1.0, a, aOffset, lda, ref b, bOffset, ldb);
+			columnUpdater.SolveTriangular("L", "U", "N", "N", rank, rhsCount, 1.0, a, aOffset, lda, ref b, bOffset, ldb);
 			// Entries past rank are zeroed in every column, so the rank-deficient part contributes
 			// nothing to the steps below.
 			for (column = 1; column <= rhsCount; column++)
@@ -292,27 +292,27 @@ internal sealed class Solver
 				{
 					work[pivots[index + pivotBase] + workBase] = b[index + bColumnBase];
 				}
-				arrayMath.cji(columns, work, 1 + workBase, 1, ref b, 1 + (column * ldb) + bBase, 1);
+				arrayMath.CopyVector(columns, work, 1 + workBase, 1, ref b, 1 + (column * ldb) + bBase, 1);
 			}
 			// Scaling is undone in reverse order. The "U" call also restores the triangular factor
 			// held in a.
 			if (aScaled == 1)
 			{
-				scaler.aiz("dlascl", 0, 0, aNorm, smallNumber, columns, rhsCount, ref b, bOffset, ldb, ref info);
-				scaler.aiz("U", 0, 0, smallNumber, aNorm, rank, rank, ref a, aOffset, lda, ref info);
+				scaler.ScaleMatrix("dlascl", 0, 0, aNorm, smallNumber, columns, rhsCount, ref b, bOffset, ldb, ref info);
+				scaler.ScaleMatrix("U", 0, 0, smallNumber, aNorm, rank, rank, ref a, aOffset, lda, ref info);
 			}
 			else if (aScaled == 2)
 			{
-				scaler.aiz("dlascl", 0, 0, aNorm, bigNumber, columns, rhsCount, ref b, bOffset, ldb, ref info);
-				scaler.aiz("U", 0, 0, bigNumber, aNorm, rank, rank, ref a, aOffset, lda, ref info);
+				scaler.ScaleMatrix("dlascl", 0, 0, aNorm, bigNumber, columns, rhsCount, ref b, bOffset, ldb, ref info);
+				scaler.ScaleMatrix("U", 0, 0, bigNumber, aNorm, rank, rank, ref a, aOffset, lda, ref info);
 			}
 			if (bScaled == 1)
 			{
-				scaler.aiz("dlascl", 0, 0, smallNumber, bNorm, columns, rhsCount, ref b, bOffset, ldb, ref info);
+				scaler.ScaleMatrix("dlascl", 0, 0, smallNumber, bNorm, columns, rhsCount, ref b, bOffset, ldb, ref info);
 			}
 			else if (bScaled == 2)
 			{
-				scaler.aiz("dlascl", 0, 0, bigNumber, bNorm, columns, rhsCount, ref b, bOffset, ldb, ref info);
+				scaler.ScaleMatrix("dlascl", 0, 0, bigNumber, bNorm, columns, rhsCount, ref b, bOffset, ldb, ref info);
 			}
 		}
 		// work was used as scratch, so the optimal length is written back to its first slot on

@@ -201,19 +201,19 @@ internal sealed class SolverDriver
 
         mode = mode.Substring(0, 1);
         triangle = triangle.Substring(0, 1);
-        wantVectors = meshData.auv(mode, ResourceStrings.cdl(1472301162));
-        lowerTriangle = meshData.auv(triangle, ResourceStrings.cdl(1472301057));
+        wantVectors = meshData.SameLetter(mode, ResourceStrings.Lookup(1472301162));
+        lowerTriangle = meshData.SameLetter(triangle, ResourceStrings.Lookup(1472301057));
         // In a query, the size checks below are skipped and the routine returns after writing the
         // sizes.
         query = (workLength == -1) || (intWorkLength == -1);
         info = 0;
 
-        if (!wantVectors && !meshData.auv(mode, ResourceStrings.cdl(1472301081)))
+        if (!wantVectors && !meshData.SameLetter(mode, ResourceStrings.Lookup(1472301081)))
         {
             info = -1;
         }
         else
-        if (!lowerTriangle && !meshData.auv(triangle, ResourceStrings.cdl(1472301065)))
+        if (!lowerTriangle && !meshData.SameLetter(triangle, ResourceStrings.Lookup(1472301065)))
         {
             info = -2;
         }
@@ -254,7 +254,7 @@ internal sealed class SolverDriver
                 }
                 // The optimal size adds 2 * order, for the off-diagonal and tau vectors, to the
                 // size the reduction step reports for this triangle.
-                optimalWork = Math.Max(minWork, 2 * order + assemblyCache.xc(1, ResourceStrings.cdl(1472303059), triangle, order, -1, -1, -1));
+                optimalWork = Math.Max(minWork, 2 * order + assemblyCache.QueryBlockSize(1, ResourceStrings.Lookup(1472303059), triangle, order, -1, -1, -1));
                 optimalIntWork = minIntWork;
             }
 
@@ -275,7 +275,7 @@ internal sealed class SolverDriver
 
         if (info != 0)
         {
-            logger.bsc(ResourceStrings.cdl(1472303093), -info);
+            logger.Report(ResourceStrings.Lookup(1472303093), -info);
             return;
         }
 
@@ -303,8 +303,8 @@ internal sealed class SolverDriver
             return;
         }
 
-        double safeMinimum = evaluator.bmc(ResourceStrings.cdl(1472301193));
-        precision = evaluator.bmc(ResourceStrings.cdl(1472302146));
+        double safeMinimum = evaluator.QueryParameter(ResourceStrings.Lookup(1472301193));
+        precision = evaluator.QueryParameter(ResourceStrings.Lookup(1472302146));
         // The thresholds are square roots of the small and big limits, so squaring entries of a
         // matrix inside that range stays representable.
         smallNumber = safeMinimum / precision;
@@ -312,7 +312,7 @@ internal sealed class SolverDriver
         minNorm = Math.Sqrt(smallNumber);
         maxNorm = Math.Sqrt(bigNumber);
 
-        matrixNorm = blockMatrix.aqp(ResourceStrings.cdl(1472301124), triangle, order, matrix, matrixOffset, leadingDimension, ref work, workOffset);
+        matrixNorm = blockMatrix.SymmetricNorm(ResourceStrings.Lookup(1472301124), triangle, order, matrix, matrixOffset, leadingDimension, ref work, workOffset);
         scaled = 0;
         // A zero norm is left unscaled, because there is nothing to divide by.
         if ((matrixNorm > 0.0) && (matrixNorm < minNorm))
@@ -328,7 +328,7 @@ internal sealed class SolverDriver
 
         if (scaled == 1)
         {
-            scaler.aiz(triangle, 0, 0, 1.0, scaleFactor, order, order, ref matrix, matrixOffset, leadingDimension, ref info);
+            scaler.ScaleMatrix(triangle, 0, 0, 1.0, scaleFactor, order, order, ref matrix, matrixOffset, leadingDimension, ref info);
         }
 
         // The work array is split into slices: the off-diagonal (order entries), tau (order
@@ -341,7 +341,7 @@ internal sealed class SolverDriver
         secondWorkIndex = workIndex + order * order;
         secondWorkLength = workLength - secondWorkIndex + 1;
 
-        outputWriter.cbh(triangle, order, ref matrix, matrixOffset, leadingDimension, ref eigenvalues, eigenvaluesOffset,
+        outputWriter.ReduceToTridiagonal(triangle, order, ref matrix, matrixOffset, leadingDimension, ref eigenvalues, eigenvaluesOffset,
             ref work, offDiagonalIndex + workBase, ref work, tauIndex + workBase, ref work, workIndex + workBase, workRemaining, ref innerInfo);
         // The reduction step leaves its own optimal size in the first entry of its slice, so this
         // value is read before that slice is reused.
@@ -349,19 +349,19 @@ internal sealed class SolverDriver
 
         if (!wantVectors)
         {
-            solverStep.bck(order, ref eigenvalues, eigenvaluesOffset, ref work, offDiagonalIndex + workBase, ref info);
+            solverStep.TridiagonalEigenvalues(order, ref eigenvalues, eigenvaluesOffset, ref work, offDiagonalIndex + workBase, ref info);
         }
         else
         {
             // The tridiagonal eigenvectors are formed in the square block and then applied with
             // the stored reflectors. The last step copies the result back into matrix.
-            refinementSetup.are(ResourceStrings.cdl(1472301097), order, ref eigenvalues, eigenvaluesOffset,
+            refinementSetup.DivideAndConquer(ResourceStrings.Lookup(1472301097), order, ref eigenvalues, eigenvaluesOffset,
                 ref work, offDiagonalIndex + workBase, ref work, workIndex + workBase, order,
                 ref work, secondWorkIndex + workBase, secondWorkLength, ref intWork, intWorkOffset, intWorkLength, ref info);
-            stepController.bbg(ResourceStrings.cdl(1472301057), triangle, ResourceStrings.cdl(1472301081), order, order,
+            stepController.ApplyReflectors(ResourceStrings.Lookup(1472301057), triangle, ResourceStrings.Lookup(1472301081), order, order,
                 ref matrix, matrixOffset, leadingDimension, work, tauIndex + workBase, ref work, workIndex + workBase, order,
                 ref work, secondWorkIndex + workBase, secondWorkLength, ref innerInfo);
-            matrixUpdater.bvj(ResourceStrings.cdl(1472301132), order, order, work, workIndex + workBase, order,
+            matrixUpdater.CopyTriangle(ResourceStrings.Lookup(1472301132), order, order, work, workIndex + workBase, order,
                 ref matrix, matrixOffset, leadingDimension);
             optimalWork = (int)Math.Max(optimalWork, 1 + 6 * order + 2.0 * Math.Pow(order, 2));
         }
@@ -370,7 +370,7 @@ internal sealed class SolverDriver
         // to restore the original scale.
         if (scaled == 1)
         {
-            configuration.aeq(order, 1.0 / scaleFactor, ref eigenvalues, eigenvaluesOffset, 1);
+            configuration.ScaleByStride(order, 1.0 / scaleFactor, ref eigenvalues, eigenvaluesOffset, 1);
         }
 
         work[1 + workBase] = optimalWork;

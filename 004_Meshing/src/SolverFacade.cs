@@ -78,14 +78,14 @@ internal sealed class SolverFacade
 			for (; column <= high - 1; column++)
 			{
 				// Math.Min keeps the start row at or below order when column + 1 equals order.
-				this.matrixView.ccl(high - column, ref matrix[column + 1 + column * leadingDim + matrixShift], ref matrix, Math.Min(column + 2, order) + column * leadingDim + matrixShift, 1, ref tau[column + tauShift]);
-				// Entry (column + 1, column) is saved after ccl has written it, set to 1 for both
-				// bpr calls, then restored. Both calls therefore read 1 there, while the value ccl
-				// left stays in the matrix.
+				this.matrixView.GenerateReflector(high - column, ref matrix[column + 1 + column * leadingDim + matrixShift], ref matrix, Math.Min(column + 2, order) + column * leadingDim + matrixShift, 1, ref tau[column + tauShift]);
+				// Entry (column + 1, column) is saved after GenerateReflector has written it, set to 1
+				// for both ApplyReflector calls, then restored. Both calls therefore read 1 there,
+				// while the value GenerateReflector left stays in the matrix.
 				saved = matrix[column + 1 + column * leadingDim + matrixShift];
 				matrix[column + 1 + column * leadingDim + matrixShift] = 1d;
-				this.factorizer.bpr(ResourceStrings.Lookup(1472301466), high, high - column, matrix, column + 1 + column * leadingDim + matrixShift, 1, tau[column + tauShift], ref matrix, 1 + (column + 1) * leadingDim + matrixShift, leadingDim, ref work, workOffset);
-				this.factorizer.bpr(ResourceStrings.Lookup(1472301323), high - column, order - column, matrix, column + 1 + column * leadingDim + matrixShift, 1, tau[column + tauShift], ref matrix, column + 1 + (column + 1) * leadingDim + matrixShift, leadingDim, ref work, workOffset);
+				this.factorizer.ApplyReflector(ResourceStrings.Lookup(1472301466), high, high - column, matrix, column + 1 + column * leadingDim + matrixShift, 1, tau[column + tauShift], ref matrix, 1 + (column + 1) * leadingDim + matrixShift, leadingDim, ref work, workOffset);
+				this.factorizer.ApplyReflector(ResourceStrings.Lookup(1472301323), high - column, order - column, matrix, column + 1 + column * leadingDim + matrixShift, 1, tau[column + tauShift], ref matrix, column + 1 + (column + 1) * leadingDim + matrixShift, leadingDim, ref work, workOffset);
 				matrix[column + 1 + column * leadingDim + matrixShift] = saved;
 			}
 		}

@@ -122,18 +122,18 @@ internal sealed class SolverHost
         // Substring throw.
         job = job.Substring(0, 1);
         triangle = triangle.Substring(0, 1);
-        bool wantVectors = meshData.auv(job, ResourceStrings.Lookup(1472301162));
-        bool lowerStored = meshData.auv(triangle, ResourceStrings.Lookup(1472301057));
+        bool wantVectors = meshData.SameLetter(job, ResourceStrings.Lookup(1472301162));
+        bool lowerStored = meshData.SameLetter(triangle, ResourceStrings.Lookup(1472301057));
         // A workLength of -1 is a size query: validation runs, work[1] receives the optimal length
         // and nothing else is touched.
         bool queryOnly = workLength == -1;
         info = 0;
         // The else-if chain keeps only the first failing argument check.
-        if (!wantVectors && !meshData.auv(job, ResourceStrings.Lookup(1472301081)))
+        if (!wantVectors && !meshData.SameLetter(job, ResourceStrings.Lookup(1472301081)))
         {
             info = -1;
         }
-        else if (!lowerStored && !meshData.auv(triangle, ResourceStrings.Lookup(1472301065)))
+        else if (!lowerStored && !meshData.SameLetter(triangle, ResourceStrings.Lookup(1472301065)))
         {
             info = -2;
         }
@@ -147,7 +147,7 @@ internal sealed class SolverHost
         }
         if (info == 0)
         {
-            int blockSize = assemblyCache.xc(1, ResourceStrings.Lookup(1472303059), triangle, order, -1, -1, -1);
+            int blockSize = assemblyCache.QueryBlockSize(1, ResourceStrings.Lookup(1472303059), triangle, order, -1, -1, -1);
             // Example: blockSize 32 and order 100 give an optimal length of 3400, while the
             // minimum accepted is 3 * order - 1 = 299.
             optimalWork = System.Math.Max(1, (blockSize + 2) * order);
@@ -192,7 +192,7 @@ internal sealed class SolverHost
         double bigNumber = 1d / smallNumber;
         double minRoot = System.Math.Sqrt(smallNumber);
         double maxRoot = System.Math.Sqrt(bigNumber);
-        double norm = blockMatrix.aqp(ResourceStrings.Lookup(1472301124), triangle, order, matrix, matrixOffset, leadingDimension, ref work, workOffset);
+        double norm = blockMatrix.SymmetricNorm(ResourceStrings.Lookup(1472301124), triangle, order, matrix, matrixOffset, leadingDimension, ref work, workOffset);
         int scaled = 0;
         // The norm > 0 test leaves a zero matrix unscaled, so sigma is never a division by zero.
         // Scaling moves the norm exactly to minRoot or maxRoot. The eigenvalues come out
@@ -209,7 +209,7 @@ internal sealed class SolverHost
         }
         if (scaled == 1)
         {
-            scaler.aiz(triangle, 0, 0, 1d, sigma, order, order, ref matrix, matrixOffset, leadingDimension, ref info);
+            scaler.ScaleMatrix(triangle, 0, 0, 1d, sigma, order, order, ref matrix, matrixOffset, leadingDimension, ref info);
         }
 
         // Work layout: [1, order] off-diagonal, [order+1, 2*order] tau, then scratch. For order
@@ -218,17 +218,17 @@ internal sealed class SolverHost
         int tauStart = offDiagonalStart + order;
         int workStart = tauStart + order;
         int remainingWork = workLength - workStart + 1;
-        outputWriter.cbh(triangle, order, ref matrix, matrixOffset, leadingDimension, ref values, valuesOffset, ref work, offDiagonalStart + workBase, ref work, tauStart + workBase, ref work, workStart + workBase, remainingWork, ref subInfo);
+        outputWriter.ReduceToTridiagonal(triangle, order, ref matrix, matrixOffset, leadingDimension, ref values, valuesOffset, ref work, offDiagonalStart + workBase, ref work, tauStart + workBase, ref work, workStart + workBase, remainingWork, ref subInfo);
         if (!wantVectors)
         {
-            solverStep.bck(order, ref values, valuesOffset, ref work, offDiagonalStart + workBase, ref info);
+            solverStep.TridiagonalEigenvalues(order, ref values, valuesOffset, ref work, offDiagonalStart + workBase, ref info);
         }
         else
         {
             // triangularInverter rewrites matrix from the tau segment first, and coefficientSolver
             // then takes that result as its matrix input.
             triangularInverter.Invert(triangle, order, ref matrix, matrixOffset, leadingDimension, work, tauStart + workBase, ref work, workStart + workBase, remainingWork, ref subInfo);
-            coefficientSolver.bng(job, order, ref values, valuesOffset, ref work, offDiagonalStart + workBase, ref matrix, matrixOffset, leadingDimension, ref work, tauStart + workBase, ref info);
+            coefficientSolver.SolveTridiagonal(job, order, ref values, valuesOffset, ref work, offDiagonalStart + workBase, ref matrix, matrixOffset, leadingDimension, ref work, tauStart + workBase, ref info);
         }
         // When info is nonzero, only the first info - 1 values are rescaled; info 1 rescales none.
         if (scaled == 1)

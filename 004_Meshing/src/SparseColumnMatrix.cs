@@ -46,7 +46,7 @@ internal sealed class SparseColumnMatrix : devDept.Meshing.dense2D_uint
 
     public uint CountFreeColumns()
     {
-        return ArrayAlgorithms.CountBelowThresholdKeyed(freeColumns.begin(), freeColumns.end(), freeColumns, ResourceStrings.cdl(1472305476), cols());
+        return ArrayAlgorithms.CountBelowThresholdKeyed(freeColumns.begin(), freeColumns.end(), freeColumns, ResourceStrings.Lookup(1472305476), cols());
     }
 
     public bool EnsureColumn(uint columns)

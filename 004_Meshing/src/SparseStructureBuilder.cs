@@ -71,14 +71,14 @@ internal static class SparseStructureBuilder
 
   /// <summary>
   /// Checks that offsets is a usable prefix-sum array for values: the last offset must equal
-  /// values.size(). With empty values, only offsets containing 0 are accepted.
+  /// values.size(). With empty values, only offsets that are all 0 are accepted.
   /// </summary>
   public static bool IsValidCompressedIndex(dense1D_uint offsets, dense1D_uint values)
   {
     if (offsets.empty())
       return values.empty();
     if (values.empty())
-      return VectorKernels2.ContainsValueUIntDense(offsets, 0U);
+      return VectorKernels2.AllEqualUIntDense(offsets, 0U);
     if (!MeshChecks.IsSorted(offsets))
       return false;
     return offsets.back() == values.size();

@@ -141,7 +141,7 @@ internal sealed class SplineSolver
         //
         if (info != 0)
         {
-            errorLogger.bsc(ResourceStrings.cdl(1472302686), -info);
+            errorLogger.Report(ResourceStrings.Lookup(1472302686), -info);
             return;
         }
 
@@ -171,7 +171,7 @@ internal sealed class SplineSolver
         //
         //  Scale points and tolerances by the largest magnitude found
         //
-        scaler.aiz(ResourceStrings.cdl(1472301148), 0, 0, big, 1.0, neval_max, 1, ref pts, dim_num_pts,
+        scaler.ScaleMatrix(ResourceStrings.Lookup(1472301148), 0, 0, big, 1.0, neval_max, 1, ref pts, dim_num_pts,
                    neval_max, ref info);
         // The tolerances are divided by the same factor as the points so that they stay comparable
         // after scaling; if everything is zero, big is zero and this divides by zero.
@@ -203,24 +203,24 @@ internal sealed class SplineSolver
         {
             // With key == 1, the points and the lc workspace are copied into the second and third
             // columns of ind_x and returned there to the original variables.
-            arrayMath.cji(neval, pts, dim_num_pts, 1, ref ind_x, 1 + npmax + ind_x_off,
+            arrayMath.CopyVector(neval, pts, dim_num_pts, 1, ref ind_x, 1 + npmax + ind_x_off,
                        1);
-            arrayMath.cji(neval, dwork, lc + dwork_off, 1, ref ind_x,
+            arrayMath.CopyVector(neval, dwork, lc + dwork_off, 1, ref ind_x,
                       1 + 2 * npmax + ind_x_off, 1);
-            scaler.aiz(ResourceStrings.cdl(1472301148), 0, 0, 1.0, big, neval, 2, ref ind_x,
+            scaler.ScaleMatrix(ResourceStrings.Lookup(1472301148), 0, 0, 1.0, big, neval, 2, ref ind_x,
                        1 + npmax + ind_x_off, npmax, ref info);
         }
 
         // This reverses the earlier call by scaling from 1.0 back to big, which restores the
         // caller's magnitudes.
-        scaler.aiz(ResourceStrings.cdl(1472301148), 0, 0, 1.0, big, neval_max, 1, ref pts, dim_num_pts,
+        scaler.ScaleMatrix(ResourceStrings.Lookup(1472301148), 0, 0, 1.0, big, neval_max, 1, ref pts, dim_num_pts,
                    neval_max, ref info);
 
         t = neval;
         // Only neval points were evaluated, so the remaining neval_max - neval slots are passed as
         // a separate count when the points and ipiv are reordered.
         l = neval_max - neval;
-        optionSet.cir(t, l, pts, dim_num_pts, 1, -1, ref ipiv, dim_num_ipiv);
+        optionSet.MergePermutation(t, l, pts, dim_num_pts, 1, -1, ref ipiv, dim_num_ipiv);
     }
 
 

@@ -64,9 +64,9 @@ internal sealed class StepSizeCalculator
         kind = kind.Substring(0, 1);
         info = 0;
 
-        bool fullKind = meshData.auv(kind, ResourceStrings.cdl(1472301226));
-        lowerKind = meshData.auv(kind, ResourceStrings.cdl(1472301057));
-        upperKind = meshData.auv(kind, ResourceStrings.cdl(1472301210));
+        bool fullKind = meshData.SameLetter(kind, ResourceStrings.Lookup(1472301226));
+        lowerKind = meshData.SameLetter(kind, ResourceStrings.Lookup(1472301057));
+        upperKind = meshData.SameLetter(kind, ResourceStrings.Lookup(1472301210));
         bounded = lowerKind || upperKind;
 
         if (fullKind)
@@ -132,7 +132,7 @@ internal sealed class StepSizeCalculator
 
         if (info != 0)
         {
-            logger.bsc(ResourceStrings.cdl(1472301218), -info);
+            logger.Report(ResourceStrings.Lookup(1472301218), -info);
             return;
         }
 
@@ -144,7 +144,7 @@ internal sealed class StepSizeCalculator
         else
         if (length == 1)
         {
-            steps[1 + stepsBase] = evaluator.bmc(ResourceStrings.cdl(1472301233));
+            steps[1 + stepsBase] = evaluator.QueryParameter(ResourceStrings.Lookup(1472301233));
         }
         else
         {
@@ -180,8 +180,8 @@ internal sealed class StepSizeCalculator
             }
         }
 
-        epsilon = evaluator.bmc(ResourceStrings.cdl(1472301226));
-        safeMin = evaluator.bmc(ResourceStrings.cdl(1472301257));
+        epsilon = evaluator.QueryParameter(ResourceStrings.Lookup(1472301226));
+        safeMin = evaluator.QueryParameter(ResourceStrings.Lookup(1472301257));
 
         // The floor on the step grows with the larger end magnitude. When both ends are 0 it falls
         // back to epsilon, so no step is left at 0.

@@ -336,8 +336,8 @@ internal sealed class SurfaceMesher
     {
       string fileName = new StackTrace(fNeedFileInfo: true).GetFrame(0).GetFileName();
       int lineNumber = new StackTrace(fNeedFileInfo: true).GetFrame(0).GetFileLineNumber() + 2;
-      string message = ResourceStrings.cdl(1472299723) + fileName + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-      this.logger.SetError(devDept.Meshing.Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472305177), message);
+      string message = ResourceStrings.Lookup(1472299723) + fileName + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+      this.logger.SetError(devDept.Meshing.Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472305177), message);
     }
     // The insert budget starts at 4 and grows by 2 per pass. Once past 32 it becomes unlimited.
     uint maxInsert = 4u;
@@ -388,8 +388,8 @@ internal sealed class SurfaceMesher
       {
         string fileName2 = new StackTrace(fNeedFileInfo: true).GetFrame(0).GetFileName();
         int lineNumber2 = new StackTrace(fNeedFileInfo: true).GetFrame(0).GetFileLineNumber() + 2;
-        string message2 = ResourceStrings.cdl(1472299723) + fileName2 + ResourceStrings.cdl(1472299736) + lineNumber2.ToString() + ResourceStrings.cdl(1472299752);
-        this.logger.SetError(devDept.Meshing.Tetramesh.data_type.error_type.CM2_NODES_LIMIT_ERROR, ResourceStrings.cdl(1472305194), message2);
+        string message2 = ResourceStrings.Lookup(1472299723) + fileName2 + ResourceStrings.Lookup(1472299736) + lineNumber2.ToString() + ResourceStrings.Lookup(1472299752);
+        this.logger.SetError(devDept.Meshing.Tetramesh.data_type.error_type.CM2_NODES_LIMIT_ERROR, ResourceStrings.Lookup(1472305194), message2);
       }
       this.RemoveBadTriangles(missingEdges, ref edgeStart, maxInsert, newNodes);
       recoveredEdges = prevEdgeCount - Convert.ToUInt32(missingEdges.Count);
@@ -402,8 +402,8 @@ internal sealed class SurfaceMesher
       {
         string fileName3 = new StackTrace(fNeedFileInfo: true).GetFrame(0).GetFileName();
         int lineNumber3 = new StackTrace(fNeedFileInfo: true).GetFrame(0).GetFileLineNumber() + 2;
-        string message3 = ResourceStrings.cdl(1472299723) + fileName3 + ResourceStrings.cdl(1472299736) + lineNumber3.ToString() + ResourceStrings.cdl(1472299752);
-        this.logger.SetError(devDept.Meshing.Tetramesh.data_type.error_type.CM2_NODES_LIMIT_ERROR, ResourceStrings.cdl(1472305194), message3);
+        string message3 = ResourceStrings.Lookup(1472299723) + fileName3 + ResourceStrings.Lookup(1472299736) + lineNumber3.ToString() + ResourceStrings.Lookup(1472299752);
+        this.logger.SetError(devDept.Meshing.Tetramesh.data_type.error_type.CM2_NODES_LIMIT_ERROR, ResourceStrings.Lookup(1472305194), message3);
       }
       // When every remaining entry is a locked hard failure, the pass has nothing left to try. If
       // no missing nodes remain, the run ends. Otherwise the offsets are cleared so the locked
@@ -1454,8 +1454,8 @@ internal sealed class SurfaceMesher
     }
     this.ComputeSignedDistances(center, normal, below, belowDistances);
     this.ComputeSignedDistances(center, normal, above, aboveDistances);
-    double minBelow = VectorKernels2.MinimumValueDense(belowDistances);
-    double maxAbove = VectorKernels2.MaximumValueDense(aboveDistances);
+    double minBelow = VectorKernels2.MaximumValueDense(belowDistances);
+    double maxAbove = VectorKernels2.MinimumValueDense(aboveDistances);
     onPlane.clear();
     this.SplitByDistance(below, belowDistances, -offset, onPlane);
     this.SplitByDistance(above, aboveDistances, offset, onPlane);
@@ -1696,11 +1696,11 @@ internal sealed class SurfaceMesher
 
   public void ReportMissing(devDept.Meshing.dense2D_uint triangles, devDept.Meshing.dense2D_uint edges, devDept.Meshing.dense1D_uint nodes, List<Triangle> missingTriangles, List<EdgeKey> missingEdges, devDept.Meshing.dense1D_uint missingNodes)
   {
-    this.ReportError(2u, ResourceStrings.cdl(1472305202));
-    this.ReportError(2u, ResourceStrings.cdl(1472305249) + missingTriangles.Count.ToString() + ResourceStrings.cdl(1472305281) + triangles.cols().ToString() + ResourceStrings.cdl(1472300953));
-    this.ReportError(2u, ResourceStrings.cdl(1472305307) + missingEdges.Count.ToString() + ResourceStrings.cdl(1472305281) + edges.cols().ToString() + ResourceStrings.cdl(1472300953));
-    this.ReportError(2u, ResourceStrings.cdl(1472305339) + missingNodes.size().ToString() + ResourceStrings.cdl(1472305281) + nodes.size().ToString() + ResourceStrings.cdl(1472300953));
-    this.ReportError(2u, ResourceStrings.cdl(1472305371));
+    this.ReportError(2u, ResourceStrings.Lookup(1472305202));
+    this.ReportError(2u, ResourceStrings.Lookup(1472305249) + missingTriangles.Count.ToString() + ResourceStrings.Lookup(1472305281) + triangles.cols().ToString() + ResourceStrings.Lookup(1472300953));
+    this.ReportError(2u, ResourceStrings.Lookup(1472305307) + missingEdges.Count.ToString() + ResourceStrings.Lookup(1472305281) + edges.cols().ToString() + ResourceStrings.Lookup(1472300953));
+    this.ReportError(2u, ResourceStrings.Lookup(1472305339) + missingNodes.size().ToString() + ResourceStrings.Lookup(1472305281) + nodes.size().ToString() + ResourceStrings.Lookup(1472300953));
+    this.ReportError(2u, ResourceStrings.Lookup(1472305371));
   }
 
   /// <summary>

@@ -128,7 +128,7 @@ internal sealed class SymmetricEigenSolver
         }
         if (info != 0)
         {
-            errorLogger.bsc(ResourceStrings.cdl(1472302335), -info);
+            errorLogger.Report(ResourceStrings.Lookup(1472302335), -info);
             return;
         }
         // An empty problem returns after the checks with info 0 and nothing written.
@@ -142,7 +142,7 @@ internal sealed class SymmetricEigenSolver
         // so rho can be taken as positive below.
         if (rho < 0d)
         {
-            configuration.aeq(secondSize, -1d, ref updateVector, firstSize + 1 + updateBase, 1);
+            configuration.ScaleByStride(secondSize, -1d, ref updateVector, firstSize + 1 + updateBase, 1);
         }
         temp = 1d / System.Math.Sqrt(2d);
         for (column = 1; column <= size; column++)
@@ -151,7 +151,7 @@ internal sealed class SymmetricEigenSolver
         }
         // Scales the vector by 1/sqrt(2) and rho by 2, which leaves the product rho·z·zᵀ unchanged
         // while z gets unit norm when each half had unit norm.
-        configuration.aeq(size, temp, ref updateVector, updateVectorOffset, 1);
+        configuration.ScaleByStride(size, temp, ref updateVector, updateVectorOffset, 1);
         rho = System.Math.Abs(2d * rho);
         for (row = cutPoint + 1; row <= size; row++)
         {
@@ -165,15 +165,15 @@ internal sealed class SymmetricEigenSolver
             weights[row + weightsBase] = updateVector[sortIndices[row + sortBase] + updateBase];
         }
         // Merges the two sorted halves into one ascending order stored in mergeOrder.
-        options.cir(firstSize, secondSize, deflatedValues, deflatedValuesOffset, 1, 1, ref mergeOrder, mergeOrderOffset);
+        options.MergePermutation(firstSize, secondSize, deflatedValues, deflatedValuesOffset, 1, 1, ref mergeOrder, mergeOrderOffset);
         for (row = 1; row <= size; row++)
         {
             values[row + valuesBase] = deflatedValues[mergeOrder[row + mergeBase] + deflatedBase];
             updateVector[row + updateBase] = weights[mergeOrder[row + mergeBase] + weightsBase];
         }
-        maxUpdateIndex = columnSearch.ccz(size, updateVector, updateVectorOffset, 1);
-        maxValueIndex = columnSearch.ccz(size, values, valuesOffset, 1);
-        epsilon = evaluator.bmc(ResourceStrings.cdl(1472301140));
+        maxUpdateIndex = columnSearch.IndexOfMaxAbs(size, updateVector, updateVectorOffset, 1);
+        maxValueIndex = columnSearch.IndexOfMaxAbs(size, values, valuesOffset, 1);
+        epsilon = evaluator.QueryParameter(ResourceStrings.Lookup(1472301140));
         // Deflation tolerance is 8·eps·max|value|. For example, eps 1.1e-16 and a largest value of
         // 10 give about 8.9e-15.
         tolerance = 8d * epsilon * System.Math.Abs(values[maxValueIndex + valuesBase]);
@@ -193,10 +193,10 @@ internal sealed class SymmetricEigenSolver
             for (column = 1; column <= size; column++)
             {
                 permutation[column + permutationBase] = sortIndices[mergeOrder[column + mergeBase] + sortBase];
-                arrayMath.cji(vectorLength, vectors, 1 + permutation[column + permutationBase] * vectorsStride + vectorsBase, 1,
+                arrayMath.CopyVector(vectorLength, vectors, 1 + permutation[column + permutationBase] * vectorsStride + vectorsBase, 1,
                               ref vectorsCopy, 1 + column * vectorsCopyStride + copyBase, 1);
             }
-            matrixUpdater.bvj(ResourceStrings.cdl(1472301132), vectorLength, size, vectorsCopy, 1 + vectorsCopyStride + copyBase, vectorsCopyStride,
+            matrixUpdater.CopyTriangle(ResourceStrings.Lookup(1472301132), vectorLength, size, vectorsCopy, 1 + vectorsCopyStride + copyBase, vectorsCopyStride,
                               ref vectors, 1 + vectorsStride + vectorsBase, vectorsStride);
             return;
         }
@@ -256,7 +256,7 @@ internal sealed class SymmetricEigenSolver
                         rotationValues[2 + rotationCount * 2 + rotationValuesBase] = sine;
                         if (mode == 1)
                         {
-                            indexMap.byn(vectorLength, ref vectors, 1 + sortIndices[mergeOrder[previous + mergeBase] + sortBase] * vectorsStride + vectorsBase,
+                            indexMap.ApplyRotation(vectorLength, ref vectors, 1 + sortIndices[mergeOrder[previous + mergeBase] + sortBase] * vectorsStride + vectorsBase,
                                          1, ref vectors, 1 + sortIndices[mergeOrder[column + mergeBase] + sortBase] * vectorsStride + vectorsBase, 1, cosine, sine);
                         }
                         temp = values[previous + valuesBase] * cosine * cosine + values[column + valuesBase] * sine * sine;
@@ -308,7 +308,7 @@ internal sealed class SymmetricEigenSolver
                 current = deflationOrder[column + deflationBase];
                 deflatedValues[column + deflatedBase] = values[current + valuesBase];
                 permutation[column + permutationBase] = sortIndices[mergeOrder[current + mergeBase] + sortBase];
-                arrayMath.cji(vectorLength, vectors, 1 + permutation[column + permutationBase] * vectorsStride + vectorsBase, 1,
+                arrayMath.CopyVector(vectorLength, vectors, 1 + permutation[column + permutationBase] * vectorsStride + vectorsBase, 1,
                               ref vectorsCopy, 1 + column * vectorsCopyStride + copyBase, 1);
             }
         }
@@ -318,12 +318,12 @@ internal sealed class SymmetricEigenSolver
         {
             if (mode == 0)
             {
-                arrayMath.cji(size - nonDeflatedCount, deflatedValues, nonDeflatedCount + 1 + deflatedBase,
+                arrayMath.CopyVector(size - nonDeflatedCount, deflatedValues, nonDeflatedCount + 1 + deflatedBase,
                               1, ref values, nonDeflatedCount + 1 + valuesBase, 1);
                 return;
             }
-            arrayMath.cji(size - nonDeflatedCount, deflatedValues, nonDeflatedCount + 1 + deflatedBase, 1, ref values, nonDeflatedCount + 1 + valuesBase, 1);
-            matrixUpdater.bvj(ResourceStrings.cdl(1472301132), vectorLength, size - nonDeflatedCount, vectorsCopy, 1 + (nonDeflatedCount + 1) * vectorsCopyStride + copyBase,
+            arrayMath.CopyVector(size - nonDeflatedCount, deflatedValues, nonDeflatedCount + 1 + deflatedBase, 1, ref values, nonDeflatedCount + 1 + valuesBase, 1);
+            matrixUpdater.CopyTriangle(ResourceStrings.Lookup(1472301132), vectorLength, size - nonDeflatedCount, vectorsCopy, 1 + (nonDeflatedCount + 1) * vectorsCopyStride + copyBase,
                               vectorsCopyStride, ref vectors, 1 + (nonDeflatedCount + 1) * vectorsStride + vectorsBase, vectorsStride);
         }
     }

@@ -208,12 +208,12 @@ internal sealed class TetrameshMesher : MeshRefiner
         if (data.connectB.empty()) return;
 
 
-        WriteStage(/* INIT */0u, ResourceStrings.cdl(1472299518));
+        WriteStage(/* INIT */0u, ResourceStrings.Lookup(1472299518));
 
 
 
         // non-critical info shipment
-        if (log != null) log.AppendLine(ResourceStrings.cdl(1472299527));
+        if (log != null) log.AppendLine(ResourceStrings.Lookup(1472299527));
         // stepLabels is indexed 0 through 4 across the stages, so a non-null array must hold at
         // least five entries.
         if (stepLabels != null) Status.SetStepLabel(stepLabels[0]);
@@ -262,12 +262,12 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         if (!IsAborted())
         {
-            WriteStage(/* FRONT */0u, ResourceStrings.cdl(1472299565));
+            WriteStage(/* FRONT */0u, ResourceStrings.Lookup(1472299565));
 
 
 
             // non-critical info shipment
-            if (log != null) log.AppendLine(ResourceStrings.cdl(1472299582));
+            if (log != null) log.AppendLine(ResourceStrings.Lookup(1472299582));
             if (stepLabels != null) Status.SetStepLabel(stepLabels[1]);
 
 
@@ -377,12 +377,12 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         if (data.volume > 0.0 && Settings.refine_flag && !IsAborted())
         {
-            WriteStage(/* REFINE */0u, ResourceStrings.cdl(1472299592));
+            WriteStage(/* REFINE */0u, ResourceStrings.Lookup(1472299592));
 
 
 
             // non-critical info shipment
-            if (log != null) log.AppendLine(ResourceStrings.cdl(1472299604));
+            if (log != null) log.AppendLine(ResourceStrings.Lookup(1472299604));
             if (stepLabels != null) Status.SetStepLabel(stepLabels[2]);
 
 
@@ -404,12 +404,12 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         if (data.volume > 0.0 && Settings.optim_level > 0u && !IsAborted())
         {
-            WriteStage(/* REGUL */0u, ResourceStrings.cdl(1472299617));
+            WriteStage(/* REGUL */0u, ResourceStrings.Lookup(1472299617));
 
 
 
             // non-critical info shipment
-            if (log != null) log.AppendLine(ResourceStrings.cdl(1472299657));
+            if (log != null) log.AppendLine(ResourceStrings.Lookup(1472299657));
             if (stepLabels != null) Status.SetStepLabel(stepLabels[3]);
 
 
@@ -422,11 +422,11 @@ internal sealed class TetrameshMesher : MeshRefiner
         if (!HasFailed())
         {
             // stage
-            WriteStage(/* REGUL */0u, ResourceStrings.cdl(1472299670));
+            WriteStage(/* REGUL */0u, ResourceStrings.Lookup(1472299670));
 
 
             // non-critical info shipment
-            if (log != null) log.AppendLine(ResourceStrings.cdl(1472299708));
+            if (log != null) log.AppendLine(ResourceStrings.Lookup(1472299708));
             if (stepLabels != null) Status.SetStepLabel(stepLabels[4]);
         }
 
@@ -448,16 +448,16 @@ internal sealed class TetrameshMesher : MeshRefiner
                 // The +2 points the reported line past the call to GetFileLineNumber, at the
                 // Status call that follows.
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472299723) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetError(Tetramesh.data_type.error_type.CM2_DEGENERATED_ELEMENT, ResourceStrings.cdl(1472299747), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472299723) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetError(Tetramesh.data_type.error_type.CM2_DEGENERATED_ELEMENT, ResourceStrings.Lookup(1472299747), filename_and_Line_number);
             }
             if (data.Qmin < 0.01)
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472299723) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_SHAPE_QUALITY_WARNING, ResourceStrings.cdl(1472299781), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472299723) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_SHAPE_QUALITY_WARNING, ResourceStrings.Lookup(1472299781), filename_and_Line_number);
             }
         }
 
@@ -478,8 +478,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
         }
 
 
@@ -515,7 +515,7 @@ internal sealed class TetrameshMesher : MeshRefiner
         if (data.connectM.empty()) return;
 
 
-        WriteStage(/* INIT */0u, ResourceStrings.cdl(1472299518));
+        WriteStage(/* INIT */0u, ResourceStrings.Lookup(1472299518));
 
 
         // check for double points and size
@@ -540,8 +540,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299884) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_DATA_ERROR, ResourceStrings.cdl(1472299916), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299884) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_DATA_ERROR, ResourceStrings.Lookup(1472299916), filename_and_Line_number);
         }
 
 
@@ -605,7 +605,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         if (Settings.optim_level > 0u && !IsAborted())
         {
-            WriteStage(/* REGUL */0u, ResourceStrings.cdl(1472299617));
+            WriteStage(/* REGUL */0u, ResourceStrings.Lookup(1472299617));
             OptimizeQuality(!IsInitialMesh(), data.best_achievable_min_quality);
         }
 
@@ -615,7 +615,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         if (!HasFailed())
             // stage
-            WriteStage(/* REGUL */0u, ResourceStrings.cdl(1472299670));
+            WriteStage(/* REGUL */0u, ResourceStrings.Lookup(1472299670));
 
 
 
@@ -629,16 +629,16 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299723) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_DEGENERATED_ELEMENT, ResourceStrings.cdl(1472299747), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299723) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_DEGENERATED_ELEMENT, ResourceStrings.Lookup(1472299747), filename_and_Line_number);
         }
         if (data.Qmin < 0.01)
         {
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299723) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_SHAPE_QUALITY_WARNING, ResourceStrings.cdl(1472299781), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299723) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_SHAPE_QUALITY_WARNING, ResourceStrings.Lookup(1472299781), filename_and_Line_number);
         }
 
 
@@ -652,8 +652,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
         }
     }
 
@@ -704,7 +704,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
         if (Settings.optim_level > 0u && !IsAborted())
         {
-            WriteStage(/* REGUL */0u, ResourceStrings.cdl(1472299617));
+            WriteStage(/* REGUL */0u, ResourceStrings.Lookup(1472299617));
             PolishMesh(Settings.optim_level);
         }
 
@@ -713,7 +713,7 @@ internal sealed class TetrameshMesher : MeshRefiner
 
 
         if (!HasFailed())
-            WriteStage(/* REGUL */0u, ResourceStrings.cdl(1472299670));
+            WriteStage(/* REGUL */0u, ResourceStrings.Lookup(1472299670));
 
 
 
@@ -734,8 +734,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
         }
     }
 
@@ -746,8 +746,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
         }
     }
 
@@ -758,8 +758,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
         }
     }
 
@@ -770,8 +770,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
         }
     }
 
@@ -789,8 +789,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299723) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_NODES_LIMIT_ERROR, ResourceStrings.cdl(1472299949), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299723) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_NODES_LIMIT_ERROR, ResourceStrings.Lookup(1472299949), filename_and_Line_number);
         }
     }
 
@@ -807,8 +807,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
             return;
         }
 
@@ -857,8 +857,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
         }
         if (!allocated) return;
 
@@ -899,8 +899,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
             return;
         }
 
@@ -932,8 +932,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299954) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODES_LIMIT_WARNING, ResourceStrings.cdl(1472300015), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299954) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODES_LIMIT_WARNING, ResourceStrings.Lookup(1472300015), filename_and_Line_number);
         }
     }
 
@@ -1013,8 +1013,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
         }
     }
 
@@ -1238,24 +1238,24 @@ internal sealed class TetrameshMesher : MeshRefiner
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300017) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetError(Tetramesh.data_type.error_type.CM2_NODE_ERROR, ResourceStrings.cdl(1472300081), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300017) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetError(Tetramesh.data_type.error_type.CM2_NODE_ERROR, ResourceStrings.Lookup(1472300081), filename_and_Line_number);
             }
             if (InactiveMarks.GetEdgeSet().Count != 0)
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300096) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetError(Tetramesh.data_type.error_type.CM2_EDGE_ERROR, ResourceStrings.cdl(1472300180), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300096) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetError(Tetramesh.data_type.error_type.CM2_EDGE_ERROR, ResourceStrings.Lookup(1472300180), filename_and_Line_number);
             }
             if (InactiveMarks.GetPrimaryFaces().Count != 0)
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300199) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetError(Tetramesh.data_type.error_type.CM2_FACE_ERROR, ResourceStrings.cdl(1472300283), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300199) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetError(Tetramesh.data_type.error_type.CM2_FACE_ERROR, ResourceStrings.Lookup(1472300283), filename_and_Line_number);
             }
         }
         if (InactiveMarks.GetHardCount() > 0u)
@@ -1263,20 +1263,20 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472300017) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODE_DISCARDED, ResourceStrings.cdl(1472300298), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472300017) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODE_DISCARDED, ResourceStrings.Lookup(1472300298), filename_and_Line_number);
         }
         if (InactiveMarks.GetEdgeSet().Count != 0)
         {
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472300096) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_EDGE_DISCARDED, ResourceStrings.cdl(1472300311), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472300096) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_EDGE_DISCARDED, ResourceStrings.Lookup(1472300311), filename_and_Line_number);
         }
         if (InactiveMarks.GetPrimaryFaces().Count != 0)
         {
-            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_FACE_DISCARDED, ResourceStrings.cdl(1472300320), ResourceStrings.cdl(1472300365));
+            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_FACE_DISCARDED, ResourceStrings.Lookup(1472300320), ResourceStrings.Lookup(1472300365));
         }
         if (unmatchedFaces == 0u)
         {
@@ -1285,32 +1285,32 @@ internal sealed class TetrameshMesher : MeshRefiner
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472299723) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_BOUNDARY_WARNING, ResourceStrings.cdl(1472300430), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472299723) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_BOUNDARY_WARNING, ResourceStrings.Lookup(1472300430), filename_and_Line_number);
             }
             if (!data.unenforced_boundary_IDs.empty())
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300452) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_FACE_DISCARDED, ResourceStrings.cdl(1472300320), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300452) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_FACE_DISCARDED, ResourceStrings.Lookup(1472300320), filename_and_Line_number);
             }
             if (!data.unenforced_edge_IDs.empty())
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300539) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_EDGE_DISCARDED, ResourceStrings.cdl(1472300311), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300539) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_EDGE_DISCARDED, ResourceStrings.Lookup(1472300311), filename_and_Line_number);
             }
             if (!data.unenforced_node_IDs.empty())
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300623) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODE_DISCARDED, ResourceStrings.cdl(1472300298), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300623) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODE_DISCARDED, ResourceStrings.Lookup(1472300298), filename_and_Line_number);
             }
         }
         else
@@ -1320,24 +1320,24 @@ internal sealed class TetrameshMesher : MeshRefiner
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300675) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_FACE_DISCARDED, ResourceStrings.cdl(1472300320), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300675) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_FACE_DISCARDED, ResourceStrings.Lookup(1472300320), filename_and_Line_number);
             }
             if (!data.unenforced_edge_IDs.empty())
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300748) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_EDGE_DISCARDED, ResourceStrings.cdl(1472300311), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300748) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_EDGE_DISCARDED, ResourceStrings.Lookup(1472300311), filename_and_Line_number);
             }
             if (!data.unenforced_node_IDs.empty())
             {
                 StackTrace stackTrace = new StackTrace(true);
                 String filename = stackTrace.GetFrame(0).GetFileName();
                 Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-                String filename_and_Line_number = ResourceStrings.cdl(1472300798) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODE_DISCARDED, ResourceStrings.cdl(1472300298), filename_and_Line_number);
+                String filename_and_Line_number = ResourceStrings.Lookup(1472300798) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+                Status.SetWarning(Tetramesh.data_type.warning_type.CM2_NODE_DISCARDED, ResourceStrings.Lookup(1472300298), filename_and_Line_number);
             }
         }
         // A zero boundary_sgn with a non-empty boundary gets its own warning.
@@ -1346,8 +1346,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299723) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_BOUNDARY_WARNING, ResourceStrings.cdl(1472300840), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299723) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetWarning(Tetramesh.data_type.warning_type.CM2_BOUNDARY_WARNING, ResourceStrings.Lookup(1472300840), filename_and_Line_number);
         }
     }
 
@@ -1755,8 +1755,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
             return;
         }
 
@@ -1768,8 +1768,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
             return;
         }
 
@@ -1862,8 +1862,8 @@ internal sealed class TetrameshMesher : MeshRefiner
             StackTrace stackTrace = new StackTrace(true);
             String filename = stackTrace.GetFrame(0).GetFileName();
             Int32 lineNumber = stackTrace.GetFrame(0).GetFileLineNumber() + 2;
-            String filename_and_Line_number = ResourceStrings.cdl(1472299817) + filename + ResourceStrings.cdl(1472299736) + lineNumber.ToString() + ResourceStrings.cdl(1472299752);
-            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.cdl(1472299850), filename_and_Line_number);
+            String filename_and_Line_number = ResourceStrings.Lookup(1472299817) + filename + ResourceStrings.Lookup(1472299736) + lineNumber.ToString() + ResourceStrings.Lookup(1472299752);
+            Status.SetError(Tetramesh.data_type.error_type.CM2_SYSTEM_MEMORY_ERROR, ResourceStrings.Lookup(1472299850), filename_and_Line_number);
             return;
         }
     }

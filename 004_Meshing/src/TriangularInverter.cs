@@ -65,7 +65,7 @@ internal sealed class TriangularInverter
         }
         if (info != 0)
         {
-            errorLogger.bsc(ResourceStrings.cdl(1472302860), -info);
+            errorLogger.Report(ResourceStrings.Lookup(1472302860), -info);
             return;
         }
         if (rows <= 0)
@@ -103,11 +103,11 @@ internal sealed class TriangularInverter
                     // The diagonal of the reflector is set to 1 temporarily, because it is stored
                     // implicitly.
                     matrix[index + index * stride + matrixBase] = 1d;
-                    factorizer.bpr(ResourceStrings.cdl(1472301466), rows - index, columns - index + 1, matrix,
+                    factorizer.ApplyReflector(ResourceStrings.Lookup(1472301466), rows - index, columns - index + 1, matrix,
                             index + index * stride + matrixBase, stride, scales[index + scalesBase], ref matrix,
                             index + 1 + index * stride + matrixBase, stride, ref work, workOffset);
                 }
-                configuration.aeq(columns - index, -scales[index + scalesBase], ref matrix, index + (index + 1) * stride + matrixBase, stride);
+                configuration.ScaleByStride(columns - index, -scales[index + scalesBase], ref matrix, index + (index + 1) * stride + matrixBase, stride);
             }
             // Entries to the left of the diagonal in row index are cleared, because that reflector
             // does not touch them.

@@ -3063,12 +3063,12 @@ internal static class VectorKernels
     /// <summary>
     /// The length is taken from left.
     /// </summary>
-    public static double DotRange(double[] left, devDept.Meshing.dense2D.segment_type right)
+    public static double SquaredDistance(double[] left, devDept.Meshing.dense2D.segment_type right)
     {
         return SquaredDistanceRange(left, right, (uint)left.Length);
     }
 
-    public static double DotAll(devDept.Meshing.dense2D.segment_type left, double[] right)
+    public static double SquaredDistance(devDept.Meshing.dense2D.segment_type left, double[] right)
     {
         return SquaredDistanceRange(left, right, left.size());
     }

@@ -812,11 +812,11 @@ static internal class VectorKernels2 {
       return result;
    }
 
-   public static uint IndexOfMinimumArray(double[] dest) {
+   public static uint IndexOfMaximumArray(double[] dest) {
       return ArrayAlgorithms.IndexOfMaxInArray(0, (uint)dest.Length, dest);
    }
 
-   public static uint IndexOfMaximumUIntDense(dense1D_uint dest) {
+   public static uint IndexOfMinimumUIntDense(dense1D_uint dest) {
       return (ArrayAlgorithms.IndexOfMinUint(dest.begin(), dest.end(), dest) - dest.begin());
    }
 
@@ -1002,37 +1002,37 @@ static internal class VectorKernels2 {
       NegateRange(0, dest, (uint)dest.Length);
    }
 
-   public static double MinimumValueDense(dense1D dest) {
+   public static double MaximumValueDense(dense1D dest) {
       uint index = ArrayAlgorithms.IndexOfMaxDouble(dest.begin(), dest.end(), dest);
       return dest.getAt(index);
    }
 
-   public static int MinimumValueIntDense(dense1D_int dest) {
+   public static int MaximumValueIntDense(dense1D_int dest) {
       uint index = ArrayAlgorithms.IndexOfMaxInt(dest.begin(), dest.end(), dest);
       return dest.getAt(index);
    }
 
-   public static uint MinimumValueUIntDense(dense1D_uint dest) {
+   public static uint MaximumValueUIntDense(dense1D_uint dest) {
       uint index = ArrayAlgorithms.IndexOfMaxUint(dest.begin(), dest.end(), dest);
       return dest.getAt(index);
    }
 
-   public static uint MinimumValueUIntSegment(dense2D_uint dest) {
+   public static uint MaximumValueUIntSegment(dense2D_uint dest) {
       uint index = ArrayAlgorithms.IndexOfMaxInDense2D(dest.begin(), dest.end(), dest);
       return dest.getAt(index);
    }
 
-   public static double MinimumValueArray(double[] dest) {
+   public static double MaximumValueArray(double[] dest) {
       uint index = ArrayAlgorithms.IndexOfMaxInArray(0, (uint)dest.Length, dest);
       return dest[index];
    }
 
-   public static double MaximumValueDense(dense1D dest) {
+   public static double MinimumValueDense(dense1D dest) {
       uint index = ArrayAlgorithms.IndexOfMinDouble(dest.begin(), dest.end(), dest);
       return dest.getAt(index);
    }
 
-   public static double MaximumValueArray(double[] dest) {
+   public static double MinimumValueArray(double[] dest) {
       uint index = ArrayAlgorithms.IndexOfMinInArray(0, (uint)dest.Length, dest);
       return dest[index];
    }
@@ -1042,23 +1042,23 @@ static internal class VectorKernels2 {
       return dest[index];
    }
 
-   public static bool ContainsValueArray(double[] dest, double value) {
-      return ContainsRangeArray(dest, (uint)dest.Length, value);
+   public static bool AllEqualArray(double[] dest, double value) {
+      return AllEqualRangeArray(dest, (uint)dest.Length, value);
    }
 
-   public static bool ContainsValueUIntArray(uint[] dest, uint value) {
-      return ContainsRangeUIntArray(dest, (uint)dest.Length, value);
+   public static bool AllEqualUIntArray(uint[] dest, uint value) {
+      return AllEqualRangeUIntArray(dest, (uint)dest.Length, value);
    }
 
-   public static bool ContainsValueUIntDense(dense1D_uint dest, uint value) {
-      return ContainsRangeUIntDense(dest, dest.size(), value);
+   public static bool AllEqualUIntDense(dense1D_uint dest, uint value) {
+      return AllEqualRangeUIntDense(dest, dest.size(), value);
    }
 
    /// <summary>
    /// Returns true only when length is non-zero and every one of the first length elements equals
    /// value. The loop stops at the first mismatch. An empty range returns false.
    /// </summary>
-   public static bool ContainsRangeArray(double[] dest, uint length, double value) {
+   public static bool AllEqualRangeArray(double[] dest, uint length, double value) {
       bool result = length != 0;
       // The assignment in the increment part runs before the next condition check, so result
       // always reflects the element just compared.
@@ -1067,21 +1067,21 @@ static internal class VectorKernels2 {
       return result;
    }
 
-   public static bool ContainsRangeUIntArray(uint[] dest, uint length, uint value) {
+   public static bool AllEqualRangeUIntArray(uint[] dest, uint length, uint value) {
       bool result = length != 0;
       for (uint i = 0; i < length && result; result = (dest[i] == value), i++) ;
 
       return result;
    }
 
-   public static bool ContainsRangeDense(dense1D dest, uint length, double value) {
+   public static bool AllEqualRangeDense(dense1D dest, uint length, double value) {
       bool result = length != 0;
       for (uint i = 0; i < length && result; result = (dest[i] == value), i++) ;
 
       return result;
    }
 
-   public static bool ContainsRangeUIntDense(dense1D_uint dest, uint length, uint value) {
+   public static bool AllEqualRangeUIntDense(dense1D_uint dest, uint length, uint value) {
       bool result = length != 0;
       for (uint i = 0; i < length && result; result = (dest[i] == value), i++) ;
 

@@ -54,7 +54,7 @@ internal sealed class WaveletReconstructor
             status = -1;
         if (status != 0)
         {
-            logger.bsc(ResourceStrings.cdl(1472302337), -status);
+            logger.Report(ResourceStrings.Lookup(1472302337), -status);
             return;
         }
         if (size == 0)
@@ -80,8 +80,8 @@ internal sealed class WaveletReconstructor
             values[step + valuesBase] = 0.0;
         }
 
-        arrayMath.cji(firstDimension, blockMatrices, matrixStarts[node + matrixStartsBase] + firstDimension - 1 + matricesBase, firstDimension, ref values, half - firstDimension + valuesBase, 1);
-        arrayMath.cji(secondDimension, blockMatrices, matrixStarts[node + 1 + matrixStartsBase] + matricesBase, secondDimension, ref values, half + valuesBase, 1);
+        arrayMath.CopyVector(firstDimension, blockMatrices, matrixStarts[node + matrixStartsBase] + firstDimension - 1 + matricesBase, firstDimension, ref values, half - firstDimension + valuesBase, 1);
+        arrayMath.CopyVector(secondDimension, blockMatrices, matrixStarts[node + 1 + matrixStartsBase] + matricesBase, secondDimension, ref values, half + valuesBase, 1);
 
         for (step = half + secondDimension; step <= size; step++)
         {
@@ -101,11 +101,11 @@ internal sealed class WaveletReconstructor
             // order matters.
             for (rotation = rotationStarts[node + rotationStartsBase]; rotation <= rotationStarts[node + 1 + rotationStartsBase] - 1; rotation++)
             {
-                indexMap.byn(1, ref values, firstStart + rotationPairs[1 + rotation * 2 + rotationPairsBase] - 1 + valuesBase, 1, ref values, firstStart + rotationPairs[2 + rotation * 2 + rotationPairsBase] - 1 + valuesBase, 1, coefficients[1 + rotation * 2 + coefficientsBase], coefficients[2 + rotation * 2 + coefficientsBase]);
+                indexMap.ApplyRotation(1, ref values, firstStart + rotationPairs[1 + rotation * 2 + rotationPairsBase] - 1 + valuesBase, 1, ref values, firstStart + rotationPairs[2 + rotation * 2 + rotationPairsBase] - 1 + valuesBase, 1, coefficients[1 + rotation * 2 + coefficientsBase], coefficients[2 + rotation * 2 + coefficientsBase]);
             }
             for (rotation = rotationStarts[node + 1 + rotationStartsBase]; rotation <= rotationStarts[node + 2 + rotationStartsBase] - 1; rotation++)
             {
-                indexMap.byn(1, ref values, half - 1 + rotationPairs[1 + rotation * 2 + rotationPairsBase] + valuesBase, 1, ref values, half - 1 + rotationPairs[2 + rotation * 2 + rotationPairsBase] + valuesBase, 1, coefficients[1 + rotation * 2 + coefficientsBase], coefficients[2 + rotation * 2 + coefficientsBase]);
+                indexMap.ApplyRotation(1, ref values, half - 1 + rotationPairs[1 + rotation * 2 + rotationPairsBase] + valuesBase, 1, ref values, half - 1 + rotationPairs[2 + rotation * 2 + rotationPairsBase] + valuesBase, 1, coefficients[1 + rotation * 2 + coefficientsBase], coefficients[2 + rotation * 2 + coefficientsBase]);
             }
 
             firstCount = blockStarts[node + 1 + blockStartsBase] - blockStarts[node + blockStartsBase];
@@ -127,18 +127,18 @@ internal sealed class WaveletReconstructor
             secondDimension = System.Convert.ToInt32(System.Math.Truncate(0.5 + System.Math.Sqrt(System.Convert.ToDouble(matrixStarts[node + 2 + matrixStartsBase] - matrixStarts[node + 1 + matrixStartsBase]))));
             if (firstDimension > 0)
             {
-                workspace.ccs(ResourceStrings.cdl(1472301349), firstDimension, firstDimension, 1.0, blockMatrices, matrixStarts[node + matrixStartsBase] + matricesBase, firstDimension, work, 1 + workBase, 1, 0.0, ref values, firstStart + valuesBase, 1);
+                workspace.MultiplyVector(ResourceStrings.Lookup(1472301349), firstDimension, firstDimension, 1.0, blockMatrices, matrixStarts[node + matrixStartsBase] + matricesBase, firstDimension, work, 1 + workBase, 1, 0.0, ref values, firstStart + valuesBase, 1);
             }
 
             // Entries past the dense block part are copied through unchanged.
-            arrayMath.cji(firstCount - firstDimension, work, firstDimension + 1 + workBase, 1, ref values, firstStart + firstDimension + valuesBase, 1);
+            arrayMath.CopyVector(firstCount - firstDimension, work, firstDimension + 1 + workBase, 1, ref values, firstStart + firstDimension + valuesBase, 1);
 
             if (secondDimension > 0)
             {
-                workspace.ccs(ResourceStrings.cdl(1472301349), secondDimension, secondDimension, 1.0, blockMatrices, matrixStarts[node + 1 + matrixStartsBase] + matricesBase, secondDimension, work, firstCount + 1 + workBase, 1, 0.0, ref values, half + valuesBase, 1);
+                workspace.MultiplyVector(ResourceStrings.Lookup(1472301349), secondDimension, secondDimension, 1.0, blockMatrices, matrixStarts[node + 1 + matrixStartsBase] + matricesBase, secondDimension, work, firstCount + 1 + workBase, 1, 0.0, ref values, half + valuesBase, 1);
             }
 
-            arrayMath.cji(secondCount - secondDimension, work, firstCount + secondDimension + 1 + workBase, 1, ref values, half + secondDimension + valuesBase, 1);
+            arrayMath.CopyVector(secondCount - secondDimension, work, firstCount + secondDimension + 1 + workBase, 1, ref values, half + secondDimension + valuesBase, 1);
 
             // Moves levelStart to the first node of the next tree level.
             levelStart = levelStart + (int)System.Math.Pow(2.0, (double)(levels - step));

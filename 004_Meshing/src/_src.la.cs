@@ -202,7 +202,7 @@ internal sealed class CoordinateSolver {
             if (!(ok)) {
                 break;
             }
-            ratio = VectorKernels2.MaximumValueArray(ratios);
+            ratio = VectorKernels2.MinimumValueArray(ratios);
             current = -evaluator.EvaluateFixedNorm(positions, nodeValues, tetra);
             // A near-degenerate or inverted element ends the search.
             if (current < 1E-12) {

@@ -30,11 +30,11 @@ internal sealed class TrialRunner {
     /// </summary>
     public bool TryCollect(EdgeKey edge, uint node, double limit, dense2D_uint elements, dense2D_uint collected, dense1D collectedQualities, ref double score) {
         bool ok;
-        double minValue, maxValue;
+        double minValue, minQuality;
         uint col, it;
         // Both values start at 1, so when the secondary pass is skipped the blend sees 1 for the
         // minimum.
-        minValue = maxValue = 1;
+        minValue = minQuality = 1;
         ok = true;
         double value;
         uint fill = uint.MaxValue, boundaryCount = System.Convert.ToUInt32(TetraNodeSet.ElementCounts.NBR_BOUNDARIES);
@@ -54,7 +54,7 @@ internal sealed class TrialRunner {
             ok = mesher.EvaluateColumnsThreshold(faceNodes, qualities, limit);
             collectedQualities.push_back(qualities, true);
         }
-        maxValue = System.Convert.ToDouble(VectorKernels2.MaximumValueDense(collectedQualities));
+        minQuality = System.Convert.ToDouble(VectorKernels2.MinimumValueDense(collectedQualities));
         if (ok && stepControl.IsBelowOne()) {
             nodeList.clear();
             GeometryUtil.RebuildColumnSets(collected, (dense1D_uint)nodeList, node);
@@ -69,7 +69,7 @@ internal sealed class TrialRunner {
             }
         }
         if (ok) {
-            score = stepControl.Blend(minValue, maxValue);
+            score = stepControl.Blend(minValue, minQuality);
         }
         else {
             collected.clear();

@@ -139,7 +139,7 @@ internal sealed class PolynomialRootFinder {
         }
         // This call is paired with the one after refinement, which passes scale and 1.0 the other
         // way round.
-        scaler.aiz(ResourceStrings.Lookup(1472301148), 0, 0, scale, 1.0, size, 1, ref diag, diagOffset, size, ref info);
+        scaler.ScaleMatrix(ResourceStrings.Lookup(1472301148), 0, 0, scale, 1.0, size, 1, ref diag, diagOffset, size, ref info);
         alpha = alpha / scale;
         beta = beta / scale;
         balancer.bgh(upper, lower, extra, ref deflatedCount, ref diag, diagOffset, ref work, zIndex + workBase, alpha, beta,
@@ -155,10 +155,10 @@ internal sealed class PolynomialRootFinder {
         if (info != 0) {
             return;
         }
-        scaler.aiz(ResourceStrings.Lookup(1472301148), 0, 0, 1.0, scale, size, 1, ref diag, diagOffset, size, ref info);
+        scaler.ScaleMatrix(ResourceStrings.Lookup(1472301148), 0, 0, 1.0, scale, size, 1, ref diag, diagOffset, size, ref info);
         firstCount = deflatedCount;
         secondCount = size - deflatedCount;
-        options.cir(firstCount, secondCount, diag, diagOffset, 1, -1, ref permutation, permutationOffset);
+        options.MergePermutation(firstCount, secondCount, diag, diagOffset, 1, -1, ref permutation, permutationOffset);
     }
 
 }

@@ -105,7 +105,7 @@ internal sealed class BlockedSolver {
         if (rows == 0 || cols == 0) {
             return;
         }
-        blockStep = cache.xc(1, ResourceStrings.Lookup(1472302000), ResourceStrings.Lookup(1472301108), rows, cols, -1, -1);
+        blockStep = cache.QueryBlockSize(1, ResourceStrings.Lookup(1472302000), ResourceStrings.Lookup(1472301108), rows, cols, -1, -1);
         // Block sizes of 1 or less, or as large as the smaller dimension, use the unblocked
         // factorisation directly.
         if ((blockStep <= 1 || (blockStep >= Math.Min(rows, cols)))) {
@@ -135,12 +135,12 @@ internal sealed class BlockedSolver {
                 // The interchanges are also applied to the columns on the right, whose row block
                 // is then solved against the factored block.
                 permuter.ApplyPivots(cols - start - blockSize + 1, ref a, 1 + (start + blockSize) * lda + aBase, lda, start, start + blockSize - 1, pivots, pivotOffset, 1);
-                columnUpdater.cpj(ResourceStrings.Lookup(1472301323), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), blockSize, cols - start - blockSize + 1, 1.0,
+                columnUpdater.SolveTriangular(ResourceStrings.Lookup(1472301323), ResourceStrings.Lookup(1472301340), ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301328), blockSize, cols - start - blockSize + 1, 1.0,
                     a, start + start * lda + aBase, lda, ref a, start + (start + blockSize) * lda + aBase, lda);
                 // The trailing submatrix is reduced by -1.0 times the product of the column and
                 // row blocks only when rows remain below the block.
                 if (start + blockSize <= rows) {
-                    basis.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows - start - blockSize + 1, cols - start - blockSize + 1, blockSize, -1.0, a,
+                    basis.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), rows - start - blockSize + 1, cols - start - blockSize + 1, blockSize, -1.0, a,
                         start + blockSize + start * lda + aBase, lda, a, start + (start + blockSize) * lda + aBase, lda, 1.0, ref a,
                         start + blockSize + (start + blockSize) * lda + aBase, lda);
                 }

@@ -136,10 +136,10 @@ internal sealed class Corrector {
         // z is normalised to unit length, and rho becomes its squared norm. A norm of 2 gives rho
         // 4.
         rho = norms.ScaledNorm(count, z, zOffset, 1);
-        scaler.aiz(ResourceStrings.Lookup(1472301148), 0, 0, rho, 1.0, count, 1, ref z, zOffset, count, ref info);
+        scaler.ScaleMatrix(ResourceStrings.Lookup(1472301148), 0, 0, rho, 1.0, count, 1, ref z, zOffset, count, ref info);
         rho = rho * rho;
         // The iwk3 block must hold ones before the products below accumulate into it.
-        boundary.aac(ResourceStrings.Lookup(1472301132), count, 1, 1.0, 1.0, ref work, iwk3 + workBase, count);
+        boundary.Fill(ResourceStrings.Lookup(1472301132), count, 1, 1.0, 1.0, ref work, iwk3 + workBase, count);
         difrColumn = lddifr + difrBase;
         j = 1;
         for (; j <= count; j += 1) {
@@ -201,8 +201,8 @@ internal sealed class Corrector {
             }
         }
         // The new vf and vl are written only after every j has read the old ones.
-        arrayMath.cji(count, work, iwk2 + workBase, 1, ref vf, vfOffset, 1);
-        arrayMath.cji(count, work, iwk3 + workBase, 1, ref vl, vlOffset, 1);
+        arrayMath.CopyVector(count, work, iwk2 + workBase, 1, ref vf, vfOffset, 1);
+        arrayMath.CopyVector(count, work, iwk3 + workBase, 1, ref vl, vlOffset, 1);
     }
 
 }

@@ -32,7 +32,7 @@ internal static class DenseMeshOperations
 		{
 			return 0;
 		}
-		if (VectorKernels2.ContainsValueArray(values, 0.0))
+		if (VectorKernels2.AllEqualArray(values, 0.0))
 		{
 			return 0;
 		}
@@ -78,7 +78,7 @@ internal static class DenseMeshOperations
 		{
 			return 0;
 		}
-		if (VectorKernels2.ContainsValueArray(rotation, 0.0))
+		if (VectorKernels2.AllEqualArray(rotation, 0.0))
 		{
 			return 0;
 		}
@@ -373,7 +373,7 @@ internal static class DenseMeshOperations
 								second = neighbours.getAt(k);
 								// A neighbour is kept only if it appears in the same group column
 								// and its squared distance is within radius squared.
-								if (ArrayAlgorithms.FindFirstIndex2D(groups, (int)columnStart, (int)columnEnd, second) != columnEnd && (distance = VectorKernels.DotRange(point, points.seg(second))) <= radiusSquared)
+								if (ArrayAlgorithms.FindFirstIndex2D(groups, (int)columnStart, (int)columnEnd, second) != columnEnd && (distance = VectorKernels.SquaredDistance(point, points.seg(second))) <= radiusSquared)
 								{
 									candidates.Add(new Tuple<double, uint, uint>(distance, first, second));
 								}

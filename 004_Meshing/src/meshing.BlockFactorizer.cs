@@ -87,7 +87,7 @@ internal sealed class BlockFactorizer
     //!***************************************************************
     info = 0;
     // The block size comes from a tuning query and is at least 1.
-    bdim = Math.Max(1, this.cache.xc(1, ResourceStrings.Lookup(1472301486), ResourceStrings.Lookup(1472301108), m, n, -1, -1));
+    bdim = Math.Max(1, this.cache.QueryBlockSize(1, ResourceStrings.Lookup(1472301486), ResourceStrings.Lookup(1472301108), m, n, -1, -1));
     // Optimal workspace size. For example m = 100, n = 80 and bdim = 32 give 5760. It is written
     // before the checks so a size query can read it.
     lwkopt = (m + n) * bdim;
@@ -137,7 +137,7 @@ internal sealed class BlockFactorizer
     // unblocked code takes over.
     if (bdim > 1 && bdim < mst2)
     {
-      cdim = Math.Max(bdim, this.cache.xc(3, ResourceStrings.Lookup(1472301486), ResourceStrings.Lookup(1472301108), m, n, -1, -1));
+      cdim = Math.Max(bdim, this.cache.QueryBlockSize(3, ResourceStrings.Lookup(1472301486), ResourceStrings.Lookup(1472301108), m, n, -1, -1));
       if (cdim < mst2)
       {
         ws = (m + n) * bdim;
@@ -145,7 +145,7 @@ internal sealed class BlockFactorizer
         // bdim = 1 and cdim = mst2 make the loop run zero times.
         if (lwork < ws)
         {
-          nbmin = this.cache.xc(2, ResourceStrings.Lookup(1472301486), ResourceStrings.Lookup(1472301108), m, n, -1, -1);
+          nbmin = this.cache.QueryBlockSize(2, ResourceStrings.Lookup(1472301486), ResourceStrings.Lookup(1472301108), m, n, -1, -1);
           if (lwork >= (m + n) * nbmin)
           {
             bdim = lwork / (m + n);
@@ -176,9 +176,9 @@ internal sealed class BlockFactorizer
       //!***************************************************************
       //!** UPDATE THE TRAILING SUBMATRIX
       //!***************************************************************
-      this.basis.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), m - i - bdim + 1, n - i - bdim + 1, bdim, -1d, a, i + bdim + i * lda + aBase, lda, work, ldwrkx * bdim + bdim + 1 + workBase, ldwrky, 1d, ref a, i + bdim + (i + bdim) * lda + aBase, lda);
+      this.basis.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), m - i - bdim + 1, n - i - bdim + 1, bdim, -1d, a, i + bdim + i * lda + aBase, lda, work, ldwrkx * bdim + bdim + 1 + workBase, ldwrky, 1d, ref a, i + bdim + (i + bdim) * lda + aBase, lda);
 
-      this.basis.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), m - i - bdim + 1, n - i - bdim + 1, bdim, -1d, work, bdim + 1 + workBase, ldwrkx, a, i + (i + bdim) * lda + aBase, lda, 1d, ref a, i + bdim + (i + bdim) * lda + aBase, lda);
+      this.basis.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301268), m - i - bdim + 1, n - i - bdim + 1, bdim, -1d, work, bdim + 1 + workBase, ldwrkx, a, i + (i + bdim) * lda + aBase, lda, 1d, ref a, i + bdim + (i + bdim) * lda + aBase, lda);
       //!***************************************************************
       //!** COPY THE DIAGONAL AND OFF-DIAGONAL TERMS BACK INTO A
       //!***************************************************************

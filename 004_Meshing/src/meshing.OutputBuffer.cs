@@ -69,7 +69,7 @@ internal sealed class OutputBuffer
     ierr = 0;
     // ierr is the position of the bad argument, counting type, size1, alpha, x, incx, y, incy, A,
     // lmat: 1, 2, 5, 7, 9.
-    if (!(this.meshData.auv(type, ResourceStrings.Lookup(1472301065)) || this.meshData.auv(type, ResourceStrings.Lookup(1472301057))))
+    if (!(this.meshData.SameLetter(type, ResourceStrings.Lookup(1472301065)) || this.meshData.SameLetter(type, ResourceStrings.Lookup(1472301057))))
     {
       ierr = 1;
     }
@@ -127,7 +127,7 @@ internal sealed class OutputBuffer
       jy = ky;
     }
     // The upper branch returns; everything after it handles the lower triangle.
-    if (this.meshData.auv(type, ResourceStrings.Lookup(1472301065)))
+    if (this.meshData.SameLetter(type, ResourceStrings.Lookup(1472301065)))
     {
       if (incx == 1 && incy == 1)
       {

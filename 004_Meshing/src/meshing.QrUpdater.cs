@@ -98,13 +98,13 @@ internal sealed class QrUpdater
       k++;
       rk = offset + k;
       // Pivot column
-      pvt = k - 1 + this.search.ccz(cols - k + 1, vn1, k + vn1Base, 1);
+      pvt = k - 1 + this.search.IndexOfMaxAbs(cols - k + 1, vn1, k + vn1Base, 1);
       if (pvt != k)
       {
         // Swaps whole columns of A and the first k-1 entries of the matching rows of F. vn1 and
         // vn2 at k are not kept, because column k is consumed in this step.
-        this.counter.bzo(rows, ref a, 1 + pvt * lda + aBase, 1, ref a, 1 + k * lda + aBase, 1);
-        this.counter.bzo(k - 1, ref f, pvt + ldf + fBase, ldf, ref f, k + ldf + fBase, ldf);
+        this.counter.SwapVectors(rows, ref a, 1 + pvt * lda + aBase, 1, ref a, 1 + k * lda + aBase, 1);
+        this.counter.SwapVectors(k - 1, ref f, pvt + ldf + fBase, ldf, ref f, k + ldf + fBase, ldf);
         itemp = jpvt[pvt + jpvtBase];
         jpvt[pvt + jpvtBase] = jpvt[k + jpvtBase];
         jpvt[k + jpvtBase] = itemp;
@@ -116,17 +116,17 @@ internal sealed class QrUpdater
       {
         // The trailing matrix is updated only at the end of the block, so column k first needs the
         // k-1 earlier reflections applied through F.
-        this.workspace.ccs(ResourceStrings.Lookup(1472301268), rows - rk + 1, k - 1, -1d, a, rk + lda + aBase, lda, f, k + ldf + fBase, ldf, 1d, ref a, rk + k * lda + aBase, 1);
+        this.workspace.MultiplyVector(ResourceStrings.Lookup(1472301268), rows - rk + 1, k - 1, -1d, a, rk + lda + aBase, lda, f, k + ldf + fBase, ldf, 1d, ref a, rk + k * lda + aBase, 1);
       }
       // Generate the reflection
       if (rk < rows)
       {
-        this.matrixView.ccl(rows - rk + 1, ref a[rk + k * lda + aBase], ref a, rk + 1 + k * lda + aBase, 1, ref tau[k + tauBase]);
+        this.matrixView.GenerateReflector(rows - rk + 1, ref a[rk + k * lda + aBase], ref a, rk + 1 + k * lda + aBase, 1, ref tau[k + tauBase]);
       }
       else
       {
         // On the last row the reflector has length 1.
-        this.matrixView.ccl(1, ref a[rk + k * lda + aBase], ref a, rk + k * lda + aBase, 1, ref tau[k + tauBase]);
+        this.matrixView.GenerateReflector(1, ref a[rk + k * lda + aBase], ref a, rk + k * lda + aBase, 1, ref tau[k + tauBase]);
       }
       akk = a[rk + k * lda + aBase];
       // Sets the diagonal to 1 so the column serves as the full reflector vector in the products
@@ -135,7 +135,7 @@ internal sealed class QrUpdater
       // Compute the k-th column of F
       if (k < cols)
       {
-        this.workspace.ccs(ResourceStrings.Lookup(1472301421), rows - rk + 1, cols - k, tau[k + tauBase], a, rk + (k + 1) * lda + aBase, lda, a, rk + k * lda + aBase, 1, 0d, ref f, k + 1 + k * ldf + fBase, 1);
+        this.workspace.MultiplyVector(ResourceStrings.Lookup(1472301421), rows - rk + 1, cols - k, tau[k + tauBase], a, rk + (k + 1) * lda + aBase, lda, a, rk + k * lda + aBase, 1, 0d, ref f, k + 1 + k * ldf + fBase, 1);
       }
       fColBase = k * ldf + fBase;
       // Entries 1..k of F's column k are zeroed before the correction is added.
@@ -145,15 +145,15 @@ internal sealed class QrUpdater
       }
       if (k > 1)
       {
-        this.workspace.ccs(ResourceStrings.Lookup(1472301421), rows - rk + 1, k - 1, -tau[k + tauBase], a, rk + lda + aBase, lda, a, rk + k * lda + aBase, 1, 0d, ref auxv, 1 + auxvBase, 1);
-        this.workspace.ccs(ResourceStrings.Lookup(1472301268), cols, k - 1, 1d, f, 1 + ldf + fBase, ldf, auxv, 1 + auxvBase, 1, 1d, ref f, 1 + k * ldf + fBase, 1);
+        this.workspace.MultiplyVector(ResourceStrings.Lookup(1472301421), rows - rk + 1, k - 1, -tau[k + tauBase], a, rk + lda + aBase, lda, a, rk + k * lda + aBase, 1, 0d, ref auxv, 1 + auxvBase, 1);
+        this.workspace.MultiplyVector(ResourceStrings.Lookup(1472301268), cols, k - 1, 1d, f, 1 + ldf + fBase, ldf, auxv, 1 + auxvBase, 1, 1d, ref f, 1 + k * ldf + fBase, 1);
       }
       // Update the current row of A
       if (k < cols)
       {
         // Only row rk of the trailing columns is updated now; the remaining rows wait for the
         // block update.
-        this.workspace.ccs(ResourceStrings.Lookup(1472301268), cols - k, k, -1d, f, k + 1 + ldf + fBase, ldf, a, rk + lda + aBase, lda, 1d, ref a, rk + (k + 1) * lda + aBase, lda);
+        this.workspace.MultiplyVector(ResourceStrings.Lookup(1472301268), cols - k, k, -1d, f, k + 1 + ldf + fBase, ldf, a, rk + lda + aBase, lda, 1d, ref a, rk + (k + 1) * lda + aBase, lda);
       }
       // Update the partial column norms
       if (rk < lastrk)
@@ -193,7 +193,7 @@ internal sealed class QrUpdater
     {
       // The remaining trailing block gets A -= A(panel) * F' in one call, only when columns and
       // rows remain.
-      this.basis.bfc(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows - rk, cols - rank, rank, -1d, a, rk + 1 + lda + aBase, lda, f, rank + 1 + ldf + fBase, ldf, 1d, ref a, rk + 1 + (rank + 1) * lda + aBase, lda);
+      this.basis.MultiplyAdd(ResourceStrings.Lookup(1472301268), ResourceStrings.Lookup(1472301421), rows - rk, cols - rank, rank, -1d, a, rk + 1 + lda + aBase, lda, f, rank + 1 + ldf + fBase, ldf, 1d, ref a, rk + 1 + (rank + 1) * lda + aBase, lda);
     }
     // Recompute the norms of the flagged columns
     while (lsticc > 0)

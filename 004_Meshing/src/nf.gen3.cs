@@ -67,7 +67,7 @@ internal sealed class PivotedDecomposer {
         }
 
         if (info != 0) {
-            this.errorLogger.bsc(ResourceStrings.cdl(1472302013), -info);
+            this.errorLogger.Report(ResourceStrings.Lookup(1472302013), -info);
             return;
         }
 
@@ -76,15 +76,15 @@ internal sealed class PivotedDecomposer {
             return;
         }
 
-        safeMinimum = this.evaluator.bmc(ResourceStrings.cdl(1472301257));
+        safeMinimum = this.evaluator.QueryParameter(ResourceStrings.Lookup(1472301257));
         for (column = 1; column <= System.Math.Min(rows, columns); column++) {
-            pivot = column - 1 + this.columnSearch.ccz(rows - column + 1, matrix, column + column * leadingDimension + baseIndex, 1);
+            pivot = column - 1 + this.columnSearch.IndexOfMaxAbs(rows - column + 1, matrix, column + column * leadingDimension + baseIndex, 1);
             pivots[column + pivotBase] = pivot;
             // A zero pivot leaves the column unscaled and records only the first such column, but
             // the elimination goes on.
             if (matrix[pivot + column * leadingDimension + baseIndex] != 0) {
                 if (pivot != column) {
-                    this.levelCounter.bzo(columns, ref matrix, column + leadingDimension + baseIndex, leadingDimension, ref matrix, pivot + leadingDimension + baseIndex, leadingDimension);
+                    this.levelCounter.SwapVectors(columns, ref matrix, column + leadingDimension + baseIndex, leadingDimension, ref matrix, pivot + leadingDimension + baseIndex, leadingDimension);
                 }
 
                 if (column < rows) {
@@ -92,7 +92,7 @@ internal sealed class PivotedDecomposer {
                     // safe minimum, so 1/pivot cannot overflow; smaller pivots are divided one
                     // entry at a time.
                     if (System.Math.Abs(matrix[column + column * leadingDimension + baseIndex]) >= safeMinimum) {
-                        this.configuration.aeq(rows - column, 1 / matrix[column + column * leadingDimension + baseIndex], ref matrix, column + 1 + column * leadingDimension + baseIndex, 1);
+                        this.configuration.ScaleByStride(rows - column, 1 / matrix[column + column * leadingDimension + baseIndex], ref matrix, column + 1 + column * leadingDimension + baseIndex, 1);
                     }
                     else {
                         columnOffset = column * leadingDimension + baseIndex;

@@ -33,7 +33,7 @@ namespace devDept.Meshing {
         public dense2D GetGrid() {
             return this.points;
         }
-        public void __n19ec0d42853771f5745ffbce() {
+        public void SoftReset() {
             // Columns 0 to 2^dimensions are created here, so the root column has index
             // 2^dimensions. This only holds if AddColumn hands out indices in order from 0 after
             // clear.
@@ -47,7 +47,7 @@ namespace devDept.Meshing {
         }
         public void HardReset() {
             this.bins.clear_hard();
-            this.__n19ec0d42853771f5745ffbce();
+            this.SoftReset();
         }
         public bool TrySetIndex(uint index) {
             // Finds the tree level that can hold index/(2^d-1) bins, then makes sure a column
@@ -84,13 +84,13 @@ namespace devDept.Meshing {
 
             // Resetting empties the tree. Items placed under the old bounds would land in the
             // wrong cells under the new ones.
-            __n19ec0d42853771f5745ffbce();
+            SoftReset();
 
             VectorKernels.Difference(hi, lo, extent); //extent = hi - lo
-            // Each side is widened by 1e-12 of the smallest extent. This keeps points lying
+            // Each side is widened by 1e-12 of the largest extent. This keeps points lying
             // exactly on the upper bound below 2^31 after scaling, so they still count as inside.
             // If that extent is zero, an absolute 1e-12 is used so the scale stays finite.
-            margin = 1e-12 * VectorKernels2.MinimumValueArray(extent);
+            margin = 1e-12 * VectorKernels2.MaximumValueArray(extent);
             if (margin == 0d) {
                 margin = 1e-12;
             }
@@ -195,9 +195,9 @@ namespace devDept.Meshing {
             if (nearest == none) {
                 return none;
             }
-            // If the search box still touches cell 0 on some axis, it was never narrowed. In that
+            // If the search box still touches cell 0 on every axis, it was never narrowed. In that
             // case it is rebuilt around the query cell with the radius found so far.
-            if (VectorKernels2.ContainsValueUIntArray(lower, 0u)) {
+            if (VectorKernels2.AllEqualUIntArray(lower, 0u)) {
                 double radius = Math.Sqrt(bestDistance);
                 this.ExpandBox(cell, radius, lower, upper);
             }
@@ -603,7 +603,7 @@ namespace devDept.Meshing {
                                 do {
                                     // The rotation by startChild changes which sibling is popped
                                     // first. The seed uses this to look first across the axis with
-                                    // the smallest scale.
+                                    // the largest scale.
                                     child = (startChild + next) % (uint)(1 << (int)this.dimensions);
                                     stack[(int)top] = packed + child;
                                     top++;
@@ -647,9 +647,9 @@ namespace devDept.Meshing {
             }
             if (nearest != none) return;   //is_set (found)
 
-            // The axis with the smallest scale has the widest span in world units. Searching
+            // The axis with the largest scale has the narrowest span in world units. Searching
             // across it first can find a neighbour sooner.
-            uint axis = VectorKernels2.IndexOfMinimumArray(scale);
+            uint axis = VectorKernels2.IndexOfMaximumArray(scale);
 
             //work out the interrogation direction
             searchChild = (uint)((long)child ^ (1 << (int)axis));
@@ -803,7 +803,7 @@ namespace devDept.Meshing {
                 if (item != nearest && active.IsIndexAllowed(item)) {
                     // The result is compared as a squared distance, which matches how bestDistance
                     // is used by the callers.
-                    distance = VectorKernels.DotAll(this.points.seg(item), point);
+                    distance = VectorKernels.SquaredDistance(this.points.seg(item), point);
                 }
                 if (distance < bestDistance) {
                     bestDistance = distance;

@@ -42,9 +42,9 @@ namespace devDept.Meshing {
             }
             selector = new VertexSelector(graph, keys, result);
             while (remaining != 0u) {
-                // Each pass starts from the vertex with the highest key. The loop ends when the
+                // Each pass starts from the vertex with the lowest key. The loop ends when the
                 // Eliminate calls have taken every remaining vertex.
-                current = new System.Tuple<uint, uint>(VectorKernels2.IndexOfMaximumUIntDense(keys), current.Item2);
+                current = new System.Tuple<uint, uint>(VectorKernels2.IndexOfMinimumUIntDense(keys), current.Item2);
                 Partitioner.ChooseStart(graph, keys, ref current, ref cursor);
                 remaining -= Partitioner.Eliminate(graph, current.Item1, selector);
             }

@@ -46,9 +46,9 @@ internal sealed class QuickSorter {
         direction = direction.Substring(0, 1);
         info = 0;
         order = -1;
-        if (mesh.auv(direction, ResourceStrings.cdl(1472302525))) {
+        if (mesh.SameLetter(direction, ResourceStrings.Lookup(1472302525))) {
             order = 0;
-        } else if (mesh.auv(direction, ResourceStrings.cdl(1472301097))) {
+        } else if (mesh.SameLetter(direction, ResourceStrings.Lookup(1472301097))) {
             order = 1;
         }
         if (order == -1) {
@@ -57,7 +57,7 @@ internal sealed class QuickSorter {
             info = -2;
         }
         if (info != 0) {
-            logger.bsc(ResourceStrings.cdl(1472302774), -info);
+            logger.Report(ResourceStrings.Lookup(1472302774), -info);
             return;
         }
         // Zero or one value is already sorted, so the method returns before pushing anything.

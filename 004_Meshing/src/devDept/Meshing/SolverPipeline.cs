@@ -130,9 +130,9 @@ internal sealed class SolverPipeline {
         workBase = -1 + workOffset;
         job = job.Substring(0, 1);
         compz = compz.Substring(0, 1);
-        wantT = mesh.auv(job, ResourceStrings.cdl(1472301257));
-        initZ = mesh.auv(compz, ResourceStrings.cdl(1472301097));
-        wantZ = initZ || mesh.auv(compz, ResourceStrings.cdl(1472301162));
+        wantT = mesh.SameLetter(job, ResourceStrings.Lookup(1472301257));
+        initZ = mesh.SameLetter(compz, ResourceStrings.Lookup(1472301097));
+        wantZ = initZ || mesh.SameLetter(compz, ResourceStrings.Lookup(1472301162));
         // Writes the minimal workspace size first so a workspace query still gets an answer when a
         // later check fails.
         work[1 + workBase] = System.Convert.ToDouble(System.Math.Max(1, order));
@@ -140,9 +140,9 @@ internal sealed class SolverPipeline {
         // Negative info names the bad argument by position, for example -7 for ldh, and the logger
         // gets that position.
         info = 0;
-        if (!mesh.auv(job, ResourceStrings.cdl(1472301226)) && !wantT) {
+        if (!mesh.SameLetter(job, ResourceStrings.Lookup(1472301226)) && !wantT) {
             info = -1;
-        } else if (!mesh.auv(compz, ResourceStrings.cdl(1472301081)) && !wantZ) {
+        } else if (!mesh.SameLetter(compz, ResourceStrings.Lookup(1472301081)) && !wantZ) {
             info = -2;
         } else if (order < 0) {
             info = -3;
@@ -158,7 +158,7 @@ internal sealed class SolverPipeline {
             info = -13;
         }
         if (info != 0) {
-            logger.bsc(ResourceStrings.cdl(1472302209), -info);
+            logger.Report(ResourceStrings.Lookup(1472302209), -info);
             return;
         }
         if (order == 0) {
@@ -185,7 +185,7 @@ internal sealed class SolverPipeline {
             wi[k + wiBase] = 0.0D;
         }
         if (initZ) {
-            boundary.aac(ResourceStrings.cdl(1472301132), order, order, 0.0D, 1.0D, ref z, zOffset, ldz);
+            boundary.Fill(ResourceStrings.Lookup(1472301132), order, order, 0.0D, 1.0D, ref z, zOffset, ldz);
         }
         // A one-row active block needs no iteration; its only eigenvalue is its diagonal entry.
         if (ilo == ihi) {
@@ -193,7 +193,7 @@ internal sealed class SolverPipeline {
             wi[ilo + wiBase] = 0.0D;
             return;
         }
-        nmin = cache.xc(12, ResourceStrings.cdl(1472302209), 
+        nmin = cache.QueryBlockSize(12, ResourceStrings.Lookup(1472302209), 
                      nw.cfd(job, 1, 1) + nw.cfd(compz, 1, 1), order, ilo, ihi, lwork);
         // The crossover is never allowed below 11, whatever the cache returns.
         nmin = System.Math.Max(11, nmin);
@@ -213,11 +213,11 @@ internal sealed class SolverPipeline {
                 if (order >= 7 * 7) {
                     blockSolver.bom(wantT, wantZ, order, ilo, kbot, ref h, hOffset, ldh, ref wr, wrOffset, ref wi, wiOffset, ilo, ihi, ref z, zOffset, ldz, ref work, workOffset, lwork, ref info);
                 } else {
-                    updater.bvj(ResourceStrings.cdl(1472301132), order, order, h, hOffset, ldh, ref paddedMatrix, paddedOffset, 7 * 7);
+                    updater.CopyTriangle(ResourceStrings.Lookup(1472301132), order, order, h, hOffset, ldh, ref paddedMatrix, paddedOffset, 7 * 7);
                     // Zeroing the subdiagonal entry below the copy keeps the padding decoupled
                     // from the real block.
                     paddedMatrix[order + 1 + (order * 7 * 7) + paddedBase] = 0.0D;
-                    boundary.aac(ResourceStrings.cdl(1472301132), 
+                    boundary.Fill(ResourceStrings.Lookup(1472301132), 
                             7 * 7, 
                             7 * 7 - order, 0.0D, 
                             0.0D,
@@ -226,7 +226,7 @@ internal sealed class SolverPipeline {
                     // The copy back happens only when the Schur form is wanted or the retry
                     // failed, because otherwise h's contents do not matter.
                     if (wantT || info != 0) {
-                        updater.bvj(ResourceStrings.cdl(1472301132), order, order, paddedMatrix, paddedOffset, 7 * 7, ref h, hOffset, ldh);
+                        updater.CopyTriangle(ResourceStrings.Lookup(1472301132), order, order, paddedMatrix, paddedOffset, 7 * 7, ref h, hOffset, ldh);
                     }
                 }
             }
@@ -234,7 +234,7 @@ internal sealed class SolverPipeline {
         // Clears entries below the first subdiagonal so h holds a clean quasi-triangular form.
         if (wantT || info != 0) {
             if (order > 2) {
-                boundary.aac(ResourceStrings.cdl(1472301057), 
+                boundary.Fill(ResourceStrings.Lookup(1472301057), 
                         order - 2, 
                         order - 2, 
                         0.0D, 0.0D, 

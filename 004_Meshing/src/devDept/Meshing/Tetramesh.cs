@@ -320,14 +320,14 @@ public class Tetramesh{
 				return -3;
 			}
 			if (!isolated_nodes.empty()){
-				// Only the smallest index is compared against the node count, so this rejects a
-				// list only when all of its entries are out of range.
-				if (Convert.ToUInt32(VectorKernels2.MinimumValueUIntDense(isolated_nodes)) >= num_nodes) {
+				// Only the largest index is compared against the node count, so this rejects a
+				// list when any of its entries is out of range.
+				if (Convert.ToUInt32(VectorKernels2.MaximumValueUIntDense(isolated_nodes)) >= num_nodes) {
 					return -4;
 				}
 			}
 			if (!repulsive_points.empty()){
-				if (Convert.ToUInt32(VectorKernels2.MinimumValueUIntDense(repulsive_points)) >= num_nodes) {
+				if (Convert.ToUInt32(VectorKernels2.MaximumValueUIntDense(repulsive_points)) >= num_nodes) {
 					return -5;
 				}
 			}
