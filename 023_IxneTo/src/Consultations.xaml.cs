@@ -47,13 +47,13 @@ namespace IxneTo
 
             foreach (CustomItem practitioner in practitioners)
             {
-                PodosatCheckBox tmp = new PodosatCheckBox()
+                PodosatCheckBox checkBox = new PodosatCheckBox()
                 {
                     Uid = practitioner.Display,
                     Tag = practitioner.Value
                 };
-                tmp.Click += ChkPrac_Click;
-                spPractitioner.Children.Add(tmp);
+                checkBox.Click += ChkPrac_Click;
+                spPractitioner.Children.Add(checkBox);
             }
 
             //Remplissage des checkbox des motifs
@@ -62,13 +62,13 @@ namespace IxneTo
 
             foreach (CustomItem motif in motifs)
             {
-                PodosatCheckBox tmp = new PodosatCheckBox()
+                PodosatCheckBox checkBox = new PodosatCheckBox()
                 {
                     Uid = motif.Display,
                     Tag = motif.Value
                 };
-                tmp.Click += ChkMotif_Click;
-                spMotifs.Children.Add(tmp);
+                checkBox.Click += ChkMotif_Click;
+                spMotifs.Children.Add(checkBox);
             }
         }
 
@@ -80,19 +80,19 @@ namespace IxneTo
             }
             else
             {
-                // Despite its name, this flag is true when at least one type is still checked; the
-                // "all" box is set only when none remain checked.
-                bool allUncheked = false;
+                // The flag is true when at least one type is still checked; the "all" box is set
+                // only when none remain checked.
+                bool anyChecked = false;
                 foreach (PodosatCheckBox check in spMotifs.Children)
                 {
                     if (check.Checked)
                     {
-                        allUncheked = true;
+                        anyChecked = true;
                         break;
                     }
                 }
 
-                if (allUncheked == false)
+                if (anyChecked == false)
                 {
                     chkAllMotifs.Checked = true;
                 }
@@ -111,17 +111,17 @@ namespace IxneTo
             {
                 // Same rule as for types: the flag is true when some practitioner is still
                 // checked, and "all" is set only when every practitioner box is cleared.
-                bool allUncheked = false;
+                bool anyChecked = false;
                 foreach (PodosatCheckBox check in spPractitioner.Children)
                 {
                     if (check.Checked)
                     {
-                        allUncheked = true;
+                        anyChecked = true;
                         break;
                     }
                 }
 
-                if (allUncheked == false)
+                if (anyChecked == false)
                 {
                     chkAllPractitioners.Checked = true;
                 }

@@ -271,7 +271,7 @@ namespace IxneTo
 
             // The list stays empty when "all practitioners" is checked. Otherwise only the Tag
             // values of the checked boxes are sent.
-            List<string> ChoosenPrac = new List<string>();
+            List<string> chosenPractitioners = new List<string>();
 
             //si l'utilisateur a choisit de ne pas afficher les stats sur tous les praticiens
             if (!this.chkAllPractitioners.Checked)
@@ -279,14 +279,14 @@ namespace IxneTo
                 foreach (PodosatCheckBox chkPrac in this.spPractitioner.Children)
                 {
                     //On parcourt chaque item et on garde ceux coché
-                    if (chkPrac.Checked) ChoosenPrac.Add(chkPrac.Tag.ToString());
+                    if (chkPrac.Checked) chosenPractitioners.Add(chkPrac.Tag.ToString());
                 }
             }
 
             List<string> idTarifConventionnel = new List<string>();
 
             // Both dates are null when the range is disabled.
-            List<ChartObject> source = P7DataCenter.PodosatDataProvider.ReturnRecetteStat(Tools.CurrentLanguage, this.dtStart.SelectedDate, this.dtEnd.SelectedDate, ChoosenPrac, idTarifConventionnel);
+            List<ChartObject> source = P7DataCenter.PodosatDataProvider.ReturnRecetteStat(Tools.CurrentLanguage, this.dtStart.SelectedDate, this.dtEnd.SelectedDate, chosenPractitioners, idTarifConventionnel);
 
             this.rcPyramid.ItemsSource = source;
         }
@@ -327,7 +327,7 @@ namespace IxneTo
 
             this.rcBar.DefaultView.ChartArea.SmartLabelsEnabled = true;
 
-            List<string> ChoosenPrac = new List<string>();
+            List<string> chosenPractitioners = new List<string>();
 
             //si l'utilisateur a choisit de ne pas afficher les stats sur tous les praticiens
             if (!this.chkAllPractitioners.Checked)
@@ -335,7 +335,7 @@ namespace IxneTo
                 foreach (PodosatCheckBox chkPrac in this.spPractitioner.Children)
                 {
                     //On parcourt chaque item et on garde ceux coché
-                    if (chkPrac.Checked) ChoosenPrac.Add(chkPrac.Tag.ToString());
+                    if (chkPrac.Checked) chosenPractitioners.Add(chkPrac.Tag.ToString());
                 }
             }
 
@@ -345,7 +345,7 @@ namespace IxneTo
             // the new list is bound.
             this.rcBar.ItemsSource = null;
 
-            List<ChartObject> source = P7DataCenter.PodosatDataProvider.ReturnRecetteStat(Tools.CurrentLanguage, this.dtStart.SelectedDate, this.dtEnd.SelectedDate, ChoosenPrac, idTarifConventionnel);
+            List<ChartObject> source = P7DataCenter.PodosatDataProvider.ReturnRecetteStat(Tools.CurrentLanguage, this.dtStart.SelectedDate, this.dtEnd.SelectedDate, chosenPractitioners, idTarifConventionnel);
 
             this.rcBar.ItemsSource = source;
 
@@ -358,7 +358,7 @@ namespace IxneTo
         private void FillListe()
         {
             //Le filtre des praticiens
-            List<string> ChoosenPrac = new List<string>();
+            List<string> chosenPractitioners = new List<string>();
 
             //si l'utilisateur a choisit de ne pas afficher les stats sur tous les praticiens
             if (!this.chkAllPractitioners.Checked)
@@ -368,13 +368,13 @@ namespace IxneTo
                 foreach (PodosatCheckBox chkPrac in this.spPractitioner.Children)
                 {
                     //On parcourt chaque item et on garde ceux coché
-                    if (chkPrac.Checked) ChoosenPrac.Add(chkPrac.Tag.ToString());
+                    if (chkPrac.Checked) chosenPractitioners.Add(chkPrac.Tag.ToString());
                 }
             }
 
             List<string> idTarifConventionnel = new List<string>();
 
-            List<ActeListVM> source = P7DataCenter.PodosatDataProvider.ReturnRecetteList(Tools.CurrentLanguage, this.dtStart.SelectedDate, this.dtEnd.SelectedDate, ChoosenPrac, idTarifConventionnel);
+            List<ActeListVM> source = P7DataCenter.PodosatDataProvider.ReturnRecetteList(Tools.CurrentLanguage, this.dtStart.SelectedDate, this.dtEnd.SelectedDate, chosenPractitioners, idTarifConventionnel);
 
             this.grdRecettes.ItemsSource = source;
 

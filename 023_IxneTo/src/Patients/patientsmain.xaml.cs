@@ -33,7 +33,7 @@ namespace IxneTo.Patients
             // Clear before Add so the new screen replaces the old one rather than stacking in the
             // same grid cell.
             this.grdNavigation.Children.Clear();
-            this.grdNavigation.Children.Add((UIElement)new ucPyramide());
+            this.grdNavigation.Children.Add(new ucPyramide());
         }
 
         private void btnGender_Click(object sender)
@@ -45,7 +45,7 @@ namespace IxneTo.Patients
             }
 
             this.grdNavigation.Children.Clear();
-            this.grdNavigation.Children.Add((UIElement)new ucByGender());
+            this.grdNavigation.Children.Add(new ucByGender());
         }
 
         private void btnMotif_Click(object sender)
@@ -56,7 +56,7 @@ namespace IxneTo.Patients
             }
 
             this.grdNavigation.Children.Clear();
-            this.grdNavigation.Children.Add((UIElement)new ucByConsultationType());
+            this.grdNavigation.Children.Add(new ucByConsultationType());
         }
 
         private void btnPathologie_Click(object sender)
@@ -67,7 +67,7 @@ namespace IxneTo.Patients
             }
 
             this.grdNavigation.Children.Clear();
-            this.grdNavigation.Children.Add((UIElement)new ucByPathology());
+            this.grdNavigation.Children.Add(new ucByPathology());
         }
 
         private void btnSecteur_Click(object sender)
@@ -78,7 +78,7 @@ namespace IxneTo.Patients
             }
 
             this.grdNavigation.Children.Clear();
-            this.grdNavigation.Children.Add((UIElement)new ucByRegion());
+            this.grdNavigation.Children.Add(new ucByRegion());
         }
 
         private void btnSentBy_Click(object sender)
@@ -89,7 +89,7 @@ namespace IxneTo.Patients
             }
 
             this.grdNavigation.Children.Clear();
-            this.grdNavigation.Children.Add((UIElement)new ucBySenderPractitioner());
+            this.grdNavigation.Children.Add(new ucBySenderPractitioner());
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace IxneTo.Patients
         {
             // No Clear here, so a second Loaded event would add a second pyramid on top of the
             // first.
-            this.grdNavigation.Children.Add((UIElement)new ucPyramide());
+            this.grdNavigation.Children.Add(new ucPyramide());
         }
     }
 }

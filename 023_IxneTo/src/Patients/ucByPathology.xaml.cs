@@ -81,14 +81,14 @@ namespace IxneTo.Patients
             BarSeriesDefinition chartDefinition = new BarSeriesDefinition();
             rcPyramid.SeriesMappings.Clear();
 
-            SeriesMapping myPagedReportVendrePrix = new SeriesMapping();
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("Value", DataPointMember.BubbleSize));
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XValue));
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.Label));
-            myPagedReportVendrePrix.LegendLabel = "Motifs";
-            rcPyramid.SeriesMappings.Add(myPagedReportVendrePrix);
+            SeriesMapping mapping = new SeriesMapping();
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.BubbleSize));
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.Label));
+            mapping.LegendLabel = "Motifs";
+            rcPyramid.SeriesMappings.Add(mapping);
 
             chartDefinition.ShowItemLabels = true;
             chartDefinition.ShowItemToolTips = true;
@@ -102,17 +102,17 @@ namespace IxneTo.Patients
 
             // The data is queried again on every switch, with category names in the current user
             // language.
-            var ResultList = PodosatDataProvider.ReturnByPathlogy(Tools.CurrentLanguage);
+            var results = PodosatDataProvider.ReturnByPathlogy(Tools.CurrentLanguage);
 
-            rcPyramid.ItemsSource = ResultList;
+            rcPyramid.ItemsSource = results;
             spLegend.Children.Clear();
 
             // The legend brush is chosen by list position, wrapping round when the list holds more
             // items than there are palette brushes. With equal items, IndexOf returns the first match
             // and they share one colour.
-            foreach (ChartObject ChartObject in ResultList)
+            foreach (ChartObject chartObject in results)
             {
-                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject) % SolidBrushes.Count] as SolidColorBrush, ChartObject.LabelText));
+                spLegend.Children.Add(new LegendPresenter(SolidBrushes[results.IndexOf(chartObject) % SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
             }
         }
 
@@ -154,14 +154,14 @@ namespace IxneTo.Patients
             rcPyramid.DefaultView.ChartArea.AxisY.MajorGridLinesVisibility = Visibility.Visible;
             rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
 
-            var ResultList = PodosatDataProvider.ReturnByPathlogy(Tools.CurrentLanguage);
+            var results = PodosatDataProvider.ReturnByPathlogy(Tools.CurrentLanguage);
 
-            rcPyramid.ItemsSource = ResultList;
+            rcPyramid.ItemsSource = results;
             spLegend.Children.Clear();
 
-            foreach (ChartObject ChartObject in ResultList)
+            foreach (ChartObject chartObject in results)
             {
-                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject) % SolidBrushes.Count] as SolidColorBrush, ChartObject.LabelText));
+                spLegend.Children.Add(new LegendPresenter(SolidBrushes[results.IndexOf(chartObject) % SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
             }
         }
 

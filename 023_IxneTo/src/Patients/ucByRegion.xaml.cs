@@ -80,14 +80,14 @@ namespace IxneTo.Patients
             BarSeriesDefinition chartDefinition = new BarSeriesDefinition();
             rcPyramid.SeriesMappings.Clear();
 
-            SeriesMapping myPagedReportVendrePrix = new SeriesMapping();
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("Value", DataPointMember.BubbleSize));
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XValue));
-            myPagedReportVendrePrix.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.Label));
-            myPagedReportVendrePrix.LegendLabel = "Secteurs géographiques";
-            rcPyramid.SeriesMappings.Add(myPagedReportVendrePrix);
+            SeriesMapping mapping = new SeriesMapping();
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.BubbleSize));
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.Label));
+            mapping.LegendLabel = "Secteurs géographiques";
+            rcPyramid.SeriesMappings.Add(mapping);
 
             chartDefinition.ShowItemLabels = true;
             chartDefinition.ShowItemToolTips = true;
@@ -100,16 +100,16 @@ namespace IxneTo.Patients
             rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
 
             // Data is fetched again on each switch, localised to the current language.
-            var ResultList = PodosatDataProvider.ReturnByRegion(Tools.CurrentLanguage);
+            var results = PodosatDataProvider.ReturnByRegion(Tools.CurrentLanguage);
 
-            rcPyramid.ItemsSource = ResultList;
+            rcPyramid.ItemsSource = results;
             spLegend.Children.Clear();
 
             // The colour index is the item's list position, wrapping round past the palette size.
             // Equal items resolve to the first index and share a brush.
-            foreach (ChartObject ChartObject in ResultList)
+            foreach (ChartObject chartObject in results)
             {
-                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject) % SolidBrushes.Count] as SolidColorBrush, ChartObject.LabelText));
+                spLegend.Children.Add(new LegendPresenter(SolidBrushes[results.IndexOf(chartObject) % SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
             }
         }
 
@@ -150,14 +150,14 @@ namespace IxneTo.Patients
             rcPyramid.DefaultView.ChartArea.AxisY.MajorGridLinesVisibility = Visibility.Visible;
             rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
 
-            var ResultList = PodosatDataProvider.ReturnByRegion(Tools.CurrentLanguage);
+            var results = PodosatDataProvider.ReturnByRegion(Tools.CurrentLanguage);
 
-            rcPyramid.ItemsSource = ResultList;
+            rcPyramid.ItemsSource = results;
             spLegend.Children.Clear();
 
-            foreach (ChartObject ChartObject in ResultList)
+            foreach (ChartObject chartObject in results)
             {
-                spLegend.Children.Add(new LegendPresenter(SolidBrushes[ResultList.IndexOf(ChartObject) % SolidBrushes.Count] as SolidColorBrush, ChartObject.LabelText));
+                spLegend.Children.Add(new LegendPresenter(SolidBrushes[results.IndexOf(chartObject) % SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
             }
         }
 

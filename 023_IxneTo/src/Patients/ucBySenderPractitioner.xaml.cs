@@ -78,31 +78,31 @@ namespace IxneTo.Patients
         {
             this.rcPyramid.DefaultView.ChartLegend.Visibility = Visibility.Collapsed;
             this.rcPyramid.SeriesMappings.Clear();
-            var Chart = new BarSeriesDefinition();
-            var Mapping = new SeriesMapping();
-            Mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            Mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            Mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.BubbleSize));
-            Mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XValue));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
-            Mapping.LegendLabel = "Secteurs géographiques";
-            this.rcPyramid.SeriesMappings.Add(Mapping);
-            Chart.ShowItemLabels = true;
-            Chart.ShowItemToolTips = true;
+            var chartDefinition = new BarSeriesDefinition();
+            var mapping = new SeriesMapping();
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.BubbleSize));
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
+            mapping.LegendLabel = "Secteurs géographiques";
+            this.rcPyramid.SeriesMappings.Add(mapping);
+            chartDefinition.ShowItemLabels = true;
+            chartDefinition.ShowItemToolTips = true;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             this.rcPyramid.DefaultSeriesDefinition.LegendDisplayMode = LegendDisplayMode.SeriesLabel;
-            this.rcPyramid.DefaultSeriesDefinition = Chart;
+            this.rcPyramid.DefaultSeriesDefinition = chartDefinition;
             this.rcPyramid.DefaultView.ChartArea.EnableAnimations = true;
             this.rcPyramid.DefaultView.ChartArea.AxisY.MajorGridLinesVisibility = Visibility.Visible;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             // Each item takes the palette brush at its index, wrapping round past the end of
             // SolidBrushes.
-            var SendersSourceList = PodosatDataProvider.ReturnBySender(Tools.CurrentLanguage);
-            this.rcPyramid.ItemsSource = SendersSourceList;
+            var senders = PodosatDataProvider.ReturnBySender(Tools.CurrentLanguage);
+            this.rcPyramid.ItemsSource = senders;
             this.spLegend.Children.Clear();
             // IndexOf returns the first equal item, so the swatch colour follows list position.
-            foreach (ChartObject Co in SendersSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[SendersSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
+            foreach (ChartObject chartObject in senders)
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[senders.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
 
         /// <summary>
@@ -112,36 +112,36 @@ namespace IxneTo.Patients
         private void FillPie()
         {
             this.rcPyramid.SeriesMappings.Clear();
-            var SpiderMode = new RadialLabelSettings();
-            SpiderMode.SpiderModeEnabled = true;
-            SpiderMode.ShowConnectors = true;
-            SpiderMode.Distance = 15;
-            var Chart = new PieSeriesDefinition();
-            var Mapping = new SeriesMapping();
-            Chart.LabelSettings = SpiderMode;
-            Mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            Mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.BubbleSize));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.XValue));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
-            Mapping.LegendLabel = "Motifs";
-            this.rcPyramid.SeriesMappings.Add(Mapping);
-            Chart.ShowItemLabels = true;
-            Chart.ShowItemToolTips = true;
+            var labelSettings = new RadialLabelSettings();
+            labelSettings.SpiderModeEnabled = true;
+            labelSettings.ShowConnectors = true;
+            labelSettings.Distance = 15;
+            var chartDefinition = new PieSeriesDefinition();
+            var mapping = new SeriesMapping();
+            chartDefinition.LabelSettings = labelSettings;
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.BubbleSize));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.XValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
+            mapping.LegendLabel = "Motifs";
+            this.rcPyramid.SeriesMappings.Add(mapping);
+            chartDefinition.ShowItemLabels = true;
+            chartDefinition.ShowItemToolTips = true;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             this.rcPyramid.DefaultSeriesDefinition.LegendDisplayMode = LegendDisplayMode.SeriesLabel;
-            this.rcPyramid.DefaultSeriesDefinition = Chart;
+            this.rcPyramid.DefaultSeriesDefinition = chartDefinition;
             this.rcPyramid.DefaultView.ChartArea.EnableAnimations = true;
             this.rcPyramid.DefaultView.ChartArea.AxisX.DefaultLabelFormat = "#LABEL";
             this.rcPyramid.DefaultView.ChartArea.AxisY.MajorGridLinesVisibility = Visibility.Visible;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             // Same referrer figures as the bar view, so switching views keeps the same items and
             // colours.
-            var AgesSourceList = PodosatDataProvider.ReturnBySender(Tools.CurrentLanguage);
-            this.rcPyramid.ItemsSource = AgesSourceList;
+            var senders = PodosatDataProvider.ReturnBySender(Tools.CurrentLanguage);
+            this.rcPyramid.ItemsSource = senders;
             this.spLegend.Children.Clear();
-            foreach (ChartObject Co in AgesSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
+            foreach (ChartObject chartObject in senders)
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[senders.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
     }
 }

@@ -57,20 +57,20 @@ namespace IxneTo.Patients
         {
             this.rcPyramid.DefaultView.ChartLegend.Visibility = Visibility.Collapsed;
             this.rcPyramid.SeriesMappings.Clear();
-            var Chart = new BarSeriesDefinition();
-            var Mapping = new SeriesMapping();
-            Mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            Mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            Mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.BubbleSize));
-            Mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XValue));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
-            Mapping.LegendLabel = "Âges";
-            this.rcPyramid.SeriesMappings.Add(Mapping);
-            Chart.ShowItemLabels = true;
-            Chart.ShowItemToolTips = true;
+            var chartDefinition = new BarSeriesDefinition();
+            var mapping = new SeriesMapping();
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.BubbleSize));
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
+            mapping.LegendLabel = "Âges";
+            this.rcPyramid.SeriesMappings.Add(mapping);
+            chartDefinition.ShowItemLabels = true;
+            chartDefinition.ShowItemToolTips = true;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             this.rcPyramid.DefaultSeriesDefinition.LegendDisplayMode = LegendDisplayMode.SeriesLabel;
-            this.rcPyramid.DefaultSeriesDefinition = Chart;
+            this.rcPyramid.DefaultSeriesDefinition = chartDefinition;
             this.rcPyramid.DefaultView.ChartArea.EnableAnimations = true;
             this.rcPyramid.DefaultView.ChartArea.AxisY.MajorGridLinesVisibility = Visibility.Visible;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
@@ -82,8 +82,8 @@ namespace IxneTo.Patients
             this.spLegend.Children.Clear();
             // One palette brush per age group, by position, wrapping round past the end of
             // SolidBrushes.
-            foreach (ChartObject Co in AgesSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
+            foreach (ChartObject chartObject in AgesSourceList)
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
 
         /// <summary>
@@ -93,25 +93,25 @@ namespace IxneTo.Patients
         private void FillPie()
         {
             this.rcPyramid.SeriesMappings.Clear();
-            var SpiderMode = new RadialLabelSettings();
-            SpiderMode.SpiderModeEnabled = true;
-            SpiderMode.ShowConnectors = true;
-            SpiderMode.Distance = 15;
-            var Chart = new PieSeriesDefinition();
-            var Mapping = new SeriesMapping();
-            Chart.LabelSettings = SpiderMode;
-            Mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            Mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.BubbleSize));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.XValue));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
-            Mapping.LegendLabel = "Âges";
-            this.rcPyramid.SeriesMappings.Add(Mapping);
-            Chart.ShowItemLabels = true;
-            Chart.ShowItemToolTips = true;
+            var labelSettings = new RadialLabelSettings();
+            labelSettings.SpiderModeEnabled = true;
+            labelSettings.ShowConnectors = true;
+            labelSettings.Distance = 15;
+            var chartDefinition = new PieSeriesDefinition();
+            var mapping = new SeriesMapping();
+            chartDefinition.LabelSettings = labelSettings;
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.BubbleSize));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.XValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
+            mapping.LegendLabel = "Âges";
+            this.rcPyramid.SeriesMappings.Add(mapping);
+            chartDefinition.ShowItemLabels = true;
+            chartDefinition.ShowItemToolTips = true;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             this.rcPyramid.DefaultSeriesDefinition.LegendDisplayMode = LegendDisplayMode.SeriesLabel;
-            this.rcPyramid.DefaultSeriesDefinition = Chart;
+            this.rcPyramid.DefaultSeriesDefinition = chartDefinition;
             this.rcPyramid.DefaultView.ChartArea.EnableAnimations = true;
             // "#LABEL" makes axis labels show each item's label text instead of a number.
             this.rcPyramid.DefaultView.ChartArea.AxisX.DefaultLabelFormat = "#LABEL";
@@ -123,8 +123,8 @@ namespace IxneTo.Patients
             if (!Tools.OptionAvailable(4)) AgesSourceList.Clear();
             this.rcPyramid.ItemsSource = AgesSourceList;
             this.spLegend.Children.Clear();
-            foreach (ChartObject Co in AgesSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
+            foreach (ChartObject chartObject in AgesSourceList)
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
 
         /// <summary>
@@ -134,20 +134,20 @@ namespace IxneTo.Patients
         private void FillPyramide()
         {
             this.rcPyramid.SeriesMappings.Clear();
-            var Chart = new Pyramid3DSeriesDefinition();
-            var Mapping = new SeriesMapping();
-            Mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            Mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.BubbleSize));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.XValue));
-            Mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
-            Mapping.LegendLabel = "Âges";
-            this.rcPyramid.SeriesMappings.Add(Mapping);
-            Chart.ShowItemLabels = true;
-            Chart.ShowItemToolTips = true;
+            var chartDefinition = new Pyramid3DSeriesDefinition();
+            var mapping = new SeriesMapping();
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.BubbleSize));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.XValue));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
+            mapping.LegendLabel = "Âges";
+            this.rcPyramid.SeriesMappings.Add(mapping);
+            chartDefinition.ShowItemLabels = true;
+            chartDefinition.ShowItemToolTips = true;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             this.rcPyramid.DefaultSeriesDefinition.LegendDisplayMode = LegendDisplayMode.SeriesLabel;
-            this.rcPyramid.DefaultSeriesDefinition = Chart;
+            this.rcPyramid.DefaultSeriesDefinition = chartDefinition;
             this.rcPyramid.DefaultView.ChartArea.EnableAnimations = true;
             this.rcPyramid.DefaultView.ChartArea.AxisX.DefaultLabelFormat = "#LABEL";
             this.rcPyramid.DefaultView.ChartArea.AxisY.MajorGridLinesVisibility = Visibility.Visible;
@@ -156,8 +156,8 @@ namespace IxneTo.Patients
             if (!Tools.OptionAvailable(4)) AgesSourceList.Clear();
             this.rcPyramid.ItemsSource = AgesSourceList;
             this.spLegend.Children.Clear();
-            foreach (ChartObject Co in AgesSourceList)
-                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(Co) % this.SolidBrushes.Count] as SolidColorBrush, Co.LabelText));
+            foreach (ChartObject chartObject in AgesSourceList)
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[AgesSourceList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
 
         /// <summary>

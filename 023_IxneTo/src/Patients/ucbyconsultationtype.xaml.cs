@@ -18,7 +18,7 @@ namespace IxneTo.Patients
         public ucByConsultationType()
         {
             InitializeComponent();
-            MultiLanguageHelper.InitialiseUserInterface((Panel)this.LayoutRoot, "ucByConsultationType");
+            MultiLanguageHelper.InitialiseUserInterface(this.LayoutRoot, "ucByConsultationType");
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -27,7 +27,7 @@ namespace IxneTo.Patients
             this.rcPyramid.DefaultView.ChartLegend.Visibility = Visibility.Collapsed;
             // The legend colours are copied from the chart palette, so entry N in the custom
             // legend matches slice N of the chart.
-            this.SolidBrushes = ((IEnumerable<Brush>)this.rcPyramid.DefaultView.ChartArea.PaletteBrushes).ToList<Brush>();
+            this.SolidBrushes = this.rcPyramid.DefaultView.ChartArea.PaletteBrushes.ToList();
             this.FillPie();
         }
 
@@ -55,16 +55,16 @@ namespace IxneTo.Patients
             this.rcPyramid.DefaultView.ChartLegend.Visibility = Visibility.Collapsed;
             this.rcPyramid.SeriesMappings.Clear();
             BarSeriesDefinition barSeriesDefinition = new BarSeriesDefinition();
-            SeriesMapping mapping1 = new SeriesMapping();
+            SeriesMapping mapping = new SeriesMapping();
             // In bar mode the category text goes to XCategory and the number to YValue, and the bar
             // label shows the raw Value.
-            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.LabelTextFirstLine));
-            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.LegendLabel));
-            mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelText));
-            mapping1.LegendLabel = "Motifs";
-            this.rcPyramid.SeriesMappings.Add(mapping1);
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.LabelTextFirstLine));
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.LegendLabel));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelText));
+            mapping.LegendLabel = "Motifs";
+            this.rcPyramid.SeriesMappings.Add(mapping);
             barSeriesDefinition.ShowItemLabels = true;
             barSeriesDefinition.ShowItemToolTips = true;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
@@ -78,12 +78,12 @@ namespace IxneTo.Patients
             // Data is fetched again on every chart switch, so each redraw reflects the current
             // database state.
             List<P7DataCenter.Models.ChartObject> chartObjectList = P7DataCenter.PodosatDataProvider.ReturnByMotif(Tools.CurrentLanguage);
-            this.rcPyramid.ItemsSource = (object)chartObjectList;
+            this.rcPyramid.ItemsSource = chartObjectList;
             this.spLegend.Children.Clear();
             // IndexOf returns the first match, so two equal items get the same colour. Lists
             // longer than the palette wrap round it.
             foreach (P7DataCenter.Models.ChartObject chartObject in chartObjectList)
-                this.spLegend.Children.Add((UIElement)new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
 
         private void FillPie()
@@ -94,34 +94,34 @@ namespace IxneTo.Patients
             radialLabelSettings.ShowConnectors = true;
             radialLabelSettings.Distance = 15.0;
             PieSeriesDefinition pieSeriesDefinition = new PieSeriesDefinition();
-            SeriesMapping mapping1 = new SeriesMapping();
+            SeriesMapping mapping = new SeriesMapping();
             pieSeriesDefinition.LabelSettings = radialLabelSettings;
-            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
             // In pie mode the labels and legend text come from LabelText, whereas the bar chart
             // labels show Value.
-            mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelTextFirstLine));
-            mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
-            mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelText));
-            mapping1.LegendLabel = "Motifs";
-            this.rcPyramid.SeriesMappings.Add(mapping1);
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelTextFirstLine));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelText));
+            mapping.LegendLabel = "Motifs";
+            this.rcPyramid.SeriesMappings.Add(mapping);
             pieSeriesDefinition.ShowItemLabels = true;
             pieSeriesDefinition.ShowItemToolTips = true;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             rcPyramid.DefaultSeriesDefinition.LegendDisplayMode = LegendDisplayMode.Items;
-            this.rcPyramid.DefaultSeriesDefinition = (ISeriesDefinition)pieSeriesDefinition;
+            this.rcPyramid.DefaultSeriesDefinition = pieSeriesDefinition;
             this.rcPyramid.DefaultView.ChartArea.EnableAnimations = true;
             // #LABEL makes axis labels show the mapped label text rather than a number.
             this.rcPyramid.DefaultView.ChartArea.AxisX.DefaultLabelFormat = "#LABEL";
             this.rcPyramid.DefaultView.ChartArea.AxisY.MajorGridLinesVisibility = Visibility.Visible;
             this.rcPyramid.DefaultView.ChartArea.SmartLabelsEnabled = true;
             List<P7DataCenter.Models.ChartObject> chartObjectList = P7DataCenter.PodosatDataProvider.ReturnByMotif(Tools.CurrentLanguage);
-            this.rcPyramid.ItemsSource = (object)chartObjectList;
+            this.rcPyramid.ItemsSource = chartObjectList;
             this.spLegend.Children.Clear();
             // Legend rows are rebuilt in list order, matching the palette order the chart uses for
             // the slices.
             foreach (P7DataCenter.Models.ChartObject chartObject in chartObjectList)
-                this.spLegend.Children.Add((UIElement)new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject) % this.SolidBrushes.Count] as SolidColorBrush, chartObject.LabelText));
         }
     }
 }

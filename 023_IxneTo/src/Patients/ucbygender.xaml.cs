@@ -22,7 +22,7 @@ namespace IxneTo.Patients
         public ucByGender()
         {
             InitializeComponent();
-            MultiLanguageHelper.InitialiseUserInterface((Panel)this.LayoutRoot, "ucByGender");
+            MultiLanguageHelper.InitialiseUserInterface(this.LayoutRoot, "ucByGender");
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -30,7 +30,7 @@ namespace IxneTo.Patients
             this.rcChart.DefaultView.ChartLegend.Visibility = Visibility.Collapsed;
             // An empty title leaves no caption on the value axis of the pie.
             this.rcChart.DefaultView.ChartArea.AxisY.Title = "";
-            this.SolidBrushes = ((IEnumerable<Brush>)this.rcChart.DefaultView.ChartArea.PaletteBrushes).ToList<Brush>();
+            this.SolidBrushes = this.rcChart.DefaultView.ChartArea.PaletteBrushes.ToList();
             // Percents is passed as true; both branches below call the percentage query, so the
             // flag does not change the data.
             this.FillPie(true);
@@ -44,21 +44,21 @@ namespace IxneTo.Patients
             // LabelOffset and Distance place the slice labels a little way out from the pie edge.
             radialLabelSettings.LabelOffset = 0.5;
             PieSeriesDefinition pieSeriesDefinition = new PieSeriesDefinition();
-            SeriesMapping mapping1 = new SeriesMapping();
+            SeriesMapping mapping = new SeriesMapping();
             pieSeriesDefinition.LabelSettings = radialLabelSettings;
-            mapping1.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
-            mapping1.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
-            mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelTextFirstLine));
-            mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
-            mapping1.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelText));
-            mapping1.LegendLabel = "Sexe";
-            this.rcChart.SeriesMappings.Add(mapping1);
+            mapping.ItemMappings.Add(new ItemMapping("Value", DataPointMember.YValue));
+            mapping.ItemMappings.Add(new ItemMapping("Text", DataPointMember.XCategory));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelTextFirstLine));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LegendLabel));
+            mapping.ItemMappings.Add(new ItemMapping("LabelText", DataPointMember.LabelText));
+            mapping.LegendLabel = "Sexe";
+            this.rcChart.SeriesMappings.Add(mapping);
             pieSeriesDefinition.ShowItemLabels = true;
             pieSeriesDefinition.ShowItemToolTips = true;
             // The display mode is set on the previous definition, before the pie definition
             // replaces it.
             this.rcChart.DefaultSeriesDefinition.LegendDisplayMode = LegendDisplayMode.Items;
-            this.rcChart.DefaultSeriesDefinition = (ISeriesDefinition)pieSeriesDefinition;
+            this.rcChart.DefaultSeriesDefinition = pieSeriesDefinition;
             this.rcChart.DefaultView.ChartArea.EnableAnimations = true;
             this.rcChart.DefaultView.ChartArea.AxisX.DefaultLabelFormat = "#LABEL";
             List<P7DataCenter.Models.ChartObject> chartObjectList;
@@ -66,12 +66,12 @@ namespace IxneTo.Patients
                 chartObjectList = P7DataCenter.PodosatDataProvider.ReturnGendersAsPercent(Tools.CurrentLanguage);
             else
                 chartObjectList = P7DataCenter.PodosatDataProvider.ReturnGendersAsPercent(Tools.CurrentLanguage);
-            this.rcChart.ItemsSource = (object)chartObjectList;
+            this.rcChart.ItemsSource = chartObjectList;
             this.spLegend.Children.Clear();
             // The legend uses Text here, while the slices are labelled with LabelText. Brush
             // lookup by IndexOf ties colours to list position.
             foreach (P7DataCenter.Models.ChartObject chartObject in chartObjectList)
-                this.spLegend.Children.Add((UIElement)new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject)] as SolidColorBrush, chartObject.Text));
+                this.spLegend.Children.Add(new LegendPresenter(this.SolidBrushes[chartObjectList.IndexOf(chartObject)] as SolidColorBrush, chartObject.Text));
         }
     }
 }
