@@ -136,9 +136,9 @@ namespace PodosatConsultations
             else if ((sender as ConsultationTab).Name == "Story")
             {
                 brdContainer.Child = null;
-                PodosatAppointmentHistory.ucMain ucMain2 = new PodosatAppointmentHistory.ucMain();
+                PodosatAppointmentHistory.ucMain historyControl = new PodosatAppointmentHistory.ucMain();
 
-                brdContainer.Child = ucMain2;
+                brdContainer.Child = historyControl;
             }
             else if ((sender as ConsultationTab).Name == "Reports")
             {
@@ -157,16 +157,16 @@ namespace PodosatConsultations
             else if ((sender as ConsultationTab).Name == "OrthesisPlantaires")
             {
                 brdContainer.Child = null;
-                PodosatAtelier.MainControl mainControl2 = new PodosatAtelier.MainControl(Tools.CurrentPatient.Pati_ID);
+                PodosatAtelier.MainControl atelierControl = new PodosatAtelier.MainControl(Tools.CurrentPatient.Pati_ID);
 
-                brdContainer.Child = mainControl2;
+                brdContainer.Child = atelierControl;
             }
             else if ((sender as ConsultationTab).Name == "Pedicury")
             {
                 brdContainer.Child = null;
-                PodosatPedicuryModul.MainControl mainControl3 = new PodosatPedicuryModul.MainControl();
+                PodosatPedicuryModul.MainControl pedicuryControl = new PodosatPedicuryModul.MainControl();
 
-                brdContainer.Child = mainControl3;
+                brdContainer.Child = pedicuryControl;
             }
         }
 
@@ -188,10 +188,10 @@ namespace PodosatConsultations
             }
 
             // This caption string is built but not assigned to any control in this method.
-            string str = Tools.CurrentPatient.FullName;
+            string caption = Tools.CurrentPatient.FullName;
             if (Tools.CurrentAppointment != null)
             {
-                str = str + " (" + string.Format("{0:dd-MM-yyyy HH:mm}", Tools.CurrentAppointment.Appo_StartDate) + ")";
+                caption = caption + " (" + string.Format("{0:dd-MM-yyyy HH:mm}", Tools.CurrentAppointment.Appo_StartDate) + ")";
             }
             // Inserted before the last child of spConsultationList, so the presenter comes ahead
             // of the image bar. With only that bar present it becomes child 0, which is what the

@@ -147,13 +147,13 @@ namespace SelsaTo
                 // the field is added at its current input position.
                 m_textControl.Focus();
 
-                CaptionVM temp = ((sender as ImpressionFieldPresenter).Tag as CaptionVM);
+                CaptionVM caption = ((sender as ImpressionFieldPresenter).Tag as CaptionVM);
 
                 // The bracketed localized caption is only the visible placeholder. The merge
                 // parameter is the caption code, so the saved template merges the same way
                 // whatever language it was designed in. A caption "Name" with code X gives the
                 // text "[Name]" and MERGEFIELD X.
-                ApplicationField af = new ApplicationField(ApplicationFieldFormat.MSWord, @"MERGEFIELD", "[" + PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, temp.Family, temp.Code) + "]", new string[] { temp.Code });
+                ApplicationField af = new ApplicationField(ApplicationFieldFormat.MSWord, @"MERGEFIELD", "[" + PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, caption.Family, caption.Code) + "]", new string[] { caption.Code });
                 // TX Text Control then offers an input position on each side of the field edge, so
                 // text typed next to the field can land outside it rather than inside.
                 af.DoubledInputPosition = true;
@@ -191,11 +191,11 @@ namespace SelsaTo
             {
                 m_textControl.Focus();
 
-                InterrogatoryHeader temp = ((sender as ImpressionFieldPresenter).Tag as InterrogatoryHeader);
+                InterrogatoryHeader header = ((sender as ImpressionFieldPresenter).Tag as InterrogatoryHeader);
 
                 // The parameter is "INTER_" plus the header ID, so ID 12 becomes INTER_12. The
                 // visible text is the questionnaire text itself, not a localized caption.
-                ApplicationField af = new ApplicationField(ApplicationFieldFormat.MSWord, @"MERGEFIELD", "[" + temp.Inhe_Text + "]", new string[] { "INTER_" + temp.Inhe_ID });
+                ApplicationField af = new ApplicationField(ApplicationFieldFormat.MSWord, @"MERGEFIELD", "[" + header.Inhe_Text + "]", new string[] { "INTER_" + header.Inhe_ID });
                 af.DoubledInputPosition = true;
                 af.Deleteable = true;
                 af.Name = "NM";

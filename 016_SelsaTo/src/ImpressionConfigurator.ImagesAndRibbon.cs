@@ -70,12 +70,12 @@ namespace SelsaTo
                 // The examination header is tbExaminations in the markup. The other section
                 // headers are created in code and appended to spImages, between the image
                 // presenters.
-                TextBlock sectionTbl = GetSectionTextBlock();
-                sectionTbl.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Visio").ToUpper();
+                TextBlock visioSection = GetSectionTextBlock();
+                visioSection.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Visio").ToUpper();
                 // Left indent is fixed at 47. Top, right and bottom come from the header's own
                 // default margin.
-                sectionTbl.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
-                spImages.Children.Add(sectionTbl);
+                visioSection.Margin = new Thickness(47, visioSection.Margin.Top, visioSection.Margin.Right, visioSection.Margin.Bottom);
+                spImages.Children.Add(visioSection);
                 string VisioPrintImagesPath = Path.Combine(appointmentPath, "VisioScans");
                 if (Directory.Exists(VisioPrintImagesPath))
                 {
@@ -90,22 +90,22 @@ namespace SelsaTo
                 }
 
 
-                TextBlock sectionTbl2 = GetSectionTextBlock();
-                sectionTbl2.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "TelderexTouch").ToUpper();
-                // Every later header copies top/right/bottom from sectionTbl, the first created
+                TextBlock touchSection = GetSectionTextBlock();
+                touchSection.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "TelderexTouch").ToUpper();
+                // Every later header copies top/right/bottom from visioSection, the first created
                 // header, not from itself. All headers therefore share one spacing.
-                sectionTbl2.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
-                spImages.Children.Add(sectionTbl2);
+                touchSection.Margin = new Thickness(47, visioSection.Margin.Top, visioSection.Margin.Right, visioSection.Margin.Bottom);
+                spImages.Children.Add(touchSection);
                 // This source has its own try. A failure here is logged and loading carries on
                 // with the remaining sections.
                 try
                 {
                     // Unlike the examination path, this one uses appointmentID with no "RDV_"
                     // prefix. Images sit one subfolder below it, with no extension filter.
-                    string telderexTouchFOlder = Tools.PatientsRoot + Tools.ImpressionSelectedPatient.Pati_ID + @"\PodosatTouch\" + appointmentID;
-                    if (Directory.Exists(telderexTouchFOlder))
+                    string telderexTouchFolder = Tools.PatientsRoot + Tools.ImpressionSelectedPatient.Pati_ID + @"\PodosatTouch\" + appointmentID;
+                    if (Directory.Exists(telderexTouchFolder))
                     {
-                        foreach (string directory in Directory.GetDirectories(telderexTouchFOlder))
+                        foreach (string directory in Directory.GetDirectories(telderexTouchFolder))
                         {
                             foreach (string img in Directory.GetFiles(directory))
                             {
@@ -125,10 +125,10 @@ namespace SelsaTo
                 }
 
 
-                TextBlock sectionTbl3 = GetSectionTextBlock();
-                sectionTbl3.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "SixmaXL").ToUpper();
-                sectionTbl3.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
-                spImages.Children.Add(sectionTbl3);
+                TextBlock sixmaSection = GetSectionTextBlock();
+                sixmaSection.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "SixmaXL").ToUpper();
+                sixmaSection.Margin = new Thickness(47, visioSection.Margin.Top, visioSection.Margin.Right, visioSection.Margin.Bottom);
+                spImages.Children.Add(sixmaSection);
 
                 // Only files directly in the folder are listed. The ".jpg" test is
                 // case-insensitive, so ".JPG" also matches; ".jpeg" does not.
@@ -147,10 +147,10 @@ namespace SelsaTo
                     }
                 }
 
-                TextBlock sectionTbl4 = GetSectionTextBlock();
-                sectionTbl4.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Sigma").ToUpper();
-                sectionTbl4.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
-                spImages.Children.Add(sectionTbl4);
+                TextBlock sigmaSection = GetSectionTextBlock();
+                sigmaSection.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Sigma").ToUpper();
+                sigmaSection.Margin = new Thickness(47, visioSection.Margin.Top, visioSection.Margin.Right, visioSection.Margin.Bottom);
+                spImages.Children.Add(sigmaSection);
 
                 string sigmaImagesPath = Tools.PatientsRoot + Tools.ImpressionSelectedPatient.Pati_ID + @"\Sigma\RDV_" + appointmentID;
                 if (Directory.Exists(sigmaImagesPath))
@@ -167,10 +167,10 @@ namespace SelsaTo
                     }
                 }
 
-                TextBlock sectionTbl5 = GetSectionTextBlock();
-                sectionTbl5.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Others").ToUpper();
-                sectionTbl5.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
-                spImages.Children.Add(sectionTbl5);
+                TextBlock othersSection = GetSectionTextBlock();
+                othersSection.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "Others").ToUpper();
+                othersSection.Margin = new Thickness(47, visioSection.Margin.Top, visioSection.Margin.Right, visioSection.Margin.Bottom);
+                spImages.Children.Add(othersSection);
 
                 // The "Others" header is added before this call, so its images land under it.
                 // LoadPatientFiles catches its own errors, so FreeStep and Anatool still load if
@@ -180,10 +180,10 @@ namespace SelsaTo
 
 
 
-                TextBlock sectionTbl6 = GetSectionTextBlock();
-                sectionTbl6.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "FreeStep").ToUpper();
-                sectionTbl6.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
-                spImages.Children.Add(sectionTbl6);
+                TextBlock freeStepSection = GetSectionTextBlock();
+                freeStepSection.Text = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "FreeStep").ToUpper();
+                freeStepSection.Margin = new Thickness(47, visioSection.Margin.Top, visioSection.Margin.Right, visioSection.Margin.Bottom);
+                spImages.Children.Add(freeStepSection);
 
                 string freeStepPath = Path.Combine(appointmentPath, "FreeStep");
                 if (Directory.Exists(freeStepPath))
@@ -202,12 +202,12 @@ namespace SelsaTo
 
 
                 // ANATOOL 3D
-                TextBlock sectionTbl7 = GetSectionTextBlock();
+                TextBlock anatoolSection = GetSectionTextBlock();
                 // This title is a literal and is not looked up in the caption table, so it is
                 // never translated.
-                sectionTbl7.Text = "Anatool 3D";
-                sectionTbl7.Margin = new Thickness(47, sectionTbl.Margin.Top, sectionTbl.Margin.Right, sectionTbl.Margin.Bottom);
-                spImages.Children.Add(sectionTbl7);
+                anatoolSection.Text = "Anatool 3D";
+                anatoolSection.Margin = new Thickness(47, visioSection.Margin.Top, visioSection.Margin.Right, visioSection.Margin.Bottom);
+                spImages.Children.Add(anatoolSection);
 
                 // Keyed by patient only, under AnatoolRoot rather than PatientsRoot, so it shows
                 // the same images for every appointment.

@@ -587,10 +587,10 @@ namespace NorbeTro
             // The two mail icons act as one toggle: exactly one is visible at a time.
             imgMailOff.Visibility = System.Windows.Visibility.Collapsed;
             imgMailOn.Visibility = System.Windows.Visibility.Visible;
-            var sender1 = new MailSender(CurrentPatient, "");
+            var mailSender = new MailSender(CurrentPatient, "");
             // Closing the editor by any route unloads it, which restores the icons.
-            sender1.Unloaded += new RoutedEventHandler(MailSender_Unloaded);
-            (Tools.MainWindow as PatientsMain).ShowMailEditor(sender1);
+            mailSender.Unloaded += new RoutedEventHandler(MailSender_Unloaded);
+            (Tools.MainWindow as PatientsMain).ShowMailEditor(mailSender);
             (Tools.MainWindow as PatientsMain).CurrentMode = PatientsMain.Mode.ConsultationView;
             (Tools.MainWindow as PatientsMain).ChangeDisplayMode(true);
         }

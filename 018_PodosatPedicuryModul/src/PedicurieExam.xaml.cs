@@ -179,8 +179,8 @@ namespace PodosatPedicuryModul
             }
 
             {
-                var withBlock = PodosatDataProvider.GetAppointmentByID(CurrentExam.Exsp_AppointmentID);
-                tbExamDate.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "ExaminationOf") + string.Format(Tools.DateFormat, withBlock.Appo_StartDate);
+                var appointment = PodosatDataProvider.GetAppointmentByID(CurrentExam.Exsp_AppointmentID);
+                tbExamDate.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "captions", "ExaminationOf") + string.Format(Tools.DateFormat, appointment.Appo_StartDate);
             }
 
             tbExamCreatedDate.Text = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "modified-date") + string.Format(Tools.DateTimeFormat, CurrentExam.Exsp_CreatedDate);
@@ -664,8 +664,8 @@ namespace PodosatPedicuryModul
                 using (FileStream fs = new FileStream(path + @"\Comment.txt", FileMode.Create))
                 {
                     // GetBytes writes no byte order mark. A null description throws and is logged.
-                    byte[] desc_ = UTF8Encoding.UTF8.GetBytes(desc);
-                    fs.Write(desc_, 0, desc_.Length);
+                    byte[] descBytes = UTF8Encoding.UTF8.GetBytes(desc);
+                    fs.Write(descBytes, 0, descBytes.Length);
                 }
                 // Assumes the camera control added by Ps_CameraOpened is still Layoutroot's last
                 // child.
@@ -1021,8 +1021,8 @@ namespace PodosatPedicuryModul
                 LogManager.TorravexMessageBox(Tools.VersionMessage, Tools.ProductName, false);
                 return;
             }
-            PrintingWindow P_W = new PrintingWindow("pedi-pedi", CurrentExam.Exsp_ID, string.Empty, ComparingExamID);
-            P_W.ShowDialog();
+            PrintingWindow printingWindow = new PrintingWindow("pedi-pedi", CurrentExam.Exsp_ID, string.Empty, ComparingExamID);
+            printingWindow.ShowDialog();
             ucChoice.Visibility = Visibility.Hidden;
         }
 

@@ -169,18 +169,18 @@ namespace PodosatRecette
         {
             this.spActeLines.Children.Clear();
             List<ActeDetail> acteDetails = PodosatDataProvider.GetActeDetails(Tools.CurrentAppointment.Appo_ID);
-            foreach (P7DataCenter.ActeDetail current in acteDetails)
+            foreach (P7DataCenter.ActeDetail acteDetail in acteDetails)
             {
                 // Each line receives the lock holder's message.
-                ActeDetailLine actuDetailsLine = new ActeDetailLine(current) {LockedBy = lockedBy};
-                actuDetailsLine.Deleted += new ActeDetailLine.DeletedEventHandler(Adl_Deleted);
-                actuDetailsLine.Increased += new ActeDetailLine.IncreasedEventHandler(Adl_Increased);
-                actuDetailsLine.Decreased += new ActeDetailLine.IncreasedEventHandler(Adl_Decreased);
-                this.spActeLines.Children.Add(actuDetailsLine);
+                ActeDetailLine acteDetailLine = new ActeDetailLine(acteDetail) {LockedBy = lockedBy};
+                acteDetailLine.Deleted += new ActeDetailLine.DeletedEventHandler(Adl_Deleted);
+                acteDetailLine.Increased += new ActeDetailLine.IncreasedEventHandler(Adl_Increased);
+                acteDetailLine.Decreased += new ActeDetailLine.IncreasedEventHandler(Adl_Decreased);
+                this.spActeLines.Children.Add(acteDetailLine);
             }
             // Line total is TTC × quantity. The sum is shown with two decimals and a euro sign, in
             // the current culture's number format.
-            decimal? total = acteDetails.Sum((P7DataCenter.ActeDetail ro) => ro.Acde_TTC * (decimal?)ro.Acde_Quantity);
+            decimal? total = acteDetails.Sum(ro => ro.Acde_TTC * ro.Acde_Quantity);
             this.txtTotal.Text = String.Format("{0:N2}", total) + " €";
             this.nuAmount.Maximum = Convert.ToInt32(Math.Ceiling(total.GetValueOrDefault()));
         }
@@ -233,9 +233,9 @@ namespace PodosatRecette
         {
             this.spActes.Children.Clear();
             List<Acte> acteList = PodosatDataProvider.GetActeList();
-            foreach (Acte current in acteList)
+            foreach (Acte acte in acteList)
             {
-                ActeLine acteLine = new ActeLine(current) {LockedBy = lockedBy};
+                ActeLine acteLine = new ActeLine(acte) {LockedBy = lockedBy};
                 acteLine.Validated += new ActeLine.ValidatedEventHandler(Acte_Validated);
                 acteLine.Deleted += new ActeLine.DeletedEventHandler(Acte_Deleted);
                 this.spActes.Children.Add(acteLine);
@@ -478,19 +478,19 @@ namespace PodosatRecette
             this.totalPayment = 0.0;
             this.spPayments.Children.Clear();
             List<P7DataCenter.Payments> all = P7DataCenter.PodosatDataProvider.GetPaymentsOfAppointment(Tools.CurrentAppointment.Appo_ID);
-            foreach (P7DataCenter.Payments current in all)
+            foreach (P7DataCenter.Payments payment in all)
             {
-                PaymentLine actuDetailsLine = new PaymentLine(current);
-                actuDetailsLine.DeleteClick += new PaymentLine.DeleteClickEventHandler(Pl_DeleteClick);
-                actuDetailsLine.EditClick += new PaymentLine.EditClickEventHandler(Pl_EditClick);
-                this.spPayments.Children.Add(actuDetailsLine);
-                this.totalPayment += System.Convert.ToDouble(current.Paym_Amount);
+                PaymentLine paymentLine = new PaymentLine(payment);
+                paymentLine.DeleteClick += new PaymentLine.DeleteClickEventHandler(Pl_DeleteClick);
+                paymentLine.EditClick += new PaymentLine.EditClickEventHandler(Pl_EditClick);
+                this.spPayments.Children.Add(paymentLine);
+                this.totalPayment += System.Convert.ToDouble(payment.Paym_Amount);
             }
             // The invoice total is read again from storage rather than from the displayed text.
             // Null TTC or quantity products are skipped by Sum, and an empty list gives 0. For
             // example, 2 × 25.00 + 1 × 30.00 = 80.00. With 30.00 already paid, the maximum becomes
             // 50 and the proposed amount 50.00.
-            double total = System.Convert.ToDouble(P7DataCenter.PodosatDataProvider.GetActeDetails(Tools.CurrentAppointment.Appo_ID).Sum((P7DataCenter.ActeDetail ro) => ro.Acde_TTC * (decimal?)ro.Acde_Quantity));
+            double total = System.Convert.ToDouble(P7DataCenter.PodosatDataProvider.GetActeDetails(Tools.CurrentAppointment.Appo_ID).Sum(ro => ro.Acde_TTC * ro.Acde_Quantity));
             // The remainder is rounded up to a whole number, so 49.60 gives a maximum of 50.
             this.nuAmount.Maximum = Convert.ToInt32(Math.Ceiling(Math.Round(total - this.totalPayment, 2)));
             this.nuAmount.Value = Math.Round(Convert.ToDouble(total - this.totalPayment),2);
@@ -549,14 +549,14 @@ namespace PodosatRecette
                     this.nuAmount.Maximum = Convert.ToInt32(this.CurrentPayment.Paym_Amount);
                 }
                 double otherPayments = 0.0;
-                foreach (P7DataCenter.Payments current in P7DataCenter.PodosatDataProvider.GetPaymentsOfAppointment(Tools.CurrentAppointment.Appo_ID))
+                foreach (P7DataCenter.Payments payment in P7DataCenter.PodosatDataProvider.GetPaymentsOfAppointment(Tools.CurrentAppointment.Appo_ID))
                 {
-                    otherPayments += System.Convert.ToDouble(current.Paym_Amount);
+                    otherPayments += System.Convert.ToDouble(payment.Paym_Amount);
                 }
                 // Removes the edited payment from the running sum, leaving only the other
                 // payments.
                 otherPayments -= System.Convert.ToDouble(this.CurrentPayment.Paym_Amount);
-                double total = System.Convert.ToDouble(P7DataCenter.PodosatDataProvider.GetActeDetails(Tools.CurrentAppointment.Appo_ID).Sum((P7DataCenter.ActeDetail ro) => ro.Acde_TTC * (decimal?)ro.Acde_Quantity));
+                double total = System.Convert.ToDouble(P7DataCenter.PodosatDataProvider.GetActeDetails(Tools.CurrentAppointment.Appo_ID).Sum(ro => ro.Acde_TTC * ro.Acde_Quantity));
                 // The ceiling is the invoice total minus every other payment, so the edited
                 // payment's own amount stays within range. For example, with a total of 80.00 and
                 // payments of 30 and 20, editing the 20 gives others = 30 and a maximum of 50.

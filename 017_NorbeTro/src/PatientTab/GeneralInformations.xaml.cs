@@ -21,7 +21,7 @@ namespace NorbeTro.PatientTab
         private string lastModifiedPhone = "";
         private string[] allowedChars = new string[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0", "(", ")", " ", "-", "+" };
         private string[] allowedNameChars = new string[] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O", "P", "Q", "R", "S", "T", "U", "V", "W", "X", "Y", "Z", "\'", "-", "é", "à", "è", "ç" };
-        private string lastModifidNameField = "";
+        private string lastModifiedNameField = "";
 
         public GeneralInformations()
         {
@@ -51,9 +51,9 @@ namespace NorbeTro.PatientTab
             MultiLanguageHelper.FillCombobox(cmbTitle, "Pati_Title", "", true, false);
             MultiLanguageHelper.FillCombobox(cmbCountry, "Country", Tools.CurrentPrat.Prac_Country, true, false);
 
-            List<CustomItem> lstGensInited = PodosatDataProvider.GetPractitioners(Tools.CurrentPrat.Prac_AgencyID, Tools.CurrentLanguage);
+            List<CustomItem> practitioners = PodosatDataProvider.GetPractitioners(Tools.CurrentPrat.Prac_AgencyID, Tools.CurrentLanguage);
 
-            cmbLinkedPractitioner.ItemsSource = lstGensInited;
+            cmbLinkedPractitioner.ItemsSource = practitioners;
             cmbLinkedPractitioner.SelectedIndex = 0;
 
             LoadPatient();
@@ -513,7 +513,7 @@ namespace NorbeTro.PatientTab
 
             if (containsUnauthorizedchar == true)
             {
-                (sender as TextBox).Text = lastModifidNameField;
+                (sender as TextBox).Text = lastModifiedNameField;
                 (sender as TextBox).CaretIndex = (sender as TextBox).Text.Length;
             }
             else
@@ -526,7 +526,7 @@ namespace NorbeTro.PatientTab
 
         private void TxtWithoutAccent_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            lastModifidNameField = (sender as TextBox).Text;
+            lastModifiedNameField = (sender as TextBox).Text;
         }
 
         private void SetDateFormat(object sender, KeyEventArgs e)

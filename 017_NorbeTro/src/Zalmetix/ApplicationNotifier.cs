@@ -88,7 +88,7 @@ namespace NorbeTro.Zalmetix
 				// PostMessage queues the message and returns at once, so true means only that it
 				// was queued, not that it was handled. formhandle travels as wParam and lParam is
 				// always zero.
-				retour = PostMessageSafe(service_message, (uint)wm, formhandle, IntPtr.Zero) ? true : false;
+				retour = PostMessageSafe(service_message, (uint)wm, formhandle, IntPtr.Zero);
 			}
 			catch (Exception)
 			{
