@@ -104,7 +104,7 @@ namespace SelbeNex
                             File.Copy(randomFileName, destination + @"DbBackup\" + Path.GetFileName(randomFileName));
 
                             //zip folder
-                            ZipFile.CreateFromDirectory(sourceDirectoryName: @destination, destinationArchiveFileName: @source + "\\Telderex7_Backup_" + $"{DateTime.Now:dd_MM_yyyy_HH_mm}" + @".zip");
+                            ZipFile.CreateFromDirectory(sourceDirectoryName: destination, destinationArchiveFileName: source + "\\Telderex7_Backup_" + $"{DateTime.Now:dd_MM_yyyy_HH_mm}" + @".zip");
                             
                         }
 

@@ -330,7 +330,7 @@ namespace CaldaTix
 
             grdPopup.Visibility = Visibility.Visible;
             // A null id opens the editor for a new reminder.
-            PodosatControls.SecondaryControls.Home.HomeReminderEdit remEdit = new PodosatControls.SecondaryControls.Home.HomeReminderEdit((string)null);
+            PodosatControls.SecondaryControls.Home.HomeReminderEdit remEdit = new PodosatControls.SecondaryControls.Home.HomeReminderEdit(null);
             // The reminder list is rebuilt whenever the editor reports a change.
             remEdit.RefreshNeeded += RemEdit_RefreshNeeded;
             brdPopup.Child = remEdit;

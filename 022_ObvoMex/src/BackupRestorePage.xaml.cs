@@ -49,8 +49,8 @@ namespace ObvoMex
         /// <summary>SelbeNex connects to SQL Server: the backup and the restore hand it this connection string.</summary>
         private static string SqlServerConnectionString()
         {
-            Utility test = new Utility();
-            return "data source=" + PodosatDataProvider.ServerAddress + ";initial catalog=Cadelio;user id=" + test.DatabaseUserID + ";password=" + test.DatabasePassword + ";MultipleActiveResultSets=True;";
+            Utility utility = new Utility();
+            return "data source=" + PodosatDataProvider.ServerAddress + ";initial catalog=Cadelio;user id=" + utility.DatabaseUserID + ";password=" + utility.DatabasePassword + ";MultipleActiveResultSets=True;";
         }
 
         /// <summary>

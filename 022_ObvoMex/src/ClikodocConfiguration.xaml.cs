@@ -83,10 +83,10 @@ namespace ObvoMex
         {
             // Only the exact value "true" checks the box and loads the number. Any other stored
             // value leaves the defaults.
-            var test = P7DataCenter.PodosatDataProvider.GetParameterByProfil("global-parameter", "clikodoc-integration");
-            if (test != null)
+            var integration = P7DataCenter.PodosatDataProvider.GetParameterByProfil("global-parameter", "clikodoc-integration");
+            if (integration != null)
             {
-                if (test.Param_Value == "true")
+                if (integration.Param_Value == "true")
                 {
                     var finessNumber = P7DataCenter.PodosatDataProvider.GetParameterByProfil("global-parameter", "finess-number");
                     tbFinessNumber.Text = finessNumber.Param_Value;

@@ -171,10 +171,10 @@ namespace ObvoMex
                 {
                     if (btnAllPatients.On)
                     {
-                        // "AllPatients" is a sentinel ID, not a real patient, and the data
+                        // AllPatientsToExport is a sentinel ID, not a real patient, and the data
                         // provider and the folder step below both key on it. A real patient ID
                         // equal to this text would be read as all patients.
-                        patientIDList.Add("AllPatients");
+                        patientIDList.Add(PodosatDataProvider.AllPatientsToExport);
                     }
                     else
                     {
@@ -205,7 +205,7 @@ namespace ObvoMex
                     Directory.CreateDirectory(patientTargetFolder);
 
                     List<string> patientFolders = new List<string>();
-                    if (patientIDList.Any(ro => ro == "AllPatients"))
+                    if (patientIDList.Any(ro => ro == PodosatDataProvider.AllPatientsToExport))
                     {
                         // In all mode every subfolder of the patients root is copied, including
                         // folders of patients the database query may not return.

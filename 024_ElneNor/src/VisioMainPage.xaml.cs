@@ -266,13 +266,13 @@ namespace ElneNor
         private void ShowFontDialog()
         {
             // Seeded from the left canvas. Both canvases receive the chosen font.
-            var tmpfd = ucDrawLeft.GetDialogDatas();
+            var dialogData = ucDrawLeft.GetDialogDatas();
 
             ChooseFont.FontDialog fd = new ChooseFont.FontDialog();
             fd.Background = System.Windows.SystemColors.ControlBrush;
             fd.Title = PodosatDataProvider.GetCaptionByFamilyAndCode(Tools.CurrentLanguage, "messages", "selectfont");
-            fd.FaceSize = tmpfd.FaceSize;
-            fd.Typeface = tmpfd.Typeface;
+            fd.FaceSize = dialogData.FaceSize;
+            fd.Typeface = dialogData.Typeface;
             if (fd.ShowDialog() != true)
                 return;
 
@@ -452,20 +452,20 @@ namespace ElneNor
             imgPrintPreview.Source = null;
             ucDrawLeft.ResetScaling();
             ucDrawRight.ResetScaling();
-            BitmapImage bm = new BitmapImage();
-            bm.BeginInit();
-            bm.UriSource = new Uri(Path.Combine(CurrentVisioItem.RootPath, "Left.png"));
+            BitmapImage leftBitmap = new BitmapImage();
+            leftBitmap.BeginInit();
+            leftBitmap.UriSource = new Uri(Path.Combine(CurrentVisioItem.RootPath, "Left.png"));
             // OnLoad reads the whole file at EndInit and releases it, so the PNG is not held open
             // while the preview is shown.
-            bm.CacheOption = BitmapCacheOption.OnLoad;
-            bm.EndInit();
-            imgLeft.Source = bm;
-            BitmapImage bm2 = new BitmapImage();
-            bm2.BeginInit();
-            bm2.UriSource = new Uri(Path.Combine(CurrentVisioItem.RootPath, "Right.png"));
-            bm2.CacheOption = BitmapCacheOption.OnLoad;
-            bm2.EndInit();
-            imgRight.Source = bm2;
+            leftBitmap.CacheOption = BitmapCacheOption.OnLoad;
+            leftBitmap.EndInit();
+            imgLeft.Source = leftBitmap;
+            BitmapImage rightBitmap = new BitmapImage();
+            rightBitmap.BeginInit();
+            rightBitmap.UriSource = new Uri(Path.Combine(CurrentVisioItem.RootPath, "Right.png"));
+            rightBitmap.CacheOption = BitmapCacheOption.OnLoad;
+            rightBitmap.EndInit();
+            imgRight.Source = rightBitmap;
 
         }
 
@@ -585,19 +585,19 @@ namespace ElneNor
             if (brdLeft.Tag != null)
             {
                 pathleft = Path.Combine(CurrentVisioItem.RootPath, "LeftToPrint.png");
-                var rftb = VisioHelper.GetImageFromView(ucDrawLeft.ReturnDrawingCanvas());
+                var leftImage = VisioHelper.GetImageFromView(ucDrawLeft.ReturnDrawingCanvas());
                 using (FileStream fs = new FileStream(pathleft, FileMode.Create))
                 {
-                    VisioHelper.SaveAsPng(rftb, fs);
+                    VisioHelper.SaveAsPng(leftImage, fs);
                 }
             }
             if (brdRight.Tag != null)
             {
                 pathRight = Path.Combine(CurrentVisioItem.RootPath, "RightToPrint.png");
-                var rfb = VisioHelper.GetImageFromView(ucDrawRight.ReturnDrawingCanvas());
+                var rightImage = VisioHelper.GetImageFromView(ucDrawRight.ReturnDrawingCanvas());
                 using (FileStream fs = new FileStream(pathRight, FileMode.Create))
                 {
-                    VisioHelper.SaveAsPng(rfb, fs);
+                    VisioHelper.SaveAsPng(rightImage, fs);
                 }
             }
             if (CurrentVisioItem != null)

@@ -24,7 +24,7 @@ namespace SelsaLia
             // not write back or save.
             if (loadCompleted)
             {
-                string fieldName = ((FrameworkElement)(sender as ucLeftRight)).Tag.ToString();
+                string fieldName = (sender as ucLeftRight).Tag.ToString();
                 string value = (sender as ucLeftRight).Text;
 
                 // The control's Tag must hold the exact name of a writable string property on the

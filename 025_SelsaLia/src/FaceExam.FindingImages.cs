@@ -1,5 +1,4 @@
 using P7DataCenter;
-using System;
 using System.Drawing.Imaging;
 using System.Windows;
 using System.Windows.Controls;
@@ -31,18 +30,18 @@ namespace SelsaLia
 					{
 						CMBX.SelectedIndex = 2;
 					}
-					double num;
+					double inequality;
 					// An empty or non-numeric value skips the control, which then keeps its
 					// current value. TryParse reads with the current culture, so the saved decimal
 					// separator must match the machine's culture, or parsing fails or yields a
 					// different number.
-					if (!string.IsNullOrEmpty(CurrentExam.Exbo_Inequality) && double.TryParse(CurrentExam.Exbo_Inequality, out num))
+					if (!string.IsNullOrEmpty(CurrentExam.Exbo_Inequality) && double.TryParse(CurrentExam.Exbo_Inequality, out inequality))
 					{
 						// The handler is detached while the saved value is written so that loading
 						// an exam does not raise RadNumericUpDown_ValueChanged. It is re-attached
 						// straight after.
 						this.nuIlmi.ValueChanged -= new System.EventHandler<RadRangeBaseValueChangedEventArgs>(this.RadNumericUpDown_ValueChanged);
-						this.nuIlmi.Value = new double?(Convert.ToDouble(num));
+						this.nuIlmi.Value = inequality;
 						this.nuIlmi.ValueChanged += new System.EventHandler<RadRangeBaseValueChangedEventArgs>(this.RadNumericUpDown_ValueChanged);
 					}
 					// Head tilt keeps exactly one of its three images visible for "G", "D" or "".

@@ -521,12 +521,12 @@ namespace SelsaLia
             uc.CompareClicked += Comp_CompareClicked;
             uc.PhotoClicked += Comp_PhotoClicked;
             grdCompare.Children.Add(uc);
-            ucImageComparator uc1 = new ucImageComparator((sender as ucImageComparatorPopup).SecondImagePath);
-            Grid.SetColumn(uc1, 1);
-            uc1.CloseClicked += Comp_CloseClicked;
-            uc1.CompareClicked += Comp_CompareClicked;
-            uc1.PhotoClicked += Comp_PhotoClicked;
-            grdCompare.Children.Add(uc1);
+            ucImageComparator uc2 = new ucImageComparator((sender as ucImageComparatorPopup).SecondImagePath);
+            Grid.SetColumn(uc2, 1);
+            uc2.CloseClicked += Comp_CloseClicked;
+            uc2.CompareClicked += Comp_CompareClicked;
+            uc2.PhotoClicked += Comp_PhotoClicked;
+            grdCompare.Children.Add(uc2);
 
             brdImageCompare.Visibility = Visibility.Visible;
             brdPopup.Visibility = Visibility.Hidden;
@@ -581,19 +581,19 @@ namespace SelsaLia
                     {
                         if (item is WrapPanel)
                         {
-                            foreach (var item1 in (item as WrapPanel).Children)
+                            foreach (var child in (item as WrapPanel).Children)
                             {
-                                if (item1 is ucLeftRight && ((item1 as ucLeftRight) as FrameworkElement).Tag != null)
+                                if (child is ucLeftRight && (child as ucLeftRight).Tag != null)
                                 {
-                                    string tag = ((item1 as ucLeftRight) as FrameworkElement).Tag.ToString();
+                                    string tag = (child as ucLeftRight).Tag.ToString();
                                     // The Tag must name a public property of the exam's type.
                                     // Otherwise GetProperty returns null and this line throws.
-                                    var valueOfProp = ((Object)CurrentExam).GetType().GetProperty(tag).GetValue(CurrentExam);
+                                    var valueOfProp = CurrentExam.GetType().GetProperty(tag).GetValue(CurrentExam);
                                     // Null or empty values leave the control's current text
                                     // unchanged.
                                     if (valueOfProp != null && valueOfProp.ToString() != string.Empty)
                                     {
-                                        (item1 as ucLeftRight).Text = valueOfProp.ToString();
+                                        (child as ucLeftRight).Text = valueOfProp.ToString();
                                     }
                                 }
                             }
@@ -629,9 +629,9 @@ namespace SelsaLia
         {
             // The same Tag-to-property mapping as InitTexts applies. The property must accept a
             // string.
-            string tag = ((sender as ucLeftRight) as FrameworkElement).Tag.ToString();
+            string tag = (sender as ucLeftRight).Tag.ToString();
             string valueOfProp = (sender as ucLeftRight).Text;
-            ((Object)CurrentExam).GetType().GetProperty(tag).SetValue(CurrentExam, valueOfProp);
+            CurrentExam.GetType().GetProperty(tag).SetValue(CurrentExam, valueOfProp);
             // Focus is given back to the text box after saving so typing can continue.
             UpdateAndSaveScreen();
             (sender as ucLeftRight).FocusTextBox();

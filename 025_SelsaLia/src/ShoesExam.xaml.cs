@@ -3077,12 +3077,12 @@ namespace SelsaLia
             comp.CompareClicked += Comp_CompareClicked;
             comp.PhotoClicked += Comp_PhotoClicked;
             grdCompare.Children.Add(comp);
-            ucImageComparator comp1 = new ucImageComparator((sender as ucImageComparatorPopup).SecondImagePath);
-            Grid.SetColumn(comp1, 1);
-            comp1.CloseClicked += Comp_CloseClicked;
-            comp1.CompareClicked += Comp_CompareClicked;
-            comp1.PhotoClicked += Comp_PhotoClicked;
-            grdCompare.Children.Add(comp1);
+            ucImageComparator comp2 = new ucImageComparator((sender as ucImageComparatorPopup).SecondImagePath);
+            Grid.SetColumn(comp2, 1);
+            comp2.CloseClicked += Comp_CloseClicked;
+            comp2.CompareClicked += Comp_CompareClicked;
+            comp2.PhotoClicked += Comp_PhotoClicked;
+            grdCompare.Children.Add(comp2);
             brdImageCompare.Visibility = Visibility.Visible;
             brdPopup.Visibility = Visibility.Collapsed;
             // The popup is released so the next comparison starts with a new one.

@@ -23,15 +23,15 @@ namespace SelsaLia.CustomClasses
         /// </summary>
         public static System.Windows.Media.Brush GetImageSourceFromFile(string file)
         {
-            BitmapImage bi3 = new BitmapImage();
-            bi3.BeginInit();
-            bi3.UriSource = new Uri(file);
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri(file);
             // OnLoad reads the whole file during EndInit, so the image file is not held open
             // afterwards and can be replaced or deleted while the brush is in use.
-            bi3.CacheOption = BitmapCacheOption.OnLoad;
-            bi3.EndInit();
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
+            bitmap.EndInit();
 
-            return new ImageBrush(bi3) { Stretch = Stretch.UniformToFill }; ;
+            return new ImageBrush(bitmap) { Stretch = Stretch.UniformToFill }; ;
         }
 
         internal static void CreateSummary(System.Windows.Controls.WrapPanel mainPanel, TextBlock tb, WrapPanel subPanel)
@@ -168,17 +168,17 @@ namespace SelsaLia.CustomClasses
             {
                 byte[] bytes = TwoDHelper.GetJpgImage(element, 75,width,height);
 
-                using (MemoryStream ms2 = new MemoryStream(bytes))
+                using (MemoryStream stream = new MemoryStream(bytes))
                 {
                     element.InvalidateVisual();
                     element.UpdateLayout();
-                    Bitmap image1 = new Bitmap(ms2);
+                    Bitmap capture = new Bitmap(stream);
                     // The copy is always 1200 pixels wide and keeps the capture's aspect ratio,
                     // enlarging small captures too. For example, 1600x900 becomes 1200x675.
-                    Bitmap bmap = new Bitmap(image1, new System.Drawing.Size(1200,
+                    Bitmap bmap = new Bitmap(capture, new System.Drawing.Size(1200,
                                                                              Convert.ToInt32(
-                                                                             Convert.ToDouble(image1.Height) /
-                                                                             Convert.ToDouble(image1.Width) * 1200)));
+                                                                             Convert.ToDouble(capture.Height) /
+                                                                             Convert.ToDouble(capture.Width) * 1200)));
                     if (string.IsNullOrEmpty(imageName))
                     {
                         // The name is appended directly to examPath, so examPath must already end
