@@ -74,20 +74,20 @@ namespace PrideVik.LIB
 
             // Vertices within 1.5 of the new top are first snapped to h and then to entityMax.Y.
             // The second loop overwrites the first, so df is read while the Y values are still h.
-            var op_2 = mesh.Vertices.Where(ro => ro.Y >= (h - 1.5)).ToList();
+            var nearTopVertices = mesh.Vertices.Where(ro => ro.Y >= (h - 1.5)).ToList();
 
             var opn = mesh.Vertices.OrderByDescending(ro => ro.Y).ToList();
             // point1 is a vertex of the mesh, so this moves the mesh itself, not a copy.
             point1.Y = entityMax.Y;
-            foreach (var mite in op_2)
+            foreach (var vertex in nearTopVertices)
             {
-                mite.Y = h;
+                vertex.Y = h;
             }
-            var df = op_2.Where(rt => rt.Y == h).OrderBy(ro => ro.X).ToList();
+            var df = nearTopVertices.Where(rt => rt.Y == h).OrderBy(ro => ro.X).ToList();
 
-            foreach (var mate in op_2)
+            foreach (var vertex in nearTopVertices)
             {
-                mate.Y = entityMax.Y;
+                vertex.Y = entityMax.Y;
             }
             var v13 = centrepoint.Max(ro => ro.X);
             var v31 = centrepoint.Min(ro => ro.X);
@@ -171,11 +171,11 @@ namespace PrideVik.LIB
             // A band of X from vc - 12 to vc + 15, above h + 1 and below entityMax.Y, is pushed up
             // to entityMax.Y. This runs after the parabola pass, so it overrides the lowering
             // inside that band.
-            foreach (var bill in mesh.Vertices)
+            foreach (var vertex in mesh.Vertices)
             {
-                if (bill.Y > h + 1 && bill.X > (vc - 12) && bill.X < (vc + 15) && bill.Y < entityMax.Y)
+                if (vertex.Y > h + 1 && vertex.X > (vc - 12) && vertex.X < (vc + 15) && vertex.Y < entityMax.Y)
                 {
-                    bill.Y = entityMax.Y;
+                    vertex.Y = entityMax.Y;
                 }
             }
             #endregion
@@ -236,7 +236,7 @@ namespace PrideVik.LIB
                     // After the first loop these vertices sit exactly at pivotYLine, so they pass
                     // this test again. They are moved to entityMax.Y with X and Z rounded to whole
                     // numbers.
-                    mesh.Vertices[i] = new Point3D((int)Convert.ToInt32(mesh.Vertices[i].X), entityMax.Y, (int)Convert.ToInt32(mesh.Vertices[i].Z));
+                    mesh.Vertices[i] = new Point3D(Convert.ToInt32(mesh.Vertices[i].X), entityMax.Y, Convert.ToInt32(mesh.Vertices[i].Z));
                 }
             }
 
@@ -253,9 +253,9 @@ namespace PrideVik.LIB
             }
 
             // Every vertex at the top edge is laid flat at Z = 0 before the parabola pass.
-            foreach (var garb in mesh.Vertices.Where(ro => ro.Y == entityMax.Y))
+            foreach (var vertex in mesh.Vertices.Where(ro => ro.Y == entityMax.Y))
             {
-                garb.Z = 0;
+                vertex.Z = 0;
             }
 
             #region Before
@@ -296,11 +296,11 @@ namespace PrideVik.LIB
                 }
             }
             #region ToBase
-            foreach (var bill in mesh.Vertices)
+            foreach (var vertex in mesh.Vertices)
             {
-                if (bill.Y > pivotYLine && bill.X > (v - 12) && bill.X < (v + 15) && bill.Y < entityMax.Y)
+                if (vertex.Y > pivotYLine && vertex.X > (v - 12) && vertex.X < (v + 15) && vertex.Y < entityMax.Y)
                 {
-                    bill.Y = entityMax.Y;
+                    vertex.Y = entityMax.Y;
                 }
             }
             #endregion

@@ -187,9 +187,9 @@ namespace PrideVik.LIB
             // Re-enables every tool in the panel now that a wrapped shell exists.
             foreach (var item in spItems.Children)
             {
-                var uIElement = (UIElement)item;
-                uIElement.Opacity = 1;
-                uIElement.IsEnabled = true;
+                var tool = (UIElement)item;
+                tool.Opacity = 1;
+                tool.IsEnabled = true;
             }
             // Hides the wait indicator, which the preview handler and the click handler showed
             // earlier.

@@ -59,8 +59,8 @@ namespace PrideVik.LIB
         {
             // The variant present in the scene decides which apply method runs. If a no-smoothing
             // entity exists, that path is taken even when a smoothed one is also there.
-            var toto = ActiveScene.Entities.Any(ro => ro.EntityData != null && ro.EntityData.ToString() == "MillingCorrection_Hollowing_no_smoothing");
-            if (toto == true)
+            var hasUnsmoothedHollowing = ActiveScene.Entities.Any(ro => ro.EntityData != null && ro.EntityData.ToString() == "MillingCorrection_Hollowing_no_smoothing");
+            if (hasUnsmoothedHollowing == true)
                 ApplyHollowingWithoutSmoothing();
             else
                 ApplyHollowing();
@@ -356,7 +356,7 @@ namespace PrideVik.LIB
                     }
                     // The flag is set to null rather than false, so the project reads as untouched
                     // instead of explicitly unmodified.
-                    CurrentProject.Proj_ThermoModelModified = default(bool?);
+                    CurrentProject.Proj_ThermoModelModified = null;
                     tbReinitThermoModel.Visibility = Visibility.Collapsed;
                     SaveProject(true, true);
                     // The project is saved before reloading so the thermo model and visualisation

@@ -321,13 +321,13 @@ namespace PrideVik.LIB
 
                 // This reads index 0 after both positifs are generated, and relies on generation
                 // leaving the positif mesh first in each scene.
-                var m0 = sceneLeft.Entities[0] as Mesh;
-                var m2 = sceneRight.Entities[0] as Mesh;
+                var leftPositif = sceneLeft.Entities[0] as Mesh;
+                var rightPositif = sceneRight.Entities[0] as Mesh;
 
                 // Translating by the negative of the lowest Z puts each positif's bottom on Z = 0.
                 // For example, BoxMin.Z = -12.5 gives a shift of +12.5.
-                m0.Translate(0, 0, -m0.BoxMin.Z);
-                m2.Translate(0, 0, -m2.BoxMin.Z);
+                leftPositif.Translate(0, 0, -leftPositif.BoxMin.Z);
+                rightPositif.Translate(0, 0, -rightPositif.BoxMin.Z);
             }
             CheckPositifButtons();
         }
@@ -429,16 +429,16 @@ namespace PrideVik.LIB
 
                 // The raw foot scans are hidden so that only the generated shapes appear in the
                 // saved snapshots.
-                var footScan0 = sceneLeft.Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == "FootScan");
-                if (footScan0 != null)
+                var leftFootScan = sceneLeft.Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == "FootScan");
+                if (leftFootScan != null)
                 {
-                    footScan0.Visible = false;
+                    leftFootScan.Visible = false;
                     sceneLeft.Invalidate();
                 }
-                var footScan2 = sceneRight.Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == "FootScan");
-                if (footScan2 != null)
+                var rightFootScan = sceneRight.Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == "FootScan");
+                if (rightFootScan != null)
                 {
-                    footScan2.Visible = false;
+                    rightFootScan.Visible = false;
                     sceneRight.Invalidate();
                 }
 

@@ -261,7 +261,7 @@ namespace PrideVik.LIB
                                     // Maximum and Value, and WPF clamps Value into the new range.
                                     // The handler is attached again right after.
                                     sldWidthFoot.ValueChanged -= sldWidthFoot_ValueChanged;
-                                    sldWidthFoot.Minimum = (double)SelectedFootScan.MinWidth;
+                                    sldWidthFoot.Minimum = SelectedFootScan.MinWidth;
                                     sldWidthFoot.Maximum = SelectedFootScan.MaxWidth;
                                     sldWidthFoot.Value = SelectedFootScan.Width;
                                     sldWidthFoot.ValueChanged += sldWidthFoot_ValueChanged;
@@ -293,7 +293,7 @@ namespace PrideVik.LIB
                                 if (SelectedFootScan != null)
                                 {
                                     sldWidthFoot.ValueChanged -= sldWidthFoot_ValueChanged;
-                                    sldWidthFoot.Minimum = (double)SelectedFootScan.MinWidth;
+                                    sldWidthFoot.Minimum = SelectedFootScan.MinWidth;
                                     sldWidthFoot.Maximum = SelectedFootScan.MaxWidth;
                                     sldWidthFoot.Value = SelectedFootScan.Width;
                                     sldWidthFoot.ValueChanged += sldWidthFoot_ValueChanged;

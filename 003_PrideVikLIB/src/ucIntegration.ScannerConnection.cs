@@ -652,7 +652,7 @@ namespace PrideVik.LIB
             // the line-79 to 81 heights in the file.
             CurrentScan.LeftFoot.ToeAngle = MakeDouble(messurementFileLines[73].Split(split, StringSplitOptions.None)[1]);
             // Shoe size is derived from the foot length that was just read, so it has to come
-            // after line 572.
+            // after the FootLength line above.
             CurrentScan.LeftFoot.ShoeSize = ScanResult.ReturnShoeNumber(CurrentScan.LeftFoot.FootLength);
             CurrentScan.LeftFoot.ArchIndex = MakeDouble(messurementFileLines[84].Split(split, StringSplitOptions.None)[1]);
             // Arch type is kept as the raw column text and is not parsed.

@@ -98,7 +98,7 @@ namespace PrideVik.LIB
                             if (CurrentMode == Mode.CAD && CurrentProject.Proj_ShoeNumber.HasValue)
                             {
                                 nuShoeSize.ValueChanged -= nuShoeSize_ValueChanged;
-                                nuShoeSize.Value = (int?)Convert.ToInt16(CurrentProject.Proj_ShoeNumber);
+                                nuShoeSize.Value = Convert.ToInt16(CurrentProject.Proj_ShoeNumber);
                                 nuShoeSize.ValueChanged += nuShoeSize_ValueChanged;
                             }
 

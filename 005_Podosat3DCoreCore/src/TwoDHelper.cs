@@ -16,8 +16,7 @@ namespace Podosat3DCore.Core
         {
             double actualHeight = height > 0 ? height : source.RenderSize.Height;
             double actualWidth = width > 0 ? width : source.RenderSize.Width;
-            double actualHHH = actualHeight;
-            RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)actualWidth, (int)actualHHH, 96, 96, PixelFormats.Pbgra32);
+            RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)actualWidth, (int)actualHeight, 96, 96, PixelFormats.Pbgra32);
             VisualBrush visualBrush = new VisualBrush(source);
             DrawingVisual drawingVisual = new DrawingVisual();
             DrawingContext drawingContext = drawingVisual.RenderOpen();

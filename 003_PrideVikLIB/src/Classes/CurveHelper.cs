@@ -79,7 +79,7 @@ namespace PrideVik.LIB.Classes
         internal static List<Point3D> GetArchRefPoints(Model model)
         {
             var arch = model.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString().StartsWith("curve-sphere-")).ToList();
-            var le = new Point3D[3];
+            var centres = new Point3D[3];
             var i = 0;
             // The sort compares the EntityData objects themselves, which works for string tags.
             // With ten or more spheres, ordinal order would put "curve-sphere-10" before
@@ -87,11 +87,11 @@ namespace PrideVik.LIB.Classes
             foreach (var item in arch.OrderBy(ro => ro.EntityData))
             {
                 (item as Mesh).GetArea(out Point3D point);
-                le[i] = point;
+                centres[i] = point;
                 i++;
             }
 
-            var points = le.ToList();
+            var points = centres.ToList();
 
             return points;
         }
@@ -103,7 +103,7 @@ namespace PrideVik.LIB.Classes
         /// </summary>
         public static List<Mesh> AddArchSpheres(Model model, List<Point3D> initialCurvePoints, Foot foot)
         {
-            var speres = new List<Mesh>();
+            var spheres = new List<Mesh>();
 
             try
             {
@@ -122,7 +122,7 @@ namespace PrideVik.LIB.Classes
                         point.ColorMethod = colorMethodType.byEntity;
                         point.EntityData = "curve-sphere-" + i;
                         model.Entities.Add(point);
-                        speres.Add(point);
+                        spheres.Add(point);
                     }
 
                     // DrawArchCurve reads exactly three spheres, so initialCurvePoints is expected
@@ -137,7 +137,7 @@ namespace PrideVik.LIB.Classes
                 // whatever spheres had been added before the error.
                 e.ParseError("AddCurveSpheres", true);
             }
-            return speres;
+            return spheres;
         }
 
         /// <summary>
@@ -705,16 +705,16 @@ namespace PrideVik.LIB.Classes
         internal static List<Point3D> GetHeelRefPoints(Model model)
         {
             var talons = model.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString().StartsWith("s-talon-")).ToList();
-            var le = new Point3D[talons.Count];
+            var centres = new Point3D[talons.Count];
             var i = 0;
             foreach (var item in talons.OrderBy(ro => ro.EntityData))
             {
                 (item as Mesh).GetArea(out Point3D point);
-                le[i] = point;
+                centres[i] = point;
                 i++;
             }
 
-            var points = le.ToList();
+            var points = centres.ToList();
 
             return points;
         }
@@ -798,16 +798,16 @@ namespace PrideVik.LIB.Classes
             // The match is on the shorter prefix "external-arche-". Any other entity with that
             // prefix would count toward the fixed limit of 3.
             var arch = model.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString().StartsWith("external-arche-")).ToList();
-            var le = new Point3D[3];
+            var centres = new Point3D[3];
             var i = 0;
             foreach (var item in arch.OrderBy(ro => ro.EntityData))
             {
                 (item as Mesh).GetArea(out Point3D point);
-                le[i] = point;
+                centres[i] = point;
                 i++;
             }
 
-            var points = le.ToList();
+            var points = centres.ToList();
 
             return points;
         }
@@ -818,7 +818,7 @@ namespace PrideVik.LIB.Classes
         /// </summary>
         public static List<Mesh> AddExternalArchSpheres(Model model, List<Point3D> initialCurvePoints, Foot foot)
         {
-            var speres = new List<Mesh>();
+            var spheres = new List<Mesh>();
 
             try
             {
@@ -834,7 +834,7 @@ namespace PrideVik.LIB.Classes
                         point.ColorMethod = colorMethodType.byEntity;
                         point.EntityData = "external-arche-sphere-" + i;
                         model.Entities.Add(point);
-                        speres.Add(point);
+                        spheres.Add(point);
                     }
 
                     DrawExternalArchCurve(model, foot);
@@ -845,7 +845,7 @@ namespace PrideVik.LIB.Classes
             {
                 e.ParseError("AddExternalCurveSpheres", true);
             }
-            return speres;
+            return spheres;
         }
 
         /// <summary>

@@ -152,10 +152,10 @@ namespace PrideVik.LIB.Classes
         {
             // The matches are copied with ToList first because removing from Entities while
             // enumerating it directly would fail.
-            var test = model.Entities.Where(ro => ro.EntityData!= null && ro.EntityData.ToString().StartsWith("MillingCorrection_")).ToList();
+            var millingCorrections = model.Entities.Where(ro => ro.EntityData!= null && ro.EntityData.ToString().StartsWith("MillingCorrection_")).ToList();
            
 
-            foreach (var item in test)
+            foreach (var item in millingCorrections)
             {
                 model.Entities.Remove(item);
             }
@@ -165,15 +165,15 @@ namespace PrideVik.LIB.Classes
         {
             // Removes only the first hollowing correction found, with or without smoothing.
             // Nothing is regenerated or repainted here.
-            var test = model.Entities.FirstOrDefault(ro => ro.EntityData != null && (ro.EntityData.ToString() == "MillingCorrection_Hollowing" || ro.EntityData.ToString() == "MillingCorrection_Hollowing_no_smoothing"));
-            if(test != null) model.Entities.Remove(test);
+            var hollowing = model.Entities.FirstOrDefault(ro => ro.EntityData != null && (ro.EntityData.ToString() == "MillingCorrection_Hollowing" || ro.EntityData.ToString() == "MillingCorrection_Hollowing_no_smoothing"));
+            if(hollowing != null) model.Entities.Remove(hollowing);
         }
 
         internal static void ClearInsoleFillingSimulation(CustomModel model)
         {
-            var test = model.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString() == "warped_base_insole_simulation").ToList();
+            var simulations = model.Entities.Where(ro => ro.EntityData != null && ro.EntityData.ToString() == "warped_base_insole_simulation").ToList();
 
-            foreach (var item in test)
+            foreach (var item in simulations)
             {
                 if (item != null)
                 {

@@ -513,16 +513,16 @@ namespace PrideVik.LIB.Classes
 
             // The Boolean differences are taken in both directions. Only the first solid of each
             // result is kept, and an empty result throws.
-            Solid[] tacos = Solid.Difference(solid2, solid1);
-            Solid[] tacoss = Solid.Difference(solid1, solid2);
+            Solid[] weldedMinusHollowing = Solid.Difference(solid2, solid1);
+            Solid[] hollowingMinusWelded = Solid.Difference(solid1, solid2);
 
             model.Entities.Remove(hollowing);
             model.Entities.Remove(welded);
-            var mesh1 = tacos[0].ConvertToMesh(true);
+            var mesh1 = weldedMinusHollowing[0].ConvertToMesh(true);
             mesh1.EntityData = "base";
             mesh1.Color = Color.Azure;
             mesh1.ColorMethod = colorMethodType.byEntity;
-            var mesh2 = tacoss[0].ConvertToMesh(true);
+            var mesh2 = hollowingMinusWelded[0].ConvertToMesh(true);
             mesh2.EntityData = "premier";
             mesh2.Color = Color.Green;
             mesh2.ColorMethod = colorMethodType.byEntity;

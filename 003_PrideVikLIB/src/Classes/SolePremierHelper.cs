@@ -814,19 +814,19 @@ namespace PrideVik.LIB.Classes
                 incrementor = incrementor + 2;
             }
 
-            var coshmuniqueTriangleLinearMesh = new Mesh();
+            var strip = new Mesh();
 
-            coshmuniqueTriangleLinearMesh.EdgeStyle = Mesh.edgeStyleType.Sharp;
-            coshmuniqueTriangleLinearMesh.Color = System.Drawing.Color.Azure;
-            coshmuniqueTriangleLinearMesh.ColorMethod = colorMethodType.byEntity;
+            strip.EdgeStyle = Mesh.edgeStyleType.Sharp;
+            strip.Color = System.Drawing.Color.Azure;
+            strip.ColorMethod = colorMethodType.byEntity;
             // Distinct drops repeated index triples that the wrap-around can produce.
-            coshmuniqueTriangleLinearMesh.Triangles = indices.Distinct().ToArray();
-            coshmuniqueTriangleLinearMesh.Vertices = vertices.ToArray();
-            coshmuniqueTriangleLinearMesh.LightWeight = true;
+            strip.Triangles = indices.Distinct().ToArray();
+            strip.Vertices = vertices.ToArray();
+            strip.LightWeight = true;
 
-            coshmuniqueTriangleLinearMesh.EntityData = "mesh";
+            strip.EntityData = "mesh";
 
-            return coshmuniqueTriangleLinearMesh;
+            return strip;
         }
 
         public static void GenerateReverseInsoleView(CustomModel model, double thickness)

@@ -828,7 +828,7 @@ namespace PrideVik.LIB.Classes
          var max = t.Max(ro => ro.DistanceToOrigin);
          double distance = 0;
 
-         var keyValuePair = new List<KeyValuePair<Point, double>>();
+         var loweredVertices = new List<KeyValuePair<Point, double>>();
 
          foreach (var item in items)
          {
@@ -837,14 +837,14 @@ namespace PrideVik.LIB.Classes
             var delt = delta - ((delta * (distance * distance)) / (max * max));
 
             item.Z -= delt;
-            keyValuePair.Add(new KeyValuePair<Point, double>(item, delt));
+            loweredVertices.Add(new KeyValuePair<Point, double>(item, delt));
          }
 
          // The second pass fades toward afterBall.X. If all selected vertices share afterBall.X,
          // maxDis is zero and the result is NaN.
          var maxDis = Math.Abs(items.Min(ro => ro.X) - afterBall.X);
          double dis = 0;
-         foreach (var item in keyValuePair)
+         foreach (var item in loweredVertices)
          {
             dis = Math.Abs(item.Key.X - afterBall.X);
 
@@ -867,7 +867,7 @@ namespace PrideVik.LIB.Classes
          var max = t.Max(ro => ro.DistanceToOrigin);
          double distance = 0;
 
-         var keyValuePair = new List<KeyValuePair<Point, double>>();
+         var loweredVertices = new List<KeyValuePair<Point, double>>();
 
          foreach (var item in items)
          {
@@ -875,12 +875,12 @@ namespace PrideVik.LIB.Classes
             var delt = delta - ((delta * (distance * distance)) / (max * max));
 
             item.Z -= delt;
-            keyValuePair.Add(new KeyValuePair<Point, double>(item, delt));
+            loweredVertices.Add(new KeyValuePair<Point, double>(item, delt));
          }
 
          var maxDis = Math.Abs(items.Max(ro => ro.X) - beforeBall.X);
          double dis = 0;
-         foreach (var item in keyValuePair)
+         foreach (var item in loweredVertices)
          {
             dis = Math.Abs(item.Key.X - beforeBall.X);
 
@@ -900,7 +900,7 @@ namespace PrideVik.LIB.Classes
          var max = t.Max(ro => ro.DistanceToOrigin);
          double distance = 0;
 
-         var keyValuePair = new List<KeyValuePair<Point, double>>();
+         var loweredVertices = new List<KeyValuePair<Point, double>>();
 
          foreach (var item in items)
          {
@@ -908,12 +908,12 @@ namespace PrideVik.LIB.Classes
             var delt = delta - ((delta * (distance * distance)) / (max * max));
 
             item.Z -= delt;
-            keyValuePair.Add(new KeyValuePair<Point, double>(item, delt));
+            loweredVertices.Add(new KeyValuePair<Point, double>(item, delt));
          }
 
          var maxDis = Math.Abs(items.Max(ro => ro.X) - afterBall.X);
          double dis = 0;
-         foreach (var item in keyValuePair)
+         foreach (var item in loweredVertices)
          {
             dis = Math.Abs(item.Key.X - afterBall.X);
 
@@ -932,7 +932,7 @@ namespace PrideVik.LIB.Classes
          var max = t.Max(ro => ro.DistanceToOrigin);
          double distance = 0;
 
-         var keyValuePair = new List<KeyValuePair<Point, double>>();
+         var loweredVertices = new List<KeyValuePair<Point, double>>();
 
          foreach (var item in items)
          {
@@ -940,12 +940,12 @@ namespace PrideVik.LIB.Classes
             var delt = delta - ((delta * (distance * distance)) / (max * max));
 
             item.Z -= delt;
-            keyValuePair.Add(new KeyValuePair<Point, double>(item, delt));
+            loweredVertices.Add(new KeyValuePair<Point, double>(item, delt));
          }
 
          var maxDis = Math.Abs(items.Min(ro => ro.X) - beforeBall.X);
          double dis = 0;
-         foreach (var item in keyValuePair)
+         foreach (var item in loweredVertices)
          {
             dis = Math.Abs(item.Key.X - beforeBall.X);
 
@@ -988,7 +988,7 @@ namespace PrideVik.LIB.Classes
          var max = t.Max(ro => ro.DistanceToOrigin);
          double distance = 0;
 
-         var keyValuePair = new List<KeyValuePair<Point, double>>();
+         var loweredVertices = new List<KeyValuePair<Point, double>>();
 
          foreach (var item in items)
          {
@@ -999,16 +999,16 @@ namespace PrideVik.LIB.Classes
             var delt = delta - ((delta * (distance * distance)) / (max * max));
 
             // Vertices are changed in place on the base entity. The same Point objects are stored
-            // in keyValuePair, so the second pass adjusts those same vertices.
+            // in loweredVertices, so the second pass adjusts those same vertices.
             item.Z -= delt;
-            keyValuePair.Add(new KeyValuePair<Point, double>(item, delt));
+            loweredVertices.Add(new KeyValuePair<Point, double>(item, delt));
          }
 
          // maxDis runs from the leftmost selected vertex to the after sphere's left edge. It
          // scales the second pass, so it has to be taken from the same item set as the first pass.
          var maxDis = Math.Abs(items.Min(ro => ro.X) - afterBall.BoxMin.X);
          double dis = 0;
-         foreach (var item in keyValuePair)
+         foreach (var item in loweredVertices)
          {
             dis = Math.Abs(item.Key.X - afterBall.BoxMin.X);
 
@@ -1042,7 +1042,7 @@ namespace PrideVik.LIB.Classes
          var max = t.Max(ro => ro.DistanceToOrigin);
          double distance = 0;
 
-         var keyValuePair = new List<KeyValuePair<Point, double>>();
+         var loweredVertices = new List<KeyValuePair<Point, double>>();
 
          foreach (var item in items)
          {
@@ -1050,14 +1050,14 @@ namespace PrideVik.LIB.Classes
             var delt = delta - ((delta * (distance * distance)) / (max * max));
 
             item.Z -= delt;
-            keyValuePair.Add(new KeyValuePair<Point, double>(item, delt));
+            loweredVertices.Add(new KeyValuePair<Point, double>(item, delt));
          }
 
          // The fade-back runs from the rightmost selected vertex to the before sphere's left edge.
          // Vertices on that edge return to their original height.
          var maxDis = Math.Abs(items.Max(ro => ro.X) - beforeBall.BoxMin.X);
          double dis = 0;
-         foreach (var item in keyValuePair)
+         foreach (var item in loweredVertices)
          {
             dis = Math.Abs(item.Key.X - beforeBall.BoxMin.X);
 
@@ -1080,7 +1080,7 @@ namespace PrideVik.LIB.Classes
          var max = t.Max(ro => ro.DistanceToOrigin);
          double distance = 0;
 
-         var keyValuePair = new List<KeyValuePair<Point, double>>();
+         var loweredVertices = new List<KeyValuePair<Point, double>>();
 
          foreach (var item in items)
          {
@@ -1088,12 +1088,12 @@ namespace PrideVik.LIB.Classes
             var delt = delta - ((delta * (distance * distance)) / (max * max));
 
             item.Z -= delt;
-            keyValuePair.Add(new KeyValuePair<Point, double>(item, delt));
+            loweredVertices.Add(new KeyValuePair<Point, double>(item, delt));
          }
 
          var maxDis = Math.Abs(items.Max(ro => ro.X) - afterBall.BoxMin.X);
          double dis = 0;
-         foreach (var item in keyValuePair)
+         foreach (var item in loweredVertices)
          {
             dis = Math.Abs(item.Key.X - afterBall.BoxMin.X);
 
@@ -1116,7 +1116,7 @@ namespace PrideVik.LIB.Classes
          var max = t.Max(ro => ro.DistanceToOrigin);
          double distance = 0;
 
-         var keyValuePair = new List<KeyValuePair<Point, double>>();
+         var loweredVertices = new List<KeyValuePair<Point, double>>();
 
          foreach (var item in items)
          {
@@ -1124,14 +1124,14 @@ namespace PrideVik.LIB.Classes
             var delt = delta - ((delta * (distance * distance)) / (max * max));
 
             item.Z -= delt;
-            keyValuePair.Add(new KeyValuePair<Point, double>(item, delt));
+            loweredVertices.Add(new KeyValuePair<Point, double>(item, delt));
          }
 
          // The fade-back measures X distance from sphere 6's left edge, so the bend is undone
          // along that line.
          var maxDis = Math.Abs(items.Min(ro => ro.X) - beforeBall.BoxMin.X);
          double dis = 0;
-         foreach (var item in keyValuePair)
+         foreach (var item in loweredVertices)
          {
             dis = Math.Abs(item.Key.X - beforeBall.BoxMin.X);
 

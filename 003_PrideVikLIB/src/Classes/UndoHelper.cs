@@ -48,19 +48,19 @@ namespace PrideVik.LIB.Classes
         }
         public bool Trace(Model model, string entityData, bool left, string code, double value, double? previousValue = null)
         {
-            bool o = false;
+            bool traced = false;
             try
             {
                 if (!Directory.Exists(RootPath))
                 {
                     Directory.CreateDirectory(RootPath);
                 }
-                // If no entity's EntityData text matches, off is null and off.Selected throws; the
+                // If no entity's EntityData text matches, tracedEntity is null and Selected throws; the
                 // catch then makes Trace return false with nothing recorded.
-                var off = ((devDept.Eyeshot.Environment)model).Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == entityData);
+                var tracedEntity = ((devDept.Eyeshot.Environment)model).Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == entityData);
                 // Unselect everything
                 ((devDept.Eyeshot.Environment)model).Entities.ForEach(ro => ro.Selected = false);
-                off.Selected = true;
+                tracedEntity.Selected = true;
                 // Twelve characters of a GUID, e.g. "3f2a9c1e-7b4d.stl", including one hyphen.
                 var fileName = Guid.NewGuid().ToString().Substring(0, 12) + ".stl";
                 // The file is written before the lists change, so a failed export records no
@@ -88,14 +88,14 @@ namespace PrideVik.LIB.Classes
                 }
                 // Selection is cleared only on success; after an exception the entity stays
                 // selected.
-                off.Selected = false;
-                o = true;
+                tracedEntity.Selected = false;
+                traced = true;
             }
             catch (Exception exc)
             {
 
             }
-            return o;
+            return traced;
         }
         /// <summary>
         /// Any foot other than "left", in any letter case, is treated as right. Calling this on an

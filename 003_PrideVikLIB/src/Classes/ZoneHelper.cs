@@ -28,10 +28,10 @@ public static class ZoneHelper
 
         double xCenter = (heelVertices.Max(ro => ro.X) + heelVertices.Min(ro => ro.X)) / 2;
 
-        var tes = heelVertices.Where(ro => ro.X >= xCenter - 2 && ro.X <= xCenter + 2).FirstOrDefault()
+        var heelCenter = heelVertices.Where(ro => ro.X >= xCenter - 2 && ro.X <= xCenter + 2).FirstOrDefault()
             ?? heelVertices.OrderBy(ro => Math.Abs(ro.X - xCenter)).First();
 
-        return tes;
+        return heelCenter;
     }
 
     /// <summary>
@@ -48,10 +48,10 @@ public static class ZoneHelper
 
         double xCenter = (frontCenterVertices.Max(ro => ro.X) + frontCenterVertices.Min(ro => ro.X)) / 2;
 
-        var tes = frontCenterVertices.Where(ro => ro.X >= xCenter - 2 && ro.X <= xCenter + 2).FirstOrDefault()
+        var frontCenter = frontCenterVertices.Where(ro => ro.X >= xCenter - 2 && ro.X <= xCenter + 2).FirstOrDefault()
             ?? frontCenterVertices.OrderBy(ro => Math.Abs(ro.X - xCenter)).First();
 
-        return tes;
+        return frontCenter;
     }
 
     /// <summary>
@@ -277,8 +277,6 @@ public static class ZoneHelper
         refPoint.X = centroid.X;
         refPoint.Y = centroid.Y;
         refPoint.Z = centroid.Z;
-
-        var okuu = movedEntity.GroupIndex;
 
         // The dragged sphere now records the vertex at its new position.
         movedEntity.EntityData = refPoint;

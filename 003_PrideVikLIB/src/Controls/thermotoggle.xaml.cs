@@ -73,7 +73,7 @@ namespace PrideVik.LIB.Controls
                 if (f.Length > 0)
                 {
                     PathToImageConverter pc = new PathToImageConverter();
-                    imgModel.Source = (System.Windows.Media.Imaging.BitmapImage)((PathToImageConverter)pc).Convert(ModelPath, typeof(System.Windows.Media.Imaging.BitmapImage), null, System.Globalization.CultureInfo.InvariantCulture);
+                    imgModel.Source = (System.Windows.Media.Imaging.BitmapImage)pc.Convert(ModelPath, typeof(System.Windows.Media.Imaging.BitmapImage), null, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
         }

@@ -373,9 +373,9 @@ namespace PrideVik.LIB.Controls
                 // Each print writes a new temporary JPEG. The shell's Print verb then prints it
                 // through whatever program is associated with .jpg.
                 var path = Path.GetTempPath() + System.Guid.NewGuid().ToString().Substring(0, 8) + ".jpg";
-                var env = new WriteParams(sceneRight, false);
-                var reader = new WriteSTL(env, Path.ChangeExtension(path, ".stl"), false);
-                sceneRight.StartWork(reader);
+                var writeParams = new WriteParams(sceneRight, false);
+                var stlWriter = new WriteSTL(writeParams, Path.ChangeExtension(path, ".stl"), false);
+                sceneRight.StartWork(stlWriter);
                 // The bitmap uses the scene's current on-screen size, so the print matches what is
                 // shown.
                 using (var bitmap = sceneRight.RenderToBitmap(new System.Drawing.Size((int)sceneRight.ActualWidth, (int)sceneRight.ActualHeight), true, true))
@@ -400,9 +400,9 @@ namespace PrideVik.LIB.Controls
                 printing = true;
                 // Same steps as the right-hand print, applied to the left scene.
                 var path = Path.GetTempPath() + System.Guid.NewGuid().ToString().Substring(0, 8) + ".jpg";
-                var env = new WriteParams(sceneLeft, false);
-                var reader = new WriteSTL(env, Path.ChangeExtension(path, ".stl"), false);
-                sceneLeft.StartWork(reader);
+                var writeParams = new WriteParams(sceneLeft, false);
+                var stlWriter = new WriteSTL(writeParams, Path.ChangeExtension(path, ".stl"), false);
+                sceneLeft.StartWork(stlWriter);
                 using (var bitmap = sceneLeft.RenderToBitmap(new System.Drawing.Size((int)sceneLeft.ActualWidth, (int)sceneLeft.ActualHeight), true, true))
                 {
                     bitmap.Save(path);

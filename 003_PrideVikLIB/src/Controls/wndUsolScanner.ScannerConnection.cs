@@ -28,10 +28,10 @@ namespace PrideVik.LIB.Controls
         private void SetSpherePosition(Entity entity, devDept.Eyeshot.Model scene, Vector3D delta = null)
         {
             var floor = scene.Entities[0];
-            // Despite the names, left is the X midpoint of the bounding box and right is its Y
-            // midpoint; totalZ is the lowest Z of the entity.
-            double left = (entity.Vertices.Max(ro => ro.X) + entity.Vertices.Min(ro => ro.X)) / 2;
-            double right = (entity.Vertices.Max(ro => ro.Y) + entity.Vertices.Min(ro => ro.Y)) / 2;
+            // midX and midY are the X and Y midpoints of the bounding box; totalZ is the lowest Z
+            // of the entity.
+            double midX = (entity.Vertices.Max(ro => ro.X) + entity.Vertices.Min(ro => ro.X)) / 2;
+            double midY = (entity.Vertices.Max(ro => ro.Y) + entity.Vertices.Min(ro => ro.Y)) / 2;
             double totalZ = entity.Vertices.Min(ro => ro.Z);
 
             // Surface points are not dropped to the floor here; only other entities are.
@@ -40,7 +40,7 @@ namespace PrideVik.LIB.Controls
                 // Searches for a floor vertex in a 1-unit square starting at the entity's XY
                 // centre. If none falls in that square, the entity keeps its height.
                 var foundPoint = floor.Vertices.Where(ro =>
-                    ro.X >= left && ro.X <= left + 1 && ro.Y >= right && ro.Y <= right + 1).FirstOrDefault();
+                    ro.X >= midX && ro.X <= midX + 1 && ro.Y >= midY && ro.Y <= midY + 1).FirstOrDefault();
 
                 if (foundPoint != null)
                 {
@@ -123,7 +123,7 @@ namespace PrideVik.LIB.Controls
                     scene.ActiveViewport.Labels.Remove(labelToErase);
                 }
 
-                Point3D centerP = new Point3D(left, right, totalZ);
+                Point3D centerP = new Point3D(midX, midY, totalZ);
                 // TranslateLabelName also writes the point into the active foot's landmarks, so
                 // building the label is what records the coordinate.
                 LeaderAndText sphereLabel = new LeaderAndText(centerP,
@@ -141,18 +141,18 @@ namespace PrideVik.LIB.Controls
                 // centre both heel sides.
                 if (entity.EntityData.ToString() == "FirstMet")
                 {
-                    MoveRelatedPoints(floor, scene, false, right, "MedForeFoot");
+                    MoveRelatedPoints(floor, scene, false, midY, "MedForeFoot");
                 }
 
                 if (entity.EntityData.ToString() == "FifthMet")
                 {
-                    MoveRelatedPoints(floor, scene, true, right, "LatForeFoot");
+                    MoveRelatedPoints(floor, scene, true, midY, "LatForeFoot");
                 }
 
                 if (entity.EntityData.ToString() == "HeelCenter")
                 {
-                    MoveRelatedPoints(floor, scene, true, right, "LatHeel");
-                    MoveRelatedPoints(floor, scene, false, right, "MedHeel");
+                    MoveRelatedPoints(floor, scene, true, midY, "LatHeel");
+                    MoveRelatedPoints(floor, scene, false, midY, "MedHeel");
                 }
 
                 if (entity.EntityData.ToString().Contains("-surface-"))
