@@ -418,9 +418,9 @@ namespace PodosatAtelier
             // Index of the element dropped on; stays -1 when the drop lands on the panel itself or
             // on something that is not a direct child, and then nothing is moved.
             int q = 0;
-            foreach (object kk in spLeftPieces.Children)
+            foreach (object child in spLeftPieces.Children)
             {
-                if (kk is UIElement && ((UIElement)kk).Equals(droppedOn))
+                if (child is UIElement && ((UIElement)child).Equals(droppedOn))
                 {
                     droppedPos = q;
                     break;
@@ -474,8 +474,8 @@ namespace PodosatAtelier
                     var element = spLeftPieces.Children[placedUnderTemplatePos] as ucPieceLine;
                     // First() throws if the piece has no matching WorkshopProject_Piece, so every
                     // ucPieceLine is expected to have a project record.
-                    var test = CurrentProject.WorkshopProject_Piece.First(ro => ro.Prpi_ID == element.CurrentPiece.UniqueID);
-                    if (test.Prpi_CanPlaceAbove.GetValueOrDefault() == false)
+                    var projectPiece = CurrentProject.WorkshopProject_Piece.First(ro => ro.Prpi_ID == element.CurrentPiece.UniqueID);
+                    if (projectPiece.Prpi_CanPlaceAbove.GetValueOrDefault() == false)
                     {
                         dropOk = false;
                     }
@@ -578,9 +578,9 @@ namespace PodosatAtelier
             // this will be the position of the dropped data if it is moved
             int droppedPos = -1;
             int q = 0;
-            foreach (object kk in spRightPieces.Children)
+            foreach (object child in spRightPieces.Children)
             {
-                if (kk is UIElement && ((UIElement)kk).Equals(droppedOn))
+                if (child is UIElement && ((UIElement)child).Equals(droppedOn))
                 {
                     droppedPos = q;
                     break;
@@ -622,8 +622,8 @@ namespace PodosatAtelier
                 if (placedUnderTemplatePos > templatePos)
                 {
                     var element = spRightPieces.Children[placedUnderTemplatePos] as ucPieceLine;
-                    var test = CurrentProject.WorkshopProject_Piece.First(ro => ro.Prpi_ID == element.CurrentPiece.UniqueID);
-                    if (test.Prpi_CanPlaceAbove.GetValueOrDefault() == false)
+                    var projectPiece = CurrentProject.WorkshopProject_Piece.First(ro => ro.Prpi_ID == element.CurrentPiece.UniqueID);
+                    if (projectPiece.Prpi_CanPlaceAbove.GetValueOrDefault() == false)
                     {
                         dropOk = false;
                     }

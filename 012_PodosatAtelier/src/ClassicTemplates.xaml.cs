@@ -215,7 +215,7 @@ namespace PodosatAtelier
                             var image = new System.Drawing.Bitmap(ms);
                             // Scales to 100 pixels wide keeping the aspect ratio: a 400 by 600
                             // image becomes 100 by 150.
-                            var resized = new System.Drawing.Bitmap(image, 100, (int)(100 * image.Height / image.Width));
+                            var resized = new System.Drawing.Bitmap(image, 100, 100 * image.Height / image.Width);
                             resized.Save(modelPath);
                         }
                         return true;

@@ -13,7 +13,7 @@ namespace PodosatAtelier
     public partial class MainControl : UserControl
     {
         private ServiceClient sc;
-        private bool userInteracton;
+        private bool startupScreenApplied;
 
         /// <summary>
         /// Loads the patient again by ID and treats null or non-positive size, weight and height as
@@ -60,8 +60,8 @@ namespace PodosatAtelier
             }
             // Only these two item names switch content; other items pass the check but change
             // nothing.
-            var sn = (sender as PodosatControls.SecondaryControls.Examinations.MenuItem).Name;
-            switch (sn)
+            var itemName = (sender as PodosatControls.SecondaryControls.Examinations.MenuItem).Name;
+            switch (itemName)
             {
                 case "btnEquipement":
                     RefreshNewPage();
@@ -100,8 +100,8 @@ namespace PodosatAtelier
         public void RefreshNewPage()
         {
             grdContent.Children.Clear();
-            var NewPair = new NewPair(PatientID, this);
-            grdContent.Children.Add(NewPair);
+            var newPair = new NewPair(PatientID, this);
+            grdContent.Children.Add(newPair);
         }
 
         private void List_NewPaireClicked(object sender)
@@ -132,16 +132,16 @@ namespace PodosatAtelier
             var profile = Tools.GetScreenRight(Tools.ScreenTypes.Ecran_Classique_6_0);
             if (profile != null)
             {
-                // The startup screen is applied once per control: userInteracton is set after the
+                // The startup screen is applied once per control: startupScreenApplied is set after the
                 // first pass, so reloading the control does not redirect again.
-                if (profile.Screen_Create == true && userInteracton == false )
+                if (profile.Screen_Create == true && startupScreenApplied == false )
                 {
                     if(Tools.WorkshopStartupScreen== "NewProject")
                     {
                         mmMenu.ClickButton("btnEquipement");
                         ActivateMenuItem(1);
                     }
-                    userInteracton = true;
+                    startupScreenApplied = true;
                 }
             }
         }

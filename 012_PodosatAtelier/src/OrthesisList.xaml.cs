@@ -164,7 +164,7 @@ namespace PodosatAtelier
 
             LoadProjects();
 
-            ParentControl.ActivateMenuItem(0);
+            ParentControl.ActivateMenuItem(ToolBarOption.List);
 
             // Any other non-empty Request leaves CurrentAction at its default, Open (the first
             // enum member), and still starts the storyboard.
@@ -376,11 +376,11 @@ namespace PodosatAtelier
 
             this.ParentControl.RefreshList();
 
-            this.ParentControl.Navigate(0);
+            this.ParentControl.Navigate(ToolBarOption.List);
         }
         private void UcIntegration_OnBack(object sender)
         {
-            ParentControl.Navigate(0);
+            ParentControl.Navigate(ToolBarOption.List);
             ReleaseUcIntegrationEvents(sender);
         }
         private void UcIntegration_Closed(object sender)
@@ -392,7 +392,7 @@ namespace PodosatAtelier
             }
 
             ParentControl.ActivateMenuItem(1);
-            ParentControl.Navigate(0);
+            ParentControl.Navigate(ToolBarOption.List);
             ReleaseUcIntegrationEvents(sender);
         }
 

@@ -71,8 +71,6 @@ namespace PodosatAtelier.Cart
             // the same filter. The filter lowercases each field, so matching ignores case.
             this.searchText = searchText.ToLower();
             this.fromDate = _fromDate;
-            // This is the percentage divisor used in the VAT step below, not a random value.
-            int randomNum = 100;
             // statusQuery is passed as a condition text chosen in the constructor, so the tab
             // decides which statuses are fetched.
             List<WorkshopListItemVM> projects = PodosatDataProvider.GetProjectsForAtelier(Tools.CurrentLanguage, Tools.CurrentPrat.Prac_ID, _fromDate, statusQuery);
@@ -83,8 +81,7 @@ namespace PodosatAtelier.Cart
                 // gives 100 * 20 / 100 = 20 VAT, so the VAT-included price is 120. A null
                 // Proj_Price leaves the VAT-included price null.
                 decimal? vat = (t.Proj_Price * PodosatControls.Tools.WorkshopVatRate);
-                decimal cent = randomNum;
-                decimal? ttc = vat / cent;
+                decimal? ttc = vat / 100;
                 t.Proj_VATIncludedPrice = (ht + ttc);
                 // The placeholders in the status caption are filled in before filtering, so a
                 // search on a shipping or transmission date in dd-MM-yyyy form finds the row.

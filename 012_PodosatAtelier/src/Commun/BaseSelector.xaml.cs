@@ -270,8 +270,7 @@ namespace PodosatAtelier.Commun
 
                         // No thickness is passed in. A saved thickness is applied below for the
                         // restored material.
-                        Nullable<decimal> value = new Nullable<decimal>();
-                        MaterialPresenter mp = new MaterialPresenter(vm, value, false, this.MyParent.CurrentProject.Proj_TemplateComment, string.Empty, true);
+                        MaterialPresenter mp = new MaterialPresenter(vm, null, false, this.MyParent.CurrentProject.Proj_TemplateComment, string.Empty, true);
                         mp.CommentChanged += this.Presenter_CommentChanged;
                         mp.Margin = new Thickness(5);
                         mp.Selected += this.Presenter_Selected;

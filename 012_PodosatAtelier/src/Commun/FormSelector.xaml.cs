@@ -97,11 +97,9 @@ namespace PodosatAtelier.Commun
             nuShoeSize.ValueChanged -= nuShoeSize_ValueChanged;
             MultiLanguageHelper.InitialiseUserInterface(Layoutroot, "ClassicTemplates");
 
-            int? proj_ShoeNumber = MyParent.CurrentProject.Proj_ShoeNumber;
-            int num = 0;
             // A missing or zero shoe number counts as unset, so the patient's size is shown and
             // saved to the project.
-            if (proj_ShoeNumber.GetValueOrDefault() > num)
+            if (MyParent.CurrentProject.Proj_ShoeNumber.GetValueOrDefault() > 0)
             {
                 nuShoeSize.Value = MyParent.CurrentProject.Proj_ShoeNumber;
             }
@@ -109,7 +107,7 @@ namespace PodosatAtelier.Commun
             {
                 nuShoeSize.Value = Tools.CurrentPatient.ShoeSize;
                 // Convert.ToByte throws OverflowException for sizes below 0 or above 255.
-                MyParent.CurrentProject.Proj_ShoeNumber = (byte?)Convert.ToByte(Tools.CurrentPatient.ShoeSize);
+                MyParent.CurrentProject.Proj_ShoeNumber = Convert.ToByte(Tools.CurrentPatient.ShoeSize);
             }
 
             nuShoeSize.ValueChanged += nuShoeSize_ValueChanged;
@@ -131,11 +129,9 @@ namespace PodosatAtelier.Commun
                     };
                     sfp.Clicked += Sfp_Clicked;
                     spFormes.Children.Add(sfp);
-                    int? proj_FormID = MyParent.CurrentProject.Proj_FormID;
-                    int idForm = sf.ID;
                     // Replaying the click restores the saved choice: Sfp_Clicked re-highlights the
                     // parent form and raises FormSelected, as a user click would.
-                    if (proj_FormID.GetValueOrDefault() == idForm && proj_FormID.HasValue)
+                    if (MyParent.CurrentProject.Proj_FormID == sf.ID)
                     {
                         Sfp_Clicked(sfp);
                         sfp.Active = true;
@@ -146,9 +142,8 @@ namespace PodosatAtelier.Commun
 
         private void nuShoeSize_ValueChanged()
         {
-            double? num = nuShoeSize.Value;
             // A cleared value is ignored, so the project keeps its size and no prompt appears.
-            if (!num.HasValue)
+            if (!nuShoeSize.Value.HasValue)
             {
                 return;
             }
