@@ -99,7 +99,7 @@ namespace LanbeTo
 
             if (CurrentTemplate != null)
             {
-                var custCap = PodosatDataProvider.GetCaption("ReportTemplate", CurrentTemplate.Temp_ID);
+                var custCap = PodosatDataProvider.GetCaption(PodosatDataProvider.ReportTemplateFamily, CurrentTemplate.Temp_ID);
                 txtModelName.Text = MultiLanguageHelper.GetCaptionCurrentDisplay(custCap, Tools.CurrentLanguage);
                 if (!string.IsNullOrEmpty(CurrentTemplate.Temp_ModulCode))
                     cmbLinkToModul.SelectedValue = CurrentTemplate.Temp_ModulCode;

@@ -183,7 +183,7 @@ namespace Cadelio_PodographScanner
             string FileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString().Substring(0, 10) + "_" + this.scannedFoot + ".jpg");
             // Each dimension is cut to a third with integer division, so 2550 x 3508 becomes 850 x
             // 1169.
-            Bitmap bmp = new Bitmap((System.Drawing.Image)img, new System.Drawing.Size(img.Width / 3, img.Height / 3));
+            Bitmap bmp = new Bitmap(img, new System.Drawing.Size(img.Width / 3, img.Height / 3));
             bmp.Save(FileName);
             bmp.Dispose();
             // Any value other than "left" is treated as the right foot.
@@ -203,7 +203,7 @@ namespace Cadelio_PodographScanner
         {
             PodosatDataProvider.InsertWorkshopAcquisition(new WorkshopAcquisitions()
             {
-                Acq_Date = new Nullable<DateTime>(DateTime.Now),
+                Acq_Date = DateTime.Now,
                 Acq_ID = Guid.NewGuid().ToString(),
                 Acq_ObjectPath = pth,
                 Acq_PatientID = Tools.CurrentPatient.Pati_ID,
@@ -233,7 +233,7 @@ namespace Cadelio_PodographScanner
         private void btnScanLeft_Click(object sender, RoutedEventArgs e)
         {
             this.scannedFoot = "left";
-            Window ack = (Window)new Acquisition(System.Configuration.ConfigurationManager.AppSettings["PodographScanner"]);
+            Window ack = new Acquisition(System.Configuration.ConfigurationManager.AppSettings["PodographScanner"]);
             ack.Closed += Ack_Closed;
             ack.ShowDialog();
         }
@@ -241,7 +241,7 @@ namespace Cadelio_PodographScanner
         private void btnScanRight_Click(object sender, RoutedEventArgs e)
         {
             this.scannedFoot = "right";
-            Window ack = (Window)new Acquisition(System.Configuration.ConfigurationManager.AppSettings["PodographScanner"]);
+            Window ack = new Acquisition(System.Configuration.ConfigurationManager.AppSettings["PodographScanner"]);
             ack.Closed += Ack_Closed;
             ack.ShowDialog();
         }

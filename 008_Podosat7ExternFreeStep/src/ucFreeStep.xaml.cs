@@ -215,10 +215,10 @@ namespace Podosat7ExternFreeStep
 
                 var hWnd = _panel.Handle;
                 float factor = getScalingFactor();
-                int left = (int)(0); // <- here you can set some px to shift the window from its origin
-                int top = (int)(0);
-                double hht = ActualHeight;
-                double wdt = ActualWidth;
+                int left = 0; // <- here you can set some px to shift the window from its origin
+                int top = 0;
+                double height = ActualHeight;
+                double width = ActualWidth;
 
                 ProcessStartInfo proc = new ProcessStartInfo();
                 proc.UseShellExecute = true;
@@ -230,7 +230,7 @@ namespace Podosat7ExternFreeStep
                 // The panel handle is passed so the program can place itself inside the panel.
                 // Height and width are WPF device-independent units formatted with the current
                 // culture.
-                proc.Arguments = "/ID:" + patientID.ToString() + " /LEFT:" + left.ToString() + " /TOP:" + top.ToString() + " /HEIGHT:" + hht.ToString() + " /WIDTH:" + wdt.ToString() + " /HWND:" + hWnd.ToString();
+                proc.Arguments = "/ID:" + patientID.ToString() + " /LEFT:" + left.ToString() + " /TOP:" + top.ToString() + " /HEIGHT:" + height.ToString() + " /WIDTH:" + width.ToString() + " /HWND:" + hWnd.ToString();
 
 
                 proc.WindowStyle = ProcessWindowStyle.Maximized;

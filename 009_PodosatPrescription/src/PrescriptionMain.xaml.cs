@@ -105,10 +105,10 @@ namespace PodosatPrescription
           headerWidths.Add(phct.ActualWidth);
         }
 
-      var phct2 = sender as PrescriptionHeaderPresenter;
+      var clickedHeader = sender as PrescriptionHeaderPresenter;
       // The left border is 50 when history is collapsed and 400 when expanded, so under 100 means
       // collapsed. In that compact layout, headers and phraser sit side by side.
-      currentPhraser.LoadHeader(phct2.CurrentHeader.Prhe_ID, brdLeft.Width < 100, ((PrescriptionHeaderPresenter)sender).ColorCode);
+      currentPhraser.LoadHeader(clickedHeader.CurrentHeader.Prhe_ID, brdLeft.Width < 100, clickedHeader.ColorCode);
       grdPhraser.Visibility = Visibility.Visible;
       if (brdLeft.Width < 100)
       {
@@ -189,10 +189,10 @@ namespace PodosatPrescription
 
     private void ShowHistory()
     {
-      var appo = PodosatDataProvider.GetPrescriptionHistory(Tools.CurrentPatient.Pati_ID, Tools.CurrentAppointment.Appo_ID);
-      foreach (var ap2 in appo)
+      var appointments = PodosatDataProvider.GetPrescriptionHistory(Tools.CurrentPatient.Pati_ID, Tools.CurrentAppointment.Appo_ID);
+      foreach (var appointment in appointments)
       {
-        var hist = new PrescriptionHistoryItem(ap2.Appo_ID) { Margin = new Thickness(10, 5, 10, 5) };
+        var hist = new PrescriptionHistoryItem(appointment.Appo_ID) { Margin = new Thickness(10, 5, 10, 5) };
         hist.Opened += History_Opened;
         spHistory.Children.Add(hist);
       }

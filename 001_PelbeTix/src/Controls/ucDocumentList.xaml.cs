@@ -151,18 +151,18 @@ namespace PelbeTix.Controls {
                                 if (Directory.Exists(photoFile)) {
                                     foreach (string snapShot in Directory.GetDirectories(photoFile)) {
 
-                                        string hh = Path.GetFileName(snapShot);
+                                        string snapshotName = Path.GetFileName(snapShot);
                                         // Only the photo that the exams write is listed for each
                                         // snapshot. Other images in the folder are ignored.
-                                        string kk = Path.Combine(snapShot, "Snapshot.jpg");
-                                        if (File.Exists(kk)) {
+                                        string snapshotPhoto = Path.Combine(snapShot, "Snapshot.jpg");
+                                        if (File.Exists(snapshotPhoto)) {
                                             // Substring needs a snapshot folder name of at least
                                             // ten characters; a shorter one throws, and
                                             // LoadDocuments catches it, so the reports, imported
                                             // and product lists are not loaded. Underscores in
                                             // those ten characters become dashes, e.g.
                                             // "ab_cd_efgh_x" gives "ab-cd-efgh".
-                                            lst.Add(new DocumentInfo { DocumentPath = kk, Informations = examType + "-" + hh.Substring(0, 10).Replace("_", "-"), FriendlyName = "Image" + Path.GetExtension(kk) });
+                                            lst.Add(new DocumentInfo { DocumentPath = snapshotPhoto, Informations = examType + "-" + snapshotName.Substring(0, 10).Replace("_", "-"), FriendlyName = "Image" + Path.GetExtension(snapshotPhoto) });
                                         }
 
                                     }

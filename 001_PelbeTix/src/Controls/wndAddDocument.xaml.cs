@@ -71,7 +71,7 @@ namespace PelbeTix.Controls
             {
                 tbDocumentPath.Text = Path.GetFileName(openWindow.FileName);
                 DocumentPath = openWindow.FileName;
-                // Prefills the name with the extension, which line 80 strips again.
+                // Prefills the name with the extension, which btnSave_Click strips again.
                 txtDocumentName.Text = Path.GetFileName(openWindow.FileName);
             }
         }

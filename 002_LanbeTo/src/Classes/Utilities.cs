@@ -207,11 +207,11 @@ namespace LanbeTo.Classes
                 mainStr.Append("<td>"); 
 
 
-                P7DataCenter.Templates tmp = P7DataCenter.PodosatDataProvider.GetTemplate(proj.Proj_MACTemplateID);
+                P7DataCenter.Templates template = P7DataCenter.PodosatDataProvider.GetTemplate(proj.Proj_MACTemplateID);
                 string templateDescription = "";
-                if (tmp != null)
+                if (template != null)
                 {
-                    templateDescription = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(language, "Template", tmp.Temp_Code);
+                    templateDescription = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(language, "Template", template.Temp_Code);
                     mainStr.Append("<div style='font-family:calibri;'>");
                     mainStr.Append("<b>" + P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(language, "texts", "project-template") + "</b>" + templateDescription);
                     mainStr.Append("</div>");
@@ -332,9 +332,9 @@ namespace LanbeTo.Classes
                                 // proportions kept. For example, a 200×500 image gives a ratio of
                                 // 2.5 and becomes 40×100.
                                 double targetRatio = Convert.ToDouble(img.Height) / Convert.ToDouble(img.Width);
-                                Image rmg = ResizeBmp(img, 40, (Convert.ToInt32(40 * targetRatio)));
+                                Image resized = ResizeBmp(img, 40, (Convert.ToInt32(40 * targetRatio)));
                                 string tempname = Path.Combine(temppath, Guid.NewGuid().ToString().Substring(0, 10) + ".png");
-                                rmg.Save(tempname);
+                                resized.Save(tempname);
                                 mainStr.Append("<img style='width:40px;border:1px solid dodgerblue;' src='" + tempname + "'>");
                             }
                         }
@@ -375,12 +375,12 @@ namespace LanbeTo.Classes
                             {
                                 Image img = Image.FromFile(destFilePath);
                                 double targetRatio = Convert.ToDouble(img.Height) / Convert.ToDouble(img.Width);
-                                Image rmg = ResizeBmp(img, 40, (Convert.ToInt32(40 * targetRatio)));
+                                Image resized = ResizeBmp(img, 40, (Convert.ToInt32(40 * targetRatio)));
                                 string tempname = Path.Combine(temppath, Guid.NewGuid().ToString().Substring(0, 10) + ".png");
                                 // The right-foot thermo piece is mirrored horizontally, so it
                                 // faces the opposite way from the left-foot image.
-                                rmg.RotateFlip(RotateFlipType.RotateNoneFlipX);
-                                rmg.Save(tempname);
+                                resized.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                                resized.Save(tempname);
                                 mainStr.Append("<img style='width:40px;border:1px solid dodgerblue;' src='" + tempname + "'>");
                             }
                         }
@@ -482,12 +482,12 @@ namespace LanbeTo.Classes
                                     double targetRatio = Convert.ToDouble(img.Height) / Convert.ToDouble(img.Width);
                                     // Glued thumbnails are scaled to 30 px wide, keeping the
                                     // ratio, but they are displayed at 40 px width.
-                                    Image rmg = ResizeBmp(img, 30, (Convert.ToInt32(30 * targetRatio)));
+                                    Image resized = ResizeBmp(img, 30, (Convert.ToInt32(30 * targetRatio)));
                                     string tempname = Path.Combine(temppath, Guid.NewGuid().ToString().Substring(0, 10) + ".png");
                                     // For glued pieces, the left-foot image is the one mirrored,
                                     // unlike the thermo table, where the right one is.
-                                    rmg.RotateFlip(RotateFlipType.RotateNoneFlipX);
-                                    rmg.Save(tempname);
+                                    resized.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                                    resized.Save(tempname);
                                     mainStr.Append("<img style='width:40px;border:1px solid dodgerblue;' src='" + tempname + "'>");
                                 }
                             }
@@ -536,9 +536,9 @@ namespace LanbeTo.Classes
                                 {
                                     Image img = Image.FromFile(destFilePath);
                                     double targetRatio = Convert.ToDouble(img.Height) / Convert.ToDouble(img.Width);
-                                    Image rmg = ResizeBmp(img, 30, (Convert.ToInt32(30 * targetRatio)));
+                                    Image resized = ResizeBmp(img, 30, (Convert.ToInt32(30 * targetRatio)));
                                     string tempname = Path.Combine(temppath, Guid.NewGuid().ToString().Substring(0, 10) + ".png");
-                                    rmg.Save(tempname);
+                                    resized.Save(tempname);
                                     mainStr.Append("<img style='width:40px;border:1px solid dodgerblue;' src='" + tempname + "'>");
                                 }
                             }

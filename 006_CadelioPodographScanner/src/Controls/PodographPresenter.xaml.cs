@@ -45,10 +45,10 @@ namespace Cadelio_PodographScanner.Controls
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            string[] strArray = Path.GetFileName(CurrentAcquisition.ObjectPath).Split('_');
+            string[] parts = Path.GetFileName(CurrentAcquisition.ObjectPath).Split('_');
             // A folder name dd_MM_yyyy_HH_mm_ss is shown as dd-MM-yyyy HH:mm. Seconds are dropped,
             // and a name with fewer than five parts throws.
-            this.tbHeader.Text = strArray[0] + "-" + strArray[1] + "-" + strArray[2] + " " + strArray[3] + ":" + strArray[4];
+            this.tbHeader.Text = parts[0] + "-" + parts[1] + "-" + parts[2] + " " + parts[3] + ":" + parts[4];
         }
 
         private void imgRemove_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -58,7 +58,7 @@ namespace Cadelio_PodographScanner.Controls
             PodographPresenter.DeletedEventHandler deleted = this.Deleted;
             if (deleted == null)
                 return;
-            deleted((object)this);
+            deleted(this);
         }
 
         private void btnClick_Click(object sender, RoutedEventArgs e)
@@ -66,17 +66,14 @@ namespace Cadelio_PodographScanner.Controls
             PodographPresenter.ClickEventHandler click = this.Click;
             if (click == null)
                 return;
-            click((object)this);
+            click(this);
         }
 
         public event PodographPresenter.ClickEventHandler Click;
 
         public event PodographPresenter.DeletedEventHandler Deleted;
 
-        /// <summary>
-        /// Despite the parameter name, Click passes the presenter itself.
-        /// </summary>
-        public delegate void ClickEventHandler(object filePath);
+        public delegate void ClickEventHandler(object sender);
 
         public delegate void DeletedEventHandler(object sender);
     }

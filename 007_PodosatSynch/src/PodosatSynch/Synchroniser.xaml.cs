@@ -664,14 +664,14 @@ namespace PodosatSynch
                         exPedicurie.Exsp_CreatedBy = "system";
                         exPedicurie.Exsp_CreatedDate = DateTime.Now;
                         dc.EX_Pedicurie.Add(exPedicurie);
-                        foreach (var obj2 in obj.SUBPEDICURIES)
+                        foreach (var oldSubPedicurie in obj.SUBPEDICURIES)
                         {
                             EX_SubPedicurie subPedicurie = new EX_SubPedicurie();
                             subPedicurie.Exsp_ID = Guid.NewGuid().ToString();
                             subPedicurie.Exsp_ExamID = exPedicurie.Exsp_ID;
-                            subPedicurie.Exsp_ImageName = obj2.IMAGENAME;
-                            subPedicurie.Exsp_XValue = obj2.XVALUE;
-                            subPedicurie.Exsp_YValue = obj2.YVALUE;
+                            subPedicurie.Exsp_ImageName = oldSubPedicurie.IMAGENAME;
+                            subPedicurie.Exsp_XValue = oldSubPedicurie.XVALUE;
+                            subPedicurie.Exsp_YValue = oldSubPedicurie.YVALUE;
                             dc.EX_SubPedicurie.Add(subPedicurie);
                         }
                     }
@@ -1187,7 +1187,7 @@ namespace PodosatSynch
                         pati.Pati_Title = obj.CIVILITE;
                         if (obj.POIDS< 250)
                         {
-                            pati.Pati_Weight = (decimal)obj.POIDS;
+                            pati.Pati_Weight = obj.POIDS;
                         }
                         
                             dc.Patient.Add(pati);
@@ -1667,15 +1667,15 @@ namespace PodosatSynch
                 {
                     if (existingCustomCaptions.Where(ro => ro.Capt_Family == obj.CAPT_FAMILY && ro.Capt_Code == obj.CAPT_CODE).Count() == 0)
                     {
-                        var item2 = new CustomCaption();
-                        item2.Capt_Code = obj.CAPT_CODE;
-                        item2.Capt_CS = obj.CAPT_CS;
-                        item2.Capt_EN = obj.CAPT_EN;
-                        item2.Capt_ES = obj.CAPT_ES;
-                        item2.Capt_Family = obj.CAPT_FAMILY;
-                        item2.Capt_FR = obj.CAPT_FR;
-                        item2.Capt_ID = Guid.NewGuid().ToString();
-                        dc.CustomCaption.Add(item2);
+                        var newCaption = new CustomCaption();
+                        newCaption.Capt_Code = obj.CAPT_CODE;
+                        newCaption.Capt_CS = obj.CAPT_CS;
+                        newCaption.Capt_EN = obj.CAPT_EN;
+                        newCaption.Capt_ES = obj.CAPT_ES;
+                        newCaption.Capt_Family = obj.CAPT_FAMILY;
+                        newCaption.Capt_FR = obj.CAPT_FR;
+                        newCaption.Capt_ID = Guid.NewGuid().ToString();
+                        dc.CustomCaption.Add(newCaption);
                     }
                 }
                 dc.SaveChanges();
@@ -1754,14 +1754,14 @@ namespace PodosatSynch
                 newRB.Click += Rb_Click;
                 spRubriques.Children.Add(newRB);
             }
-            var newRB2 = new PodosatControls.PodosatRadioButton();
-            newRB2.Margin = new Thickness(5);
-            newRB2.Uid = "Aucun";
-            newRB2.Code = "0";
-            newRB2.Checked = !atLeastOneChecked;
-            newRB2.HorizontalAlignment = HorizontalAlignment.Stretch;
-            newRB2.Click += Rb_Click;
-            spRubriques.Children.Insert(0, newRB2);
+            var noneButton = new PodosatControls.PodosatRadioButton();
+            noneButton.Margin = new Thickness(5);
+            noneButton.Uid = "Aucun";
+            noneButton.Code = "0";
+            noneButton.Checked = !atLeastOneChecked;
+            noneButton.HorizontalAlignment = HorizontalAlignment.Stretch;
+            noneButton.Click += Rb_Click;
+            spRubriques.Children.Insert(0, noneButton);
         }
 
         private void Rb_Click(object sender)

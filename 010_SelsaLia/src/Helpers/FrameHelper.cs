@@ -138,9 +138,9 @@ namespace SelsaLia.Helpers
             try
             {
                 var entityIndex = 0;
-                var ppp = (sender as Model).GetMousePosition(e).ConvertPoint();
-                (sender as Model).ScreenToPlane(ppp, Plane.XY, out boxStartingPoint);
-                entityIndex = (sender as Model).GetEntityUnderMouseCursor(ppp, true);
+                var mousePosition = (sender as Model).GetMousePosition(e).ConvertPoint();
+                (sender as Model).ScreenToPlane(mousePosition, Plane.XY, out boxStartingPoint);
+                entityIndex = (sender as Model).GetEntityUnderMouseCursor(mousePosition, true);
                 if (entityIndex < 0) { return; }
                 activeEntity = CurrentModel.Entities[entityIndex];
                 if (activeEntity.EntityData != null)
@@ -150,7 +150,7 @@ namespace SelsaLia.Helpers
                     if (activeEntity.EntityData.ToString().StartsWith("t-sphere-") || activeEntity.EntityData.ToString().StartsWith("t-position-"))
                     {
                         activeEntity.Selected = true;
-                        (sender as Model).ScreenToPlane(ppp, Plane.XY, out moveFrom);
+                        (sender as Model).ScreenToPlane(mousePosition, Plane.XY, out moveFrom);
                     }
                     else
                     {
@@ -175,8 +175,8 @@ namespace SelsaLia.Helpers
             // cursor on each move.
             if (e.LeftButton == MouseButtonState.Pressed && CurrentMode == Mode.Box)
             {
-                var ppp = CurrentModel.GetMousePosition(e).ConvertPoint();
-                CurrentModel.ScreenToPlane(ppp, Plane.XY, out boxEndPoint);
+                var mousePosition = CurrentModel.GetMousePosition(e).ConvertPoint();
+                CurrentModel.ScreenToPlane(mousePosition, Plane.XY, out boxEndPoint);
                 CreateBox(boxStartingPoint, boxEndPoint);
                 CurrentModel.Invalidate();
             }

@@ -235,8 +235,8 @@ namespace PodosatSynch.Podosat6DataProvider
                             // ItemCount counts only the rows that were kept. Each check scans the
                             // list built so far, so the cost grows with the square of the number
                             // of rows.
-                            var me = (_result.List as List<Entity.P6CustomCaption>).Where(ro => ro.CAPT_CODE == obj.CAPT_CODE && ro.CAPT_FAMILY == obj.CAPT_FAMILY);
-                            if ( me.Count() == 0 ) {
+                            var sameKey = (_result.List as List<Entity.P6CustomCaption>).Where(ro => ro.CAPT_CODE == obj.CAPT_CODE && ro.CAPT_FAMILY == obj.CAPT_FAMILY);
+                            if ( sameKey.Count() == 0 ) {
                                 _result.ItemCount++;
 
                                 (_result.List as List<Entity.P6CustomCaption>).Add(obj);
