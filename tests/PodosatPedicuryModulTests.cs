@@ -128,7 +128,7 @@ namespace Tests
         [Fact]
         public void EachCommentTagNamesAStringPropertyOfTheExam()
         {
-            string xaml = Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "018_PodosatPedicuryModul", "src", "PedicurieExam.xaml");
+            string xaml = Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "PodosatPedicuryModul", "src", "PedicurieExam.xaml");
             var tags = XDocument.Load(xaml).Descendants().Where(ro => ro.Name.LocalName == "PedicuryComment").Select(ro => (string)ro.Attribute("Tag")).ToList();
 
             Assert.Equal(22, tags.Count);
