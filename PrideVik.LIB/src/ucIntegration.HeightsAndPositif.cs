@@ -534,8 +534,9 @@ namespace PrideVik.LIB
                 grdPieceManipulation.Visibility = Visibility.Collapsed;
 
                 // The project is saved and isDirty cleared before the screen closes, so closing is
-                // not treated as leaving unsaved changes.
+                // not treated as leaving unsaved changes. A failed save keeps the screen open.
                 SaveProject(true, true);
+                if (saveFailed) return;
                 isDirty = false;
                 sceneLeft.ActionMode = actionType.Rotate;
                 sceneRight.ActionMode = actionType.Rotate;
