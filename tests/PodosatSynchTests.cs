@@ -36,6 +36,8 @@ namespace Tests
                     "CREATE TABLE RDV (N_RDV INTEGER, N_CLIENT INTEGER, NUM_PRATICIEN INTEGER, DATE_RDV DATE, STARTTIME TIMESTAMP, ENDTIME TIMESTAMP, HEURE_RDV TIME, NOTES VARCHAR(100), RESUMER VARCHAR(50), STATUT VARCHAR(10), SUBJECT VARCHAR(100))",
                     "CREATE TABLE PRATICIEN (NUM_PRATICIEN INTEGER, NOM VARCHAR(50), ADRESSE1 VARCHAR(50), ADRESSE2 VARCHAR(50), CIVILITE VARCHAR(10), CODE_P VARCHAR(10), COULEUR INTEGER, EMAIL VARCHAR(50), FAX VARCHAR(20), LOGIN VARCHAR(20), LOGO VARCHAR(50), MEMO VARCHAR(50), NAGREMNT VARCHAR(20), NUM_SPECIALITE INTEGER, NUM_VILLE INTEGER, PASSWORD VARCHAR(20), TYPE VARCHAR(10), VILLE VARCHAR(50))",
                     "CREATE TABLE CULTURE_UTILISATEUR (USER_ID INTEGER, USER_CULTURE VARCHAR(10))",
+                    "CREATE TABLE EX_PEDICURIE (N_EX_PEDICURIE INTEGER, N_RDV INTEGER, CREATEDBY INTEGER, CREATEDDATE TIMESTAMP, UPDATEDBY INTEGER, UPDATEDDATE TIMESTAMP, REMARQUES VARCHAR(100))",
+                    "CREATE TABLE EX_SUBPEDICURIE (N_EX_PEDICURIE INTEGER, XVALUE INTEGER, YVALUE INTEGER, UID VARCHAR(40), IMAGENAME VARCHAR(50))",
                 })
                 {
                     using (FbCommand cmd = new FbCommand(sql, cn)) cmd.ExecuteNonQuery();
@@ -57,6 +59,9 @@ namespace Tests
                     "INSERT INTO PRATICIEN (NUM_PRATICIEN, NOM) VALUES (3, 'Roux')",
                     "INSERT INTO CULTURE_UTILISATEUR VALUES (1, 'EN-GB')",
                     "INSERT INTO CULTURE_UTILISATEUR VALUES (3, 'D')",
+                    "INSERT INTO EX_PEDICURIE (N_EX_PEDICURIE, N_RDV) VALUES (1, 10)",
+                    "INSERT INTO EX_SUBPEDICURIE VALUES (1, 120, 45, 'a', 'pied.png')",
+                    "INSERT INTO EX_SUBPEDICURIE VALUES (1, NULL, 60, 'b', 'pied.png')",
                 })
                 {
                     using (FbCommand cmd = new FbCommand(sql, cn)) cmd.ExecuteNonQuery();
@@ -138,6 +143,16 @@ namespace Tests
             List<P6.P6Bank> banks = (List<P6.P6Bank>)result.List;
             Assert.Equal(new[] { "Banque A" }, banks.Select(ro => ro.LIB_BANQUE));
             Assert.Equal(1, result.ItemCount);
+        }
+
+        [Fact]
+        public void APedicurePointThatFailsToConvertEndsTheReadWithTheError()
+        {
+            // The second point of the one pedicure exam has no X: the exam isn't imported without it.
+            P6.Podosat6Result result = OldData().Ex_Pedicuries();
+
+            Assert.NotNull(result.Exception);
+            Assert.Empty((List<P6.Ex_Pedicurie>)result.List);
         }
 
         [Fact]
