@@ -535,8 +535,7 @@ namespace PrideVik.LIB
 
                 // The project is saved and isDirty cleared before the screen closes, so closing is
                 // not treated as leaving unsaved changes. A failed save keeps the screen open.
-                SaveProject(true, true);
-                if (saveFailed) return;
+                if (!SaveProject(true, true)) return;
                 isDirty = false;
                 sceneLeft.ActionMode = actionType.Rotate;
                 sceneRight.ActionMode = actionType.Rotate;

@@ -186,14 +186,12 @@ namespace PrideVik.LIB
             if (OnBack != null) OnBack(this);
         }
 
-        private bool saveFailed;
-
-        internal void SaveProject(bool showWaiter = true, bool updatedbyChanged = true)
+        /// <summary>Returns false when the save failed.</summary>
+        internal bool SaveProject(bool showWaiter = true, bool updatedbyChanged = true)
         {
             // Without a loaded project there is nothing to price or save, so the call is a no-op.
-            if (CurrentProject == null) return;
+            if (CurrentProject == null) return true;
 
-            saveFailed = false;
             try
             {
 
@@ -272,11 +270,12 @@ namespace PrideVik.LIB
             catch (Exception ex)
             {
 
-                // Errors are logged without being rethrown; the failure is recorded in
-                // saveFailed.
-                saveFailed = true;
+                // Errors are logged without being rethrown; the caller learns of the failure
+                // from the result.
                 LogManager.ParseError(ex, "SaveProject", false);
+                return false;
             }
+            return true;
         }
 
         private void RefreshProjectPrice()
@@ -361,8 +360,7 @@ namespace PrideVik.LIB
             // with the refreshed price.
             string previousStatus = CurrentProject.Proj_Status;
             CurrentProject.Proj_Status = "tosend";
-            SaveProject(true);
-            if (saveFailed)
+            if (!SaveProject(true))
             {
                 CurrentProject.Proj_Status = previousStatus;
                 rbiWait.Visibility = Visibility.Collapsed;
