@@ -60,8 +60,6 @@ internal sealed class MeshRefiner2 {
 
     protected QualityEvaluator MetricSource;
 
-    private System.Double starScore;
-
     public MeshRefiner2(TetraNodeSet nodes, CoordinateSolver surface, NeighborSearcher searcher, SegmentMath segments, QualityEvaluator evaluator) {
         this.UseSizeField = true;
         this.UseSmoothing = true;
@@ -717,8 +715,7 @@ internal sealed class MeshRefiner2 {
                 // Grows the star one neighbor at a time, nearest first, and stops at the first
                 // size that does not raise the score.
                 for (size = 1U; size <= available; size++) {
-                    this.ComputeStarQuality(refiner, points, metrics, radiusSquared, point, metric, neighbors, size, score, candidate, candidateMetric, unset);
-                    score = this.starScore;
+                    this.ComputeStarQuality(refiner, points, metrics, radiusSquared, point, metric, neighbors, size, ref score, candidate, candidateMetric, unset);
                     if (!(score > bestScore)) {
                         break;
                     }
@@ -762,7 +759,7 @@ internal sealed class MeshRefiner2 {
     /// over the center and each neighbor. Each term must be over 0.5, that is d &lt; r, or the
     /// score is 0.
     /// </summary>
-    protected void ComputeStarQuality(MeshRefiner refiner, devDept.Meshing.dense2D points, ElementSet metrics, System.Double radiusSquared, System.Double[] center, Complex centerMetric, devDept.Meshing.dense1D_uint neighbors, System.UInt32 count, System.Double score, System.Double[] centroid, Complex centroidMetric, System.UInt32 element) {
+    protected void ComputeStarQuality(MeshRefiner refiner, devDept.Meshing.dense2D points, ElementSet metrics, System.Double radiusSquared, System.Double[] center, Complex centerMetric, devDept.Meshing.dense1D_uint neighbors, System.UInt32 count, ref System.Double score, System.Double[] centroid, Complex centroidMetric, System.UInt32 element) {
         System.Boolean accepted;
         System.UInt32 index;
         System.UInt32 cursor;
@@ -812,8 +809,6 @@ internal sealed class MeshRefiner2 {
         if (!accepted) {
             score = 0.0;
         }
-
-        this.starScore = score;
     }
 
     /// <summary>
