@@ -170,7 +170,6 @@ namespace SelsaTo
             StreamType sType = new StreamType();
             string fullPath = m_fileHandler.DocumentFileName; 
             string shortPath = (fullPath != null) ? System.IO.Path.GetFileName(fullPath) : null;
-            string FilePath = path + shortPath;
             string targetPath = fullPath;
             bool MergeData = false;
             SaveSettings settings = new SaveSettings();
