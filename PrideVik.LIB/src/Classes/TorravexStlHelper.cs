@@ -10,41 +10,11 @@ namespace PrideVik.LIB.Classes
     {
         #region IMPORTED METHODS
 
-        public static Point3D GetHeelCenter(Mesh mesh)
-        {
-            double height = mesh.BoxMax.Y - mesh.BoxMin.Y;
-            double heelLevel = mesh.BoxMin.Y + height * (1.0 / 7);
+        // The same band search as ZoneHelper's: heel at 1/7 and forefoot at 4.25/7 of the height
+        // above BoxMin.Y.
+        public static Point3D GetHeelCenter(Mesh mesh) => ZoneHelper.GetHeelCenter(mesh);
 
-            // The band is 2 units either side of height/7. It is measured from BoxMin.Y. For a
-            // height of 280 and BoxMin.Y of 0, the band is Y 38..42.
-            List<Point3D> levelPoints = mesh.Vertices.Where(ro => ro.Y >= (heelLevel - 2) && ro.Y <= (heelLevel + 2)).ToList();
-            // Max and Min throw if no vertex falls in the band. A sparse mesh can
-            // therefore throw here.
-            double xCenter = (levelPoints.Max(ro => ro.X) + levelPoints.Min(ro => ro.X)) / 2;
-
-            // This takes the first vertex within 2 units of the band's X midpoint, not an averaged
-            // point. If no vertex is that close, the band vertex nearest the midpoint is used.
-            Point3D heelCenter = levelPoints.Where(ro => ro.X >= (xCenter - 2) && ro.X <= (xCenter + 2)).FirstOrDefault()
-                ?? levelPoints.OrderBy(ro => System.Math.Abs(ro.X - xCenter)).First();
-
-            return heelCenter;
-        }
-
-        public static Point3D GetFrontFootCenter(Mesh mesh)
-        {
-            double height = mesh.BoxMax.Y - mesh.BoxMin.Y;
-            // Same band method at 4.25/7 of the height above BoxMin.Y. For a height of 280 and
-            // BoxMin.Y of 0, the band is Y 168..172.
-            double frontCenterLevel = mesh.BoxMin.Y + height * (4.25 / 7);
-            List<Point3D> levelPoints = mesh.Vertices.Where(ro => ro.Y >= frontCenterLevel - 2 && ro.Y <= frontCenterLevel + 2).ToList();
-
-            double xCenter = (levelPoints.Max(ro => ro.X) + levelPoints.Min(ro => ro.X)) / 2;
-
-            Point3D frontCenter = levelPoints.Where(ro => ro.X >= (xCenter - 2) && ro.X <= (xCenter + 2)).FirstOrDefault()
-                ?? levelPoints.OrderBy(ro => System.Math.Abs(ro.X - xCenter)).First();
-
-            return frontCenter;
-        }
+        public static Point3D GetFrontFootCenter(Mesh mesh) => ZoneHelper.GetFrontFootCenter(mesh);
 
         /// <summary>
         /// Rotates the sole so its heel-to-front line follows the foot's, then moves it. It lands 5
