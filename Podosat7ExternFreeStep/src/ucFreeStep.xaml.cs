@@ -248,7 +248,7 @@ namespace Podosat7ExternFreeStep
                     pr.Refresh();
                 }
 
-                SetParent(pr.Handle, _panel.Handle);
+                SetParent(pr.MainWindowHandle, _panel.Handle);
 
             }
             catch (Exception ex)
