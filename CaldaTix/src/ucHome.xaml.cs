@@ -501,10 +501,10 @@ namespace CaldaTix
         {
             // Cancel goes back to the practitioner's saved file, or to the built-in layout when
             // none exists.
-            HideShowHomeItems();
             btnSave.Visibility = Visibility.Collapsed;
             btnCancel.Visibility = Visibility.Collapsed;
             LoadLayoutFromString();
+            HideShowHomeItems();
         }
         #endregion
     }
