@@ -707,9 +707,10 @@ namespace SelsaLia
         }
 
         /// <summary>
-        /// The exam is replaced by a fresh EX_Marche that keeps only its ID and appointment. Title,
-        /// remarks, every finding and the creation, update and validation fields all return to the
-        /// defaults of a new object. The result is saved and the screen is rendered again.
+        /// The exam is replaced by a fresh EX_Marche that keeps only its ID, appointment, creator
+        /// and creation date. Title, remarks, every finding and the update and validation fields
+        /// all return to the defaults of a new object. The result is saved and the screen is
+        /// rendered again.
         /// </summary>
         private void btnReinit_Click(object sender, RoutedEventArgs e)
         {

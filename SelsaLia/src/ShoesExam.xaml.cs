@@ -372,7 +372,7 @@ namespace SelsaLia
         private void LoadShoeInformations()
         {
             // These lists are cleared first so that a repeated Loaded does not duplicate buttons.
-            // wpShoeModels is cleared by CrbBrand_Click instead.
+            // wpShoeModels is cleared where the exam's brand fills it below.
             this.wpShoeTypes.Children.Clear();
             this.wpInsoleTypes.Children.Clear();
             this.wpShoeBrands.Children.Clear();
@@ -412,13 +412,13 @@ namespace SelsaLia
                 if (this.CurrentExam.Brand == b.Brand_ID)
                 {
                     crb.Active = true;
-                    // This is called directly, before the Click handler is attached, so the
-                    // selected brand fills its models once rather than twice. It also runs
-                    // UpdateAndSaveScreen, so loading an exam that has a brand writes the record,
-                    // captures the views and can lock the consultation. On the first load ExamPath
-                    // is still unset at this point, because UserControl_Loaded assigns it only
-                    // after LoadShoeInformations.
-                    CrbBrand_Click(crb);
+                    // The selected brand's models are shown as CrbBrand_Click shows them, but
+                    // without its UpdateAndSaveScreen, so loading does not stamp and save the
+                    // record, capture the views or lock the consultation.
+                    this.wpShoeModels.Children.Clear();
+                    FillModels(b.Brand_ID);
+                    this.wpShoeModels.Visibility = Visibility.Visible;
+                    this.lblModelUpper.Visibility = Visibility.Visible;
                 }
                 crb.Click += CrbBrand_Click;
                 this.wpShoeBrands.Children.Add(crb);

@@ -1472,8 +1472,8 @@ namespace SelsaLia
 
         /// <summary>
         /// After confirmation, the drawings and toggles are reset. The record is then replaced by a
-        /// new one that keeps only the exam ID and appointment ID; every other field, including
-        /// title, remarks and creator, starts at its default.
+        /// new one that keeps only the exam ID, appointment ID, creator and creation date; every
+        /// other field, including title and remarks, starts at its default.
         /// </summary>
         private void btnReinit_Click(object sender, RoutedEventArgs e)
         {
