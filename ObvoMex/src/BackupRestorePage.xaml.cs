@@ -74,7 +74,8 @@ namespace ObvoMex
                 string param;
 
                 // FileMode.Create overwrites any earlier parameter file. The using block closes it
-                // before the manager starts, so the file is fully written when launched.
+                // before the manager starts, so the file is fully written when launched. It holds the
+                // database password: SelbeNex deletes it once read.
                 using (FileStream fs = new FileStream("BackupParameters.txt", FileMode.Create))
                 {
                     // The fields are joined with "$" in this order: operation, destination folder,

@@ -40,6 +40,7 @@ namespace SelbeNex
                 if (!File.Exists("BackupParameters.txt"))
                 {
                     MessageBox.Show("Appel erroné de la part de Telderex 7");
+                    e.Cancel = true;
                     return;
                 }
 
@@ -54,6 +55,8 @@ namespace SelbeNex
                     // below throw into the catch.
                     parameters = System.Text.Encoding.UTF8.GetString(bytes).Split(new string[] { "$" }, StringSplitOptions.RemoveEmptyEntries);
                 }
+                // The file holds the database password: it is not left on disk once read.
+                File.Delete("BackupParameters.txt");
 
 
 
@@ -202,7 +205,8 @@ namespace SelbeNex
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                this.Close();
+                e.Cancel = true;
+                this.Dispatcher.BeginInvoke(new Action(() => this.Close()));
             }
 
 
@@ -210,7 +214,11 @@ namespace SelbeNex
 
         private void BgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            MessageBox.Show("Transaction réussiée.");
+            // A failure already reported by DoWork cancels the work: no success is shown then.
+            if (!e.Cancelled)
+            {
+                MessageBox.Show("Transaction réussiée.");
+            }
             this.Close();
         }
 
