@@ -90,6 +90,21 @@ namespace Tests
             Assert.Equal(0, pivot.Y, 6);
         }
 
+        // A thermo-base lying away from Y 0 is pivoted on its own heel vertex, and its moves are read from that vertex.
+        [Fact]
+        public void ThermoBaseCorrection_TracksItsHeelVertexWhereverThePieceLies()
+        {
+            Mesh sole = Sole();
+            sole.Translate(0, 200, 1);
+            sole.EntityData = "thermo-base";
+            var correction = new Correction(sole);
+            Assert.Equal(new Point3D(50, 200, 1), correction.PivotPoint);
+
+            sole.Translate(7, -3, 0);
+            Assert.Equal(7, correction.DeltaX, 6);
+            Assert.Equal(-3, correction.DeltaY, 6);
+        }
+
         // The arch points' angle: from p1->p2 to p1->p3 in the XY plane, its sign the side of p3.
         [Fact]
         public void GetAngleBetween_IsSignedBySideOfTheThirdPoint()

@@ -529,8 +529,8 @@ namespace PrideVik.LIB.Classes
                 // the vertex as the mesh moves. DeltaX and DeltaY are the difference between the
                 // two.
                 PivotPoint = new Point3D(pivotPoint.X, pivotPoint.Y, pivotPoint.Z);
-                // When GetPivotPoint falls back to a synthesized point, that point may not be one
-                // of the vertices, and IndexOf then gives -1.
+                // Only a mesh with no height in Y makes GetPivotPoint fall back to a synthesized
+                // point, which may not be one of the vertices, and IndexOf then gives -1.
                 PivotPointIndex = ent.Vertices.ToList().IndexOf(pivotPoint);
             }
         }
@@ -612,10 +612,9 @@ namespace PrideVik.LIB.Classes
         /// <param name="ent">Entity which contains pivot point.</param>
         public static Point3D GetPivotPoint(Entity ent)
         {
-            // The threshold is a quarter of BoxMax.Y + BoxMin.Y, not of the height. A box from Y 0
-            // to 300 keeps vertices below 75. A box from Y 100 to 300 keeps none, because the
-            // threshold is 100 and the test is strict, so the fallback is used.
-            var vertices = ent.Vertices.Where(ro => ro.Y < (ent.BoxMax.Y + ent.BoxMin.Y) / 4).ToList();
+            // The heel is the lowest quarter of the box's height. A box from Y 0 to 300 keeps
+            // vertices below 75, and a box from Y 100 to 300 keeps those below 150.
+            var vertices = ent.Vertices.Where(ro => ro.Y < ent.BoxMin.Y + (ent.BoxMax.Y - ent.BoxMin.Y) / 4).ToList();
             Point3D pivotPoint;
             if (vertices.Count > 0)
             {
@@ -627,7 +626,8 @@ namespace PrideVik.LIB.Classes
             else
             {
                 var centerX = (ent.BoxMax.X + ent.BoxMin.X) / 2;
-                // The fallback is the middle of the box's bottom edge at Z 0.
+                // The fallback, for a mesh with no height in Y, is the middle of the box's bottom
+                // edge at Z 0.
                 pivotPoint = new Point3D(centerX, ent.BoxMin.Y, 0);
             }
 

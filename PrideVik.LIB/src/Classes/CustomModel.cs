@@ -51,12 +51,11 @@ namespace PrideVik.LIB.Classes
                             ParentControl.SelectedScene = "left";
                             ParentControl.SelectedScene = "right";
                         }
-                    }
-                    // The event fires even when the user answers No, so handlers receive the piece
-                    // code without the piece having been removed.
-                    if (PieceDeleted != null)
-                    {
-                        PieceDeleted(this, deleteEntity.EntityData.ToString());
+                        // The event fires only once the user has confirmed and the piece is removed.
+                        if (PieceDeleted != null)
+                        {
+                            PieceDeleted(this, deleteEntity.EntityData.ToString());
+                        }
                     }
                 }
             }

@@ -92,9 +92,9 @@ namespace PrideVik.LIB.Classes
             {
                 Point3D p = resultVertices[i];
                 
-                // This fails on an empty selection, which happens when no boundary vertex passes
-                // the side test.
-                var distance = result.Min(v => v.DistanceTo(p));
+                // An empty selection, when no boundary vertex passes the side test, counts as out
+                // of reach, so the mesh is returned unchanged.
+                var distance = result.Select(v => v.DistanceTo(p)).DefaultIfEmpty(distanceInMm).Min();
                 if (distance < distanceInMm)
                 {
                     // Distances are clamped to at least 1, so the lift is at most amount × 0.98.
