@@ -92,6 +92,50 @@ public class devDeptMeshingTests
     }
 
     [Fact]
+    public void CrossProduct_ReadsLeftFromLeftIndex()
+    {
+        // x × y = z, with x stored at position 3, behind three other values.
+        var right = new double[] { 0.0, 1.0, 0.0 };
+        var result = new double[3];
+        VectorKernels.CrossProduct(3u, new double[] { 9.0, 9.0, 9.0, 1.0, 0.0, 0.0 }, 0u, right, 0u, result);
+        Assert.Equal(new[] { 0.0, 0.0, 1.0 }, result);
+
+        // The matrix_fixed form: column 1 of a 3x2 matrix (position 3).
+        var columns = new matrix_fixed(3u, 2u);
+        for (uint r = 0; r < 3u; r++) columns.insertAt(r, 0u, 9.0);
+        columns.insertAt(0u, 1u, 1.0);
+        result = new double[3];
+        VectorKernels.CrossProduct(3u, columns, 0u, right, 0u, result);
+        Assert.Equal(new[] { 0.0, 0.0, 1.0 }, result);
+    }
+
+    [Fact]
+    public void UniqueValueList_KeepsItsOwnLookup_AndHoldsTheValuesOfASetOrARange()
+    {
+        var source = new UniqueValueList();
+        source.push_back(1.0);
+        source.push_back(2.0);
+        var copy = new UniqueValueList();
+        Assert.True(copy.AssignFrom(source));
+        copy.push_back(3.0);
+        Assert.False(source.ContainsValue(3.0));
+        source.push_back(3.0);
+        Assert.Equal(2u, source.IndexOfValue(3.0));
+        copy.clear();
+        Assert.True(source.ContainsValue(1.0));
+
+        var sorted = new UniqueValueList();
+        Assert.True(sorted.AssignFromSet(new System.Collections.Generic.HashSet<uint> { 5u, 3u, 9u }));
+        Assert.Equal(new[] { 3.0, 5.0, 9.0 }, sorted.ToArray());
+        Assert.Equal(2u, sorted.IndexOfValue(9.0));
+
+        var part = new UniqueValueList(0u, 2u, sorted);
+        Assert.Equal(new[] { 3.0, 5.0 }, part.ToArray());
+        Assert.Equal(1u, part.IndexOfValue(5.0));
+        Assert.False(part.ContainsValue(9.0));
+    }
+
+    [Fact]
     public void Tetramesh_WithoutValidToken_Throws()
     {
         Assert.ThrowsAny<Exception>(() => new Tetramesh(null));

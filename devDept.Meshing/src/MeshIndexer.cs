@@ -38,16 +38,17 @@ internal sealed class MeshIndexer
         {
             return -2;
         }
-        // Clears both point sets before building, so the trackers below run with no point set
-        // stored.
+        // Clears both point sets before building, so only the set built below stays stored.
         ResetMeshes();
         if (points.rows() == 2)
         {
+            planarPoints = points;
             CubeSearch planarTracker = new CubeSearch(points, 2);
             planarTracker.bau(indices.size());
         }
         else if (points.rows() == 3)
         {
+            spatialPoints = points;
             CubeSearch spatialTracker = new CubeSearch(points, 3);
             spatialTracker.bau(indices.size());
         }

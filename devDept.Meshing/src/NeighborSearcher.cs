@@ -59,8 +59,12 @@ internal sealed class NeighborSearcher
     if (tracker.IsEmpty())
       return;
     ComputeSearchBox(center, bounds, lower, upper);
-    // Candidates that pass are appended after the existing range. The final resize keeps only the
-    // kept ones.
+    this.candidates.clear();
+    tracker.CollectRange(lower, upper, this.candidates.begin(), this.candidates);
+    for (index = this.candidates.begin(); index != this.candidates.end(); ++index)
+      result.push_back(new DistanceEntry(new Tuple<double, uint>(0.0, this.candidates.getAt(index))));
+    // Candidates that pass are moved to the front in place. The final resize keeps only the kept
+    // ones.
     index = kept = result.begin();
     for (; index != result.end(); ++index)
     {
@@ -73,7 +77,7 @@ internal sealed class NeighborSearcher
         // A point exactly at the threshold counts as a neighbour.
         if (distance <= this.threshold)
         {
-          result.push_back(new DistanceEntry(new Tuple<double, uint>(distance, vertex)));
+          result[kept] = new DistanceEntry(new Tuple<double, uint>(distance, vertex));
           ++kept;
         }
       }
@@ -91,7 +95,7 @@ internal sealed class NeighborSearcher
     dense2D grid = tracker.GetGrid();
     double[] point = new double[(int)SegmentMath.SharedCellCount];
     uint column = grid.data_col(vertex);
-    ArrayFactory.CreateColumnVector(point, (double)column);
+    VectorKernels.copy_n(column, (dense1D)grid, 0U, point, this.dimension);
     Complex bounds = new Complex();
     indices.clear();
     distances.clear();
@@ -184,7 +188,8 @@ internal sealed class NeighborSearcher
 
   public bool TestNeighborhoodOf(uint vertex, ElementSet sizes, CubeSearch search)
   {
-    double[] point = new double[(int)search.GetGrid().data_col(vertex)];
+    double[] point = new double[(int)this.dimension];
+    VectorKernels.copy_n(search.GetGrid().data_col(vertex), (dense1D)search.GetGrid(), 0U, point, this.dimension);
     Complex bounds = new Complex();
     sizes.ReadAt(vertex, bounds);
     return this.TestNeighborhood(point, bounds, sizes, search);

@@ -20,8 +20,12 @@ internal sealed class UniqueValueList : devDept.Meshing.dense1D
     {
         uint count = (last) - (first);
 
-        base.reserve(count, 1u);
+        base.resize(count);
         ArrayAlgorithms.CopyVectorListRange(first, last, source, begin(), this);
+        for (uint index = 0; index < count; index++)
+        {
+            indexByValue.Add(this.getAt(index), index);
+        }
     }
 
     public override void clear()
@@ -39,9 +43,9 @@ internal sealed class UniqueValueList : devDept.Meshing.dense1D
             return false;
         }
 
-        // The lookup dictionary is shared with source rather than copied, so later additions to
-        // either list also change the other's lookup.
-        indexByValue = source.indexByValue;
+        // The lookup dictionary is copied, not shared, so later additions to or clearing of either
+        // list leave the other's lookup as it was.
+        indexByValue = new System.Collections.Generic.Dictionary<double, uint>(source.indexByValue);
 
         return true;
     }
@@ -52,7 +56,7 @@ internal sealed class UniqueValueList : devDept.Meshing.dense1D
 
         clear();
 
-        if (!resize(count))
+        if (!reserve(count))
         {
             return false;
         }
@@ -67,7 +71,7 @@ internal sealed class UniqueValueList : devDept.Meshing.dense1D
         while (index < count)
         {
             double value = this.getAt(cursor);
-            indexByValue.Add(value, index);
+            indexByValue[value] = index;
             index++;
             cursor++;
         }

@@ -1550,9 +1550,9 @@ internal static class VectorKernels
         var rightX = right[(int)rightIndex];
         var rightY = right[(int)rightIndex + 1];
         var rightZ = right[(int)rightIndex + 2];
-        result[(int)resultIndex] = left[(int)leftIndex + 1] * rightZ - left[2] * rightY;
-        result[(int)resultIndex + 1] = left[(int)leftIndex + 2] * rightX - left[0] * rightZ;
-        result[(int)resultIndex + 2] = left[(int)leftIndex] * rightY - left[1] * rightX;
+        result[(int)resultIndex] = left[(int)leftIndex + 1] * rightZ - left[(int)leftIndex + 2] * rightY;
+        result[(int)resultIndex + 1] = left[(int)leftIndex + 2] * rightX - left[(int)leftIndex] * rightZ;
+        result[(int)resultIndex + 2] = left[(int)leftIndex] * rightY - left[(int)leftIndex + 1] * rightX;
     }
 
     public static void CrossProduct(uint leftIndex, devDept.Meshing.matrix_fixed left, uint rightIndex, double[] right, uint resultIndex, double[] result)
@@ -1560,9 +1560,9 @@ internal static class VectorKernels
         var rightX = right[(int)rightIndex];
         var rightY = right[(int)rightIndex + 1];
         var rightZ = right[(int)rightIndex + 2];
-        result[(int)resultIndex] = left[leftIndex + 1U] * rightZ - left[2U] * rightY;
-        result[(int)resultIndex + 1] = left[leftIndex + 2U] * rightX - left[0U] * rightZ;
-        result[(int)resultIndex + 2] = left[leftIndex] * rightY - left[1U] * rightX;
+        result[(int)resultIndex] = left[leftIndex + 1U] * rightZ - left[leftIndex + 2U] * rightY;
+        result[(int)resultIndex + 1] = left[leftIndex + 2U] * rightX - left[leftIndex] * rightZ;
+        result[(int)resultIndex + 2] = left[leftIndex] * rightY - left[leftIndex + 1U] * rightX;
     }
 
     public static void CrossProduct(uint leftIndex, devDept.Meshing.matrix_fixed left, uint rightIndex, devDept.Meshing.matrix_fixed right, uint resultIndex, double[] result)
@@ -1570,9 +1570,9 @@ internal static class VectorKernels
         var rightX = right[rightIndex];
         var rightY = right[rightIndex + 1U];
         var rightZ = right[rightIndex + 2U];
-        result[(int)resultIndex] = left[leftIndex + 1U] * rightZ - left[2U] * rightY;
-        result[(int)resultIndex + 1] = left[leftIndex + 2U] * rightX - left[0U] * rightZ;
-        result[(int)resultIndex + 2] = left[leftIndex] * rightY - left[1U] * rightX;
+        result[(int)resultIndex] = left[leftIndex + 1U] * rightZ - left[leftIndex + 2U] * rightY;
+        result[(int)resultIndex + 1] = left[leftIndex + 2U] * rightX - left[leftIndex] * rightZ;
+        result[(int)resultIndex + 2] = left[leftIndex] * rightY - left[leftIndex + 1U] * rightX;
     }
 
     /// <summary>
