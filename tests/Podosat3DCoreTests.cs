@@ -182,5 +182,13 @@ namespace Tests
             }
             File.Delete(path);
         }
+
+        [Fact]
+        public void ProjectDataOfAnotherTypeIsRefusedBeforeItIsBuilt()
+        {
+            // A scan record itself can't be written here: FootScan's CurveMode (ucIntegration) needs PresentationFramework.
+            string other = TwoDHelper.ObjectToString(new System.Collections.Hashtable { { "Scan", 1 } });
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => TwoDHelper.StringToObject(other));
+        }
     }
 }

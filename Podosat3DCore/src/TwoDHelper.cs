@@ -123,7 +123,7 @@ namespace Podosat3DCore.Core
             
             byte[] bytes2 = Convert.FromBase64String(projectData);
             MemoryStream stream = new MemoryStream();
-            System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new ScanResultBinder() };
             stream.Write(bytes2, 0, bytes2.Length);
             stream.Seek(0, SeekOrigin.Begin);
             

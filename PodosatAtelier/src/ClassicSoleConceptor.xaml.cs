@@ -667,7 +667,7 @@ namespace PodosatAtelier
             ScanResult scan = null;
             if (System.IO.File.Exists(record))
                 using (System.IO.FileStream stream = System.IO.File.OpenRead(record))
-                    scan = (ScanResult)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(stream);
+                    scan = (ScanResult)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new ScanResultBinder() }.Deserialize(stream);
             scan = scan ?? new ScanResult { ProjectNo = CurrentProject.Proj_ID, RootPath = ProjectRoot };
             scan.LeftFoot = scan.LeftFoot ?? new FootScan();
             scan.RightFoot = scan.RightFoot ?? new FootScan();

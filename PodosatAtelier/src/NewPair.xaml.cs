@@ -286,7 +286,7 @@ namespace PodosatAtelier
                     ScanResult scanResult = null;
                     using (FileStream fileStream = File.OpenRead(projectWorkspace + @"\ScanObject.cprn"))
                     {
-                        BinaryFormatter serializer = new BinaryFormatter();
+                        BinaryFormatter serializer = new BinaryFormatter { Binder = new ScanResultBinder() };
                         scanResult = (ScanResult)serializer.Deserialize(fileStream);
 
                         scanResult.ProjectStatus = "Projet en cours";
@@ -360,7 +360,7 @@ namespace PodosatAtelier
             {
                 using (FileStream fileStream = File.OpenRead(scanPath + @"\ScanObject.cprn"))
                 {
-                    BinaryFormatter serializer = new BinaryFormatter();
+                    BinaryFormatter serializer = new BinaryFormatter { Binder = new ScanResultBinder() };
                     scanResult = (ScanResult)serializer.Deserialize(fileStream);
                     fileStream.Close();
                 }

@@ -260,7 +260,7 @@ namespace PrideVik.LIB
                 Prpi_PieceID = sender.PieceID,
                 Prpi_Order = 1,
                 Prpi_ProjectID = CurrentProject.Proj_ID,
-                Prpi_StlPath = @"3DFiles\CorrectionsFor3D\" + sender.Display + @"\" + CurrentProject.Proj_ShoeNumber.ToString() + @"\" + sender.Display + "-" + (foot == "left" ? "D" : "G") + ".STL",
+                Prpi_StlPath = @"3DFiles\CorrectionsFor3D\" + sender.Display + @"\" + CurrentProject.Proj_ShoeNumber.ToString() + @"\" + sender.Display + "-" + (foot == "left" ? "G" : "D") + ".STL",
                 Prpi_Hardness = sender.Hardness,
                 Prpi_PieceType = sender.PieceType,
                 Prpi_ImagePath = Path.GetFileName(sender.ImagePath),

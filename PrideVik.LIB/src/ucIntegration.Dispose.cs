@@ -36,7 +36,8 @@ namespace PrideVik.LIB
             {
                 // The flag is set before anything else, so any later call to Dispose does nothing.
                 disposed = true;
-                Dispose();
+                // Closing the scanner connection also ends the thread that reads it.
+                clientSocket?.Close();
             }
         }
 

@@ -70,14 +70,11 @@ namespace PrideVik.LIB
                 {
                     using (FileStream fs = File.OpenRead(projectPath + "\\ScanObject.cprn"))
                     {
-                        BinaryFormatter bf = new BinaryFormatter();
+                        BinaryFormatter bf = new BinaryFormatter { Binder = new ScanResultBinder() };
                         CurrentScan = null;
                         CurrentScan = (ScanResult)bf.Deserialize(fs);
 
                         fs.Close();
-
-                        CurrentScan.LeftFoot.ProcessStatus = "";
-                        CurrentScan.RightFoot.ProcessStatus = "";
 
 
                         if (CurrentScan != null)
@@ -86,6 +83,8 @@ namespace PrideVik.LIB
 
                             if (CurrentScan.LeftFoot == null) CurrentScan.LeftFoot = new FootScan();
                             if (CurrentScan.RightFoot == null) CurrentScan.RightFoot = new FootScan();
+                            CurrentScan.LeftFoot.ProcessStatus = "";
+                            CurrentScan.RightFoot.ProcessStatus = "";
 
                             // On supprime les corrections faites anterieurement faites à partir du scan.
                             CurrentScan.LeftFoot.Corrections = null;
@@ -354,7 +353,7 @@ namespace PrideVik.LIB
                 {
                     using (FileStream fs = File.OpenRead(projectPath + "\\ScanObject.cprn"))
                     {
-                        BinaryFormatter bf = new BinaryFormatter();
+                        BinaryFormatter bf = new BinaryFormatter { Binder = new ScanResultBinder() };
                         CurrentScan = null;
                         CurrentScan = (ScanResult)bf.Deserialize(fs);
 

@@ -94,7 +94,7 @@ namespace PrideVik.LIB.Controls
             {
                 using (FileStream fs = File.OpenRead(folderPath + "\\ScanObject.cprn"))
                 {
-                    BinaryFormatter format = new BinaryFormatter();
+                    BinaryFormatter format = new BinaryFormatter { Binder = new ScanResultBinder() };
                     ScanResult scanR = (ScanResult)format.Deserialize(fs);
                     ProjectID = scanR.ProjectID;
                     fs.Close();
