@@ -115,13 +115,14 @@ namespace SelbeNex
                     }
                     else
                     {
-                        // Close must run on the UI thread, hence the dispatcher.
-                        this.Dispatcher.BeginInvoke(new Action(() =>
+                        // Close must run on the UI thread, hence the dispatcher. Invoke waits for
+                        // the box, and the cancel keeps the success message from following it.
+                        this.Dispatcher.Invoke(new Action(() =>
                         {
                             MessageBox.Show("Paramère erroné de Telderex 7, \n\n le dossier de destination n'existe pas");
                             this.Close();
                         }));
-                        
+                        e.Cancel = true;
                     }
 
                 }
@@ -192,12 +193,12 @@ namespace SelbeNex
                     }
                     else
                     {
-                        this.Dispatcher.BeginInvoke(new Action(() =>
+                        this.Dispatcher.Invoke(new Action(() =>
                         {
                             MessageBox.Show("Paramère erroné de Telderex 7, \n\n le dossier de destination n'existe pas");
                             this.Close();
                         }));
-
+                        e.Cancel = true;
                     }
                 }
 
@@ -215,9 +216,10 @@ namespace SelbeNex
         private void BgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // A failure already reported by DoWork cancels the work: no success is shown then.
+            // An exception that escaped DoWork is shown instead of the success.
             if (!e.Cancelled)
             {
-                MessageBox.Show("Transaction réussiée.");
+                MessageBox.Show(e.Error != null ? e.Error.Message : "Transaction réussiée.");
             }
             this.Close();
         }
