@@ -120,6 +120,12 @@ namespace SelsaLia
                 img_AbductorV_D1.Visibility = Visibility.Collapsed;
                 img_FlechisseurOrteil_G1.Visibility = Visibility.Collapsed;
                 img_FlechisseurOrteil_D1.Visibility = Visibility.Collapsed;
+                ResetLeftRightControls(wpSuperior);
+                ResetLeftRightControls(wpInferior);
+                ResetLeftRightControls(wpPlantaire);
+                ResetLeftRightControls(wpMuscleSuperior);
+                ResetLeftRightControls(wpMuscleInferior);
+                ResetLeftRightControls(wpMusclePlantaire);
 
 
                 #endregion

@@ -105,6 +105,11 @@ namespace SelsaLia
 
                 img_Extensor_G1.Visibility = Visibility.Collapsed;
                img_Extensor_D1.Visibility = Visibility.Collapsed;
+                ResetLeftRightControls(wpSuperior);
+                ResetLeftRightControls(wpInferior);
+                ResetLeftRightControls(wpMuscleSuperior);
+                ResetLeftRightControls(wpMuscleInferior);
+                ResetLeftRightControls(wpMuclePlantaire);
 
                 // The fresh record keeps the ID, the appointment ID, the creator and creation date. The update
                 // that follows overwrites the same exam record with every finding at its default.

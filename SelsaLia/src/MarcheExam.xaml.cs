@@ -745,6 +745,12 @@ namespace SelsaLia
                 img_PhysiologiqueDigit_G1.Visibility = Visibility.Collapsed;
                 img_HyperPronation_G1.Visibility = Visibility.Collapsed;
                 img_Supination_G1.Visibility = Visibility.Collapsed;
+                // The left/right toggles and their texts are cleared too, as a new exam shows them.
+                ResetLeftRightControls(wpCaracteristics);
+                ResetLeftRightControls(wpWalkingAxe);
+                ResetLeftRightControls(wpTaligrade);
+                ResetLeftRightControls(wpPlantigrade);
+                ResetLeftRightControls(wpDigigrade);
 
                 EX_Marche m = new EX_Marche();
                 m.Exma_ID = CurrentExam.Exma_ID;

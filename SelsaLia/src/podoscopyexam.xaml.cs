@@ -768,6 +768,9 @@ namespace SelsaLia
 
                 img_Hallux_G1.Visibility = Visibility.Hidden;
                 img_Hallux_D1.Visibility = Visibility.Hidden;
+                ResetLeftRightControls(wpToes);
+                ResetLeftRightControls(wpRepartitions);
+                ResetLeftRightControls(wpPostural);
 
                 // Only the ID, the appointment ID, the creator and creation date are carried over. Every other
                 // field, title, remarks and findings included, starts at its default and is stored that way by
