@@ -429,12 +429,17 @@ namespace PodosatAtelier.Cart
                         LoadProjects(searchText, fromDate);
 
                     }));
-                });
+                    // A failure while zipping, reading or uploading hides the panel and tells the user.
+                }).ContinueWith(t => this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    grdUpload.Visibility = Visibility.Collapsed;
+                    LogManager.ParseError(t.Exception, "StartUpload", true);
+                })), System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
                 LogManager.ParseError(ex, "StartUpload", true);
-                grdOrthesisList.Visibility = Visibility.Collapsed;
+                grdUpload.Visibility = Visibility.Collapsed;
             }
         }
 
