@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using devDept.Meshing;
 using Xunit;
 
@@ -110,6 +111,99 @@ public class devDeptMeshingTests
     }
 
     [Fact]
+    public void Cross2D_ReadsRightFromRightIndex()
+    {
+        // x × y = 1, with y stored at position 2 of the right array.
+        Assert.Equal(1.0, VectorKernels.Cross2D(0u, new[] { 1.0, 0.0 }, 2u, new[] { 9.0, 9.0, 0.0, 1.0 }));
+    }
+
+    [Fact]
+    public void MultiplyAdd_LeftWithFewerRowsThanRightHasColumns_StaysInsideLeft()
+    {
+        // 2x4 times 4x5 is 40 multiplications, so only entries with row <= column are updated.
+        var left = new matrix_fixed(1.0, 2u, 4u);
+        var right = new matrix_fixed(1.0, 4u, 5u);
+        var result = new matrix_fixed(2u, 5u);
+
+        AdjacencyOps.MultiplyAdd(1.0, left, right, result, 0u, 0);
+
+        for (uint c = 0; c < 5u; c++)
+        {
+            Assert.Equal(4.0, result.functorMethod(0u, c));
+            Assert.Equal(c >= 1u ? 4.0 : 0.0, result.functorMethod(1u, c));
+        }
+    }
+
+    [Fact]
+    public void TetraNodeSet_FromFlatArrayWithOffset_TakesFourNodes()
+    {
+        var tetra = new TetraNodeSet(4u, new uint[] { 0, 1, 2, 3, 4, 5, 6, 7 });
+        Assert.Equal(new uint[] { 4, 5, 6, 7 }, tetra.GetIndices());
+    }
+
+    [Fact]
+    public void Acceptor_ComputeValue_WithoutAPath_ReturnsZero()
+    {
+        var locator = new NearestLocator(new dense2D(3u, 0u), new dense2D_uint(4u, 0u), new dense2D_uint(4u, 0u), new dense1D_uint());
+        var acceptor = new Acceptor(new ElementSet(new SegmentMath(3u)), locator, false, new MeshEditor.ColorFilter(new dense1D_int()));
+        Assert.Equal(0.0, acceptor.ComputeValue(new double[3], new[] { 1.0, 0.0, 0.0 }));
+    }
+
+    [Fact]
+    public void BuildSimpleMesh_SharedEdge_EachTriangleOrdersItsEdgeNodesFromItsOwnCorner()
+    {
+        // Two triangles share the side 1-2, which the second one walks from 2 to 1.
+        var coords = new dense2D(2u, 4u);
+        double[,] xy = { { 0, 0 }, { 1, 0 }, { 0, 1 }, { 1, 1 } };
+        for (uint n = 0; n < 4u; n++) { coords.insertAt(0u, n, xy[n, 0]); coords.insertAt(1u, n, xy[n, 1]); }
+        var triangles = new dense2D_uint(3u, 2u);
+        uint[,] corners = { { 0, 1, 2 }, { 1, 3, 2 } };
+        for (uint t = 0; t < 2u; t++)
+            for (uint r = 0; r < 3u; r++) triangles.insertAt(r, t, corners[t, r]);
+
+        Assert.Equal(0, MeshBuilder.BuildSimpleMesh(coords, triangles, 2u, 0u));
+
+        // Edge e of a triangle runs from corner m[e] to corner m[e + 1]; its first node lies a
+        // third of the way along it.
+        uint[] m = { 1, 2, 0, 1 };
+        for (uint t = 0; t < 2u; t++)
+            for (uint e = 0; e < 3u; e++)
+            {
+                uint from = triangles.functorMethod(m[e], t), to = triangles.functorMethod(m[e + 1], t);
+                uint node = triangles.functorMethod(3u + 2u * e, t);
+                for (uint r = 0; r < 2u; r++)
+                    Assert.Equal((2.0 * coords.functorMethod(r, from) + coords.functorMethod(r, to)) / 3.0, coords.functorMethod(r, node), 12);
+            }
+    }
+
+    [Fact]
+    public void BuildMeshWithSizes_ReusesTheNodesOfEverySuppliedEdge()
+    {
+        // Corners 0..3, then the caller's nodes 4,5 on side 0-1 and 6,7 on side 1-2.
+        var coords = new dense2D(2u, 8u);
+        double[,] xy = { { 0, 0 }, { 1, 0 }, { 0, 1 }, { 1, 1 } };
+        for (uint n = 0; n < 4u; n++) { coords.insertAt(0u, n, xy[n, 0]); coords.insertAt(1u, n, xy[n, 1]); }
+        var triangles = new dense2D_uint(3u, 2u);
+        uint[,] corners = { { 0, 1, 2 }, { 1, 3, 2 } };
+        for (uint t = 0; t < 2u; t++)
+            for (uint r = 0; r < 3u; r++) triangles.insertAt(r, t, corners[t, r]);
+        var edges = new dense2D_uint(4u, 2u);
+        uint[,] supplied = { { 0, 1, 4, 5 }, { 1, 2, 6, 7 } };
+        for (uint k = 0; k < 2u; k++)
+            for (uint r = 0; r < 4u; r++) edges.insertAt(r, k, supplied[k, r]);
+
+        Assert.Equal(0, MeshBuilder.BuildMeshWithSizes(coords, triangles, 2u, 0u, edges));
+
+        // Only the three sides not supplied get new nodes: 8 + 3 * 2.
+        Assert.Equal(14u, coords.cols());
+        // Side 0-1 is edge 2 of the first triangle (rows 7, 8), side 1-2 its edge 0 (rows 3, 4).
+        Assert.Equal(4u, triangles.functorMethod(7u, 0u));
+        Assert.Equal(5u, triangles.functorMethod(8u, 0u));
+        Assert.Equal(6u, triangles.functorMethod(3u, 0u));
+        Assert.Equal(7u, triangles.functorMethod(4u, 0u));
+    }
+
+    [Fact]
     public void UniqueValueList_KeepsItsOwnLookup_AndHoldsTheValuesOfASetOrARange()
     {
         var source = new UniqueValueList();
@@ -140,5 +234,97 @@ public class devDeptMeshingTests
     {
         Assert.ThrowsAny<Exception>(() => new Tetramesh(null));
         Assert.ThrowsAny<Exception>(() => new Tetramesh("x"));
+    }
+
+    [Fact]
+    public void ConvertTH4_SharedEdge_EachTetrahedronOrdersItsEdgeNodesFromItsOwnCorner()
+    {
+        // Two tetrahedra that walk their shared edges 0-1 and 0-2 in opposite directions.
+        dense2D pos = Corners();
+        pos.resize(3u, 5u);
+        for (uint r = 0; r < 3u; r++) pos.insertAt(r, 4u, 1.0);
+        var connect = new dense2D_uint(4u, 2u);
+        uint[][] tetras = { new uint[] { 0u, 1u, 2u, 3u }, new uint[] { 1u, 0u, 2u, 4u } };
+        for (uint k = 0; k < 2u; k++)
+            for (uint i = 0; i < 4u; i++) connect.insertAt(i, k, tetras[k][i]);
+
+        Assert.Equal(0, GlobalMembers.convert_TH4(pos, connect, 2u, 0u, 0u, new dense2D_uint(), new dense2D_uint()));
+
+        for (uint k = 0; k < 2u; k++)
+            for (uint e = 0; e < 6u; e++)
+            {
+                uint first = 0u, second = 0u;
+                TetraNodeSet.GetOtherTwo(e, ref first, ref second);
+                uint corner = connect.functorMethod(first, k);
+                Func<uint, double> distance = row =>
+                {
+                    double sum = 0.0;
+                    for (uint r = 0; r < 3u; r++) sum += Math.Pow(pos.functorMethod(r, connect.functorMethod(row, k)) - pos.functorMethod(r, corner), 2);
+                    return sum;
+                };
+                Assert.True(distance(4u + 2u * e) < distance(5u + 2u * e), "element " + k + ", edge " + e);
+            }
+    }
+
+    // Columns of four: a tetrahedron's nodes or its neighbours, one column per element.
+    private static SparseColumnMatrix Columns(params uint[][] columns)
+    {
+        var matrix = new SparseColumnMatrix(4u);
+        foreach (uint[] column in columns) matrix.AddColumn(column);
+        return matrix;
+    }
+
+    private static MeshWorkspace Workspace(uint[] indices, uint[] ranks)
+    {
+        var workspace = new MeshWorkspace();
+        foreach (uint index in indices) workspace.AddIndex(index);
+        foreach (uint rank in ranks)
+        {
+            workspace.Ranks.push_back(rank);
+            workspace.Values.push_back(1.0);
+        }
+        return workspace;
+    }
+
+    private static object CallRefiner(MeshRefiner3 refiner, string name, object[] args)
+    {
+        return typeof(MeshRefiner3).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(refiner, args);
+    }
+
+    [Fact]
+    public void MeshRefiner3_SearchesFromTheFirstElementAndTheFirstFace()
+    {
+        var refiner = new MeshRefiner3();
+        var tracker = new CapacityTracker();
+        tracker.Mark(1u);
+        var boundary = new FaceCollector(new TetraNodeSet(), false);
+        for (uint node = 0; node < 4u; node++) boundary.FlagNode(node);
+        boundary.AddEdge(new EdgeKey(0u, 1u), false);
+
+        // The boundary edge 0-1 of the only element is found.
+        object[] args = { Workspace(new uint[] { 0u }, new uint[0]), Columns(new uint[] { 0u, 1u, 2u, 3u }),
+            Columns(new uint[] { 1u, 1u, 1u, 1u }), boundary, tracker, new EdgeKey(), new TetraNodeSet() };
+        Assert.True((bool)CallRefiner(refiner, "FindCollapsibleEdge", args));
+        var found = (EdgeKey)args[5];
+        Assert.Equal(0u, Math.Min(found.First(), found.Second()));
+        Assert.Equal(1u, Math.Max(found.First(), found.Second()));
+
+        // With face 3 of element 0 (nodes 0, 1, 2) listed first in ranks, edge 0-1 lies on it and is dropped.
+        args = new object[] { Workspace(new uint[] { 0u, 1u }, new uint[] { 3u }), Columns(new uint[] { 0u, 1u, 2u, 3u }, new uint[] { 4u, 5u, 6u, 7u }),
+            Columns(new uint[] { 1u, 1u, 1u, 1u }, new uint[] { 0u, 0u, 0u, 0u }), boundary, tracker, new EdgeKey(), new TetraNodeSet() };
+        Assert.False((bool)CallRefiner(refiner, "FindCollapsibleEdge", args));
+
+        // Node 4 is in no listed face and only in element 0, the first of the set: it is the candidate.
+        SparseColumnMatrix topology = Columns(new uint[] { 4u, 1u, 2u, 3u }, new uint[] { 0u, 1u, 2u, 3u }, new uint[] { 0u, 1u, 2u, 3u }, new uint[] { 0u, 1u, 2u, 3u });
+        Assert.Equal(4u, (uint)CallRefiner(refiner, "FindCollapsibleNode",
+            new object[] { Workspace(new uint[] { 0u, 1u, 2u, 3u }, new uint[] { 4u, 5u, 6u, 7u }), topology, new CapacityTracker(), new TetraNodeSet() }));
+
+        // Faces 3 (nodes 0, 1, 2 of element 0) and 4 (nodes 2, 3, 4 of element 1) give five nodes and six edges.
+        var ranks = new dense1D_uint();
+        ranks.push_back(3u);
+        ranks.push_back(4u);
+        topology = Columns(new uint[] { 0u, 1u, 2u, 3u }, new uint[] { 1u, 2u, 3u, 4u });
+        Assert.Equal(5u, (uint)CallRefiner(refiner, "CountUnmarkedNodes", new object[] { ranks, topology, new CapacityTracker() }));
+        Assert.Equal(6u, (uint)CallRefiner(refiner, "CountDistinctEdges", new object[] { ranks, topology, new TetraNodeSet() }));
     }
 }

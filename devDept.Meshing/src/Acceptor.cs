@@ -85,11 +85,11 @@ internal sealed class Acceptor : TriangleLocator
 	public double ComputeValue(double[] start, double[] end)
 	{
 		bool found = TryConnect(start, end, double.MaxValue);
-		double length = pathLengths.back();
 		if (!found)
 		{
 			return 0.0;
 		}
+		double length = pathLengths.back();
 		return length;
     }
 	/// <summary>

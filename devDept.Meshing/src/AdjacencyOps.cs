@@ -318,8 +318,8 @@ internal static class AdjacencyOps
     }
 
     /// <summary>
-    /// Updates only entries with row &lt;= column, taking rows 0 up to column whatever left.rows
-    /// is.
+    /// Updates only entries with row &lt;= column, taking rows 0 up to column but no further than
+    /// left.rows.
     /// </summary>
     public static void MultiplyLowerTriangular(double factor, matrix_fixed left, matrix_fixed right, matrix_fixed result)
     {
@@ -331,7 +331,7 @@ internal static class AdjacencyOps
             column = 0U;
             for (; column < columnCount; column++)
             {
-                for (row = 0U; row <= column; row++)
+                for (row = 0U; row <= column && row < left.rows(); row++)
                 {
                     sum = 0d;
                     double scale;

@@ -298,6 +298,7 @@ internal static class MeshBuilder
         uint value;
         for (uint k = 0u; k < columns; k++)
         {
+            key = new EdgeKey();
             key.SetValueAt(0u, edges.functorMethod(0u, k));
             key.SetValueAt(1u, edges.functorMethod(1u, k));
             value = edges.functorMethod(2u, k);
@@ -450,7 +451,7 @@ internal static class MeshBuilder
         // When the key's node order differs from the element's traversal direction, the filled
         // block of edge nodes is reversed. This keeps each element's edge nodes ordered from its
         // own first corner to its second.
-        bool flag = !EdgeKey.KeyHelper.IsOrdered(key, key);
+        bool flag = !EdgeKey.KeyHelper.IsOrdered(((EdgeKey.EdgeComparer)edgeMap.Comparer).LastKey, key);
         ArrayAlgorithms.FillDense2DRange(position, position + count, elements, startPos);
         if ((count > 1u) & flag)
         {

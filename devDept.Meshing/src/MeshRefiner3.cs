@@ -598,7 +598,7 @@ sealed class MeshRefiner3
             return false;
         }
 
-        for (index = indices.begin() + 1u; index < indexEnd; index++)
+        for (index = indices.begin(); index < indexEnd; index++)
         {
             element = indices.getAt(index);
             column = topology.data_col(element);
@@ -674,7 +674,7 @@ sealed class MeshRefiner3
         }
 
         // Edges lying on a face already listed in ranks are discarded.
-        for (rank = ranks.begin() + 1u; rank < rankEnd; rank++)
+        for (rank = ranks.begin(); rank < rankEnd; rank++)
         {
             if (edgeSet.Count == 0)
             {
@@ -767,7 +767,7 @@ sealed class MeshRefiner3
         // single tetrahedron's hull has F = 4 and V = 4, giving 8 = 8.
         if (2u * unmarked == faceCount + 4u)
         {
-            for (index = indices.begin() + 1u; index < end; index++)
+            for (index = indices.begin(); index < end; index++)
             {
 
                 uint element = indices.getAt(index);
@@ -984,7 +984,7 @@ sealed class MeshRefiner3
 
         count = 0u;
 
-        for (index = ranks.begin() + 1u; index < end; index++)
+        for (index = ranks.begin(); index < end; index++)
         {
             uint face = ranks.getAt(index);
 
@@ -1051,7 +1051,7 @@ sealed class MeshRefiner3
 
         nodeCount = Convert.ToUInt32(MeshConstants.NBR_NODES);
 
-        for (index = ranks.begin() + 1u; index < end; index++)
+        for (index = ranks.begin(); index < end; index++)
         {
             uint face = ranks.getAt(index);
             uint column;

@@ -65,7 +65,7 @@ internal sealed class TetraNodeSet : TetraElementBase
 
     public TetraNodeSet(uint offset, uint[] source)
     {
-        this.indices = new uint[source.Length];
+        this.indices = new uint[4];
         VectorKernels.copy_n(offset, source, 0u, this.indices, (uint)this.indices.Length);
     }
 

@@ -3099,13 +3099,13 @@ internal static class VectorKernels
     }
 
     /// <summary>
-    /// The left components are read at leftIndex.
+    /// The left components are read at leftIndex, the right ones at rightIndex.
     /// </summary>
     public static double Cross2D(uint leftIndex, double[] left, uint rightIndex, double[] right)
     {
         double leftX = left[(int)leftIndex];
         double leftY = left[(int)leftIndex + 1];
-        return leftX * right[1] - leftY * right[0];
+        return leftX * right[(int)rightIndex + 1] - leftY * right[(int)rightIndex];
     }
 
     /// <summary>

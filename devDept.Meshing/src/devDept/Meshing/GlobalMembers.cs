@@ -439,7 +439,7 @@ namespace devDept.Meshing
 			// An edge missing from the map yields 0, which is then written as the node index.
 			edgeNodes.TryGetValue(edge, out firstNode);
 			ArrayAlgorithms.FillDense2DRange(position, position + count, connect, firstNode);
-			if (count > 1u && EdgeKey.NodeCompareHelper.Compare(edge, edge) == -1)
+			if (count > 1u && EdgeKey.NodeCompareHelper.Compare(((EdgeKey.EdgeComparer)edgeNodes.Comparer).LastKey, edge) == -1)
 			{
 				ArrayAlgorithms.ReverseRangeChecked(position, position + count, connect);
 			}

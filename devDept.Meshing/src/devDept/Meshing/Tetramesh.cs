@@ -615,9 +615,8 @@ public class Tetramesh{
 			do{
 				strng = file.ReadLine();
 
-				// Removes a trailing carriage return so labels match on CRLF files. The argument
-				// passed to Remove is the character's code, used as a start index.
-				if (!string.IsNullOrEmpty(strng) && strng[strng.Length - 1] == '\r') strng = strng.Remove(strng[strng.Length-1]);
+				// Removes a trailing carriage return so labels match on CRLF files.
+				if (!string.IsNullOrEmpty(strng) && strng[strng.Length - 1] == '\r') strng = strng.Remove(strng.Length-1);
 
 				// Lines that match no label are skipped, so unknown sections and blank lines do
 				// not stop the load.
