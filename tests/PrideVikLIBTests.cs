@@ -105,6 +105,22 @@ namespace Tests
             Assert.Equal(-3, correction.DeltaY, 6);
         }
 
+        // A coarse piece, a box of eight corners, has no vertex near its heel's middle: its pivot is the heel vertex nearest it.
+        [Fact]
+        public void TemplateCorrection_OfACoarsePiece_PivotsOnAHeelCorner()
+        {
+            var v = new List<Point3D>();
+            foreach (double z in new[] { 0.0, 5.0 })
+                foreach (double y in new[] { 0.0, 250.0 })
+                    foreach (double x in new[] { 0.0, 100.0 })
+                        v.Add(new Point3D(x, y, z));
+            var box = new Mesh(v, new[] { new IndexTriangle(0, 1, 3), new IndexTriangle(0, 3, 2) }) { EntityData = "template" };
+
+            var correction = new Correction(box);
+            Assert.Equal(new Point3D(0, 0, 0), correction.PivotPoint);
+            Assert.Equal(0, correction.PivotPointIndex);
+        }
+
         // The arch points' angle: from p1->p2 to p1->p3 in the XY plane, its sign the side of p3.
         [Fact]
         public void GetAngleBetween_IsSignedBySideOfTheThirdPoint()

@@ -620,8 +620,9 @@ namespace PrideVik.LIB.Classes
             {
                 var centerX = (vertices.Max(ro => ro.X) + vertices.Min(ro => ro.X)) / 2;
                 // This picks the lowest vertex within ±2 in X of the heel's centre. If no vertex
-                // lies in that band, FirstOrDefault returns the default value.
-                pivotPoint = ent.Vertices.Where(ro => ro.X >= centerX - 2 && ro.X <= centerX + 2 && ro.Y >= ent.BoxMin.Y).OrderBy(ro => ro.Y).FirstOrDefault();
+                // lies in that band, the heel vertex nearest the centre in X is taken, the lowest first.
+                pivotPoint = ent.Vertices.Where(ro => ro.X >= centerX - 2 && ro.X <= centerX + 2 && ro.Y >= ent.BoxMin.Y).OrderBy(ro => ro.Y).FirstOrDefault()
+                    ?? vertices.OrderBy(ro => Math.Abs(ro.X - centerX)).ThenBy(ro => ro.Y).First();
             }
             else
             {

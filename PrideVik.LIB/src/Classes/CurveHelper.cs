@@ -849,10 +849,10 @@ namespace PrideVik.LIB.Classes
         }
 
         /// <summary>
-        /// Same clamping rules as ArrangeCurvePoints, with the foot branches swapped. The
-        /// Foot.Right branch checks against currentScan.LeftFoot landmarks and the other branch
-        /// against RightFoot. The Y ordering rule among spheres 1, 2 and 3 is the same as for the
-        /// inner arch.
+        /// Same clamping rules as ArrangeCurvePoints, with the foot branches swapped. The Y limits
+        /// come from the foot's own landmarks; sphere 2's X limits from the other foot's arch width
+        /// points (Foot.Right against LeftFoot). The Y ordering rule among spheres 1, 2 and 3 is
+        /// the same as for the inner arch.
         /// </summary>
         public static void ArrangeExternalArchCurvePoints(Model model, ScanResult currentScan, Foot foot, Entity entity)
         {
@@ -875,13 +875,13 @@ namespace PrideVik.LIB.Classes
                             }
                         }
                     }
-                    if (entity.BoxMax.Y > (currentScan.LeftFoot.FirstMet.Y + 20))
+                    if (entity.BoxMax.Y > (currentScan.RightFoot.FirstMet.Y + 20))
                     {
-                        entity.Translate(0, currentScan.LeftFoot.FirstMet.Y - entity.BoxMax.Y - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0);
+                        entity.Translate(0, currentScan.RightFoot.FirstMet.Y - entity.BoxMax.Y - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0);
                     }
-                    else if (entity.BoxMax.Y < currentScan.LeftFoot.MedHeel.Y)
+                    else if (entity.BoxMax.Y < currentScan.RightFoot.MedHeel.Y)
                     {
-                        entity.Translate(0, currentScan.LeftFoot.MedHeel.Y - entity.BoxMax.Y - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0);
+                        entity.Translate(0, currentScan.RightFoot.MedHeel.Y - entity.BoxMax.Y - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0);
                     }
                     else
                     {
@@ -947,13 +947,13 @@ namespace PrideVik.LIB.Classes
                             }
                         }
                     }
-                    if (entity.BoxMax.Y > (currentScan.RightFoot.FirstMet.Y + 20))
+                    if (entity.BoxMax.Y > (currentScan.LeftFoot.FirstMet.Y + 20))
                     {
-                        entity.Translate(0, currentScan.RightFoot.FirstMet.Y - entity.BoxMax.Y - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0);
+                        entity.Translate(0, currentScan.LeftFoot.FirstMet.Y - entity.BoxMax.Y - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0);
                     }
-                    else if (entity.BoxMax.Y < currentScan.RightFoot.MedHeel.Y)
+                    else if (entity.BoxMax.Y < currentScan.LeftFoot.MedHeel.Y)
                     {
-                        entity.Translate(0, currentScan.RightFoot.MedHeel.Y - entity.BoxMax.Y - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0);
+                        entity.Translate(0, currentScan.LeftFoot.MedHeel.Y - entity.BoxMax.Y - (entity.BoxMax.X - entity.BoxMin.X) / 2, 0);
                     }
                     else
                     {

@@ -958,13 +958,12 @@ namespace PrideVik.LIB.Classes
 
                 switch (propertyName)
                 {
-                    // Arch must not be null here. Assigning null to Arch throws at Arch.Z, after
-                    // listeners have already seen the notice.
                     case "Arch":
                         // The height is |Z| rounded to one decimal through the current culture's
-                        // number format: Z = -23.46 gives 23.5. MedialHeight is copied from it
-                        // below, so ArchHeight must be assigned first.
-                        ArchHeight = double.Parse(string.Format("{0:N1}", System.Math.Abs(Arch.Z)));
+                        // number format: Z = -23.46 gives 23.5. A cleared Arch gives -1, as the
+                        // distances below do. MedialHeight is copied from it below, so ArchHeight
+                        // must be assigned first.
+                        ArchHeight = Arch == null ? -1 : double.Parse(string.Format("{0:N1}", System.Math.Abs(Arch.Z)));
                         // MedArchToHeelTip and ArchWidth are also written by other cases from
                         // different point pairs. The stored value comes from whichever of those
                         // landmarks was assigned last.
