@@ -145,12 +145,12 @@ namespace PrideVik.LIB
 
                 foreach (Entity tmpEntity in tmpEntityList)
                 {
+                    tmpEntity.Translate(delta);
                     if (surfaceTool != null)
                     {
                         ((Mesh)tmpEntity).GetArea(out Point3D centroid);
                         surfaceTool.Points.Add(new Classes.CustomPoint3D(centroid.X, centroid.Y, 0));
                     }
-                    tmpEntity.Translate(delta);
                 }
                 double area = ((devDept.Eyeshot.Entities.Region)entity).GetArea(out Point3D centroidPoint);
                 tmpPointList.Add(new Point2D(centroidPoint.X, centroidPoint.Y));

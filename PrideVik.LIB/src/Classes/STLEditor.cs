@@ -137,7 +137,7 @@ namespace PrideVik.LIB.Classes
                     edges[i].Set(edges[i].a, edges[i].b, edges[i].c, 20);
                 }
             }
-            mesh.CollapseEdge(1000, 1000, out DMesh3.EdgeCollapseInfo collapseInfo);
+            mesh.CollapseEdge(edges[1000].a, edges[1000].b, out DMesh3.EdgeCollapseInfo collapseInfo);
 
             return mesh;
         }

@@ -75,11 +75,11 @@ namespace PrideVik.LIB.Controls
 
             // The list must be filled before the saved block is looked up, because the match walks
             // spBlocks.
-            bool blocksLoaded = LoadBlocks();
+            bool? blocksLoaded = LoadBlocks();
 
             if (MyParent.CurrentProject.Proj_MillingBlockID != null)
             {
-                if (blocksLoaded)
+                if (blocksLoaded == true)
                 {
                     // Every child is cast to ucBlockPresenter. This is only reached when loading
                     // succeeded, so the warning TextBlock is not among them.
@@ -103,11 +103,11 @@ namespace PrideVik.LIB.Controls
                         MyParent.SaveProject(true, true);
                     }
                 }
-                else
+                else if (blocksLoaded == false)
                 {
-                    // The saved block is no longer offered, either because nothing is thick enough
-                    // or because loading failed. The user is told, the project's block is cleared,
-                    // and the project is saved.
+                    // The saved block is no longer offered, because nothing is thick enough. The
+                    // user is told, the project's block is cleared, and the project is saved. A
+                    // failed load (null) keeps the saved block.
                     string msg = P7DataCenter.PodosatDataProvider.GetCaptionByFamilyAndCode(PodosatControls.Tools.CurrentLanguage, "messages", "milling-block-reset-message");
                     PodosatLogManager.LogManager.TorravexMessageBox(msg, PodosatControls.Tools.ProductName, false);
 
@@ -128,9 +128,10 @@ namespace PrideVik.LIB.Controls
         }
 
         /// <summary>
-        /// Load all blocks from the web service
+        /// Load all blocks from the web service. False when no block is thick enough, null when
+        /// loading failed.
         /// </summary>
-        private bool LoadBlocks()
+        private bool? LoadBlocks()
         {
             try
             {
@@ -158,9 +159,8 @@ namespace PrideVik.LIB.Controls
                     foreach (var block in blockListWebservice)
                     {
                         // The test is inclusive, so a block exactly as thick as needed is
-                        // accepted. A null thickness throws here; the catch below handles it and
-                        // the method returns false.
-                        if (block.Block_Thickness.Value >= necessaeryHeight)
+                        // accepted. A block with no thickness is not listed.
+                        if (block.Block_Thickness >= necessaeryHeight)
                         {
                             string imgPath = PodosatControls.Helpers.FileHelper.DownloadBlockIfNotExists(block.Block_ID);
 
@@ -189,10 +189,9 @@ namespace PrideVik.LIB.Controls
             }
             catch (Exception ex)
             {
-                // Any failure is logged and reported as false. At load time, false clears the
-                // saved block.
+                // Any failure is logged and reported as null, so the saved block is kept.
                 PodosatLogManager.LogManager.ParseError(ex, "BlockSelectorLoaded", false);
-                return false;
+                return null;
             }
         }
 
