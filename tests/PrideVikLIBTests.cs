@@ -103,6 +103,10 @@ namespace Tests
             sole.Translate(7, -3, 0);
             Assert.Equal(7, correction.DeltaX, 6);
             Assert.Equal(-3, correction.DeltaY, 6);
+
+            // A small turn is read back as its angle in degrees, counterclockwise positive.
+            sole.Rotate(Math.PI / 18, Vector3D.AxisZ, new Point3D(57, 197, 1));
+            Assert.Equal(10, correction.DeltaRotation, 6);
         }
 
         // A coarse piece, a box of eight corners, has no vertex near its heel's middle: its pivot is the heel vertex nearest it.

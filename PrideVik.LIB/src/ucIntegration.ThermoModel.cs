@@ -91,9 +91,9 @@ namespace PrideVik.LIB {
             if (this.sceneLeft.Entities[0] is Picture)
                 pivotPoint = Correction.GetPivotPoint(this.sceneLeft.Entities[0] as Picture);
             else pivotPoint = Correction.GetPivotPoint(this.sceneLeft.Entities[0] as Mesh);
-            this.sceneLeft.Entities[0].Rotate(devDept.Geometry.Utility.DegToRad(correction.DeltaRotation), this.xyzPlane.AxisZ, pivotPoint);
+            this.sceneLeft.Entities[0].Rotate(-devDept.Geometry.Utility.DegToRad(correction.DeltaRotation), this.xyzPlane.AxisZ, pivotPoint);
             this.sceneLeft.Entities[0].Translate(-correction.DeltaX, -correction.DeltaY, 0);
-            correction.EntityObject.Rotate(devDept.Geometry.Utility.DegToRad(correction.DeltaRotation), this.xyzPlane.AxisZ, correction.PivotPoint);
+            correction.EntityObject.Rotate(-devDept.Geometry.Utility.DegToRad(correction.DeltaRotation), this.xyzPlane.AxisZ, correction.PivotPoint);
             correction.EntityObject.Translate(-correction.DeltaX, -correction.DeltaY, 0);
 
             devDept.Eyeshot.Entities.Entity rightBase = this.sceneRight.Entities.FirstOrDefault(ro => ro.EntityData != null && ro.EntityData.ToString() == "thermo-base");
@@ -105,9 +105,9 @@ namespace PrideVik.LIB {
             if (this.sceneRight.Entities[0] is Picture)
                 pivotPoint = Correction.GetPivotPoint(this.sceneRight.Entities[0] as Picture);
             else pivotPoint = Correction.GetPivotPoint(this.sceneRight.Entities[0] as Mesh);
-            this.sceneRight.Entities[0].Rotate(devDept.Geometry.Utility.DegToRad(correction.DeltaRotation), this.xyzPlane.AxisZ, pivotPoint);
+            this.sceneRight.Entities[0].Rotate(-devDept.Geometry.Utility.DegToRad(correction.DeltaRotation), this.xyzPlane.AxisZ, pivotPoint);
             this.sceneRight.Entities[0].Translate(-correction.DeltaX, -correction.DeltaY, 0);
-            correction.EntityObject.Rotate(devDept.Geometry.Utility.DegToRad(correction.DeltaRotation), this.xyzPlane.AxisZ, correction.PivotPoint);
+            correction.EntityObject.Rotate(-devDept.Geometry.Utility.DegToRad(correction.DeltaRotation), this.xyzPlane.AxisZ, correction.PivotPoint);
             correction.EntityObject.Translate(-correction.DeltaX, -correction.DeltaY, 0);
 
             // Both scenes are regenerated and redrawn only after all the moves, so each one

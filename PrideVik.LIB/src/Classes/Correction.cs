@@ -446,11 +446,10 @@ namespace PrideVik.LIB.Classes
         {
             get
             {
-                // The first-to-last vertex vector is compared with InitialVector by taking Atan2
-                // of their difference. The result is in radians, whereas CalculateAngle returns
-                // degrees. An unchanged vector gives Atan2(0, 0) = 0.
+                // The signed angle in degrees from InitialVector to the first-to-last vertex
+                // vector, counterclockwise positive as CalculateAngle. An unchanged vector gives 0.
                 Vector3D currentVector = new Vector3D(EntityObject.Vertices[0], EntityObject.Vertices[EntityObject.Vertices.Count() - 1]);
-                double result = Math.Atan2(currentVector.Y - this.InitialVector.Y, currentVector.X - this.InitialVector.X);
+                double result = Math.Atan2(this.InitialVector.X * currentVector.Y - this.InitialVector.Y * currentVector.X, this.InitialVector.X * currentVector.X + this.InitialVector.Y * currentVector.Y) * (180.0 / Math.PI);
                 return result;
             }
         }
