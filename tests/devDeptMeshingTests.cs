@@ -149,17 +149,24 @@ public class devDeptMeshingTests
         Assert.Equal(0.0, acceptor.ComputeValue(new double[3], new[] { 1.0, 0.0, 0.0 }));
     }
 
-    [Fact]
-    public void BuildSimpleMesh_SharedEdge_EachTriangleOrdersItsEdgeNodesFromItsOwnCorner()
+    // The unit square's corners 0..3 in coords, and its two triangles 0-1-2 and 1-3-2, which share the side 1-2.
+    private static dense2D_uint TwoTriangles(dense2D coords)
     {
-        // Two triangles share the side 1-2, which the second one walks from 2 to 1.
-        var coords = new dense2D(2u, 4u);
         double[,] xy = { { 0, 0 }, { 1, 0 }, { 0, 1 }, { 1, 1 } };
         for (uint n = 0; n < 4u; n++) { coords.insertAt(0u, n, xy[n, 0]); coords.insertAt(1u, n, xy[n, 1]); }
         var triangles = new dense2D_uint(3u, 2u);
         uint[,] corners = { { 0, 1, 2 }, { 1, 3, 2 } };
         for (uint t = 0; t < 2u; t++)
             for (uint r = 0; r < 3u; r++) triangles.insertAt(r, t, corners[t, r]);
+        return triangles;
+    }
+
+    [Fact]
+    public void BuildSimpleMesh_SharedEdge_EachTriangleOrdersItsEdgeNodesFromItsOwnCorner()
+    {
+        // Two triangles share the side 1-2, which the second one walks from 2 to 1.
+        var coords = new dense2D(2u, 4u);
+        dense2D_uint triangles = TwoTriangles(coords);
 
         Assert.Equal(0, MeshBuilder.BuildSimpleMesh(coords, triangles, 2u, 0u));
 
@@ -181,12 +188,7 @@ public class devDeptMeshingTests
     {
         // Corners 0..3, then the caller's nodes 4,5 on side 0-1 and 6,7 on side 1-2.
         var coords = new dense2D(2u, 8u);
-        double[,] xy = { { 0, 0 }, { 1, 0 }, { 0, 1 }, { 1, 1 } };
-        for (uint n = 0; n < 4u; n++) { coords.insertAt(0u, n, xy[n, 0]); coords.insertAt(1u, n, xy[n, 1]); }
-        var triangles = new dense2D_uint(3u, 2u);
-        uint[,] corners = { { 0, 1, 2 }, { 1, 3, 2 } };
-        for (uint t = 0; t < 2u; t++)
-            for (uint r = 0; r < 3u; r++) triangles.insertAt(r, t, corners[t, r]);
+        dense2D_uint triangles = TwoTriangles(coords);
         var edges = new dense2D_uint(4u, 2u);
         uint[,] supplied = { { 0, 1, 4, 5 }, { 1, 2, 6, 7 } };
         for (uint k = 0; k < 2u; k++)
