@@ -98,8 +98,8 @@ public static class ZoneHelper
 
         var offset = left == true ? 3 : -3;
         // The X shift uses the sole heel centre found before the rotation; it is a vertex of the
-        // sole, so the rotation has already moved it. Y lines up the two box
-        // bottoms and adds 5, and Z lifts the sole by a fixed 4.
+        // sole, so the rotation has already moved it. Y lines up the two box bottoms and adds 5,
+        // and Z lifts the sole by a fixed 4.
         sole.Translate(heelCenterOfFoot.X - heelCenterOfSole.X, footBottom - soleBottom + 5, 4);
     }
 
