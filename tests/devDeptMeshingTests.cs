@@ -111,6 +111,27 @@ public class devDeptMeshingTests
     }
 
     [Fact]
+    public void SquaredDistancePair_OfMatrixColumns_ReadsFromTheirOffsets()
+    {
+        // Column 1 (position 3) holds (1, 2), column 0 holds (0, 0).
+        var columns = new matrix_fixed(3u, 2u);
+        columns.insertAt(0u, 1u, 1.0);
+        columns.insertAt(1u, 1u, 2.0);
+        Assert.Equal(5.0, VectorKernels.SquaredDistancePair(3u, columns, 0u, columns));
+    }
+
+    [Fact]
+    public void InterpolateEdge_GivesTheEdgeMidpoint()
+    {
+        var editor = new MeshEditor();
+        editor.Points.AppendColumn(new[] { 2.0, 4.0, 6.0 });
+        editor.Points.AppendColumn(new[] { 4.0, 8.0, 10.0 });
+        var position = new double[3];
+        editor.InterpolateEdge(new EdgeKey(0u, 1u), position);
+        Assert.Equal(new[] { 3.0, 6.0, 8.0 }, position);
+    }
+
+    [Fact]
     public void Cross2D_ReadsRightFromRightIndex()
     {
         // x × y = 1, with y stored at position 2 of the right array.

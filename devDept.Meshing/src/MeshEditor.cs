@@ -874,6 +874,10 @@ internal class MeshEditor
         return this.TryGetElementData(element, ref nodes, ref neighbors, ref color);
     }
 
+    /// <summary>
+    /// Whether the element is live, whatever its colour: color is overwritten by the element's own,
+    /// and IsElementActive rests on that.
+    /// </summary>
     public bool HasColor(uint element, int color)
     {
         uint nodes = 0;
@@ -1522,6 +1526,7 @@ internal class MeshEditor
         uint first = edge.ValueAt(0);
         uint second = edge.ValueAt(1);
         VectorKernels.ScaledDifferenceRange(0.5, Points.data_col(second), Points, Points.data_col(first), Points, 0, position, (uint)MeshLimits.Dimension);
+        VectorKernels.AddInPlaceRange(Points.data_col(first), Points, 0, position, (uint)MeshLimits.Dimension);
     }
 
     public bool ValidateNeighbors()

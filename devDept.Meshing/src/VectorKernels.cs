@@ -315,11 +315,17 @@ internal static class VectorKernels
         }
     }
 
+    /// <summary>
+    /// target[i] += source[i]: the callers add an offset or a sum into target with it.
+    /// </summary>
     public static void ScaleCopy(double[] source, double[] target)
     {
         AddInPlaceRange((uint)0U, source, (uint)0U, target, (uint)source.Length);
     }
 
+    /// <summary>
+    /// target[i] += source[i]: ComputeStarQuality sums the neighbours' points with it.
+    /// </summary>
     public static void CopyRange(devDept.Meshing.dense2D.segment_type source, double[] target)
     {
         AddInPlaceRange((uint)0U, source, (uint)0U, target, source.size());
@@ -1023,14 +1029,13 @@ internal static class VectorKernels
     }
 
     /// <summary>
-    /// Here factor scales only the left value: factor * left - right. Example: factor 2, left 5 and
-    /// right 3 give 7.
+    /// factor * (left - right), as ScaledDifferencePair. Example: factor 2, left 5 and right 3 give 4.
     /// </summary>
     public static void ScaledDifferenceTriple(double factor, uint leftIndex, devDept.Meshing.dense2D left, uint rightIndex, devDept.Meshing.dense2D right, uint resultIndex, double[] result)
     {
-        result[(int)resultIndex] = factor * left.getAt(leftIndex) - right.getAt(rightIndex);
-        result[(int)resultIndex + 1] = factor * left.getAt(leftIndex + 1U) - right.getAt(rightIndex + 1U);
-        result[(int)resultIndex + 2] = factor * left.getAt(leftIndex + 2U) - right.getAt(rightIndex + 2U);
+        result[(int)resultIndex] = factor * (left.getAt(leftIndex) - right.getAt(rightIndex));
+        result[(int)resultIndex + 1] = factor * (left.getAt(leftIndex + 1U) - right.getAt(rightIndex + 1U));
+        result[(int)resultIndex + 2] = factor * (left.getAt(leftIndex + 2U) - right.getAt(rightIndex + 2U));
     }
 
     public static void DifferenceTriple(uint leftIndex, double[] left, uint rightIndex, devDept.Meshing.dense2D right, uint resultIndex, double[] result)
@@ -1620,7 +1625,7 @@ internal static class VectorKernels
     }
 
     /// <summary>
-    /// result[i] = factor * (left[i] - right[i]) for the blocks and for remainders of 1 and 2.
+    /// result[i] = factor * (left[i] - right[i]).
     /// </summary>
     public static void ScaledDifferenceRange(double factor, uint leftIndex, devDept.Meshing.dense2D left, uint rightIndex, devDept.Meshing.dense2D right, uint resultIndex, double[] result, uint count)
     {
@@ -2331,14 +2336,13 @@ internal static class VectorKernels
 
     public static double SquaredDistancePair(uint leftIndex, devDept.Meshing.matrix_fixed left, uint rightIndex, devDept.Meshing.matrix_fixed right)
     {
-        uint index = 0U;
         double[] deltas = BufferPool.CreateDoubles(2U);
         double deltaX;
         double deltaY;
-        double first = left[index];
-        deltas[0] = first - right[index];
-        double second = left[index + 1U];
-        deltas[1] = second - right[index + 1U];
+        double first = left[leftIndex];
+        deltas[0] = first - right[rightIndex];
+        double second = left[leftIndex + 1U];
+        deltas[1] = second - right[rightIndex + 1U];
         deltaX = deltas[0];
         deltaY = deltas[1];
         return deltaX * deltaX + deltaY * deltaY;
