@@ -152,7 +152,7 @@ namespace PodosatAtelier
                 }
                 catch (Exception lg)
                 {
-                    LogManager.ParseError(lg, "ApplyModel_2D", false);
+                    LogManager.ParseError(lg, "ApplyModel_2D");
                 }
             }
         }

@@ -121,9 +121,9 @@ namespace PodosatAtelier.Cart
             string projectId = (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_ID;
             P7DataCenter.Patient patient = P7DataCenter.PodosatDataProvider.GetPatientByID(P7DataCenter.PodosatDataProvider.GetWorkshopProjectByID(projectId).Proj_PatientID);
             Tools.LastUsedSatellite = Tools.Satellite.Orthesis;
-            // This takes the patient's first appointment. It needs the patient to have at least
-            // one, because indexing an empty list throws.
-            Tools.CurrentAppointment = P7DataCenter.PodosatDataProvider.GetVAppointmentByID(P7DataCenter.PodosatDataProvider.GetAppointmensOfPatient(patient.Pati_ID, string.Empty)[0].Appo_ID);
+            // This takes the patient's first appointment, or the project's own appointment when
+            // the patient has none left.
+            Tools.CurrentAppointment = P7DataCenter.PodosatDataProvider.GetVAppointmentByID(P7DataCenter.PodosatDataProvider.GetAppointmensOfPatient(patient.Pati_ID, string.Empty).FirstOrDefault()?.Appo_ID ?? (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_AppointmentID);
             // A patient with no foot size is passed on as size 0.
             Tools.CurrentPatient = new P7DataCenter.CustomClasses.PatientVM(patient.Pati_Gender, patient.Pati_FootSize.HasValue ? Convert.ToInt32(patient.Pati_FootSize) : 0)
                                                                             {
@@ -160,7 +160,7 @@ namespace PodosatAtelier.Cart
                 string projectId = (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_ID;
                 P7DataCenter.Patient patient = P7DataCenter.PodosatDataProvider.GetPatientByID(P7DataCenter.PodosatDataProvider.GetWorkshopProjectByID(projectId).Proj_PatientID);
                 Tools.LastUsedSatellite = Tools.Satellite.Orthesis;
-                Tools.CurrentAppointment = P7DataCenter.PodosatDataProvider.GetVAppointmentByID(P7DataCenter.PodosatDataProvider.GetAppointmensOfPatient(patient.Pati_ID, string.Empty)[0].Appo_ID);
+                Tools.CurrentAppointment = P7DataCenter.PodosatDataProvider.GetVAppointmentByID(P7DataCenter.PodosatDataProvider.GetAppointmensOfPatient(patient.Pati_ID, string.Empty).FirstOrDefault()?.Appo_ID ?? (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_AppointmentID);
                 Tools.CurrentPatient = new P7DataCenter.CustomClasses.PatientVM(patient.Pati_Gender, patient.Pati_FootSize.HasValue ? Convert.ToInt32(patient.Pati_FootSize) : 0)
                                                                                 {
                                                                                     Pati_FirstName = patient.Pati_FirstName,

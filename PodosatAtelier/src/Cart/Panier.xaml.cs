@@ -190,7 +190,7 @@ namespace PodosatAtelier.Cart
             Patient pat = PodosatDataProvider.GetPatientByID(PodosatDataProvider.GetWorkshopProjectByID(projID).Proj_PatientID);
             Tools.LastUsedSatellite = Tools.Satellite.Atelier;
             // chargment du patient pour lancer le FAO
-            Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(PodosatDataProvider.GetAppointmensOfPatient(pat.Pati_ID).First().Appo_ID);
+            Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(PodosatDataProvider.GetAppointmensOfPatient(pat.Pati_ID).FirstOrDefault()?.Appo_ID ?? (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_AppointmentID);
             Tools.CurrentPatient = new PatientVM(pat.Pati_Gender, pat.Pati_FootSize.HasValue ? Convert.ToInt32(pat.Pati_FootSize) : 0) { Pati_FirstName = pat.Pati_FirstName, Pati_LastName = pat.Pati_LastName, Pati_BirthDate = pat.Pati_BirthDate, Pati_ID = pat.Pati_ID };
             MainControl mc = new MainControl(pat.Pati_ID);
             // The same navigation is used for both editing and cloning; only the "open" or "clone"
@@ -217,7 +217,7 @@ namespace PodosatAtelier.Cart
                 Patient pat = PodosatDataProvider.GetPatientByID(PodosatDataProvider.GetWorkshopProjectByID(projID).Proj_PatientID);
                 Tools.LastUsedSatellite = Tools.Satellite.Atelier;
                 // chargment du patient pour lancer le FAO
-                Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(PodosatDataProvider.GetAppointmensOfPatient(pat.Pati_ID).First().Appo_ID);
+                Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(PodosatDataProvider.GetAppointmensOfPatient(pat.Pati_ID).FirstOrDefault()?.Appo_ID ?? (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_AppointmentID);
                 Tools.CurrentPatient = new PatientVM(pat.Pati_Gender, pat.Pati_FootSize.HasValue ? Convert.ToInt32(pat.Pati_FootSize) : 0)
                 {
                     Pati_FirstName = pat.Pati_FirstName,
@@ -365,6 +365,7 @@ namespace PodosatAtelier.Cart
                 // The checked items are captured on the UI thread before the background task
                 // starts.
                 List<WorkshopListItemVM> checkedItems = (grdOrthesisList.ItemsSource as ObservableCollection<WorkshopListItemVM>).Where(ro => ro.CheckedToOrder).ToList();
+                List<WorkshopListItemVM> failedItems = new List<WorkshopListItemVM>();
                 string projectPath = "";
                 string insoleProjectsPath ="";
                 string projectZipPath = "";
@@ -376,7 +377,7 @@ namespace PodosatAtelier.Cart
                     {
                         // Projects already marked "uploaded" are not zipped or sent again. They
                         // still advance the progress counter below and are still passed to
-                        // InsertProjectInformations with the rest of the checked items.
+                        // InsertProjectInformations with the rest of the uploaded items.
                         if (item.Proj_Status != "uploaded")
                         {
                             // generation du fichier zip
@@ -397,6 +398,8 @@ namespace PodosatAtelier.Cart
                                     PodosatDataProvider.SetProjectStatus(item.Proj_ID, "uploaded");
 
                                 }
+                                else
+                                    failedItems.Add(item);
                             }
                         }
                         // This loop runs on a worker thread, so any change to the controls has to
@@ -411,9 +414,12 @@ namespace PodosatAtelier.Cart
 
                         }));
                     }
-                    // Order details are sent only after every checked item has been processed.
-                    // This includes items whose UploadProject call did not return true.
-                    bool insertCompleted = InsertProjectInformations(checkedItems, sc);
+                    // Order details are sent only after every checked item has been processed,
+                    // and only for the items whose files are on the server: an item whose
+                    // UploadProject call did not return true is not ordered, and the user is told
+                    // of the failure.
+                    List<WorkshopListItemVM> uploadedItems = checkedItems.Except(failedItems).ToList();
+                    bool insertCompleted = uploadedItems.Count > 0 && InsertProjectInformations(uploadedItems, sc) && failedItems.Count == 0;
                     // The success or failure message and the reload of the list run on the UI
                     // thread once the order insert has finished.
                     this.Dispatcher.BeginInvoke(new Action(() =>

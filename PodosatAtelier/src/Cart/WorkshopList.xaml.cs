@@ -158,9 +158,9 @@ namespace PodosatAtelier.Cart
             string projId = (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_ID;
             Patient pat = PodosatDataProvider.GetPatientByID(PodosatDataProvider.GetWorkshopProjectByID(projId).Proj_PatientID);
             Tools.LastUsedSatellite = Tools.Satellite.FButton;
-            // Indexing with [0] assumes the patient has at least one appointment. The editor opens
-            // on the first appointment in the returned order.
-            Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(PodosatDataProvider.GetAppointmensOfPatient(pat.Pati_ID, string.Empty)[0].Appo_ID);
+            // The editor opens on the first appointment in the returned order, or on the
+            // project's own appointment when the patient has none left.
+            Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(PodosatDataProvider.GetAppointmensOfPatient(pat.Pati_ID, string.Empty).FirstOrDefault()?.Appo_ID ?? (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_AppointmentID);
             // The current patient and appointment are set before MainControl is built and the
             // project is added with "open".
             Tools.CurrentPatient = new PatientVM(pat.Pati_Gender, pat.Pati_FootSize == null ? 0 : Convert.ToInt32(pat.Pati_FootSize))
@@ -193,7 +193,7 @@ namespace PodosatAtelier.Cart
                 Tools.LastUsedSatellite = Tools.Satellite.FButton;
                 // This follows the same setup as continuing an edit, but passes "clone" so the
                 // editor starts from a copy of the project.
-                Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(PodosatDataProvider.GetAppointmensOfPatient(pat.Pati_ID, string.Empty)[0].Appo_ID);
+                Tools.CurrentAppointment = PodosatDataProvider.GetVAppointmentByID(PodosatDataProvider.GetAppointmensOfPatient(pat.Pati_ID, string.Empty).FirstOrDefault()?.Appo_ID ?? (grdOrthesisList.SelectedItem as WorkshopListItemVM).Proj_AppointmentID);
                 Tools.CurrentPatient = new PatientVM(pat.Pati_Gender, pat.Pati_FootSize == null ? 0 : Convert.ToInt32(pat.Pati_FootSize))
                 {
                     Pati_FirstName = pat.Pati_FirstName,
