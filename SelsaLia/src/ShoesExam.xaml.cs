@@ -409,6 +409,7 @@ namespace SelsaLia
             foreach (Ex_ShoeBrands b in brands)
             {
                 PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton crb = new PodosatControls.SecondaryControls.Personnalisation.CustomRadioButton(b.Brand_ID, b.Brand_Name);
+                crb.LockedBy = lockedBy;
                 if (this.CurrentExam.Brand == b.Brand_ID)
                 {
                     crb.Active = true;
@@ -428,6 +429,14 @@ namespace SelsaLia
 
         private void CrbBrand_Click(object sender)
         {
+            string lockedBy = PodosatDataProvider.LockedBy(CurrentPrat.Prac_ID, "consultation", CurrentAppointment.Appo_ID, CurrentLanguage);
+            // When the consultation is locked, the message is shown and the brand and its models
+            // are left unchanged.
+            if (!string.IsNullOrEmpty(lockedBy))
+            {
+                LogManager.TorravexMessageBox(lockedBy, ProductName, false);
+                return;
+            }
             // The models are cleared on every click so that the buttons of the previous brand
             // never remain. CurrentExam.Model keeps its value, and a model button is marked active
             // only if its ID is among the models listed here.
