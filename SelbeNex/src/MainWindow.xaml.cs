@@ -178,15 +178,21 @@ namespace SelbeNex
                                 // disconnected and their open work is rolled back.
                                 SqlCommand cmd = new SqlCommand(@"ALTER DATABASE [Telderex7] SET SINGLE_USER WITH ROLLBACK IMMEDIATE ", cn);
                                 cmd.ExecuteNonQuery();
-                                // USE MASTER moves this connection off the database being
-                                // replaced. REPLACE overwrites the existing database.
-                                cmd = new SqlCommand(@"USE MASTER RESTORE DATABASE [Telderex7] FROM DISK=@backupFile WITH REPLACE", cn);
-                                cmd.Parameters.AddWithValue("@backupFile", randomFileName);
-                                cmd.ExecuteNonQuery();
-                                // Runs only after a successful restore. An exception above skips
-                                // it.
-                                cmd = new SqlCommand(@"ALTER DATABASE [Telderex7] SET MULTI_USER", cn);
-                                cmd.ExecuteNonQuery();
+                                try
+                                {
+                                    // USE MASTER moves this connection off the database being
+                                    // replaced. REPLACE overwrites the existing database.
+                                    cmd = new SqlCommand(@"USE MASTER RESTORE DATABASE [Telderex7] FROM DISK=@backupFile WITH REPLACE", cn);
+                                    cmd.Parameters.AddWithValue("@backupFile", randomFileName);
+                                    cmd.ExecuteNonQuery();
+                                }
+                                finally
+                                {
+                                    // Runs whether the restore succeeded or failed, so a failed
+                                    // restore does not leave the database in single-user mode.
+                                    cmd = new SqlCommand(@"ALTER DATABASE [Telderex7] SET MULTI_USER", cn);
+                                    cmd.ExecuteNonQuery();
+                                }
                             }
 
                         }
