@@ -301,11 +301,18 @@ namespace CaldaTix
                 return;
             }
 
-            spAvailability.Children.Clear();
-
-            foreach (P7DataCenter.CustomClasses.TeamStatusVM element in P7DataCenter.PodosatDataProvider.GetTeamAvailibility(PodosatControls.Tools.CurrentPrat.Prac_ID, PodosatControls.Tools.CurrentLanguage))
+            try
             {
-                spAvailability.Children.Add(new PodosatControls.SecondaryControls.Home.Availability(element));
+                spAvailability.Children.Clear();
+
+                foreach (P7DataCenter.CustomClasses.TeamStatusVM element in P7DataCenter.PodosatDataProvider.GetTeamAvailibility(PodosatControls.Tools.CurrentPrat.Prac_ID, PodosatControls.Tools.CurrentLanguage))
+                {
+                    spAvailability.Children.Add(new PodosatControls.SecondaryControls.Home.Availability(element));
+                }
+            }
+            catch (Exception ex)
+            {
+                PodosatLogManager.LogManager.ParseError(ex, "InitAvalability");
             }
         }
 
