@@ -161,8 +161,8 @@ namespace SelsaTo
         #region Saving Handling
 
         /// <summary>
-        /// Returns false only when the user cancels a save dialog. Then nothing is written and no
-        /// list is reloaded.
+        /// Returns false when the user cancels a save dialog or the save fails (the user is told).
+        /// Then no list is reloaded.
         /// </summary>
         private bool SaveDocument(string SavedPath, StreamType streamType)
         {
@@ -226,11 +226,13 @@ namespace SelsaTo
                 // so each saved document gets a PDF copy beside it.
                 m_textControl.Save(System.IO.Path.ChangeExtension(targetPath, ".pdf"), StreamType.AdobePDF, settings);
             }
-            catch (Exception)
+            catch (Exception err)
             {
+                LogManager.ParseError(err, "SaveDocument");
+                return false;
             }
 
-            // The lists are reloaded after every save that was not cancelled, so a newly saved
+            // The lists are reloaded after every save that went through, so a newly saved
             // template or mail shows up at once.
             UpdateSaveStatus();
             LoadTemplates();

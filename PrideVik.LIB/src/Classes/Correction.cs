@@ -674,7 +674,7 @@ namespace PrideVik.LIB.Classes
                 if (Tools.PieceCoefs == null)
                     Tools.PieceCoefs = PodosatDataProvider.GetTemplateCoeficients();
 
-                // A null shoeSize throws here. That exception and any other are swallowed below,
+                // A null shoeSize throws here. That exception and any other go on to the caller,
                 // and by then the piece may already carry some of the scale steps.
                 var currentSize = shoeSize.Value;
                 if (currentSize < refSize)
@@ -708,6 +708,7 @@ namespace PrideVik.LIB.Classes
             }
             catch (Exception)
             {
+                throw;
             }
         }
         #endregion
