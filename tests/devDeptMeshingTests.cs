@@ -121,6 +121,16 @@ public class devDeptMeshingTests
     }
 
     [Fact]
+    public void ScaledDifferenceRange_OfThree_ScalesTheDifference()
+    {
+        var points = new dense2D(3u, 2u);
+        for (uint r = 0; r < 3u; r++) { points.insertAt(r, 0u, 5.0); points.insertAt(r, 1u, 3.0); }
+        var result = new double[3];
+        VectorKernels.ScaledDifferenceRange(2.0, 0u, points, 3u, points, 0u, result, 3u);
+        Assert.Equal(new[] { 4.0, 4.0, 4.0 }, result);
+    }
+
+    [Fact]
     public void InterpolateEdge_GivesTheEdgeMidpoint()
     {
         var editor = new MeshEditor();

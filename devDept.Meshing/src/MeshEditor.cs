@@ -1525,8 +1525,7 @@ internal class MeshEditor
     {
         uint first = edge.ValueAt(0);
         uint second = edge.ValueAt(1);
-        VectorKernels.ScaledDifferenceRange(0.5, Points.data_col(second), Points, Points.data_col(first), Points, 0, position, (uint)MeshLimits.Dimension);
-        VectorKernels.AddInPlaceRange(Points.data_col(first), Points, 0, position, (uint)MeshLimits.Dimension);
+        VectorKernels.InterpolateRange(0.5, Points.data_col(first), Points, Points.data_col(second), Points, 0, position, (uint)MeshLimits.Dimension);
     }
 
     public bool ValidateNeighbors()
